@@ -1,0 +1,114 @@
+namespace ControlLib {
+    partial class UCDXFText {
+        private System.ComponentModel.IContainer components = null;
+
+        protected override void Dispose(bool disposing)
+        {
+            if (disposing && (components != null)) {
+                components.Dispose();
+            }
+            base.Dispose(disposing);
+        }
+
+        #region Component Designer generated code
+
+        private void InitializeComponent()
+        {
+            this.UCDXFText_groupBoxA10 = new System.Windows.Forms.GroupBox();
+            this.dataGridView1 = new System.Windows.Forms.DataGridView();
+            this.UCDXFText_buttonB10 = new System.Windows.Forms.Button();
+            this.UCDXFText_buttonB20 = new System.Windows.Forms.Button();
+            this.UCDXFText_buttonB30 = new System.Windows.Forms.Button();
+            this.UCDXFText_buttonB40 = new System.Windows.Forms.Button();
+            this.UCDXFText_groupBoxA10.SuspendLayout();
+            ((System.ComponentModel.ISupportInitialize)(this.dataGridView1)).BeginInit();
+            this.SuspendLayout();
+            // 
+            // UCDXFText_groupBoxA10
+            // 
+            this.UCDXFText_groupBoxA10.Controls.Add(this.dataGridView1);
+            this.UCDXFText_groupBoxA10.Location = new System.Drawing.Point(5, 4);
+            this.UCDXFText_groupBoxA10.Name = "UCDXFText_groupBoxA10";
+            this.UCDXFText_groupBoxA10.Size = new System.Drawing.Size(373, 316);
+            this.UCDXFText_groupBoxA10.TabIndex = 0;
+            this.UCDXFText_groupBoxA10.TabStop = false;
+            this.UCDXFText_groupBoxA10.Text = "A10";
+            // 
+            // dataGridView1
+            // 
+            this.dataGridView1.ColumnHeadersHeightSizeMode = System.Windows.Forms.DataGridViewColumnHeadersHeightSizeMode.AutoSize;
+            this.dataGridView1.Location = new System.Drawing.Point(6, 19);
+            this.dataGridView1.Name = "dataGridView1";
+            this.dataGridView1.Size = new System.Drawing.Size(359, 286);
+            this.dataGridView1.TabIndex = 0;
+            this.dataGridView1.CellValueChanged += new System.Windows.Forms.DataGridViewCellEventHandler(this.dataGridView1_CellValueChanged);
+            // 
+            // UCDXFText_buttonB10
+            // 
+            this.UCDXFText_buttonB10.Anchor = ((System.Windows.Forms.AnchorStyles)((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Right)));
+            this.UCDXFText_buttonB10.Location = new System.Drawing.Point(385, 9);
+            this.UCDXFText_buttonB10.Name = "UCDXFText_buttonB10";
+            this.UCDXFText_buttonB10.Size = new System.Drawing.Size(79, 24);
+            this.UCDXFText_buttonB10.TabIndex = 1;
+            this.UCDXFText_buttonB10.Text = "button1";
+            this.UCDXFText_buttonB10.UseVisualStyleBackColor = true;
+            this.UCDXFText_buttonB10.Click += new System.EventHandler(this.UCDXFText_Button_Click);
+            // 
+            // UCDXFText_buttonB20
+            // 
+            this.UCDXFText_buttonB20.Anchor = ((System.Windows.Forms.AnchorStyles)((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Right)));
+            this.UCDXFText_buttonB20.Location = new System.Drawing.Point(385, 39);
+            this.UCDXFText_buttonB20.Name = "UCDXFText_buttonB20";
+            this.UCDXFText_buttonB20.Size = new System.Drawing.Size(79, 24);
+            this.UCDXFText_buttonB20.TabIndex = 2;
+            this.UCDXFText_buttonB20.Text = "button2";
+            this.UCDXFText_buttonB20.UseVisualStyleBackColor = true;
+            this.UCDXFText_buttonB20.Click += new System.EventHandler(this.UCDXFText_Button_Click);
+            // 
+            // UCDXFText_buttonB30
+            // 
+            this.UCDXFText_buttonB30.Anchor = ((System.Windows.Forms.AnchorStyles)((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Right)));
+            this.UCDXFText_buttonB30.Location = new System.Drawing.Point(385, 69);
+            this.UCDXFText_buttonB30.Name = "UCDXFText_buttonB30";
+            this.UCDXFText_buttonB30.Size = new System.Drawing.Size(79, 24);
+            this.UCDXFText_buttonB30.TabIndex = 3;
+            this.UCDXFText_buttonB30.Text = "button3";
+            this.UCDXFText_buttonB30.UseVisualStyleBackColor = true;
+            this.UCDXFText_buttonB30.Click += new System.EventHandler(this.UCDXFText_Button_Click);
+            // 
+            // UCDXFText_buttonB40
+            // 
+            this.UCDXFText_buttonB40.Anchor = ((System.Windows.Forms.AnchorStyles)((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Right)));
+            this.UCDXFText_buttonB40.Location = new System.Drawing.Point(385, 99);
+            this.UCDXFText_buttonB40.Name = "UCDXFText_buttonB40";
+            this.UCDXFText_buttonB40.Size = new System.Drawing.Size(79, 24);
+            this.UCDXFText_buttonB40.TabIndex = 4;
+            this.UCDXFText_buttonB40.Text = "button4";
+            this.UCDXFText_buttonB40.UseVisualStyleBackColor = true;
+            this.UCDXFText_buttonB40.Click += new System.EventHandler(this.UCDXFText_Button_Click);
+            // 
+            // UCDXFText
+            // 
+            this.AutoScaleDimensions = new System.Drawing.SizeF(6F, 13F);
+            this.AutoScaleMode = System.Windows.Forms.AutoScaleMode.Font;
+            this.Controls.Add(this.UCDXFText_buttonB40);
+            this.Controls.Add(this.UCDXFText_buttonB30);
+            this.Controls.Add(this.UCDXFText_buttonB20);
+            this.Controls.Add(this.UCDXFText_buttonB10);
+            this.Controls.Add(this.UCDXFText_groupBoxA10);
+            this.Name = "UCDXFText";
+            this.Size = new System.Drawing.Size(467, 323);
+            this.UCDXFText_groupBoxA10.ResumeLayout(false);
+            ((System.ComponentModel.ISupportInitialize)(this.dataGridView1)).EndInit();
+            this.ResumeLayout(false);
+        }
+        #endregion
+
+        private System.Windows.Forms.GroupBox UCDXFText_groupBoxA10;
+        private System.Windows.Forms.DataGridView dataGridView1;
+        private System.Windows.Forms.Button UCDXFText_buttonB10;
+        private System.Windows.Forms.Button UCDXFText_buttonB20;
+        private System.Windows.Forms.Button UCDXFText_buttonB30;
+        private System.Windows.Forms.Button UCDXFText_buttonB40;
+    }
+}

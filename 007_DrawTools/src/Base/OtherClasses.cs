@@ -1,0 +1,172 @@
+using System;
+using System.Runtime.InteropServices;
+using System.Net;
+using ResourcesBase;
+using System.Threading;
+using System.Windows.Forms;
+using System.Reflection;
+using System.IO;
+using Base.WindowsOnly;
+using Base.Drawing;
+using System.Media;
+
+namespace Base
+{
+    //WebClient
+
+    [ComVisible(false)]
+    public class BaseWebClient : WebClient
+    {
+        private int TimeOut = 1000;
+
+        public BaseWebClient(int timeout)
+        {
+            TimeOut = timeout;
+        }
+
+        /// <summary>
+        /// The timeout is in milliseconds and applies to synchronous requests only. WebClient's
+        /// async methods ignore WebRequest.Timeout.
+        /// </summary>
+        protected override WebRequest GetWebRequest(Uri uri)
+        {
+            WebRequest w = base.GetWebRequest(uri);
+            w.Timeout = TimeOut;
+            return w;
+        }
+    }
+
+    //AlarmSoundedEventArgs
+
+    [ComVisible(false)]
+    public class AlarmSoundedEventArgs : EventArgs
+    {
+        public DateTime alarm;
+        public string name;
+
+        public AlarmSoundedEventArgs(DateTime alarm, string namedata)
+        {
+            this.alarm = alarm;
+            name = namedata;
+        }
+    }
+
+    //PlatformWin
+
+    [ComVisible(false)]
+    public class PlatformWin : Platform
+    {
+        public static string Execute(Task func)
+        {
+            return Execute(func, "MCD");
+        }
+
+        /// <summary>
+        /// Every failure is swallowed and returns null. Null is also returned for DoEvents,
+        /// ResetAllFormLocations and unknown tasks.
+        /// </summary>
+        public static string Execute(Task func, string target)
+        {
+            try
+            {
+                switch (func)
+                {
+                    case Task.UserAppDataPath:
+                        return System.Windows.Forms.Application.UserAppDataPath;
+                    case Task.MyDocumentsPath:
+                        return Environment.GetFolderPath(Environment.SpecialFolder.Personal);
+                    case Task.MyDocumentsAppPath:
+                        // Both branches give the same "valronia" folder under Personal.
+                        if (IsValroNiaOrTouch(target))
+                            return Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.Personal), "valronia");
+                        else //meltadex
+                            return Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.Personal), "valronia");
+                    case Task.ConfigFileName:
+                        if (IsValroNiaOrTouch(target))
+                            return "valronia.config.xml";
+                        return "meltadex.config.xml";
+                    case Task.StartupPath:
+                        return System.Windows.Forms.Application.StartupPath;
+                    case Task.LocalUserAppDataPath:
+                        return System.Windows.Forms.Application.LocalUserAppDataPath;
+                    case Task.ExecutablePath:
+                        return System.Windows.Forms.Application.ExecutablePath;
+                    case Task.CompanyName:
+                        return PDN_Resources.GetString("Application.CompanyName");
+                    case Task.ProductName:
+                        return PDN_Resources.GetString("Application.ProductName");
+                    case Task.ProductNameUser:
+                        return PDN_Resources.GetString("Application.ProductName.User");
+                    case Task.ProductNameBare:
+                        return PDN_Resources.GetString("Application.ProductName.Bare");
+                    // Returns the user app data path, not a name.
+                    case Task.FullAppName:
+                        return System.Windows.Forms.Application.UserAppDataPath;
+                    case Task.WebSiteRestPath:
+                        return PDN_Resources.GetString("Application.Website.Path.4");
+                    case Task.BuildMachine:
+                        return PDN_Resources.GetString("Application.BuildMachine.Win64");
+                    case Task.ProductVersion:
+                        // Throws if there is no entry assembly, for example when hosted from
+                        // unmanaged code. The catch turns that into null.
+                        var n = new AssemblyName(Assembly.GetEntryAssembly().FullName);
+                        string v = n.Version.ToString();
+                        return v;
+                    case Task.DoEvents:
+                        Application.DoEvents();
+                        return null;
+                    case Task.ResetAllFormLocations:
+                        new WinFormPropertiesReset(true, SystemInformation.VirtualScreen);
+                        break;
+                }
+            }
+            catch 
+            {
+            }
+            return null;
+        }
+
+        /// <summary>
+        /// Case-insensitive match. A null target matches none of the three names.
+        /// </summary>
+        public static bool IsValroNiaOrTouch(string target)
+        {
+            if (string.Compare(target, "valronia", true) == 0 ||
+                string.Compare(target, "mctouch", true) == 0 ||
+                string.Compare(target, "mcd", true) == 0)
+                return true;
+            return false;
+        }
+
+        /// <summary>
+        /// parent must be a Form, or the cast throws.
+        /// </summary>
+        public static void ShowHelpWin(System.Object parent, string url, string topic)
+        {  //Windows Only
+            if (string.IsNullOrEmpty(topic))
+                System.Windows.Forms.Help.ShowHelp((System.Windows.Forms.Control)(Form)parent, url);
+            else
+                System.Windows.Forms.Help.ShowHelp((System.Windows.Forms.Control)(Form)parent, url, topic);
+        }
+
+        public static void PlaySystemSound(string sndConfirmation)
+        {
+            //Windows Only
+            switch (sndConfirmation)
+            {
+                case "sndConfirmation":
+                    SystemSounds.Asterisk.Play();
+                    break;
+                case "sndError":
+                    SystemSounds.Exclamation.Play();
+                    break;
+                default:
+                    SystemSounds.Beep.Play();
+                    // The 50 ms pause runs only after the default beep and blocks the calling
+                    // thread.
+                    Thread.Sleep(50);
+                    break;
+            }
+        }
+    }
+}

@@ -1,0 +1,75 @@
+using System;
+using System.Runtime.InteropServices;
+
+namespace Base.WindowsOnly
+{
+	/// <summary>
+	/// Summary description for ProcessManager.
+	/// </summary>
+	/// 
+	[ComVisible(false)]
+	public class WinProcessManager : ProcessManager
+	{
+		#region Constructors _________________________________________________
+
+		//--------------------------------------------------------------------
+		
+		public WinProcessManager() : base()
+		{
+		} // ctor
+
+		//--------------------------------------------------------------------
+		public WinProcessManager(string name , string args, string workingdir) : base(name , args, workingdir)
+		{
+			// The constructors that take arguments start the program immediately. The
+			// parameterless one does not.
+			this.RunNow();
+		} // ctor
+
+		//--------------------------------------------------------------------
+		public WinProcessManager(string name , string args, string workingdir , bool wait) : 
+			base(name , args, workingdir , wait)
+		{
+			this.RunNow();
+		} // ctor
+
+		//--------------------------------------------------------------------
+		protected void RunNow()
+		{
+			try
+			{
+				// do not start a new thread
+
+				System.Diagnostics.ProcessStartInfo earlyBindInfo = new System.Diagnostics.ProcessStartInfo(this.ProcessName);
+				earlyBindInfo.WindowStyle = System.Diagnostics.ProcessWindowStyle.Normal;
+
+				earlyBindInfo.Arguments = this.Arguments;
+				earlyBindInfo.WorkingDirectory = this.WorkingDirectory;
+
+				System.Diagnostics.Process newProcess = new System.Diagnostics.Process();
+				newProcess.StartInfo = earlyBindInfo;
+				// Nothing listens for the Exited event.
+				newProcess.EnableRaisingEvents = false;
+
+				// start a new process
+
+				newProcess.Start();
+
+				if (this.Wait)
+				{
+					newProcess.WaitForExit();
+				}
+			}
+			catch(System.Exception exception)
+			{
+				// Start failures, such as a missing file or a bad working directory, are shown in
+				// a message box and not thrown, so the constructors do not fail because of them.
+				System.Windows.Forms.MessageBox.Show(exception.Message.ToString() , "Open Notepad Style Report Error");
+			}
+		}
+
+		//--------------------------------------------------------------------
+
+		#endregion
+	} // EOF
+} // EOF

@@ -1,0 +1,35 @@
+using Base;
+using JaltaRa;
+using Base.Images;
+using Base.Drawing;
+
+namespace DrawTools
+  {
+  [System.Runtime.InteropServices.ComVisible(false)]
+  public class ViewPromptManagerCircleTrace:ViewPromptManager
+    {
+    public ViewPromptManagerCircleTrace(DGSToolPrompt tool) : base(tool)
+      {
+      }
+
+    public override void Start(DrawAreaControl drawArea)
+      {
+      base.Start(drawArea);
+      // Nine positions. Only 0, 2, 3 and 7 are moved here, and the rest keep their initial values.
+      CreatePositionsArray(9);
+
+      positions[0].Offset(300, (550));
+
+      positions[2].Offset(630, 45);
+
+      positions[3].Offset(750, 35);
+
+      positions[7].Offset(525, 110);
+      }
+
+    public override void AddEntity(DrawAreaControl drawArea, string text, int promptType)
+      {
+      base.AddEntity(drawArea, text, promptType);
+      }
+    }
+  }

@@ -1,0 +1,24 @@
+namespace ResourcesBase
+{
+	/// <summary>
+	/// Various formats used to serialize valroNia data.
+	/// </summary>
+	public enum SerializedFormat
+	{
+		/// <summary>
+		/// Standard binary serialization format.
+		/// </summary>
+		Binary = 0,
+
+		/// <summary>
+		/// XML document format.
+		/// </summary>
+		Document = 1,
+
+		/// <summary>
+		/// Compressed (underlying format is same as Document but compressed)
+		/// </summary>
+		DocumentCompressed = 2
+
+	}
+}
