@@ -487,7 +487,7 @@ namespace CommonSettings
         /// <summary>
         /// Both folder fields are cleared first, so they stay empty unless a tool is chosen.
         /// </summary>
-        public void SetCurrentToolNames(DGSLatheSettings data)
+        public void SetCurrentToolNames(SELDAVEXLatheSettings data)
         {
             LastDGSToolFolder = "";
             LastDGSToolFolderPath = "";
@@ -541,7 +541,7 @@ namespace CommonSettings
         /// an "Offset" title when it matches either one, and it is listed separately only when it
         /// matches neither.
         /// </summary>
-        public string GetActiveToolNames(DGSLatheSettings tool, DGSLatheSettings refTool)
+        public string GetActiveToolNames(SELDAVEXLatheSettings tool, SELDAVEXLatheSettings refTool)
         {
             StringBuilder text = new StringBuilder();
             bool priorIsTool = false;
@@ -614,7 +614,7 @@ namespace CommonSettings
         /// Resets every reference field to its default first, so a null data, a tool that is not
         /// chosen, or a short array leaves the defaults in place.
         /// </summary>
-        public void SetReferenceToolSettings(DGSLatheSettings data)
+        public void SetReferenceToolSettings(SELDAVEXLatheSettings data)
         {
             RefToolPath = "";
             RefToolOffsetX = "0";

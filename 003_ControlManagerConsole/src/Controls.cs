@@ -6,7 +6,7 @@ using System.Collections;
 
 using ControlManagerConsole;
 using System.Threading;
-using ResourcesDGS;
+using ResourcesDGS = ResourcesBase;
 using ResourcesBase;
 using Base.Files;
 using Base.Images;
@@ -36,7 +36,7 @@ namespace ControlManagerConsole
         /// </summary>
         public static bool IsImageAndResourceCheckAllowed()
         {
-            return ResourcesDGS.WELSATRO_Resources.IsEmptyOfAllFiles == false;
+            return ResourcesDGS.PDN_Resources.IsEmptyOfAllFiles == false;
         }
 
         public static void LoadSupportFiles(
@@ -245,7 +245,7 @@ namespace ControlManagerConsole
                                 {
                                     case "Resources":
 
-                                        string[] files1 = ResourcesBase.WELSATRO_Resources.GetAllFileNames(parentFolder + "." + searchPath);
+                                        string[] files1 = ResourcesBase.PDN_Resources.GetAllFileNames(parentFolder + "." + searchPath);
 
                                         foreach (string filepath in files1)
                                         {
@@ -253,7 +253,7 @@ namespace ControlManagerConsole
                                             // has file been loaded
                                             if(fileMgr.IsFileAvailable(Path.Combine(skey, fileNameExt)) == false)
                                             {
-                                                using (Stream strm = ResourcesBase.WELSATRO_Resources.GetImageStream(parentFolder, searchPath + fileNameExt))
+                                                using (Stream strm = ResourcesBase.PDN_Resources.GetImageStream(parentFolder, searchPath + fileNameExt))
                                                 {
                                                     fileMgr.SetFileFromStream(strm, Path.Combine(skey, fileNameExt));
                                                 }
@@ -262,7 +262,7 @@ namespace ControlManagerConsole
                                         break;
                                     case "ResourcesDGS":
 
-                                        string[] files2 = ResourcesDGS.WELSATRO_Resources.GetAllFileNames(parentFolder + "." + searchPath);
+                                        string[] files2 = ResourcesDGS.PDN_Resources.GetAllFileNames(parentFolder + "." + searchPath);
 
                                         foreach (string filepath in files2)
                                         {
@@ -270,7 +270,7 @@ namespace ControlManagerConsole
                                             // has file been loaded
                                             if (fileMgr.IsFileAvailable(Path.Combine(skey, fileNameExt)) == false)
                                             {
-                                                using (Stream strm = ResourcesDGS.WELSATRO_Resources.GetImageStream(parentFolder, searchPath + fileNameExt))
+                                                using (Stream strm = ResourcesDGS.PDN_Resources.GetImageStream(parentFolder, searchPath + fileNameExt))
                                                 {
                                                     fileMgr.SetFileFromStream(strm, Path.Combine(skey, fileNameExt));
                                                 }
@@ -287,13 +287,13 @@ namespace ControlManagerConsole
                                     switch (dll)
                                     {
                                         case "Resources":
-                                            using (Stream strm = ResourcesBase.WELSATRO_Resources.GetImageStream(parentFolder, path))
+                                            using (Stream strm = ResourcesBase.PDN_Resources.GetImageStream(parentFolder, path))
                                             {
                                                 fileMgr.SetFileFromStream(strm, key);
                                             }
                                             break;
                                         case "ResourcesDGS":
-                                            using (Stream strm = ResourcesDGS.WELSATRO_Resources.GetImageStream(parentFolder, path))
+                                            using (Stream strm = ResourcesDGS.PDN_Resources.GetImageStream(parentFolder, path))
                                             {
                                                 fileMgr.SetFileFromStream(strm, key);
                                             }
@@ -461,14 +461,14 @@ namespace ControlManagerConsole
                                     switch (dll)
                                     {
                                         case "Resources":
-                                            using (Stream strm = ResourcesBase.WELSATRO_Resources.GetImageStream(parentFolder, imgKey))
+                                            using (Stream strm = ResourcesBase.PDN_Resources.GetImageStream(parentFolder, imgKey))
                                             {
                                                 imageMgr.SetImageFromStream(strm, menuImgSrc);
                                             }
                                             break;
                                         case "ResourcesDGS":
                                             // Only ResourcesDGS images are chosen per region.
-                                            using (Stream strm = ResourcesDGS.WELSATRO_Resources.GetImageStream(parentFolder, imgKey, region))
+                                            using (Stream strm = ResourcesDGS.PDN_Resources.GetImageStream(parentFolder, imgKey, region))
                                             {
                                                 imageMgr.SetImageFromStream(strm, menuImgSrc);
                                             }

@@ -1129,7 +1129,7 @@ namespace ControlLib
                 DataGridView dataGridView1 = (DataGridView)viewIn;
                 // The refresh is processed before the file dialog opens.
                 currentForm.SendCommand("Refresh");
-                Platform.Execute(Task.DOEVENTS);
+                Platform.Execute(Task.DoEvents);
                 object obj = currentForm.SendCommand("SelectTextFile.False");
                 if ((obj != null) && (obj is string))
                 {

@@ -1,9 +1,6 @@
 using System.ComponentModel;
 using System.Drawing;
 using System.Windows.Forms;
-using CommonLib;
-using PlatformLib;
-using ResourceLib;
 
 namespace ControlLib
 {

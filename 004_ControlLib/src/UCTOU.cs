@@ -2,8 +2,6 @@ using System.ComponentModel;
 using System.Drawing;
 using System.Windows.Forms;
 using System.Text; //StringBuilder
-using CommonUtility;
-using CommonStatus;
 using System.Xml;//XML
 
 

@@ -353,14 +353,14 @@ namespace DrawTools
                             // digits in upper case against the four characters that follow it.
                             string checksum = insMgr.CalcBCC(subset, 8).ToString("X4");
                             string csExtract = null;
-                            JaltaRa.Tools.StringFromArray(ref csExtract, t, 4);
+                            Base.Tools.StringFromArray(ref csExtract, t, 4);
                             validate = (checksum == csExtract);
                         }
                         //if valid send data for handling
                         if (validate)
                         {
                             string newenh = null;
-                            JaltaRa.Tools.StringFromArray(ref newenh, subset, len2);
+                            Base.Tools.StringFromArray(ref newenh, subset, len2);
                             readCount++;
                             if (StorePoint(newenh, ref newPosition))
                             {
@@ -389,7 +389,7 @@ namespace DrawTools
                     else
                     {
                         string invalidSub = null;
-                        JaltaRa.Tools.StringFromArray(ref invalidSub, subset, len2);
+                        Base.Tools.StringFromArray(ref invalidSub, subset, len2);
                         PgmSet.ConsoleMng.WriteLines("--", ">>>" + invalidSub + "<<< REJECT: BridevioCommsManager (Comms Cleared) =====", ">>>" + prevdata + "<<< PREV DATA", ">>>" + data + "<<< CURRENT DATA", "--");
                         // A bad record empties the whole buffer, the stored point and the relays,
                         // and ends parsing for this call. Parsing starts again from the next
@@ -618,7 +618,7 @@ namespace DrawTools
         /// </summary>
         private bool GetENHData2(char[] data, ref long tempe, ref long tempn, ref long temph, ref long rpm, ref int errors, ref int status)
         {
-            string s = JaltaRa.Tools.StringFromArray(data, 0, data.Length);
+            string s = Base.Tools.StringFromArray(data, 0, data.Length);
             int pos = 0;
             bool rt = false;
 

@@ -1,6 +1,5 @@
 using File_MCD;
 using System;
-using ControlManager;
 using Base;
 using DrawTools.App;
 using ResourcesBase;

@@ -5,7 +5,6 @@ using DrawTools.App;
 using System.Collections.Generic;
 using JaltaRa.Paths;
 using JaltaRa;
-using GlobalData;
 
 namespace DrawTools
 {

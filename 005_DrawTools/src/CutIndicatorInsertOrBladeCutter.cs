@@ -5,7 +5,6 @@ using JaltaRa.Paths;
 using DrawTools.App;
 
 using CommonSettings;
-using static CommonSettings.Constants;
 using static CommonSettings.CSconstants;
 
 using File_MCD;

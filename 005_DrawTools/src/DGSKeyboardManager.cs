@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using Base.Drawing;
-using Base.Interfaces;
 using CommonSettings;
 
 namespace DrawTools

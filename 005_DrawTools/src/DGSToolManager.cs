@@ -147,7 +147,7 @@ namespace DrawTools
             ResetToolSetup(command);
             setupStarted = true;
         }
-        public void SetToolOffsets(SymbolLathe tool, SymbolLathe DGSLatheOrCutterSymbol, DGSLatheSettings DGSReferenceLathe, double enteredCoord, LatheAxis axis, bool refTool, 
+        public void SetToolOffsets(SymbolLathe tool, SymbolLathe DGSLatheOrCutterSymbol, SELDAVEXLatheSettings DGSReferenceLathe, double enteredCoord, LatheAxis axis, bool refTool, 
             int zeroPosTicks, DrawControlManager DcmMng)
         {
             string fileref = DGSReferenceLathe.GetFileNameFullPath();
@@ -182,7 +182,7 @@ namespace DrawTools
         /// the draw manager. These locals hide the fields of the same name until they are copied
         /// into them.
         /// </summary>
-        public void ShiftJobByToolOffsetForCut(SymbolLathe DGSLatheOrCutterSymbol, DGSLatheSettings DGSReferenceLathe, bool CutStation)
+        public void ShiftJobByToolOffsetForCut(SymbolLathe DGSLatheOrCutterSymbol, SELDAVEXLatheSettings DGSReferenceLathe, bool CutStation)
         {
             string filecut = DGSLatheOrCutterSymbol.GetFileNameFullPath();
             string fileref = DGSReferenceLathe.GetFileNameFullPath();

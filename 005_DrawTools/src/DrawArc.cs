@@ -1,7 +1,6 @@
 using File_MCD;
 using Base;
 using Base.Drawing;
-using Base.Maths;
 using JaltaRa;
 using CommonSettings;
 

@@ -1,5 +1,4 @@
 using System;
-using PinPoint.Controls;
 using JaltaRa;
 using DrawTools;
 using File_MCD;
@@ -152,7 +151,7 @@ namespace DrawTools
                 // worker while selected.
                 if ((this.linetype > 0) && (!this.Selected) && dcm.PlotOrDrawLineStyle && dac != null)
                 {
-                    ret = dac.SymMng.DrawLinetype((File_DXF.DXFManager)null, g, dcm, pen, fromOffset_east, fromOffset_north,
+                    ret = dac.SymMng.DrawLinetype((DXFManager)null, g, dcm, pen, fromOffset_east, fromOffset_north,
                         endOffset_east, endOffset_north, false, linetype, BitmapNotScreen);
                 }
 
@@ -171,7 +170,7 @@ namespace DrawTools
             }
         }
 
-        public override void Draw(File_DXF.DXFManager dxf, GraphicsObject e, DrawControlManager dcm, int pen, bool BitmapNotScreen)
+        public override void Draw(DXFManager dxf, GraphicsObject e, DrawControlManager dcm, int pen, bool BitmapNotScreen)
         {
             PointD startp = GetPointD(0);
             PointD endp = GetPointD(1);

@@ -10,10 +10,7 @@ using System.Xml.Serialization;
 using File_MCD;
 using Base.Drawing;
 using JaltaRa;
-using JaltaRa.Analysis;
-using JaltaRa.Graphics;
 using JaltaRa.Paths;
-using JaltaRa.Data;
 
 namespace DrawTools
 {

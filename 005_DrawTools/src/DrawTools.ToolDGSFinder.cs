@@ -4,7 +4,6 @@ using System.Windows.Forms;
 using System.Drawing;
 
 using File_MCD;
-using ControlManager;
 using ControlManagerConsole;
 using Base.Drawing;
 using DrawTools.App;

@@ -3,7 +3,6 @@ using System.Collections;
 using System.Windows.Forms;
 
 using File_MCD;
-using ControlManager;
 using ControlBase.CaldeLin;
 using DrawTools.App;
 

@@ -4,10 +4,8 @@ using System.IO;
 using System.Threading;
 
 using File_MCD;
-using ControlManager;
 using ControlManagerConsole;
 using Base.Drawing;
-using DrawData;
 using DrawTools.App;
 
 using JaltaRa;

@@ -2,6 +2,8 @@ using System;
 using System.Collections;
 using System.Collections.Concurrent;
 using Base.Drawing;
+using JaltaRa;
+using PointF = Base.Drawing.PointF;
 
 namespace DrawTools {
     /// <summary>

@@ -5,15 +5,11 @@ using System.Collections.Generic;
 using System.IO;
 
 using Base;
-using Base.ThreadTasks;
 using Base.Drawing;
-using Base.ThreadTasks.ClientServer;
 using Base.Images;
 using CommonSettings;
 using ControlBase;
 using ResourcesBase;
-using JaltaRa.Procedures.RenameData;
-using JaltaRa.TreeOfLife;
 
 namespace DrawTools
 {

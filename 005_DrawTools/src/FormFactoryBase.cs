@@ -1,6 +1,5 @@
 using System;
 using Base.Interfaces;
-using DrawTools.ViewForms;
 
 namespace DrawTools
 {

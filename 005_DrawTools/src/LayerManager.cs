@@ -16,8 +16,6 @@ namespace DrawTools
     using System.IO;
     using System.Text;
     using JaltaRa;
-    using JaltaRa.Import;
-    using Tools;
 
     public class LayerManager : IDisposable
     {
@@ -1975,7 +1973,7 @@ namespace DrawTools
 		{
 			foreach (Layer layer in this.TheLayers)
 			{
-				layer.LayerAttribute = MC_Constants.LayerAttributeEnum.NotSet;
+				layer.LayerAttribute = MC_Constants.LayerAttributeEnum.AllowAll;
 				layer.LayerInternal = MC_Constants.IsInternalLayer(layer.LayerNameInternal);
 			}
 		}
@@ -2427,7 +2425,7 @@ namespace DrawTools
 
         public void CreateNewPointSelectionLayer(ListPointSelection le)
 		{
-			long id = MCDMng.CreateNewLayerMCDAndDisplayList(this, LayerTypes.LandXmlPoint, MC_Convert.FullLayerRangeName(le.ToString()), le.GetPointsAnd(), false, 15, true);
+			long id = MCDMng.CreateNewLayerMCDAndDisplayList(this, LayerTypes.System, MC_Convert.FullLayerRangeName(le.ToString()), le.GetPointsAnd(), false, 15, true);
 			LayerTypeSystem layer = (LayerTypeSystem)GetSystemLayer(id);
 			if (layer != null)
 			{
@@ -3371,12 +3369,12 @@ namespace DrawTools
 								// leaves it included.
 								if (!allowEndPoint)
 								{
-									allowEndPoint = !mcpts[0].IsSamePoint(from) && !mcpts[1].IsSamePoint(from);
+									allowEndPoint = !mcpts[0].IsSamePoint(from.e, from.n) && !mcpts[1].IsSamePoint(from.e, from.n);
 								}
 
 								if (!allowEndPoint)
 								{
-									allowEndPoint = !mcpts[0].IsSamePoint(to) && !mcpts[1].IsSamePoint(to);
+									allowEndPoint = !mcpts[0].IsSamePoint(to.e, to.n) && !mcpts[1].IsSamePoint(to.e, to.n);
 								}
 
 								if (!IsCircle & allowEndPoint)
@@ -3457,12 +3455,12 @@ namespace DrawTools
 							{
 								if (!allowEndPoint)
 								{
-									allowEndPoint = !mcpts[0].IsSamePoint(from) && !mcpts[1].IsSamePoint(from);
+									allowEndPoint = !mcpts[0].IsSamePoint(from.e, from.n) && !mcpts[1].IsSamePoint(from.e, from.n);
 								}
 
 								if (!allowEndPoint)
 								{
-									allowEndPoint = !mcpts[0].IsSamePoint(to) && !mcpts[1].IsSamePoint(to);
+									allowEndPoint = !mcpts[0].IsSamePoint(to.e, to.n) && !mcpts[1].IsSamePoint(to.e, to.n);
 								}
 
 								if (!IsCircle & allowEndPoint)
@@ -3517,22 +3515,22 @@ namespace DrawTools
 											// with the marked value.
 											if (!t1)
 											{
-												ins_from_x = JaltaRa.Tools.DOUBLE_HIGH_VALUE;
+												ins_from_x = Base.Tools.DOUBLE_HIGH_VALUE;
 											}
-											else if (JaltaRa.Tools.InRange(ins_from_x, ins_from_y) && SurveyMaths.is_point_on_line(ins_from_x, ins_from_y, from.e, from.n, to.e, to.n))
+											else if (Base.Tools.InRange(ins_from_x, ins_from_y) && SurveyMaths.is_point_on_line(ins_from_x, ins_from_y, from.e, from.n, to.e, to.n))
 											{
-												ins_from_x = JaltaRa.Tools.DOUBLE_HIGH_VALUE;
+												ins_from_x = Base.Tools.DOUBLE_HIGH_VALUE;
 											}
 
 											t1 = SurveyMaths.IsPointOnArc(mcpts[0].GetPointW(), mcpts[1].GetPointW(), mcpts[2].GetPointW(),
 													ins_to_x, ins_to_y, 0.0005);
 											if (!t1)
 											{
-												ins_to_x = JaltaRa.Tools.DOUBLE_HIGH_VALUE;
+												ins_to_x = Base.Tools.DOUBLE_HIGH_VALUE;
 											}
-											else if (JaltaRa.Tools.InRange(ins_to_x, ins_to_y) && SurveyMaths.is_point_on_line(ins_to_x, ins_to_y, from.e, from.n, to.e, to.n))
+											else if (Base.Tools.InRange(ins_to_x, ins_to_y) && SurveyMaths.is_point_on_line(ins_to_x, ins_to_y, from.e, from.n, to.e, to.n))
 											{
-												ins_to_x = JaltaRa.Tools.DOUBLE_HIGH_VALUE;
+												ins_to_x = Base.Tools.DOUBLE_HIGH_VALUE;
 											}
 										}
 
@@ -3562,11 +3560,11 @@ namespace DrawTools
 											// probe arc remain.
 											if (SurveyMaths.IsPointOnArc(from, to, centre, ins_from_x, ins_from_y, 0.0005))
 											{
-												ins_from_x = JaltaRa.Tools.DOUBLE_HIGH_VALUE;
+												ins_from_x = Base.Tools.DOUBLE_HIGH_VALUE;
 											}
 											if (SurveyMaths.IsPointOnArc(from, to, centre, ins_to_x, ins_to_y, 0.0005))
 											{
-												ins_to_x = JaltaRa.Tools.DOUBLE_HIGH_VALUE;
+												ins_to_x = Base.Tools.DOUBLE_HIGH_VALUE;
 											}
 
 											if (Utility.IsValidCoords(ins_from_x, ins_from_y))
@@ -4934,17 +4932,17 @@ namespace DrawTools
 			{
 				if (GetLayerID("NORTH") == -1)
 				{
-					MCDMng.CreateNewLayerMCDAndDisplayList(this, LayerTypes.Standard, "NORTH", false, false, 9, false);
+					MCDMng.CreateNewLayerMCDAndDisplayList(this, LayerTypes.Display, "NORTH", false, false, 9, false);
 				}
 
 				if (GetLayerID("BORDER") == -1)
 				{
-					MCDMng.CreateNewLayerMCDAndDisplayList(this, LayerTypes.Standard, "BORDER", false, false, 3, false);
+					MCDMng.CreateNewLayerMCDAndDisplayList(this, LayerTypes.Display, "BORDER", false, false, 3, false);
 				}
 
 				if (GetLayerID("WINDOW") == -1)
 				{
-					MCDMng.CreateNewLayerMCDAndDisplayList(this, LayerTypes.Standard, "WINDOW", false, false, 4, false);
+					MCDMng.CreateNewLayerMCDAndDisplayList(this, LayerTypes.Display, "WINDOW", false, false, 4, false);
 				}
 			}
 

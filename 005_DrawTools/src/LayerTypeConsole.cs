@@ -4,15 +4,9 @@ using JaltaRa;
 using System.Windows.Forms;
 using CommonSettings;
 using DrawTools.App;
-using Base.File.XML;
-using DrawTools.View;
-using Base.DGS;
-using Base.Controls.Console;
 using System.Collections;
 using Base.Controls;
 using Base.Images;
-using Base.Erd;
-using Base.RowerKeys;
 using System.Drawing.Imaging;
 
 namespace DrawTools
@@ -146,7 +140,7 @@ namespace DrawTools
                 // two-state only when both exist.
                 BitmapObject boa10 = this.App.Images.Items().GetImageObject(control.DGSAliasFileName, 10, DgsMenuVariant);
                 BitmapObject boa11 = this.App.Images.Items().GetImageObject(control.DGSAliasFileName, 11, DgsMenuVariant);
-                control.SetImageType((boa10 != null && boa11 != null) ? ImageType.TwoState : ImageType.OneState);
+                control.SetImageType((boa10 != null && boa11 != null) ? ImageType.ConsoleButton : ImageType.ConsoleBackground);
 
                 // set square references
                 if (boa10 != null)
@@ -232,7 +226,7 @@ namespace DrawTools
             if (DgsMenuVariant != 'A' && !ok10InUse)
                 ok10InUse = ok11InUse = true;
 
-            control.SetImageType((boa10 != null && boa11 != null) ? ImageType.TwoState : ImageType.OneState);
+            control.SetImageType((boa10 != null && boa11 != null) ? ImageType.ConsoleButton : ImageType.ConsoleBackground);
             // With no alias and no state-10 use, the key itself is stored as the alias so that
             // later calls treat the resource as the default.
             if (!ok10InUse && !control.IsConsoleAliasInUse)

@@ -3,7 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 
-using Base = global::LanriTorBase;
 
 using CommonSettings.Annotation;
 using File_MCD;
@@ -1002,7 +1001,7 @@ namespace DrawTools
             // always has a parent id and parent name to copy.
             if (baselayer == null)
             {
-                long baseLayerId = dac.CreateNewLayerMCDAndDisplayList(LayerTypes.Polygon, baseLayerName, false, false, 15, true);
+                long baseLayerId = dac.CreateNewLayerMCDAndDisplayList(LayerTypes.Display, baseLayerName, false, false, 15, true);
                 baselayer = dac.GetMCLayer(baseLayerId);
             }
 

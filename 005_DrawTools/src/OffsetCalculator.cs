@@ -329,7 +329,7 @@ namespace DrawTools
                     if (!isArc)
                     {
                         dstOffsetSideTemp = SurveyMaths.perpoffs(currentInterPoint, nearestSegmentVertexs[0], nearestSegmentVertexs[1],
-                            out dstToInterPoint, out offsetWithin, out bearingSegment);
+                            ref dstToInterPoint, ref offsetWithin, ref bearingSegment);
 
                         bearingSeg = segmentBearings[currentSegment] = bearingSegment;
 
@@ -387,7 +387,7 @@ namespace DrawTools
                         bool inputPointIsOnLeftSide = ((hd && nodes[segmentNumber].IsCW) || (!hd && !nodes[segmentNumber].IsCW));
                         ArcD a = new ArcD(nearestSegmentVertexs[(inputPointIsOnLeftSide) ? 1 : 0], nearestSegmentVertexs[(inputPointIsOnLeftSide) ? 0 : 1], nodes[segmentNumber].CenterPointD);
                         bool withinTemp = false;
-                        dstOffsetSideTemp = a.GetOffsetDistanceWithin(currentInterPoint, out withinTemp);
+                        dstOffsetSideTemp = a.GetOffsetDistanceWithin(currentInterPoint, ref withinTemp);
 
                         if (inputPointIsOnLeftSide) dstOffsetSideTemp *= -1;
                         

@@ -5,7 +5,6 @@ using System.Collections.Generic;
 using System.Linq;
 using CommonSettings;
 using DrawTools.App;
-using GlobalData;
 using JaltaRa;
 
 namespace DrawTools

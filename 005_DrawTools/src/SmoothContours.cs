@@ -3,7 +3,6 @@ using System.Collections;
 
 using JaltaRa;
 using File_MCD;
-using PlatformBase;
 
 namespace DrawTools {
 	public class SmoothContours {

@@ -3,15 +3,11 @@ using System.Collections.Generic;
 using System.Collections;
 using System.Windows.Forms;
 using System.Drawing.Drawing2D;
-using GraphicsConsole;
-using RenderingPDN;
 using CommonSettings;
 using DrawTools.App;
 using Base.Drawing;
 using Base.Images;
 using JaltaRa;
-using Settings;
-using EditorWYSIWYG;
 
 namespace DrawTools
 {

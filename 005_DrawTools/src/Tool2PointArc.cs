@@ -2,7 +2,6 @@ using System;
 using ControlBase.CaldeLin;
 using File_MCD;
 using Base.Drawing;
-using static DrawTools.DrawingToolHandler;
 using DrawTools.App;
 using JaltaRa;
 
@@ -35,7 +34,7 @@ namespace DrawTools
         public override void Initial()
         {
             AddFirstMenuName("Arc.2Point");
-            ToolType = (int)DrawingTool.ToolNames.toolArc; ;
+            ToolType = (int)DrawToolType.Arc2Point; ;
             Steps = 3;
 
             SnapPoint = SnapTypeAllowed.PointSnap;

@@ -3,10 +3,7 @@ using DrawTools.App;
 using System;
 using System.Collections.Concurrent;
 using File_MCD;
-using ControlBase.Drawing;
-using DrawTools.Base.Drawing;
-using MouseEventArgs = DrawTools.Base.Drawing.MouseEventArgs;
-using ControlLibrary;
+using MouseEventArgs = Base.Drawing.MouseEventArgs;
 using JaltaRa;
 
 namespace DrawTools
@@ -302,7 +299,7 @@ namespace DrawTools
                     // The conversion, the new arc, the message and any automatic string all happen
                     // inside one undo transaction. One undo then reverses the whole arc, and the
                     // drawing stays locked until the commit.
-                    using (CaldeLin.UndoRedoManager.StartAndLock(drawArea.DrawingLock(), func))
+                    using (ControlBase.CaldeLin.UndoRedoManager.StartAndLock(drawArea.DrawingLock(), func))
                     {
                         // The three-point arc is converted before the tracker's entity is
                         // destroyed, because tempPointNos and tempPointW were copied from that
@@ -320,7 +317,7 @@ namespace DrawTools
                             drawArea.LayerMng.CreateStringAutomatically(drawArea, LastEntity.GetPointD(0), LastEntity.GetPointNo(0), CopyClickPointNumbers());
                         }
 
-                        CaldeLin.UndoRedoManager.CommitAndUnlock(drawArea.DrawingUnLock());
+                        ControlBase.CaldeLin.UndoRedoManager.CommitAndUnlock(drawArea.DrawingUnLock());
                     }
                 }
                 done = true;

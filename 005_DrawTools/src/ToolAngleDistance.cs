@@ -4,7 +4,6 @@ using File_MCD;
 using Base.Drawing;
 using ControlBase.CaldeLin;
 using ResourcesBase;
-using EventLogging;
 using DrawTools.App;
 
 namespace DrawTools

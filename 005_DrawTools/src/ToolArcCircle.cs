@@ -4,8 +4,6 @@ using System;
 using Base.Drawing;
 using DrawTools.App;
 using JaltaRa;
-using static DrawTools.DrawingToolHandler;
-using File_MCD.FileCommands;
 
 namespace DrawTools
 {
@@ -43,7 +41,7 @@ namespace DrawTools
         public override void Initial()
         {
             AddFirstMenuName("Arc.Circle");
-            ToolType = (int)DrawingTool.ToolNames.toolArcCircle;
+            ToolType = (int)DrawToolType.ArcCircle;
             Steps = 2;
             SnapPoint = SnapTypeAllowed.PointSnap;
             SnapGrid = SnapTypeAllowed.GridSnap;

@@ -3,7 +3,6 @@ using System.Collections;
 
 using ControlBase.CaldeLin;
 using File_MCD;
-using DGSProcess;
 
 using JaltaRa;
 using DrawTools.App;

@@ -1,10 +1,6 @@
 using System;
 using Base;
 using Base.Drawing;
-using Base.Display;
-using Base.Enums;
-using Base.Interfaces;
-using ControlBase.Controller;
 using ControlBase.CaldeLin;
 using JaltaRa;
 using File_MCD;

@@ -5,7 +5,6 @@ using Base;
 using Base.Drawing;
 using JaltaRa;
 using File_MCD;
-using Controls;
 
 namespace DrawTools
 {

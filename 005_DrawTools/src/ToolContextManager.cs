@@ -1,12 +1,8 @@
 using DrawTools;
 using ControlBase;
 using Base;
-using Base.Drawing.CornerShapes;
-using ControlManager;
 using JaltaRa;
-using Controls;
 using File_MCD;
-using ControlManager.Metric;
 using System;
 using System.Collections.Generic;
 using System.Linq;

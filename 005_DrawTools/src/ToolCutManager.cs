@@ -258,7 +258,7 @@ namespace DrawTools
             _Diameter = data;
         }
 
-        public override void SetBitmapData(string key, DrawTools.Base.Images.BitmapObject bmp)
+        public override void SetBitmapData(string key, global::Base.Images.BitmapObject bmp)
         {
             base.SetBitmapData(key, bmp);
         }

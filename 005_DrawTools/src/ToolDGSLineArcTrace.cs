@@ -7,12 +7,8 @@ using JaltaRa;
 using Base.Drawing;
 
 using File_MCD;
-using File_LAYER;
 
-using DrawTools.Forms;
-using JaltaRa.Models;
 using ControlBase.CaldeLin;
-using ControlBase.Catalog;
 
 namespace DrawTools
 {

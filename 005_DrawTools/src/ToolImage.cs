@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.IO;
 using System.Windows.Forms;
 
-using GeometryEx;
 using ControlBase.CaldeLin;
 
 namespace DrawTools

@@ -1,7 +1,6 @@
 using System;
 using System.Linq;
 
-using Base.Forms;
 using Base.Drawing;
 using File_MCD;
 using ControlBase.CaldeLin;
@@ -10,7 +9,6 @@ using CommonSettings;
 
 namespace DrawTools
 {
-  using GeometryEx;
   using JaltaRa;
 
   public class ToolLine : ToolObject

@@ -1,12 +1,10 @@
 using System;
 using Base;
 using CommonSettings;
-using ControlBase.FormEnums;
 using DrawTools.App;
 using JaltaRa;
 using File_MCD;
 using ResourcesBase;
-using ControlBase.Styles.KeyedData;
 
 namespace DrawTools
 {

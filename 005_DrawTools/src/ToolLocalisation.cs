@@ -1,5 +1,4 @@
 using Base;
-using Base.Forms;
 using ControlBase;
 using File_MCD;
 using ResourcesBase;

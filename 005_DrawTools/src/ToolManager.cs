@@ -1,26 +1,8 @@
 using System;
 using System.Collections;
 using Base;
-using Base.Display;
-using Base.Define;
-using VectorDraw.Actions;
-using VectorDraw.Actions.ActionMouse;
-using VectorDraw.Geometry;
-using VectorDraw.Generics;
-using VectorDraw.Render;
-using VectorDraw.Serialize;
-using VectorDraw.Snap;
-using VectorDraw.Special;
-using BaseFileMCD;
 using DrawTools.App;
-using VectorDraw.Professional.vdFigures;
-using VectorDraw.Professional.vdCollections;
-using VectorDraw.Professional.vdObjects;
-using VectorDraw.Professional.Utilities;
 using CommonSettings;
-using File_MCD.Various;
-using Survey;
-using File_MCD.Database;
 using System.Collections.Concurrent;
 using System.Threading;
 

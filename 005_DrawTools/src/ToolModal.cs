@@ -1,13 +1,11 @@
 using System;
 using System.Collections;
 using ControlBase;
-using ControlBase.Definitions;
 using PLATFORM = Base.Platform;
 using ControlBase.CaldeLin;
 using File_MCD;
 using CommonSettings;
 using DrawTools.App;
-using DrawTools.App.Definitions;
 
 namespace DrawTools
 {

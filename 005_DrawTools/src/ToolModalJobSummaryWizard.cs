@@ -3,15 +3,11 @@ using DrawTools;
 using System.Threading;
 using JaltaRa;
 using DrawTools.App;
-using Base.ShapeGraph;
-using Base.Forms;
 using CommonSettings;
 using Base.Drawing;
 using ControlBase;
 using ControlBase.CaldeLin;
 using ResourcesBase;
-using Base.Project;
-using App_Controls.Project;
 
 namespace DrawTools
 {

@@ -4,7 +4,6 @@ using System.Collections;
 using File_MCD;
 using CommonSettings;
 using JaltaRa;
-using Base.UI;
 using Base;
 using Base.Images;
 

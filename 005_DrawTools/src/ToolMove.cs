@@ -1,16 +1,9 @@
 using System;
 using Base.Drawing;
-using Base.Forms;
-using Base.ExtensionMethods;
 using JaltaRa;
 using File_MCD;
 using ControlBase;
-using ControlManager;
 using ControlBase.CaldeLin;
-using PlatformBase.Custom;
-using PlatformBase.EntityDataInterface;
-using PlatformBase.LayerInterface;
-using ResourcesBase.Resources;
 using CommonSettings;
 
 namespace DrawTools {

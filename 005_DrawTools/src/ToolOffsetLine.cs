@@ -1,11 +1,8 @@
 using JaltaRa;
 using System;
-using GeometryTools = JaltaRa.Geometry;
 using Base = ResourcesBase;
-using Resources = CommonSettings.Resource;
 using File_MCD;
 using Base_Drawing = Base.Drawing;
-using Base_Geom = Base.Geometry;
 
 namespace DrawTools
 {

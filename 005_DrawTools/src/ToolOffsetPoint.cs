@@ -3,7 +3,6 @@ using Base.Drawing;
 using System;
 using File_MCD;
 using JaltaRa;
-using DrawTools.UtilityExt;
 
 namespace DrawTools
 {
@@ -728,7 +727,7 @@ namespace DrawTools
 				{
 					PointD ptLocation = new PointD();
 					double andir = 0;
-					GetSnapWorldCoordinates(drawArea, ptno, cPoint, ref ptLocation.x, ref ptLocation.y);
+					GetSnapWorldCoordinates(drawArea, ptno, cPoint, ref ptLocation.X, ref ptLocation.Y);
 					if (ValidInputForm())
 					{
 						drawArea.LayerMng.SelectPoint(ptno);

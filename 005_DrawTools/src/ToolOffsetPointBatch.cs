@@ -1,11 +1,9 @@
 using System;
 using System.Collections;
 using System.Data;
-using DrawTools.ControlGeneral;
 using ControlBase.CaldeLin;
 using JaltaRa;
 using Base.Drawing;
-using JaltaRa.Advanced_Survey_Computations;
 using File_MCD;
 
 namespace DrawTools

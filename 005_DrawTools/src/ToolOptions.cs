@@ -7,10 +7,8 @@ using Base.Drawing;
 using CommonSettings;
 using DrawTools.App;
 using ResourcesBase;
-using ControlBase.FormEnums;
-using ControlBase.KeyedData;
+using static ControlBase.FormEnums;
 using ControlBase.CaldeLin;
-using ControlBase.Managers;
 
 
 

@@ -1,12 +1,11 @@
 using System;
 using CommonSettings;
 using Base.Drawing;
-using Base.Enums;
-using Base.Interfaces;
 using Base.Messages;
 using JaltaRa;
 using ControlBase;
 using ControlBase.CaldeLin;
+using StringTools = JaltaRa.StringTools;
 
 namespace DrawTools
 {

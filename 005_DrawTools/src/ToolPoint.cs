@@ -10,11 +10,7 @@ using Base;
 using ControlBase;
 using ControlBase.CaldeLin;
 using ResourcesBase;
-using PDNControl;
 using DrawTools.App;
-using DrawTools.Class;
-using DrawTools.Core;
-using DrawTools.Tools;
 
 namespace DrawTools
 {

@@ -4,15 +4,9 @@ using System.Windows.Forms;
 using System.ComponentModel.Design;
 using System.ComponentModel.Design.Serialization;
 using Base.Drawing;
-using Base.Forms;
 using Base.Messages;
-using Base.ExtensionMethods;
-using PlatformBase.EntityDataInterface;
-using PlatformBase.LayerInterface;
 using ControlBase;
-using ControlManager;
 using ControlBase.CaldeLin;
-using ResourcesBase.Resources;
 using JaltaRa;
 using File_MCD;
 

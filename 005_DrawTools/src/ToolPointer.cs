@@ -1,9 +1,5 @@
 using System;
 using Base.Drawing;
-using Base.Enums;
-using Base.Interfaces;
-using Base.Messages;
-using Base.Utilities;
 using ControlBase;
 using DrawTools.App;
 using JaltaRa;

@@ -2,11 +2,8 @@ using JaltaRa;
 using System;
 using DrawTools.App;
 using CommonSettings;
-using Base.ShapeGraph;
-using Base.Forms;
 using File_MCD;
 using Base.Drawing;
-using App_Controls.Drawing;
 using ControlBase.CaldeLin;
 
 namespace DrawTools

@@ -1,6 +1,5 @@
 using System;
 using Base;
-using Base.Display;
 using File_MCD;
 using JaltaRa;
 

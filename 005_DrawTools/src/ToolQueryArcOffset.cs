@@ -1,5 +1,6 @@
 using ControlBase.CaldeLin;
 using DrawTools.App;
+using JaltaRa;
 using ResourcesBase;
 using System;
 

@@ -2,12 +2,9 @@ using JaltaRa;
 using File_MCD;
 using System;
 using DrawTools.App;
-using Base.ShapeGraph;
-using Base.Forms;
 using CommonSettings;
 using Base.Drawing;
 using ResourcesBase;
-using App_Controls.Drawing;
 using ControlBase.CaldeLin;
 
 namespace DrawTools

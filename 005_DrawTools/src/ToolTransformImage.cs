@@ -1,8 +1,6 @@
 using System;
 using Base;
 using Base.Drawing;
-using ControlBase.FormEnums;
-using ControlBase.Styles.KeyedData;
 using ControlBase.CaldeLin;
 using DrawTools.App;
 using File_MCD;

@@ -2,11 +2,7 @@ using System;
 using JaltaRa;
 using Base;
 using Base.Drawing;
-using Base.Display;
-using Base.Enums;
-using ControlBase.Controller;
 using ControlBase.CaldeLin;
-using Base.Interfaces;
 using File_MCD;
 
 namespace DrawTools

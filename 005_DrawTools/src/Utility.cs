@@ -5,7 +5,6 @@ using Base.Drawing;
 using Base.Images;
 using JaltaRa;
 using ResourcesBase;
-using ControlManager;
 using ControlBase;
 using System.IO;
 using System.Text;

@@ -6,8 +6,6 @@ using Base.Images;
 using Base.Drawing;
 using CommonSettings;
 using File_MCD;
-using FileManager;
-using PlatformBase;
 using ResourcesBase;
 using ControlBase.CaldeLin;
 using JaltaRa;

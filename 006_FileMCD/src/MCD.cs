@@ -32,6 +32,19 @@ namespace File_MCD
         private bool lastOpenClientDGS;
 
 
+        /// <summary>
+        /// Set while a file without a file ID (made before version 5.0) is being opened.
+        /// </summary>
+        public bool NewToV50;
+
+        public bool IsSurfaceDataAvailable
+            {
+            get
+                {
+                return SurfaceData != null && SurfaceData.SurfacesData.Count > 0;
+                }
+            }
+
         public bool IsSurfaceManagerValid
             {
             get 
@@ -54,6 +67,12 @@ namespace File_MCD
         /// </summary>
         public LX.LandXML lxData;
 
+
+        /// <summary>
+        /// The layers by ID. Hides MCD_Data's ArrayList of the same name, which only the Utility
+        /// program's reader and writer fill.
+        /// </summary>
+        public new Dictionary<long, MClayer> MClayerlist = new Dictionary<long, MClayer>();
 
         public SurfaceManager SurfaceMng;
         public TriangleDataManager MergedTriangleMng;
@@ -85,8 +104,8 @@ namespace File_MCD
         /// </summary>
         /// <param name="e">The Serialization Event Args</param>
         /// <param name="set">The Default Settings</param>
-        /// <param name="openNow">Should open process be called now</param>
-        public MCD( SerializationEventArgs e, CurrentSettings set, bool openNow ) : base( e.IsUndoRedo )
+        /// <param name="useDJV">Should open process be called now (read the file into memory)</param>
+        public MCD( SerializationEventArgs e, CurrentSettings set, bool useDJV = false ) : base( e.IsUndoRedo )
             {
             OpenId = set.DgsOpenId++;
             SetMergeFile( e );
@@ -103,7 +122,7 @@ namespace File_MCD
                 PgmSet = set;
                 }
 
-            if( openNow )
+            if( useDJV )
             {
                 OpenWorker();
             }
@@ -234,6 +253,64 @@ namespace File_MCD
                 LastId = _firstId;
                 LastLayerId = _firstLayerId;
                 }
+            }
+
+
+        /// <summary>
+        /// Empties the points, layers, symbols, line styles and surfaces.
+        /// </summary>
+        public void Clear()
+            {
+            MCpointlist.Clear();
+            MClayerlist.Clear();
+            MCsymbollist.Clear();
+            MClinestylelist.Clear();
+            SurfaceData = new MCSurfaces();
+            currentPoint = null;
+            layer = null;
+            symbol = null;
+            highpoint = 0;
+            lowpoint = uint.MaxValue;
+            }
+
+
+        /// <summary>
+        /// Takes over the entities of another job: header, points, layers, symbols, line styles
+        /// and surfaces (the objects themselves are shared, not copied).
+        /// </summary>
+        public void CopyEntities( MCD_Data datain )
+            {
+            Clear();
+
+            MChead = new MCheader( datain.MChead );
+
+            foreach( KeyValuePair<uint, MCfilept> pt in datain.MCpointlist )
+                {
+                MCpointlist.Add( pt.Key, pt.Value );
+                }
+
+            MCD data = datain as MCD;
+
+            if( data != null )
+                {
+                foreach( KeyValuePair<long, MClayer> lay in data.MClayerlist )
+                    {
+                    MClayerlist.Add( lay.Key, lay.Value );
+                    }
+                }
+
+            MCsymbollist.AddRange( datain.MCsymbollist );
+            MClinestylelist.AddRange( datain.MClinestylelist );
+
+            if( datain.SurfaceData != null )
+                {
+                SurfaceData = datain.SurfaceData;
+                }
+
+            LastId = datain.LastId;
+            LastLayerId = datain.LastLayerId;
+            highpoint = datain.highpoint;
+            lowpoint = datain.lowpoint;
             }
 
 

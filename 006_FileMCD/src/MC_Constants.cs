@@ -1,4 +1,3 @@
-using Connect4.CommonSettings;
 using System;
 
 
@@ -266,6 +265,38 @@ namespace File_MCD
             LayerFilled = 0x00000100,
             LayerSmooth = 0x00000200
             /* Flags To Apply As Layer Attributes */
+        }
+
+        // The layer attribute bits as plain numbers, for MClayer.attribute.
+        public const ushort ATTRIBUTE_LAYER_NOPLOTPOINTNUMBER = (ushort)LayerAttributeEnum.NoPlotPointNo;
+        public const ushort ATTRIBUTE_LAYER_NOPLOTPOINTCROSS = (ushort)LayerAttributeEnum.NoPlotPointCross;
+        public const ushort ATTRIBUTE_LAYER_NOPLOTPOINTHEIGHT = (ushort)LayerAttributeEnum.NoPlotPointHeight;
+        public const ushort ATTRIBUTE_LAYER_NOPLOTPOINTCODE = (ushort)LayerAttributeEnum.NoPlotPointCode;
+        public const ushort ATTRIBUTE_LAYER_ANNOTATION = (ushort)LayerAttributeEnum.LayerAnnotation;
+
+        /// <summary>
+        /// Plotting line width of a new layer, in millimetres.
+        /// </summary>
+        public const double DEFAULT_LINE_WIDTH = 0.25;
+
+        // Prefixes of the internal texts that hold a polyline layer's attributes.
+        public const string LAYER_NAME = TextPrefix_PN;
+        public const string LAYER_TYPE = TextPrefix_PT;
+        public const string LAYER_POLYLINE = TextPrefix_PL;
+        public const string PREFIX_POLYLINE_LAYERNAME = TextPrefix_PL;
+        public const string LAYER_CODES = TextPrefix_PC;
+        public const string LAYER_FILLEDCOLOUR = TextPrefix_PF;
+        public const string LAYER_FILLEDTYPE = TextPrefix_FT;
+        public const string TEXT_XML = TextPrefix_PX;
+
+        public const string NO_DATA = "No Data";
+
+        /// <summary>
+        /// Tool kinds of the job wizard pages; Layer has the value of DrawToolType.LayerEdit.
+        /// </summary>
+        public enum TypeOfTool
+        {
+            Layer = 2
         }
 
         /// <summary>

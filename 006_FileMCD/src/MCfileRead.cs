@@ -3,7 +3,6 @@ using System.Linq;
 using ControlBase;
 using ControlBase.CaldeLin;
 using JaltaRa;
-using JaltaRa.PluginGlobal;
 
 namespace File_MCD
 {

@@ -5,7 +5,6 @@ using System.IO;
 using System.Data;
 using Base.Drawing;
 using CommonSettings;
-using ControlBase.Global;
 using ControlBase.CaldeLin;
 
 namespace File_MCD

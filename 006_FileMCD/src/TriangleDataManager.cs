@@ -106,7 +106,7 @@ namespace File_MCD
         }
 
         /// <summary>
-        /// Sort MCtemp3Dpointlist by its height (z), then return the height datum 
+        /// Sort MCtemp3Dpointlist by point number (chainage order for sections), then return the height datum 
         /// </summary>
         /// <param name="nullHeight">Original TIN network nullheight</param>
         /// <param name="sortedItems">Array list to hold the sorted version of MCtemp3Dpointlist</param>

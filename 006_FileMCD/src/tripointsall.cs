@@ -4,10 +4,8 @@ using System.Data.SqlClient;
 
 using JaltaRa;
 using ResourcesBase;
-using PlatformBase;
 using CommonSettings;
 using ControlBase;
-using FileHelpers;
 
 namespace File_MCD
 {

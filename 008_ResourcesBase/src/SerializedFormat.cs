@@ -18,7 +18,14 @@ namespace ResourcesBase
 		/// <summary>
 		/// Compressed (underlying format is same as Document but compressed)
 		/// </summary>
-		DocumentCompressed = 2
+		DocumentCompressed = 2,
+
+		/// <summary>
+		/// Other names callers use: Xml and XML for Document, Compressed for DocumentCompressed.
+		/// </summary>
+		Xml = Document,
+		XML = Document,
+		Compressed = DocumentCompressed
 
 	}
 }

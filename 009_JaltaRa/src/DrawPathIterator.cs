@@ -1,5 +1,4 @@
 using System;
-using PlatformBase;
 
 namespace JaltaRa
 {

@@ -1,5 +1,3 @@
-using PlatformBase;
-
 namespace JaltaRa
 {
     /// <summary>

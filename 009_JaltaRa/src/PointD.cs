@@ -237,6 +237,13 @@ namespace JaltaRa
             Debug.Assert(IsValidPoint(), "IsValidPoint().Length(PointD) Invalid Point assigned to PointD.Length()");
             return SurveyMaths.distance(data.X - X, data.Y - Y);
         }
+        /// <summary>
+        /// Bearing and distance from start to this point (SurveyMaths.polar).
+        /// </summary>
+        public void polar(PointD start, ref double b, ref double d)
+        {
+            SurveyMaths.polar(this, start, ref b, ref d);
+        }
         public double BearingFrom(PointD data) {
             Debug.Assert(IsValidPoint(), "IsValidPoint().BearingFrom(PointD) Invalid Point assigned to PointD.BearingFrom()");
             return SurveyMaths.bearing(X, Y, data.X, data.Y);

@@ -2,7 +2,7 @@ using System;
 
 namespace JaltaRa
 {
-    public class PointW
+    public class PointW : IDisposable
     {
         public double e;
         public double n;
@@ -112,6 +112,13 @@ namespace JaltaRa
 
         public PointW Clone() => new PointW(e, n);
 
+        /// <summary>
+        /// Holds nothing to release; lets callers scope a point in a using block.
+        /// </summary>
+        public void Dispose()
+        {
+        }
+
         public PointD ToPointD() => new PointD(e, n);
 
         /// <summary>
@@ -122,6 +129,11 @@ namespace JaltaRa
         public bool IsEqual(double deltae, double deltan) => SurveyMaths.issamepoint(e, deltae) && SurveyMaths.issamepoint(n, deltan);
 
         public bool IsZero() => SurveyMaths.iszero(e) && SurveyMaths.iszero(n);
+
+        /// <summary>
+        /// Counts as invalid anywhere within 1 unit of PointD.InvalidPoint, as PointD.IsValidPoint.
+        /// </summary>
+        public bool IsValidPoint() => Length(PointD.HIGH_VALUE_OFFSET, PointD.HIGH_VALUE_OFFSET) > 1;
 
         //Get length of this vector from 0,0
         public double Length() => Math.Sqrt(e * e + n * n);

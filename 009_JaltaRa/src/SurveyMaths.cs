@@ -1,5 +1,6 @@
 using System;
 using System.Collections;
+using Base;
 using Base.Drawing;
 
 namespace JaltaRa;
@@ -11,7 +12,10 @@ public static class SurveyMaths
 		N = 1,
 		E,
 		S,
-		W
+		W,
+		North = N,
+		East = E,
+		West = W
 	}
 
 	public class TRI
@@ -1795,7 +1799,7 @@ public static class SurveyMaths
 		return result;
 	}
 
-	public static bool linesIntersect(PointF[] line1, PointF[] line2)
+	public static bool linesIntersect(Base.Drawing.PointF[] line1, Base.Drawing.PointF[] line2)
 	{
 		double x = 0.0;
 		double y = 0.0;
@@ -2161,6 +2165,11 @@ public static class SurveyMaths
 	public static bool IsBearingOrtho(float brg)
 	{
 		return (float)delta_brg(GetOrthoBearing(brg), brg) < 1f;
+	}
+
+	public static bool IsBearingOrtho(double brg)
+	{
+		return IsBearingOrtho((float)brg);
 	}
 
 	/// <summary>
@@ -2536,8 +2545,9 @@ public static class SurveyMaths
 	/// <summary>
 	/// Drops each point that is off the segment, within 0.001, and counts it down. A slot that is
 	/// set to 999999999 has been removed.
+	/// tangentRange defaults to 0.005, the tolerance the other callers pass.
 	/// </summary>
-	public static bool arc_line_intersection_points_internal_to_line(double x1, double y1, double x2, double y2, double cx, double cy, double radius, ref double ax, ref double ay, ref double bx, ref double by, double tangentRange)
+	public static bool arc_line_intersection_points_internal_to_line(double x1, double y1, double x2, double y2, double cx, double cy, double radius, ref double ax, ref double ay, ref double bx, ref double by, double tangentRange = 0.005)
 	{
 		int num = arc_line_intersection_point(x1, y1, x2, y2, cx, cy, radius, ref ax, ref ay, ref bx, ref by, tangentRange);
 		if (num > 0 && Tools.InRange(ax) && !IsPointOnLine(x1, y1, x2, y2, ax, ay))

@@ -20,7 +20,15 @@ namespace JaltaRa
             millimetre,
             foot,
             surveyfoot,
-            inch
+            inch,
+            // plot graphics (paper) units: ConvertFromTo hands them back unconverted
+            photo,
+            // names other versions of the callers use for the same units
+            feet = foot,
+            US_survey_feet = surveyfoot,
+            mm = millimetre,
+            meter = metre,
+            metric = metre
         }
 
         /// <summary>

@@ -251,7 +251,7 @@ namespace JaltaRa
             Nodes = nodes;
         }
 
-        public void CopyPath(DrawPathBase path, double minStep)
+        public void CopyPath(DrawPathBase path, double minStep = 0.0)
         {
             int segmentID = 0;
             CopyPath(path, minStep, ref segmentID, false);

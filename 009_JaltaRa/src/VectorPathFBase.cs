@@ -1,12 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Collections;
-using SurveyMath;
-
-
-using SurveyMath;
-
-using Mobile.Core;
 
 namespace JaltaRa
 {

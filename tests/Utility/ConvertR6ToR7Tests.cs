@@ -1,6 +1,6 @@
 using System.Collections;
 using System.IO;
-using valroNia_FileHandler;
+using File_MCD;
 using Xunit;
 
 namespace Tests.Utility

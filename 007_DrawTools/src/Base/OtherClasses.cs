@@ -149,6 +149,71 @@ namespace Base
                 System.Windows.Forms.Help.ShowHelp((System.Windows.Forms.Control)(Form)parent, url, topic);
         }
 
+        #region Platform members
+
+        protected override bool Win64 { get { return Environment.Is64BitOperatingSystem; } }
+        protected override string ExecuteTask(Task func) { return Execute(func); }
+        protected override string ExecuteTask(Task func, string target) { return Execute(func, target); }
+        protected override void PlaySound(string sound) { PlaySystemSound(sound); }
+        protected override void ShowHelpTopic(object parent, string url, string topic) { ShowHelpWin(parent, url, topic); }
+
+        /// <summary>
+        /// ProductId and RegisteredOwner of this Windows installation; empty when the key is missing.
+        /// </summary>
+        protected override string MachineKey()
+        {
+            return new WinFormPropertiesManager(true, false).GetKey(@"SOFTWARE\Microsoft\Windows NT\CurrentVersion", "");
+        }
+
+        protected override Cursor NewCursor(CursorType cursorType) { return new WinCursor(cursorType); }
+
+        protected override ConfigurationManager NewConfigurationManager(string groupName, string baseName)
+        {
+            if (baseName == null)
+                return new WinConfigurationManager(groupName);
+            return new WinConfigurationManager(groupName, baseName);
+        }
+
+        protected override GraphicsObject NewGraphics(object view, string fromSub)
+        {
+            if (view is Base.Images.BitmapObject)
+                return new WinGraphicsObject((Base.Images.BitmapObject)view, fromSub);
+            return new WinGraphicsObject(view, fromSub);
+        }
+
+        protected override GraphicsPathObject NewGraphicsPath(Base.Drawing.PointF[] pts, byte[] types)
+        {
+            if (pts == null)
+                return new WinGraphicsPathObject();
+            return new WinGraphicsPathObject(pts, types);
+        }
+
+        protected override MatrixManager NewMatrixManager() { return new WinMatrixManager(); }
+        protected override ProcessManager NewProcessManager(string name, string args, string workingDir, bool wait) { return new WinProcessManager(name, args, workingDir, wait); }
+        protected override PenManager NewPenManager() { return new WinPenManager(); }
+        protected override Base.Drawing.Pen NewPen(Base.Drawing.Color color, float width) { return new WinPen(color, width); }
+        protected override FontManager NewFontManager() { return new WinFontManager(); }
+        protected override Base.Drawing.StringFormat NewStringFormat(bool noClip) { return new WinStringFormat(noClip); }
+
+        protected override TimerObject NewTimerObject(System.ComponentModel.IContainer container)
+        {
+            if (container == null)
+                return new WinTimerObject();
+            return new WinTimerObject(container);
+        }
+
+        protected override Base.Drawing.MouseEventArgs NewMouseEventArgs(object args) { return new WinMouseEventArgs(args); }
+        protected override PageSettings NewPageSettings(object pageSettings) { return new WinPageSettings(pageSettings); }
+        protected override Base.Clipboard.ClipboardControl NewClipboard() { return new WinClipboardControl(); }
+        protected override Base.Controls.Led NewLed() { return new WinLedManager(); }
+        protected override Base.Interfaces.IBalloonHelp NewBalloonHelp(object owner, bool top) { return new WinBalloonHelp(owner, top); }
+        protected override ColorManager NewColorManager() { return new WinColorManager(); }
+        protected override Base.Files.FileCacheBase NewFileCache(string path, string cacheName, string version) { return WinFileCache.CreateFileCache(path, cacheName, version); }
+        protected override Base.Files.FileCacheBase NewBitmapCache(string path, string cacheName, string version) { return WinBitmapCache.CreateBitmapCache(path, cacheName, version); }
+        protected override SerialDotNet NewSerialDotNet() { return new SerialDotNet(); }
+
+        #endregion
+
         public static void PlaySystemSound(string sndConfirmation)
         {
             //Windows Only

@@ -64,7 +64,7 @@ namespace ControlLib
                                         e.Graphics.FillRectangle(myBrush1, new Rectangle(imgLoc.X, imgLoc.Y, bitmap.Width, bitmap.Height));
                                     }
                                 }
-                                e.Graphics.DrawImage(bitmap.GetBitmap(), imgLoc);
+                                e.Graphics.DrawImage((Image)bitmap.GetBitmap(), imgLoc);
                             }
                             e.Graphics.DrawString(text, e.Font, myBrush, txtLoc);
                         }

@@ -1737,7 +1737,7 @@ namespace DrawTools
                         points.Add(p2);
                         continue;
                     }
-                    perpOffset = Math.Abs(SurveyMaths.perpoffs(nearestVertex, p1, p2, out forw, out back, out perpd));
+                    perpOffset = Math.Abs(SurveyMaths.perpoffs(nearestVertex, p1, p2, ref forw, ref back, ref perpd));
                     if (AcceptDistance(perpOffset, 99999, forw, back, false, 0.005) && SurveyMaths.iszero(perpOffset)) {
                         newPos.Traverse(p1, perpd, forw);
                         points.Add(new PointD(newPos));
@@ -1809,7 +1809,7 @@ namespace DrawTools
                         newPos.Copy(p2);
                         found = true;
                     } else {
-                        perpOffset = Math.Abs(SurveyMaths.perpoffs(segment.CePointD, p1, p2, out forw, out back, out perpd));
+                        perpOffset = Math.Abs(SurveyMaths.perpoffs(segment.CePointD, p1, p2, ref forw, ref back, ref perpd));
                         perpOffset -= radiusSegment;
                         if (AcceptDistance(perpOffset, 99999, forw, back, false, 0.005) && perpOffset < shortest) {
                             newPos.Traverse(p1, perpd, forw);
@@ -1864,7 +1864,7 @@ namespace DrawTools
                     perpOffsetPoint.Copy(p2);
                 }
 
-                perpOffset = Math.Abs(SurveyMaths.perpoffs(nearestVertex, p1, p2, out forw, out back, out perpd));
+                perpOffset = Math.Abs(SurveyMaths.perpoffs(nearestVertex, p1, p2, ref forw, ref back, ref perpd));
                 if (AcceptDistance(perpOffset, shortest, forw, back, false, 0.005)) {
                     perpOffsetPoint.Traverse(p1, perpd, forw);
                     shortest = perpOffset;
@@ -2100,7 +2100,7 @@ namespace DrawTools
             rt.BearingTravel = (float)vertSegment.Bearing;
             rt.DistanceDirect = perpOffset;
             rt.IsIntersectionSegment = IsLathe;
-            double tempDistPerp = SurveyMaths.perpoffs(basePoint, fr, to, out backward, out forward, out perp);
+            double tempDistPerp = SurveyMaths.perpoffs(basePoint, fr, to, ref backward, ref forward, ref perp);
             double originalOffset = tempDistPerp;
             bool negativeSide = tempDistPerp < -0.0001 ? true : false;
             foreach (CommonSettings.SymbolEdge symbolEdge in toolEdges)
@@ -2117,7 +2117,7 @@ namespace DrawTools
                         // check this offset : outer edge of cutter
                         PointD c1lastBrg = new PointD(cTool);
                         c1lastBrg.Traverse(LastTravelBearingAvg, crashRanges[0]);
-                        tempDistPerp = SurveyMaths.perpoffs(c1lastBrg, fr, to, out backward, out forward, out perp);
+                        tempDistPerp = SurveyMaths.perpoffs(c1lastBrg, fr, to, ref backward, ref forward, ref perp);
 
                         if (AcceptDistance(Math.Abs(tempDistPerp), Math.Abs(perpOffset), backward, forward, forceMatch, crashRanges[0])) {
                             // intersection with circle offset
@@ -2136,7 +2136,7 @@ namespace DrawTools
                     // Otherwise the perpendicular from the circle centre is used.
                     if (rt.IsValid == false)
                     {
-                        tempDistPerp = SurveyMaths.perpoffs(cTool, fr, to, out backward, out forward, out perp);
+                        tempDistPerp = SurveyMaths.perpoffs(cTool, fr, to, ref backward, ref forward, ref perp);
                         if (AcceptDistance(Math.Abs(tempDistPerp), Math.Abs(perpOffset), backward, forward, forceMatch, crashRanges[0]))
                         {
                             rt.DistanceDirect = perpOffset = tempDistPerp;
@@ -2178,25 +2178,25 @@ namespace DrawTools
 
                 // Under a double-bearing lock, the nearer edge end is taken regardless of span.
                 if (IsLockedVertexSet && IsLockedVertexDoubleBearingVisible && IsOnLockedBearingAny(rt)) {
-                    tempDistPerp = Math.Abs(SurveyMaths.perpoffs(p1, fr, to, out backward, out forward, out perp));
+                    tempDistPerp = Math.Abs(SurveyMaths.perpoffs(p1, fr, to, ref backward, ref forward, ref perp));
                     if (tempDistPerp < perpOffset) {
                         perpOffset = tempDistPerp;
                         rt.SetPosition(p1);
                     }
-                    tempDistPerp = Math.Abs(SurveyMaths.perpoffs(p2, fr, to, out backward, out forward, out perp));
+                    tempDistPerp = Math.Abs(SurveyMaths.perpoffs(p2, fr, to, ref backward, ref forward, ref perp));
                     if (tempDistPerp < perpOffset) {
                         perpOffset = tempDistPerp;
                         rt.SetPosition(p2);
                     }
                 } else {
-                    tempDistPerp = Math.Abs(SurveyMaths.perpoffs(p1, fr, to, out backward, out forward, out perp));
+                    tempDistPerp = Math.Abs(SurveyMaths.perpoffs(p1, fr, to, ref backward, ref forward, ref perp));
                     if (AcceptDistance(tempDistPerp, perpOffset, backward, forward, forceMatch, crashRanges[0])) {
                         // p1 intercepts perp offset line
                         perpOffset = tempDistPerp;
                         rt.SetPosition(p1);
                     }
 
-                    tempDistPerp = Math.Abs(SurveyMaths.perpoffs(p2, fr, to, out backward, out forward, out perp));
+                    tempDistPerp = Math.Abs(SurveyMaths.perpoffs(p2, fr, to, ref backward, ref forward, ref perp));
                     if (AcceptDistance(tempDistPerp, perpOffset, backward, forward, forceMatch, crashRanges[0])) {
                         // p2 intercepts perp offset line
                         perpOffset = tempDistPerp;
@@ -2205,7 +2205,7 @@ namespace DrawTools
 
                     // Segment ends projected onto the tool edge, with a tolerance of 0.001, catch
                     // path corners that meet the side of the cutter.
-                    tempDistPerp = Math.Abs(SurveyMaths.perpoffs(fr, p1, p2, out backward, out forward, out perp));
+                    tempDistPerp = Math.Abs(SurveyMaths.perpoffs(fr, p1, p2, ref backward, ref forward, ref perp));
                     if (AcceptDistance(tempDistPerp, perpOffset, backward, forward, false, 0.001)) {
                         // crash offset intercepts the line 1
                         perpOffset = tempDistPerp;
@@ -2213,7 +2213,7 @@ namespace DrawTools
                         rt.SetPosition(temp2);
                     }
 
-                    tempDistPerp = Math.Abs(SurveyMaths.perpoffs(to, p1, p2, out backward, out forward, out perp));
+                    tempDistPerp = Math.Abs(SurveyMaths.perpoffs(to, p1, p2, ref backward, ref forward, ref perp));
                     if (AcceptDistance(tempDistPerp, perpOffset, backward, forward, false, 0.001)) {
                         // crash offset to intercepts the line 1
                         perpOffset = tempDistPerp;
@@ -2524,7 +2524,7 @@ namespace DrawTools
             double back = 0;
             double perp = 0;
             double perpDistBack = -1;
-            double perpOffset = SurveyMaths.perpoffs(basePoint, temp2, temp3, out tempDistPerp, out back, out perp);
+            double perpOffset = SurveyMaths.perpoffs(basePoint, temp2, temp3, ref tempDistPerp, ref back, ref perp);
             bool negativeSide = perpOffset > -0.0001 ? false : true;
 
             // check stars
@@ -2537,7 +2537,7 @@ namespace DrawTools
                 PointD tp1 = symbolEdge.GetPointFrom(basePoint);
                 PointD tp2 = symbolEdge.GetPointTo(basePoint);
                 // get distance on segments from compass extents [linear only coplanar]
-                perpOffset = SurveyMaths.perpoffs(tp1, temp2, temp3, out tempDistPerp, out back, out perp);
+                perpOffset = SurveyMaths.perpoffs(tp1, temp2, temp3, ref tempDistPerp, ref back, ref perp);
                 // Only tool points on the far side of the line from the centre, within 0.001,
                 // count. The deepest sets DistanceDirect, and the one nearest the display position
                 // sets the point.
@@ -2550,7 +2550,7 @@ namespace DrawTools
                         }
                     }
                 }
-                perpOffset = SurveyMaths.perpoffs(tp2, temp2, temp3, out tempDistPerp, out back, out perp);
+                perpOffset = SurveyMaths.perpoffs(tp2, temp2, temp3, ref tempDistPerp, ref back, ref perp);
                 if (perpOffset > -0.001 & negativeSide || perpOffset < 0.001 & !negativeSide) {
                     if (AcceptDistanceUnderCut(perpOffset, perpDistBack, tempDistPerp, back, forceCheck)) {
                         perpDistBack = Math.Abs(perpOffset);
@@ -2860,7 +2860,7 @@ namespace DrawTools
                 }
                 if (symbolEdge.IsLine) {
                     PointD pt = symbolEdge.GetPointFrom(basePoint);
-                    perpOffset = SurveyMaths.perpoffs(pt, cut1, cut2, out along, out segLength, out perp);
+                    perpOffset = SurveyMaths.perpoffs(pt, cut1, cut2, ref along, ref segLength, ref perp);
                     if ((offsetPlusSide && perpOffset > 0) || (!offsetPlusSide && perpOffset < 0.001)) {
                         if (AcceptBestPointUnderCut(perpOffset, largest)) {
                             largest = Math.Abs(perpOffset);
@@ -2868,7 +2868,7 @@ namespace DrawTools
                         }
                     }
                     pt = symbolEdge.GetPointTo(basePoint);
-                    perpOffset = SurveyMaths.perpoffs(pt, cut1, cut2, out along, out segLength, out perp);
+                    perpOffset = SurveyMaths.perpoffs(pt, cut1, cut2, ref along, ref segLength, ref perp);
                     if ((offsetPlusSide && perpOffset > 0) || (!offsetPlusSide && perpOffset < 0.001)) {
                         if (AcceptBestPointUnderCut(perpOffset, largest)) {
                             largest = Math.Abs(perpOffset);
@@ -2903,7 +2903,7 @@ namespace DrawTools
                     if (iPoints[ix] == null || item.IsPointOnArc(iPoints[ix], basePoint) == false) {
                         continue;
                     }
-                    double offset = SurveyMaths.perpoffs(iPoints[ix], cut1, cut2, out along, out segLength, out perp);
+                    double offset = SurveyMaths.perpoffs(iPoints[ix], cut1, cut2, ref along, ref segLength, ref perp);
                     if (!undercutOnly) {
                         if ((lockedVertex || (along > -range && along < segLength + range)) && AcceptBestPoint(Math.Abs(offset), distancelarge)) {
                             distancelarge = Math.Abs(offset);

@@ -1,7 +1,6 @@
 using JaltaRa;
 using Base;
 using Base.Drawing;
-using Base.Measure;
 
 namespace DrawTools
   {

@@ -34,11 +34,11 @@ namespace DrawTools
         public DgsMenuManager MenuMng;
         public DgsEditManagerBase EditMng;
         public DGSGeneralSettings DGS;
-        public DGSLatheToolSettings DGSLatheToolEditFolderMng;
+        public SELDAVEXLatheToolSettings DGSLatheToolEditFolderMng;
         public SymbolLathe BladeOrCutterSymbol;
-        private DGSLatheSettings CuttingAnyTool;
-        private DGSLatheSettings CuttingRefTool;
-        private DGSLatheSettings CuttingCurrentTool;
+        private SELDAVEXLatheSettings CuttingAnyTool;
+        private SELDAVEXLatheSettings CuttingRefTool;
+        private SELDAVEXLatheSettings CuttingCurrentTool;
         private ConsoleManager ToolLog;
 
         public DGSToolManager DgsToolMng;
@@ -238,7 +238,7 @@ namespace DrawTools
             }
 
             ToolLog = ConsoleManager.CreateConsoleManager(logFilename);
-            DGSLatheToolEditFolderMng = new DGSLatheToolSettings();
+            DGSLatheToolEditFolderMng = new SELDAVEXLatheToolSettings();
 
             DgsToolMng = new DGSToolManager(owner, pgmset, dcm);
             DgsUSBMng = new  DGSUSBManager(pgmset,_app.IsUSB);
@@ -286,7 +286,7 @@ namespace DrawTools
                     CuttingAnyTool.CopyTo((FileFolderManager)DGSLatheToolEditFolderMng);
                     DGSLatheToolEditFolderMng.SetBaseFolder(CuttingAnyTool.GetBaseFolder());
 
-                    CuttingRefTool = new DGSLatheSettings();
+                    CuttingRefTool = new SELDAVEXLatheSettings();
                     string[] sets = pgmset.GetToolSettings.GetReferenceToolSettings();
                     DgsToolMng.SetReferenceSettings(sets);
                     CuttingRefTool.SetReferenceSettings(sets);
@@ -296,7 +296,7 @@ namespace DrawTools
                         CuttingAnyTool.Copy((FileFolderManager)CuttingRefTool);
                     }
                     CuttingRefTool.SetBaseFolder(CuttingAnyTool.GetBaseFolder());
-                    CuttingCurrentTool = new DGSLatheSettings(CuttingAnyTool);
+                    CuttingCurrentTool = new SELDAVEXLatheSettings(CuttingAnyTool);
                 }
             }
             
@@ -4788,7 +4788,7 @@ namespace DrawTools
             DGS.ClearLastFilePath();
         }
 
-        public void SetLastFilePathAndFolder(FileFolderManager filedata, FileFolderManager tooldata, DGSLatheSettings reftooldata)
+        public void SetLastFilePathAndFolder(FileFolderManager filedata, FileFolderManager tooldata, SELDAVEXLatheSettings reftooldata)
         {
             if (filedata != null)
             {

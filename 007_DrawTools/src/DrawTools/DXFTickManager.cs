@@ -1,17 +1,10 @@
 using System;
 using System.Windows.Forms;
 using Base.Drawing;
-using ResourcesDGS;
-using FileHelpers;
 using ResourcesBase;
-using Base.IO;
-using Base.Helper.Exporting;
-using DrawTools.actions;
 using JaltaRa;
 using Base;
-using Base.Tools;
 using System.Linq.Expressions;
-using DrawTools.settings;
 
 namespace DrawTools
 {

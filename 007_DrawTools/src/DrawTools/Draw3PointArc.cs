@@ -1,5 +1,4 @@
 using File_MCD;
-using File_SGL;
 using JaltaRa;
 using Base;
 

@@ -8,19 +8,7 @@ using CommonSettings.Annotation;
 using CommonSettings.Files;
 using DrawTools.App;
 using JaltaRa;
-using XMLmcdFileManager;
-using XmlDocumentManager;
 using File_MCD;
-using DrawTools.Mandrel;
-using Base.Interfaces;
-using DrawTools.ControlComponent;
-using ResourcesDGS;
-using FileHelpers;
-using DrawTools.Managers;
-using Forms.Classes;
-using Base.Printing;
-using DrawTools.Navigation;
-using DrawTools.DGS;
 
 namespace DrawTools {
     public partial class DrawAreaControl : IDisposable {

@@ -1,43 +1,19 @@
 using System; //Math
 using ControlBase.CaldeLin;
-using DrawTools.DGS;
 using File_MCD;
-using Base.Forms;
 
 
 using Base;
-using Base.Native;
 using Base.Images;
 
-using Base.Drawing.Tools;
 using Base.Drawing;
-using Base.Storage;
-using FormUI.PopUp;
-using Base.Forms.Metro.History;
-using Base.Forms.Color.Data;
-using Base.Forms.Color.Metro;
 using JaltaRa;
-using DrawEngine.GUI.Commands;
-using Base.Tag;
-using Base.Config.Colors;
-using Base.Console.Data;
-using DrawTools.Extended;
-using Base.Drawing.Tools.Data;
-using Base.Drawing.Tools.Shapes;
-using Base.Drawing.Tools.Meta;
-using Base.Data;
-using Base.Stopwatch;
 using Point = Base.Drawing.Point;
 using Size = Base.Drawing.Size;
 using CommonSettings.Symbols;
 using System.Threading;
-using Base.Interfaces;
-using Base.Console;
-using Base.Paint;
-using Base.Drawing.Specific;
 
 using System.Threading.Tasks;
-using DrawTools.History;
 using DrawTools.App;
 
 using Action = System.Action;
@@ -133,7 +109,7 @@ namespace DrawTools
 
                 // offScreenBackBmpFinal is read under the draw lock. The rebuild writes it while
                 // holding the same lock, so a half-written bitmap is not copied to the screen.
-                graphics.DrawImage(offScreenBackBmpFinal, DcmMng);
+                DrawingToolsEx.DrawImage(graphics, offScreenBackBmpFinal, DcmMng);
                 Draw_Rotate_Selected_Guides(graphics);
 
                 DrawingUnLock();
@@ -143,7 +119,7 @@ namespace DrawTools
                 // The focus rectangle is drawn only when it is valid. Otherwise its width is set
                 // to 0, so later checks treat it as absent.
                 if (DrawNetRectangle && IsValid("NetRectangle"))
-                    graphics.DrawFocusRectangle(DcmMng.GetViewAdjustedRectangle(netRectangle),
+                    DrawingToolsEx.DrawFocusRectangle(graphics, DcmMng.GetViewAdjustedRectangle(netRectangle),
                         MCColor.BrushColor, this.App.PgmSet);
                 else
                     netRectangle.Width = 0;
@@ -220,7 +196,7 @@ namespace DrawTools
                     using (GraphicsObject graphics = Platform.GetGraphics(offScreenBackBmpConsole,
                                       GraphicsObject.StatisticsSubject(GraphicsObject.StatisticsSource.RebuildConsoleBitmap)))
                     {
-                        graphics.PrepareGraphicsAndClear(Color.Transparent);
+                        DrawingToolsEx.PrepareGraphicsAndClear(graphics, Color.Transparent);
 
                         if (LockedOnly)
                             DrawAndUpdateConsole(graphics, true, false);
@@ -312,11 +288,11 @@ namespace DrawTools
                                     // bitmap below follows the same rule, so the two match.
                                     if (this.App.IsNoBackground)
                                     {
-                                        graphics.PrepareGraphicsAndClear(Color.Black);
+                                        DrawingToolsEx.PrepareGraphicsAndClear(graphics, Color.Black);
                                     }
                                     else
                                     {
-                                        graphics.PrepareGraphicsAndClear(this.App.PgmSet.GetColourSettings.GetBaseColor(MCColor.BrushColor));
+                                        DrawingToolsEx.PrepareGraphicsAndClear(graphics, this.App.PgmSet.GetColourSettings.GetBaseColor(MCColor.BrushColor));
                                     }
 
                                     LayerMng.DrawImages(graphics, DcmMng, false, true);
@@ -344,11 +320,11 @@ namespace DrawTools
                     {
                         if (this.App.IsNoBackground)
                         {
-                            graphics.PrepareGraphicsAndClear(Color.Black);
+                            DrawingToolsEx.PrepareGraphicsAndClear(graphics, Color.Black);
                         }
                         else
                         {
-                            graphics.PrepareGraphicsAndClear(this.App.PgmSet.GetColourSettings.GetBaseColor(MCColor.BrushColor));
+                            DrawingToolsEx.PrepareGraphicsAndClear(graphics, this.App.PgmSet.GetColourSettings.GetBaseColor(MCColor.BrushColor));
                         }
 
                         try
@@ -360,7 +336,7 @@ namespace DrawTools
                                     // The images bitmap is copied in first, so grid and linework
                                     // are drawn over it. If its lock is busy, images are left out
                                     // of this rebuild.
-                                    graphics.DrawImageUnscaled(offScreenBackBmpImages);
+                                    DrawingToolsEx.DrawImageUnscaled(graphics, offScreenBackBmpImages);
 
                                     AppManager.LockOffScreenImagesBitmap(false);
                                 }
@@ -411,7 +387,7 @@ namespace DrawTools
                     // the final bitmap, so a partly drawn master bitmap is never shown.
                     using (GraphicsObject finalGraphics = Platform.GetGraphics(offScreenBackBmpFinal, GraphicsObject.StatisticsSubject(GraphicsObject.StatisticsSource.RebuildOffScreenFinalBitmap)))
                     {
-                        finalGraphics.DrawImageUnscaled(offScreenBackBmp);
+                        DrawingToolsEx.DrawImageUnscaled(finalGraphics, offScreenBackBmp);
                     }
                 }
 
@@ -884,7 +860,7 @@ namespace DrawTools
                 }
             }
 
-            Task taskDoStuff = new Task(() => {
+            System.Threading.Tasks.Task taskDoStuff = new System.Threading.Tasks.Task(() => {
            
                 DcmMng.ToggleDGSSetting(command, this);
             
@@ -1043,17 +1019,17 @@ namespace DrawTools
         {
             switch ((Axis)axis)
             {
-                case Axis.Easting:
+                case Axis.X_Axis:
                     {
                         SetMandrelTargetPoint(shift, 0, 0,axis, ResetComms);
                         break;
                     }
-                case Axis.Northing:
+                case Axis.Y_Axis:
                     {
                         SetMandrelTargetPoint(0, shift, 0, axis, ResetComms);
                         break;
                     }
-                case Axis.Zed:
+                case Axis.Z_Axis:
                     {
                         SetMandrelTargetPoint(0, 0, shift, axis, ResetComms);
                         break;

@@ -1,8 +1,6 @@
 using System;
 using CommonSettings;
 using JaltaRa;
-using Base.Data;
-using DGS.Forms;
 using File_MCD;
 using System.Collections.Generic;
 using System.Collections;
@@ -12,14 +10,8 @@ using ControlBase;
 using ControlBase.CaldeLin;
 using Base.Drawing;
 using Base.Images;
-using Base.Forms;
-using Base.Interfaces;
 using Base.Controls;
 using CommonSettings.Files;
-using DrawTools.Docs;
-using DrawTools.Prints;
-using DGS;
-using PointEntry;
 using DrawTools.App;
 
 namespace DrawTools

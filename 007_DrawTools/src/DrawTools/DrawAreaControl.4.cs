@@ -4,23 +4,18 @@ using System.Collections.Generic;
 using System.Windows.Forms;
 
 using ControlBase.CaldeLin;
-using ControlBase.DIS;
 
 using Base;
 using Base.Drawing;
 using Base.Images;
-using Base.Interfaces;
 
 using CommonSettings;
 using CommonSettings.Files;
-using CommonSettings.Profile;
 
-using ConfigDataIO;
 
 using DrawTools.App;
 
 using ResourcesBase;
-using ResourcesDGS;
 
 using JaltaRa;
 

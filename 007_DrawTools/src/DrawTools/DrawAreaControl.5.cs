@@ -7,27 +7,15 @@ namespace DrawTools
 	using System.IO;
 	using System.Threading.Tasks;
 
-	using FileHelpers;
-
-	using Utility = CommonDGN.Utility;
-	using DefinitionJaltaRa = JaltaRa.DefinitionID.Types;
-
+	
+	
 	using File_MCD;
 	using Base.Drawing;
-	using Base.Interfaces;
 	using Base.Images;
 	using Base.Messages;
 	using CommonSettings;
 	using CommonSettings.Files;
-	using DrawTools.Base;
 	using DrawTools.App;
-	using DrawTools.MapLogic;
-	using DrawTools.Logging;
-	using DrawTools.Manager;
-	using Releases.ReadMe;
-	using ResourcesDGS;
-	using LinearReference;
-	using MouseX = CommonDGN.MouseExtra;
 
 	using Point = System.Drawing.Point;
 	using Rectangle = System.Drawing.Rectangle;

@@ -5,7 +5,6 @@ using System.Reflection;
 using System.Windows.Forms;
 using File_MCD;
 using Base;
-using Utility = File_MCD.Utility;
 using CommonSettings;
 using CommonSettings.Files;
 

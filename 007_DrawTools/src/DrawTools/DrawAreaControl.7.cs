@@ -7,16 +7,11 @@ using System.ComponentModel;
 using ControlBase.CaldeLin;
 
 using Base;
-using Base.Interfaces;
 
 using File_MCD;
-using File_MCD.ASCII;
 
 using JaltaRa;
-using JaltaRa.Settings;
-using JaltaRa.Coordinates;
 using JaltaRa.DataRecorder;
-using Manager.Code;
 using DrawTools.App;
 using CommonSettings.Files;
 

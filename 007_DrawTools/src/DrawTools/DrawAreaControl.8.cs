@@ -1,4 +1,3 @@
-using Base.Interfaces;
 using CommonSettings;
 using CommonSettings.Files;
 using ControlBase;

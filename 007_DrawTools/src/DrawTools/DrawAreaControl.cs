@@ -6,23 +6,17 @@ using System.Reflection;
 using System.Runtime.InteropServices;
 
 using Base.Drawing;
-using Base.Enums;
 using Base;
 
 using ResourcesBase;
 using CommonSettings;
 using CommonSettings.Files;
-using CommonSettings.Factories;
 
 using File_MCD;
 using ControlBase;
-using ControlBase.UndoGroups;
-using ControlBase.UndoCommands;
-using File_MCD.Files;
 
 using DrawTools;
 using DrawTools.App;
-using DrawTools.Shapes;
 
 namespace DrawTools
 {

@@ -11,7 +11,7 @@ namespace DrawTools
         public CommonSettings.DGSGeneralSettings DGS;
         public CommonSettings.CommPortSettings Comm;
         public CommonSettings.DGSDisplaySettings DGSDisplay;
-        public CommonSettings.DGSLatheSettings DGSLathe;
+        public CommonSettings.SELDAVEXLatheSettings DGSLathe;
         public PanManager PanMng;
         public PaintManager PaintMng;
         public SnapManager SnapMng;
@@ -407,7 +407,7 @@ namespace DrawTools
 
             DGS = new CommonSettings.DGSGeneralSettings();
 
-            DGSLathe = new CommonSettings.DGSLatheSettings();
+            DGSLathe = new CommonSettings.SELDAVEXLatheSettings();
             DGSDisplay = new CommonSettings.DGSDisplaySettings();
             CheckDGSMachineType();
             Comm = new CommonSettings.CommPortSettings();
@@ -3186,7 +3186,7 @@ namespace DrawTools
             setting = NameMng.GetNameString("DGS.Lathe.Settings");
             if (!string.IsNullOrEmpty(setting))
                 if (setting != "DGS.Lathe.Settings")
-                    this.DGSLathe = CommonSettings.DGSLatheSettings.GetDGSSettings(setting);
+                    this.DGSLathe = CommonSettings.SELDAVEXLatheSettings.GetSELDAVEXSettings(setting);
 
             DGS.active = false;
             // minimum requirements for DGS Operation.
@@ -3663,7 +3663,7 @@ namespace DrawTools
                         using (JaltaRa.PointI stash = GetScreenCentrePoint())
                         {
                             //in microns
-                            JaltaRa.PointDl diff = new JaltaRa.PointDl();
+                            JaltaRa.PointL diff = new JaltaRa.PointL();
                             using (JaltaRa.PointW pt = ScreenToWorld(stash))
                             {
                                 diff.Copy(pt.e * CommonSettings.CSconstants.MCD_METRE_CONVERT,

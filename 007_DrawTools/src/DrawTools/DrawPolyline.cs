@@ -1,9 +1,9 @@
 using Base;
-using Base.Disk;
 using Base.Drawing;
 using JaltaRa;
 using System;
 using System.Linq;
+using PointF = Base.Drawing.PointF;
 namespace DrawTools
 {
     [System.Runtime.InteropServices.ComVisible(false)]

@@ -4,7 +4,6 @@ using System.Drawing.Drawing2D;
 using Base;
 using Base.Drawing;
 using JaltaRa;
-using Base.Disk;
 
 namespace DrawTools
 {

@@ -793,7 +793,7 @@ namespace DrawTools
             return something_happened;
         }
 
-        public override void Align(SELDAVEXAlignment alignmentType)
+        public override void Align(DGSAlignment alignmentType)
         {
             if (IsAligned)
             {

@@ -4,8 +4,6 @@ using System.Drawing;
 using File_MCD;
 using JaltaRa;
 using Base;
-using MCDExtensions;
-using Glue;
 
 namespace DrawTools
 {

@@ -15,7 +15,6 @@ using File_MCD;
 using File_MCD.LX;
 using DrawTools;
 using DrawTools.App;
-using DrawTools.Draw;
 using ResourcesBase;
 
 namespace DrawTools

@@ -13,11 +13,9 @@ using ResourcesBase;
 using ControlBase;
 using JaltaRa;
 using CommonSettings;
-using CommonSettings.Event;
 using CommonSettings.Files;
 
 using File_MCD;
-using File_DGN_DXF;
 
 namespace DrawTools
 {

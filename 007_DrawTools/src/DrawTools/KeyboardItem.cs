@@ -2,11 +2,8 @@ using System;
 using System.Runtime.InteropServices;
 using System.Windows.Forms;
 using Base;
-using Base.Shapes;
-using Base.Forms;
 using Base.Drawing;
 using JaltaRa;
-using ConsoleAPI;
 
 namespace DrawTools
 {

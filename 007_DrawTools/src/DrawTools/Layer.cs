@@ -97,7 +97,7 @@ namespace DrawTools
                 // Setting adds the flag bit; clearing ANDs with the matching Bit value, which
                 // leaves the other bits as they were.
                 if (value) { _LayerAttribute = _LayerAttribute | MC_Constants.LayerAttributeEnum.NoPlotPointNo; }
-                else { _LayerAttribute = _LayerAttribute & MC_Constants.LayerAttributeEnum.NoPlotPointBit; }
+                else { _LayerAttribute = _LayerAttribute & ~MC_Constants.LayerAttributeEnum.NoPlotPointNo; }
             }
         }
 
@@ -107,7 +107,7 @@ namespace DrawTools
             set
             {
                 if (value) { _LayerAttribute = _LayerAttribute | MC_Constants.LayerAttributeEnum.NoPlotPointCross; }
-                else { _LayerAttribute = _LayerAttribute & MC_Constants.LayerAttributeEnum.NoPlotPointCrossBit; }
+                else { _LayerAttribute = _LayerAttribute & ~MC_Constants.LayerAttributeEnum.NoPlotPointCross; }
             }
         }
 
@@ -117,7 +117,7 @@ namespace DrawTools
             set
             {
                 if (value) { _LayerAttribute = _LayerAttribute | MC_Constants.LayerAttributeEnum.NoPlotPointHeight; }
-                else { _LayerAttribute = _LayerAttribute & MC_Constants.LayerAttributeEnum.NoPlotPointHeightBit; }
+                else { _LayerAttribute = _LayerAttribute & ~MC_Constants.LayerAttributeEnum.NoPlotPointHeight; }
             }
         }
 
@@ -127,7 +127,7 @@ namespace DrawTools
             set
             {
                 if (value) { _LayerAttribute = _LayerAttribute | MC_Constants.LayerAttributeEnum.NoPlotPointCode; }
-                else { _LayerAttribute = _LayerAttribute & MC_Constants.LayerAttributeEnum.NoPlotPointCodeBit; }
+                else { _LayerAttribute = _LayerAttribute & ~MC_Constants.LayerAttributeEnum.NoPlotPointCode; }
             }
         }
 
@@ -137,7 +137,7 @@ namespace DrawTools
             set
             {
                 if (value) { _LayerAttribute = _LayerAttribute | MC_Constants.LayerAttributeEnum.LayerLocked; }
-                else { _LayerAttribute = _LayerAttribute & MC_Constants.LayerAttributeEnum.LayerLockedBit; }
+                else { _LayerAttribute = _LayerAttribute & ~MC_Constants.LayerAttributeEnum.LayerLocked; }
             }
         }
 
@@ -147,7 +147,7 @@ namespace DrawTools
             set
             {
                 if (value) { _LayerAttribute = _LayerAttribute | MC_Constants.LayerAttributeEnum.LayerFrozen; }
-                else { _LayerAttribute = _LayerAttribute & MC_Constants.LayerAttributeEnum.LayerFrozenBit; }
+                else { _LayerAttribute = _LayerAttribute & ~MC_Constants.LayerAttributeEnum.LayerFrozen; }
             }
         }
 
@@ -157,7 +157,7 @@ namespace DrawTools
             set
             {
                 if (value) { _LayerAttribute = _LayerAttribute | MC_Constants.LayerAttributeEnum.LayerInternal; }
-                else { _LayerAttribute = _LayerAttribute & MC_Constants.LayerAttributeEnum.LayerInternalBit; }
+                else { _LayerAttribute = _LayerAttribute & ~MC_Constants.LayerAttributeEnum.LayerInternal; }
             }
         }
 
@@ -167,7 +167,7 @@ namespace DrawTools
             set
             {
                 if (value) { _LayerAttribute = _LayerAttribute | MC_Constants.LayerAttributeEnum.LayerAnnotation; }
-                else { _LayerAttribute = _LayerAttribute & MC_Constants.LayerAttributeEnum.LayerAnnotationBit; }
+                else { _LayerAttribute = _LayerAttribute & ~MC_Constants.LayerAttributeEnum.LayerAnnotation; }
             }
         }
 
@@ -179,7 +179,7 @@ namespace DrawTools
             set
             {
                 if (value) { _LayerAttribute = MC_Constants.LayerAttributeEnum.AllowAll; }
-                else { _LayerAttribute = _LayerAttribute & MC_Constants.LayerAttributeEnum.AllAllowed; }
+                else { _LayerAttribute = _LayerAttribute & ~MC_Constants.LayerAttributeEnum.AllowAll; }
             }
         }
 
@@ -189,7 +189,7 @@ namespace DrawTools
             set
             {
                 if (value) { _LayerAttribute = _LayerAttribute | MC_Constants.LayerAttributeEnum.LayerFilled; }
-                else { _LayerAttribute = _LayerAttribute & MC_Constants.LayerAttributeEnum.LayerFilledBit; }
+                else { _LayerAttribute = _LayerAttribute & ~MC_Constants.LayerAttributeEnum.LayerFilled; }
             }
         }
 
@@ -199,7 +199,7 @@ namespace DrawTools
             set
             {
                 if (value) { _LayerAttribute = _LayerAttribute | MC_Constants.LayerAttributeEnum.LayerSmooth; }
-                else { _LayerAttribute = _LayerAttribute & MC_Constants.LayerAttributeEnum.LayerSmoothBit; }
+                else { _LayerAttribute = _LayerAttribute & ~MC_Constants.LayerAttributeEnum.LayerSmooth; }
             }
         }
 
@@ -1338,17 +1338,17 @@ namespace DrawTools
                 // keeps only the plain colour attribute.
                 if (string.IsNullOrEmpty(filltype) || (!string.IsNullOrEmpty(filltype) && filltype.ToLower().Contains("positive")))
                 {
-                    TextXML xml = new TextXML(TextXML.XMLKey.FEATURE_Fill_RGB, "Fill.RGB", fillcolour);
+                    TextXML xml = new TextXML((int)CSconstants.KeyTypes.KeyFillColour, "Fill.RGB", fillcolour);
                     CreateInternalText(xml.GetStoredXMLData());
                 }
-                TextXML xml2 = new TextXML(TextXML.XMLKey.FEATURE_Filled, "Filled", "true");
+                TextXML xml2 = new TextXML((int)CSconstants.KeyTypes.KeyFilledPolygon, "Filled", "true");
                 CreateInternalText(xml2.GetStoredXMLData());
             }
 
             if (!string.IsNullOrEmpty(filltype))
             {
                 CreateInternalText(MC_Constants.LAYER_FILLEDTYPE + filltype);
-                TextXML xml = new TextXML(TextXML.XMLKey.FEATURE_Fill_Type, "Fill.Type", filltype);
+                TextXML xml = new TextXML((int)CSconstants.KeyTypes.KeyFillType, "Fill.Type", filltype);
                 CreateInternalText(xml.GetStoredXMLData());
             }
 
@@ -1618,19 +1618,19 @@ namespace DrawTools
                             TextXML xml = TextXML.GetTextXML(txt.TheText.Substring(MC_Constants.TEXT_XML.Length));
                             if (xml != null)
                             {
-                                if (xml.KeyAsInt == (int)TextXML.XMLKey.FEATURE_Filled)
+                                if (xml.KeyAsInt == (int)CSconstants.KeyTypes.KeyFilledPolygon)
                                 {
                                     filled = Utility.IsTrue(xml.Dta);
                                 }
-                                else if (xml.KeyAsInt == (int)TextXML.XMLKey.FEATURE_Fill_RGB)
+                                else if (xml.KeyAsInt == (int)CSconstants.KeyTypes.KeyFillColour)
                                 {
                                     fillcol = xml.Dta;
                                 }
-                                else if (xml.KeyAsInt == (int)TextXML.XMLKey.FEATURE_Fill_Type)
+                                else if (xml.KeyAsInt == (int)CSconstants.KeyTypes.KeyFillType)
                                 {
                                     filltype = xml.Dta;
                                 }
-                                else if (xml.KeyAsInt == (int)TextXML.XMLKey.FEATURE_Fill_Smooth)
+                                else if (xml.KeyAsInt == (int)CSconstants.KeyTypes.KeySmooth)
                                 {
                                     fillsmth = Utility.IsTrue(xml.Dta);
                                 }
@@ -3008,8 +3008,8 @@ namespace DrawTools
                                 TextXML xml = TextXML.GetTextXML(txt.TheText);
                                 if (xml != null)
                                 {
-                                    if (xml.KeyAsInt == (int)TextXML.XMLKey.FEATURE_area) { areatxt = txt; }
-                                    else if (xml.KeyAsInt == (int)TextXML.XMLKey.FEATURE_perimeter) { lengthtxt = txt; }
+                                    if (xml.KeyAsInt == (int)CSconstants.KeyTypes.KeyStringArea) { areatxt = txt; }
+                                    else if (xml.KeyAsInt == (int)CSconstants.KeyTypes.KeyStringLength) { lengthtxt = txt; }
                                 }
                             }
                         }

@@ -6,7 +6,6 @@ using ControlBase;
 using File_MCD;
 using Base;
 using Base.Drawing;
-using Base.Forms;
 
 namespace DrawTools
 {

@@ -8,7 +8,6 @@ using ControlBase;
 using File_MCD;
 using Base;
 using Base.Drawing;
-using Base.Forms;
 using Base.Images;
 
 namespace DrawTools

@@ -4,7 +4,6 @@ using Base.Images;
 using ControlBase;
 using ResourcesBase;
 using CommonSettings;
-using ResourcesDGS;
 
 namespace DrawTools
 {

@@ -3,6 +3,7 @@ using ControlBase;
 using ResourcesBase;
 using CommonSettings;
 using JaltaRa;
+using StringTools = JaltaRa.StringTools;
 
 namespace DrawTools
 {

@@ -5,6 +5,7 @@ using ResourcesBase;
 using CommonSettings;
 using File_MCD;
 using JaltaRa;
+using StringTools = JaltaRa.StringTools;
 
 namespace DrawTools
 {

@@ -11,12 +11,8 @@ using ControlBase;
 using ControlBase.CaldeLin;
 using System.Text;
 using File_MCD;
-using Entities;
-using Surfaces;
-using Selections;
 
 using Base;
-using Directives;
 
 namespace DrawTools
 {

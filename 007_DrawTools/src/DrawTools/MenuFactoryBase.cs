@@ -2,15 +2,11 @@ using System;
 using System.Collections;
 using Base;
 using Base.Drawing;
-using Base.Forms;
-using Base.Grids;
 using Base.Interfaces;
 using CommonSettings;
 using DrawTools.App;
 using JaltaRa;
 using System.Runtime.InteropServices;
-using DrawTools.Mandrel;
-using DrawTools.DGS;
 
 namespace DrawTools {
     /// <summary>

@@ -8,7 +8,6 @@ using File_MCD;
 using JaltaRa;
 using CommonSettings;
 
-using UtilityProcessing;
 using ControlBase;
 
 namespace DrawTools

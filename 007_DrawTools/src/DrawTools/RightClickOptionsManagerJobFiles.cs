@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using ControlManagerConsole;
 using JaltaRa;
-using SELDAVEXUtils;
 
 namespace DrawTools
 {

@@ -1,6 +1,5 @@
 using System.Runtime.InteropServices;
 using System.Windows.Forms;
-using ModuleDeclarations;
 using JaltaRa;
 
 namespace DrawTools

@@ -1,4 +1,3 @@
-using InRoads;
 using JaltaRa;
 
 namespace DrawTools

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using InRoads;
 using JaltaRa;
 
 namespace DrawTools

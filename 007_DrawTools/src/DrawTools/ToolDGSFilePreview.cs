@@ -5,7 +5,6 @@ using File_MCD;
 using Base;
 using CommonSettings;
 using Base.Images;
-using ViewPromptManager;
 
 namespace DrawTools
 {

@@ -6,12 +6,9 @@ using System.Globalization;
 using System.Runtime.InteropServices;
 using ResourcesBase;
 using ControlBase;
-using FileHelpers;
 using JaltaRa;
 using File_MCD;
 using DrawTools.App;
-using DrawTools.Helpers;
-using CmdAccess;
 
 namespace DrawTools
 {
@@ -592,21 +589,21 @@ namespace DrawTools
                         // The station record is built from fixed 16-column fields: point number,
                         // then the two coordinates in the user's east/north order, then height,
                         // instrument height and point number again.
-                        lastResults = JaltaRa.Tools.MCsprintf("02IC", "%016u", this.gSetStation.from, "");
+                        lastResults = Base.Tools.MCsprintf("02IC", "%016u", this.gSetStation.from, "");
                         if (this.App.PgmSet.EastFirst)
                         {
-                            JaltaRa.Tools.StrCat(ref lastResults, JaltaRa.Tools.MCsprintf("", (ToolDataRecorder.sdr33format), this.gSetStation.e, ""));
-                            JaltaRa.Tools.StrCat(ref lastResults, JaltaRa.Tools.MCsprintf("", (ToolDataRecorder.sdr33format), this.gSetStation.n, ""));
+                            Base.Tools.StrCat(ref lastResults, Base.Tools.MCsprintf("", (ToolDataRecorder.sdr33format), this.gSetStation.e, ""));
+                            Base.Tools.StrCat(ref lastResults, Base.Tools.MCsprintf("", (ToolDataRecorder.sdr33format), this.gSetStation.n, ""));
 
                         }
                         else
                         {
-                            JaltaRa.Tools.StrCat(ref lastResults, JaltaRa.Tools.MCsprintf("", (ToolDataRecorder.sdr33format), this.gSetStation.n, ""));
-                            JaltaRa.Tools.StrCat(ref lastResults, JaltaRa.Tools.MCsprintf("", (ToolDataRecorder.sdr33format), this.gSetStation.e, ""));
+                            Base.Tools.StrCat(ref lastResults, Base.Tools.MCsprintf("", (ToolDataRecorder.sdr33format), this.gSetStation.n, ""));
+                            Base.Tools.StrCat(ref lastResults, Base.Tools.MCsprintf("", (ToolDataRecorder.sdr33format), this.gSetStation.e, ""));
                         }
-                        JaltaRa.Tools.StrCat(ref lastResults, JaltaRa.Tools.MCsprintf("", (ToolDataRecorder.sdr33format), this.gSetStation.h, ""));
-                        JaltaRa.Tools.StrCat(ref lastResults, JaltaRa.Tools.MCsprintf("", (ToolDataRecorder.sdr33format), this.gSetStation.instrumentHeight, ""));
-                        JaltaRa.Tools.StrCat(ref lastResults, JaltaRa.Tools.MCsprintf("", "%-16u", this.gSetStation.from, "\r\n"));
+                        Base.Tools.StrCat(ref lastResults, Base.Tools.MCsprintf("", (ToolDataRecorder.sdr33format), this.gSetStation.h, ""));
+                        Base.Tools.StrCat(ref lastResults, Base.Tools.MCsprintf("", (ToolDataRecorder.sdr33format), this.gSetStation.instrumentHeight, ""));
+                        Base.Tools.StrCat(ref lastResults, Base.Tools.MCsprintf("", "%-16u", this.gSetStation.from, "\r\n"));
                         this.writedatalog(1, lastResults);
                     }
                     break;
@@ -1024,7 +1021,7 @@ namespace DrawTools
                     // guidance first. The user can cancel before the instrument is pointed again.
                     if (this.gObsn.position && (command != "DtrSca_buttonObserveAuto30") && (command != "DtrSca_buttonObserve30"))
                     {
-                        proceed = JaltaRa.Tools.FrmCustomAlert((object) null, "Data Recorder Alert", this.gObsn.command2, "", "");
+                        proceed = Base.Tools.FrmCustomAlert((object) null, "Data Recorder Alert", this.gObsn.command2, "", "");
                         if (proceed)
                         {
                             this.InputSetFocusToControl(false);
@@ -1217,7 +1214,7 @@ namespace DrawTools
                     {
                         // The characters 13 and 10 append CR LF when the typed text has no line
                         // end yet.
-                        Tools.sprintf(ref writeOut, "%s%c%c", this.gObsnInput.dataToSend, 13, 10);
+                        Base.Tools.sprintf(ref writeOut, "%s%c%c", this.gObsnInput.dataToSend, 13, 10);
                     }
                     if(insMgr.WriteSerialString(writeOut) > -1)
                     {
@@ -1644,48 +1641,48 @@ namespace DrawTools
                 }
                 if (SurveyMaths.iszero(adH))
                 {
-                    JaltaRa.Tools.StrCopy(ref tempB, "*** ");
+                    Base.Tools.StrCopy(ref tempB, "*** ");
                 }
                 else if (adH > 0)
                 {
-                    JaltaRa.Tools.StrCopy(ref tempB, ".  LEFT ");
+                    Base.Tools.StrCopy(ref tempB, ".  LEFT ");
                 }
                 else
                 {
-                    JaltaRa.Tools.StrCopy(ref tempB, "<- RIGHT ");
+                    Base.Tools.StrCopy(ref tempB, "<- RIGHT ");
                 }
                 if (SurveyMaths.iszero(adV))
                 {
-                    JaltaRa.Tools.StrCopy(ref tempV, "*** ");
+                    Base.Tools.StrCopy(ref tempV, "*** ");
                 }
                 else if (adV > 0)
                 {
-                    JaltaRa.Tools.StrCopy(ref tempV, "FROM ");
+                    Base.Tools.StrCopy(ref tempV, "FROM ");
                 }
                 else
                 {
-                    JaltaRa.Tools.StrCopy(ref tempV, "TO ");
+                    Base.Tools.StrCopy(ref tempV, "TO ");
                 }
                 if (gObsnInput.observation2d == 0)
                 {
                     if (SurveyMaths.iszero(adB))
                     {
-                        JaltaRa.Tools.StrCopy(ref tempH, "*** ");
+                        Base.Tools.StrCopy(ref tempH, "*** ");
                     }
                     else if (adB > 0)
                     {
-                        JaltaRa.Tools.StrCopy(ref tempH, "UP ");
+                        Base.Tools.StrCopy(ref tempH, "UP ");
                     }
                     else
                     {
-                        JaltaRa.Tools.StrCopy(ref tempH, "DOWN ");
+                        Base.Tools.StrCopy(ref tempH, "DOWN ");
                     }
                 }
-                JaltaRa.Tools.StrCopy(ref this.gObsnInput.command2, JaltaRa.Tools.MCsprintf(tempB, "%6.3lf", Math.Abs(adH), " "));
-                JaltaRa.Tools.StrCat(ref this.gObsnInput.command2, JaltaRa.Tools.MCsprintf(tempV, "%6.3lf", Math.Abs(adV), " "));
+                Base.Tools.StrCopy(ref this.gObsnInput.command2, Base.Tools.MCsprintf(tempB, "%6.3lf", Math.Abs(adH), " "));
+                Base.Tools.StrCat(ref this.gObsnInput.command2, Base.Tools.MCsprintf(tempV, "%6.3lf", Math.Abs(adV), " "));
                 if (gObsnInput.observation2d == 0)
                 {
-                    JaltaRa.Tools.StrCat(ref this.gObsnInput.command2, JaltaRa.Tools.MCsprintf(tempH, "%6.3lf", Math.Abs(adB), ""));
+                    Base.Tools.StrCat(ref this.gObsnInput.command2, Base.Tools.MCsprintf(tempH, "%6.3lf", Math.Abs(adB), ""));
                 }
 
                 drawArea.JobLogMng.WriteTabbedDateLine(this.gObsnInput.command2);
@@ -2131,7 +2128,7 @@ namespace DrawTools
                 func = 2;
                 text = "";
                 var dt = System.DateTime.Now;
-                JaltaRa.Tools.sprintf(ref text, "13NM %s %2d:%2d %c%c", dt.ToShortDateString(), dt.Hour,
+                Base.Tools.sprintf(ref text, "13NM %s %2d:%2d %c%c", dt.ToShortDateString(), dt.Hour,
                     dt.Minute, 13, 10);
             }
             if(this.ValidInputForm())

@@ -1,7 +1,6 @@
 using System;
 using ControlBase;
 using Base;
-using ControlBase.SELDAVEXFormHelper;
 
 namespace DrawTools
 {

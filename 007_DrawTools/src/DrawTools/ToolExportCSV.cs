@@ -1,5 +1,4 @@
 using System.Drawing.Drawing2D;
-using ViewPromptManager;
 using File_MCD;
 using Base;
 using CommonSettings;

@@ -3,8 +3,6 @@ using System.Collections.Generic;
 using System.Text;
 using System.Windows.Forms;
 using System.Collections;
-using DrawTools.ControlBase;
-using ResourcesSELDAVEX.Success.Visuals.ActiveUI.Framework.Utilities;
 
 namespace DrawTools
 {

@@ -1,11 +1,7 @@
 using JaltaRa;
-using FileHelpers;
 using DrawTools;
 using File_MCD;
-using Base.Grid;
 using File_MCD.LX;
-using File_MCD.I_O.ExcelXL;
-using Grid.File;
 
 namespace DrawTools
 {

@@ -8,15 +8,10 @@ using System.Data;
 using JaltaRa;
 using DrawTools;
 using File_MCD;
-using File_MCD.Shapefiles;
 using ResourcesBase;
 using Base;
 using Base.Drawing;
 using ControlBase.CaldeLin;
-using Base.DTM.Delaunay;
-using File_MCD.Raster;
-using File_MCD.Vector;
-using File_MCD.StrokeFont;
 namespace DrawTools
 {
 	/// <summary>

@@ -10,22 +10,10 @@ using Base;
 using JaltaRa;
 using DrawTools;
 using DrawTools.App;
-using DrawingCore.Action;
 using ControlBase;
 using ControlBase.CaldeLin;
-using Screen;
 using ResourcesBase;
-using Keys = Base.Keys;
-using ColorName = Base.ColorName;
-using DrawTools.JobManager;
-using DrawTools.AppManager;
-using DrawTools.Menu;
-using DrawTools.LayersManager;
-using DrawTools.Commands;
-using DrawTools.Config;
-using WinKeys = Base.WinKeys;
 using MouseEventArgs = Base.Drawing.MouseEventArgs;
-using Base.Actions;
 using Base.Drawing;
 
 

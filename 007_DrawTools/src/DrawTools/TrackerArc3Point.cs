@@ -1,7 +1,6 @@
 using System.Linq;
 using System.Runtime.InteropServices;
 using JaltaRa;
-using FileHelpers;
 
 namespace DrawTools
 {

@@ -1,6 +1,5 @@
 using System.Runtime.InteropServices;
 using JaltaRa;
-using FileHelpers;
 
 namespace DrawTools
 {

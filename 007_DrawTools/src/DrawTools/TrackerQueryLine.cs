@@ -1,8 +1,5 @@
 using DrawTools;
 using File_MCD;
-using Grid.WinForm.Excel;
-using Point3GridLibrary.Process.Tab;
-using Point3GridLibrary.Process;
 using JaltaRa;
 
 

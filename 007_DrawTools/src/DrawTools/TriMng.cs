@@ -5,9 +5,7 @@ using System.Collections.Generic;
 using System.Text;
 
 using JaltaRa;
-using XML;
 using File_MCD;
-using FileHelpers;
 using ResourcesBase;
 using Base;
 

@@ -5,6 +5,7 @@ using JaltaRa;
 using Base.Images;
 using DrawTools;
 using Base.Drawing;
+using PointF = Base.Drawing.PointF;
 
 namespace DrawTools
   {

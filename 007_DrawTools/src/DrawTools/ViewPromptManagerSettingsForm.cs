@@ -8,6 +8,7 @@ using JaltaRa;
 using Base;
 using Base.Images;
 using Base.Drawing;
+using PointF = Base.Drawing.PointF;
 
 namespace DrawTools
 {

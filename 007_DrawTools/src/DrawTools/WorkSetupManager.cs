@@ -5,7 +5,6 @@ using ControlManagerConsole;
 using DrawTools.App;
 using Base;
 using Base.Images;
-using DrawTools.DrawingExtender;
 using Base.Drawing;
 using JaltaRa;
 

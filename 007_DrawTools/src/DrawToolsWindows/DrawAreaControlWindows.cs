@@ -3,20 +3,14 @@ using System.Drawing;
 using System.Windows.Forms;
 using Base;
 using Base.Drawing;
-using Base.Enums;
 using Base.Images;
 using Base.Interfaces;
 using DrawTools;
 using DrawTools.App;
-using Printing;
-using Attributes;
 using ControlBase;
 using ControlBase.CaldeLin;
-using Utils;
 using System.Reflection;
 using CommonSettings;
-using DrawTools.Layers;
-using DrawTools.ObjCommands;
 
 namespace DrawToolsWindows
 {
@@ -36,25 +30,25 @@ namespace DrawToolsWindows
         #region event forwarders
         public void DrawArea_MouseDown(object sender, System.Windows.Forms.MouseEventArgs e)
         {
-            MouseEventArgsEx MouseENew = Platform.GetMouseEventArgs(e);
+            Base.Drawing.MouseEventArgs MouseENew = Platform.GetMouseEventArgs(e);
             DrawArea_OnMouseDown(sender, MouseENew);
         }
 
         public void DrawArea_MouseMove(object sender, System.Windows.Forms.MouseEventArgs e)
         {
-            MouseEventArgsEx MouseENew = Platform.GetMouseEventArgs(e);
+            Base.Drawing.MouseEventArgs MouseENew = Platform.GetMouseEventArgs(e);
             DrawArea_OnMouseMove(sender, MouseENew, true);
         }
 
         public void DrawArea_MouseUp(object sender, System.Windows.Forms.MouseEventArgs e)
         {
-            MouseEventArgsEx MouseENew = Platform.GetMouseEventArgs(e);
+            Base.Drawing.MouseEventArgs MouseENew = Platform.GetMouseEventArgs(e);
             DrawArea_OnMouseUp(sender, MouseENew);
         }
 
         public void DrawAreaControl_MouseDoubleClick(object sender, System.Windows.Forms.MouseEventArgs e)
         {
-            MouseEventArgsEx MouseENew = Platform.GetMouseEventArgs(e);
+            Base.Drawing.MouseEventArgs MouseENew = Platform.GetMouseEventArgs(e);
             DrawArea_OnMouseDoubleClick(sender, MouseENew);
         }
 

@@ -6,7 +6,7 @@ private Label labelRadius,labelPoint1,labelPoint2,labelArcLength,labelLineDistan
 /// Eight input slots, numbered 1 to 8 to match GetCurrentControl and GetFieldName; changing the
 /// count means updating both switches.
 /// </summary>
-public FrmArcTangentOneLine(DrawAreaControl drawArea,string help):base(drawArea,help){InitializeComponent();ToolType=Geo_Arc.mcArcT1L;ControlCountEdit=ControlCountEditInitial=8;}
+public FrmArcTangentOneLine(DrawAreaControl drawArea,string help):base(drawArea,help){InitializeComponent();ToolType=(int)DrawToolType.ArcTangentOneLine;ControlCountEdit=ControlCountEditInitial=8;}
 /// <summary>
 /// InternalFlag stays set while the defaults are applied, so the Arc choice and the disabled
 /// distance box are set up as initialization rather than user input.
@@ -30,7 +30,7 @@ public override void ClearInputFields(int func){base.ClearInputFields(func);Refr
 /// The tag tells the drawing area whether the data builds an arc or a line. Inputs are refreshed
 /// only when the store completed, so a failed store keeps what was typed.
 /// </summary>
-public override bool Store(){base.Store();string sData=(radioButtonArc.Checked)?"<NewArc>":"<NewLine>";SendMessage(mcMessage.mcAddArcT1L,GetData(sData),Dac.ControlID);if(StoreComplete){base.RefreshInput();}return StoreComplete;}
+public override bool Store(){base.Store();string sData=(radioButtonArc.Checked)?"<NewArc>":"<NewLine>";SendMessage(CommonSettings.Win32.WM_COPYDATA,GetData(sData),Dac.ControlID);if(StoreComplete){base.RefreshInput();}return StoreComplete;}
 protected override void Dispose(bool disposing){if(disposing&&(components!=null)){components.Dispose();}base.Dispose(disposing);}
 private void InitializeComponent(){System.ComponentModel.ComponentResourceManager resources=new System.ComponentModel.ComponentResourceManager(typeof(FrmArcTangentOneLine));this.buttonStore=new Button();this.buttonCancel=new Button();this.labelPoint1=new Label();this.labelPoint2=new Label();this.textPt1=new DelayTextBox();this.textPt2=new DelayTextBox();this.groupBox2=new GroupBox();this.textDelta=new DelayTextBox();this.labelDelta=new Label();this.radioButtonLine=new RadioButton();this.radioButtonArc=new RadioButton();this.textLineDistance=new DelayTextBox();this.labelLineDistance=new Label();this.textArcLength=new DelayTextBox();this.labelArcLength=new Label();this.textRadius=new DelayTextBox();this.labelRadius=new Label();this.groupBox2.SuspendLayout();SuspendLayout();
 this.buttonStore.Anchor=((AnchorStyles)((AnchorStyles.Bottom|AnchorStyles.Right)));this.buttonStore.Location=new Point(58,258);this.buttonStore.Name="buttonStore"; this.buttonStore.Size=new Size(77,25);this.buttonStore.TabIndex=1;this.buttonStore.Text="Store";this.buttonStore.UseVisualStyleBackColor=true;this.buttonStore.Click+=new System.EventHandler(this.btnStore_Click);

@@ -117,7 +117,7 @@ namespace DrawToolsWindows
             InitializeComponent();
             ShowInTaskbar = true;
 			AllowToolsConfigureMenuButton = false;
-            ToolType = MCDataObject.GroupTypes.gtOPEN_ASCII;
+            ToolType = (int)DrawToolType.AsciiOpen;
 
             // Each page maps to a 1-based range of global control indices, with X as the first and
             // Y as the last. GetCurrentControl and GetFieldName switch on the offset within these

@@ -13,9 +13,9 @@ using File_MCD;
 using CommonSettings;
 using ResourcesBase;
 using DrawTools;
-using MapsDGS;
 using ControlBase;
 using ControlLib;
+using Keys = System.Windows.Forms.Keys;
 
 #endregion
 

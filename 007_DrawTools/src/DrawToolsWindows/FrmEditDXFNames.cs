@@ -16,12 +16,11 @@ namespace DrawToolsWindows
 
     using File_MCD;
 
-    using FileHelpers.RunTime;
 
     using Base;
 
     using ResourcesBase;
-    using Base.Properties;
+    using Keys = System.Windows.Forms.Keys;
 
     /// <summary>
     /// Form for the editing of the DXF name translation tables

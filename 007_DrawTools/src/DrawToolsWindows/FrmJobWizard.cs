@@ -5,12 +5,7 @@ using System.Windows.Forms;
 using DrawTools;
 using DrawToolsWindows.WizardForm;
 using Base;
-using Base.Const;
-using Base.GraphicsDda;
-using Base.Settings;
-using Base.Utils;
 using CommonSettings;
-using DbClasses;
 
 #nullable disable
 namespace DrawToolsWindows;

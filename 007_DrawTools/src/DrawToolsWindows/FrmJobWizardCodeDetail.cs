@@ -8,29 +8,9 @@ using System.Drawing.Drawing2D;
 using ControlLib;
 using Base.Images;
 using File_MCD;
-using Base.ControlsBase;
-using CommandSystem;
-using SPFiles;
 using ControlBase;
-using Mapack;
-using ModalFunctions;
-using ObjectControl;
-using MCFileFunctions;
-using DrawSurvey;
-using DrawSurvey.ImportExport;
 using Base;
-using Base.Parser;
-using Base.Layers;
-using Meridian95.Controls;
-using Meridian95.Files;
-using Base.Popups;
 using DrawTools;
-using File_GDB;
-using MapGraphics;
-using Base.ControlsLib;
-using FileHelpers;
-using Base.ArrayFW;
-using Base.MCDIO;
 
 namespace DrawToolsWindows {
     /// <summary>

@@ -5,7 +5,6 @@ using DrawToolsWindows.WizardForm;
 using DrawTools;
 using File_MCD;
 using CommonSettings;
-using Meridian95.Files;
 
 namespace DrawToolsWindows
 {

@@ -1,5 +1,4 @@
 using System.Windows.Forms;
-using SupportLib;
 using DrawTools;
 
 namespace DrawToolsWindows

@@ -2,10 +2,7 @@ using System;
 using System.Windows.Forms;
 using System.Drawing;
 using DrawTools;
-using DrawingObjects;
 using File_MCD;
-using SupportLib;
-using FieldData;
 
 namespace DrawToolsWindows
 {
@@ -180,7 +177,7 @@ namespace DrawToolsWindows
         public override bool Store(string Command)
         {
             base.Store();
-            SendMessage(ControlBase.PDN_Services.From_Store, GetData("<" + Command + ">"), Dac.ControlID);
+            SendMessage(CommonSettings.Win32.WM_COPYDATA, GetData("<" + Command + ">"), Dac.ControlID);
             if (base.StoreComplete)
             {
                 this.Final();

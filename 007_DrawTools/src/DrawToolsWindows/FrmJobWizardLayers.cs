@@ -168,7 +168,7 @@ namespace DrawToolsWindows
 			this.listViewCodes.Columns.Add ("Code", 100, System.Windows.Forms.HorizontalAlignment.Left);
 			this.listViewCodes.Columns.Add ("Layer", 100, System.Windows.Forms.HorizontalAlignment.Left);
 			this.listViewCodes.Columns.Add ("Features", 100, System.Windows.Forms.HorizontalAlignment.Center);
-			this.imageListSmall = new ImageList ();
+			this.imageListSmall = new System.Windows.Forms.ImageList ();
 			this.listViewCodes.SmallImageList = this.imageListSmall;
 			// Add the ListView to the control collection.
 			this.listViewCodes.MouseDoubleClick += new MouseEventHandler (listView1_MouseDoubleClick);
@@ -788,7 +788,7 @@ namespace DrawToolsWindows
 			// 1000 equals 0, every non-default code with the same name counts as a clash.
 			if (retval && existingid > -1)
 			{
-				foreach (ListCodeEntity rec in (System.Collections.ArrayList) this.listCodes.TheList)
+				foreach (ListCodeEntity rec in this.listCodes.TheList)
 				{
 					// Keys of 1000 and below are not checked here, so only code entries inside a
 					// layer's key range can clash. A default entry never blocks a name.
@@ -840,7 +840,7 @@ namespace DrawToolsWindows
 			}
 			if (inrange && existingid > -1)
 			{
-				foreach (ListLayer rec in (System.Collections.ArrayList) this.listLayer.TheList)
+				foreach (ListLayer rec in this.listLayer.TheList)
 				{
 					// existingid 0 means a new layer, so it is compared against every layer.
 					// Otherwise the layer being edited is skipped, so keeping its own name is

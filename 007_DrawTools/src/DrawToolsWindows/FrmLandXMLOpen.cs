@@ -346,7 +346,7 @@ namespace DrawToolsWindows
 
         public override void SaveHelperObjects()
         {
-            UcFormMng tmp = ucFormMng;
+            ucFormManagement tmp = ucFormMng;
             base.SaveHelperObjects();
         }
 

@@ -1,8 +1,5 @@
 using Base;
-using Base.Controllers;
-using Base.Handlers;
 using Base.Messages;
-using Base.Utils;
 using ControlLib;
 using DrawTools;
 using ResourcesBase;

@@ -1,6 +1,4 @@
 using Base;
-using Base.Controllers;
-using Base.Handlers;
 using Base.Messages;
 using ControlBase;
 using ControlLib;

@@ -426,7 +426,7 @@ namespace DrawToolsWindows
             base.Store();
             // The result is read from StoreComplete after the message is handled; the dialog
             // closes only on success.
-            SendMessage(74, (object)GetData("<Store>"), Dac.ControlID);
+            SendMessage(74, GetData("<Store>"), Dac.ControlID);
             if (StoreComplete)
                 Final();
             return StoreComplete;

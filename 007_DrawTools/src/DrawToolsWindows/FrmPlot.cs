@@ -5,7 +5,6 @@ using System.Drawing;
 using System.Text;
 using System.Windows.Forms;
 using ControlLib;
-using ResourcesDGS;
 using ResourcesBase;
 
 
@@ -520,7 +519,7 @@ namespace DrawToolsWindows
 
             if (ok)
             {
-                SendMessage(MCMsgKind.MsgTran, GetData(cmd), Dac.ControlID);
+                SendMessage(CommonSettings.Win32.WM_COPYDATA, GetData(cmd), Dac.ControlID);
             }
 
             return ok;

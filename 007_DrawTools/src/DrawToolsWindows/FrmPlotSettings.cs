@@ -6,19 +6,12 @@ using System.Drawing;
 using System.Drawing.Drawing2D;
 using System.Drawing.Imaging;
 using System.Windows.Forms;
-using MCadCalcLib;
 using Base;
 using File_MCD;
 using Base.Images;
-using Base.Forms;
 using DrawTools;
-using MapObjects2;
-using DrawLib;
-using FileHelpers;
 using ControlLib;
-using MapObjToolsLib;
 using ResourcesBase;
-using FM = Base.File.FileMethods;
 
 namespace DrawToolsWindows
 {
@@ -710,7 +703,7 @@ namespace DrawToolsWindows
             SetExtras();
             {
                 string message = "<Store" + PageKey + ">";
-                SendMessage((int)MessageList.ControlCommands.StoreData, GetData(message, tabControl1.SelectedIndex), Dac.ControlID);
+                SendMessage(CommonSettings.Win32.WM_COPYDATA, GetData(message, tabControl1.SelectedIndex), Dac.ControlID);
                 // StoreComplete is set while the StoreData message is handled. The dialog closes
                 // only when that handling accepts the data, and otherwise stays open so errors can
                 // be shown.
@@ -770,12 +763,12 @@ namespace DrawToolsWindows
 
             if (InputDirty)
             {
-                Base.Messages.MessageResult result = Base.MessageBox.AskYesNoCancel(PDN_Resources.GetString("Frm.Dirty.Prompt.Text"));
+                Base.Messages.MessageResult result = (Base.Messages.MessageResult)Base.MessageBox.AskYesNoCancel(PDN_Resources.GetString("Frm.Dirty.Prompt.Text"));
                 if (result == Base.Messages.MessageResult.Yes)
                 {
                     SetExtras();
                     message = "<Store" + PageKey + ">";
-                    SendMessage((int)MessageList.ControlCommands.StoreData, GetData(message, tabControl1.SelectedIndex), Dac.ControlID);
+                    SendMessage(CommonSettings.Win32.WM_COPYDATA, GetData(message, tabControl1.SelectedIndex), Dac.ControlID);
                 }
                 else if (result == Base.Messages.MessageResult.Cancel)
                 {
@@ -801,7 +794,7 @@ namespace DrawToolsWindows
                 // The dialog is hidden before the target is requested, so the two forms do not
                 // appear at the same time.
                 this.Visible = false;
-                SendMessage((int)MessageList.ControlCommands.StoreData, GetData(target, tabControl1.SelectedIndex), Dac.ControlID);
+                SendMessage(CommonSettings.Win32.WM_COPYDATA, GetData(target, tabControl1.SelectedIndex), Dac.ControlID);
             }
 
         }
@@ -813,7 +806,7 @@ namespace DrawToolsWindows
         {
             SetExtras();
             string message = "<SaveProfile" + PageKey + ">";
-            SendMessage((int)MessageList.ControlCommands.StoreData, GetData(message, tabControl1.SelectedIndex), Dac.ControlID);
+            SendMessage(CommonSettings.Win32.WM_COPYDATA, GetData(message, tabControl1.SelectedIndex), Dac.ControlID);
         }
 
         private void buttonLoad_Click(object sender, EventArgs e)
@@ -825,14 +818,14 @@ namespace DrawToolsWindows
 
             this.Visible = false;
             string message = "<StartLoadPlotSettingsName>";
-            SendMessage((int)MessageList.ControlCommands.StoreData, GetData(message, tabControl1.SelectedIndex), Dac.ControlID);
+            SendMessage(CommonSettings.Win32.WM_COPYDATA, GetData(message, tabControl1.SelectedIndex), Dac.ControlID);
         }
 
         private void buttonSave_Click(object sender, EventArgs e)
         {
             SetExtras();
             string message = "<SavePlotProfile" + PageKey + ">";
-            SendMessage((int)MessageList.ControlCommands.StoreData, GetData(message, tabControl1.SelectedIndex), Dac.ControlID);
+            SendMessage(CommonSettings.Win32.WM_COPYDATA, GetData(message, tabControl1.SelectedIndex), Dac.ControlID);
         }
 
 

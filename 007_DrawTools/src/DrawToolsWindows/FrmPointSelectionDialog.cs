@@ -12,7 +12,6 @@ using ControlLib;
 using CommonSettings;
 using ResourcesBase;
 using File_MCD;
-using File_Layers;
 
 namespace DrawToolsWindows
 {
@@ -44,7 +43,7 @@ namespace DrawToolsWindows
       InitializeComponent();
 
       this.dac = drawArea;
-      this.ToolType = Tools.PointSelection;
+      this.ToolType = (int)DrawToolType.PointSelection;
       this.ContextMenuStripActive = true;
 
       FormContextMenuStrip10 = new ContextMenuStrip();
@@ -895,7 +894,7 @@ namespace DrawToolsWindows
       {
         return;
       }
-      SendMessage((Int32)WinEventMsg.COMMAND_STORE_DATA, GetData("<Store>"), Dac.ControlID);
+      SendMessage(CommonSettings.Win32.WM_COPYDATA, GetData("<Store>"), Dac.ControlID);
       base.SaveHelperObjects();
       this.DialogResult = DialogResult.OK;
       this.Close();

@@ -8,7 +8,6 @@ using System.ComponentModel;
 using System.Drawing;
 using System.Windows.Forms;
 using System.Security;
-using CommonDraw;
 using CommonSettings;
 using ResourcesBase;
 
@@ -75,7 +74,7 @@ namespace DrawToolsWindows
 
 			AllowToolsConfigureMenuButton = false;
 
-			ToolType = (int)FormTypeEnum.Register;
+			ToolType = (int)DrawTools.DrawToolType.Register;
             // Five editable fields, matching cases 1 to 5 in GetCurrentControl and GetFieldName.
             ControlCountEdit = ControlCountEditInitial = 5;
 
@@ -320,7 +319,7 @@ namespace DrawToolsWindows
 
             string s = GetData("<Store>");
 
-            SendMessage((int)MCCommands.SetArgument, s, Dac.ControlID);
+            SendMessage(CommonSettings.Win32.WM_COPYDATA, s, Dac.ControlID);
 
             // The dialog closes only after a completed store, so a failed store leaves the entries
             // open for correction.

@@ -56,7 +56,7 @@ namespace DrawToolsWindows
 
             AllowToolsConfigureMenuButton = false;
             HelpTopic = help;
-            ToolType = (int)FormTypeEnum.RotateEntity;
+            ToolType = (int)DrawTools.DrawToolType.RotateEntity;
             ControlCountEdit = ControlCountEditInitial = 4;
         }
         #region "Form"
@@ -215,7 +215,7 @@ namespace DrawToolsWindows
 			bool ok = base.Store();
 			if(ok)
 			{
-                SendMessage((int)MCCommands.SetArgument, GetData(s), Dac.ControlID);
+                SendMessage(CommonSettings.Win32.WM_COPYDATA, GetData(s), Dac.ControlID);
                 if (StoreComplete == true)
                 {
                     // After a completed store, point snap is reset under InternalFlag, in the same

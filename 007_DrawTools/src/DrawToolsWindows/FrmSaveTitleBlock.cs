@@ -3,7 +3,6 @@ using System.ComponentModel;
 using System.Windows.Forms;
 using ControlLib;
 using File_MCD;
-using MC_ControlUtilities;
 
 namespace DrawToolsWindows
 {

@@ -1,7 +1,6 @@
 using ControlBase;
 using ControlLib;
 using File_MCD;
-using MC_ControlUtilities;
 using System;
 using System.ComponentModel;
 using System.Windows.Forms;

@@ -3,7 +3,6 @@ using System.ComponentModel;
 using System.Drawing;
 using System.Windows.Forms;
 using DrawTools;
-using DrawToolsAPI;
 using ControlLib;
 
 namespace DrawToolsWindows
@@ -18,7 +17,7 @@ namespace DrawToolsWindows
             InitializeComponent();
 
             this.AllowToolsConfigureMenuButton = false;
-            this.ToolType = ToolTypes.ToolSetout;
+            this.ToolType = (int)DrawToolType.Setout;
             // Nine editable controls, matching the indices 1 to 9 handled by GetCurrentControl.
             this.ControlCountEdit = this.ControlCountEditInitial = 9;
         }
@@ -222,7 +221,7 @@ namespace DrawToolsWindows
             base.Store();
             // The base store runs first, then the collected field data is sent to the drawing
             // area's control.
-            SendMessage(Messages.Store, GetData("<Store>"), Dac.ControlID);
+            SendMessage(CommonSettings.Win32.WM_COPYDATA, GetData("<Store>"), Dac.ControlID);
             // The displayed entities are refreshed only when the store succeeded, so failed input
             // stays on the form.
             if (StoreComplete)

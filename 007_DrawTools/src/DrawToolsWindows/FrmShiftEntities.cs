@@ -1,10 +1,5 @@
 using System.Windows.Forms;
-using Commands;
-using Customization.Colours;
 using DrawTools;
-using FileMCDTools;
-using miCAD.Core;
-using miGrp;
 using Resources;
 
 namespace DrawToolsWindows

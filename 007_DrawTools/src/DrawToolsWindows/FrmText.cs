@@ -8,7 +8,6 @@ using System.Windows.Forms;
 using ControlLib;
 using DrawTools;
 using ResourcesBase;
-using ResourcesSELDAVEX;
 
 namespace DrawToolsWindows
 {
@@ -64,7 +63,7 @@ namespace DrawToolsWindows
 			InitializeComponent();																					// Designer Forms Elements
 
             this.HelpTopic = help;
-			this.ToolType = (int)ToolTypes.Text;
+			this.ToolType = (int)DrawToolType.Text;
 			// The count must match the highest case in GetCurrentControl (22). Each index from 1
 			// to 22 maps to exactly one control there.
 			this.ControlCountEdit = ControlCountEditInitial = 22;                                                   // Interface controls counter excluding the help button
@@ -501,7 +500,7 @@ namespace DrawToolsWindows
             if (storeOK)
             {
                 // Return results
-                SendMessage((uint)DXFLibCADCommands.CADToolMessage.ResetFromDialog, GetData(message), this.Dac.ControlID);   // Clear current CAD tool now (Must be last message received)
+                SendMessage(CommonSettings.Win32.WM_COPYDATA, GetData(message), this.Dac.ControlID);   // Clear current CAD tool now (Must be last message received)
             }
 
             return storeOK;
@@ -648,7 +647,7 @@ namespace DrawToolsWindows
             if (base.Store())
             {
                 // Return results
-                SendMessage((uint)DXFLibCADCommands.CADToolMessage.ResetFromDialog, GetData(message), this.Dac.ControlID);   // Clear current CAD tool now (Must be last message received)
+                SendMessage(CommonSettings.Win32.WM_COPYDATA, GetData(message), this.Dac.ControlID);   // Clear current CAD tool now (Must be last message received)
             }
          }
 

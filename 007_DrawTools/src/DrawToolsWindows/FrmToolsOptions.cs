@@ -9,11 +9,11 @@ using System.Collections.Generic;
 
 using ControlLib;
 using DrawTools;
-using DataObjects;
 using CommonSettings;
 using ResourcesBase;
 using Base;
 using Base.Messages;
+using Keys = System.Windows.Forms.Keys;
 
 namespace DrawToolsWindows
 {

@@ -4,7 +4,6 @@ using ControlLib;
 using ControlBase;
 using System.Drawing;
 using DrawTools;
-using FileHelpers;
 using System.Linq;
 
 namespace DrawToolsWindows

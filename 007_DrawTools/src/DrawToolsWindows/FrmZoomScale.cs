@@ -36,7 +36,7 @@ namespace DrawToolsWindows
             this.AllowToolsConfigureMenuButton = false;
             // Registers this dialog as the zoom-scale tool, so the base class and the draw area
             // route zoom-scale requests to it.
-            this.ToolType = (int)DrawArea.DrawToolType.ZoomScale;
+            this.ToolType = (int)DrawToolType.PointerZoomScale;
             // Six edit positions, matching the indices 1 to 6 handled by GetCurrentControl.
             this.ControlCountEdit = this.ControlCountEditInitial = 6;
         }
@@ -73,7 +73,7 @@ namespace DrawToolsWindows
             // dropped.
             if (listSelectionManager.Count > 0)
             {
-                listSelectionManager.SelectItem(comboBoxSelection, selected, (int)DrawArea.SelectAction.All);
+                listSelectionManager.SelectItem(comboBoxSelection, selected, 0);
             }
             // Applies the restored mode to the radios only after the list is loaded, so the string
             // combo is enabled against a filled list.
@@ -222,7 +222,7 @@ namespace DrawToolsWindows
                 case "ZoomString":
                     // data[0] must be present; an empty array throws here. The same applies to the
                     // other cases.
-                    listSelectionManager.SelectItem(comboBoxSelection, data[0], (int)DrawArea.SelectAction.All);
+                    listSelectionManager.SelectItem(comboBoxSelection, data[0], 0);
                     break;
 
                 case "SetPoint":
@@ -252,7 +252,7 @@ namespace DrawToolsWindows
 
             // The base Store runs first, then the zoom request is sent with the data gathered
             // under "<ZoomScale>".
-            this.SendMessage((int)Keyboard.FunctionKeys.ZoomScale, this.GetData("<ZoomScale>"), this.Dac.ControlID);
+            this.SendMessage(CommonSettings.Win32.WM_COPYDATA, this.GetData("<ZoomScale>"), this.Dac.ControlID);
             // Centring is reset after each request, so a "ZoomCentre" value sent from outside
             // applies to one zoom only.
             zoomCentre = true;

@@ -5,7 +5,6 @@ using System.Windows.Forms;
 using System.Drawing;
 using System.Data;
 
-using DrawTools.Configuration;
 using DrawTools;
 using DrawTools.App;
 using ControlLib;
@@ -13,7 +12,6 @@ using ControlBase;
 using CommonSettings;
 using System.Runtime.InteropServices;
 using System.Collections;
-using DrawTools.FileTables;
 using Base.Interfaces;
 using Base.Messages;
 using ResourcesBase;
@@ -602,7 +600,7 @@ namespace DrawToolsWindows
       // A form without an owner is tied to the drawing area's owner window.
       if (Owner == null)
       {
-        this.Owner = Dac.Owner;
+        this.Owner = (Form)Dac.Owner;
       }
 
       // Only controls 1..ControlCountEdit get change, key, focus and hover handlers, so controls

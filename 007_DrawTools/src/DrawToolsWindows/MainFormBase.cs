@@ -17,22 +17,17 @@ using System.Collections;
 
 
 using CommonSettings.Files;
-using CommonSettings.Win32;
+using static CommonSettings.Win32;
 using ControlBase.CaldeLin;
 using DrawTools;
-using File_AS5;
-using File_DGSPLOT;
 using File_MCD;
-using File_TTL;
-using Survey_Objects;
 using ResourcesBase;
 using JaltaRa;
 using Base.Drawing;
 using Base;
 using Base.Interfaces;
 using Base.Messages;
-using File_Base;
-using File_JobXML;
+using FormWindowState = System.Windows.Forms.FormWindowState;
 
 
  #region *** Main Form ***
@@ -1120,7 +1115,7 @@ namespace DrawToolsWindows
                 // Image according to any image type in doc manager
                 else if (e.IsFileOfType(CommonSettings.Files.FileExtensionType.Image))
                     { // Open file
-                        if (e.CurrentSaveType == SaveType.OpenNew)
+                        if (e.CurrentSaveType == SaveType.Open)
                         {
                             mainOpen = LoadEventStart(e.FileName, true);
                         }
@@ -1131,7 +1126,7 @@ namespace DrawToolsWindows
                 // SVG according to type in doc manager
                 else if (e.IsFileOfType(CommonSettings.Files.FileExtensionType.SVG))
                 { // Open file
-                    if (e.CurrentSaveType == SaveType.OpenNew)
+                    if (e.CurrentSaveType == SaveType.Open)
                     {
                         mainOpen = LoadEventStart(e.FileName, true);
                     }
@@ -1142,7 +1137,7 @@ namespace DrawToolsWindows
                 // XML according to type in doc manager
                 else if (e.IsFileOfType(CommonSettings.Files.FileExtensionType.XML))
                 { // Open file
-                    if (e.CurrentSaveType == SaveType.OpenNew)
+                    if (e.CurrentSaveType == SaveType.Open)
                     {
                         mainOpen = LoadEventStart(e.FileName, true);
                     }
@@ -1152,7 +1147,7 @@ namespace DrawToolsWindows
 
               else if (e.IsFileOfType(CommonSettings.Files.FileExtensionType.AS5))
               {
-                if (e.CurrentSaveType == SaveType.OpenNew)
+                if (e.CurrentSaveType == SaveType.Open)
                 {
                   mainOpen = LoadEventStart(e.FileName, true);
 
@@ -1190,7 +1185,7 @@ namespace DrawToolsWindows
               else if (e.IsFileOfType(CommonSettings.Files.FileExtensionType.DXF))
                 { // a DXF file
 
-                    if (e.CurrentSaveType == SaveType.OpenNew) {
+                    if (e.CurrentSaveType == SaveType.Open) {
                         mainOpen = LoadEventStart(e.FileName, true);
 
                         int fileopen = 1;
@@ -1214,7 +1209,7 @@ namespace DrawToolsWindows
 	  		    }
                 else if (e.IsSymbolLinestyleTTL())
                 { // a TTL symbol linestyle file
-                    if (e.CurrentSaveType == SaveType.OpenNew)
+                    if (e.CurrentSaveType == SaveType.Open)
                     {
                         mainOpen = LoadEventStart(e.FileName, true);
 
@@ -1242,7 +1237,7 @@ namespace DrawToolsWindows
                 }
                 else if (e.IsFileOfType(CommonSettings.Files.FileExtensionType.Valronia))
                 { // Mc4Drawer *.MCD
-                    if (e.CurrentSaveType == SaveType.OpenNew)
+                    if (e.CurrentSaveType == SaveType.Open)
                     {
                         CommandMng.CommandNew(true, false, true);
 
@@ -1280,7 +1275,7 @@ namespace DrawToolsWindows
                 else
                 { // Untested and extensionless file
                     if (e.IsValidFileType()) {  // Open file
-	  			        if (e.CurrentSaveType == SaveType.OpenNew) {
+	  			        if (e.CurrentSaveType == SaveType.Open) {
                             mainOpen = LoadEventStart(e.FileName, true); }
 	  			        try { drawArea.SaveCursor(); drawArea.OpenMergeFile_Ascii(e); }
                         catch (Exception p) { DrawTools.App.ProgramException.UnhandledException(p, true); if (UndoRedoManager.IsCommandActive) {UndoRedoManager.Commit(); } } }
@@ -1828,7 +1823,7 @@ namespace DrawToolsWindows
         public void MainForm_MouseWheel(object sender, System.EventArgs e)
         {
 
-            MouseEventArgs m = (MouseEventArgs)(object)e;
+            System.Windows.Forms.MouseEventArgs m = (System.Windows.Forms.MouseEventArgs)(object)e;
             if (m.Delta != 0)
             {
                 drawArea.CommandZoom((m.Delta > 0), Math.Abs(m.Delta * App.IsHighRes / 120));

@@ -9,7 +9,6 @@ namespace DrawToolsWindows
   using ResourcesBase;
   using Base.Interfaces;
   using DrawTools.MenuSupport;
-  using DrawTools.Tools;
   using ControlLib.DocToolKit;
   
   public class MainFormWindows : MainFormBase

@@ -6,10 +6,9 @@ using System.Collections;
 using System.Globalization;
 using Base;
 using ControlLib;
-using CommonMath;
 using ResourcesBase;
-using ResourcesDGS;
 using DrawTools;
+using Keys = System.Windows.Forms.Keys;
 
 namespace DrawToolsWindows
 {
@@ -251,7 +250,6 @@ public class PointEntryPanel : System.Windows.Forms.UserControl {
         ArrayList list1 = new ArrayList();
         list1.Add(toolStripMenuItem2.Name);
         list1.Add(ControlTools.ControlGetString(toolStripMenuItem2));
-        dac.Owner.SetArrayData("FormMngControl.AddExtra", list1);
         list1.Add(toolStripMenuItem3.Name);
         list1.Add(ControlTools.ControlGetString(toolStripMenuItem3));
         list1.Add(toolStripMenuItem35.Name);
@@ -267,6 +265,7 @@ public class PointEntryPanel : System.Windows.Forms.UserControl {
         list1.Add(ControlTools.ControlGetComboString(comboBoxCode));
         list1.Add(comboBoxHeightType.Name);
         list1.Add(ControlTools.ControlGetString(comboBoxHeightType));
+        dac.Owner.SetArrayData("FormMngControl.AddExtra", list1);
         dac.Owner.SendCommand("FormMngControl.SaveSettings");
         SetToolIndicator();
     }

@@ -1,11 +1,12 @@
 using Base;
 using Base.Images;
 using CommonSettings;
-using Scryber;
-using Scryber.Components;
-using Scryber.Drawing;
+using PdfSharp;
+using PdfSharp.Drawing;
+using PdfSharp.Pdf;
 using System;
 using System.Drawing;
+using System.Drawing.Imaging;
 using System.IO;
 namespace DrawToolsWindows
 {
@@ -13,10 +14,10 @@ namespace DrawToolsWindows
     {
 
         /// <summary>
-        /// Page numbers start at 1. They only name the images embedded in the PDF.
+        /// Page numbers start at 1 and count the pages printed.
         /// </summary>
         private int pageNo = 1;
-        private PDFDocument doc = new PDFDocument();
+        private PdfDocument doc = new PdfDocument();
         public PrintPDFManager()
         {
 
@@ -33,7 +34,7 @@ namespace DrawToolsWindows
             {
                 // Errors while writing the file are shown to the user, not thrown, so the print
                 // run still ends.
-                doc.ProcessDocument(fileName);
+                doc.Save(fileName);
             }
             catch (Exception e)
             {
@@ -42,12 +43,9 @@ namespace DrawToolsWindows
         }
         public void Print(BitmapObject bitmap, CurrentSettingsPrinter set)
         {
-            PDFPage page = new PDFPage();
-            page.PaperSize = GetPaperSize(set.PaperType);
-            page.PaperOrientation = GetPaperOrientation(set.IsPortrait);
-            // Zero margins let the rendered page image fill the whole PDF page.
-            page.Style.Margins.All = (PDFUnit)0;
-            doc.Pages.Add(page);
+            PdfPage page = doc.AddPage();
+            page.Size = GetPaperSize(set.PaperType);
+            page.Orientation = GetPaperOrientation(set.IsPortrait);
 
             if (set.TestPrint)
             {
@@ -55,39 +53,44 @@ namespace DrawToolsWindows
             }
             else
             {
-                Bitmap bm = (Bitmap)bitmap.GetBitmap();
-                PDFImage image = new PDFImage();
-                image.Data = PDFImageData.LoadImageFromBitmap("Page " + pageNo.ToString(), (Bitmap)bitmap.GetBitmap());
-                page.Contents.Add(image);
+                // The rendered page image fills the whole PDF page, with no margins.
+                MemoryStream stream = new MemoryStream();
+                ((Bitmap)bitmap.GetBitmap()).Save(stream, ImageFormat.Png);
+                stream.Position = 0;
+                using (XGraphics gfx = XGraphics.FromPdfPage(page))
+                {
+                    XImage image = XImage.FromStream(stream);
+                    gfx.DrawImage(image, 0, 0, page.Width.Point, page.Height.Point);
+                }
             }
             pageNo++;
         }
 
 
 
-        protected PaperSize GetPaperSize(String usersize)
+        protected PageSize GetPaperSize(String usersize)
         {
-            // The user's paper name is matched to a PaperSize enum name, ignoring case, and mapped
+            // The user's paper name is matched to a PageSize enum name, ignoring case, and mapped
             // through the value at the same index. An unknown name falls back to A4.
-            String[] options = System.Enum.GetNames(typeof(PaperSize));
+            String[] options = System.Enum.GetNames(typeof(PageSize));
             int i = 0;
 
             foreach (String papersize in options)
             {
                 if (String.Compare(papersize, usersize, true) == 0)
                 {
-                    return (PaperSize)System.Enum.GetValues(typeof(PaperSize)).GetValue(i);
+                    return (PageSize)System.Enum.GetValues(typeof(PageSize)).GetValue(i);
                 }
                 i++;
             }
-            return PaperSize.A4;
+            return PageSize.A4;
         }
 
-        protected PaperOrientation GetPaperOrientation(bool portrait)
+        protected PageOrientation GetPaperOrientation(bool portrait)
         {
-            return portrait ? PaperOrientation.Portrait : PaperOrientation.Landscape;
+            return portrait ? PageOrientation.Portrait : PageOrientation.Landscape;
         }
-        private void PrintTestJPG(PDFPage pg, String size, bool portrait)
+        private void PrintTestJPG(PdfPage pg, String size, bool portrait)
         {
         }
         private void Print(String fileName)

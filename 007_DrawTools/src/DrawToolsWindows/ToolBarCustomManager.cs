@@ -5,14 +5,12 @@ using System.Drawing;
 using System.Text;
 using System.Windows.Forms;
 using Base;
-using Base.Helper;
 using Base.Images;
 using CommonSettings;
 using ControlBase;
 using ControlBase.CaldeLin;
 using DrawTools;
 using ResourcesBase;
-using ResourcesDGS;
 using JaltaRa;
 using Exception = System.Exception;
 using String = System.String;
@@ -484,7 +482,7 @@ namespace DrawToolsWindows
             // Separators get no Tag; SetStateOfControls and FindButtonHit rely on that to skip
             // them before reading Tag.
             ToolStripItem toolstrip = null;
-            if (StringTools.IsSeparator(command))
+            if (ControlBase.StringTools.IsSeparator(command))
             {
                 toolstrip = new ToolStripSeparator();
             }

@@ -162,7 +162,7 @@ namespace DrawToolsWindows
                         ListViewItem lvi = new ListViewItem()
                         {
                             Text = list.Le.LongName,
-                            ImageKey = list.Le.ImageKey,
+                            ImageIndex = list.Le.ImageKey,
                             Tag = list.Le
                         };
                         if (showGroups)

@@ -10,6 +10,7 @@ using JaltaRa;
 using Base.Images;
 using ControlLib;
 using ControlBase;
+using MouseButtons = Base.Drawing.MouseButtons;
 
 namespace DrawToolsWindows
 {

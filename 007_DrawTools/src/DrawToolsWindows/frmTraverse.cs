@@ -1,7 +1,6 @@
 using System;  
 using System.Windows.Forms;
 using System.Drawing;                  //  for Point, Icon, Color
-using ResourcesDGS; 
 using ResourcesBase; 
 using DrawTools;  
   
@@ -36,7 +35,7 @@ namespace DrawToolsWindows
 			//--------------------------
             //  inputs for control    --
 			//--------------------------
-            ToolType = (int)TOOLTYPES.TRAVERSE;
+            ToolType = (int)DrawToolType.Traverse;
 			// The count of 4 must match the cases handled in GetCurrentControl and GetFieldName.
 			// An index with no case gives a null control and an empty name.
 			ControlCountEdit = 
@@ -65,7 +64,7 @@ namespace DrawToolsWindows
 			// designer setting of false.
 			textSwing.UpperCase = true;
 			SetFocus(
-				(int)FMBASE.FIRST_FOCUS
+				1
 				);
 			InternalFlag = false;
 			//-------------------
@@ -292,7 +291,7 @@ namespace DrawToolsWindows
 			// area control.
 			string str1 = "<NewLine>";
 			SendMessage(
-				MessageNumber.INPUT_ADD,
+				CommonSettings.Win32.WM_COPYDATA,
 				GetData(str1),
 				this.Dac.ControlID
 				);

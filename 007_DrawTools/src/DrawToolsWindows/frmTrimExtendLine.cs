@@ -1,7 +1,6 @@
 using System;
 using System.Drawing;                   //  for icon
 using System.Windows.Forms;
-using ResourcesDGS;
 using ResourcesBase;
 using DrawTools;
 
@@ -76,7 +75,7 @@ namespace DrawToolsWindows
             textLineDistance.Enabled = false;
 
             SetFocus(
-                (int)FMBASE.FIRST_FOCUS
+                1
                 );
             InternalFlag = false;
             //-------------------
@@ -316,7 +315,7 @@ namespace DrawToolsWindows
 			// The "<Store>" tag is passed to GetData. The mode tag from GetExtraData is separate
 			// from this tag.
 			SendMessage(
-				MessageNumber.INPUT_ADD,
+				CommonSettings.Win32.WM_COPYDATA,
 				GetData(str1),
 				this.Dac.ControlID
 				);

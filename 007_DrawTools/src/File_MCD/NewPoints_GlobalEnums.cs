@@ -26,6 +26,7 @@ namespace File_MCD
 		LandXML=1,
 		ASCIIPointsFile=2,
 		DataRecorder=3,
+		Point=4,
 	}
 
 	[System.Runtime.InteropServices.ComVisible(false)]

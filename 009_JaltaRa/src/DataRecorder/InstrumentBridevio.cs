@@ -1,5 +1,3 @@
-using JaltaRa.Utility;
-
 namespace JaltaRa.DataRecorder
 {
     /// <summary>

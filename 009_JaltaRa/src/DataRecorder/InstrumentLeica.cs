@@ -11,6 +11,7 @@ using System.Text;
 using System.Security.Cryptography;
 using Microsoft.Win32;
 using JaltaRa.GPS;
+using Base;
 
 namespace JaltaRa.DataRecorder
 {

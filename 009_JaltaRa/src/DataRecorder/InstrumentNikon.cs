@@ -9,6 +9,7 @@ using System.ComponentModel;
 using System.Security.Cryptography;
 using Microsoft.Win32;
 using JaltaRa.GPS;
+using Base;
 
 namespace JaltaRa.DataRecorder
 {

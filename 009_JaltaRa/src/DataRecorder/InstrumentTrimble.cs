@@ -1,6 +1,7 @@
 using System;
 using System.ComponentModel;
 using System.Windows.Forms;
+using Base;
 
 namespace JaltaRa.DataRecorder
 {

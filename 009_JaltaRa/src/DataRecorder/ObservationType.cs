@@ -11,6 +11,10 @@ namespace JaltaRa.DataRecorder
         Unknown = 0,
         SlopeDistance,
         HorizontalDistance,
-        Coordinate
+        Coordinate,
+        /// <summary>
+        /// A job record rather than a measurement; it never becomes a point.
+        /// </summary>
+        Jobs
     }
 }

@@ -1,4 +1,4 @@
-using valroNia_FileHandler;
+using File_MCD;
 using netDxf;
 using netDxf.Blocks;
 using netDxf.Entities;

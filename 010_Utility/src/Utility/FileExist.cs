@@ -40,7 +40,7 @@ namespace Utility
             }
         }
 
-        public static bool CheckForFileExist(string filePath, valroNia_FileHandler.MCD_Data mcd)
+        public static bool CheckForFileExist(string filePath, File_MCD.MCD_Data mcd)
         {
 
             if (File.Exists(filePath))

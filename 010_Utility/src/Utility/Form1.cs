@@ -18,6 +18,10 @@ namespace Utility
         public Form1(String[] args)
         {
             InitializeComponent();
+            // The jobs that write HeightDiff.dxf, contour_heat_map.dxf and FieldGenius.csv use the
+            // current folder, which the Windows file dialog sets to the chosen file's folder; Mono's
+            // dialog does not, so it is set here.
+            openFileDialog1.FileOk += (sender, e) => Directory.SetCurrentDirectory(Path.GetDirectoryName(openFileDialog1.FileName));
 
             // CreateSubKey opens the key, or creates it if it is absent, so the path can be stored
             // on first run. It is written only when the program was started with arguments.
@@ -160,7 +164,7 @@ namespace Utility
                 try
                 {
                     String fileName = openFileDialog1.FileName;
-                    valroNia_FileHandler.MCD_Data MCD_data = new valroNia_FileHandler.MCD_Data(fileName);
+                    File_MCD.MCD_Data MCD_data = new File_MCD.MCD_Data(fileName);
                     MCD_data.ReadMCDFile();
                     // The last four characters are assumed to be the ".mcd" extension. Example:
                     // "site.mcd" gives "site R6.mcd".
@@ -173,7 +177,7 @@ namespace Utility
                     {
                         MCD_data.release = 2;
 
-                        foreach (valroNia_FileHandler.MClayer layer in MCD_data.MClayerlist)
+                        foreach (File_MCD.MClayer layer in MCD_data.MClayerlist)
                         {
                             String substring = null;
                             // The six-character prefix is taken only for names of at least six

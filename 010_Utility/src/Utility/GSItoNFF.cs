@@ -288,7 +288,7 @@ namespace Utility
                         if (L5 == 1)
                         {
                             string nff_line2 = nff_input_lines[nff_input_lines.Count - 1];
-                            string[] words2 = nff_line2.Split(" ");
+                            string[] words2 = nff_line2.Split(' ');
                             nff_line2 = words2[0] + " " + words2[1] + " " + words2[2] + " " + words2[3] + " " + words2[4] + " " + strPt;
                             nff_input_lines.RemoveAt(nff_input_lines.Count - 1);
                             nff_input_lines.Add(nff_line2);

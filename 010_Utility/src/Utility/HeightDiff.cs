@@ -7,7 +7,7 @@ using netDxf;
 using netDxf.Collections;
 using netDxf.Header;
 using DelaunatorSharp;
-using System.Windows;
+using System.Windows.Forms;
 using NFFtoMCD;
 
 

@@ -4,7 +4,6 @@ using System.IO;
 using System.Linq;
 using System.Windows.Forms;
 using NFFtoMCD;
-using UtilityFindFile;
 using static NFFtoMCD.ConvertNFFtoMCD;
 
 namespace Utility

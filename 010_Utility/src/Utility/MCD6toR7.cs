@@ -1,4 +1,3 @@
-using valroNia_FileHandler;
 using File_MCD;
 
 namespace Utility

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using valroNia_FileHandler;
 using File_MCD;
 
 namespace Utility
@@ -19,9 +18,9 @@ namespace Utility
             List<string> outfile = new List<string>();
 
             string line;
-            // Only the backslash is treated as a separator, so the file name field holds just the
-            // last path segment.
-            string[] textSplit = path.Split('\\');
+            // Backslash and slash separate the folders, so the file name field holds just the last
+            // path segment.
+            string[] textSplit = path.Split('\\', '/');
             line = "15=" + textSplit[textSplit.Length - 1];
             outfile.Add(line);
 

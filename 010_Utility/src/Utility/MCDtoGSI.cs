@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using valroNia_FileHandler;
 using File_MCD;
 
 namespace Utility

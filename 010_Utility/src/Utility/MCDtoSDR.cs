@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using valroNia_FileHandler;
 using File_MCD;
 
 namespace Utility
@@ -34,7 +33,7 @@ namespace Utility
             string outpath = path.Substring(0, (path.Length - 3));
             // Drops the extension and its dot, e.g. "C:\jobs\site.mcd" gives the job name "site".
             string filename = outpath.Substring(0, outpath.Length - 1);
-            string[] splitname = filename.Split('\\');
+            string[] splitname = filename.Split('\\', '/');
 
             filename = splitname[splitname.Count() - 1];
             // Pads the job name with spaces to sixteen characters and cuts longer names to

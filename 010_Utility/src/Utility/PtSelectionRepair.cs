@@ -1,7 +1,7 @@
 using System;
 using System.Windows.Forms;
 using System.IO;
-using valroNia_FileHandler;
+using File_MCD;
 
 
 namespace Utility {

@@ -1,7 +1,7 @@
 using System.IO;
 using System.Windows.Forms;
 using System.Collections;
-using valroNia_FileHandler;
+using File_MCD;
 
 namespace Utility {
     public class Repair {

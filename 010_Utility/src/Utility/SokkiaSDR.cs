@@ -141,7 +141,7 @@ namespace Utility {
                                     prismCode = "NOMK";
                                 // lineNum is already one ahead, so this is the following line; a
                                 // 02 record must not be the file's last line.
-                                lastType = Convert.ToUInt32((rawfile[lineNum])[..2]);
+                                lastType = Convert.ToUInt32((rawfile[lineNum]).Substring(0, 2));
                                 // When a 07 record follows, that record writes the station line
                                 // with its backsight. The "0 0.0" form is only for stations
                                 // without one.
@@ -248,6 +248,9 @@ namespace Utility {
                                 break;
                         }
                     }
+                    // A V line still waiting at the end of the file is written too.
+                    if (writeMs)
+                        Convertinfo.Add(nffline);
                     if (FileExist.CheckForFileExist(newPath, Convertinfo)) {
                         ConvertNFFtoMCD.ConvertToMCD(newPath, tb);
                     }

@@ -32,7 +32,7 @@ namespace Utility
             {
                 // When the key is missing, the previous static values stay in place: an empty
                 // suffix, length 0 and '\0' delimiters on the first run.
-                using (RegistryKey resgistryKey = Registry.CurrentUser.OpenSubKey(@"Software\Mapsoft\valronia.50\Settings\FieldData"))
+                using (RegistryKey resgistryKey = Registry.CurrentUser.OpenSubKey(@"Software\Bravaza\valronia.50\Settings\FieldData"))
                 {
                     if (resgistryKey != null)
                     {
@@ -249,9 +249,9 @@ namespace Utility
                     }
                     // Decides whether text follows the first two parts of the code; anything left
                     // over is kept as attributes after the comment delimiter. For "TREE&7#OAK"
-                    // with '#' as a delimiter and stringLength 3: 4 + 3 ("007" after padding) is
-                    // less than 10, so "#OAK" is appended.
-                    if (code.Length > firstpartLength + codesplit[1].Length)        // attributes
+                    // with '#' as a delimiter: 4 + 1 + 1 (the code, "&" and "7" as written) is
+                    // less than 10, so "#OAK" is appended; "TREE&7" has nothing left over.
+                    if (code.Length > firstpartLength + suffixLength + 1)        // attributes
                     {
                         //comment
                         newTdsCode = newTdsCode + commentDelimiter + code.Substring(firstpartLength + suffixLength + 1);

@@ -22,12 +22,12 @@ namespace Utility
             doc = netDxf.DxfDocument.Load(path);
 
             // create a new project file
-            valroNia_FileHandler.MCD_Data mcd = new valroNia_FileHandler.MCD_Data() ;
+            File_MCD.MCD_Data mcd = new File_MCD.MCD_Data() ;
 
             /////////////////////////////////////////////////////////////////////////////////////////////
             //                                   LAYERS
             /////////////////////////////////////////////////////////////////////////////////////////////
-            valroNia_FileHandler.MClayer layer = null;
+            File_MCD.MClayer layer = null;
             mcd.MClayerlist = new System.Collections.ArrayList();
             mcd.MCfileptlist = new System.Collections.ArrayList();
             mcd.MCsymbollist = new System.Collections.ArrayList();
@@ -178,7 +178,7 @@ namespace Utility
             // converted, so every project point is included, and the check ignores height because
             // Point.Equals and DistanceSq use only X and Y.
             List<netDXF.Point> fileptlist = new List<netDXF.Point>();
-            foreach (valroNia_FileHandler.MCfilept mcfpt in mcd.MCfileptlist)
+            foreach (File_MCD.MCfilept mcfpt in mcd.MCfileptlist)
             {
                 fileptlist.Add(new netDXF.Point() { X = mcfpt.east, Y = mcfpt.north, Z = mcfpt.height });
             }
@@ -204,7 +204,7 @@ namespace Utility
 
 
 
-            mcd.MChead = new valroNia_FileHandler.MCheader();
+            mcd.MChead = new File_MCD.MCheader();
             double xmin = 0.0;
             double xmax = 0.0;
             double ymin = 0.0;
@@ -213,7 +213,7 @@ namespace Utility
             // at positive coordinates does not get a box stretched back to the origin. With no
             // points, all four extents stay 0.
             bool start = true;
-            foreach (valroNia_FileHandler.MCfilept mcpt in mcd.MCfileptlist)
+            foreach (File_MCD.MCfilept mcpt in mcd.MCfileptlist)
             {
                 if (start)
                 {
@@ -248,9 +248,9 @@ namespace Utility
         }
 
 
-        private static void AddFileText(ref valroNia_FileHandler.MCD_Data mcd, netDxf.Entities.Text tx)
+        private static void AddFileText(ref File_MCD.MCD_Data mcd, netDxf.Entities.Text tx)
         {
-            valroNia_FileHandler.MClayer  layer = FindLayer(mcd, tx.Layer.Name);
+            File_MCD.MClayer  layer = FindLayer(mcd, tx.Layer.Name);
 
             // Chain numbers start at 2 and move past the highest chain already on the layer. Each
             // long text therefore gets a number not used by earlier texts there.
@@ -258,7 +258,7 @@ namespace Utility
             // finding a chain number that isn't already being used
             for (int i = 0; i < layer.ntxts; i++)
             {
-                valroNia_FileHandler.MCtext mctxt = (valroNia_FileHandler.MCtext)layer.texts[i];
+                File_MCD.MCtext mctxt = (File_MCD.MCtext)layer.texts[i];
                 if (chainnumber <= mctxt.chain) chainnumber = (ushort)(mctxt.chain + 1);
             }
             
@@ -267,7 +267,7 @@ namespace Utility
             // its second piece is the empty string.
             for ( int i=0; i <= (tx.Value.Length/60); i++)
             {
-                valroNia_FileHandler.MCtext newtxt = new valroNia_FileHandler.MCtext();
+                File_MCD.MCtext newtxt = new File_MCD.MCtext();
                 // Values of up to 60 characters are stored as one unchained text with chain 0.
                 if (tx.Value.Length < 61) newtxt.chain = 0;
                 else newtxt.chain = chainnumber;
@@ -335,17 +335,17 @@ namespace Utility
             }
         }
 
-        private static void AddFileText(ref valroNia_FileHandler.MCD_Data mcd, netDxf.Entities.MText tx)
+        private static void AddFileText(ref File_MCD.MCD_Data mcd, netDxf.Entities.MText tx)
         {
             // FindLayer returns null for an unknown name, and this method dereferences the result.
             // Every text's layer must therefore already be in MClayerlist.
-            valroNia_FileHandler.MClayer layer = FindLayer(mcd, tx.Layer.Name);
+            File_MCD.MClayer layer = FindLayer(mcd, tx.Layer.Name);
 
             ushort chainnumber = 2;
             // finding a chain number that isn't already being used
             for (int i = 0; i < layer.ntxts; i++)
             {
-                valroNia_FileHandler.MCtext mctxt = (valroNia_FileHandler.MCtext)layer.texts[i];
+                File_MCD.MCtext mctxt = (File_MCD.MCtext)layer.texts[i];
                 if (chainnumber <= mctxt.chain) chainnumber = (ushort)(mctxt.chain + 1);
             }
             // MText paragraph breaks become CR LF before the text is cut, so each break counts as
@@ -354,7 +354,7 @@ namespace Utility
             tx.Value = tx.Value.Replace("\\P", "\r\n");
             for (int i = 0; i <= (tx.Value.Length / 60); i++)
             {
-                valroNia_FileHandler.MCtext newtxt = new valroNia_FileHandler.MCtext();
+                File_MCD.MCtext newtxt = new File_MCD.MCtext();
                 if (tx.Value.Length < 61) newtxt.chain = 0;
                 else newtxt.chain = chainnumber;
                 if (i == (tx.Value.Length / 60)) newtxt.str = tx.Value.Substring(i * 60);
@@ -407,12 +407,12 @@ namespace Utility
             }
         }
 
-        private static void AddFileBlock(ref valroNia_FileHandler.MCD_Data mcd, netDxf.Blocks.Block blk)
+        private static void AddFileBlock(ref File_MCD.MCD_Data mcd, netDxf.Blocks.Block blk)
         {
             // The symbol header goes into MCsymbollist first. Its lines and then its arcs follow
             // it directly, and nlins and narcs are counted as they are added so the header
             // describes the records after it.
-            valroNia_FileHandler.MCsymbol newblk = new valroNia_FileHandler.MCsymbol() { name = blk.Name, scale = true, break_rad = 0.0f, nlins = 0, narcs = 0 };
+            File_MCD.MCsymbol newblk = new File_MCD.MCsymbol() { name = blk.Name, scale = true, break_rad = 0.0f, nlins = 0, narcs = 0 };
             double xoff, yoff;
             // Symbol geometry is stored relative to the block origin, so an insert can place it at
             // its own position.
@@ -427,7 +427,7 @@ namespace Utility
             {
                 if (blk.Entities[i].CodeName == "LINE")
                 {
-                    valroNia_FileHandler.MClinesym newlin = new valroNia_FileHandler.MClinesym();
+                    File_MCD.MClinesym newlin = new File_MCD.MClinesym();
                     netDxf.Entities.Line ln = (netDxf.Entities.Line)blk.Entities[i];
                     newlin.ef = ln.StartPoint.X - xoff;
                     newlin.nf = ln.StartPoint.Y - yoff;
@@ -441,7 +441,7 @@ namespace Utility
             {
                 if (blk.Entities[i].CodeName == "ARC")
                 {
-                    valroNia_FileHandler.MCarcsym newarc = new valroNia_FileHandler.MCarcsym();
+                    File_MCD.MCarcsym newarc = new File_MCD.MCarcsym();
                     netDxf.Entities.Arc ac = (netDxf.Entities.Arc)blk.Entities[i];
                     newarc.ec = ac.Center.X - xoff;
                     newarc.nc = ac.Center.Y - yoff;                    
@@ -459,7 +459,7 @@ namespace Utility
                 }
                 else if(blk.Entities[i].CodeName == "CIRCLE")
                 {
-                    valroNia_FileHandler.MCarcsym newarc = new valroNia_FileHandler.MCarcsym();
+                    File_MCD.MCarcsym newarc = new File_MCD.MCarcsym();
                     netDxf.Entities.Circle circ= (netDxf.Entities.Circle)blk.Entities[i];
                     newarc.ec = circ.Center.X - xoff;
                     newarc.nc = circ.Center.Y - yoff;
@@ -481,9 +481,9 @@ namespace Utility
         /// __PT__, __PL__...) that AddFilePolyline adds to its own layer without incrementing
         /// ntxts. The two TIN layers reset the count to 0 because they get no such header.
         /// </summary>
-        private static valroNia_FileHandler.MClayer  AddMCLayer(string layer)
+        private static File_MCD.MClayer  AddMCLayer(string layer)
         {
-            valroNia_FileHandler.MClayer newlayer = new valroNia_FileHandler.MClayer()
+            File_MCD.MClayer newlayer = new File_MCD.MClayer()
             {
                 points = new System.Collections.ArrayList(),
                 lines = new System.Collections.ArrayList(),
@@ -499,9 +499,9 @@ namespace Utility
             return newlayer;
         }
 
-        private static valroNia_FileHandler.MClayer AddMCLayer(netDxf.Tables.Layer layer)
+        private static File_MCD.MClayer AddMCLayer(netDxf.Tables.Layer layer)
         {
-            valroNia_FileHandler.MClayer newlayer = new valroNia_FileHandler.MClayer();
+            File_MCD.MClayer newlayer = new File_MCD.MClayer();
 
 
             newlayer.points = new System.Collections.ArrayList();
@@ -535,9 +535,9 @@ namespace Utility
         /// This returns the first layer with an exact, case-sensitive name match, or null when none
         /// matches.
         /// </summary>
-        private static valroNia_FileHandler.MClayer FindLayer(valroNia_FileHandler.MCD_Data mcd, string layer)
+        private static File_MCD.MClayer FindLayer(File_MCD.MCD_Data mcd, string layer)
         {
-            foreach (valroNia_FileHandler.MClayer lay in mcd.MClayerlist)
+            foreach (File_MCD.MClayer lay in mcd.MClayerlist)
             {
                 if (lay.name == layer)
                 {
@@ -547,7 +547,7 @@ namespace Utility
             return null;
         }
 
-        private static bool FilePointExists(ref valroNia_FileHandler.MCD_Data mcd, ref uint ptno, netDxf.Entities.Point points)
+        private static bool FilePointExists(ref File_MCD.MCD_Data mcd, ref uint ptno, netDxf.Entities.Point points)
         {
             return FilePointExists(ref mcd, ref ptno, points.Position.X, points.Position.Y, (float)points.Position.Z);
         }
@@ -557,13 +557,13 @@ namespace Utility
         /// Here 0 picks the start point and any other value picks the end point. Callers therefore
         /// set it to 0 or 1 before each call and read back the matched number.
         /// </summary>
-        private static bool FilePointExists(ref valroNia_FileHandler.MCD_Data mcd, ref uint ptno, netDxf.Entities.Line lines)
+        private static bool FilePointExists(ref File_MCD.MCD_Data mcd, ref uint ptno, netDxf.Entities.Line lines)
         {
             if (ptno == 0) return FilePointExists(ref mcd, ref ptno, lines.StartPoint.X, lines.StartPoint.Y, (float)lines.StartPoint.Z);
             else return FilePointExists(ref mcd, ref ptno, lines.EndPoint.X, lines.EndPoint.Y, (float)lines.EndPoint.Z);
         }
 
-        private static bool FilePointExists(ref valroNia_FileHandler.MCD_Data mcd, ref uint ptno, netDxf.Entities.Circle circles)
+        private static bool FilePointExists(ref File_MCD.MCD_Data mcd, ref uint ptno, netDxf.Entities.Circle circles)
         {
             if (ptno == 0) return FilePointExists(ref mcd, ref ptno, circles.Center.X, circles.Center.Y, (float)circles.Center.Z);
             else return FilePointExists(ref mcd, ref ptno, circles.Center.X, circles.Center.Y + circles.Radius, (float)circles.Center.Z);
@@ -574,7 +574,7 @@ namespace Utility
         /// at EndAngle. The radius terms must stay identical to the arc overload of AddFilePoint,
         /// or an arc end found here would not match the point stored there.
         /// </summary>
-        private static bool FilePointExists(ref valroNia_FileHandler.MCD_Data mcd, ref uint ptno, netDxf.Entities.Arc arcs)
+        private static bool FilePointExists(ref File_MCD.MCD_Data mcd, ref uint ptno, netDxf.Entities.Arc arcs)
         {
             if (ptno == 0) return FilePointExists(ref mcd, ref ptno, arcs.Center.X, arcs.Center.Y, (float)arcs.Center.Z);
             else
@@ -602,7 +602,7 @@ namespace Utility
         /// Here ptno carries the vertex index rather than a point number. The vertex height comes
         /// from the polyline Elevation, because Polyline2D vertices carry only X and Y.
         /// </summary>
-        private static bool FilePointExists(ref valroNia_FileHandler.MCD_Data mcd, ref uint ptno, netDxf.Entities.Polyline2D lwps)
+        private static bool FilePointExists(ref File_MCD.MCD_Data mcd, ref uint ptno, netDxf.Entities.Polyline2D lwps)
         {
             int first = (int)ptno;
             return FilePointExists(ref mcd, ref ptno, lwps.Vertexes[first].Position.X, lwps.Vertexes[first].Position.Y, (float)lwps.Elevation);
@@ -614,9 +614,9 @@ namespace Utility
         /// 100.0006 stay apart. On a match, ptno is overwritten with the stored point number and
         /// true is returned. On a miss, ptno is left as the caller set it and false is returned.
         /// </summary>
-        private static bool FilePointExists(ref valroNia_FileHandler.MCD_Data mcd, ref uint ptno, double x, double y, float z)
+        private static bool FilePointExists(ref File_MCD.MCD_Data mcd, ref uint ptno, double x, double y, float z)
         {
-            foreach (valroNia_FileHandler.MCfilept mcpts in mcd.MCfileptlist)
+            foreach (File_MCD.MCfilept mcpts in mcd.MCfileptlist)
             {
                 if (Math.Abs(x - mcpts.east) < 0.0005 && Math.Abs(y - mcpts.north) < 0.0005 && Math.Abs(z - mcpts.height) < 0.0005)
                 {
@@ -628,9 +628,9 @@ namespace Utility
         }
 
 
-        private static valroNia_FileHandler.MCfilept AddFilePoint(ref valroNia_FileHandler.MCD_Data mcd, ref uint ptno, netDxf.Entities.Insert ins)
+        private static File_MCD.MCfilept AddFilePoint(ref File_MCD.MCD_Data mcd, ref uint ptno, netDxf.Entities.Insert ins)
         {
-            valroNia_FileHandler.MCfilept newPt = new valroNia_FileHandler.MCfilept();
+            File_MCD.MCfilept newPt = new File_MCD.MCfilept();
             newPt.ptno = ++ptno;
             newPt.east = ins.Position.X;
             newPt.north = ins.Position.Y;
@@ -641,11 +641,11 @@ namespace Utility
             newPt.code = ins.Block?.ToString() + " " + ins.Scale.X.ToString();
             newPt.cont = 'N';
             mcd.MCfileptlist.Add(newPt);
-            foreach (valroNia_FileHandler.MClayer l in mcd.MClayerlist)
+            foreach (File_MCD.MClayer l in mcd.MClayerlist)
             {
                 if (l.name == ins.Layer.Name)
                 {
-                    valroNia_FileHandler.MCpoint endpt = new valroNia_FileHandler.MCpoint();
+                    File_MCD.MCpoint endpt = new File_MCD.MCpoint();
                     endpt.ptno = newPt.ptno;
                     l.npts++;
                     l.points.Add(endpt);
@@ -659,13 +659,13 @@ namespace Utility
         /// This returns null and adds nothing when a point within tolerance already exists, so
         /// repeated DXF points collapse into one.
         /// </summary>
-        private static valroNia_FileHandler.MCfilept AddFilePoint(ref valroNia_FileHandler.MCD_Data mcd, ref uint ptno, netDxf.Entities.Point points)
+        private static File_MCD.MCfilept AddFilePoint(ref File_MCD.MCD_Data mcd, ref uint ptno, netDxf.Entities.Point points)
         {
             // find if the point already exists
             uint ptnum = 0;
             if (!FilePointExists(ref mcd, ref ptnum, points))
             {
-                valroNia_FileHandler.MCfilept newPt = new valroNia_FileHandler.MCfilept();
+                File_MCD.MCfilept newPt = new File_MCD.MCfilept();
                 newPt.ptno = ++ptno;
                 newPt.east = points.Position.X;
                 newPt.north = points.Position.Y;
@@ -674,11 +674,11 @@ namespace Utility
                 newPt.code = "POINT";
                 newPt.cont = 'N';
                 mcd.MCfileptlist.Add(newPt);
-                foreach (valroNia_FileHandler.MClayer l in mcd.MClayerlist)
+                foreach (File_MCD.MClayer l in mcd.MClayerlist)
                 {
                     if (l.name == points.Layer.Name)
                     {
-                        valroNia_FileHandler.MCpoint endpt = new valroNia_FileHandler.MCpoint();
+                        File_MCD.MCpoint endpt = new File_MCD.MCpoint();
                         endpt.ptno = newPt.ptno;
                         l.npts++;
                         l.points.Add(endpt);
@@ -690,9 +690,9 @@ namespace Utility
             return null;
         }
 
-        private static valroNia_FileHandler.MCfilept AddFilePoint(ref valroNia_FileHandler.MCD_Data mcd, ref uint ptno, netDxf.Entities.Line lines, uint st)
+        private static File_MCD.MCfilept AddFilePoint(ref File_MCD.MCD_Data mcd, ref uint ptno, netDxf.Entities.Line lines, uint st)
         {
-            valroNia_FileHandler.MCfilept newPt = new valroNia_FileHandler.MCfilept();
+            File_MCD.MCfilept newPt = new File_MCD.MCfilept();
             newPt.ptno = ++ptno;
             if (st == 0)
             {
@@ -714,9 +714,9 @@ namespace Utility
             return newPt;
         }
 
-        private static valroNia_FileHandler.MCfilept AddFilePoint(ref valroNia_FileHandler.MCD_Data mcd, ref uint ptno, netDxf.Entities.Circle circles, uint st)
+        private static File_MCD.MCfilept AddFilePoint(ref File_MCD.MCD_Data mcd, ref uint ptno, netDxf.Entities.Circle circles, uint st)
         {
-            valroNia_FileHandler.MCfilept newPt = new valroNia_FileHandler.MCfilept();
+            File_MCD.MCfilept newPt = new File_MCD.MCfilept();
             newPt.ptno = ++ptno;
             if (st == 0)
             {
@@ -738,9 +738,9 @@ namespace Utility
             return newPt;
         }
 
-        private static valroNia_FileHandler.MCfilept AddFilePoint(ref valroNia_FileHandler.MCD_Data mcd, ref uint ptno, netDxf.Entities.Arc arcs, uint st)
+        private static File_MCD.MCfilept AddFilePoint(ref File_MCD.MCD_Data mcd, ref uint ptno, netDxf.Entities.Arc arcs, uint st)
         {
-            valroNia_FileHandler.MCfilept newPt = new valroNia_FileHandler.MCfilept();
+            File_MCD.MCfilept newPt = new File_MCD.MCfilept();
             newPt.ptno = ++ptno;
             if (st == 0)
             {
@@ -771,9 +771,9 @@ namespace Utility
         /// <summary>
         /// Vertex height is the polyline Elevation, since Polyline2D vertices have only X and Y.
         /// </summary>
-        private static valroNia_FileHandler.MCfilept AddFilePoint(ref valroNia_FileHandler.MCD_Data mcd, ref uint ptno, netDxf.Entities.Polyline2D lwps, int index)
+        private static File_MCD.MCfilept AddFilePoint(ref File_MCD.MCD_Data mcd, ref uint ptno, netDxf.Entities.Polyline2D lwps, int index)
         {
-            valroNia_FileHandler.MCfilept newPt = new valroNia_FileHandler.MCfilept();
+            File_MCD.MCfilept newPt = new File_MCD.MCfilept();
             newPt.ptno = ++ptno;
             newPt.east = lwps.Vertexes[index].Position.X;
             newPt.north = lwps.Vertexes[index].Position.Y;
@@ -786,9 +786,9 @@ namespace Utility
             return newPt;
         }
 
-        private static valroNia_FileHandler.MCfilept AddFilePoint(ref valroNia_FileHandler.MCD_Data mcd, ref uint ptno, netDxf.Entities.Polyline2D lwps, double e, double n, float h)
+        private static File_MCD.MCfilept AddFilePoint(ref File_MCD.MCD_Data mcd, ref uint ptno, netDxf.Entities.Polyline2D lwps, double e, double n, float h)
         {
-            valroNia_FileHandler.MCfilept newPt = new valroNia_FileHandler.MCfilept();
+            File_MCD.MCfilept newPt = new File_MCD.MCfilept();
             newPt.ptno = ++ptno;
             newPt.east = e;
             newPt.north = n;
@@ -805,9 +805,9 @@ namespace Utility
         /// Face vertices always go to the "TIN POINTS" layer, and cont is 'Y'. When no such layer
         /// exists, the point is created but listed on no layer.
         /// </summary>
-        private static valroNia_FileHandler.MCfilept AddFilePoint(ref valroNia_FileHandler.MCD_Data mcd, ref uint ptno, netDxf.Vector3 v3)
+        private static File_MCD.MCfilept AddFilePoint(ref File_MCD.MCD_Data mcd, ref uint ptno, netDxf.Vector3 v3)
         {
-            valroNia_FileHandler.MCfilept newPt = new valroNia_FileHandler.MCfilept();
+            File_MCD.MCfilept newPt = new File_MCD.MCfilept();
             newPt.ptno = ++ptno;
             newPt.east = v3.X;
             newPt.north = v3.Y;
@@ -818,11 +818,11 @@ namespace Utility
             mcd.MCfileptlist.Add(newPt);
 
             // add the point to the TIN POINTS layer
-            foreach (valroNia_FileHandler.MClayer l in mcd.MClayerlist)
+            foreach (File_MCD.MClayer l in mcd.MClayerlist)
             {
                 if (l.name == "TIN POINTS")
                 {
-                    valroNia_FileHandler.MCpoint endpt = new valroNia_FileHandler.MCpoint();
+                    File_MCD.MCpoint endpt = new File_MCD.MCpoint();
                     endpt.ptno = newPt.ptno;
                     l.npts++;
                     l.points.Add(endpt);
@@ -833,7 +833,7 @@ namespace Utility
             return newPt;
         }
 
-        private static void AddFileLine(ref valroNia_FileHandler.MCD_Data mcd, ref uint ptno, netDxf.Entities.Point p1, netDxf.Entities.Point p2)
+        private static void AddFileLine(ref File_MCD.MCD_Data mcd, ref uint ptno, netDxf.Entities.Point p1, netDxf.Entities.Point p2)
         {
             // find whether the points already exist
             // convert the Dxf line to a MCD line
@@ -846,7 +846,7 @@ namespace Utility
         /// The line is added once per layer whose name matches, so it lands on the DXF layer it
         /// came from.
         /// </summary>
-        private static void AddFileLine(ref valroNia_FileHandler.MCD_Data mcd, ref uint ptno, netDxf.Entities.Line lines)
+        private static void AddFileLine(ref File_MCD.MCD_Data mcd, ref uint ptno, netDxf.Entities.Line lines)
         {
             // find whether the points already exist
             // convert the Dxf line to a MCD line
@@ -856,7 +856,7 @@ namespace Utility
 
             // add the points to the correct layer
             // find the correct layer
-            foreach (valroNia_FileHandler.MClayer l in mcd.MClayerlist)
+            foreach (File_MCD.MClayer l in mcd.MClayerlist)
             {
                 if (l.name == lines.Layer.Name)
                 {
@@ -869,7 +869,7 @@ namespace Utility
         /// This overload always puts the line on MClayerlist[0]. It is only called for face edges,
         /// where index 0 is BREAKLINES because those layers were added first.
         /// </summary>
-        private static void AddFileLineMCD(ref valroNia_FileHandler.MCD_Data mcd, ref uint ptno, netDxf.Entities.Point p1, netDxf.Entities.Point p2, out bool sttrue, out bool endtrue, out uint startpt, out uint endpt)
+        private static void AddFileLineMCD(ref File_MCD.MCD_Data mcd, ref uint ptno, netDxf.Entities.Point p1, netDxf.Entities.Point p2, out bool sttrue, out bool endtrue, out uint startpt, out uint endpt)
         {
             // find whether the points already exist
             sttrue = false;
@@ -892,7 +892,7 @@ namespace Utility
                 AddFilePoint(ref mcd, ref ptno, p2);
                 endpt = ptno;
             }            
-            valroNia_FileHandler.MClayer l = (valroNia_FileHandler.MClayer)mcd.MClayerlist[0];
+            File_MCD.MClayer l = (File_MCD.MClayer)mcd.MClayerlist[0];
             AddLineToLayer(sttrue, endtrue, startpt, endpt, l);
         }
 
@@ -900,7 +900,7 @@ namespace Utility
         /// startpt and endpt start as selectors 0 and 1 for the start and end points. They are
         /// replaced by point numbers from the lookup or from the new points.
         /// </summary>
-        private static void AddFileLineMCD(ref valroNia_FileHandler.MCD_Data mcd, ref uint ptno, netDxf.Entities.Line lines, out bool sttrue, out bool endtrue, out uint startpt, out uint endpt)
+        private static void AddFileLineMCD(ref File_MCD.MCD_Data mcd, ref uint ptno, netDxf.Entities.Line lines, out bool sttrue, out bool endtrue, out uint startpt, out uint endpt)
         {
             // find whether the points  already exist
             sttrue = false;
@@ -926,25 +926,25 @@ namespace Utility
         /// A line needs both ends as project points. Only ends new to the project are also added to
         /// this layer's point list, so shared ends are not listed twice.
         /// </summary>
-        private static valroNia_FileHandler.MCline AddLineToLayer(bool sttrue, bool endtrue, uint startpt, uint endpt, valroNia_FileHandler.MClayer l)
+        private static File_MCD.MCline AddLineToLayer(bool sttrue, bool endtrue, uint startpt, uint endpt, File_MCD.MClayer l)
         {            
             // create the new line
-            valroNia_FileHandler.MCline newLin = new valroNia_FileHandler.MCline();
+            File_MCD.MCline newLin = new File_MCD.MCline();
             newLin.from = startpt;
             newLin.topt = endpt;
             l.nlins++;
             l.lines.Add(newLin);
-            valroNia_FileHandler.MCpoint endpt1 = null;
+            File_MCD.MCpoint endpt1 = null;
             if (!sttrue)
             {
-                endpt1 = new valroNia_FileHandler.MCpoint();
+                endpt1 = new File_MCD.MCpoint();
                 endpt1.ptno = startpt;
                 l.npts++;
                 l.points.Add(endpt1);
             }
             if (!endtrue)
             {
-                endpt1 = new valroNia_FileHandler.MCpoint();
+                endpt1 = new File_MCD.MCpoint();
                 endpt1.ptno = endpt;
                 l.npts++;
                 l.points.Add(endpt1);
@@ -957,7 +957,7 @@ namespace Utility
         /// The circle is stored as its centre plus one point due north at the radius, used as both
         /// start and end. Selector 1 in the lookup asks for that northern point.
         /// </summary>
-        private static void AddFileCircle(ref valroNia_FileHandler.MCD_Data mcd, ref uint ptno, netDxf.Entities.Circle circles)
+        private static void AddFileCircle(ref File_MCD.MCD_Data mcd, ref uint ptno, netDxf.Entities.Circle circles)
         {
             // find whether the points already exist
             bool centertrue = false;
@@ -981,31 +981,31 @@ namespace Utility
 
             // add the points to the correct layer
             // find the correct layer
-            valroNia_FileHandler.MCarc newarc = null;
+            File_MCD.MCarc newarc = null;
             // Points are listed on a layer only when they were newly created here. A reused point
             // stays on the layer that first listed it.
-            foreach (valroNia_FileHandler.MClayer l in mcd.MClayerlist)
+            foreach (File_MCD.MClayer l in mcd.MClayerlist)
             {
                 if (l.name == circles.Layer.Name)
                 {
                     // create the new line
-                    newarc = new valroNia_FileHandler.MCarc();
+                    newarc = new File_MCD.MCarc();
                     newarc.centre = centerpt;
                     newarc.from = extendpt;
                     newarc.topt = extendpt;
                     l.narcs++;
                     l.arcs.Add(newarc);
-                    valroNia_FileHandler.MCpoint endpt = null;
+                    File_MCD.MCpoint endpt = null;
                     if (!centertrue)
                     {
-                        endpt = new valroNia_FileHandler.MCpoint();
+                        endpt = new File_MCD.MCpoint();
                         endpt.ptno = centerpt;
                         l.npts++;
                         l.points.Add(endpt);
                     }
                     if (!extendtrue)
                     {
-                        endpt = new valroNia_FileHandler.MCpoint();
+                        endpt = new File_MCD.MCpoint();
                         endpt.ptno = extendpt;
                         l.npts++;
                         l.points.Add(endpt);
@@ -1018,7 +1018,7 @@ namespace Utility
         /// frompt and topt start at 1 and 2 only as selectors for the start and end angle points.
         /// They are replaced by point numbers before the arc is built.
         /// </summary>
-        private static void AddFileArc(ref valroNia_FileHandler.MCD_Data mcd, ref uint ptno, netDxf.Entities.Arc arcs)
+        private static void AddFileArc(ref File_MCD.MCD_Data mcd, ref uint ptno, netDxf.Entities.Arc arcs)
         {
             // find whether the points already exist
             bool centertrue = false;
@@ -1048,36 +1048,36 @@ namespace Utility
 
             // add the points to the correct layer
             // find the correct layer
-            valroNia_FileHandler.MCarc newarc = null;
-            foreach (valroNia_FileHandler.MClayer l in mcd.MClayerlist)
+            File_MCD.MCarc newarc = null;
+            foreach (File_MCD.MClayer l in mcd.MClayerlist)
             {
                 if (l.name == arcs.Layer.Name)
                 {
                     // create the new line
-                    newarc = new valroNia_FileHandler.MCarc();
+                    newarc = new File_MCD.MCarc();
                     newarc.centre = centerpt;
                     newarc.from = frompt;
                     newarc.topt =topt;
                     l.narcs++;
                     l.arcs.Add(newarc);
-                    valroNia_FileHandler.MCpoint endpt = null;
+                    File_MCD.MCpoint endpt = null;
                     if (!centertrue)
                     {
-                        endpt = new valroNia_FileHandler.MCpoint();
+                        endpt = new File_MCD.MCpoint();
                         endpt.ptno = centerpt;
                         l.npts++;
                         l.points.Add(endpt);
                     }
                     if (!fromtrue)
                     {
-                        endpt = new valroNia_FileHandler.MCpoint();
+                        endpt = new File_MCD.MCpoint();
                         endpt.ptno = frompt;
                         l.npts++;
                         l.points.Add(endpt);
                     }
                     if (!totrue)
                     {
-                        endpt = new valroNia_FileHandler.MCpoint();
+                        endpt = new File_MCD.MCpoint();
                         endpt.ptno = topt;
                         l.npts++;
                         l.points.Add(endpt);
@@ -1087,7 +1087,7 @@ namespace Utility
         }
 
 
-        private static void AddFilePolyline(ref valroNia_FileHandler.MCD_Data mcd, ref uint ptno, netDxf.Entities.Polyline2D lwps, ref valroNia_FileHandler.MClayer l)
+        private static void AddFilePolyline(ref File_MCD.MCD_Data mcd, ref uint ptno, netDxf.Entities.Polyline2D lwps, ref File_MCD.MClayer l)
         {
             bool plStraight = false;
             bool prevStraight = false;
@@ -1104,13 +1104,13 @@ namespace Utility
             double curE, curN;
             double firstE = 0.0;
             double firstN = 0.0;
-            valroNia_FileHandler.MCfilept p1 = null;
+            File_MCD.MCfilept p1 = null;
 
             // cont records one code per segment: 1 for straight, 2 for a positive bulge
             // (anticlockwise arc) and 3 for a negative bulge. For example, a closed square with
             // one bulged side could read "__PC__1121".
             string cont = "__PC__";
-            valroNia_FileHandler.MClayer  lys = FindLayer(mcd, lwps.Layer.Name);
+            File_MCD.MClayer  lys = FindLayer(mcd, lwps.Layer.Name);
             for (int i = 0; i < lwps.Vertexes.Count; i++)
             {
                 if (lwps.Vertexes[i].Bulge == 0.0)
@@ -1152,7 +1152,7 @@ namespace Utility
                 if (!startcirc)
                 {
                     p1 = AddFilePoint(ref mcd, ref ptno, lwps, i);
-                    valroNia_FileHandler.MCpoint endpt = new valroNia_FileHandler.MCpoint();
+                    File_MCD.MCpoint endpt = new File_MCD.MCpoint();
                     endpt.ptno = ptno;
                     lys.npts++;
                     lys.points.Add(endpt);
@@ -1204,14 +1204,14 @@ namespace Utility
 
             // polyline names are the names of the dxf layers they came from
             // polyline names are non clickable for clicksetsearch 
-            valroNia_FileHandler.MCtext txt;
-            txt = new valroNia_FileHandler.MCtext();
+            File_MCD.MCtext txt;
+            txt = new File_MCD.MCtext();
             txt.str = "__PN__";
             l.texts.Add(txt);
-            txt = new valroNia_FileHandler.MCtext();
+            txt = new File_MCD.MCtext();
             txt.str = "__PT__";
             l.texts.Add(txt);
-            txt = new valroNia_FileHandler.MCtext();
+            txt = new File_MCD.MCtext();
             txt.str = "__PL__" + lwps.Layer.Name;
             l.texts.Add(txt);
 
@@ -1220,7 +1220,7 @@ namespace Utility
             // each with chain 2.
             for (int i = 0; i <= cont.Length / 60; i++)
             {
-                txt = new valroNia_FileHandler.MCtext();
+                txt = new File_MCD.MCtext();
                 txt.chain = (ushort)(cont.Length / 60);
                 if (i == txt.chain)
                     txt.str = cont.Substring(i * 60);
@@ -1245,13 +1245,13 @@ namespace Utility
         /// layer the polyline came from. pointnum is scratch space for the centre lookup and is
         /// overwritten.
         /// </summary>
-        private static void PolylineEntities(ref valroNia_FileHandler.MCD_Data mcd, ref uint ptno, netDxf.Entities.Polyline2D lwps, valroNia_FileHandler.MClayer l, bool prevstraight, ref uint pointnum, uint frompt, ref uint topt, ref uint centrept, double prevBulge, double prevE, double prevN, double curE, double curN, ref valroNia_FileHandler.MCfilept fp1, valroNia_FileHandler.MClayer pt)
+        private static void PolylineEntities(ref File_MCD.MCD_Data mcd, ref uint ptno, netDxf.Entities.Polyline2D lwps, File_MCD.MClayer l, bool prevstraight, ref uint pointnum, uint frompt, ref uint topt, ref uint centrept, double prevBulge, double prevE, double prevN, double curE, double curN, ref File_MCD.MCfilept fp1, File_MCD.MClayer pt)
         {
             double bul = 0;
             if (prevstraight)
             {
                 // current file segment is a line
-                valroNia_FileHandler.MCline newln = new valroNia_FileHandler.MCline();
+                File_MCD.MCline newln = new File_MCD.MCline();
                 newln.from = frompt;
                 newln.topt = topt;
                 l.nlins++;
@@ -1280,7 +1280,7 @@ namespace Utility
             if (!FilePointExists(ref mcd, ref pointnum, prevE + offE, prevN + offN, (float)lwps.Elevation))
             {
                 fp1 = AddFilePoint(ref mcd, ref ptno, lwps, prevE + offE, prevN + offN, (float)lwps.Elevation);
-                valroNia_FileHandler.MCpoint endpt = new valroNia_FileHandler.MCpoint();
+                File_MCD.MCpoint endpt = new File_MCD.MCpoint();
                 endpt.ptno = ptno;
                 pt.npts++;
                 pt.points.Add(endpt);
@@ -1292,7 +1292,7 @@ namespace Utility
             }
 
             // build the arc
-            valroNia_FileHandler.MCarc newarc = new valroNia_FileHandler.MCarc();
+            File_MCD.MCarc newarc = new File_MCD.MCarc();
             newarc.centre = centrept;
             // For a negative bulge the ends are swapped, so every arc is stored running the same
             // way round from "from" to "topt" whichever direction it was drawn.

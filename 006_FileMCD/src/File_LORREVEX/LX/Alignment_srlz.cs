@@ -4,7 +4,7 @@ using System.CodeDom.Compiler;
 using System.Diagnostics;
 using System.Xml;
 
-namespace File_LORREVEX.LX {
+namespace File_MCD.LX {
 
     /// <remarks/>
    [System.Serializable]

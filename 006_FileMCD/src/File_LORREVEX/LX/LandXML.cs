@@ -5,10 +5,9 @@ using System.CodeDom.Compiler;
 using System.ComponentModel;
 using System.Xml;
 
-namespace File_LORREVEX.LX {
+namespace File_MCD.LX {
     using CommonSettings;
     using Base;
-    using Commons;
     using JaltaRa;
     using ResourcesBase;
     using System.Globalization;
@@ -222,7 +221,7 @@ namespace File_LORREVEX.LX {
         public Project CreateProject(string name, string description) {
             Project p = new Project();
             p.name = name;
-            p.state = File_LORREVEX.LX.stateType.existing;
+            p.state = File_MCD.LX.stateType.existing;
             p.desc = description;
             AddItems(p);       // So passed pointer can be reused
             return p;
@@ -328,14 +327,14 @@ namespace File_LORREVEX.LX {
             return CreateCgPoints(name, code, description, false);
         }
         public CgPoints CreateCgPoints(string name, string code, string description, bool append) {
-            CgPoints p = new File_LORREVEX.LX.CgPoints();
+            CgPoints p = new File_MCD.LX.CgPoints();
             if (!string.IsNullOrEmpty(name))
                 p.name = name;
             if (!string.IsNullOrEmpty(code))
                 p.code=code;
             if (!string.IsNullOrEmpty(description))
                 p.desc = description;
-            p.state = File_LORREVEX.LX.stateType.existing;
+            p.state = File_MCD.LX.stateType.existing;
             AddItems(p, append);       // So passed pointer can be reused
             return p;
         }
@@ -377,7 +376,7 @@ namespace File_LORREVEX.LX {
             return CreatePlanFeatures(description, false);
         }
         public PlanFeatures CreatePlanFeatures(string description, bool append) {  
-            PlanFeatures p = new File_LORREVEX.LX.PlanFeatures();
+            PlanFeatures p = new File_MCD.LX.PlanFeatures();
             if (!string.IsNullOrEmpty(description)) {
                 p.desc = description;
                 p.name = description;
@@ -396,7 +395,7 @@ namespace File_LORREVEX.LX {
         //
         //
         public Parcels CreateParcels(string description, bool append) {  
-            Parcels p = new File_LORREVEX.LX.Parcels();
+            Parcels p = new File_MCD.LX.Parcels();
             if (!string.IsNullOrEmpty(description))
                 p.desc = description;
             //
@@ -446,7 +445,7 @@ namespace File_LORREVEX.LX {
         /// <summary>
         ///   A single point
         /// </summary>
-        public CgPoint CreateCgPoint(File_LORREVEX.Files.LorreVex.MCfilept pt, CgPoints parent) {
+        public CgPoint CreateCgPoint(MCfilept pt, CgPoints parent) {
             CgPoint pp = new CgPoint();
             if (!string.IsNullOrEmpty(pt.code)) {
                 pp.code = pt.code;
@@ -465,12 +464,12 @@ namespace File_LORREVEX.LX {
             return pp;
         }
         //
-        public Line CreateLine(ref int nameid, File_LORREVEX.Files.LorreVex.MCfilept frpt, File_LORREVEX.Files.LorreVex.MCfilept topt, CoordGeom parent) {
-            Line l = new File_LORREVEX.LX.Line();
+        public Line CreateLine(ref int nameid, MCfilept frpt, MCfilept topt, CoordGeom parent) {
+            Line l = new File_MCD.LX.Line();
             l.name = nameid.ToString();
-            l.Start = new File_LORREVEX.LX.PointType();
+            l.Start = new File_MCD.LX.PointType();
             l.Start.Text = frpt.GetXMLCoordText(pgmSet);
-            l.End = new File_LORREVEX.LX.PointType();
+            l.End = new File_MCD.LX.PointType();
             l.End.Text = topt.GetXMLCoordText(pgmSet);
             parent.Items = AddItems(parent.Items, l);
             nameid++;
@@ -480,12 +479,12 @@ namespace File_LORREVEX.LX {
         ///   Line - add to coordinate geometry parent.
         /// </summary>
         public Line CreateLine(ref int nameid, uint frpt, uint topt, PointD from, PointD to, CoordGeom parent) {
-            Line l = new File_LORREVEX.LX.Line();
+            Line l = new File_MCD.LX.Line();
             l.name = nameid.ToString();
-            l.Start = new File_LORREVEX.LX.PointType();
+            l.Start = new File_MCD.LX.PointType();
             l.Start.pntRef = pgmSet.IntegerText(frpt);
             l.Start.Text = pgmSet.GetXMLCoordText(from);
-            l.End = new File_LORREVEX.LX.PointType();
+            l.End = new File_MCD.LX.PointType();
             l.End.pntRef = pgmSet.IntegerText(topt);
             l.End.Text = pgmSet.GetXMLCoordText(to);
             parent.Items=AddItems(parent.Items, l);
@@ -497,11 +496,11 @@ namespace File_LORREVEX.LX {
         ///   Version used when exporting LandXML when there are no LORREVEX points
         /// </summary>
         public Line CreateLine(ref int nameid, PointD from, PointD to, CoordGeom parent) {
-            Line l = new File_LORREVEX.LX.Line();
+            Line l = new File_MCD.LX.Line();
             l.name = nameid.ToString();
-            l.Start = new File_LORREVEX.LX.PointType();
+            l.Start = new File_MCD.LX.PointType();
             l.Start.Text = pgmSet.GetXMLCoordText(from);
-            l.End = new File_LORREVEX.LX.PointType();
+            l.End = new File_MCD.LX.PointType();
             l.End.Text = pgmSet.GetXMLCoordText(to);
             parent.Items=AddItems(parent.Items, l);
             nameid++;
@@ -513,11 +512,11 @@ namespace File_LORREVEX.LX {
         /// <summary>
         ///   Curve - add to coordinate geometry parent.
         /// </summary>
-        public Curve CreateCurve(ref int nameid, File_LORREVEX.Files.LorreVex.MCfilept frpt, File_LORREVEX.Files.LorreVex.MCfilept topt, File_LORREVEX.Files.LorreVex.MCfilept cept, CoordGeom parent) {
-            Curve c = new File_LORREVEX.LX.Curve();
+        public Curve CreateCurve(ref int nameid, MCfilept frpt, MCfilept topt, MCfilept cept, CoordGeom parent) {
+            Curve c = new File_MCD.LX.Curve();
             c.name = nameid.ToString();  
-            c.crvType=File_LORREVEX.LX.curveType.arc;       
-            c.rot = File_LORREVEX.LX.clockwise.ccw;
+            c.crvType=File_MCD.LX.curveType.arc;       
+            c.rot = File_MCD.LX.clockwise.ccw;
             //
             PointType ptstart = new PointType();
             ptstart.Text = frpt.GetXMLCoordText(pgmSet);
@@ -541,13 +540,13 @@ namespace File_LORREVEX.LX {
         ///   Version used when exporting LandXML when there are no LORREVEX points
         /// </summary>
         public Curve CreateCurve(ref int nameid, PointD from, PointD to, PointD cent, CoordGeom parent, bool cw) {
-            Curve c = new File_LORREVEX.LX.Curve();
+            Curve c = new File_MCD.LX.Curve();
             c.name = nameid.ToString();
-            c.crvType=File_LORREVEX.LX.curveType.arc;         
+            c.crvType=File_MCD.LX.curveType.arc;         
             if (cw)
-                c.rot = File_LORREVEX.LX.clockwise.cw;
+                c.rot = File_MCD.LX.clockwise.cw;
             else
-                c.rot = File_LORREVEX.LX.clockwise.ccw;
+                c.rot = File_MCD.LX.clockwise.ccw;
             //
             PointType ptstart = new PointType();
             ptstart.Text = pgmSet.GetXMLCoordText(from);
@@ -586,12 +585,12 @@ namespace File_LORREVEX.LX {
         ///   Create a new feature
         /// </summary>
         public Feature CreatePlanFeatureFeature(string[] properties, PlanFeature parent) {
-            Feature[] json = FeatureDictionary.FeatureManager.CreateSingleFeature(FeatureDictionary.FeatureManager.FeatureType.TextAttributes, "", properties);
+            Feature[] json = FeatureManager.CreateSingleFeature(FeatureManager.FeatureType.TextAttributes, "", properties);
             parent.Items = AddItems(parent.Items, json[0]);
             return json[0];
         }
         public Feature CreatePlanFeatureFeature(ArrayList properties, PlanFeature parent) {
-            Feature[] json = FeatureDictionary.FeatureManager.CreateSingleFeature(FeatureDictionary.FeatureManager.FeatureType.TextAttributes, "", properties);
+            Feature[] json = FeatureManager.CreateSingleFeature(FeatureManager.FeatureType.TextAttributes, "", properties);
             parent.Items = AddItems(parent.Items, json[0]);
             return json[0];
         }
@@ -608,9 +607,9 @@ namespace File_LORREVEX.LX {
         /// <summary>
         ///   Create a unit manager
         /// </summary>
-        public File_LORREVEX.Liber.UnitManager GetUnitManager()
+        public UnitManager GetUnitManager()
         {
-            File_LORREVEX.Liber.UnitManager mgr = new File_LORREVEX.Liber.UnitManager();
+            UnitManager mgr = new UnitManager();
             mgr.unitsLinear = GetUnitsLinear();
             mgr.unitsHeight = GetUnitsHeight();
             mgr.unitsAngular = GetUnitsAngular();
@@ -621,9 +620,9 @@ namespace File_LORREVEX.LX {
         //
         public string GetUnitsLinear()
         {
-            object ox = GetItem(typeof(File_LORREVEX.LX.Units));
+            object ox = GetItem(typeof(File_MCD.LX.Units));
             if (ox != null) {
-                File_LORREVEX.LX.Units u = (File_LORREVEX.LX.Units)ox;
+                File_MCD.LX.Units u = (File_MCD.LX.Units)ox;
                 if (u.Item != null) {
                     if (u.Item.GetType() == typeof(Metric))
                         return ((Metric)u.Item).linearUnit.ToString();
@@ -633,19 +632,19 @@ namespace File_LORREVEX.LX {
             return null;
         }
         // Consolidate a whole slew of access here, in case of version changes
-        public File_LORREVEX.LX.Project GetProject()
+        public File_MCD.LX.Project GetProject()
         {
-            object ox = GetItem(typeof(File_LORREVEX.LX.Project));
+            object ox = GetItem(typeof(File_MCD.LX.Project));
             if (ox != null)
-                return (File_LORREVEX.LX.Project)ox;
-            return new File_LORREVEX.LX.Project();
+                return (File_MCD.LX.Project)ox;
+            return new File_MCD.LX.Project();
         }
 
         public string GetUnitsArea()
         {
-            object ox = GetItem(typeof(File_LORREVEX.LX.Units));
+            object ox = GetItem(typeof(File_MCD.LX.Units));
             if (ox != null) {
-                File_LORREVEX.LX.Units u = (File_LORREVEX.LX.Units)ox;
+                File_MCD.LX.Units u = (File_MCD.LX.Units)ox;
                 if (u.Item != null) {
                     if (u.Item.GetType() == typeof(Metric))
                         return ((Metric)u.Item).areaUnit.ToString();
@@ -656,9 +655,9 @@ namespace File_LORREVEX.LX {
         }
         public string GetUnitsHeight()
         {
-            object ox = GetItem(typeof(File_LORREVEX.LX.Units));
+            object ox = GetItem(typeof(File_MCD.LX.Units));
             if (ox != null) {
-                File_LORREVEX.LX.Units u = (File_LORREVEX.LX.Units)ox;
+                File_MCD.LX.Units u = (File_MCD.LX.Units)ox;
                 if (u.Item != null) {
                     if (u.Item.GetType() == typeof(Metric)) {
                         Metric m = (Metric)u.Item;
@@ -676,9 +675,9 @@ namespace File_LORREVEX.LX {
         }
         public string GetUnitsAngular()
         {
-            object ox = GetItem(typeof(File_LORREVEX.LX.Units));
+            object ox = GetItem(typeof(File_MCD.LX.Units));
             if (ox != null) {
-                File_LORREVEX.LX.Units u = (File_LORREVEX.LX.Units)ox;
+                File_MCD.LX.Units u = (File_MCD.LX.Units)ox;
                 if (u.Item != null) {
                     if (u.Item.GetType() == typeof(Metric))
                         return ((Metric)u.Item).angularUnit.ToString();
@@ -690,7 +689,7 @@ namespace File_LORREVEX.LX {
         //
         //
         //
-        public File_LORREVEX.LX.ApplicationLX CreateApplication(string company, string web, string name, string email) {
+        public File_MCD.LX.ApplicationLX CreateApplication(string company, string web, string name, string email) {
             IFormatProvider culture = new System.Globalization.CultureInfo("en-US");
             ApplicationLX ap = new ApplicationLX();
 

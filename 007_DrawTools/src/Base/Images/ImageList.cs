@@ -259,7 +259,7 @@ namespace Base.Images
 			BitmapObject bmp = this.GetCachedImage(key);
 			if (bmp != null)
 			{
-				return Base.Images.ImageTools.FullCloneBitmap(bmp.GetBitmap(), "", ConsoleScaleX, ConsoleScaleY);
+				return ImageTools.FullCloneBitmap(bmp.GetBitmap(), "", ConsoleScaleX, ConsoleScaleY);
 			}
 			return null; // could be missing image
 		}

@@ -1,4 +1,3 @@
-using Base.Win32;
 using Base.Drawing;
 namespace Base.WindowsOnly
 {

@@ -6,16 +6,8 @@ using System.Drawing.Text;
 using System.Runtime.InteropServices;
 using System.Windows.Forms;
 
-using Base.Diagrams;
 using Base.Drawing;
-using Base.Devices;
 using Base.Images;
-using Base.ScreenSupport;
-using Base.ValuesAndExpressions;
-using Base.Screens;
-using Base.Screens.Javelins;
-using Base.Screens.Symbols;
-using Base.Screens.Symbols.Javelins;
 using Base.WindowsOnly;
 
 using Color = Base.Drawing.Color;
@@ -25,9 +17,13 @@ using SizeF = Base.Drawing.SizeF;
 using Pen = System.Drawing.Pen;
 using RectangleF = System.Drawing.RectangleF;
 using StringFormat = System.Drawing.StringFormat;
+using FontStyle = System.Drawing.FontStyle;
+using StringAlignment = System.Drawing.StringAlignment;
 
 
 namespace Base.WindowsOnly {
+    using GraphicsUnit = System.Drawing.GraphicsUnit;
+
     /// <summary>
     /// Windows back-end for the drawing layer, wrapping one System.Drawing.Graphics. Every drawing
     /// call does nothing while that Graphics is null, which is the state after Dispose or after the

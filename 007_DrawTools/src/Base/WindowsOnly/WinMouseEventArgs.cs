@@ -1,5 +1,4 @@
 using System;
-using Base.Win32;
 using Base.Drawing;
 
 namespace  Base.WindowsOnly

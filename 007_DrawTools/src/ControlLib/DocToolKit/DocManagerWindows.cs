@@ -9,7 +9,6 @@ using System.Runtime.InteropServices;
 using System.Text;
 using System.Windows.Forms;
 using CommonSettings.Files;
-using FileHelpers;
 using Microsoft.Win32;
 using ResourcesBase;
 

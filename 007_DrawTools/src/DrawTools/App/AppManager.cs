@@ -2,12 +2,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 
-using Base.Altus;
-using Base.Application;
-using Base.Data;
 using Base.Drawing;
-using Base.Drawing.Tools;
-using Base.Services;
 
 using ResourcesBase;
 

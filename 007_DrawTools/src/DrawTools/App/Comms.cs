@@ -1,6 +1,5 @@
 using System;
 
-using Base.Data;
 
 using JaltaRa;
 

@@ -1,0 +1,16 @@
+using System;
+using System.Xml.Serialization;
+
+namespace File_MCD.LX
+{
+    /// <summary>
+    /// Alignment cross sections; their content is not used.
+    /// </summary>
+    [Serializable]
+    [XmlType(AnonymousType = true, Namespace = "http://www.landxml.org/schema/LandXML-1.2")]
+    public class CrossSects
+    {
+        [XmlAttribute]
+        public string name { get; set; }
+    }
+}

@@ -1,0 +1,16 @@
+using System;
+using System.Xml.Serialization;
+
+namespace File_MCD.LX
+{
+    /// <summary>
+    /// Alignment superelevation; its content is not used.
+    /// </summary>
+    [Serializable]
+    [XmlType(AnonymousType = true, Namespace = "http://www.landxml.org/schema/LandXML-1.2")]
+    public class Superelevation
+    {
+        [XmlAttribute]
+        public string name { get; set; }
+    }
+}

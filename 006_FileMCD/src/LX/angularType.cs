@@ -1,0 +1,20 @@
+using System;
+using System.Xml.Serialization;
+
+namespace File_MCD.LX
+{
+    /// <summary>
+    /// Angle unit.
+    /// </summary>
+    [Serializable]
+    [XmlType(Namespace = "http://www.landxml.org/schema/LandXML-1.2")]
+    public enum angularType
+    {
+        radians,
+        grads,
+        [XmlEnum("decimal degrees")]
+        decimaldegrees,
+        [XmlEnum("decimal dd.mm.ss")]
+        decimalddmmss
+    }
+}

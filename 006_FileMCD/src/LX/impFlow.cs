@@ -1,0 +1,19 @@
+using System;
+using System.Xml.Serialization;
+
+namespace File_MCD.LX
+{
+    /// <summary>
+    /// Imperial flow unit.
+    /// </summary>
+    [Serializable]
+    [XmlType(Namespace = "http://www.landxml.org/schema/LandXML-1.2")]
+    public enum impFlow
+    {
+        gallonPerDay,
+        cubicFeetDay,
+        gallonPerMinute,
+        acreFeetDay,
+        cubicFeetSecond
+    }
+}

@@ -1,0 +1,16 @@
+using System;
+using System.Xml.Serialization;
+
+namespace File_MCD.LX
+{
+    /// <summary>
+    /// Imperial velocity unit.
+    /// </summary>
+    [Serializable]
+    [XmlType(Namespace = "http://www.landxml.org/schema/LandXML-1.2")]
+    public enum impVelocity
+    {
+        feetPerSecond,
+        milesPerHour
+    }
+}

@@ -1,0 +1,17 @@
+using System;
+using System.Xml.Serialization;
+
+namespace File_MCD.LX
+{
+    /// <summary>
+    /// Metric volume unit.
+    /// </summary>
+    [Serializable]
+    [XmlType(Namespace = "http://www.landxml.org/schema/LandXML-1.2")]
+    public enum metVolume
+    {
+        cubicMeter,
+        liter,
+        hectareMeter
+    }
+}

@@ -1,0 +1,18 @@
+using System;
+using System.Xml.Serialization;
+
+namespace File_MCD.LX
+{
+    /// <summary>
+    /// Metric width unit.
+    /// </summary>
+    [Serializable]
+    [XmlType(Namespace = "http://www.landxml.org/schema/LandXML-1.2")]
+    public enum metWidth
+    {
+        millimeter,
+        centimeter,
+        meter,
+        kilometer
+    }
+}

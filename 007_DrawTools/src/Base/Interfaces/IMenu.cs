@@ -1,0 +1,11 @@
+namespace Base.Interfaces
+{
+	/// <summary>
+	/// A context menu as the drawing code sees it.
+	/// </summary>
+	public interface IMenu
+	{
+		bool Visible { get; }
+		int ControlID { get; }
+	}
+}
