@@ -284,8 +284,10 @@ namespace CommonSettings
                 case "Increase.Number":
                     // If NewFileNumber does not parse, the temp counter keeps its last value and
                     // NewFileNumber is left alone, yet "Increase.Number" still returns true.
-                    if (StringTools.TryParse(NewFileNumber, ref tempNewFileNumber))
+                    int parsedNumber;
+                    if (StringTools.TryParse(NewFileNumber, out parsedNumber))
                     {
+                        tempNewFileNumber = parsedNumber;
                         // Example: NewFileNumber "100" with "Increase.Number" becomes "101", and
                         // the counter is 101.
                         if (cmd == "Increase.Number")

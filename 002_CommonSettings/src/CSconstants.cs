@@ -347,6 +347,13 @@ namespace CommonSettings
             HotSpotTimerStart,
             HotSpotTimerEnd,
             CrashVertexRelease,
+            /// <summary>
+            /// The names the cut indicator uses: the hot spot start and end ticks, and the delay
+            /// before a crash vertex is released.
+            /// </summary>
+            HotSpot = HotSpotTimerStart,
+            Crash = HotSpotTimerEnd,
+            Delay = CrashVertexRelease,
             NoOfTickTimers,
         }
 
@@ -358,7 +365,8 @@ namespace CommonSettings
             /// </summary>
             NoChanges = 0,  // There are No Changes
             FilePreviewBitmap = 1,  // The File Changes
-            DgsDrawFunction = 2    // DGS Funcitonality Changed and Highlight features
+            DgsDrawFunction = 2,    // DGS Funcitonality Changed and Highlight features
+            Save = FilePreviewBitmap    // the name the file preview tool uses for its preset
         }
 
         //#2.201  Fields   // Converts text answers to valid data fields for 10 character keyboard[title bar].

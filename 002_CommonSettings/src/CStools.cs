@@ -92,7 +92,7 @@ namespace CommonSettings
         /// Normalises the decimal separator to the current culture's currency separator before
         /// parsing; empty or unparsable text gives 0.
         /// </summary>
-        public static double ToDouble(string text)
+        public static double ToDouble(this string text)
         {
             double result = 0.0;
             if (!string.IsNullOrEmpty(text))
@@ -120,7 +120,7 @@ namespace CommonSettings
             return 0;
         }
 
-        public static int ToInt(string text)
+        public static int ToInt(this string text)
         {
             if (!string.IsNullOrEmpty(text))
             {
@@ -130,7 +130,7 @@ namespace CommonSettings
             return 0;
         }
 
-        public static UInt32 ToUInt32(string text)
+        public static UInt32 ToUInt32(this string text)
         {
             if (!string.IsNullOrEmpty(text))
             {
@@ -338,7 +338,7 @@ namespace CommonSettings
         /// Only text starting with t, T, y, Y or 1 after trimming is true; everything else,
         /// including empty, is false.
         /// </summary>
-        public static bool IsTrue(string data)
+        public static bool IsTrue(this string data)
         {
             if (!string.IsNullOrEmpty(data))
             {
@@ -428,7 +428,7 @@ namespace CommonSettings
             return null;
         }
 
-        public static string GetStandardStringForNullString(string text)
+        public static string GetStandardStringForNullString(this string text)
         {
             return !string.IsNullOrEmpty(text) ? text : "null";
         }
@@ -449,7 +449,7 @@ namespace CommonSettings
         /// Looks for a dot-separated part of exactly four characters like "K012" and returns its
         /// number; failing that, the whole name as an integer, which is "0" when it is not numeric.
         /// </summary>
-        public static string GetXmlKeyFromName(string name)
+        public static string GetXmlKeyFromName(this string name)
         {
             int key = 0;
             string[] keys = name.Split('.');
@@ -567,7 +567,7 @@ namespace CommonSettings
         /// Drops every four-character K-number part such as "K012" and rejoins the rest with '.',
         /// e.g. "Road.K012.Edge" gives "Road.Edge".
         /// </summary>
-        public static string RemoveXmlKeyFromName(string name)
+        public static string RemoveXmlKeyFromName(this string name)
         {
             StringBuilder sb = new StringBuilder();
             string[] words = name.Split('.');

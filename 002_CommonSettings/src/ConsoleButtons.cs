@@ -222,6 +222,11 @@ namespace CommonSettings
             this.AllowWhenConsoleLocked = flags[4];
             this.KeepSelectedAfterClick = flags[5];
         }
+        /// <summary> The same, with the six flags given one by one. </summary>
+        public ConsoleButton(int actionid, int parentid, bool postEvent, bool closeToolsOnTouch, bool multiTouch, bool repeatableKey, bool allowWhenConsoleLocked, bool keepSelectedAfterClick)
+            : this(actionid, parentid, new bool[] { postEvent, closeToolsOnTouch, multiTouch, repeatableKey, allowWhenConsoleLocked, keepSelectedAfterClick })
+        {
+        }
         /// <summary>>>Clone a button - 2 levels can have diffetent events with the same bitmap.</summary>
         public ConsoleButton(ConsoleButton data)
         {

@@ -225,7 +225,7 @@ namespace CommonSettings
         /// <summary>
         /// Combine keyvaue pair as message
         /// </summary>  
-        public void WriteLines(string[] data)
+        public void WriteLines(params string[] data)
         {
             WriteLines(data, false);
         }

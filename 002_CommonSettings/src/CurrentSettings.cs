@@ -12,7 +12,6 @@ using System.Threading;
 using Base;
 using Base.Drawing;
 using JaltaRa;
-using Base.Threading;
 using Settings = CommonSettings.CSconstants;
 using ResourcesBase;
 using Base.Images;

@@ -8,7 +8,6 @@ using System.Xml;
 using System.Xml.Serialization;
 
 using Base;
-using WinFormsBase;
 
 using ResourcesBase;
 using JaltaRa;

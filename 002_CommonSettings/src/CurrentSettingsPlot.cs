@@ -65,6 +65,10 @@ namespace CommonSettings
       public string PlotAttrFont = "Arial";
       public string PlotAttrArrangement = "Standard";
       public double DXF_Annotation_Paper_Height = 1.5;
+      // DXF grid ticks: spacing in ground units, tick length in sheet millimetres.
+      public double DXF_Grid_Spacing = 100;
+      public double DXF_Grid_Tick_Length = 5;
+      public bool DXF_Is_Grid_Text_Required = true;
       public string SuffixD = "%%d";
       public string SuffixM = "'";
       public string SuffixS = "\"";
@@ -202,6 +206,9 @@ namespace CommonSettings
          config.Get("DXF Cont Label Ht", ref DXF_Contour_Label_Paper_Height);
          config.Get("DXF symbol block", ref DXF_Symbol_As_Block);
          config.Get("DXF symbol rotate", ref DXF_Symbol_Rotate);
+         config.Get("DXF Grid Spacing", ref DXF_Grid_Spacing);
+         config.Get("DXF Grid Tick Length", ref DXF_Grid_Tick_Length);
+         config.Get("DXF Grid Text", ref DXF_Is_Grid_Text_Required);
          config.Get("DXF layer chg", ref DXF_Translate_Layer_Name);
          config.Get("DXF colour chg", ref DXF_Translate_Colour_Code);
          config.Get("DXF text chg", ref DXF_Translate_Font_Name);
@@ -311,6 +318,9 @@ namespace CommonSettings
          config.Set("DXF Join Height Code", DXF_Point_Height_Joined);
          config.Set("DXF symbol block", DXF_Symbol_As_Block);
          config.Set("DXF symbol rotate", DXF_Symbol_Rotate);
+         config.Set("DXF Grid Spacing", DXF_Grid_Spacing);
+         config.Set("DXF Grid Tick Length", DXF_Grid_Tick_Length);
+         config.Set("DXF Grid Text", DXF_Is_Grid_Text_Required);
          config.Set("DXF layer chg", DXF_Translate_Layer_Name);
          config.Set("DXF colour chg", DXF_Translate_Colour_Code);
          config.Set("DXF text chg", DXF_Translate_Font_Name);

@@ -67,7 +67,7 @@ namespace ControlManagerConsole
             grPhoto.SetAlignmentAndScale(align, posX, posY, imageMgr.ConsoleScaleX, imageMgr.ConsoleScaleY);
 
             // The font height is scaled by Y only and rounded, e.g. 22 × 1.5 = 33.5 gives 33.
-            grPhoto.DrawText(textString, Color.GetRGBFromFileString(colourRGB), fontname, (int)(fontheight * imageMgr.ConsoleScaleY + 0.5f), true);        
+            grPhoto.DrawText(textString, CommonSettings.CStools.GetRGB(colourRGB), fontname, (int)(fontheight * imageMgr.ConsoleScaleY + 0.5f), true);        
         } // Draw
     }
 }

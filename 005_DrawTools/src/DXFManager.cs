@@ -1870,6 +1870,25 @@ namespace DrawTools
             int code73 = 0;
             DXFCommandTEXT(x1, y1, txtht, brg, layer, txtfont, text, code72, code73);
         }
+
+        /// <summary>
+        /// A grid line or tick on the sheet, placed like the other plotted lines.
+        /// </summary>
+        public void DxfGridLine(string layer, double x1, double y1, double x2, double y2)
+        {
+            DxfLine(layer, "BYLAYER", x1, y1, x2, y2, 0f, 0f);
+        }
+
+        /// <summary>
+        /// A grid label on the sheet, placed like the grid lines; its end (72 = 2) or start
+        /// (72 = 0) sits on the given point.
+        /// </summary>
+        public void DxfGridText(string layer, string text, double x1, double y1, double brg, double txtht,
+            string txtfont, bool alignRight)
+        {
+            AdjustCoordinates(ref x1, ref y1, true);
+            DXFCommandTEXT(x1, y1, txtht, brg, layer, txtfont, text, alignRight ? 2 : 0, 0);
+        }
         #region "Polylines"
         /// <summary>
         /// Polyline flag 70: 8 marks a 3D polyline and 1 marks closed, so 2D gives 0 or 1 and 3D

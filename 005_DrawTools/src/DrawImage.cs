@@ -726,11 +726,11 @@ namespace DrawTools
                     // always sets it.
                     if (Transparent)
                     {
-                        TextType ^= TextImageAttributeEnum.transparentImage;
+                        TextType ^= TextImageAttributeEnum.Transparent;
                     }
                     else
                     {
-                        TextType |= TextImageAttributeEnum.transparentImage;
+                        TextType |= TextImageAttributeEnum.Transparent;
                     }
                     update = true;
                     break;
@@ -742,7 +742,7 @@ namespace DrawTools
                     // the locked state from TextType.
                     if (IsLocked)
                     {
-                        TextType ^= TextImageAttributeEnum.locked;
+                        TextType ^= TextImageAttributeEnum.Locked;
                     }
                     Rotation = 0;
                     ClearImages(drawArea.GetApp().Images.Items());
@@ -766,7 +766,7 @@ namespace DrawTools
                 case "Image.UnlockImage":
                     if (IsLocked)
                     {
-                        TextType ^= TextImageAttributeEnum.locked;
+                        TextType ^= TextImageAttributeEnum.Locked;
                     }
                     update = true;
                     break;
@@ -774,7 +774,7 @@ namespace DrawTools
                 case "Image.LockImage":
                     if (!IsLocked)
                     {
-                        TextType |= TextImageAttributeEnum.locked;
+                        TextType |= TextImageAttributeEnum.Locked;
                     }
                     update = true;
                     break;
@@ -784,13 +784,13 @@ namespace DrawTools
                     {
                         return update;
                     }
-                    TextType ^= TextImageAttributeEnum.drawBehind;
+                    TextType ^= TextImageAttributeEnum.DrawBehind;
                     update = true;
                     break;
                 case "Move.To.Back":
                     if (!DrawBehind)
                     {
-                        TextType |= TextImageAttributeEnum.drawBehind;
+                        TextType |= TextImageAttributeEnum.DrawBehind;
                         update = true;
                     }
                     break;
@@ -1222,7 +1222,7 @@ namespace DrawTools
         public void ResizeImage(double width, double height, bool fix, bool resetScale)
         {
             // Locked is refreshed from the stored attribute flags before the size is recomputed.
-            Locked = ((TextType & TextImageAttributeEnum.locked) == TextImageAttributeEnum.locked);
+            Locked = ((TextType & TextImageAttributeEnum.Locked) == TextImageAttributeEnum.Locked);
             SetWorldInsertAndRectangle(width, height, 0, 0, fix, resetScale);
         }
 
@@ -1284,7 +1284,7 @@ namespace DrawTools
         public override void Transform(MatrixManager matrix)
         {
             // A transformed image is always marked locked afterwards.
-            TextType |= TextImageAttributeEnum.locked;
+            TextType |= TextImageAttributeEnum.Locked;
             double deg = 0;
             double brg = 0;
             double width = rectangleWorldSize.Width;

@@ -343,8 +343,8 @@ namespace DrawTools
 
         public override double GetDistanceFrom(PointD here)
         {
-            PointD from = this.GetPointD((int)Tool.LineExactPointIndex.LINE_FROM);
-            PointD to = this.GetPointD((int)Tool.LineExactPointIndex.LINE_TO);
+            PointD from = this.GetPointD(Tool.LINE_FROM);
+            PointD to = this.GetPointD(Tool.LINE_TO);
             double coff = 0.0;
             double loff = 0.0;
             double roff = 0.0;

@@ -645,7 +645,7 @@ namespace DrawTools
                 }
             }
             missedIteraitons++;
-            uint priorCentrePt = this.PriorArc;
+            bool priorCentrePt = this.PriorArc;
             // Read before anything is added. It marks whether this is the first piece of the path.
             bool firstPointCenterPoint = this.Count == 0;
 

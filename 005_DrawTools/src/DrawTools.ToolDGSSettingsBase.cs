@@ -66,7 +66,7 @@ namespace DrawTools
             {
                 // The prompt is added only once, when none is showing yet; this runs from the
                 // "LoadCurrentPrompt" command that ToolReDraw posts the first time.
-                if ((promptMgr != null) && (promptMgr.CurrentPrompt == ViewPromptCurrent.None))
+                if ((promptMgr != null) && (promptMgr.CurrentPrompt == DGSToolPrompt.NoPrompt))
                     promptMgr.AddToConsoleLayer(drawArea, (long)currentPromptType);
             }
             else

@@ -227,6 +227,7 @@ namespace DrawTools
         CodeSettings,
         ToolBarEdit,
         FilePreview,
+        DGSPlanEditor,
 
         /// <summary>
         /// Count sentinel, kept last so it can size arrays indexed by tool; new tools go before it.

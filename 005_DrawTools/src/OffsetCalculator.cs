@@ -297,12 +297,12 @@ namespace DrawTools
                 if (nearestSegmentVertexs[0] == null)
                 {
                     nearestSegmentVertexs[0] = CurrentTargetPath.GetVertex(segmentStartVertex, true);
-                    SurveyMaths.polar(nearestSegmentVertexs[0], currentInterPoint, out brgToVertexs[k], out dstToVertexs[k]);
+                    SurveyMaths.polar(nearestSegmentVertexs[0], currentInterPoint, ref brgToVertexs[k], ref dstToVertexs[k]);
                 }
                 else
                 {
                     nearestSegmentVertexs[1] = CurrentTargetPath.GetVertex(segmentStartVertex, true);
-                    SurveyMaths.polar(nearestSegmentVertexs[1], currentInterPoint, out brgToVertexs[k], out dstToVertexs[k]);
+                    SurveyMaths.polar(nearestSegmentVertexs[1], currentInterPoint, ref brgToVertexs[k], ref dstToVertexs[k]);
                 }
 
                 nodes[k] = CurrentTargetPath.CurrentNode;
@@ -375,7 +375,7 @@ namespace DrawTools
                     {
                         float bearingTemp = 0;
                         double oo = 0;
-                        SurveyMaths.polar(nodes[segmentNumber].CenterPointD, currentInterPoint, out bearingTemp, out oo);
+                        SurveyMaths.polar(nodes[segmentNumber].CenterPointD, currentInterPoint, ref bearingTemp, ref oo);
 
                         // The tangent bearing is the bearing from the centre turned 90 degrees,
                         // clockwise or anticlockwise according to the arc direction.

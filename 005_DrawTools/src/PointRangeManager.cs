@@ -366,7 +366,7 @@ namespace DrawTools {
 										idCollection.Add(en.ID, true);
 									}
 									//search for other lines using this id + 1
-									Dictionary<long, bool> dix = db.LayerMng.FindAllEntities(en.GetPointNo(0), en.GetPointNo(1), 0, typeof(DrawLine));
+									SortedList dix = db.LayerMng.FindAllEntities(en.GetPointNo(0), en.GetPointNo(1), 0, typeof(DrawLine));
 									foreach(long id in dix.Keys) {
 										if(id > 0 && !idCollection.ContainsKey(id)) {
 											idCollection.Add(id, true);
@@ -385,7 +385,7 @@ namespace DrawTools {
 										idCollection.Add(en.ID, true);
 									}
 									//search for other lines using this id + 1
-									Dictionary<long, bool> dix = db.LayerMng.FindAllEntities(en.GetPointNo(0), en.GetPointNo(2), en.GetPointNo(1), typeof(Draw2PointArc));
+									SortedList dix = db.LayerMng.FindAllEntities(en.GetPointNo(0), en.GetPointNo(2), en.GetPointNo(1), typeof(Draw2PointArc));
 									foreach(long id in dix.Keys) {
 										if(id > 0 && !idCollection.ContainsKey(id)) {
 											idCollection.Add(id, true);

@@ -175,7 +175,7 @@ namespace DrawTools
                 {
                     string text = arrayData[o].ToString();
                     int pos = text.IndexOf(":");
-                    if (string.IsNullOrEmpty(options) || Tools.ToInteger(focus) < Tools.ToInteger(text.Substring(pos + 1)))
+                    if (string.IsNullOrEmpty(options) || Base.Tools.MCatoi(focus) < Base.Tools.MCatoi(text.Substring(pos + 1)))
                     {
                         options = text.Substring(0, pos);
                     }

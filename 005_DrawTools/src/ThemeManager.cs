@@ -654,7 +654,7 @@ namespace DrawTools
                 {
                     string data = pro.GetNamedData(groupName);
                     if (!string.IsNullOrEmpty(data))
-                        names = data.StringToCleanStringArray();
+                        names = StringTools.StringToCleanStringArray(data);
                 }
             }
             return names;

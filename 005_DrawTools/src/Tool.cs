@@ -997,7 +997,7 @@ namespace DrawTools
                     }
                     else
                     {
-                        int oldID = selectionObjects.LastEntity.ID;
+                        long oldID = selectionObjects.LastEntity.ID;
                         Entity obj = selectionObjects.ChooseSelectedEntity(drawArea);
                         SelectEntity(drawArea, obj, false, dcmMng.Touch.WorldPoint);
                     }

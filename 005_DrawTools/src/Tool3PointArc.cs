@@ -39,7 +39,7 @@ namespace DrawTools
         public override void Initial()
         {
             AddFirstMenuName("Arc.3Point");
-            ToolType = ToolNo.Arc3Point;
+            ToolType = (int)DrawToolType.Arc3Point;
             Steps = 3;
 
             SnapPoint = SnapTypeAllowed.PointSnap;

@@ -170,7 +170,7 @@ namespace DrawTools
                     using (UndoRedoManager.StartAndLock(drawArea.DrawingLock(), data[0]))
                     {
                         DrawLine dl = new DrawLine(drawArea, fpf.east, fpf.north, newte, newtn);
-                        uint pointNo = FindAddNewWorldPoint(drawArea, drawArea.MCDMng, newte, newtn, pd);
+                        uint pointNo = FindAddNewWorldPoint(drawArea, drawArea.MCDMng, newte, newtn, pd, 0);
                         CreateNewUniqueLine(dl, clickPointNos[0], pointNo);
                         
                         // The new point becomes the next start, and the old start becomes the

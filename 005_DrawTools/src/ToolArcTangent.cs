@@ -202,7 +202,7 @@ namespace DrawTools
 
             if (Done && thisPoint != null)
             {
-                using (drawArea.DrawingLock().StartAndLock(func))
+                using (UndoRedoManager.StartAndLock(drawArea.DrawingLock(), func))
                 {
                     double feast = 0, fnorth = 0, teast = 0, tnorth = 0, ctre = 0, ctrn = 0;
                     long autoLayer = 0;
@@ -226,12 +226,12 @@ namespace DrawTools
                                 drawArea.LayerMng.CreateStringAutomatically(drawArea, fpt[1].GetPointD(), fpt[1].ptno, CopyClickPointNumbers());
                             drawArea.SetSquareCodes();
                             if (autoLayer != 0)
-                                drawArea.MCDMng.DeleteLayer(autoLayer);
+                                drawArea.MCDMng.DeleteLayer(autoLayer, null);
                         }
-                        drawArea.DrawingUnLock().CommitAndUnlock();
+                        UndoRedoManager.CommitAndUnlock(drawArea.DrawingUnLock());
                     }
                     else
-                        drawArea.DrawingUnLock().CancelAndUnlock();
+                        UndoRedoManager.CancelAndUnlock(drawArea.DrawingUnLock());
                 }
                 // After a store, picking starts again at the first line while the radius is kept.
                 if (IsDGS)

@@ -10,7 +10,7 @@ namespace DrawTools
         /// </summary>
         private DateTime lastclicktimeX, lastclicktimeY, lastclicktimeZ;
 
-        public ToolCutDROManager(string currentSetName, DrawControlManager dcm) : base(currentSetName, dcm, SurveyStation.DgsTaskType.CutTask)
+        public ToolCutDROManager(string currentSetName, DrawControlManager dcm) : base(currentSetName, dcm, DgsTaskType.CutTask)
         {
 
         }

@@ -68,8 +68,8 @@ namespace DrawTools
             this.AddFirstMenuName("Draw.Circle.Trace");
 
             this.AllowNewPoint = true;
-            this.SnapPoint = ToolObject.SnapTypeAllowed.NoSnap;
-            this.SnapGrid = ToolObject.SnapTypeAllowed.NoSnap;
+            this.SnapPoint = SnapTypeAllowed.NoSnap;
+            this.SnapGrid = SnapTypeAllowed.NoSnap;
         }
 
         /// <summary>
@@ -404,7 +404,7 @@ namespace DrawTools
             }
 
             // update the code for the console prompts
-            if (this.promptMgr.CurrentPrompt == ViewPromptManager.PromptModeType.ConsolePrompt)
+            if (this.promptMgr.IsConsolePrompt)
             {
                 // Add the consoles points to the DGS Console Layer for display purposes.
                 if (CurrentStep == 3)

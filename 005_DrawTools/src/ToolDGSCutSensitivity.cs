@@ -75,7 +75,7 @@ namespace DrawTools
           break;
 
         case "LoadCurrentPrompt":
-          if (promptMgr != null && promptMgr.CurrentPrompt == ViewPromptManager.PromptType.Readout)
+          if (promptMgr != null && promptMgr.CurrentPrompt == DGSToolPrompt.CutSensitivity)
           {
             promptMgr.AddToConsoleLayer(drawArea, 15);
           }

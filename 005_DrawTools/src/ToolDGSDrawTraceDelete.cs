@@ -40,8 +40,8 @@ namespace DrawTools
             // set First Menu name
             this.AddFirstMenuName("Trace.Delete");
             // Set Defaults
-            this.SnapPoint = ToolObject.SnapTypeAllowed.PointArcLineSnap;
-            this.SnapGrid = ToolObject.SnapTypeAllowed.NoSnap;
+            this.SnapPoint = SnapTypeAllowed.PointArcLineSnap;
+            this.SnapGrid = SnapTypeAllowed.NoSnap;
             // always call Base Class Initial() at the end.
             base.Initial();
         }

@@ -27,6 +27,13 @@ namespace DrawTools
             Query = 8
         }
 
+        // Indexes of the trackers added in ToolStart: the line first, then the arc
+        enum Line_Or_Arc
+        {
+            Line = 0,
+            Arc = 1
+        }
+
         ViewPromptManager promptMgr = null;
         
         //

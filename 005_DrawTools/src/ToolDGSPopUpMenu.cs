@@ -248,7 +248,7 @@ namespace DrawTools
             {
                 for (i = start; i <= end; i++)
                 {
-                    ConsoleMenuItem item = new ConsoleMenuItem(TOOLS.NONE, ConsoleButton.GetFormattedFileName(bar.ParentMenuId, i), GetNextButtonPoint(cell),
+                    ConsoleMenuItem item = new ConsoleMenuItem(0, ConsoleButton.GetFormattedFileName(bar.ParentMenuId, i), GetNextButtonPoint(cell),
                         cell == ArrowCell, bar.Width * scaleX, bar.Height * scaleY);
                     item.IsMultiTouch = true;
                     tempMenuItems.Add(item);
@@ -262,7 +262,7 @@ namespace DrawTools
                 {
                     if (b.Visible)
                     {
-                        ConsoleMenuItem item = new ConsoleMenuItem(TOOLS.NONE, b.GetFormattedFileName(), GetNextButtonPoint(cell),
+                        ConsoleMenuItem item = new ConsoleMenuItem(0, b.GetFormattedFileName(), GetNextButtonPoint(cell),
                             cell == ArrowCell, bar.Width * scaleX, bar.Height * scaleY);
                         item.IsMultiTouch = true;
                         tempMenuItems.Add(item);

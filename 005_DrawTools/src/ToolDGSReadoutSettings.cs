@@ -69,7 +69,7 @@ namespace DrawTools
           break;
 
         case "LoadCurrentPrompt":
-          if (promptMgr != null && promptMgr.CurrentPrompt == ViewPromptManager.PromptType.Readout)
+          if (promptMgr != null && promptMgr.CurrentPrompt == DGSToolPrompt.VisibleReadouts)
           {
             promptMgr.AddToConsoleLayer(drawArea, 16);
           }

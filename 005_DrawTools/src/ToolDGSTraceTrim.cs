@@ -152,7 +152,7 @@ namespace DrawTools
 		/// </summary>
 		private bool ResetCirclePoints(DrawAreaControl drawArea, Entity entity, Entity crossingEntity)
 		{
-			NewEntityBase nEntityBase = new NewEntityBase(Appin.PgmSet);
+			NewEntityBase nEntityBase = new NewEntityBase(App.PgmSet);
 			nEntityBase.IsDGS = true;
 			MCfilept[] pts = new MCfilept[3];
 			if (!entity.GetMCPointVertices(ref pts[0], ref pts[1], ref pts[2]))
@@ -496,7 +496,7 @@ namespace DrawTools
                                 pointD1 = GeometryTools.line_arc_intersection_point_on_line(currentClickPoint, p, pc, trimMode);
                             }
                             else
-                                pointD1 = GeometryTools.LineLineIntersectionPoint(pts, ptsC);
+                                pointD1 = GeometryTools.LineLineIntersectionPoint(pts, ptsC, !trimMode);
                             GeometryTools.GetFilePointsFromEntity(e2, ptsC);
                             if (e2.GetType() == typeof(Draw2PointArc))
                             {
@@ -504,7 +504,7 @@ namespace DrawTools
                                 pointD2 = GeometryTools.line_arc_intersection_point_on_line(currentClickPoint, p, pc, trimMode);
                             }
                             else
-                                pointD2 = GeometryTools.LineLineIntersectionPoint(pts, ptsC);
+                                pointD2 = GeometryTools.LineLineIntersectionPoint(pts, ptsC, !trimMode);
                         }
 
                         // This starts true and is cleared below when the two cut points do not

@@ -25,7 +25,7 @@ namespace DrawTools
         public override void LoadCurrentMenuBarStep2(DrawAreaControl drawArea, ref int cell)
         {
             //Need a separator , so will be search later 
-            ConsoleMenuItem item = new ConsoleMenuItem(TOOLS.NONE, "Menu.400.424", GetNextButtonPoint(cell),
+            ConsoleMenuItem item = new ConsoleMenuItem(0, "Menu.400.424", GetNextButtonPoint(cell),
              false , (bar.Width + 15) * bar.ScaleX, (bar.Height + 15) * bar.ScaleY);
             item.IsMultiTouch = false;
             tempMenuItems.Add(item);

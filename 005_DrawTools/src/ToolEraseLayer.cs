@@ -30,7 +30,7 @@ namespace DrawTools
             if (tl != null)
             {
                 string sname = tl.LayerNameInternal;
-                uint cID = tl.ID;
+                long cID = tl.ID;
 
                 // A negative count means the layer is frozen and zero means it is empty; both stop
                 // with a message before anything is deleted.

@@ -136,7 +136,7 @@ namespace DrawTools
                    if(!thisPoint.UseToolBar)
                        thisPoint.ArcCentrePointOrSkipHeight = true;
 
-                   using (drawArea.DrawingLock().StartAndLock(data[0]))
+                   using (UndoRedoManager.StartAndLock(drawArea.DrawingLock(), data[0]))
                     {
                         if(!SurveyMaths.iszero(offsetLeft))
 						{
@@ -154,7 +154,7 @@ namespace DrawTools
 							if(halfAngleData.CreateHalfAngleEntityStep1(drawArea, null, ref foundIntersection))
 								halfAngleData.CreateHalfAngleEntityStep2(drawArea, null, FindAddNewWorldPoint(drawArea, drawArea.MCDMng, halfAngleData.newte, halfAngleData.newtn, halfAngleData, 0), foundIntersection);
 						}
-                        drawArea.DrawingUnLock().CommitAndUnlock();
+                        UndoRedoManager.CommitAndUnlock(drawArea.DrawingUnLock());
                     }
                     CurrentStep = 5;
                     if (ValidInputForm())

@@ -317,7 +317,7 @@ namespace DrawTools
       List<string> InputValues = new List<string>();
       List<string> CheckString = new List<string>();
 
-      DataTable dt = InputGetDataTable();
+      DataTable dt = InputGetDataTable(null);
       foreach (DataRow dr in dt.Rows)
       {
         if (dr.RowState == DataRowState.Detached || dr.RowState == DataRowState.Deleted || dr.ItemArray == null)

@@ -44,7 +44,7 @@ namespace DrawTools
         public bool IsZoomRectangleActive
         {
 	        // Zoom rectangle counts as active only when it runs as an extra tool.
-	        get { return this.ActiveTool.ToolType == (int)DrawToolType.PointerZoom && this.ToolsEx.Count > 0; }
+	        get { return this.ActiveTool.ToolType == (int)DrawToolType.PointerZoomBox && this.ToolsEx.Count > 0; }
         }
         public bool IsMessagesActive
         {
@@ -652,7 +652,7 @@ namespace DrawTools
                 foreach (Tool tool in this.ToolsStd.Items)
                 {
                     // Only types up to LastStaticTool take part, and type 0 is skipped.
-                    if (tool != null && tool.ToolType <= (int)DrawToolType.LastStaticTool && tool.ToolType != 0)
+                    if (tool != null && tool.ToolType <= (int)DrawToolType.NumberOfDrawStaticTools && tool.ToolType != 0)
                     {
                         if (tool.ToolType == type)
                         {
@@ -865,13 +865,13 @@ namespace DrawTools
                 }
             }
             catch { }
-            // A queued next tool is posted as a "NextTool.<type>" refresh message after the cancel
+            // A queued next tool is posted as a "NextTool.<type>" command message (id 0) after the cancel
             // and then cleared, so it fires only once.
             if (NextActiveToolType != DrawToolType.NoTool)
             {
                 string str = "NextTool." + NextActiveToolType.ToString();
                 NextActiveToolType = DrawToolType.NoTool;
-                this.App.PgmSet.SendMessage((int)CommonSettings.WindowsMessageCodes.MsgCommandRefresh, str, drawArea.ControlID);
+                this.App.PgmSet.SendMessage(0, str, drawArea.ControlID);
             }
 			return result;
 		}

@@ -30,7 +30,7 @@ namespace DrawTools
 		{
 			// Add Menu Name.
 			this.AddFirstMenuName("View.Messages");
-			ToolType = (int)ToolTypes.enMessagesTool;
+			ToolType = (int)DrawToolType.MessageWindow;
 			// Set Tool Type.
 			ShowPointerContextMenu = true;
 			AllowObjectSelectionMenu = true;

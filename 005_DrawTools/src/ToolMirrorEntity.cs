@@ -173,7 +173,7 @@ namespace DrawTools
                 // handle selected points
                 ListEntityBase points = null;
                 if (ValidInputForm())
-                    points = InputForm.GetListEntity("PointSelection");
+                    points = (ListEntityBase)InputForm.GetListEntity("PointSelection");
                 if (points != null)
                 {
                     // points are selected directly

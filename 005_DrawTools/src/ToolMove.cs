@@ -120,11 +120,11 @@ namespace DrawTools {
 					modifyText = true;
 					snapToPoint = true;
 				} else {
-					east = App.ZalrivanSet.DistanceValue(data[offset]); // 1
+					east = App.PgmSet.DistanceValue(data[offset]); // 1
 					offset++;
-					north = App.ZalrivanSet.DistanceValue(data[offset]); // 2
+					north = App.PgmSet.DistanceValue(data[offset]); // 2
 					offset++;
-					height = (float)App.ZalrivanSet.DistanceValue(data[offset]); // 3
+					height = (float)App.PgmSet.DistanceValue(data[offset]); // 3
 					offset++;
 					modifyText = CommonSettings.CurrentSettings.BooleanValue(data[offset]); // 4
 					offset++;
@@ -165,10 +165,10 @@ namespace DrawTools {
 							drawArea.LayerMng.TheLayers.SelectRelatedPoints(drawArea.LayerMng);
 						using(UndoRedoManager.StartAndLock(drawArea.DrawingLock(), data[0])) {
 							if(App.IsDGSMeltaDexOnly)
-								drawArea.DrawingMng.ResetSetupPoint(drawArea, true);
+								drawArea.DrawingMng.ResetSetupPoint(drawArea, true, false);
 							// In DGS mode the height argument is always 0 and all entities are
 							// moved when nothing is selected.
-							count = drawArea.LayerMng.MoveAllEntities(PointsUpdated, (drawArea.SelectionCount > 0), east, north, 0);
+							count = drawArea.LayerMng.MoveAllEntities(PointsUpdated, (drawArea.SelectionCount > 0), east, north, 0, false, true);
 							drawArea.UpdateRelatedEntities(PointsUpdated);
 							if(App.IsDGSMeltaDexOnly)
 								drawArea.DrawingMng.DgsResetSetupPoint(drawArea);
@@ -184,7 +184,7 @@ namespace DrawTools {
 									// Heights change only for a non-zero height offset, so a zero
 									// entry leaves the existing heights as they are.
 									bool modifyHeights = !SurveyMaths.iszero(height);
-									count = drawArea.LayerMng.MoveAllEntities(PointsUpdated, true, east, north, height, modifyHeights);
+									count = drawArea.LayerMng.MoveAllEntities(PointsUpdated, true, east, north, height, modifyHeights, false);
 									drawArea.UpdateRelatedEntities(PointsUpdated);
 									UndoRedoManager.CommitAndUnlock(drawArea.DrawingUnLock());
 								}
@@ -248,10 +248,10 @@ namespace DrawTools {
 			// Tracker points leave a height of 0, so the height text is written only when both
 			// picks are file points with valid heights; otherwise it is "null".
 			double heightDifference = tempVal3[1] - tempVal3[0];
-			dataout[0] = App.ZalrivanSet.DistanceTextLong(east);
-			dataout[1] = App.ZalrivanSet.DistanceTextLong(north);
+			dataout[0] = App.PgmSet.DistanceTextLong(east);
+			dataout[1] = App.PgmSet.DistanceTextLong(north);
 			if((validHeights[0] && validHeights[1]))
-				dataout[2] = App.ZalrivanSet.HeightText(heightDifference);
+				dataout[2] = App.PgmSet.HeightText(heightDifference);
 			else
 				dataout[2] = "null";
 			return true;

@@ -70,7 +70,7 @@ namespace DrawTools
                 if (drawArea.LayerMng.IsSingleTypeSelection() &&
                     drawArea.LayerMng.IsEntitySelected(typeof(DrawLine)))
                 {
-                    SelectEntity(drawArea, drawArea.LayerMng.GetSelectedEntity(), false);
+                    SelectEntity(drawArea, drawArea.LayerMng.GetSelectedEntity(), false, null);
                 }
                 InputBringToFront();
 
@@ -522,7 +522,7 @@ namespace DrawTools
                         }
                         if (lsel != null)
                         {
-                            InputSetDataAndFocus(pointdata, CurrentStep);
+                            InputSetDataAndFocus(pointdata, CurrentStep, -1);
                             // With Skip Distance on and a stored offset, picking an entity stores
                             // the copy at once and returns to step 1, provided auto-store ran.
                             if (GetSwitch("21.Skip.Distance") && !SurveyMaths.iszero(offset)
@@ -542,7 +542,7 @@ namespace DrawTools
                 {
                     pointdata[CurrentStep - 1] = App.PgmSet.IntegerText(clickPointNos[1]);
                     InputDataKey = 0;
-                    InputSetDataAndFocus(pointdata, CurrentStep);
+                    InputSetDataAndFocus(pointdata, CurrentStep, -1);
                     if (GetSwitch("21.Skip.Distance") && !SurveyMaths.iszero(offset))
                     {
                         NextStep();
@@ -586,7 +586,7 @@ namespace DrawTools
                         // written into the distance field.
                         offset = GeometryTools.PerpendicularOffset(fex, fey, firstPoint, lastPoint, ref newfe, ref newfn, ref offsetleft);
                         pointdata[CurrentStep - 1] = App.PgmSet.DistanceTextLong(offset);
-                        InputSetDataAndFocus(pointdata, CurrentStep);
+                        InputSetDataAndFocus(pointdata, CurrentStep, -1);
 
                         if (!ToolAutoStore(drawArea))
                         {
@@ -598,7 +598,7 @@ namespace DrawTools
             }
             if (ValidInputForm() && !BreakCurrentAction)
                 if (InputDataKey > -1)
-                    InputSetDataAndFocus(pointdata, CurrentStep);
+                    InputSetDataAndFocus(pointdata, CurrentStep, -1);
             ActivateInputForm(drawArea);
 
         }

@@ -767,7 +767,7 @@ namespace DrawTools
 					Entity ent = null;
 					if (ptno != 0)
 					{
-						GetSnapWorldCoordinates(drawArea, ptno, cPoint, ref ptLocation.x, ref ptLocation.y);
+						GetSnapWorldCoordinates(drawArea, ptno, cPoint, ref ptLocation.X, ref ptLocation.Y);
 						drawArea.LayerMng.SelectPoint(ptno);
 						bool infinite = (!GetSwitch("15.String.Offset") && selectedEntity != null &&
 							selectedEntity.GetType() == typeof(DrawLine));

@@ -3,6 +3,7 @@ using CommonSettings;
 using Base.Drawing;
 using Base.Messages;
 using JaltaRa;
+using Base.Interfaces;
 using ControlBase;
 using ControlBase.CaldeLin;
 using StringTools = JaltaRa.StringTools;
@@ -386,7 +387,7 @@ namespace DrawTools
             // In DGS a stroke starts only from a real mouse or the mandrel.
             if (!IsDGS || drawArea.IsDGSMouseInUse || e.IsDGSMandrel)
             {
-                PointD worldPoint = drawArea.BackTrackMouseD(e.Location, forward: true, !e.IsMouseDown);
+                PointD worldPoint = drawArea.BackTrackMouseD(e.Location, ismouse: true, !e.IsMouseDown);
                 PointI screenPoint = drawArea.BackTrackMouse(e.Location, e.IsMouseUsed, !e.IsMouseDown);
                 Tracker.DestroyDrawnEntity();
                 Tracker.DestroyCurrentEntity();
@@ -407,8 +408,8 @@ namespace DrawTools
         {
             bool isMouseDown = e.Button == MouseButtons.Left;
             ToolSnap = DrawAreaControl.DrawToolSnapType.NoSnap;
-            PointD worldPoint = drawArea.BackTrackMouseD(e.Location, forward: true, !isMouseDown);
-            PointI screenPoint = drawArea.BackTrackMouse(e.Location, forward: true, !e.IsMouseDown);
+            PointD worldPoint = drawArea.BackTrackMouseD(e.Location, ismouse: true, !isMouseDown);
+            PointI screenPoint = drawArea.BackTrackMouse(e.Location, ismouse: true, !e.IsMouseDown);
             if (Tracker.CurrentEntity == null)
             {
                 return;

@@ -628,7 +628,7 @@ namespace DrawTools
                                         // only after the symbol update.
                                         rename.AddTask(newptno.ToString(), ptno.ToString(), "PointRename", "Surface");
 
-                                        hitOther += PointData.AddUpdateSymbol(drawArea, MC_Constants.SymbolType.Point, code);
+                                        hitOther += PointData.AddUpdateSymbol(drawArea, MC_Constants.SymbolType.Symbol, code);
 
                                         if (rename.Count() > 0)
                                         {
@@ -684,7 +684,7 @@ namespace DrawTools
 
                                         InputSetStoreComplete(true);
 
-                                        hitOther += PointData.AddUpdateSymbol(drawArea, MC_Constants.SymbolType.Point, code);
+                                        hitOther += PointData.AddUpdateSymbol(drawArea, MC_Constants.SymbolType.Symbol, code);
 
                                         UndoRedoManager.CommitAndUnlock(drawArea.DrawingUnLock());
                                     }
@@ -770,7 +770,7 @@ namespace DrawTools
                 if (thisPoint.UseToolBar)
                 {
                     thisPoint.CalculateHeight(drawArea, xy01, xy02);
-                    thisPoint.AddUpdateSymbol(drawArea, MC_Constants.SymbolType.Point);
+                    thisPoint.AddUpdateSymbol(drawArea, MC_Constants.SymbolType.Symbol);
                 }
 
                 // Tells the file which number is free next when the toolbar has claimed one.
@@ -784,7 +784,7 @@ namespace DrawTools
                     xy01, xy02, thisPoint.GetHeight(), thisPoint.IsContourable(), thisPoint.SymbolIndex, thisPoint.GetCode(),
                     0, 0, thisPoint.UnSelect, true);
 
-                hitOther += thisPoint.AddUpdateSymbol(drawArea, MC_Constants.SymbolType.Point, code);
+                hitOther += thisPoint.AddUpdateSymbol(drawArea, MC_Constants.SymbolType.Symbol, code);
 
                 UndoRedoManager.CommitAndUnlock(drawArea.DrawingUnLock());
             }
@@ -860,9 +860,9 @@ namespace DrawTools
                             Layer thisLayer = drawArea.TheLayers[i];
                             if (!thisLayer.Deleted)
                             {
-                                for (int j = 0; j < thisLayer.Items.Count; j++)
+                                foreach (Entity item in thisLayer.Items)
                                 {
-                                    thisEntity = thisLayer.Items[j];
+                                    thisEntity = item;
                                     // Only live, selected DrawPoint entities on layers that are
                                     // not deleted are changed. Their own stored coordinates and
                                     // height are kept unless height is being replaced.
@@ -882,7 +882,7 @@ namespace DrawTools
 
                     if (flags[3])
                     {
-                        hitOther += PointData.AddUpdateSymbol(drawArea, MC_Constants.SymbolType.Point, code);
+                        hitOther += PointData.AddUpdateSymbol(drawArea, MC_Constants.SymbolType.Symbol, code);
                     }
 
                     if (ValidInputForm())

@@ -39,7 +39,7 @@ namespace DrawTools {
 			base.ToolStart(func, drawArea);
 			if((!ValidInputForm())) {
 				InputForm = drawArea.FormFactory.CreateForm(ToolType);
-				pointListHelper = new ListPointSelection(null, drawArea, 1, false);
+				pointListHelper = new ListPointSelection(null, drawArea, 1, false, false);
 			}
 			InputForm.SendCommand("InputForm.InternalFlag.True");
 			InputForm.SendCommand("InputForm.HandleMessages.True");
@@ -71,7 +71,7 @@ namespace DrawTools {
 
 		public override void ToolReload(DrawAreaControl drawArea) {
 			if((ValidInputForm())) {
-				pointListHelper = new ListPointSelection(null, drawArea, 1, false);
+				pointListHelper = new ListPointSelection(null, drawArea, 1, false, false);
 				InputForm.SendCommand("InputForm.ReloadForm");
 			}
 		}
@@ -113,7 +113,7 @@ namespace DrawTools {
 						string[] tempData = new string[] { "update.user.input" };
 						InputSetData(tempData);
 						// The name is kept as the previous selection only after both fields parse.
-						App.ZalrivanSet.GetViewSettings.PreviousPointSelection = SelectionName;
+						App.PgmSet.GetViewSettings.PreviousPointSelection = SelectionName;
 					}
 					done = true;
 				}

@@ -66,7 +66,7 @@ namespace DrawTools
             }
             // Holding Control keeps the current selection so cancelling does not discard an
             // additive selection.
-            if (drawArea.GetModifierKeys() != MouseModifierKeys.Control)
+            if (drawArea.GetModifierKeys() != Base.Keys.Control)
             {
                 drawArea.LayerMng.UnSelectAll(true);
             }
@@ -220,7 +220,7 @@ namespace DrawTools
             if (e.Button == MouseButtons.Left)
             {
                 drawArea.logl("Mouse Left Move");
-                if (selectMgr.CheckForNetSelection(drawArea, mouseForward: false))
+                if (selectMgr.CheckForNetSelection(drawArea, mouseDownOnly: false))
                 {
                     // Once a net rectangle starts, its anchor is reset to the current point.
                     startPoint.Copy(curPoint);
@@ -266,7 +266,7 @@ namespace DrawTools
                 }
                 else
                 {
-                    if (drawArea.GetModifierKeys() != MouseModifierKeys.Control)
+                    if (drawArea.GetModifierKeys() != Base.Keys.Control)
                     {
                         drawArea.SelectionCount = 0;
                     }

@@ -26,7 +26,7 @@ namespace DrawTools
         public override void Initial()
         {
             AddFirstMenuName("Draw.Polygon");
-            ToolType =  (int)ModalToolType.eDrawPolygon;
+            ToolType =  (int)DrawToolType.Polygon;
             SnapPoint = SnapTypeAllowed.PointSnap;
             SnapGrid = SnapTypeAllowed.GridSnap;
             UseExtendedDataEntry = true;

@@ -32,7 +32,7 @@ namespace DrawTools
             // skip the posted cancel and redraw.
             InternalFlag = true;
             Steps = 2;
-            ToolType = (int)ModalToolType.eInsertRectangle;
+            ToolType = (int)DrawToolType.Rectangle;
             AddFirstMenuName("Draw.Rectangle");
             UseExtendedDataEntry = true;
             SnapPoint = SnapTypeAllowed.PointSnap;

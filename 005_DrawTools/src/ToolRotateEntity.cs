@@ -327,12 +327,12 @@ namespace DrawTools
             using (UndoRedoManager.StartAndLock(drawArea.DrawingLock(), func))
             {
                 if (App.IsDGSMeltaDexOnly)
-                    drawArea.DrawingMng.ResetSetupPoint(drawArea, true);
+                    drawArea.DrawingMng.ResetSetupPoint(drawArea, true, false);
                 this.ClearPointsUpdated();
                 hit += drawArea.LayerMng.TransformSelectedObjects(matrix, PointsUpdated, drawArea.DocMng.GetValidFullFileName());
                 drawArea.UpdateRelatedEntities(PointsUpdated);
                 if (App.IsDGSMeltaDexOnly)
-                    drawArea.DrawingMng.ResetSetupPoint(drawArea, false);
+                    drawArea.DrawingMng.ResetSetupPoint(drawArea, false, false);
                 UndoRedoManager.CommitAndUnlock(drawArea.DrawingUnLock());
             }
             return true;

@@ -744,8 +744,8 @@ namespace DrawTools
                                         // removed in the form can be deleted from the layer
                                         // afterwards.
                                         ArrayList Tkeys = InputGetDataTableKeys(null, "Table.Id");
-                                        InputGetDataTable();
-                                        NewInternalLayer.SetAllTextAttributes("__PX__", InputGetDataTable(), "Table.Id", "Table.Attribute", "Table.Value", "Table.Display", "Table.Key", input_type);
+                                        InputGetDataTable(null);
+                                        NewInternalLayer.SetAllTextAttributes("__PX__", InputGetDataTable(null), "Table.Id", "Table.Attribute", "Table.Value", "Table.Display", "Table.Key", input_type);
                                         NewInternalLayer.DeleteAllTextAttributes("__PX__", Tkeys);
                                     }
                                     else
@@ -775,7 +775,7 @@ namespace DrawTools
                             {
                                 // Rows are written in attribute-name order, so displayed text
                                 // lines stack in that order.
-                                foreach (DataRow dr in InputGetDataTable().Select("", "Table.Attribute"))
+                                foreach (DataRow dr in InputGetDataTable(null).Select("", "Table.Attribute"))
                                 {
                                     if (dr.RowState != DataRowState.Deleted)
                                     {
@@ -851,7 +851,7 @@ namespace DrawTools
                     if (data[0].Contains("Store"))
                     {
                         InputForm.SendCommand("InputForm.StoreLocked.True");
-                        InputClearInputFields(0);
+                        InputClearInputFields(0, -1);
                         InputForm.SetExtraData("layer", olayer);
                         InputForm.SetExtraData("stringtype", otype);
                         InputForm.SetExtraData("tips", "");

@@ -125,7 +125,7 @@ namespace DrawTools
 		/// </summary>
 		public override void Initial()
 		{
-			ToolType = (int)ToolTypes.enTextTool;
+			ToolType = (int)DrawToolType.Text;
 			Steps = 25;
 			base.Initial();
 		}
@@ -463,26 +463,26 @@ namespace DrawTools
 			// Assume Default DrawText.SetAnchorButtons
 			txt.SetAnchorButtons(this.buttons[11], this.buttons[12], this.buttons[13], this.buttons[14], this.buttons[15], this.buttons[16]);
 			// Assume Default as tmp.portable.
-			txt.TextType = File_MCD.MC_Constants.TextImageAttributeEnum.tmp;
+			txt.TextType = File_MCD.MC_Constants.TextImageAttributeEnum.Normal;
 			if (this.hollow)
 			{
-				txt.TextType |= File_MCD.MC_Constants.TextImageAttributeEnum.hollow;
+				txt.TextType |= File_MCD.MC_Constants.TextImageAttributeEnum.Hollow;
 			}
 			if (this.framed)
 			{
-				txt.TextType |= File_MCD.MC_Constants.TextImageAttributeEnum.boxed;
+				txt.TextType |= File_MCD.MC_Constants.TextImageAttributeEnum.Framed;
 			}
 			if (this.opaque)
 			{
-				txt.TextType |= File_MCD.MC_Constants.TextImageAttributeEnum.opaq;
+				txt.TextType |= File_MCD.MC_Constants.TextImageAttributeEnum.Opaque;
 			}
 			if (this.sizable)
 			{
-				txt.TextType |= File_MCD.MC_Constants.TextImageAttributeEnum.sizeable;
+				txt.TextType |= File_MCD.MC_Constants.TextImageAttributeEnum.Sizable;
 			}
 			if (this.multiline)
 			{
-				txt.TextType |= File_MCD.MC_Constants.TextImageAttributeEnum.multiline;
+				txt.TextType |= File_MCD.MC_Constants.TextImageAttributeEnum.Multiline;
 			}
 			// Assume some defaults.
 			txt.SetFont(drawArea.DcmMng, this.theFontFamily, this.bold, this.italic, this.under, this.strike);

@@ -267,7 +267,7 @@ namespace DrawTools
                 {
                     // The transform, move to back, text update and cache clear share one locked
                     // drawing action, so they commit together as a single undo step.
-                    using (drawArea.DrawingLock().StartAndLock(data[0]))
+                    using (UndoRedoManager.StartAndLock(drawArea.DrawingLock(), data[0]))
                     {
                         DrawImage drImage = (DrawImage)imageEntity;
                         drImage.Transform(matrix);
@@ -276,7 +276,7 @@ namespace DrawTools
                         // Clears the cached images for this entity so it is rendered again at its
                         // new position.
                         drImage.ClearImages(drawArea.GetApp().Images.Items());
-                        drawArea.DrawingUnLock().CommitAndUnlock();
+                        UndoRedoManager.CommitAndUnlock(drawArea.DrawingUnLock());
                     }
                     done = true;
                 }

@@ -1,5 +1,6 @@
 using System;
 using JaltaRa;
+using Base.Interfaces;
 using Base;
 using Base.Drawing;
 using ControlBase.CaldeLin;
@@ -376,8 +377,8 @@ namespace DrawTools
                     // Radiated shots are previewed as a cross only, with no leg line.
                     if (!GetSwitch("20.Radiation"))
                     {
-                        TrackerDrawLine(drawArea, 1, hhinit, clickPointNos[0], select);
-                        TrackerDrawLine(drawArea, 2, xy, 0, select);
+                        TrackerDrawLine(drawArea, 1, hhinit, clickPointNos[0], select, 0, 0);
+                        TrackerDrawLine(drawArea, 2, xy, 0, select, 0, 0);
                     }
                     TrackerDrawCross(drawArea, xy);
                     snapptno = 0;

@@ -72,7 +72,7 @@ namespace DrawTools
 						pm.Set(new Pen(Base.Drawing.Color.FromArgb(255, 255, 255, 255)));
 						gs2.SetPens(pm);
 
-						DrawingToolsEx.DrawTextInRectangle(gs2, txtText, "Comic Sans MS", -1, new Base.Drawing.Rectangle(0, 0, newImage.Width, newImage.Height), autosize: true);
+						DrawingToolsEx.DrawTextInRectangle(gs2, txtText, "Comic Sans MS", -1, new Base.Drawing.Rectangle(0, 0, newImage.Width, newImage.Height), true);
 					}
 				}
 			}

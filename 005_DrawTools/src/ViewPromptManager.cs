@@ -79,6 +79,9 @@ namespace DrawTools
 
 		public bool IsPromptActive => this.CurrentPrompt != DGSToolPrompt.NoPrompt;
 
+		/// <summary>True for a console prompt, false for a full view such as a settings form.</summary>
+		public bool IsConsolePrompt => this.PromptOrView;
+
 		public ViewPromptManager(DGSToolPrompt tool)
 		{
 			this.Initial(tool);
@@ -425,7 +428,7 @@ namespace DrawTools
 			if (locked)
 			{
 				drawImage.SetImageType(ImageType.ConsoleBackground, key);
-				drawImage.SetImageInList(bmpUp, selected: true);
+				drawImage.SetImageInList(bmpUp, true);
 			}
 			else
 			{
@@ -434,10 +437,10 @@ namespace DrawTools
 					drawImage.SetImagesArrayLength(2);
 				}
 				drawImage.SetImageType(ImageType.ConsoleButton, key);
-				drawImage.SetImageInList(bmpUp, selected: true);
+				drawImage.SetImageInList(bmpUp, true);
 				if (bmpDown != null)
 				{
-					drawImage.SetImageInList(bmpDown, selected: false);
+					drawImage.SetImageInList(bmpDown, false);
 				}
 			}
 			// A locked image placed at 0,0 while full screen is stretched to cover the whole
@@ -445,7 +448,7 @@ namespace DrawTools
 			if (this.FullScreen && locked && start.IsEqual(0, 0))
 			{
 				Rectangle screenRectangle = drawArea.DcmMng.GetScreenRectangle();
-				drawImage.ResizeImage(screenRectangle.Width, screenRectangle.Height, resetPointRectPositions: false);
+				drawImage.ResizeImage(screenRectangle.Width, screenRectangle.Height, false);
 			}
 			else
 			{
@@ -590,7 +593,7 @@ namespace DrawTools
 						double height = drawImage.GetHeight();
 						drawImage.InsertEast = drawImage.InsertEast * factor + num;
 						drawImage.InsertNorth = drawImage.InsertNorth * factor + num2;
-						drawImage.ResizeImage(width * factor, height * factor, resetPointRectPositions: false);
+						drawImage.ResizeImage(width * factor, height * factor, false);
 					}
 					else if (temporaryPromptObject.GetType() == typeof(DrawText))
 					{
@@ -735,7 +738,7 @@ namespace DrawTools
 		public void ResetConsoleLayer(DrawAreaControl drawArea, int layerNo)
 		{
 			// Rebuilds using CurrentConsoleLayerNo even when a different layerNo is passed.
-			drawArea.LayerMng.CreateConsoleMenuLayer(addDataLayers: true, this.CurrentConsoleLayerNo);
+			drawArea.LayerMng.CreateConsoleMenuLayer(true, this.CurrentConsoleLayerNo);
 			this.CurrentPrompt = DGSToolPrompt.NoPrompt;
 			this.ClearSelectedToolKeys(drawArea);
 		}
@@ -743,10 +746,10 @@ namespace DrawTools
 		private bool CreateNextConsoleLayer(DrawAreaControl drawArea, int layerNo)
 		{
 			// Returns true only when the console layer had to be created.
-			ILayer consoleLayer = drawArea.LayerMng.GetConsoleLayer(layerNo);
+			Layer consoleLayer = drawArea.LayerMng.GetConsoleLayer(layerNo);
 			if (consoleLayer == null)
 			{
-				drawArea.LayerMng.CreateConsoleMenuLayer(addDataLayers: false, this.CurrentConsoleLayerNo);
+				drawArea.LayerMng.CreateConsoleMenuLayer(false, this.CurrentConsoleLayerNo);
 				return true;
 			}
 			return false;

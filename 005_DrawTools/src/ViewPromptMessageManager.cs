@@ -58,7 +58,7 @@ namespace DrawTools
             if (DGSPromptMng != null) DGSPromptMng.Dispose();
             DGSPromptMng = new ViewPromptManager(DGSToolPrompt.MessageOnly, balloon.Timeout, balloon.CharacterCutOff, balloon.SplitCharacter);
             DGSPromptMng.Start(drawArea);
-            DGSPromptMng.AddEntity(drawArea, content, (int)ConsoleOrderOfDisplay.Balloon);
+            DGSPromptMng.AddEntity(drawArea, content, (int)DGSToolPrompt.MessageOnly);
             // The new balloon stays hidden until the next mouse move or redraw.
             _MessageVisible = false;
         }
@@ -69,7 +69,7 @@ namespace DrawTools
             {
                 if (DGSPromptMng.CurrentPrompt == DGSToolPrompt.MessageOnly)
                 {
-                    DGSPromptMng.AddToConsoleLayer(drawArea, (int)ConsoleOrderOfDisplay.Balloon);
+                    DGSPromptMng.AddToConsoleLayer(drawArea, (int)DGSToolPrompt.MessageOnly);
                     drawArea.ViewRefresh();
                     _MessageVisible = true;
                 }

@@ -504,8 +504,8 @@ namespace File_MCD
 			for (int i = 0; i < pntsField.Length; i++)
 			{
 				// Point numbers are parsed as doubles and then cut to uint. For example, "12.0"
-				// becomes 12. Names that do not parse are skipped.
-				if (double.TryParse(pntsField[i].name, out num))
+				// becomes 12. Ids that do not parse are skipped.
+				if (double.TryParse(pntsField[i].id, out num))
 					AddFastTrianglePoint((uint)num);
 			}
 

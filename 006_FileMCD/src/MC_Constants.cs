@@ -336,7 +336,9 @@ namespace File_MCD
             LinkedChild = 0x00000200,
             LinkedParent = 0x00000400,
             Hidden = 0x000000800,
-            Rotateable = 0x000001000
+            Rotateable = 0x000001000,
+            Contour = 0x000002000,
+            ForceSmall = 0x000004000
         }
 
         /* Text Image Anchor Attributes Mapping */

@@ -673,20 +673,6 @@ namespace File_MCD
 		};
 
 		/// <summary>
-		/// Keys of the internal XML texts that hold a polyline layer's fill and its measures; the
-		/// annotation keys are 200 to 299.
-		/// </summary>
-		public enum XMLKey
-		{
-			FEATURE_Filled = 101,
-			FEATURE_Fill_RGB = 102,
-			FEATURE_Fill_Type = 103,
-			FEATURE_Fill_Smooth = 104,
-			FEATURE_area = 105,
-			FEATURE_perimeter = 106
-		};
-
-		/// <summary>
 		/// Defines a 3 digit key before the actual name (with space separator)
 		/// </summary>
 		[XmlAttributeAttribute()]
@@ -731,11 +717,6 @@ namespace File_MCD
 			Dta = content;
 
 			SetLinkedField(false, LinkBytes.LinkedAnnotation);
-		}
-
-        public TextXML(XMLKey key, string name, string content)
-			: this((int)key, name, content)
-		{
 		}
 
         public TextXML(int key, string name, string content)

@@ -51,6 +51,14 @@ namespace File_MCD
             return MCDtools.IsTrue(cont);
         }
 
+        /// <summary>
+        /// Contourable and with a real height, so the point can build a surface.
+        /// </summary>
+        public bool Contourable(double nullHeight)
+        {
+            return Contourable() && IsHeightValid(nullHeight);
+        }
+
         public void SetCont(bool contourable)
         {
             cont = contourable ? 'Y' : 'N';

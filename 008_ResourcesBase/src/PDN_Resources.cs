@@ -149,6 +149,17 @@ namespace ResourcesBase {
         }
 
         /// <summary>
+        /// The region's own file ("folder.region.fileName") when one is embedded, else the common one.
+        /// </summary>
+        public static Stream GetImageStream(string folder, string fileName, string region) {
+            Stream stream = null;
+            if (!string.IsNullOrEmpty(region)) {
+                stream = GetImageStream(folder + "." + region, fileName);
+            }
+            return stream ?? GetImageStream(folder, fileName);
+        }
+
+        /// <summary>
         /// The embedded files whose dotted path starts with the given one.
         /// </summary>
         public static string[] GetAllFileNames(string path) {

@@ -39,12 +39,6 @@ namespace JaltaRa
             Y = y;
         }
 
-        public void Copy(PointF data)
-        {
-            X = data.X;
-            Y = data.Y;
-        }
-
         /// <summary>
         /// Same point within 1E-07 on each axis (SurveyMaths.isequal).
         /// </summary>

@@ -9,10 +9,6 @@ namespace JaltaRa
         public float Y;
         public float Z;
 
-        public PointF3D()
-        {
-        }
-
         public PointF3D(float east, float north, float zed)
         {
             X = east;

@@ -53,17 +53,6 @@ namespace JaltaRa
             return ((X == x) && (Y == y));
         }
 
-        public bool IsEqual(PointI data)
-        {
-            return ((X == data.X) && (Y == data.Y));
-        }
-
-        public void Clear()
-        {
-            X = 0;
-            Y = 0;
-        }
-
         public void Copy(PointI data)
         {
             X = data.X;
@@ -95,11 +84,6 @@ namespace JaltaRa
         {
             X += data.X;
             Y += data.Y;
-        }
-
-        public double Length() // a vector length
-        {
-            return Math.Sqrt((double)X * X + (double)Y * Y);
         }
 
         public double Length(PointI data) // length of vector between two points

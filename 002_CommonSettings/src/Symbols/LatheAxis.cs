@@ -11,5 +11,11 @@ namespace CommonSettings.Symbols
         /// </summary>
         Y_Diameter = 2,
         Z_Z2_Extra = 3,
+        /// <summary>
+        /// The short names some callers use.
+        /// </summary>
+        X = X_Z_Length,
+        Y = Y_Diameter,
+        Z = Z_Z2_Extra,
     }
 }

@@ -21,6 +21,12 @@ namespace Base
         SizeNESW,
         SizeNS,
         SizeNWSE,
-        SizeWE
+        SizeWE,
+        CROSS = Cross,
+        SIZEALL = SizeAll,
+        SizeN = SizeNS,
+        SizeE = SizeWE,
+        SizeNE = SizeNESW,
+        SizeNW = SizeNWSE
     }
 }

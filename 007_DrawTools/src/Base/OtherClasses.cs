@@ -81,15 +81,20 @@ namespace Base
                             return Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.Personal), "valronia");
                         else //meltadex
                             return Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.Personal), "valronia");
+                    case Task.GetLogDirectory:
+                        return Path.Combine(Execute(Task.MyDocumentsAppPath, target), InvariantStrings.AppFolderLogs);
                     case Task.ConfigFileName:
+                    case Task.ConfigFileXML:
                         if (IsValroNiaOrTouch(target))
                             return "valronia.config.xml";
                         return "meltadex.config.xml";
                     case Task.StartupPath:
+                    case Task.GetStartupDirectory:
                         return System.Windows.Forms.Application.StartupPath;
                     case Task.LocalUserAppDataPath:
                         return System.Windows.Forms.Application.LocalUserAppDataPath;
                     case Task.ExecutablePath:
+                    case Task.PlatformProgramPath:
                         return System.Windows.Forms.Application.ExecutablePath;
                     case Task.CompanyName:
                         return PDN_Resources.GetString("Application.CompanyName");
@@ -107,12 +112,14 @@ namespace Base
                     case Task.BuildMachine:
                         return PDN_Resources.GetString("Application.BuildMachine.Win64");
                     case Task.ProductVersion:
+                    case Task.PlatformApplicationVersion:
                         // Throws if there is no entry assembly, for example when hosted from
                         // unmanaged code. The catch turns that into null.
                         var n = new AssemblyName(Assembly.GetEntryAssembly().FullName);
                         string v = n.Version.ToString();
                         return v;
                     case Task.DoEvents:
+                    case Task.eSynchronous:
                         Application.DoEvents();
                         return null;
                     case Task.ResetAllFormLocations:
@@ -158,11 +165,15 @@ namespace Base
         protected override void ShowHelpTopic(object parent, string url, string topic) { ShowHelpWin(parent, url, topic); }
 
         /// <summary>
-        /// ProductId and RegisteredOwner of this Windows installation; empty when the key is missing.
+        /// ProductId and RegisteredOwner of this Windows installation; under Mono on Unix, which has
+        /// no such key, this machine's id and user stand for them.
         /// </summary>
         protected override string MachineKey()
         {
-            return new WinFormPropertiesManager(true, false).GetKey(@"SOFTWARE\Microsoft\Windows NT\CurrentVersion", "");
+            string key = new WinFormPropertiesManager(true, false).GetKey(@"SOFTWARE\Microsoft\Windows NT\CurrentVersion", "");
+            if (key.Length == 0 && Environment.OSVersion.Platform == PlatformID.Unix)
+                key = (File.Exists("/etc/machine-id") ? File.ReadAllText("/etc/machine-id").Trim() : Environment.MachineName) + ":" + Environment.UserName;
+            return key;
         }
 
         protected override Cursor NewCursor(CursorType cursorType) { return new WinCursor(cursorType); }

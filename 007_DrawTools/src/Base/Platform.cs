@@ -20,6 +20,14 @@ namespace Base
     {
         private static Platform current;
 
+        /// <summary>
+        /// Positions in the view settings list.
+        /// </summary>
+        public enum GridProperties
+        {
+            TextHeight = 11
+        }
+
         public static void SetPlatform(Platform platform)
         {
             current = platform;

@@ -24,6 +24,19 @@ namespace Base
         BuildMachine,
         ProductVersion,
         DoEvents,
-        ResetAllFormLocations
+        ResetAllFormLocations,
+        ConfigFileXML,
+        GetStartupDirectory,
+        PlatformProgramPath,
+        PlatformApplicationVersion,
+        eSynchronous,
+        GetLogDirectory,
+        ProjectName,
+        OpenFileDialog,
+        MemoryReclaim,
+        PlatformBaseRestartForm,
+        GrabRegistyPrefixFromValroniaDLL,
+        RegistrationServer,
+        DeleteServerKey
     }
 }

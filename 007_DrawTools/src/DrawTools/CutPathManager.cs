@@ -1106,7 +1106,7 @@ namespace DrawTools
                         toolPosMng.SetFirstCut(perpInt[0], perpInt[1]);
                         if (symbolEdge.IsLine) {
                             // 1st extent to 2nd extent cut[1]
-                            crashVertex1 = currentTargetPath.Intersects(p, out perpInt[0], out perpInt[1], true);
+                            crashVertex1 = currentTargetPath.Intersects(p, ref perpInt[0], ref perpInt[1], true);
                             if (crashVertex1 != -1) {
                                 toolPosMng.SetSecondCut(perpInt[0], perpInt[1]);
                             }
@@ -1174,7 +1174,7 @@ namespace DrawTools
                         // the path.
                         bool underCut = arc.BestDistanceSigned < -0.001;
                         if (!IsLockedVertexTempOrNormalSet && !Nav.IsLockedVertexHard) {
-                            crashVertex2 = currentTargetPath.GetNearestVertex(arcCentre, 0, out t4);
+                            crashVertex2 = currentTargetPath.GetNearestVertex(arcCentre, 0, ref t4);
                             // Distance from the arc centre to the nearest vertex, less the tool
                             // radius, is the gap from the arc edge to that vertex. For example,
                             // 5.0 to the vertex with a radius of 2.0 gives 3.0.
@@ -1930,7 +1930,7 @@ namespace DrawTools
                 }
                 PointD[] tp12 = new PointD[2] { symbolEdge.GetPointFrom(basePoint), symbolEdge.GetPointTo(basePoint) };
                 if (symbolEdge.IsLine) {
-                    PointD newPoint = segment.GetNearestArcLinePoint(tp12, 5, basePoint, out perpOffset, true);
+                    PointD newPoint = segment.GetNearestArcLinePoint(tp12, 5, basePoint, ref perpOffset, true);
                     if (newPoint != null && Math.Abs(perpOffset) < shortestOffset) {
                         newPos.Copy(newPoint);
                         shortestOffset = Math.Abs(perpOffset);
@@ -2046,7 +2046,7 @@ namespace DrawTools
             PointD newPoint1 = segment.GetNearestArcLineIntersectionPoint(extendedPoints, 5, basePoint);
 
             if (newPoint1 == null) {
-                newPoint1 = segment.GetNearestArcLinePoint(extendedPoints, 5, basePoint, out perpOffset, true);
+                newPoint1 = segment.GetNearestArcLinePoint(extendedPoints, 5, basePoint, ref perpOffset, true);
                 if (newPoint1 != null) {
                     if (newPoint1.Length(basePoint) > crashRanges[0]) {
                         newPoint1 = null;
@@ -2122,7 +2122,7 @@ namespace DrawTools
                         if (AcceptDistance(Math.Abs(tempDistPerp), Math.Abs(perpOffset), backward, forward, forceMatch, crashRanges[0])) {
                             // intersection with circle offset
                             bool isValid = false;
-                            PointD l1p1 = vertSegment.GetIntersectionPoint(cTool, LastTravelBearingAvg, out isValid);
+                            PointD l1p1 = vertSegment.GetIntersectionPoint(cTool, LastTravelBearingAvg, ref isValid);
                             tempDistPerp = cTool.Length(l1p1);
                             if (isValid && AcceptDistance(Math.Abs(tempDistPerp), Math.Abs(perpOffset), backward, forward, forceMatch, crashRanges[0])) {
                                 rt.DistanceDirect = perpOffset = tempDistPerp;
@@ -4264,7 +4264,7 @@ namespace DrawTools
             {
                 // The offset is passed in thousandths, so 1.2345 becomes 1234.
                 Nav.GetOffsetChangeNow((int)(ciData.OffsetDistance * 1000), lastInterPoint, ciData.LastTravelBearing, ciData.TargetPathBearingAc,
-                    ciData.InsideArcNow, out RecentDirectionChange);
+                    ciData.InsideArcNow, ref RecentDirectionChange);
             }
         }
         public void ExportNavData() {
@@ -4429,7 +4429,7 @@ namespace DrawTools
                                         while (outPath2.CheckForBadNodes()) {
                                             PointD corner = new PointD();
                                             int badNode = 0;
-                                            int outSeg = outPath2.GetFirstBadNodeCrossingPoint(corner, out badNode);
+                                            int outSeg = outPath2.GetFirstBadNodeCrossingPoint(corner, ref badNode);
                                             if (outSeg == -1 || !outPath2.RemoveSegments(outSeg, badNode, corner, highPoint++)) {
                                                 break;
                                             }
@@ -4439,7 +4439,7 @@ namespace DrawTools
                                         while (outPath2.CheckForCrossingSegments()) {
                                             PointD crossPoint = new PointD();
                                             int segNumber = 0;
-                                            int outSeg = outPath2.GetFirstCrossingPoint(crossPoint, out segNumber);
+                                            int outSeg = outPath2.GetFirstCrossingPoint(crossPoint, ref segNumber);
                                             if (!outPath2.RemoveSegments(outSeg, segNumber, crossPoint, highPoint++)) {
                                                 break;
                                             }
@@ -4471,7 +4471,7 @@ namespace DrawTools
             for (int earlyCounter = 0; earlyCounter < stringPath.CountEntities - 2; earlyCounter++) {
                 bool arcStart = false;
                 stringPath.GetSegmentPairs(earlyCounter, thisPointHalfAngle);
-                bool okay = thisPointHalfAngle.CreateHalfAngleEntityStep1(drawArea, PathData, out arcStart);
+                bool okay = thisPointHalfAngle.CreateHalfAngleEntityStep1(drawArea, PathData, ref arcStart);
                 if (okay && createNow) {
                     thisPointHalfAngle.CreateHalfAngleEntityStep2(drawArea, PathData, highPoint++, arcStart);
                 }
@@ -4570,7 +4570,7 @@ namespace DrawTools
                     return;
                 }
             }
-            CommonSettings.PointOfChange tempChange = null;
+            uint[] tempChange = null;
             VectorPathSegmentAttribute info = new VectorPathSegmentAttribute();
             int idCheckCount = 0;
             uint contiguose = 0;

@@ -129,7 +129,7 @@ namespace DrawTools {
                 StatusMessage();
             }
             JobLogMng.Start();
-            Tool ts = ToolGetTool((int)DrawToolType.ScrollBarVert);
+            Tool ts = ToolGetTool((int)DrawToolType.MessageWindow);
             if (ts != null) {
                 ts.ToolReDraw(this);
             }
@@ -274,7 +274,7 @@ namespace DrawTools {
                         // delayed commands were posted. The error id takes precedence over the
                         // path, and each value is cleared before it is shown so it appears only
                         // once.
-                        if (currToolg.ToolType != (int)DrawToolType.EmptyStatus && PostMng.PostDelayedCommands(ControlID) == 0) {
+                        if (currToolg.ToolType != (int)DrawToolType.FileOperations && PostMng.PostDelayedCommands(ControlID) == 0) {
                             if (!String.IsNullOrEmpty(App.LastErrorId) && !ProfileMng.FirstTimeSave) {
                                 string str = App.LastErrorId;
                                 App.LastErrorId = "";
@@ -505,7 +505,7 @@ namespace DrawTools {
             // once more; the result of that second try is not checked, and the document is marked
             // dirty either way.
             if (!MCDMng.SaveJobSummary(settings)) {
-                CreateNewLayerMCDAndDisplayList(LayerTypes.System, "__JH__", false, false, (int)EntityType.File_MCD_S_MCtl, false);
+                CreateNewLayerMCDAndDisplayList(LayerTypes.System, "__JH__", false, false, 15, false);
                 MCDMng.SaveJobSummary(settings);
             }
             DocMng.Dirty = true;

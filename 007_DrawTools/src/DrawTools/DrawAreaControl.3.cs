@@ -45,7 +45,7 @@ namespace DrawTools
             catch (Exception ex)
             {
                 JobLogMng.WriteLine(true, "Function Error: " + ex.Message);
-                ProgramException.UnhandledException(ex);
+                ProgramException.UnhandledException(ex, true);
             }
         }
 
@@ -1147,7 +1147,7 @@ namespace DrawTools
             catch (Exception ex)
             {
                 JobLogMng.WriteLine(true, "ReBuild Failed: " + ex.Message);
-                ProgramException.UnhandledException(ex);
+                ProgramException.UnhandledException(ex, true);
             }
             finally
             {

@@ -96,23 +96,23 @@ namespace DrawTools
             {
                 // Symbol, line style and title block exports go through a modal form. Point
                 // exports start their tool directly. Any other extension does nothing.
-                ToolStartModalToolWithForm(fileName, (int)DrawToolType.Export_Symbol);
+                ToolStartModalToolWithForm(fileName, (int)DrawToolType.SaveSymbol);
             }
             else if (ext == "lin")
             {
-                ToolStartModalToolWithForm(fileName, (int)DrawToolType.Export_Linestyle);
+                ToolStartModalToolWithForm(fileName, (int)DrawToolType.SaveLinestyle);
             }
             else if (ext == "ttl")
             {
-                ToolStartModalToolWithForm(fileName, (int)DrawToolType.Export_TitleBlock);
+                ToolStartModalToolWithForm(fileName, (int)DrawToolType.SaveTitleBlock);
             }
             else if (ext == "xml")
             {
-                ToolMng.StartTool((int)DrawToolType.ExportPointsXML, fileName, this, 0);
+                ToolMng.StartTool((int)DrawToolType.ExportLandXML, fileName, this, 0);
             }
             else if (ext == "csv")
             {
-                ToolMng.StartTool((int)DrawToolType.ExportPointsCSV, fileName, this, 0);
+                ToolMng.StartTool((int)DrawToolType.ExportCSV, fileName, this, 0);
             }
         }
 
@@ -501,13 +501,13 @@ namespace DrawTools
 
         public void CommandLayers()
         {
-            Tool newTool = new ToolModal(App, "Layers", (int)DrawToolType.Layers);
+            Tool newTool = new ToolModal(App, "Layers", (int)DrawToolType.LayerEdit);
             this.ToolStart(newTool);
         }
 
         public void CommandPlotSettings()
         {
-            ToolStartModalToolWithForm("PlotSettings", (int)DrawToolType.SetPlotSettings);
+            ToolStartModalToolWithForm("PlotSettings", (int)DrawToolType.PlotSettings);
         }
 
         public void CommandResetTextScale()
@@ -710,7 +710,7 @@ namespace DrawTools
         /// </summary>
         public bool CommandDefaultLayerChange()
         {
-            bool rc = ToolStartModalToolWithForm("DefaultLayerChangeContext", (int)DrawToolType.DefaultLayer);
+            bool rc = ToolStartModalToolWithForm("DefaultLayerChangeContext", (int)DrawToolType.Modal);
             PostCommandRebuild();
             return rc;
         }
@@ -863,7 +863,7 @@ namespace DrawTools
 
         public void CommandEraseObject()
         {
-            ToolStart((int)DrawToolType.EraseObjectTool);//Set Erase Function
+            ToolStart((int)DrawToolType.EraseObject);//Set Erase Function
             CommandRefreshAnnotation();
         }
 

@@ -191,11 +191,11 @@ namespace DrawTools
 								// shown is the end the user clicked closest to.
 								if (fileFrom.Distance(DcmMng.LastClickWorldPoint) < fileTo.Distance(DcmMng.LastClickWorldPoint))
 								{
-									ToolGetActive().LoadPointDetail(this, fileFrom);
+									ToolGetActive().LoadPointDetail(this, fileFrom, null);
 								}
 								else
 								{
-									ToolGetActive().LoadPointDetail(this, fileTo);
+									ToolGetActive().LoadPointDetail(this, fileTo, null);
 								}
 								DgsMng.ToggleEvent("hide.QDX");	//Hide the delta X delta Y while reading the selected point / line
 								ToolGetActive().LoadLineDetailDGS(this, oEntity, false);
@@ -592,7 +592,7 @@ namespace DrawTools
 				if (!failedCut)
 				{
 					// Start the Paste Selected as a modal tool
-					ToolStartModalToolNoForm(cmd, (int)DrawTools.App.AppManager.Tool.PasteWithGi);
+					ToolStartModalToolNoForm(cmd, (int)DrawToolType.EditPaste);
 				}
 			}
 			else if (cmd == "Edit.Cut" || cmd == "Edit.Copy" || cmd == "Entity.Copy" || cmd == "Entity.Move")
@@ -928,7 +928,7 @@ namespace DrawTools
 					}
 				}
 			}
-			PostMessage((int)DrawTools.App.AppManager.Tool.Refresh);
+			PostMessage(UserMessages.EM_REDRAWALL);
 		}
 
 		/// <summary>
@@ -949,7 +949,7 @@ namespace DrawTools
                     PostCommand("CommandRefreshAnnotation",50);	
                     // No initial delay post because we don't require selection activation, just the refresh
                 }
-                PostMessage((int)DrawTools.App.AppManager.Tool.Refresh);
+                PostMessage(UserMessages.EM_REDRAWALL);
 				SelectConsoleButton("Menu.400.433", false);
 				return true;
             }
@@ -994,7 +994,7 @@ namespace DrawTools
 				{
 					// Ask the user for the view name
 					//
-					using (IViewForm v = this.FormFactory.CreateForm(FormFactoryBase.FormType.InputForm, "SaveCurrentView"))
+					using (Base.Interfaces.IViewForm v = this.FormFactory.CreateForm((int)DrawToolType.Modal, "SaveCurrentView"))
 					{
 						if (string.IsNullOrEmpty(defViewName))
 							defViewName = ResourcesBase.PDN_Resources.GetString("mc.View.Default.Name.Text");
@@ -1003,7 +1003,7 @@ namespace DrawTools
 						v.SetExtraData("NewFormText", new String[] { "Save.View" });
 						v.SetExtraData("SetFieldCount.1");
 						v.SetExtraData("SetFields", new String[] { "View.Name" });
-						v.SetData(new String[] { defViewName });
+						v.SetData(new String[] { defViewName }, -1);
 						// The loop runs until OK or Cancel. Any other dialog result shows the
 						// dialog again.
 						while (bSaveView)
@@ -1203,7 +1203,7 @@ namespace DrawTools
 			bool isReadonly = this.DgsMng.IsReadoutReadonly(ref func);
 			if (isReadonly)
 			{
-                this.App.SetMessagePosition((uint)BalloonDisplay.Priority.UserGrid);
+                this.App.SetMessagePosition(3);
 				Owner.ShowBalloon("DGS.Menu.Keyboard.Readonly" + func);	// Readonly message
 				this.ToolMng.ClearSelectedToolKey(func);
 				PostCommandReDrawAllConsoleDelay();

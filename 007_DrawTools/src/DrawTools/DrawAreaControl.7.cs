@@ -9,6 +9,7 @@ using ControlBase.CaldeLin;
 using Base;
 
 using File_MCD;
+using File_MCD.ASCII;
 
 using JaltaRa;
 using JaltaRa.DataRecorder;
@@ -141,7 +142,7 @@ namespace DrawTools
 
                   CommandRebuildNow();
 
-                  CommandZoomExtents(false, "View.All", 90);
+                  CommandZoomExtents(false, "View.All", 90, false);
                   if (!userCancel)
                      {
                      if (pd.ResultsView || pd.ResultsLog)
@@ -761,7 +762,7 @@ namespace DrawTools
          ToolResetAllExtraTools(why);
 
          TimeSpan ts = DateTime.Now - runTime;
-         ShowBalloon("DGS.Time.Running", ts.Hours, ts.Minutes);
+         ShowBalloon("DGS.Time.Running", new object[] { ts.Hours, ts.Minutes });
          return;
          }//ClearAllTools
       #endregion

@@ -740,7 +740,7 @@ namespace DrawTools
                 CommonSettings.Annotation.AnnotationData ets = new CommonSettings.Annotation.AnnotationData(
                     AnnoReverse,
                     AnnoSwitch,
-                    DcmMng.GetScaledPixels(), DcmMng.IsDGS, "Update");
+                    DcmMng.GetScaledPixels(96), DcmMng.IsDGS, "Update");
                 if (ets.LoadAnnotationFile(GetMCFileName(File_MCD.MC_Constants.FileNameAnnotate)))
                 {
                     AnnotationTool at = new AnnotationTool(this, LayerMng, ets, App.PgmSet.GetPlotSettings, null);
@@ -963,7 +963,7 @@ namespace DrawTools
                     DgsMng.ToggleEvent("hide.all");
 
                     // Version 5.66.00 - Bridge
-                    if (ToolMng.GetActiveToolType() == (int)Xml_DTD.ToolType.BRIDGE)
+                    if (ToolMng.GetActiveToolType() == (int)DrawToolType.DGSPlanEditor)
                     {
                         ToolMng.ClearAllToolKeys();
                     }
@@ -1302,7 +1302,7 @@ namespace DrawTools
                     {
                         if (_CurrentTriangle != null)
                         {
-                            return _CurrentTriangle.GetPointHeightFromDTM(ms, e, n, ref tn);
+                            return _CurrentTriangle.GetPointHeightFromDTM(ms, e, n, ref tn, false);
                         }
                     }
                     break;
@@ -1597,7 +1597,7 @@ namespace DrawTools
             // Try and shut down tool with ESC key
             if (Owner != null && ToolMng != null)
             {
-                ToolMng.ToolCancel(this, refresh);
+                ToolMng.ToolCancel(this, refresh, "");
             }
         }
 

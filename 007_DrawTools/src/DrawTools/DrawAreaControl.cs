@@ -475,7 +475,7 @@ namespace DrawTools
         public void LogCurrentJob()
         {
             JobLogMng.WriteLine("Build Date.: " + PDN_Resources.GetLongBuildDate());
-            JobLogMng.WriteLine("Config Open: " + CommonSettings.Utility.GetConfigFileName(this.App.PgmSet, this.DcmMng.Product) + " - V" + ProfileMng.GetPreviousProfileVersion());
+            JobLogMng.WriteLine("Config Open: " + DrawTools.Utility.GetConfigFileName(this.App.PgmSet, this.DcmMng.Product) + " - V" + ProfileMng.GetPreviousProfileVersion());
             JobLogMng.WriteLine("Annotations: " + GetMCFileName(File_MCD.MC_Constants.FileNameAnnotate));
             JobLogMng.WriteLine("Code File .: " + GetMCFileName("valronia.cod"));
         }
@@ -494,7 +494,7 @@ namespace DrawTools
 
             this.App.PgmSet.ConsoleMng.WriteLineFormat("Profile-Save", command);
             ProfileMng.UpdateCurrentProfile(true, false);
-            JobLogMng.WriteLine("Config Save: " + CommonSettings.Utility.GetConfigFileName(this.App.PgmSet, this.DcmMng.Product));
+            JobLogMng.WriteLine("Config Save: " + DrawTools.Utility.GetConfigFileName(this.App.PgmSet, this.DcmMng.Product));
             JobLogMng.AddPostBackMessage(String.Format(PDN_Resources.GetString("mc.Profile.Changed"), ProfileMng.GetCurrentProfileName()), true);
         }
 
@@ -610,7 +610,7 @@ namespace DrawTools
             this._deviceSize = this.GetDeviceViewSize();
 
             Size currentDrawingSize = this.App.DrawingSize;
-            this._drawingSize = new Size(currentDrawingSize);
+            this._drawingSize = new Size(currentDrawingSize.Width, currentDrawingSize.Height);
 
             // The drawing size is rescaled only when it is not locked and the widths differ. A
             // height-only difference keeps the current size. Without stretch the smaller ratio is

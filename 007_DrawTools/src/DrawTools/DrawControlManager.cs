@@ -3666,8 +3666,8 @@ namespace DrawTools
                             JaltaRa.PointL diff = new JaltaRa.PointL();
                             using (JaltaRa.PointW pt = ScreenToWorld(stash))
                             {
-                                diff.Copy(pt.e * CommonSettings.CSconstants.MCD_METRE_CONVERT,
-                                    pt.n * CommonSettings.CSconstants.MCD_METRE_CONVERT);
+                                diff.Copy(pt.e * CommonSettings.CSconstants.MCD_DRAWING_CONVERT,
+                                    pt.n * CommonSettings.CSconstants.MCD_DRAWING_CONVERT);
                             }
                             long lower, upper;
                             upper = startx;

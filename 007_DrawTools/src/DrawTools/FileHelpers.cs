@@ -16,6 +16,9 @@ using File_MCD.LX;
 using DrawTools;
 using DrawTools.App;
 using ResourcesBase;
+using InstrumentSetup = JaltaRa.DataRecorder.InstrumentSetup;
+using Feature = JaltaRa.Feature;
+using FieldNote = JaltaRa.FieldNote;
 
 namespace DrawTools
 {
@@ -241,7 +244,7 @@ namespace DrawTools
                         if (fieldFile != null)
                         {
                             fieldFile.WriteLine("station", this.App.PgmSet, PSData);
-                            fieldFile.WriteLine("sideshot head", this.App.PgmSet);
+                            fieldFile.WriteLine("sideshot head", this.App.PgmSet, new string[] { });
                         }
 
 					}
@@ -281,7 +284,7 @@ namespace DrawTools
                                         // across several GPS setups.
                                         if (isGPS)
                                         {
-                                            fieldFile.WriteLine("GPShead", this.App.PgmSet);
+                                            fieldFile.WriteLine("GPShead", this.App.PgmSet, new string[] { });
                                             isGPS = false;
                                         }
                                         fieldFile.WriteLine("GPS", this.App.PgmSet, obs);
@@ -554,7 +557,7 @@ namespace DrawTools
             #region Process Surfaces
             if (SurfacesData != null)
             {
-                foreach (Surface surface in SurfacesData)
+                foreach (JaltaRa.Surface surface in SurfacesData)
                 {
                     // The job surface list is refreshed before the surface is created or updated,
                     // so the lookup below finds it by name.
@@ -819,7 +822,7 @@ namespace DrawTools
             PlanFeatures planFeats = null;
             CoordGeom cg = null;
             Surfaces lxSurfaces = null;
-            Surface lxSurface = null;
+            File_MCD.LX.Surface lxSurface = null;
             if (useparcel)
             {
                 parcels = xmlOutputFile.CreateParcels("", true);

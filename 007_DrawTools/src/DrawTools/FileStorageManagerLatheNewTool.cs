@@ -220,7 +220,7 @@ namespace DrawTools
 
             string ext = Path.GetExtension(fileNameAndPath);
 
-            if (CommonSettings.CSconstants.IsSELDAVEXToolExtension(ext) == true)
+            if (CommonSettings.CSconstants.IsDGSToolExtension(ext) == true)
             {
                 this.UpdateInsertSymbol(fileNameAndPath);
 

@@ -28,7 +28,7 @@ namespace DrawTools
                 func = "None";
             }
             int sizecount = 0;
-            string[] fontFamilys = _Dac.GetApp().GetFontManager().GetFamilyNames();
+            System.Collections.ArrayList fontFamilys = _Dac.GetApp().GetFontManager().GetFamilyNames();
             foreach (string fontFamily in fontFamilys)
             {
                 ListEntityBase entity = new ListEntityBase(sizecount++, fontFamily);

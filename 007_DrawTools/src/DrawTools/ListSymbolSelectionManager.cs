@@ -152,7 +152,7 @@ namespace DrawTools
                         entity.InJob = fromJob;
                         Add(entity);
                     }
-                    else if (func == MC_Constants.SymbolType.Point3D)
+                    else if (func == MC_Constants.SymbolType.Symbol)
                     {
                         entity = new ListSymbol(0, Dac.GetApp().PgmSet.GetToolSettings.DefaultPointCode, Dac.GetApp().PgmSet.GetToolSettings.DefaultPointCode);
                         entity.InJob = fromJob;

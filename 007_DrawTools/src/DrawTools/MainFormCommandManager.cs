@@ -2474,7 +2474,7 @@ namespace DrawTools
 
         public void CommandRotateBy(string cmd)
         {
-            return;
+            this.drawArea.ToolStart(55, cmd);
         }
 
         public void CommandTrimExtendArc()

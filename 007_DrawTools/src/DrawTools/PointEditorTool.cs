@@ -43,7 +43,7 @@ namespace DrawTools
         }
         public PointEditorTool(DrawAreaControl drawArea, ListCodeSelectionManager codemng) : base(drawArea.GetApp())
         {
-            base.ToolType = ToolTypes.Point;
+            base.ToolType = (int)DrawToolType.Point;
             base.ToolStart((string)null, drawArea);
             this.listCodesManager = codemng;
         }
@@ -481,13 +481,13 @@ namespace DrawTools
                     }
                     else if ((drawArea.GetModifierKeys() == Keys.Shift) || allowDuplicates)
                     {
-                        drawArea.JobLogMng.WriteLine(ResourcesBase.WELSATRO_Resources.GetString("mc.Error.PointExistsAlready.Stored") + prevPt.ToString());
+                        drawArea.JobLogMng.WriteLine(ResourcesBase.PDN_Resources.GetString("mc.Error.PointExistsAlready.Stored") + prevPt.ToString());
                         Tool.DisplayStatusMessage(drawArea, "mc.Error.PointExistsAlready.Stored", prevPt.ToString());
                     }
                     else if ((rawObservation.ObservationType == ObservationType.HorizontalDistance) || (rawObservation.ObservationType == ObservationType.SlopeDistance))
                     {
                         Platform.PlaySystemSound("sndError");
-                        drawArea.JobLogMng.WriteLine(ResourcesBase.WELSATRO_Resources.GetString("mc.Error.PointExistsAlready") + prevPt.ToString());
+                        drawArea.JobLogMng.WriteLine(ResourcesBase.PDN_Resources.GetString("mc.Error.PointExistsAlready") + prevPt.ToString());
                         Tool.DisplayStatusMessage(drawArea, "mc.Error.PointExistsAlready", prevPt.ToString());
                         ret = false;
                     }

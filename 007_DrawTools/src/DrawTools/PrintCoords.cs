@@ -606,8 +606,8 @@ namespace DrawTools
 									txt = mtxml.Dta;
 									// Hidden XML texts print as a single tagged line without
 									// coordinates or style columns.
-									if ((mcText.texttype & (int)MeasuredText.TextTypes.HIDDEN)
-										== (int)MeasuredText.TextTypes.HIDDEN)
+									if ((mcText.texttype & (int)File_MCD.MC_Constants.TextImageAttributeEnum.Hidden)
+										== (int)File_MCD.MC_Constants.TextImageAttributeEnum.Hidden)
 									{
 										txt = mtxml.Name + ", " + txt + " \t...(Hidden)";
 										fprintf(txt); // do not add the description infront to the string.

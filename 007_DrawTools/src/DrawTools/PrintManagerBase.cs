@@ -202,7 +202,7 @@ namespace DrawTools
                 AnnotationListManager PlotAnnoListMng = new AnnotationListManager("Plot", true, false);
                 drawArea.LayerMng.LoadAnnotationLists(PlotAnnoListMng);
 
-                double gridscale = drawArea.DcmMng.GetScaledPixels(96);
+                int gridscale = drawArea.DcmMng.GetScaledPixels(96);
                 CommonSettings.Annotation.AnnotationData annoDataPlot = new CommonSettings.Annotation.AnnotationData(false, false, gridscale, false, PlotAnnoListMng.Function);
                 if (annoDataPlot.LoadAnnotationFile(drawArea.GetMCFileName(File_MCD.MC_Constants.FileNameAnnotate)))
                 {

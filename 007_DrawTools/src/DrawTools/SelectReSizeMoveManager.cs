@@ -3,7 +3,7 @@ using System.Text;
 using System.Windows.Forms;
 using ControlBase.CaldeLin;
 
-using Base = System.Windows.Forms;
+using Keys = Base.Keys;
  using JaltaRa;
 
 namespace DrawTools
@@ -273,7 +273,7 @@ namespace DrawTools
             PointD startPoint, PointD lastPoint, double deltax, double deltay)
         {
 
-            bool allObject = drawArea.GetModifierKeys() == System.Windows.Forms.Keys.Shift ||
+            bool allObject = drawArea.GetModifierKeys() == Keys.Shift ||
                                 MoveByMenu;
             Keys specialMoveKey = drawArea.GetModifierKeys();
 
@@ -451,7 +451,7 @@ namespace DrawTools
             {
 
                 bool allObject =
-                    (drawArea.GetModifierKeys() == System.Windows.Forms.Keys.Shift);
+                    (drawArea.GetModifierKeys() == Keys.Shift);
 
                 if (!allObject)
                 {

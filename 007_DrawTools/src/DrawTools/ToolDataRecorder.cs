@@ -465,7 +465,7 @@ namespace DrawTools
             double brg = 0, dst = 0;
             string[] display = null;
             int dataKey = -1;
-            CommonSettings settings = this.App.PgmSet;
+            CommonSettings.CurrentSettings settings = this.App.PgmSet;
 
             // The three tracking switches share one serial path. The original switch name is kept
             // in trackingCommand so the "20" step knows which command to send to the instrument.

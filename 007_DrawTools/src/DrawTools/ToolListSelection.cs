@@ -213,12 +213,12 @@ namespace DrawTools
 					{
 						for (int i = 2; i < recev.Count; i++)
 						{
-							drawArea.Owner.LoadToolBar(ex, recev[i].ToString(), recev[i].ToString(), false, false);
+							drawArea.Owner.LoadToolBar(ex, recev[i].ToString(), recev[i].ToString(), false, false, null);
 						}
 					}
 					else
 					{
-						drawArea.Owner.LoadToolBar(ex, recev[1].ToString(), recev[1].ToString(), false, false);
+						drawArea.Owner.LoadToolBar(ex, recev[1].ToString(), recev[1].ToString(), false, false, null);
 					}
 					// Reopens the toolbar tool so the list shows the removal.
 					PostCommand(drawArea, "Tools.ToolBars", true);

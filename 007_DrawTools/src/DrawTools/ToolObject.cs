@@ -1199,7 +1199,7 @@ namespace DrawTools
                 if (snap)
                 {
                     snapRes.Snapped = true;
-                    ToolSnap = snapRes.ToolSnap = snapRes.ToolSnap = DrawAreaControl.DrawToolSnapType.MidPointSnap;
+                    ToolSnap = snapRes.ToolSnap = snapRes.ToolSnap = DrawAreaControl.DrawToolSnapType.MidpointSnap;
                 }
             }
             snapRes.OrthoBearing = -1; //ortho procrastinates for last options due to performance - and ortho is won over referred lines.

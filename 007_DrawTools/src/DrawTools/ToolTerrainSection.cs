@@ -124,9 +124,9 @@ namespace DrawTools
 
                 if (drawArea.LayerMng.IsEntitySelected(null)) InputForm.SendCommand("InputForm.DefaultToSelected.True");
                 InputForm.SetExtraData("List", drawArea.ProfileMng.GetSettingsList("Text.Styles"));
-                tl = drawArea.AnchorManager.GetShortName((int)AnchorManager.AnchorPointNames.TopLeft);
-                bl = drawArea.AnchorManager.GetShortName((int)AnchorManager.AnchorPointNames.BottomLeft);
-                tc = drawArea.AnchorManager.GetShortName((int)AnchorManager.AnchorPointNames.TopCentre);
+                tl = drawArea.AnchorManager.GetShortName((int)MC_Constants.TextImageAnchorAttributeEnum.TopLeft);
+                bl = drawArea.AnchorManager.GetShortName((int)MC_Constants.TextImageAnchorAttributeEnum.BottomLeft);
+                tc = drawArea.AnchorManager.GetShortName((int)MC_Constants.TextImageAnchorAttributeEnum.TopCentre);
                 ToolShowFocusRefresh(drawArea);
                 base.TrackerReset(drawArea);
                 currentSelectionActive = GetSelection(drawArea);
@@ -519,7 +519,7 @@ namespace DrawTools
         {
             PointDuplicates pd = new PointDuplicates();
             PointEditorTool pet = new PointEditorTool(drawArea);
-            InstrumentSetup inst = new InstrumentSetup();
+            DataRecorder.InstrumentSetup inst = new DataRecorder.InstrumentSetup();
             pd.ConfigureCutPasteXML(drawArea.mcd.GetNextAvailablePointNo(), App.PgmSet.NULLHeightWorld, App.PgmSet.DefaultStringPointCode); //configure duplicate attributes
             pd.CurrentLayerid = drawArea.ActiveLayerID();							//set the current layer for the new point
             pd.SourceOfData = NewPointDataSource.LandXML;			//set the source of the new point data

@@ -27,7 +27,7 @@ namespace DrawTools
             App = drawArea.GetApp();
             bool bIsCommandTracker = dataout != null;
 
-            DrawTools.File_MCD.MCfilept[] clickfp = drawArea.mcd.GetFilePointsValidOnly(ptnos);
+            File_MCD.MCfilept[] clickfp = drawArea.mcd.GetFilePointsValidOnly(ptnos);
             // Indexes 0 to 3 are read below, so fewer than four valid points cannot be measured.
             if (clickfp == null || clickfp.Length < 4)
             {

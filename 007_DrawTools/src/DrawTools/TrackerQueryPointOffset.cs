@@ -39,7 +39,7 @@ namespace DrawTools
             App = drawArea.GetApp();
             bool bIsCommandTracker = dataout != null;
 
-            DrawTools.File_MCD.MCfilept[] clickfp = drawArea.mcd.GetFilePointsValidOnly(ptnos);
+            File_MCD.MCfilept[] clickfp = drawArea.mcd.GetFilePointsValidOnly(ptnos);
             if (clickfp == null)
             {
                 return false;

@@ -57,7 +57,7 @@ namespace DrawTools
         private string buttonReadoutTypes;
         private bool doneButton;
         protected string systemPrefix = "MCTouch.";
-        public ViewPromptManagerSettingsForm(DGSToolPrompt tool, string[] controlKeys) : base(tool)
+        public ViewPromptManagerSettingsForm(DGSToolPrompt tool, params string[] controlKeys) : base(tool)
         {
             // Default background is the transparent overlay with an empty heading image.
             this.Initial(controlKeys, new string[] { "Common.Transparent-Overlay", "" });
@@ -205,7 +205,7 @@ namespace DrawTools
             // Stored adjusted positions replace the computed ones from the start, slot by slot.
             if (this.positionsAdjusted != null)
             {
-                PointD[] ReadoutCalcPositions = this.positions;
+                PointI[] ReadoutCalcPositions = this.positions;
                 for (int i = 0; i < this.positionsAdjusted.Length; i++)
                 {
                     ReadoutCalcPositions[i].Copy(positionsAdjusted[i]);

@@ -80,7 +80,7 @@ namespace DrawToolsWindows
                     // to the base brush colour.
                     DrawingToolsEx.DrawClear(gIn, App.PgmSet.GetColourSettings.GetBaseColor(MCColor.BrushColor));
                 }
-                if (App.IsSELDAVEX || App.IsSELDAVEXValronia)
+                if (App.IsDGS || App.IsDGSValronia)
                 {
                     if (DcmMng.PaintMng.IsAnyPauseActive)
                     {

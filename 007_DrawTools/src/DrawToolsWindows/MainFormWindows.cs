@@ -520,6 +520,15 @@ namespace DrawToolsWindows
         // The user tool bar context menu must be loaded before the custom manager initialises,
         // since the manager adds to it.
         LoadMenuStrip(toolStripContextMenuUserToolBars, "Menu_Context_52.xml", toolStripContainerUserToolBars);
+        // The copied items send nothing themselves: a click on one without a sub menu sends its
+        // command to this form.
+        toolStripContextMenuUserToolBars.ItemClicked += (object sender, ToolStripItemClickedEventArgs e) =>
+        {
+          if (e.ClickedItem is ToolStripMenuItem && !((ToolStripMenuItem)e.ClickedItem).HasDropDownItems)
+          {
+            SendCommand(e.ClickedItem.Name);
+          }
+        };
         if (ToolBarCustomMng != null)
         {
           ToolBarCustomMng.Initialize(this, toolStripContextMenuUserToolBars, "View.ToolBar.Show.Context");

@@ -373,13 +373,13 @@ namespace Utility {
                                 // three coordinates. The first matching point wins.
                                 if (parts[j].LineE == Pparts[k].PointE && parts[j].LineN == Pparts[k].PointN && parts[j].LineH == Pparts[k].PointH) {
                                     // The string number is the text after the first '-' up to the
-                                    // first space. "L-12" has no space, so m is 3 and the result
-                                    // is "12".
+                                    // first space. "L-12" has no space, so m is 4 and the result
+                                    // is "12"; "L-1   " gives "1".
                                     int m = parts[j].LineStringNum.IndexOf(" ");
                                     if (m == -1)
-                                        m = parts[j].LineStringNum.Length - 1;
+                                        m = parts[j].LineStringNum.Length;
                                     int n = parts[j].LineStringNum.IndexOf("-");
-                                    newCode1 = parts[j].LineStringNum.Substring(n + 1, m - n);
+                                    newCode1 = parts[j].LineStringNum.Substring(n + 1, m - n - 1);
                                     // Adds sLength−1 zeros whatever the current length: an sLength
                                     // of 3 turns "12" into "0012".
                                     for (int i = 1; i < sLength; i++)

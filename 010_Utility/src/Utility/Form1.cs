@@ -507,9 +507,8 @@ namespace Utility
                         }
                     }
 
-                    // Keeps only the first numLinesWithData entries in file order, where that
-                    // count includes non-blank lines only.
-                    Array.Resize(ref lines, numLinesWithData);
+                    // Blank lines are dropped; the numLinesWithData lines with data keep their order.
+                    lines = Array.FindAll(lines, line => !string.IsNullOrWhiteSpace(line));
                     File.WriteAllLines(myCODfile, lines);
                     label1.Text = "valroNia.cod file written to support folder";
                     label2.Text = "valroNiaold.cod file written to support folder";

@@ -15,7 +15,7 @@ namespace Utility
         private const string GeneralKey = @"Software\Bravaza\valronia.50\Settings\General";
 
         private ComboBox codeSuffix;
-        private NumericUpDown stringLength;
+        private TextBox stringLength;
         private TextBox commentDelimiter;
         private TextBox codeDelimiter;
         private TextBox pointDelimiter;
@@ -32,7 +32,7 @@ namespace Utility
                 if (key != null)
                 {
                     codeSuffix.SelectedItem = Convert.ToString(key.GetValue("Code Suffix")) == "Suffix" ? "Suffix" : "Prefix";
-                    stringLength.Value = Math.Min(stringLength.Maximum, Convert.ToInt32(key.GetValue("String Length")));
+                    stringLength.Text = Convert.ToString(Convert.ToInt32(key.GetValue("String Length")));
                     commentDelimiter.Text = Convert.ToString(key.GetValue("Comment Delimiter", "/"));
                     codeDelimiter.Text = Convert.ToString(key.GetValue("Code Delimiter", "&"));
                     pointDelimiter.Text = Convert.ToString(key.GetValue("Point Delimiter", "|"));
@@ -50,6 +50,13 @@ namespace Utility
 
         private void okButton_Click(object sender, EventArgs e)
         {
+            int length;
+            if (!int.TryParse(stringLength.Text, out length) || length < 0 || length > 10)
+            {
+                MessageBox.Show("The string number length is 0 to 10.", "Parameters");
+                return;
+            }
+
             // The readers turn each delimiter into a single character.
             foreach (TextBox delimiter in new[] { commentDelimiter, codeDelimiter, pointDelimiter })
             {
@@ -63,7 +70,7 @@ namespace Utility
             using (RegistryKey key = Registry.CurrentUser.CreateSubKey(FieldDataKey))
             {
                 key.SetValue("Code Suffix", (string)codeSuffix.SelectedItem);
-                key.SetValue("String Length", (int)stringLength.Value);
+                key.SetValue("String Length", length);
                 key.SetValue("Comment Delimiter", commentDelimiter.Text);
                 key.SetValue("Code Delimiter", codeDelimiter.Text);
                 key.SetValue("Point Delimiter", pointDelimiter.Text);
@@ -81,7 +88,7 @@ namespace Utility
         private void InitializeComponent()
         {
             this.codeSuffix = new System.Windows.Forms.ComboBox();
-            this.stringLength = new System.Windows.Forms.NumericUpDown();
+            this.stringLength = new System.Windows.Forms.TextBox();
             this.commentDelimiter = new System.Windows.Forms.TextBox();
             this.codeDelimiter = new System.Windows.Forms.TextBox();
             this.pointDelimiter = new System.Windows.Forms.TextBox();
@@ -104,7 +111,7 @@ namespace Utility
             this.codeSuffix.Items.AddRange(new object[] { "Prefix", "Suffix" });
             this.codeSuffix.SelectedIndex = 0;
             this.codeSuffix.Width = 90;
-            this.stringLength.Maximum = 10;
+            this.stringLength.Text = "0";
             this.commentDelimiter.Text = "/";
             this.codeDelimiter.Text = "&";
             this.pointDelimiter.Text = "|";

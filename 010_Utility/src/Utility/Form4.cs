@@ -14,9 +14,9 @@ namespace Utility
     /// </summary>
     public class Form4 : Form
     {
-        private NumericUpDown fromPoint;
-        private NumericUpDown toPoint;
-        private NumericUpDown newFirst;
+        private TextBox fromPoint;
+        private TextBox toPoint;
+        private TextBox newFirst;
         private Button renumberButton;
         private Button closeButton;
 
@@ -30,9 +30,9 @@ namespace Utility
             mcd.ReadMCDFile();
             if (mcd.MCfileptlist.Count > 0)
             {
-                fromPoint.Value = mcd.MCfileptlist.Cast<MCfilept>().Min(p => p.ptno);
-                toPoint.Value = mcd.MCfileptlist.Cast<MCfilept>().Max(p => p.ptno);
-                newFirst.Value = fromPoint.Value;
+                fromPoint.Text = mcd.MCfileptlist.Cast<MCfilept>().Min(p => p.ptno).ToString();
+                toPoint.Text = mcd.MCfileptlist.Cast<MCfilept>().Max(p => p.ptno).ToString();
+                newFirst.Text = fromPoint.Text;
             }
         }
 
@@ -46,9 +46,14 @@ namespace Utility
 
         private void renumberButton_Click(object sender, EventArgs e)
         {
-            uint from = (uint)fromPoint.Value;
-            uint to = (uint)toPoint.Value;
-            long offset = (long)newFirst.Value - from;
+            uint from, to, first;
+            if (!uint.TryParse(fromPoint.Text, out from) || !uint.TryParse(toPoint.Text, out to) || !uint.TryParse(newFirst.Text, out first))
+            {
+                MessageBox.Show("Point numbers are whole numbers from 0.", "Renumber Points");
+                return;
+            }
+
+            long offset = (long)first - from;
             List<MCfilept> moved = mcd.MCfileptlist.Cast<MCfilept>().Where(p => p.ptno >= from && p.ptno <= to).ToList();
             HashSet<uint> kept = new HashSet<uint>(mcd.MCfileptlist.Cast<MCfilept>().Where(p => p.ptno < from || p.ptno > to).Select(p => p.ptno));
             if (moved.Count == 0 || offset == 0)
@@ -115,20 +120,19 @@ namespace Utility
 
         private void InitializeComponent()
         {
-            this.fromPoint = new System.Windows.Forms.NumericUpDown();
-            this.toPoint = new System.Windows.Forms.NumericUpDown();
-            this.newFirst = new System.Windows.Forms.NumericUpDown();
+            this.fromPoint = new System.Windows.Forms.TextBox();
+            this.toPoint = new System.Windows.Forms.TextBox();
+            this.newFirst = new System.Windows.Forms.TextBox();
             this.renumberButton = new System.Windows.Forms.Button();
             this.closeButton = new System.Windows.Forms.Button();
             this.SuspendLayout();
 
             string[] captions = { "From point:", "To point:", "New first number:" };
-            NumericUpDown[] fields = { fromPoint, toPoint, newFirst };
+            TextBox[] fields = { fromPoint, toPoint, newFirst };
             for (int i = 0; i < fields.Length; i++)
             {
                 this.Controls.Add(new System.Windows.Forms.Label { Text = captions[i], Location = new System.Drawing.Point(15, 18 + 32 * i), AutoSize = true });
                 fields[i].Location = new System.Drawing.Point(150, 15 + 32 * i);
-                fields[i].Maximum = uint.MaxValue;
                 fields[i].Width = 120;
                 this.Controls.Add(fields[i]);
             }

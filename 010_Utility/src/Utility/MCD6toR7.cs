@@ -48,8 +48,8 @@ namespace Utility
                     }
                     else
                     {
-                        // Old colour indexes map to 0xRRGGBB values; index 1, 0 and any unlisted
-                        // index all become 0x800000, and indexes 3 and 15 both become 0xff0000.
+                        // Old colour indexes map to the values the codefile upgrade uses; index 1, 0
+                        // and any unlisted index all become 0x800000.
                         switch (layer.colour)
                         {
                             case 1:
@@ -67,7 +67,7 @@ namespace Utility
                             case 12: layer.colour = 0x000080; break;
                             case 13: layer.colour = 0xA020F0; break;
                             case 14: layer.colour = 0x00ff00; break;
-                            case 15: layer.colour = 0xff0000; break;
+                            case 15: layer.colour = 0x000000; break;
                         }
                     }
                 }                

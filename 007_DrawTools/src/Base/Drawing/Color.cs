@@ -56,7 +56,17 @@ namespace Base.Drawing
 		public static Color Navy { get { return FromArgb(unchecked((int)0xFF000080)); } }
 		public static Color Gray { get { return FromArgb(unchecked((int)0xFF808080)); } }
 		public static Color LightBlue { get { return FromArgb(unchecked((int)0xFFADD8E6)); } }
+		public static Color Aquamarine { get { return FromArgb(unchecked((int)0xFF7FFFD4)); } }
 		public static Color SteelBlue { get { return FromArgb(unchecked((int)0xFF4682B4)); } }
+
+		/// <summary>
+		/// True when the colour's brightness (0.299 R + 0.587 G + 0.114 B) is below half, so light
+		/// marks show better on it than dark ones.
+		/// </summary>
+		public bool IsDark()
+		{
+			return (R * 299 + G * 587 + B * 114) / 1000 < 128;
+		}
 
 		public static bool operator ==(Color a, Color b) { return a.argb == b.argb; }
 		public static bool operator !=(Color a, Color b) { return a.argb != b.argb; }

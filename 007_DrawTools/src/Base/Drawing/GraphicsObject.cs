@@ -53,16 +53,16 @@ namespace Base.Drawing
 		/// <summary>
 		/// False when the platform graphics belongs to the caller and must not be released here.
 		/// </summary>
-		protected bool IsDisposable = true;
+		public bool IsDisposable = true;
 		/// <summary>
 		/// Drawing operations since the last PrepareGraphics.
 		/// </summary>
-		protected int cnt;
+		public int cnt;
 		/// <summary>
 		/// Text position and scale set by SetAlignmentAndScale.
 		/// </summary>
-		protected int posX;
-		protected int posY;
+		public int posX;
+		public int posY;
 		protected float FontScale = 1f;
 		protected PenManager PenMng;
 
@@ -185,6 +185,12 @@ namespace Base.Drawing
 		public abstract void FillRectangle(int pen, RectangleF rect);
 		public abstract void FillRectangle(int pen, Rectangle rect);
 		public abstract void FillRectangle(Color color, RectangleF rect);
+
+		public void FillRectangle(Color color, Rectangle rect)
+		{
+			FillRectangle(color, new RectangleF(rect.X, rect.Y, rect.Width, rect.Height));
+		}
+
 		public abstract bool FillPolygon(Color color, PointF[] pts);
 		public abstract void DrawPolygon(int pen, PointF[] pts);
 		public abstract bool DrawCurve(int pen, PointF[] pts, float smoothingFactor, bool closed);

@@ -31,6 +31,14 @@ namespace Base.Drawing
 			return new Rectangle(left, top, right - left, bottom - top);
 		}
 
+		/// <summary>
+		/// The rectangle with each value cut to a whole number.
+		/// </summary>
+		public static Rectangle Truncate(RectangleF rect)
+		{
+			return new Rectangle((int)rect.X, (int)rect.Y, (int)rect.Width, (int)rect.Height);
+		}
+
 		public int Left { get { return X; } }
 		public int Top { get { return Y; } }
 		public int Right { get { return X + Width; } }

@@ -8,13 +8,12 @@ namespace Base.Interfaces
 	/// A window (the main form or a modal input form) as the drawing code sees it: commands and
 	/// data go in and out by name.
 	/// </summary>
-	public interface IViewForm
+	public interface IViewForm : IDisposable
 	{
 		bool InvokeRequired { get; }
 
 		void Close();
 		void Hide();
-		void Dispose();
 		object Invoke(Delegate method);
 		MessageResult ShowViewDialog(IViewForm owner);
 		Base.Drawing.Point PointToScreen(int x, int y);
@@ -62,7 +61,7 @@ namespace Base.Interfaces
 		void ShowBalloon(string caption, string text, int icon, int timeToShow, bool top, object[] data);
 
 		void LoadMenuStrip(object menu, string name, object data);
-		void LoadToolBar(string name, string file, string section, bool visible, bool reload, ArrayList items);
+		void LoadToolBar(string func, string oldName, string newName, bool largeImage, bool showText, ArrayList tools = null);
 		void AddToolBarItem(string name, object item, uint id);
 		void SetToolStripItem(string name, object data);
 		void MainForm_MouseWheel(object sender, EventArgs e);

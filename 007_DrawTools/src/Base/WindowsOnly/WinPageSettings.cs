@@ -4,7 +4,8 @@ namespace Base.WindowsOnly
 {
 	/// <summary>
 	/// Page of a printer (System.Drawing.Printing.PageSettings); the printable area is in
-	/// hundredths of an inch.
+	/// hundredths of an inch. Without a valid printer there is no page to read, and the values
+	/// stay empty.
 	/// </summary>
 	[System.Runtime.InteropServices.ComVisible(false)]
 	public class WinPageSettings : Base.PageSettings
@@ -14,7 +15,7 @@ namespace Base.WindowsOnly
 		public WinPageSettings(object pageSettings)
 		{
 			page = pageSettings as System.Drawing.Printing.PageSettings;
-			if (page != null)
+			if (page != null && page.PrinterSettings.IsValid)
 				Read();
 		}
 
@@ -24,7 +25,7 @@ namespace Base.WindowsOnly
 		/// </summary>
 		public override void Set(string pageSize, bool portrait)
 		{
-			if (page == null)
+			if (page == null || !page.PrinterSettings.IsValid)
 				return;
 			foreach (PaperSize paper in page.PrinterSettings.PaperSizes)
 			{

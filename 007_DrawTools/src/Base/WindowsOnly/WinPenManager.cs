@@ -38,10 +38,7 @@ namespace Base.WindowsOnly
 			else if ( pen is Base.Drawing.Color )
 			{
 				Base.Drawing.Color clr = ( Base.Drawing.Color )pen;
-				int argb = clr.ToArgb();
-				// FromWin32 takes a COLORREF, whose byte order is not ARGB, so this conversion
-				// relies on the layout that ToArgb gives.
-				base.Set( penKey, new System.Drawing.Pen( ColorTranslator.FromWin32( argb ) ) );
+				base.Set( penKey, new System.Drawing.Pen( Base.Drawing.ColorTools.FromBaseColor( clr ) ) );
 			}
 			else if ( pen is Drawing.Pen )
 			{
