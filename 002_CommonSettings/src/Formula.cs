@@ -128,15 +128,14 @@ using System.Collections;
                   {
                      int stackValue = OperatorValue(stack.Peek().ToString()[0]);
 
-                     // Ranks come from OperatorValue, where each operator has its own rank, so "-"
-                     // ranks below "+" and "*" below "/".
+                     // Ranks come from OperatorValue: "-" and "+" share a rank, "*" ranks below "/".
                      if (OperatorValue(input[x]) < stackValue)
                      {
                         while (stack.Count > 0)
                         {
                            // Stops at ")" so that operators belonging to an enclosing group are
-                           // not flushed.
-                           if (!(stack.Peek().Equals(")")))
+                           // not flushed, and at an operator that does not rank above this one.
+                           if (!(stack.Peek().Equals(")")) && OperatorValue(stack.Peek().ToString()[0]) > OperatorValue(input[x]))
                            {
                               retVal = stack.Pop().ToString() + " " + retVal;
                            }
@@ -168,6 +167,7 @@ using System.Collections;
                      {
                         retVal = stack.Pop().ToString() + " " + retVal;
                      }
+                     stack.Pop();
                   }
                   catch (Exception)
                   {
@@ -310,7 +310,6 @@ using System.Collections;
             switch (value)
             {
                case '-':
-                  return 0;
                case '+':
                   return 1;
                case '*':

@@ -34,12 +34,24 @@ namespace ControlManagerConsole
 		WorkSetupLatheRef	    = 221,
 		WorkSetupLatheTool	    = 222,    
 		WorkSetupLatheOffset    = 223,
+        // Angle setup prompts and buttons
+        PressSetupDone          = 224,
+        PressOrder              = 225,
+        ContinueAssignment      = 226,
+        PressAlignedWithStation = 227,
+        EdgeAssignment          = 228,
+        PressSetupDone2         = 229,
 		WorkSetupStraight	    = 230,
 		ArrowN				    = 231,
 		ArrowE				    = 232,
 		ArrowS				    = 233,
 		ArrowW				    = 234,
 		WorkPiece			    = 235,
+        // Work piece material choices
+        HardwoodImpositive      = 236,
+        HardwoodNegative        = 237,
+        HardDenseImpositive     = 238,
+        HardDenseNegative       = 239,
 		WorkSetupAngle		    = 240,
 		WorkPieceVertical	    = 241,
 		WorkPieceHorizontal	    = 242,
@@ -52,12 +64,19 @@ namespace ControlManagerConsole
         /// SetupDone at 285.
         /// </summary>
         SetupDone2              = 247,
+        PressContinue           = 248,
+        MakeFirstAssignment     = 249,
+        TextHorzPiece           = 250,
 		/// <summary>
 		/// Saw values skip 252 and 253, so members are not contiguous and cannot be iterated by
 		/// incrementing.
 		/// </summary>
 		WorkSetupSaw1		    = 251,
 		WorkSetupSaw2		    = 254,
+        TextVertPiece           = 255,
+        EdgeAssignmentActive    = 256,
+        PressAssignmentComplete = 257,
+        PressEdgeAssignment     = 258,
 		HorzMidButton		    = 260,
 		VertMidButton		    = 261,
 		ResetButtonX		    = 262,
@@ -74,6 +93,9 @@ namespace ControlManagerConsole
 		ReadoutHighlightY	    = 275,
 		CircleTouchNumber	    = 276,
 		CircleNoArrowMessage    = 277,
+        // Circle setup
+        ArrowPnt                = 278,
+        HideHelp                = 279,
 		SetupBackground		    = 280,
 		SetupTitle			    = 281,
 		SetupExit			    = 282,
@@ -83,6 +105,7 @@ namespace ControlManagerConsole
 		MidButtonHelp		    = 286,
 		SetupCircleTitle	    = 287,
 		SetupCircleNext		    = 288,
+        PointUse                = 289,
 		TextPrompt90		    = 290,
 		TextPrompt91		    = 291,
 		TextPrompt92		    = 292,

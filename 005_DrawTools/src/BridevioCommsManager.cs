@@ -618,7 +618,8 @@ namespace DrawTools
         /// </summary>
         private bool GetENHData2(char[] data, ref long tempe, ref long tempn, ref long temph, ref long rpm, ref int errors, ref int status)
         {
-            string s = Base.Tools.StringFromArray(data, 0, data.Length);
+            string s = "";
+            Base.Tools.StringFromArray(ref s, data, data.Length);
             int pos = 0;
             bool rt = false;
 

@@ -183,7 +183,7 @@ namespace DrawTools
                     bool fg = false;
                     switch (formPage)
                     {
-                        case ToolsOptionsFormPages.General:
+                        case ToolsOptionsFormPages.SavePage:
                             //general tab
                             fg = CurrentSettings.BooleanValue(data[index++]);
                             // Controls are enabled by field index. At this point index already
@@ -219,13 +219,13 @@ namespace DrawTools
                                 throw new Exception(PDN_Resources.GetString("mc.Error.Path.Not.Found"));
                             }
                             break;
-                        case ToolsOptionsFormPages.View:
+                        case ToolsOptionsFormPages.ColourPage:
                             //display tab
                             index = 16;
                             double distance = App.PgmSet.PaperDistanceValue(data[index++]);
                             if (distance < 0 || distance > 10) throw new Exception(PDN_Resources.GetString("mc.Error.Range"));
                             break;
-                        case ToolsOptionsFormPages.Input:
+                        case ToolsOptionsFormPages.PointPage:
                             //input tab
                             number = App.PgmSet.IntegerValue(data[index++]);
                             if (number < 1) throw new Exception(PDN_Resources.GetString("mc.Error.Range"));
@@ -270,7 +270,7 @@ namespace DrawTools
                             if (!App.PgmSet.IsListValid(data[index++], '?'))
                                 throw new Exception(PDN_Resources.GetString("mc.Error.List") + " ?");
                             break;
-                        case ToolsOptionsFormPages.Geodetic:
+                        case ToolsOptionsFormPages.UnitPage:
                             b = CurrentSettings.BooleanValue(data[index++]);
                             b = CurrentSettings.BooleanValue(data[index++]);
                             b = CurrentSettings.BooleanValue(data[index++]);
@@ -294,7 +294,7 @@ namespace DrawTools
                             b = CurrentSettings.BooleanValue(data[index++]);
                             b = CurrentSettings.BooleanValue(data[index++]);
                             break;
-                        case ToolsOptionsFormPages.Text:
+                        case ToolsOptionsFormPages.PrefPage:
                             number = App.PgmSet.IntegerValue(data[index++]);
                             if (number < 1 || number > 10000)
                                 throw new Exception(PDN_Resources.GetString("mc.Error.Range") + " 1 - 10000");
@@ -333,7 +333,7 @@ namespace DrawTools
                             if (Thread.CurrentThread.CurrentCulture.NumberFormat.CurrencyDecimalSeparator.Contains(s))
                                 throw new Exception(PDN_Resources.GetString("mc.Error.Range"));
                             break;
-                        case ToolsOptionsFormPages.Proximity:
+                        case ToolsOptionsFormPages.ToolPage:
                             fg = CurrentSettings.BooleanValue(data[index++]);
                             fg = CurrentSettings.BooleanValue(data[index++]);
                             fg = CurrentSettings.BooleanValue(data[index++]);
@@ -347,9 +347,9 @@ namespace DrawTools
                             fg = CurrentSettings.BooleanValue(data[index++]);
                             fg = CurrentSettings.BooleanValue(data[index++]);
                             break;
-                        case ToolsOptionsFormPages.Export:
+                        case ToolsOptionsFormPages.TextPage:
                             break;
-                        case ToolsOptionsFormPages.Advanced:
+                        case ToolsOptionsFormPages.ProfilePage:
                             break;
                         default:
                             break;

@@ -5405,7 +5405,7 @@ namespace File_MCD
                     {
                     limit.xmin = east;
                     }
-                else if( east > limit.xmax )
+                if( east > limit.xmax )
                     {
                     limit.xmax = east;
                     }
@@ -5415,7 +5415,7 @@ namespace File_MCD
                     {
                     limit.ymin = north;
                     }
-                else if( north > limit.ymax )
+                if( north > limit.ymax )
                     {
                     limit.ymax = north;
                     }
@@ -5425,7 +5425,7 @@ namespace File_MCD
                     {
                     limit.min_height = height;
                     }
-                else if( height > limit.max_height )
+                if( height > limit.max_height )
                     {
                     limit.max_height = height;
                     }

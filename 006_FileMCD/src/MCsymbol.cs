@@ -72,9 +72,10 @@ namespace File_MCD
             wtr.Write((UInt16)0);
             wtr.Write((double)break_rad);
             // Counts written come from the lists, not from nlins and narcs, so the stored counts
-            // always match the parts written after.
-            wtr.Write((uint)lines.Count);
-            wtr.Write((uint)arcs.Count);
+            // always match the parts written after. Utility's MCD_Data keeps the parts in its flat
+            // symbol list instead (no lists here) and counts them in nlins and narcs.
+            wtr.Write(lines != null ? (uint)lines.Count : nlins);
+            wtr.Write(arcs != null ? (uint)arcs.Count : narcs);
             wtr.Write((UInt32)0); wtr.Write((UInt32)0); // dummy data
             return 48;
         }

@@ -122,6 +122,8 @@ namespace File_MCD
             string line = rdr.ReadLine();
             if (line == null)
             {
+                // The end of the file is no triangle: ReadAllTriangles adds the edge while valid.
+                valid = false;
                 throw new EndOfStreamException();
             }
             string[] parts = line.Trim().Split(new char[] { ' ', '\t' }, StringSplitOptions.RemoveEmptyEntries);

@@ -21,9 +21,15 @@ namespace Tests.Utility
         private const string Key = @"Software\Bravaza\valronia.50\Settings\FieldData";
         private readonly string[] names = { "Code Suffix", "String Length", "Comment Delimiter", "Code Delimiter", "Point Delimiter" };
         private readonly object[] saved;
+        private readonly bool existed;
 
         public FieldDataDefaults()
         {
+            using (RegistryKey old = Registry.CurrentUser.OpenSubKey(Key))
+            {
+                existed = old != null;
+            }
+
             using (RegistryKey key = Registry.CurrentUser.CreateSubKey(Key))
             {
                 saved = names.Select(n => key.GetValue(n)).ToArray();
@@ -35,8 +41,18 @@ namespace Tests.Utility
             }
         }
 
+        /// <summary>
+        /// Puts the old settings back; a key the tests made is removed again, since a key without
+        /// these values stops the Sokkia SDR reader (it reads Comment Delimiter as a string).
+        /// </summary>
         public void Dispose()
         {
+            if (!existed)
+            {
+                Registry.CurrentUser.DeleteSubKey(Key, false);
+                return;
+            }
+
             using (RegistryKey key = Registry.CurrentUser.CreateSubKey(Key))
             {
                 for (int i = 0; i < names.Length; i++)

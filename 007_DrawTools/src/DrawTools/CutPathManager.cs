@@ -1035,7 +1035,7 @@ namespace DrawTools
             bool isOnExtentsCorner = false;
             int preferredVertex = -1;
 
-            if (IsReadyToTrackPosition == false || cutterType == CutterTypes.NotDefined)
+            if (IsReadyToTrackPosition == false || cutterType == CutterTypes.Unknown)
             {
                 return;
             }
@@ -3263,7 +3263,7 @@ namespace DrawTools
         public ArrayList GetTrackerEntities(DrawAreaControl drawArea, PointD currentCentre)
         {
             // Without a tool there is nothing to draw.
-            if (cutterType == CutterTypes.NotDefined || toolEdges == null) {
+            if (cutterType == CutterTypes.Unknown || toolEdges == null) {
                 return null;
             }
             Entity en = null;
@@ -3399,7 +3399,7 @@ namespace DrawTools
             bool symTopLeft = SymRegularTopLeft;
             hasRadiusedVertexs = false;
 
-            if (cutterType == CutterTypes.NotDefined || toolEdges == null) { // return circle cutter entity
+            if (cutterType == CutterTypes.Unknown || toolEdges == null) { // return circle cutter entity
                 for (int ix = 0; ix < 4; ix++) {
                     dPoints[ix].Copy(fPoint);
                     SurveyMaths.traverse(bearing + (90 * ix), GetDiameter(), dPoints[ix]);
@@ -4906,7 +4906,7 @@ namespace DrawTools
                 targetStyle = CutterTargetStyle.MillStyle;
             } else if (IsLathe || IsCutStation) {
                 if (cutter != null) {
-                    cutterType = cutter.IsCircular ? CutterTypes.Circular : CutterTypes.NotCircular;
+                    cutterType = cutter.IsCircular ? CutterTypes.Circular : CutterTypes.Edged;
                 }
                 targetStyle = CutterTargetStyle.LatheStyle;
                 if (toolEdges != null) {
@@ -4929,7 +4929,7 @@ namespace DrawTools
         public void ReverseToolPaths()
         {
             // Reverses the edge order and rebuilds each edge with the reverse flag.
-            if (cutterType == CutterTypes.NotDefined || toolEdges == null) {
+            if (cutterType == CutterTypes.Unknown || toolEdges == null) {
                 return;
             }
             ArrayList reversedEdges = new ArrayList();

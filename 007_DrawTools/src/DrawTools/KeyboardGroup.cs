@@ -89,7 +89,7 @@ namespace DrawTools
             foreach (KeyboardItem it in this.Items)
             {
                 key = it.GetKeyHit(ref type, tap, lowerCase);
-                if (type != KeyboardItemType.None)
+                if (type != KeyboardItemType.Key_None)
                     break;
             }
             return key;

@@ -80,7 +80,7 @@ namespace DrawTools
                     current.HideItem((int)currentID);
                     current.ShowItem((int)WorkSetupMenu200.PressSetupDone);
                     Extras1Visible = false;
-                    ResetSELDAVEXToolPosition();
+                    ResetDGSToolPosition();
                 }
                 else
                 {
@@ -157,65 +157,65 @@ namespace DrawTools
                                 // completed side.
                                 if (complete[WorkSetupMenu200.ArrowW])
                                 {
-                                    SetControlPosition(current.ShowItem((int)WorkSetupMenu200.ButtonDistanceWE), 
+                                    SetControlPosition(current.ShowItem((int)WorkSetupMenu200.VertLineMid), 
                                         new PointD(x2, 265));
-                                    SetControlPosition(current.ShowItem((int)WorkSetupMenu200.ButtonDistanceE2W), 
+                                    SetControlPosition(current.ShowItem((int)WorkSetupMenu200.VertLine), 
                                         new PointD(x2, 90)); // straddle distance E2W
                                 }
                                 else
                                     if (currentWorkpieceType == workPieceType.Horz)
-                                        SetControlPosition(current.ShowItem((int)WorkSetupMenu200.ButtonDistanceE2W),
+                                        SetControlPosition(current.ShowItem((int)WorkSetupMenu200.VertLine),
                                             new PointD(x3 + 100, 90));
                                     else
-                                        SetControlPosition(current.ShowItem((int)WorkSetupMenu200.ButtonDistanceE2W),
+                                        SetControlPosition(current.ShowItem((int)WorkSetupMenu200.VertLine),
                                             new PointD(x3 -37, 110));
                                 break;
                             case WorkSetupMenu200.ArrowW:
                                 if (complete[WorkSetupMenu200.ArrowE])
                                 {
-                                    SetControlPosition(current.ShowItem((int)WorkSetupMenu200.ButtonDistanceWE),
+                                    SetControlPosition(current.ShowItem((int)WorkSetupMenu200.VertLineMid),
                                         new PointD(x2, 265));
-                                    SetControlPosition(current.ShowItem((int)WorkSetupMenu200.ButtonDistanceE2W),
+                                    SetControlPosition(current.ShowItem((int)WorkSetupMenu200.VertLine),
                                         new PointD(x2, 90)); // straddle distance E2W
                                 }
                                 else
                                     if (currentWorkpieceType == workPieceType.Horz)
-                                        SetControlPosition(current.ShowItem((int)WorkSetupMenu200.ButtonDistanceE2W),
+                                        SetControlPosition(current.ShowItem((int)WorkSetupMenu200.VertLine),
                                             new PointD(x1 - 110,90));
                                     else
-                                        SetControlPosition(current.ShowItem((int)WorkSetupMenu200.ButtonDistanceE2W),
+                                        SetControlPosition(current.ShowItem((int)WorkSetupMenu200.VertLine),
                                             new PointD(x1 + 23,110));
                                 break;
                             case WorkSetupMenu200.ArrowN:
                                 if (complete[WorkSetupMenu200.ArrowS])
                                 {
-                                    SetControlPosition(current.ShowItem((int)WorkSetupMenu200.ButtonDistanceSN),
+                                    SetControlPosition(current.ShowItem((int)WorkSetupMenu200.HorzLineMid),
                                         new PointD(530, y2));
-                                    SetControlPosition(current.ShowItem((int)WorkSetupMenu200.ButtonDistanceN2S),
+                                    SetControlPosition(current.ShowItem((int)WorkSetupMenu200.HorzLine),
                                         new PointD(280, y2)); // straddle distance N2S
                                 }
                                 else
                                     if (currentWorkpieceType == workPieceType.Horz)
-                            SetControlPosition(current.ShowItem((int)WorkSetupMenu200.ButtonDistanceN2S),
+                            SetControlPosition(current.ShowItem((int)WorkSetupMenu200.HorzLine),
                                 new PointD(300, y1 + 10));
                         else
-                            SetControlPosition(current.ShowItem((int)WorkSetupMenu200.ButtonDistanceN2S),
+                            SetControlPosition(current.ShowItem((int)WorkSetupMenu200.HorzLine),
                                 new PointD(300, y1 - 30));
                                 break;
                             case WorkSetupMenu200.ArrowS:
                                 if (complete[WorkSetupMenu200.ArrowN])
                                 {
-                                    SetControlPosition(current.ShowItem((int)WorkSetupMenu200.ButtonDistanceSN),
+                                    SetControlPosition(current.ShowItem((int)WorkSetupMenu200.HorzLineMid),
                                         new PointD(530, y2));
-                                    SetControlPosition(current.ShowItem((int)WorkSetupMenu200.ButtonDistanceN2S),
+                                    SetControlPosition(current.ShowItem((int)WorkSetupMenu200.HorzLine),
                                         new PointD(280, y2)); // straddle distance N2S
                                 }
                                 else
                                 if (currentWorkpieceType == workPieceType.Horz)
-                                    SetControlPosition(current.ShowItem((int)WorkSetupMenu200.ButtonDistanceN2S),
+                                    SetControlPosition(current.ShowItem((int)WorkSetupMenu200.HorzLine),
                                         new PointD(300, y3 - 27));
                                 else
-                                    SetControlPosition(current.ShowItem((int)WorkSetupMenu200.ButtonDistanceN2S),
+                                    SetControlPosition(current.ShowItem((int)WorkSetupMenu200.HorzLine),
                                         new PointD(300, y3 + 117));
                                 break;
                         }
@@ -247,7 +247,7 @@ namespace DrawTools
                             // currentWorkpieceType is only ever set to Horz or Vert above, so this
                             // Square branch is not reached.
                             if (currentWorkpieceType == workPieceType.Square )
-                                ResetSELDAVEXToolPosition((int)e);
+                                ResetDGSToolPosition((int)e);
                             else
                             {
                                 switch (e)
@@ -412,13 +412,13 @@ namespace DrawTools
             switch (controlPressed)
             {
                 case WorkSetupMenu200.ArrowN:
-                    current.ShowItem((int)WorkSetupMenu200.EndArrowTopNorth); break;
+                    current.ShowItem((int)WorkSetupMenu200.ArrowNDouble); break;
                 case WorkSetupMenu200.ArrowE:
-                    current.ShowItem((int)WorkSetupMenu200.EndArrowRightEast); break;
+                    current.ShowItem((int)WorkSetupMenu200.ArrowEDouble); break;
                 case WorkSetupMenu200.ArrowS:
-                    current.ShowItem((int)WorkSetupMenu200.EndArrowBottomSouth); break;
+                    current.ShowItem((int)WorkSetupMenu200.ArrowSDouble); break;
                 case WorkSetupMenu200.ArrowW:
-                    current.ShowItem((int)WorkSetupMenu200.EndArrowLeftWest); break;
+                    current.ShowItem((int)WorkSetupMenu200.ArrowWDouble); break;
             }
         }
 

@@ -7,7 +7,7 @@ namespace DrawTools
     [ComVisible(false)]
     public class SetupDataReadoutLathe : SetupDataBase
     {
-        public SetupDataReadoutLathe(ControlManagerConsole.WorkSetupMenu200 parentId) : base(parentId, usesCWS: true)
+        public SetupDataReadoutLathe(ControlManagerConsole.WorkSetupMenu200 parentId) : base(parentId, true)
         {
         }
 

@@ -211,7 +211,7 @@ namespace DrawTools
                         }
                         else
                         {
-                            TrackerDrawCross(drawArea, fePoint[i].GetPointD(), null);
+                            TrackerDrawCross(drawArea, fePoint[i].GetPointD(), null, true);
                             if (i == 0)
                             {
                                 east = fePoint[i].east;
@@ -406,7 +406,7 @@ namespace DrawTools
                                         {
                                             pointEntryData.CalculateHeight(drawArea, startEast, startNorth);
                                             SurveyMaths.traverse(course, dist, ref startEast, ref startNorth);
-                                            startNo = FindAddNewWorldPoint(drawArea, drawArea.MCDMng, startEast, startNorth, pointEntryData);
+                                            startNo = FindAddNewWorldPoint(drawArea, drawArea.MCDMng, startEast, startNorth, pointEntryData, 0);
                                         }
                                         else
                                         {

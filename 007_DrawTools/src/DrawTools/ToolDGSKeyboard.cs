@@ -995,7 +995,7 @@ namespace DrawTools
                         drawArea.PostBackMng.ContainsData("Last.Circle"))
                     {
                         drawArea.DgsMng.EditMng.CurrentTextEntry = this.App.PgmSet.DistanceTextTrimmed(drawArea.DgsMng.DGSReadoutQD);
-                        if (drawArea.PostBackMng.ContainsData("Last.Line") && this.previousToolID == (int)ToolType.Line)
+                        if (drawArea.PostBackMng.ContainsData("Last.Line") && this.previousToolID == (int)DrawToolType.Line)
                             drawArea.DgsMng.KeyboardPostCommand = "Draw.Line";
                     }
                     else
@@ -1302,7 +1302,7 @@ namespace DrawTools
                     else if (drawArea.PostBackMng.ContainsData("Last.Arc"))
                     {
                         this.App.PgmSet.GetToolSettings.LastToolRadius = target;
-                        drawArea.ToolStart((int)ToolType.Radius);                        
+                        drawArea.ToolStart((int)DrawToolType.ArcTangent);                        
                         if (drawArea.PostBackMng.ContainsData("Last.Arc"))
                             ChangeEntityNow(drawArea, "Last.Arc.Radius", drawArea.PostBackMng.Get("Last.Arc"));
                     }

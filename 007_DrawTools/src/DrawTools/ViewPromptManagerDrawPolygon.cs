@@ -36,7 +36,7 @@ namespace DrawTools
 
       // The image is shown only during the OnMove prompt. Text comes first and the background
       // last.
-      if (promptType == (int)DGSToolPrompt.Promptype.OnMove)
+      if (promptType == 3)
         {
         AddImageItem(drawArea, "Menu.900.901", 2, promptType);
         }

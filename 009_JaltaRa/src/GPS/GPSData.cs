@@ -264,10 +264,6 @@ namespace JaltaRa.GPS
             // only positive thing
             if (radLat < 0.0D)
                 radLat *= -1.0D;
-            // The zone and central meridian are taken from the signed longitude, so they must be
-            // computed before this line.
-            if (lonDeg < 0.0D)
-                lonDeg *= -1.0D;
 
 
             // From here inverseFlat holds the flattening, about 1/298.257 = 0.00335.

@@ -242,9 +242,9 @@ namespace NFFtoMCD
             {
                 layer = new MClayer
                 {
-                    name = layer_name, on = 'Y', breakline = 'N', plot = 'Y', colour = 0, lwidth = 0.25,
-                    points = new ArrayList(), lines = new ArrayList(), arcs = new ArrayList(), texts = new ArrayList()
+                    name = layer_name, on = 'Y', breakline = 'N', plot = 'Y', colour = 0, lwidth = 0.25, IsUndoRedo = false
                 };
+                layer.CreateLists();
                 mcd.MClayerlist.Add(layer);
             }
 

@@ -1,9 +1,9 @@
 using System;
-using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using System.Windows.Forms;
 using File_MCD;
+using ControlBase.CaldeLin;
 
 namespace Utility
 {
@@ -75,9 +75,9 @@ namespace Utility
             MClayer union = new MClayer
             {
                 name = name, on = ticked[0].on, breakline = ticked[0].breakline, plot = ticked[0].plot,
-                colour = ticked[0].colour, ltype = ticked[0].ltype, lwidth = ticked[0].lwidth, attribute = ticked[0].attribute,
-                points = new ArrayList(), lines = new ArrayList(), arcs = new ArrayList(), texts = new ArrayList()
+                colour = ticked[0].colour, ltype = ticked[0].ltype, lwidth = ticked[0].lwidth, attribute = ticked[0].attribute, IsUndoRedo = false
             };
+            union.CreateLists();
             foreach (MClayer l in ticked)
             {
                 points.UnionWith(ExpandRanges(mcd, l.lines));
@@ -119,7 +119,7 @@ namespace Utility
         /// <summary>
         /// The point numbers of a selection's ranges (from to topt, inclusive) that the job holds.
         /// </summary>
-        internal static List<uint> ExpandRanges(MCD_Data mcd, ArrayList ranges)
+        internal static List<uint> ExpandRanges(MCD_Data mcd, IEnumerable<MCline> ranges)
         {
             HashSet<uint> held = new HashSet<uint>(mcd.MCfileptlist.Cast<MCfilept>().Select(p => p.ptno));
             List<uint> points = new List<uint>();
@@ -140,9 +140,9 @@ namespace Utility
         /// <summary>
         /// Point numbers as ascending ranges of consecutive numbers: 3,4,5,9 gives 3-5 and 9-9.
         /// </summary>
-        internal static ArrayList ToRanges(IEnumerable<uint> points)
+        internal static UndoRedoList<MCline> ToRanges(IEnumerable<uint> points)
         {
-            ArrayList ranges = new ArrayList();
+            UndoRedoList<MCline> ranges = new UndoRedoList<MCline>(false);
             MCline range = null;
             foreach (uint p in points.Distinct().OrderBy(p => p))
             {

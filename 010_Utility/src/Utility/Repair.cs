@@ -2,6 +2,7 @@ using System.IO;
 using System.Windows.Forms;
 using System.Collections;
 using File_MCD;
+using ControlBase.CaldeLin;
 
 namespace Utility {
     public class Repair {
@@ -10,9 +11,9 @@ namespace Utility {
         /// new file with "NEW" added to the name, and exits the application.
         /// </summary>
         public static void RepairPS(MCD_Data mcd, string fileName, string layerName) {
-            ArrayList newTxts = new();
+            UndoRedoList<MCtext> newTxts = new(false);
             ArrayList ptList = new();
-            ArrayList newLines = new();
+            UndoRedoList<MCline> newLines = new(false);
 
             foreach (MClayer l in mcd.MClayerlist) {
                 if (l.name == layerName) {
@@ -84,7 +85,7 @@ namespace Utility {
             Application.Exit();
             }
 
-        private static void AddPtRange(ArrayList lines, ref uint start, ref uint end) {
+        private static void AddPtRange(UndoRedoList<MCline> lines, ref uint start, ref uint end) {
             MCline l = new();
             l.from = start;
             l.topt = end;

@@ -74,7 +74,7 @@ namespace Utility
             /////////////////////////////////////////////////////////////////////////////////////////////
             
             // POINTS
-            layer.points = new System.Collections.ArrayList();
+            layer.points = new ControlBase.CaldeLin.UndoRedoList<File_MCD.MCpoint>(false);
             // ptno is the last point number issued. Every new point takes ++ptno, so numbers run
             // 1, 2, 3... in creation order without gaps.
             uint ptno = 0;
@@ -411,8 +411,11 @@ namespace Utility
         {
             // The symbol header goes into MCsymbollist first. Its lines and then its arcs follow
             // it directly, and nlins and narcs are counted as they are added so the header
-            // describes the records after it.
-            File_MCD.MCsymbol newblk = new File_MCD.MCsymbol() { name = blk.Name, scale = true, break_rad = 0.0f, nlins = 0, narcs = 0 };
+            // describes the records after it. The symbol's own lines and arcs lists hold the same
+            // parts, since its Save writes their counts.
+            File_MCD.MCsymbol newblk = File_MCD.MCsymbol.CreateMCsymbol(false);
+            newblk.name = blk.Name;
+            newblk.scale = true;
             double xoff, yoff;
             // Symbol geometry is stored relative to the block origin, so an insert can place it at
             // its own position.
@@ -434,6 +437,7 @@ namespace Utility
                     newlin.et = ln.EndPoint.X - xoff;
                     newlin.nt = ln.EndPoint.Y - yoff;
                     mcd.MCsymbollist.Add(newlin);
+                    newblk.lines.Add(newlin);
                     newblk.nlins++;
                 }
             }
@@ -455,6 +459,7 @@ namespace Utility
                     newarc.et = newarc.ec + e;
                     newarc.nt = newarc.nc + n;
                     mcd.MCsymbollist.Add(newarc);
+                    newblk.arcs.Add(newarc);
                     newblk.narcs++;
                 }
                 else if(blk.Entities[i].CodeName == "CIRCLE")
@@ -470,6 +475,7 @@ namespace Utility
                     newarc.ef = newarc.et = newarc.ec + e;
                     newarc.nf = newarc.nt = newarc.nc + n;
                     mcd.MCsymbollist.Add(newarc);
+                    newblk.arcs.Add(newarc);
                     newblk.narcs++;
                 }
             }
@@ -485,29 +491,22 @@ namespace Utility
         {
             File_MCD.MClayer newlayer = new File_MCD.MClayer()
             {
-                points = new System.Collections.ArrayList(),
-                lines = new System.Collections.ArrayList(),
-                arcs = new System.Collections.ArrayList(),
-                texts = new System.Collections.ArrayList(),
+                IsUndoRedo = false,
                 name = layer,
                 npts = 0,
                 nlins = 0,
                 narcs = 0,
                 ntxts = 3
             };
+            newlayer.CreateLists();
 
             return newlayer;
         }
 
         private static File_MCD.MClayer AddMCLayer(netDxf.Tables.Layer layer)
         {
-            File_MCD.MClayer newlayer = new File_MCD.MClayer();
+            File_MCD.MClayer newlayer = File_MCD.MClayer.CreateMClayer(false, true);
 
-
-            newlayer.points = new System.Collections.ArrayList();
-            newlayer.lines = new System.Collections.ArrayList();
-            newlayer.arcs = new System.Collections.ArrayList();
-            newlayer.texts = new System.Collections.ArrayList();
 
             newlayer.name = layer.Name;
             newlayer.colour = AcadColorAciToDrawingColor(layer.Color.Index);

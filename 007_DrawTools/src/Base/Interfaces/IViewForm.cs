@@ -40,6 +40,7 @@ namespace Base.Interfaces
 		char GetCharData(string func);
 		object GetListEntity(string func);
 		void SetData(string[] data, int page);
+		string GetData(int index, int page);
 		bool GetSwitch(string name);
 		void SetSwitch(string name, bool value);
 

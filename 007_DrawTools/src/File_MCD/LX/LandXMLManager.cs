@@ -466,8 +466,9 @@ namespace File_MCD.LX
                 MCfilept mcpoint = MCfilept.CreateMCfilept(mcd.IsUndoRedo, coords[0], coords[1], (float)coords[2], hasheight, 0, pointcode);
 
                 // A monument overrides the code only when its pntRef equals the code that was
-                // worked out; an Occupation monument falls back to the default code.
-                if (MonumentList.ContainsKey(pointref))
+                // worked out; an Occupation monument falls back to the default code. A surface
+                // point (P) has neither name nor reference.
+                if (!string.IsNullOrEmpty(pointref) && MonumentList.ContainsKey(pointref))
                 {
                     Monument mt = MonumentList[pointref];
                     if (String.Compare(mt.pntRef, mcpoint.code, StringComparison.OrdinalIgnoreCase) == 0)

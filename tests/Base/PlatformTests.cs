@@ -1,0 +1,82 @@
+using System;
+using System.IO;
+using System.Text;
+using Base;
+using Base.Files;
+using Xunit;
+
+namespace Tests.Base
+{
+    public class PlatformTests
+    {
+        public PlatformTests()
+        {
+            Platform.SetPlatform(new PlatformWin());
+        }
+
+        /// <summary>
+        /// Settings saved through the registry store read back, typed, in a new manager of the
+        /// same group; a group never saved reads as not found.
+        /// </summary>
+        [Fact]
+        public void ConfigurationSavesAndLoads()
+        {
+            string group = @"Settings\BaseTest" + Guid.NewGuid().ToString("N");
+            ConfigurationManager cm = Platform.GetConfigurationManager(group);
+            Assert.False(cm.GroupFound);
+            cm.Set("Count", 5);
+            cm.Set("Name", "kerb");
+            cm.Set("On", true);
+            cm.Set("Scale", 2.5);
+            cm.SaveGroup();
+            try
+            {
+                ConfigurationManager back = Platform.GetConfigurationManager(group);
+                int count = 0; string name = null; bool on = false; double scale = 0;
+                Assert.True(back.GroupFound);
+                Assert.True(back.Get("Count", ref count) && back.Get("Name", ref name) && back.Get("On", ref on) && back.Get("Scale", ref scale));
+                Assert.Equal(5, count);
+                Assert.Equal("kerb", name);
+                Assert.True(on);
+                Assert.Equal(2.5, scale);
+            }
+            finally
+            {
+                cm.DeleteAll();
+            }
+            Assert.False(Platform.GetConfigurationManager(group).GroupFound);
+        }
+
+        /// <summary>
+        /// The product folder under My Documents and the log folder the parts write to.
+        /// </summary>
+        [Fact]
+        public void PathsLieUnderTheProductFolder()
+        {
+            string app = Platform.MyDocumentsAppPath("MCD");
+            Assert.Equal(Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.Personal), "valronia"), app);
+            Assert.Equal(app, Platform.Execute(Task.MyDocumentsAppPath));
+            Assert.Equal(Path.Combine(app, "logs"), Platform.Execute(Task.GetLogDirectory));
+            Assert.Equal("valronia.config.xml", Platform.Execute(Task.ConfigFileName, "valronia"));
+            Assert.Equal("meltadex.config.xml", Platform.Execute(Task.ConfigFileName, "meltadex"));
+        }
+
+        /// <summary>
+        /// Support files are copied into the file cache once: a file the cache holds is not
+        /// written again.
+        /// </summary>
+        [Fact]
+        public void FileCacheWritesAFileOnce()
+        {
+            string dir = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
+            FileCacheBase cache = Platform.CreateFileCache(dir, "", "1.0");
+            Assert.False(cache.IsFileAvailable("a.xml"));
+            cache.SetFileFromStream(new MemoryStream(Encoding.ASCII.GetBytes("first")), "a.xml");
+            cache.SetFileFromStream(new MemoryStream(Encoding.ASCII.GetBytes("second")), "a.xml");
+            Assert.True(cache.IsFileAvailable("a.xml"));
+            Assert.Equal("first", File.ReadAllText(Path.Combine(dir, "a.xml")));
+            cache.Close();
+            Directory.Delete(dir, true);
+        }
+    }
+}

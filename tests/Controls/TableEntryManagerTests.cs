@@ -1,0 +1,55 @@
+using System.Windows.Forms;
+using CommonSettings;
+using CommonSettings.Annotation;
+using ControlLib;
+using Xunit;
+
+namespace Tests.Controls
+{
+    [Collection("Controls")]
+    public class TableEntryManagerTests
+    {
+        /// <summary>
+        /// The distance rounding table of the annotation settings, filled and stored as the
+        /// settings form does it, gives back the rows of its unit; rows of other units stay.
+        /// </summary>
+        [Fact]
+        public void AnnotationDistanceTableRoundTrips()
+        {
+            AnnotationSetting settings = new AnnotationSetting();
+            settings.DistanceItems.Add(new DistanceRoundingItem(CSconstants.DISTANCE_KEY_METRE, 100, "0.01"));
+            settings.DistanceItems.Add(new DistanceRoundingItem(CSconstants.DISTANCE_KEY_FEET, 50, "0.5"));
+            settings.DistanceItems.Add(new DistanceRoundingItem(CSconstants.DISTANCE_KEY_METRE, 1000, "0.1"));
+            settings.ResetKeys();
+
+            using (Form form = new Form())
+            using (DataGridView grid = new DataGridView())
+            {
+                form.Controls.Add(grid);
+                DataGridViewTableEntryManager table = new DataGridViewTableEntryManager(new ViewFormRecorder().View, 100);
+                table.AddColumn("Table.Unit", typeof(string), -30, 0, CSconstants.DISTANCE_KEY_METRE);
+                table.AddColumn("Table.Distance", typeof(double), -30);
+                table.AddColumn("Table.Rounding", typeof(double), -30);
+                Assert.True(table.PasteData(grid, settings.GetDistanceDisplayData(CSconstants.DISTANCE_KEY_METRE)));
+                table.SetDataKeys(settings.GetDistanceKeyData(CSconstants.DISTANCE_KEY_METRE));
+                table.LoadView(grid, false, false);
+
+                Assert.Equal(2, grid.Rows.Count - (grid.AllowUserToAddRows ? 1 : 0));
+                settings.ReplaceDistanceData(table.GetTableData(), CSconstants.DISTANCE_KEY_METRE);
+            }
+
+            Assert.Equal(new[] { "Feet 50 0.5", "Metre 100 0.01", "Metre 1000 0.1" }, Rows(settings));
+        }
+
+        private static string[] Rows(AnnotationSetting settings)
+        {
+            string[] rows = new string[settings.DistanceItems.Count];
+            for (int i = 0; i < rows.Length; i++)
+            {
+                DistanceRoundingItem item = (DistanceRoundingItem)settings.DistanceItems[i];
+                rows[i] = item.NameText + " " + item.Distance + " " + item.Contents;
+            }
+            return rows;
+        }
+    }
+}

@@ -1,0 +1,55 @@
+using CommonSettings;
+using Xunit;
+
+namespace Tests.Settings
+{
+    [CollectionDefinition("Registry", DisableParallelization = true)]
+    public class RegistryCollection { }
+
+    /// <summary>
+    /// The settings go through Base.Platform's configuration manager into the user's registry (under Mono,
+    /// ~/.mono/registry); every test puts the program's key back as it found it.
+    /// </summary>
+    [Collection("Registry")]
+    public class CurrentSettingsTests
+    {
+        public CurrentSettingsTests()
+        {
+            global::Base.Platform.SetPlatform(new global::Base.PlatformWin());
+        }
+
+        [Fact]
+        public void SavedSettingsAreLoadedByTheNextStart()
+        {
+            using (new RegistryBackup())
+            {
+                CurrentSettings first = new CurrentSettings();
+                first.GetUnitSettings.DecimalsCoordinates = 5;
+                first.GetUnitSettings.AngleUnitDMS = false;
+                first.GetToolSettings.DefaultPointCode = "TREE";
+                first.GetViewSettings.FontHeightPoint = 3.75;
+                first.GetGeneralSettings.AutoSaveMinutes = 17;
+                first.Final(false);
+
+                CurrentSettings next = new CurrentSettings();
+                Assert.Equal(5, next.GetUnitSettings.DecimalsCoordinates);
+                Assert.False(next.GetUnitSettings.AngleUnitDMS);
+                Assert.Equal("TREE", next.GetToolSettings.DefaultPointCode);
+                Assert.Equal(3.75, next.GetViewSettings.FontHeightPoint);
+                Assert.Equal(17, next.GetGeneralSettings.AutoSaveMinutes);
+            }
+        }
+
+        [Theory]
+        [InlineData("(10-2+3)", 11)]    // a difference followed by a sum
+        [InlineData("2-(3)*4", -10)]    // a closed bracket before a product
+        [InlineData("(10-2*3+1)", 5)]   // a product between a difference and a sum
+        public void BracketedDistanceIsWorkedOut(string typed, double metres)
+        {
+            using (new RegistryBackup())
+            {
+                Assert.Equal(metres, new CurrentSettings().DistanceValue(typed), 9);
+            }
+        }
+    }
+}
