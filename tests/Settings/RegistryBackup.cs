@@ -36,9 +36,22 @@ namespace Tests.Settings
             }
         }
 
+        // Mono's DeleteSubKeyTree refuses keys whose children have children, so the tree goes leaf first.
+        private static void DeleteTree(RegistryKey parent, string name)
+        {
+            using (RegistryKey key = parent.OpenSubKey(name, true))
+            {
+                if (key == null)
+                    return;
+                foreach (string sub in key.GetSubKeyNames())
+                    DeleteTree(key, sub);
+            }
+            parent.DeleteSubKey(name, false);
+        }
+
         public void Dispose()
         {
-            Registry.CurrentUser.DeleteSubKeyTree(path, false);
+            DeleteTree(Registry.CurrentUser, path);
             foreach (Tuple<string, string, object> value in values)
             {
                 using (RegistryKey key = Registry.CurrentUser.CreateSubKey(value.Item1))

@@ -108,6 +108,8 @@ namespace Base
                     case Task.FullAppName:
                         return System.Windows.Forms.Application.UserAppDataPath;
                     case Task.WebSiteRestPath:
+                    case Task.RegistrationServer:
+                    case Task.DeleteServerKey:
                         return PDN_Resources.GetString("Application.Website.Path.4");
                     case Task.BuildMachine:
                         return PDN_Resources.GetString("Application.BuildMachine.Win64");

@@ -455,7 +455,7 @@ namespace DrawTools
 
         public void CommandLoadPlotSettings()
         {
-            Tool newTool = new ToolListSelection(App, "PlotSettings", (int)DrawToolType.PlotSettings);
+            Tool newTool = new ToolListSelection(App, "PlotSettings", (int)DrawToolType.ListSelection);
 
             this.ToolStart(newTool);
      
@@ -470,9 +470,9 @@ namespace DrawTools
 
         public void CommandLoadTextStyle()
         {
-            // The text style tools reuse the plot settings tool type and differ only by their
-            // context name.
-            Tool newTool = new ToolListSelection(App, "LoadTextSetting", (int)DrawToolType.PlotSettings);
+            // The text style tools reuse the list selection of the plot settings and differ only by
+            // their context name.
+            Tool newTool = new ToolListSelection(App, "LoadTextSetting", (int)DrawToolType.ListSelection);
             this.ToolStart(newTool);
         }
 
@@ -495,7 +495,7 @@ namespace DrawTools
 
         public void CommandSaveTextStyle()
         {
-            Tool newTool = new ToolListSelection(App, "SaveTextSetting", (int)DrawToolType.PlotSettings);
+            Tool newTool = new ToolListSelection(App, "SaveTextSetting", (int)DrawToolType.ListSelection);
             this.ToolStart(newTool);
         }
 

@@ -250,12 +250,12 @@ namespace DrawTools
                 {
                     continue;
                 }
-                foreach (PointD pt in entity.GetAllPoints())
+                // Texts and images keep their place in InsertEast/InsertNorth, not in Points: their
+                // world handles give it.
+                DrawTextBase placed = (DrawTextBase)entity;
+                for (int h = 1; h <= placed.HandleCount; h++)
                 {
-                    if (pt == null)
-                    {
-                        continue;
-                    }
+                    PointD pt = placed.GetWorldHandle(h);
                     extents[0] = Math.Min(extents[0], pt.X);
                     extents[1] = Math.Max(extents[1], pt.X);
                     extents[2] = Math.Min(extents[2], pt.Y);

@@ -67,8 +67,13 @@ namespace Base.Drawing
 			AxisYShift = axisYShift;
 		}
 
+		/// <summary>
+		/// A negative key means the font with the smallest key, as RemoveFontObject takes it.
+		/// </summary>
 		public object Get(int fontKey)
 		{
+			if (fontKey < 0)
+				return Get();
 			object font;
 			fontObjectsList.TryGetValue(fontKey, out font);
 			return font;
