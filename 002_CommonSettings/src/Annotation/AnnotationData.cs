@@ -533,7 +533,7 @@ namespace CommonSettings.Annotation
 
     /// <summary>
     /// Rounds the distance in user units, half-up. Example: 12.347 with a step of 0.01 gives 12.35.
-    /// With zero rounding, the rounding value itself is formatted, not the distance.
+    /// With zero rounding (no rounding row for the distance), the distance is formatted as it is.
     /// </summary>
     public string GetRoundedDistance(CurrentSettings PgmSet, double dst)
     {
@@ -547,7 +547,7 @@ namespace CommonSettings.Annotation
           ++Integer;
         return PgmSet.NumberText(Integer * rounding, decimalsDistances, (int)DistanceZerosTrailing);
       }
-      return PgmSet.NumberText(rounding, (int)DistanceZerosTrailing);
+      return PgmSet.NumberText(userDistance, (int)DistanceZerosTrailing);
     }
 
     /// <summary>

@@ -24,10 +24,14 @@ namespace ControlBase
 		{
 		}
 
+		/// <summary>
+		/// An entry with one name, shown as its long name too.
+		/// </summary>
 		public ListEntityBase(long key, string shortName)
 		{
 			this.Key = key;
 			this.ShortName = shortName;
+			this.LongName = shortName;
 		}
 
 		public ListEntityBase(long key, string shortName, string longName)

@@ -337,19 +337,19 @@ namespace DrawTools
             // Check the file name for dots - some people put a dot in their job names
             // This helps to fix any bad filenames that happens to be passed in
             string lowerFileName, fileNameOnly, fileDir;
-            // A preview name without ".jpg" is rebuilt from the lowercased directory and file
-            // name. GetFileNameWithoutExtension removes only the last dot part, so
+            // A preview name without ".jpg" is rebuilt from the directory and file name.
+            // GetFileNameWithoutExtension removes only the last dot part, so
             // "c:\jobs\site.a.txt" becomes "c:\jobs\site.a.preview.jpg".
             if (ext == "preview")
             {
-                // The rebuilt preview path is lowercased, so the saved file name can differ in
-                // case from the name passed in.
+                // Only the ".jpg" test ignores case; the rebuilt path keeps the case of the name
+                // passed in, as case-sensitive file systems need.
                 lowerFileName = fileParam.ToString().ToLower();
                 if (!lowerFileName.Contains(".jpg"))
                 {
+                    fileNameOnly = System.IO.Path.GetFileNameWithoutExtension(fileParam.ToString());
+                    fileDir = System.IO.Path.GetDirectoryName(fileParam.ToString());
                     fileParam.Length = 0;
-                    fileNameOnly = System.IO.Path.GetFileNameWithoutExtension(lowerFileName);
-                    fileDir = System.IO.Path.GetDirectoryName(lowerFileName);
                     fileParam.Append(
                         String.Format("{0}{1}{2}{3}", 
                         fileDir, System.IO.Path.DirectorySeparatorChar,

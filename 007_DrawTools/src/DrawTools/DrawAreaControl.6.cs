@@ -896,9 +896,9 @@ namespace DrawTools
 
             e.ErrorCode = mcd.ReadAllTriangles();
 
-            // An error from the triangle read is cancelled when the surface has at least one edge
-            // vertex.
-            if (mcd.IsSurfaceManagerValid && mcd.SurfaceMng.EdgeVertexCount() > 0)
+            // The triangle read always ends at the end of the file; that is no error when the surface
+            // has at least one edge vertex, or when the file holds no surface (a job saved without one).
+            if (mcd.IsSurfaceManagerValid && (mcd.SurfaceMng.EdgeVertexCount() > 0 || !mcd.IsSurfaceDataAvailable))
             {
                 e.Error = false;
             }

@@ -528,6 +528,12 @@ namespace DrawTools
         /// </summary>
         public void DrawFast(GraphicsObject g, DrawControlManager dcm, bool text, bool images, bool linesAndImageText, bool bitmapNotScreen)
         {
+            // The guide list is drawn on the screen graphics, which holds no pens of its own: it
+            // draws with the tracker pens ResetGuideEntities gave it.
+            if (pens != null)
+            {
+                g.SetPens(pens);
+            }
             foreach (Entity entity in ToArray())
             {
                 if (entity == null || entity.Deleted || !entity.Visible)
@@ -554,7 +560,8 @@ namespace DrawTools
             }
         }
         /// <summary>
-        /// Draws the trackers of the selected (and hovered) entities and counts the recent entries.
+        /// Draws the selected (and hovered) entities with their trackers and counts the recent
+        /// entries.
         /// Returns the number selected.
         /// </summary>
         public int DrawSelected(GraphicsObject g, DrawControlManager dcm, SymbolManager symMng, ref int recentCount, bool bitmapNotScreen)
@@ -572,6 +579,8 @@ namespace DrawTools
                 }
                 if (entity.Selected || entity.Hovering)
                 {
+                    SetPens(g);
+                    entity.Draw(g, dcm, GetPen(entity), bitmapNotScreen);
                     entity.DrawTracker(g, dcm, bitmapNotScreen);
                 }
                 if (entity.Selected)

@@ -498,7 +498,8 @@ namespace DrawTools
         public override bool ToolCancel(DrawAreaControl drawArea, string func)
 		{
             bool status = false;
-            if (string.IsNullOrEmpty(func) || (func != "Undo" && func != "Redo"))
+            // A new or opened job keeps the tool and its form, with the tool's defaults set again.
+            if (string.IsNullOrEmpty(func) || (func != "Undo" && func != "Redo" && func != "New" && func != "Open"))
             {
                 if (ValidInputForm())
                 {

@@ -8,8 +8,8 @@ using DrawTools;
 namespace DrawToolsWindows
 {
 	/// <summary>
-	/// Dialog for the field code settings: the name, the number of codes and the control characters
-	/// of the coding.
+	/// Dialog for the field code settings: the code suffix, the number of codes, the code, comment and
+	/// point delimiters, the azimuth swing and the k factor, in the order of GetCodeSettings.
 	/// </summary>
 	internal class FrmCodeSettings : MCModalForm
 	{
@@ -29,11 +29,13 @@ namespace DrawToolsWindows
 		private TextBox textControl3;
 		private Label labelControl4;
 		private TextBox textControl4;
+		private Label labelControl5;
+		private TextBox textControl5;
 		public FrmCodeSettings(DrawAreaControl drawArea, string help) : base(drawArea, help)
 		{
 			this.InitializeComponent();
 			base.ToolType = 91;
-			base.ControlCountEdit = (base.ControlCountEditInitial = 6);
+			base.ControlCountEdit = (base.ControlCountEditInitial = 7);
 		}
 		public override void MCModalForm_Load(object sender, EventArgs e)
 		{
@@ -78,6 +80,9 @@ namespace DrawToolsWindows
 			case 6:
 				result = this.textControl4;
 				break;
+			case 7:
+				result = this.textControl5;
+				break;
 			}
 			return result;
 		}
@@ -103,6 +108,9 @@ namespace DrawToolsWindows
 				break;
 			case 6:
 				result = this.labelControl4.Text;
+				break;
+			case 7:
+				result = this.labelControl5.Text;
 				break;
 			}
 			return result;
@@ -159,6 +167,8 @@ namespace DrawToolsWindows
 			this.textControl3 = new TextBox();
 			this.labelControl4 = new Label();
 			this.textControl4 = new TextBox();
+			this.labelControl5 = new Label();
+			this.textControl5 = new TextBox();
 			this.groupBox2.SuspendLayout();
 			base.SuspendLayout();
 			this.labelName.AutoSize = true;
@@ -223,7 +233,19 @@ namespace DrawToolsWindows
 			this.textControl4.Name = "textControl4";
 			this.textControl4.Size = new Size(120, 20);
 			this.textControl4.TabIndex = 11;
+			this.labelControl5.AutoSize = true;
+			this.labelControl5.Location = new Point(8, 175);
+			this.labelControl5.Name = "labelControl5";
+			this.labelControl5.TabIndex = 12;
+			this.labelControl5.Text = "K Factor";
+			this.textControl5.Anchor = (AnchorStyles.Top | AnchorStyles.Left | AnchorStyles.Right);
+			this.textControl5.Location = new Point(120, 172);
+			this.textControl5.Name = "textControl5";
+			this.textControl5.Size = new Size(120, 20);
+			this.textControl5.TabIndex = 13;
 			this.groupBox2.Anchor = (AnchorStyles.Top | AnchorStyles.Bottom | AnchorStyles.Left | AnchorStyles.Right);
+			this.groupBox2.Controls.Add(this.labelControl5);
+			this.groupBox2.Controls.Add(this.textControl5);
 			this.groupBox2.Controls.Add(this.labelControl4);
 			this.groupBox2.Controls.Add(this.textControl4);
 			this.groupBox2.Controls.Add(this.labelControl3);
@@ -238,11 +260,11 @@ namespace DrawToolsWindows
 			this.groupBox2.Controls.Add(this.textName);
 			this.groupBox2.Location = new Point(4, -3);
 			this.groupBox2.Name = "groupBox2";
-			this.groupBox2.Size = new Size(241, 176);
+			this.groupBox2.Size = new Size(241, 202);
 			this.groupBox2.TabIndex = 0;
 			this.groupBox2.TabStop = false;
 			this.buttonStore.Anchor = (AnchorStyles.Bottom | AnchorStyles.Right);
-			this.buttonStore.Location = new Point(74, 179);
+			this.buttonStore.Location = new Point(74, 205);
 			this.buttonStore.Name = "buttonStore";
 			this.buttonStore.Size = new Size(77, 25);
 			this.buttonStore.TabIndex = 1;
@@ -251,7 +273,7 @@ namespace DrawToolsWindows
 			this.buttonStore.Click += new EventHandler(this.buttonStore_Click);
 			this.buttonCancel.Anchor = (AnchorStyles.Bottom | AnchorStyles.Right);
 			this.buttonCancel.DialogResult = DialogResult.Cancel;
-			this.buttonCancel.Location = new Point(158, 179);
+			this.buttonCancel.Location = new Point(158, 205);
 			this.buttonCancel.Name = "buttonCancel";
 			this.buttonCancel.Size = new Size(77, 25);
 			this.buttonCancel.TabIndex = 2;
@@ -262,7 +284,7 @@ namespace DrawToolsWindows
 			base.AutoScaleDimensions = new SizeF(6f, 13f);
 			base.AutoScaleMode = AutoScaleMode.Font;
 			base.CancelButton = this.buttonCancel;
-			base.ClientSize = new Size(250, 210);
+			base.ClientSize = new Size(250, 236);
 			base.Controls.Add(this.buttonStore);
 			base.Controls.Add(this.buttonCancel);
 			base.Controls.Add(this.groupBox2);

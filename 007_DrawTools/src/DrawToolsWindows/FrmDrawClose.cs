@@ -8,8 +8,9 @@ using DrawTools;
 namespace DrawToolsWindows
 {
 	/// <summary>
-	/// Dialog for the misclose of a traverse between two points, with the Bowditch adjustment as an
-	/// option.
+	/// Dialog for the misclose of a traverse between two points: the legs as a table of bearings
+	/// and distances, the Bowditch adjustment as an option, and the misclose and precision the tool
+	/// works out.
 	/// </summary>
 	internal class FrmDrawClose : MCModalForm
 	{
@@ -22,17 +23,28 @@ namespace DrawToolsWindows
 		private Label labelTo;
 		private DelayTextBox textTo;
 		private CheckBox checkBowditch;
+		private DataGridView dataGridView1;
+		private Label labelMiscloseBearing;
+		private TextBox textMiscloseBearing;
+		private Label labelMiscloseDistance;
+		private TextBox textMiscloseDistance;
+		private Label labelPrecision;
+		private TextBox textPrecision;
 		public FrmDrawClose(DrawAreaControl drawArea, string help) : base(drawArea, help)
 		{
 			this.InitializeComponent();
 			base.ToolType = 37;
-			base.ControlCountEdit = (base.ControlCountEditInitial = 3);
+			base.ControlCountEdit = (base.ControlCountEditInitial = 7);
+			this.tableManager = new DataGridViewTableEntryManager(this, 100);
+			this.tableManager.AddColumn("Table.Bearing.BRG", typeof(string));
+			this.tableManager.AddColumn("Table.Distance.DST", typeof(string));
 		}
 		public override void MCModalForm_Load(object sender, EventArgs e)
 		{
 			base.InternalFlag = true;
 			base.InitializeHelperObjects();
 			base.MCModalForm_Load(sender, e);
+			this.tableManager.LoadView(this.dataGridView1, false);
 			this.SetFocus(1);
 			base.InternalFlag = false;
 		}
@@ -48,6 +60,19 @@ namespace DrawToolsWindows
 		{
 			this.Final();
 		}
+		private void dataGridView1_CellEndEdit(object sender, DataGridViewCellEventArgs e)
+		{
+			this.MCModalForm_TextChanged(this.dataGridView1.CurrentCell, e);
+		}
+		/// <summary>
+		/// The legs are usable when every bearing and distance in the table reads; the row being
+		/// typed is committed to the table first.
+		/// </summary>
+		public override bool CheckTableData()
+		{
+			this.BindingContext[this.dataGridView1.DataSource].EndCurrentEdit();
+			return this.tableManager.GetTableData().Rows.Count > 0 && this.tableManager.CheckNumericData(this.dataGridView1);
+		}
 		public override Control GetCurrentControl(int ix)
 		{
 			Control result = null;
@@ -61,6 +86,18 @@ namespace DrawToolsWindows
 				break;
 			case 3:
 				result = this.checkBowditch;
+				break;
+			case 4:
+				result = this.dataGridView1;
+				break;
+			case 5:
+				result = this.textMiscloseBearing;
+				break;
+			case 6:
+				result = this.textMiscloseDistance;
+				break;
+			case 7:
+				result = this.textPrecision;
 				break;
 			}
 			return result;
@@ -78,6 +115,18 @@ namespace DrawToolsWindows
 				break;
 			case 3:
 				result = this.checkBowditch.Text;
+				break;
+			case 4:
+				result = this.dataGridView1.Name;
+				break;
+			case 5:
+				result = this.labelMiscloseBearing.Text;
+				break;
+			case 6:
+				result = this.labelMiscloseDistance.Text;
+				break;
+			case 7:
+				result = this.labelPrecision.Text;
 				break;
 			}
 			return result;
@@ -107,6 +156,14 @@ namespace DrawToolsWindows
 			this.labelTo = new Label();
 			this.textTo = new DelayTextBox();
 			this.checkBowditch = new CheckBox();
+			this.dataGridView1 = new DataGridView();
+			this.labelMiscloseBearing = new Label();
+			this.textMiscloseBearing = new TextBox();
+			this.labelMiscloseDistance = new Label();
+			this.textMiscloseDistance = new TextBox();
+			this.labelPrecision = new Label();
+			this.textPrecision = new TextBox();
+			((ISupportInitialize)this.dataGridView1).BeginInit();
 			this.groupBox2.SuspendLayout();
 			base.SuspendLayout();
 			this.labelFrom.AutoSize = true;
@@ -139,7 +196,57 @@ namespace DrawToolsWindows
 			this.checkBowditch.TabIndex = 4;
 			this.checkBowditch.Text = "Bowditch Adjustment";
 			this.checkBowditch.UseVisualStyleBackColor = true;
+			this.dataGridView1.Anchor = (AnchorStyles.Top | AnchorStyles.Bottom | AnchorStyles.Left | AnchorStyles.Right);
+			this.dataGridView1.Location = new Point(8, 92);
+			this.dataGridView1.Name = "dataGridView1";
+			this.dataGridView1.RowHeadersWidth = 24;
+			this.dataGridView1.Size = new Size(225, 130);
+			this.dataGridView1.TabIndex = 5;
+			this.dataGridView1.CellEndEdit += new DataGridViewCellEventHandler(this.dataGridView1_CellEndEdit);
+			this.labelMiscloseBearing.Anchor = (AnchorStyles.Bottom | AnchorStyles.Left);
+			this.labelMiscloseBearing.AutoSize = true;
+			this.labelMiscloseBearing.Location = new Point(8, 231);
+			this.labelMiscloseBearing.Name = "labelMiscloseBearing";
+			this.labelMiscloseBearing.TabIndex = 6;
+			this.labelMiscloseBearing.Text = "Misclose Bearing";
+			this.textMiscloseBearing.Anchor = (AnchorStyles.Bottom | AnchorStyles.Left | AnchorStyles.Right);
+			this.textMiscloseBearing.Location = new Point(120, 228);
+			this.textMiscloseBearing.Name = "textMiscloseBearing";
+			this.textMiscloseBearing.ReadOnly = true;
+			this.textMiscloseBearing.Size = new Size(113, 20);
+			this.textMiscloseBearing.TabIndex = 7;
+			this.labelMiscloseDistance.Anchor = (AnchorStyles.Bottom | AnchorStyles.Left);
+			this.labelMiscloseDistance.AutoSize = true;
+			this.labelMiscloseDistance.Location = new Point(8, 257);
+			this.labelMiscloseDistance.Name = "labelMiscloseDistance";
+			this.labelMiscloseDistance.TabIndex = 8;
+			this.labelMiscloseDistance.Text = "Misclose Distance";
+			this.textMiscloseDistance.Anchor = (AnchorStyles.Bottom | AnchorStyles.Left | AnchorStyles.Right);
+			this.textMiscloseDistance.Location = new Point(120, 254);
+			this.textMiscloseDistance.Name = "textMiscloseDistance";
+			this.textMiscloseDistance.ReadOnly = true;
+			this.textMiscloseDistance.Size = new Size(113, 20);
+			this.textMiscloseDistance.TabIndex = 9;
+			this.labelPrecision.Anchor = (AnchorStyles.Bottom | AnchorStyles.Left);
+			this.labelPrecision.AutoSize = true;
+			this.labelPrecision.Location = new Point(8, 283);
+			this.labelPrecision.Name = "labelPrecision";
+			this.labelPrecision.TabIndex = 10;
+			this.labelPrecision.Text = "Precision 1 in";
+			this.textPrecision.Anchor = (AnchorStyles.Bottom | AnchorStyles.Left | AnchorStyles.Right);
+			this.textPrecision.Location = new Point(120, 280);
+			this.textPrecision.Name = "textPrecision";
+			this.textPrecision.ReadOnly = true;
+			this.textPrecision.Size = new Size(113, 20);
+			this.textPrecision.TabIndex = 11;
 			this.groupBox2.Anchor = (AnchorStyles.Top | AnchorStyles.Bottom | AnchorStyles.Left | AnchorStyles.Right);
+			this.groupBox2.Controls.Add(this.textPrecision);
+			this.groupBox2.Controls.Add(this.labelPrecision);
+			this.groupBox2.Controls.Add(this.textMiscloseDistance);
+			this.groupBox2.Controls.Add(this.labelMiscloseDistance);
+			this.groupBox2.Controls.Add(this.textMiscloseBearing);
+			this.groupBox2.Controls.Add(this.labelMiscloseBearing);
+			this.groupBox2.Controls.Add(this.dataGridView1);
 			this.groupBox2.Controls.Add(this.checkBowditch);
 			this.groupBox2.Controls.Add(this.labelTo);
 			this.groupBox2.Controls.Add(this.textTo);
@@ -147,11 +254,11 @@ namespace DrawToolsWindows
 			this.groupBox2.Controls.Add(this.textFrom);
 			this.groupBox2.Location = new Point(4, -3);
 			this.groupBox2.Name = "groupBox2";
-			this.groupBox2.Size = new Size(241, 96);
+			this.groupBox2.Size = new Size(241, 310);
 			this.groupBox2.TabIndex = 0;
 			this.groupBox2.TabStop = false;
 			this.buttonStore.Anchor = (AnchorStyles.Bottom | AnchorStyles.Right);
-			this.buttonStore.Location = new Point(74, 99);
+			this.buttonStore.Location = new Point(74, 313);
 			this.buttonStore.Name = "buttonStore";
 			this.buttonStore.Size = new Size(77, 25);
 			this.buttonStore.TabIndex = 1;
@@ -160,7 +267,7 @@ namespace DrawToolsWindows
 			this.buttonStore.Click += new EventHandler(this.buttonStore_Click);
 			this.buttonCancel.Anchor = (AnchorStyles.Bottom | AnchorStyles.Right);
 			this.buttonCancel.DialogResult = DialogResult.Cancel;
-			this.buttonCancel.Location = new Point(158, 99);
+			this.buttonCancel.Location = new Point(158, 313);
 			this.buttonCancel.Name = "buttonCancel";
 			this.buttonCancel.Size = new Size(77, 25);
 			this.buttonCancel.TabIndex = 2;
@@ -171,7 +278,7 @@ namespace DrawToolsWindows
 			base.AutoScaleDimensions = new SizeF(6f, 13f);
 			base.AutoScaleMode = AutoScaleMode.Font;
 			base.CancelButton = this.buttonCancel;
-			base.ClientSize = new Size(250, 130);
+			base.ClientSize = new Size(250, 344);
 			base.Controls.Add(this.buttonStore);
 			base.Controls.Add(this.buttonCancel);
 			base.Controls.Add(this.groupBox2);
@@ -181,6 +288,7 @@ namespace DrawToolsWindows
 			base.Name = "FrmDrawClose";
 			base.ShowInTaskbar = false;
 			this.Text = "Close";
+			((ISupportInitialize)this.dataGridView1).EndInit();
 			this.groupBox2.ResumeLayout(false);
 			this.groupBox2.PerformLayout();
 			base.ResumeLayout(false);

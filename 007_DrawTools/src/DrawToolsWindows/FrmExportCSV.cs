@@ -24,7 +24,7 @@ namespace DrawToolsWindows
 		private Label labelOutput;
 		private ComboBox comboOutput;
 		private WindowsListPointSelectionEntityManager listSelection;
-		private WindowsListPointAttributesDisplayManager listOutput;
+		private WindowsListCSVViewSelectionManager listOutput;
 		public FrmExportCSV(DrawAreaControl drawArea, string help) : base(drawArea, help)
 		{
 			this.InitializeComponent();
@@ -39,9 +39,18 @@ namespace DrawToolsWindows
 			this.listSelection = new WindowsListPointSelectionEntityManager(this.Dac);
 			this.listSelection.LoadList("Extras.Standard");
 			this.listSelection.LoadListControl(this.comboSelection);
-			this.listOutput = new WindowsListPointAttributesDisplayManager(this.Dac);
-			this.listOutput.LoadList();
+			// The CSV layouts: the tool writes with the layout key each entry holds as its long name.
+			this.listOutput = new WindowsListCSVViewSelectionManager();
+			this.listOutput.LoadList("");
 			this.listOutput.LoadListControl(this.comboOutput);
+			this.comboOutput.DisplayMember = "ShortName";
+			// The selection when the tool found one, else the first entry of each list.
+			if (this.DefaultToSelected)
+				this.listSelection.SelectItem(this.comboSelection, File_MCD.MC_Constants.LayerCurrentSelectionKey);
+			if (this.comboSelection.SelectedIndex == -1 && this.comboSelection.Items.Count > 0)
+				this.comboSelection.SelectedIndex = 0;
+			if (this.comboOutput.SelectedIndex == -1 && this.comboOutput.Items.Count > 0)
+				this.comboOutput.SelectedIndex = 0;
 			this.SetFocus(1);
 			base.InternalFlag = false;
 		}

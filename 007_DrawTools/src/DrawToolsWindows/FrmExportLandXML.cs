@@ -27,12 +27,12 @@ namespace DrawToolsWindows
 		private Label labelEntities;
 		private ComboBox comboEntities;
 		private WindowsListPointSelectionEntityManager listSelection;
-		private WindowsListStringTypesSelectionManager listEntities;
+		private WindowsListViewSelectionManager listEntities;
 		public FrmExportLandXML(DrawAreaControl drawArea, string help) : base(drawArea, help)
 		{
 			this.InitializeComponent();
 			base.ToolType = 56;
-			base.ControlCountEdit = (base.ControlCountEditInitial = 3);
+			base.ControlCountEdit = (base.ControlCountEditInitial = 6);
 		}
 		public override void MCModalForm_Load(object sender, EventArgs e)
 		{
@@ -42,10 +42,19 @@ namespace DrawToolsWindows
 			this.listSelection = new WindowsListPointSelectionEntityManager(this.Dac);
 			this.listSelection.LoadList("Extras.Standard");
 			this.listSelection.LoadListControl(this.comboSelection);
-			this.listEntities = new WindowsListStringTypesSelectionManager(this.Dac);
+			// The search kinds: the tool hands the key each entry holds as its long name to the range search.
+			this.listEntities = new WindowsListViewSelectionManager();
 			this.listEntities.LoadList("");
 			this.listEntities.LoadListControl(this.comboEntities);
-			this.SetFocus(1);
+			this.comboEntities.DisplayMember = "ShortName";
+			// The selection when the tool found one, else the first entry of each list.
+			if (this.DefaultToSelected)
+				this.listSelection.SelectItem(this.comboSelection, File_MCD.MC_Constants.LayerCurrentSelectionKey);
+			if (this.comboSelection.SelectedIndex == -1 && this.comboSelection.Items.Count > 0)
+				this.comboSelection.SelectedIndex = 0;
+			if (this.comboEntities.SelectedIndex == -1 && this.comboEntities.Items.Count > 0)
+				this.comboEntities.SelectedIndex = 0;
+			this.SetFocus(3);
 			base.InternalFlag = false;
 		}
 		public override Point GetButtonStoreLocation()
@@ -65,13 +74,15 @@ namespace DrawToolsWindows
 			Control result = null;
 			switch (ix)
 			{
-			case 1:
+			// The tool reads the description, parcels and surfaces from fields 3, 4 and 6; fields
+			// 1, 2 and 5 send their names.
+			case 3:
 				result = this.textDescription;
 				break;
-			case 2:
+			case 4:
 				result = this.checkParcels;
 				break;
-			case 3:
+			case 6:
 				result = this.checkSurfaces;
 				break;
 			}
@@ -83,12 +94,21 @@ namespace DrawToolsWindows
 			switch (ix)
 			{
 			case 1:
-				result = this.labelDescription.Text;
+				result = this.labelFileName.Text;
 				break;
 			case 2:
-				result = this.checkParcels.Text;
+				result = this.labelSelection.Text;
 				break;
 			case 3:
+				result = this.labelDescription.Text;
+				break;
+			case 4:
+				result = this.checkParcels.Text;
+				break;
+			case 5:
+				result = this.labelEntities.Text;
+				break;
+			case 6:
 				result = this.checkSurfaces.Text;
 				break;
 			}

@@ -9,7 +9,7 @@ namespace DrawToolsWindows
 {
 	/// <summary>
 	/// Dialog for a batch of offset points along the line of two points; the distances and offsets
-	/// are given as lines of text.
+	/// are given as the rows of a table.
 	/// </summary>
 	internal class FrmOffsetPointBatch : MCModalForm
 	{
@@ -21,19 +21,24 @@ namespace DrawToolsWindows
 		private DelayTextBox textFrom;
 		private Label labelTo;
 		private DelayTextBox textTo;
-		private RichTextBox richTextOffsets;
+		private DataGridView dataGridView1;
 		private Label labelDistance;
 		public FrmOffsetPointBatch(DrawAreaControl drawArea, string help) : base(drawArea, help)
 		{
 			this.InitializeComponent();
 			base.ToolType = 53;
 			base.ControlCountEdit = (base.ControlCountEditInitial = 3);
+			this.tableManager = new DataGridViewTableEntryManager(this, 100);
+			this.tableManager.AddColumn("Table.Distance.DST", typeof(string));
+			this.tableManager.AddColumn("Table.Offset.Left.DST", typeof(string));
+			this.tableManager.AddColumn("Table.Offset.Right.DST", typeof(string));
 		}
 		public override void MCModalForm_Load(object sender, EventArgs e)
 		{
 			base.InternalFlag = true;
 			base.InitializeHelperObjects();
 			base.MCModalForm_Load(sender, e);
+			this.tableManager.LoadView(this.dataGridView1, false);
 			this.SetFocus(1);
 			base.InternalFlag = false;
 		}
@@ -49,6 +54,21 @@ namespace DrawToolsWindows
 		{
 			this.Final();
 		}
+		private void dataGridView1_CellEndEdit(object sender, DataGridViewCellEventArgs e)
+		{
+			this.MCModalForm_TextChanged(this.dataGridView1.CurrentCell, e);
+		}
+		/// <summary>
+		/// The table the tool reads, with the row being typed committed to it.
+		/// </summary>
+		public override object GetExtraObjectData(string func)
+		{
+			if (func.StartsWith("Data.Table"))
+			{
+				this.BindingContext[this.dataGridView1.DataSource].EndCurrentEdit();
+			}
+			return base.GetExtraObjectData(func);
+		}
 		public override Control GetCurrentControl(int ix)
 		{
 			Control result = null;
@@ -61,7 +81,7 @@ namespace DrawToolsWindows
 				result = this.textTo;
 				break;
 			case 3:
-				result = this.richTextOffsets;
+				result = this.dataGridView1;
 				break;
 			}
 			return result;
@@ -78,7 +98,7 @@ namespace DrawToolsWindows
 				result = this.labelTo.Text;
 				break;
 			case 3:
-				result = this.richTextOffsets.Name;
+				result = this.dataGridView1.Name;
 				break;
 			}
 			return result;
@@ -121,8 +141,9 @@ namespace DrawToolsWindows
 			this.textFrom = new DelayTextBox();
 			this.labelTo = new Label();
 			this.textTo = new DelayTextBox();
-			this.richTextOffsets = new RichTextBox();
+			this.dataGridView1 = new DataGridView();
 			this.labelDistance = new Label();
+			((ISupportInitialize)this.dataGridView1).BeginInit();
 			this.groupBox2.SuspendLayout();
 			base.SuspendLayout();
 			this.labelFrom.AutoSize = true;
@@ -149,11 +170,13 @@ namespace DrawToolsWindows
 			this.textTo.Name = "textTo";
 			this.textTo.Size = new Size(120, 20);
 			this.textTo.TabIndex = 3;
-			this.richTextOffsets.Anchor = (AnchorStyles.Top | AnchorStyles.Bottom | AnchorStyles.Left | AnchorStyles.Right);
-			this.richTextOffsets.Location = new Point(8, 68);
-			this.richTextOffsets.Name = "richTextOffsets";
-			this.richTextOffsets.Size = new Size(224, 150);
-			this.richTextOffsets.TabIndex = 4;
+			this.dataGridView1.Anchor = (AnchorStyles.Top | AnchorStyles.Bottom | AnchorStyles.Left | AnchorStyles.Right);
+			this.dataGridView1.Location = new Point(8, 68);
+			this.dataGridView1.Name = "dataGridView1";
+			this.dataGridView1.RowHeadersWidth = 24;
+			this.dataGridView1.Size = new Size(224, 150);
+			this.dataGridView1.TabIndex = 4;
+			this.dataGridView1.CellEndEdit += new DataGridViewCellEventHandler(this.dataGridView1_CellEndEdit);
 			this.labelDistance.AutoSize = true;
 			this.labelDistance.Location = new Point(8, 227);
 			this.labelDistance.Name = "labelDistance";
@@ -161,7 +184,7 @@ namespace DrawToolsWindows
 			this.labelDistance.Text = "Distance, Offset Left, Offset Right";
 			this.groupBox2.Anchor = (AnchorStyles.Top | AnchorStyles.Bottom | AnchorStyles.Left | AnchorStyles.Right);
 			this.groupBox2.Controls.Add(this.labelDistance);
-			this.groupBox2.Controls.Add(this.richTextOffsets);
+			this.groupBox2.Controls.Add(this.dataGridView1);
 			this.groupBox2.Controls.Add(this.labelTo);
 			this.groupBox2.Controls.Add(this.textTo);
 			this.groupBox2.Controls.Add(this.labelFrom);
@@ -202,6 +225,7 @@ namespace DrawToolsWindows
 			base.Name = "FrmOffsetPointBatch";
 			base.ShowInTaskbar = false;
 			this.Text = "Offset Point Batch";
+			((ISupportInitialize)this.dataGridView1).EndInit();
 			this.groupBox2.ResumeLayout(false);
 			this.groupBox2.PerformLayout();
 			base.ResumeLayout(false);

@@ -25,12 +25,16 @@ namespace DrawToolsWindows
 		private DelayTextBox textPoint3;
 		private Label labelStartPointNo;
 		private DelayTextBox textStartPointNo;
+		private Label labelArea;
+		private TextBox textArea;
+		private Label labelLastArea;
+		private TextBox textLastArea;
 		private Label labelPerimeter;
 		public FrmQueryArea(DrawAreaControl drawArea, string help) : base(drawArea, help)
 		{
 			this.InitializeComponent();
 			base.ToolType = 32;
-			base.ControlCountEdit = (base.ControlCountEditInitial = 4);
+			base.ControlCountEdit = (base.ControlCountEditInitial = 5);
 		}
 		public override void MCModalForm_Load(object sender, EventArgs e)
 		{
@@ -67,7 +71,13 @@ namespace DrawToolsWindows
 				result = this.textPoint3;
 				break;
 			case 4:
+				result = this.textArea;
+				break;
+			case 5:
 				result = this.textStartPointNo;
+				break;
+			case 6:
+				result = this.textLastArea;
 				break;
 			}
 			return result;
@@ -87,19 +97,25 @@ namespace DrawToolsWindows
 				result = this.labelPoint3.Text;
 				break;
 			case 4:
+				result = this.labelArea.Text;
+				break;
+			case 5:
 				result = this.labelStartPointNo.Text;
+				break;
+			case 6:
+				result = this.labelLastArea.Text;
 				break;
 			}
 			return result;
 		}
 		/// <summary>
-		/// "Perimeter" shows the area and perimeter found.
+		/// "Perimeter" shows the perimeter found.
 		/// </summary>
 		public override void SetExtraStringData(string func, string[] data)
 		{
 			if (func == "Perimeter" && data.Length > 0)
 			{
-				this.labelPerimeter.Text = data[0];
+				this.labelPerimeter.Text = string.Format(ResourcesBase.PDN_Resources.GetString("mc.Area.Calc.Distance.Text"), data[0]);
 				return;
 			}
 			base.SetExtraStringData(func, data);
@@ -132,6 +148,10 @@ namespace DrawToolsWindows
 			this.textPoint3 = new DelayTextBox();
 			this.labelStartPointNo = new Label();
 			this.textStartPointNo = new DelayTextBox();
+			this.labelArea = new Label();
+			this.textArea = new TextBox();
+			this.labelLastArea = new Label();
+			this.textLastArea = new TextBox();
 			this.labelPerimeter = new Label();
 			this.groupBox2.SuspendLayout();
 			base.SuspendLayout();
@@ -172,22 +192,46 @@ namespace DrawToolsWindows
 			this.textPoint3.Size = new Size(120, 20);
 			this.textPoint3.TabIndex = 5;
 			this.labelStartPointNo.AutoSize = true;
-			this.labelStartPointNo.Location = new Point(8, 97);
+			this.labelStartPointNo.Location = new Point(8, 123);
 			this.labelStartPointNo.Name = "labelStartPointNo";
 			this.labelStartPointNo.TabIndex = 6;
 			this.labelStartPointNo.Text = "Start Point No";
 			this.textStartPointNo.Anchor = (AnchorStyles.Top | AnchorStyles.Left | AnchorStyles.Right);
 			this.textStartPointNo.HideOnEnter = false;
 			this.textStartPointNo.UpperCase = false;
-			this.textStartPointNo.Location = new Point(120, 94);
+			this.textStartPointNo.Location = new Point(120, 120);
 			this.textStartPointNo.Name = "textStartPointNo";
 			this.textStartPointNo.Size = new Size(120, 20);
 			this.textStartPointNo.TabIndex = 7;
 			this.labelPerimeter.AutoSize = true;
-			this.labelPerimeter.Location = new Point(8, 123);
+			this.labelPerimeter.Location = new Point(8, 175);
 			this.labelPerimeter.Name = "labelPerimeter";
 			this.labelPerimeter.TabIndex = 8;
 			this.labelPerimeter.Text = "";
+			this.labelArea.AutoSize = true;
+			this.labelArea.Location = new Point(8, 97);
+			this.labelArea.Name = "labelArea";
+			this.labelArea.TabIndex = 9;
+			this.labelArea.Text = "Area";
+			this.textArea.Anchor = (AnchorStyles.Top | AnchorStyles.Left | AnchorStyles.Right);
+			this.textArea.Location = new Point(120, 94);
+			this.textArea.Name = "textArea";
+			this.textArea.ReadOnly = true;
+			this.textArea.Size = new Size(120, 20);
+			this.textArea.TabIndex = 10;
+			this.textArea.TabStop = false;
+			this.labelLastArea.AutoSize = true;
+			this.labelLastArea.Location = new Point(8, 149);
+			this.labelLastArea.Name = "labelLastArea";
+			this.labelLastArea.TabIndex = 11;
+			this.labelLastArea.Text = "Previous Area";
+			this.textLastArea.Anchor = (AnchorStyles.Top | AnchorStyles.Left | AnchorStyles.Right);
+			this.textLastArea.Location = new Point(120, 146);
+			this.textLastArea.Name = "textLastArea";
+			this.textLastArea.ReadOnly = true;
+			this.textLastArea.Size = new Size(120, 20);
+			this.textLastArea.TabIndex = 12;
+			this.textLastArea.TabStop = false;
 			this.groupBox2.Anchor = (AnchorStyles.Top | AnchorStyles.Bottom | AnchorStyles.Left | AnchorStyles.Right);
 			this.groupBox2.Controls.Add(this.labelPerimeter);
 			this.groupBox2.Controls.Add(this.labelStartPointNo);
@@ -198,13 +242,17 @@ namespace DrawToolsWindows
 			this.groupBox2.Controls.Add(this.textPoint2);
 			this.groupBox2.Controls.Add(this.labelPoint1);
 			this.groupBox2.Controls.Add(this.textPoint1);
+			this.groupBox2.Controls.Add(this.labelArea);
+			this.groupBox2.Controls.Add(this.textArea);
+			this.groupBox2.Controls.Add(this.labelLastArea);
+			this.groupBox2.Controls.Add(this.textLastArea);
 			this.groupBox2.Location = new Point(4, -3);
 			this.groupBox2.Name = "groupBox2";
-			this.groupBox2.Size = new Size(241, 148);
+			this.groupBox2.Size = new Size(241, 200);
 			this.groupBox2.TabIndex = 0;
 			this.groupBox2.TabStop = false;
 			this.buttonStore.Anchor = (AnchorStyles.Bottom | AnchorStyles.Right);
-			this.buttonStore.Location = new Point(74, 151);
+			this.buttonStore.Location = new Point(74, 203);
 			this.buttonStore.Name = "buttonStore";
 			this.buttonStore.Size = new Size(77, 25);
 			this.buttonStore.TabIndex = 1;
@@ -213,7 +261,7 @@ namespace DrawToolsWindows
 			this.buttonStore.Click += new EventHandler(this.buttonStore_Click);
 			this.buttonCancel.Anchor = (AnchorStyles.Bottom | AnchorStyles.Right);
 			this.buttonCancel.DialogResult = DialogResult.Cancel;
-			this.buttonCancel.Location = new Point(158, 151);
+			this.buttonCancel.Location = new Point(158, 203);
 			this.buttonCancel.Name = "buttonCancel";
 			this.buttonCancel.Size = new Size(77, 25);
 			this.buttonCancel.TabIndex = 2;
@@ -224,7 +272,7 @@ namespace DrawToolsWindows
 			base.AutoScaleDimensions = new SizeF(6f, 13f);
 			base.AutoScaleMode = AutoScaleMode.Font;
 			base.CancelButton = this.buttonCancel;
-			base.ClientSize = new Size(250, 182);
+			base.ClientSize = new Size(250, 234);
 			base.Controls.Add(this.buttonStore);
 			base.Controls.Add(this.buttonCancel);
 			base.Controls.Add(this.groupBox2);

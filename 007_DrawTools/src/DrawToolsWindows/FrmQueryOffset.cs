@@ -22,6 +22,12 @@ namespace DrawToolsWindows
 		private DelayTextBox textFrom;
 		private Label labelTo;
 		private DelayTextBox textTo;
+		private Label labelOffset;
+		private TextBox textOffset;
+		private Label labelFromStart;
+		private TextBox textFromStart;
+		private Label labelToEnd;
+		private TextBox textToEnd;
 		public FrmQueryOffset(DrawAreaControl drawArea, string help) : base(drawArea, help)
 		{
 			this.InitializeComponent();
@@ -62,6 +68,15 @@ namespace DrawToolsWindows
 			case 3:
 				result = this.textTo;
 				break;
+			case 4:
+				result = this.textOffset;
+				break;
+			case 5:
+				result = this.textFromStart;
+				break;
+			case 6:
+				result = this.textToEnd;
+				break;
 			}
 			return result;
 		}
@@ -78,6 +93,15 @@ namespace DrawToolsWindows
 				break;
 			case 3:
 				result = this.labelTo.Text;
+				break;
+			case 4:
+				result = this.labelOffset.Text;
+				break;
+			case 5:
+				result = this.labelFromStart.Text;
+				break;
+			case 6:
+				result = this.labelToEnd.Text;
 				break;
 			}
 			return result;
@@ -108,6 +132,12 @@ namespace DrawToolsWindows
 			this.textFrom = new DelayTextBox();
 			this.labelTo = new Label();
 			this.textTo = new DelayTextBox();
+			this.labelOffset = new Label();
+			this.textOffset = new TextBox();
+			this.labelFromStart = new Label();
+			this.textFromStart = new TextBox();
+			this.labelToEnd = new Label();
+			this.textToEnd = new TextBox();
 			this.groupBox2.SuspendLayout();
 			base.SuspendLayout();
 			this.labelPoint.AutoSize = true;
@@ -146,6 +176,42 @@ namespace DrawToolsWindows
 			this.textTo.Name = "textTo";
 			this.textTo.Size = new Size(120, 20);
 			this.textTo.TabIndex = 5;
+			this.labelOffset.AutoSize = true;
+			this.labelOffset.Location = new Point(8, 97);
+			this.labelOffset.Name = "labelOffset";
+			this.labelOffset.TabIndex = 6;
+			this.labelOffset.Text = "Offset";
+			this.textOffset.Anchor = (AnchorStyles.Top | AnchorStyles.Left | AnchorStyles.Right);
+			this.textOffset.Location = new Point(120, 94);
+			this.textOffset.Name = "textOffset";
+			this.textOffset.ReadOnly = true;
+			this.textOffset.Size = new Size(120, 20);
+			this.textOffset.TabIndex = 7;
+			this.textOffset.TabStop = false;
+			this.labelFromStart.AutoSize = true;
+			this.labelFromStart.Location = new Point(8, 123);
+			this.labelFromStart.Name = "labelFromStart";
+			this.labelFromStart.TabIndex = 8;
+			this.labelFromStart.Text = "From Start";
+			this.textFromStart.Anchor = (AnchorStyles.Top | AnchorStyles.Left | AnchorStyles.Right);
+			this.textFromStart.Location = new Point(120, 120);
+			this.textFromStart.Name = "textFromStart";
+			this.textFromStart.ReadOnly = true;
+			this.textFromStart.Size = new Size(120, 20);
+			this.textFromStart.TabIndex = 9;
+			this.textFromStart.TabStop = false;
+			this.labelToEnd.AutoSize = true;
+			this.labelToEnd.Location = new Point(8, 149);
+			this.labelToEnd.Name = "labelToEnd";
+			this.labelToEnd.TabIndex = 10;
+			this.labelToEnd.Text = "To End";
+			this.textToEnd.Anchor = (AnchorStyles.Top | AnchorStyles.Left | AnchorStyles.Right);
+			this.textToEnd.Location = new Point(120, 146);
+			this.textToEnd.Name = "textToEnd";
+			this.textToEnd.ReadOnly = true;
+			this.textToEnd.Size = new Size(120, 20);
+			this.textToEnd.TabIndex = 11;
+			this.textToEnd.TabStop = false;
 			this.groupBox2.Anchor = (AnchorStyles.Top | AnchorStyles.Bottom | AnchorStyles.Left | AnchorStyles.Right);
 			this.groupBox2.Controls.Add(this.labelTo);
 			this.groupBox2.Controls.Add(this.textTo);
@@ -153,13 +219,19 @@ namespace DrawToolsWindows
 			this.groupBox2.Controls.Add(this.textFrom);
 			this.groupBox2.Controls.Add(this.labelPoint);
 			this.groupBox2.Controls.Add(this.textPoint);
+			this.groupBox2.Controls.Add(this.labelOffset);
+			this.groupBox2.Controls.Add(this.textOffset);
+			this.groupBox2.Controls.Add(this.labelFromStart);
+			this.groupBox2.Controls.Add(this.textFromStart);
+			this.groupBox2.Controls.Add(this.labelToEnd);
+			this.groupBox2.Controls.Add(this.textToEnd);
 			this.groupBox2.Location = new Point(4, -3);
 			this.groupBox2.Name = "groupBox2";
-			this.groupBox2.Size = new Size(241, 98);
+			this.groupBox2.Size = new Size(241, 176);
 			this.groupBox2.TabIndex = 0;
 			this.groupBox2.TabStop = false;
 			this.buttonStore.Anchor = (AnchorStyles.Bottom | AnchorStyles.Right);
-			this.buttonStore.Location = new Point(74, 101);
+			this.buttonStore.Location = new Point(74, 179);
 			this.buttonStore.Name = "buttonStore";
 			this.buttonStore.Size = new Size(77, 25);
 			this.buttonStore.TabIndex = 1;
@@ -168,7 +240,7 @@ namespace DrawToolsWindows
 			this.buttonStore.Click += new EventHandler(this.buttonStore_Click);
 			this.buttonCancel.Anchor = (AnchorStyles.Bottom | AnchorStyles.Right);
 			this.buttonCancel.DialogResult = DialogResult.Cancel;
-			this.buttonCancel.Location = new Point(158, 101);
+			this.buttonCancel.Location = new Point(158, 179);
 			this.buttonCancel.Name = "buttonCancel";
 			this.buttonCancel.Size = new Size(77, 25);
 			this.buttonCancel.TabIndex = 2;
@@ -179,7 +251,7 @@ namespace DrawToolsWindows
 			base.AutoScaleDimensions = new SizeF(6f, 13f);
 			base.AutoScaleMode = AutoScaleMode.Font;
 			base.CancelButton = this.buttonCancel;
-			base.ClientSize = new Size(250, 132);
+			base.ClientSize = new Size(250, 210);
 			base.Controls.Add(this.buttonStore);
 			base.Controls.Add(this.buttonCancel);
 			base.Controls.Add(this.groupBox2);

@@ -29,8 +29,13 @@ namespace DrawToolsWindows
 		private CheckBox checkContour;
 		private Label labelCode;
 		private DelayTextBox textCode;
-		private Label labelNewPointNo;
-		private DelayTextBox textNewPointNo;
+		private Label labelLayer;
+		private TextBox textLayer;
+		/// <summary>
+		/// Number of the point the tool last showed: a Modify with another number in Point No
+		/// renumbers this point.
+		/// </summary>
+		private string queriedPointNo = "";
 		private CheckBox checkModify;
 		public FrmQueryPoint(DrawAreaControl drawArea, string help) : base(drawArea, help)
 		{
@@ -86,7 +91,7 @@ namespace DrawToolsWindows
 				result = this.textCode;
 				break;
 			case 7:
-				result = this.textNewPointNo;
+				result = this.textLayer;
 				break;
 			case 8:
 				result = this.checkModify;
@@ -118,7 +123,7 @@ namespace DrawToolsWindows
 				result = this.labelCode.Text;
 				break;
 			case 7:
-				result = this.labelNewPointNo.Text;
+				result = this.labelLayer.Text;
 				break;
 			case 8:
 				result = this.checkModify.Text;
@@ -127,15 +132,23 @@ namespace DrawToolsWindows
 			return result;
 		}
 		/// <summary>
-		/// Index 0 gives the new number to give the point when it is modified.
+		/// Index 0 gives the number of the point shown, which a Modify renumbers to Point No.
 		/// </summary>
 		public override string GetExtraData(int func)
 		{
 			if (func == 0)
 			{
-				return this.textNewPointNo.Text;
+				return this.queriedPointNo;
 			}
 			return base.GetExtraData(func);
+		}
+		public override void SetData(string[] data, int page)
+		{
+			base.SetData(data, page);
+			if (data != null && data.Length > 0 && !string.IsNullOrEmpty(data[0]))
+			{
+				this.queriedPointNo = (data[0] == "null") ? "" : data[0];
+			}
 		}
 		public override bool Store()
 		{
@@ -169,8 +182,8 @@ namespace DrawToolsWindows
 			this.checkContour = new CheckBox();
 			this.labelCode = new Label();
 			this.textCode = new DelayTextBox();
-			this.labelNewPointNo = new Label();
-			this.textNewPointNo = new DelayTextBox();
+			this.labelLayer = new Label();
+			this.textLayer = new TextBox();
 			this.checkModify = new CheckBox();
 			this.groupBox2.SuspendLayout();
 			base.SuspendLayout();
@@ -240,18 +253,18 @@ namespace DrawToolsWindows
 			this.textCode.Name = "textCode";
 			this.textCode.Size = new Size(120, 20);
 			this.textCode.TabIndex = 10;
-			this.labelNewPointNo.AutoSize = true;
-			this.labelNewPointNo.Location = new Point(8, 173);
-			this.labelNewPointNo.Name = "labelNewPointNo";
-			this.labelNewPointNo.TabIndex = 11;
-			this.labelNewPointNo.Text = "New Point No";
-			this.textNewPointNo.Anchor = (AnchorStyles.Top | AnchorStyles.Left | AnchorStyles.Right);
-			this.textNewPointNo.HideOnEnter = false;
-			this.textNewPointNo.UpperCase = false;
-			this.textNewPointNo.Location = new Point(120, 170);
-			this.textNewPointNo.Name = "textNewPointNo";
-			this.textNewPointNo.Size = new Size(120, 20);
-			this.textNewPointNo.TabIndex = 12;
+			this.labelLayer.AutoSize = true;
+			this.labelLayer.Location = new Point(8, 173);
+			this.labelLayer.Name = "labelLayer";
+			this.labelLayer.TabIndex = 11;
+			this.labelLayer.Text = "Layer";
+			this.textLayer.Anchor = (AnchorStyles.Top | AnchorStyles.Left | AnchorStyles.Right);
+			this.textLayer.Location = new Point(120, 170);
+			this.textLayer.Name = "textLayer";
+			this.textLayer.ReadOnly = true;
+			this.textLayer.Size = new Size(120, 20);
+			this.textLayer.TabIndex = 12;
+			this.textLayer.TabStop = false;
 			this.checkModify.AutoSize = true;
 			this.checkModify.Location = new Point(10, 196);
 			this.checkModify.Name = "checkModify";
@@ -260,8 +273,8 @@ namespace DrawToolsWindows
 			this.checkModify.UseVisualStyleBackColor = true;
 			this.groupBox2.Anchor = (AnchorStyles.Top | AnchorStyles.Bottom | AnchorStyles.Left | AnchorStyles.Right);
 			this.groupBox2.Controls.Add(this.checkModify);
-			this.groupBox2.Controls.Add(this.labelNewPointNo);
-			this.groupBox2.Controls.Add(this.textNewPointNo);
+			this.groupBox2.Controls.Add(this.labelLayer);
+			this.groupBox2.Controls.Add(this.textLayer);
 			this.groupBox2.Controls.Add(this.labelCode);
 			this.groupBox2.Controls.Add(this.textCode);
 			this.groupBox2.Controls.Add(this.checkContour);
@@ -279,7 +292,7 @@ namespace DrawToolsWindows
 			this.groupBox2.TabIndex = 0;
 			this.groupBox2.TabStop = false;
 			this.buttonStore.Anchor = (AnchorStyles.Bottom | AnchorStyles.Right);
-			this.buttonStore.Location = new Point(-10, 227);
+			this.buttonStore.Location = new Point(6, 227);
 			this.buttonStore.Name = "buttonStore";
 			this.buttonStore.Size = new Size(77, 25);
 			this.buttonStore.TabIndex = 1;
@@ -287,7 +300,7 @@ namespace DrawToolsWindows
 			this.buttonStore.UseVisualStyleBackColor = true;
 			this.buttonStore.Click += new EventHandler(this.buttonStore_Click);
 			this.buttonModify.Anchor = (AnchorStyles.Bottom | AnchorStyles.Right);
-			this.buttonModify.Location = new Point(74, 227);
+			this.buttonModify.Location = new Point(88, 227);
 			this.buttonModify.Name = "buttonModify";
 			this.buttonModify.Size = new Size(77, 25);
 			this.buttonModify.TabIndex = 2;
@@ -296,7 +309,7 @@ namespace DrawToolsWindows
 			this.buttonModify.Click += new EventHandler(this.buttonModify_Click);
 			this.buttonCancel.Anchor = (AnchorStyles.Bottom | AnchorStyles.Right);
 			this.buttonCancel.DialogResult = DialogResult.Cancel;
-			this.buttonCancel.Location = new Point(158, 227);
+			this.buttonCancel.Location = new Point(168, 227);
 			this.buttonCancel.Name = "buttonCancel";
 			this.buttonCancel.Size = new Size(77, 25);
 			this.buttonCancel.TabIndex = 3;

@@ -31,6 +31,7 @@ namespace DrawToolsWindows
 		private TextBox textStatistics;
 		private Label labelTips;
 		private WindowsListStringTypesSelectionManager listTypes;
+		private WindowsListLayerEntityManager listLayer;
 		public FrmStringTable(DrawAreaControl drawArea, string help) : base(drawArea, help)
 		{
 			this.InitializeComponent();
@@ -45,8 +46,24 @@ namespace DrawToolsWindows
 			this.listTypes = new WindowsListStringTypesSelectionManager(this.Dac);
 			this.listTypes.LoadList("");
 			this.listTypes.LoadListControl(this.comboType);
+			this.listLayer = new WindowsListLayerEntityManager(this.Dac);
+			this.listLayer.LoadList("");
+			long layerKey = this.listLayer.Key;
+			this.listLayer.LoadListControl(this.comboLayer);
+			this.listLayer.SelectItem(this.comboLayer, layerKey);
 			this.SetFocus(1);
 			base.InternalFlag = false;
+		}
+		public override object GetListEntity(string func)
+		{
+			switch (func)
+			{
+			case "Layer":
+				return this.comboLayer.SelectedItem as ListEntityBase;
+			case "Type":
+				return this.comboType.SelectedItem as ListEntityBase;
+			}
+			return null;
 		}
 		public override Point GetButtonStoreLocation()
 		{

@@ -3274,6 +3274,13 @@ namespace DrawToolsWindows
 
     void IViewForm.Hide()
     {
+      // Hiding a dialog ends its ShowDialog (as on Windows); Mono's Hide leaves the owner
+      // window disabled, so a modal dialog is ended through its result instead.
+      if (Modal)
+      {
+        DialogResult = DialogResult.Cancel;
+        return;
+      }
       Hide();
     }
 

@@ -1319,12 +1319,14 @@ namespace DrawToolsWindows
               }
 
             case "View.ToolBar.Add":
+            case "New.Toolbar":
               {
                 drawArea.ToolStartModalToolWithForm("AddToolBar", (int)ModalActiveData.ModalForms.AddToolBar);
                 break;
               }
 
             case "View.ToolBar.Update":
+            case "Change.Toolbar":
               {
                 drawArea.ToolStartModalToolWithForm("UpdateToolBar", (int)ModalActiveData.ModalForms.AddToolBar);
                 break;

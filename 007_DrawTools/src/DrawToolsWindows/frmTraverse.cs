@@ -86,7 +86,7 @@ namespace DrawToolsWindows
 		{
 			UpdateSwitch("10.Apply.Swing");
 			UpdateSwitch("20.Radiation");
-			UpdateSwitch("30.Use.Clock.Bearing");
+			UpdateSwitch("30.Use.Clock.BearingFrom");
 			base.LoadSwitches();
 		}
 
@@ -128,7 +128,7 @@ namespace DrawToolsWindows
 					break;
 
 				//  clock bearing on / off
-				case "30.Use.Clock.Bearing":
+				case "30.Use.Clock.BearingFrom":
 
 					labelText = PDN_Resources.GetFormTextString(this.labelBearing.Name, this.Name);
 					if(data)
@@ -158,14 +158,14 @@ namespace DrawToolsWindows
 						// Only the radiation case sets the colour. The clock case changes the text
 						// only.
 						this.labelBearing.ForeColor = Color.Red;
-						this.labelBearing.Text = GetSwitch("30.Use.Clock.Bearing") ?
+						this.labelBearing.Text = GetSwitch("30.Use.Clock.BearingFrom") ?
 							"Radiation (Clock)" :
 							"Radiation";
 					}
 					else
 					{
 						this.labelBearing.ForeColor = Color.Black;
-						this.labelBearing.Text = GetSwitch("30.Use.Clock.Bearing") ?
+						this.labelBearing.Text = GetSwitch("30.Use.Clock.BearingFrom") ?
 							labelText + " (Clock)" :
 							labelText;
 					}

@@ -88,6 +88,9 @@ namespace Base.WindowsOnly
 
 		private void SetBitmap(Bitmap bitmap)
 		{
+			// Mono's GDI+ gives new bitmaps 0 dpi, which SetResolution refuses; Windows gives them 96.
+			if (bitmap.HorizontalResolution <= 0 || bitmap.VerticalResolution <= 0)
+				bitmap.SetResolution(96f, 96f);
 			_bitmap = bitmap;
 			Width = bitmap.Width;
 			Height = bitmap.Height;

@@ -1,0 +1,241 @@
+using System;
+using System.IO;
+using System.Linq;
+using CommonSettings.Files;
+using Xunit;
+
+namespace Tests.DrawTools
+{
+    /// <summary>
+    /// The drawing jobs as a user does them: a menu command starts the tool, the values are typed
+    /// into its form and Store is pressed; the tool computes through DrawAreaControl, LayerManager
+    /// and MCDManager into the open job.
+    /// </summary>
+    [Collection("DrawTools")]
+    public class JobTests
+    {
+        private readonly MainWindow main;
+
+        public JobTests(MainWindow main)
+        {
+            this.main = main;
+            main.NewJob();
+        }
+
+        /// <summary>Draw > Point with the given point number, east and north.</summary>
+        private void Points(params double[] numberEastNorth)
+        {
+            main.Command("Draw.Point");
+            for (int i = 0; i < numberEastNorth.Length; i += 3)
+            {
+                main.Store(numberEastNorth[i].ToString(), numberEastNorth[i + 1].ToString(), numberEastNorth[i + 2].ToString(), "", "N", "");
+            }
+        }
+
+        /// <summary>The one point a tool added.</summary>
+        private Tuple<double, double> AddedPoint(uint[] before)
+        {
+            uint added = Assert.Single(main.Points().Keys.Except(before));
+            return main.Points()[added];
+        }
+
+        private static void AssertAt(double east, double north, Tuple<double, double> point)
+        {
+            Assert.Equal(east, point.Item1, 6);
+            Assert.Equal(north, point.Item2, 6);
+        }
+
+        [Fact]
+        public void PointIsStoredAndUndoneAndRedone()
+        {
+            main.Command("Draw.Point");
+            main.Store("7", "1000.5", "2000.25", "10.5", "Y", "STN");
+
+            AssertAt(1000.5, 2000.25, main.Points()[7]);
+            main.Command("Edit.Undo");
+            Assert.DoesNotContain(7u, main.Points().Keys);
+            main.Command("Edit.Redo");
+            AssertAt(1000.5, 2000.25, main.Points()[7]);
+        }
+
+        /// <summary>
+        /// Draw > 2 Line Intersection: bearing 45 from (1000, 2000) and 315 from (1100, 2000)
+        /// meet at (1050, 2050).
+        /// </summary>
+        [Fact]
+        public void TwoLineIntersectionAddsTheCrossingPoint()
+        {
+            Points(1, 1000, 2000, 2, 1100, 2000);
+            uint[] before = main.Points().Keys.ToArray();
+
+            main.Command("Draw.2LineIntersection");
+            main.Store("1", "45", "2", "315");
+
+            AssertAt(1050, 2050, AddedPoint(before));
+        }
+
+        /// <summary>Parallel bearings meet nowhere: no point is added.</summary>
+        [Fact]
+        public void TwoLineIntersectionOfParallelBearingsAddsNoPoint()
+        {
+            Points(1, 1000, 2000, 2, 1100, 2000);
+
+            main.Command("Draw.2LineIntersection");
+            main.Store("1", "90", "2", "270");
+
+            Assert.Equal(new uint[] { 1, 2 }, main.Points().Keys.ToArray());
+        }
+
+        /// <summary>
+        /// With the point form's "Allow duplicate points" switched off, a new point on the place
+        /// of another is refused.
+        /// </summary>
+        [Fact]
+        public void PointOnAnExistingPointIsRefusedWithoutDuplicates()
+        {
+            Points(1, 1000, 2000);
+            bool allowed = main.Run(() => main.DrawArea.ToolGetActive().GetSwitch("05.Allow.Duplicate.Points"), 0);
+            if (allowed)
+                main.Command("05.Allow.Duplicate.Points");
+            try
+            {
+                Assert.False(main.Run(() => main.DrawArea.ToolGetActive().GetSwitch("05.Allow.Duplicate.Points"), 0));
+                main.Store("2", "1000", "2000", "", "N", "");
+            }
+            finally
+            {
+                if (allowed)
+                    main.Command("05.Allow.Duplicate.Points");
+            }
+
+            Assert.Equal(new uint[] { 1 }, main.Points().Keys.ToArray());
+        }
+
+        /// <summary>Draw > Traverse: a leg of 100 on bearing 30 adds its end point and the line to it.</summary>
+        [Fact]
+        public void TraverseLegAddsItsEndPointAndLine()
+        {
+            Points(1, 1000, 2000);
+            uint[] before = main.Points().Keys.ToArray();
+
+            main.Command("Draw.Traverse");
+            main.Store("1", "30", "100", "");
+
+            AssertAt(1050, 2086.6025403784, AddedPoint(before));
+            uint end = main.Points().Keys.Except(before).Single();
+            Assert.Equal(new[] { "1-" + end }, main.Lines());
+        }
+
+        /// <summary>
+        /// Draw > Offset Point: 30 along the line from 1 to 2 (due east), 5 left and 5 right.
+        /// </summary>
+        [Fact]
+        public void OffsetPointSetsOutLeftAndRightOfTheLine()
+        {
+            Points(1, 1000, 2000, 2, 1100, 2000);
+            main.Command("Draw.Line");
+            main.Store("1", "2");
+            uint[] before = main.Points().Keys.ToArray();
+
+            main.Command("Draw.OffsetPoint");
+            main.Store("1", "2", "5", "5", "30");
+
+            Tuple<double, double>[] added = main.Points().Where(p => !before.Contains(p.Key)).Select(p => p.Value).OrderByDescending(p => p.Item2).ToArray();
+            Assert.Equal(2, added.Length);
+            AssertAt(1030, 2005, added[0]);
+            AssertAt(1030, 1995, added[1]);
+        }
+
+        /// <summary>
+        /// Draw > Trim/Extend: the line 1-2 extended to the line 3-4 that crosses its way at east
+        /// 1150 ends on a new point there.
+        /// </summary>
+        [Fact]
+        public void TrimExtendMovesTheLineEndToTheCrossingLine()
+        {
+            Points(1, 1000, 2000, 2, 1100, 2000, 3, 1150, 1950, 4, 1150, 2050);
+            main.Command("Draw.Line");
+            main.Store("1", "2");
+            main.Store("3", "4");
+            uint[] before = main.Points().Keys.ToArray();
+
+            main.Command("Draw.TrimExtend");
+            main.Store("1", "2", "Y", "3", "4", "", "N", "");
+
+            AssertAt(1150, 2000, AddedPoint(before));
+            uint end = main.Points().Keys.Except(before).Single();
+            Assert.Equal(new[] { "1-" + end, "3-4" }, main.Lines());
+        }
+
+        /// <summary>Query > Line shows the bearing and distance from 1 to 2 in its form.</summary>
+        [Fact]
+        public void QueryLineShowsBearingAndDistance()
+        {
+            Points(1, 1000, 2000, 2, 1030, 2040);
+
+            main.Command("Query.Line");
+            main.Store("1", "2");
+
+            string[] fields = main.FormFields();
+            Assert.True(fields.Length >= 4, "the form shows " + fields.Length + " fields: " + string.Join(" | ", fields));
+            CommonSettings.CurrentSettings set = main.DrawArea.GetApp().PgmSet;
+            Assert.Equal(36.8698976, set.BearingValue(fields[2]), 3);
+            Assert.Equal(50, set.DistanceValue(fields[3]), 3);
+        }
+
+        /// <summary>
+        /// Query > Area: the boundary 1-2, 2-3, 3-1 (a right triangle with legs of 100) encloses
+        /// 5000, shown in the area field once it closes.
+        /// </summary>
+        [Fact]
+        public void QueryAreaOfAClosedBoundary()
+        {
+            Points(1, 1000, 2000, 2, 1100, 2000, 3, 1100, 2100);
+
+            main.Command("Query.Area");
+            main.Store("1", "2");
+            main.Store("2", "3");
+            main.Store("3", "1");
+
+            string[] fields = main.FormFields();
+            Assert.True(fields.Length >= 4, "the form shows " + fields.Length + " fields: " + string.Join(" | ", fields));
+            Assert.Equal(main.DrawArea.GetApp().PgmSet.AreaText(5000), fields[3]);
+        }
+
+        /// <summary>
+        /// The job the tools made is saved as the File > Save As dialog's choice saves it
+        /// (DocManagerBase.SaveDocumentWorker, MCDManager) and opened as a start or File > Open
+        /// opens it.
+        /// </summary>
+        [Fact]
+        public void SavedJobOpensWithItsPointsAndLines()
+        {
+            Points(1, 1000, 2000, 2, 1100, 2000);
+            main.Command("Draw.Traverse");
+            main.Store("2", "90", "50", "");
+            var points = main.Points();
+            string[] lines = main.Lines();
+            string path = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName() + ".mcd");
+
+            try
+            {
+                Assert.True(main.Run(() => main.DrawArea.DocMng.SaveDocumentWorker(SaveType.SaveAs, path)));
+                main.NewJob();
+                Assert.Empty(main.Points());
+                OpenFileRequestArgs open = new OpenFileRequestArgs(false);
+                open.SetOpenExisting(path);
+                Assert.True(main.Run(() => main.CommandMng.OpenDocumentWorker(open), 1000));
+
+                Assert.Equal(path, main.DrawArea.DocMng.FileName);
+                Assert.Equal(points, main.Points());
+                Assert.Equal(lines, main.Lines());
+            }
+            finally
+            {
+                main.NewJob();
+                foreach (string file in Directory.GetFiles(Path.GetDirectoryName(path), Path.GetFileNameWithoutExtension(path) + ".*"))
+                    File.Delete(file);
+            }
+        }
+    }
+}
