@@ -14,5 +14,19 @@ namespace DrawTools
 
         public LayerTypePolyline(string name, DrawAreaControl dacIn, AppManager appin) : base(name, dacIn, appin)
         { }
+
+        /// <summary>
+        /// A string is valid while it holds entities (MCDManager.ResetInternalLayers deletes the
+        /// empty ones); with mustHaveName it also needs its name, type and parent layer attributes,
+        /// which AuditEntities otherwise fills in.
+        /// </summary>
+        public override bool IsValidInternalLayer(bool mustHaveName)
+        {
+            if (Deleted || GraphicEntities.CountActive == 0)
+                return false;
+            return !mustHaveName || !(string.IsNullOrEmpty(GetAttribute(File_MCD.MC_Constants.LAYER_NAME))
+                || string.IsNullOrEmpty(GetAttribute(File_MCD.MC_Constants.LAYER_TYPE))
+                || string.IsNullOrEmpty(GetAttribute(File_MCD.MC_Constants.LAYER_POLYLINE)));
+        }
     }
 }

@@ -523,8 +523,9 @@ namespace DrawTools
             this.StartTool(func, drawArea, -1);
         }
         /// <summary>
-        /// Starts ActiveToolType. A tool that is already in the history is only refocused on the
-        /// next refresh, not restarted.
+        /// Starts the active tool: the newest extra tool, else ActiveToolType. A tool that is
+        /// already in the history with its form open is only refocused on the next refresh, not
+        /// restarted; one whose form was closed (a reset of all tools) starts again.
         /// </summary>
         public void StartTool(string func, DrawAreaControl drawArea, int closedTool)
         {
@@ -534,7 +535,7 @@ namespace DrawTools
             }
             try
             {
-                if (this.LastActiveToolsContains(this.ActiveToolType))
+                if (this.LastActiveToolsContains((DrawToolType)this.ActiveTool.ToolType) && this.ActiveTool.ValidInputForm())
                 {
                     drawArea.ToolSetFocusOnRefresh(true);
                 }

@@ -177,7 +177,7 @@ namespace DrawTools
                 if (points != null)
                 {
                     // points are selected directly
-                    drawArea.CreateRangeSelection(points, true, false, false, addEntities ? "mirror" : "");
+                    drawArea.CreateRangeSelection(points, true, false, false, "mirror");
                 }
                 PointD p1 = pt1.GetPointD();
                 PointD p2 = pt2.GetPointD();

@@ -31,7 +31,7 @@ namespace Tests.FileMCD
             UnitManager unitManager = new UnitManager();
             // General page: feet, comma delimited, point east north height code; Points page:
             // default code PT.
-            asciiReader.SetProcessingParameters(new[] { "A12rb", "Y", "A20rb", "Y", "A30rb", "Y", "A3010rb", "Y", "B10tb", "PT" });
+            asciiReader.SetProcessingParameters(new[] { "A12rb", "Y", "A24rb", "Y", "A30rb", "Y", "A3010rb", "Y", "B10tb", "PT" });
             asciiReader.SetUnits(unitManager);
             Assert.True(asciiReader.ProcessFile(path));
             ArrayList dataRecords = asciimcd.GetAsciiData(unitManager, asciiReader);

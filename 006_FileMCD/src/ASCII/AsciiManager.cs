@@ -12,7 +12,7 @@ namespace File_MCD.ASCII
     /// holds those settings for the import (PointDuplicates.LoadFromAscii, LandXMLManager).
     /// The settings come as the form's post back data: pairs of a control key and its value,
     /// "Y"/"N" for check and radio buttons. General page: units A10 metre, A12 foot, A14 US
-    /// survey foot; delimiter A20 comma, A22 space, A24 tab, A26 the text of A28; field order
+    /// survey foot; delimiter A20 space, A22 tab, A24 comma, A26 the text of A28; field order
     /// A30 with one of the six orders A3010..A3020, or A34 with the order typed in A36 (letters
     /// P point, E east, N north, H height, C code, L layer, X skip); A32 north before east.
     /// Points page: B10 default code, B12 null height, B14/B16 height lower limit.
@@ -207,13 +207,13 @@ namespace File_MCD.ASCII
 
         private char[] GetDelimiters()
         {
-            if (IsTrue("A20rb"))
+            if (IsTrue("A22rb"))
             {
-                return new char[] { ',' };
+                return new char[] { '\t' };
             }
             if (IsTrue("A24rb"))
             {
-                return new char[] { '\t' };
+                return new char[] { ',' };
             }
             if (IsTrue("A26rb") && !string.IsNullOrEmpty(GetCommand("A28tb")))
             {

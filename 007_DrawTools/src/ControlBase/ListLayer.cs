@@ -149,6 +149,14 @@ namespace ControlBase
 			set{this.ShortName = value;}
 		}
 
+		/// <summary>
+		/// A layer entry has only its short name (the layer name), so lists show that.
+		/// </summary>
+		public override string DisplayMember()
+		{
+			return "ShortName";
+		}
+
 		public string LinetypeName
 		{
 			get {return _linetypename;}

@@ -1880,7 +1880,7 @@ namespace DrawTools
 
       // A single bearing text and a spread bearing use different key sets. When the mode changes,
       // the old bearing texts for this link are removed so both forms never remain together.
-      if (storedSpread != newSpread)
+      if (storedSpread != newSpread && mode != AnnotationEnums.AnnoFunction.UpdateAnnotationShortKeys)
       {
         DeleteTextBearingSpreadChange(currentEntityID, annoLink);
       }

@@ -2895,6 +2895,7 @@ namespace DrawTools
             {
                 JaltaRa.PointW nw = ScreenToWorld(NetRectangle.X, NetRectangle.Y + NetRectangle.Height);
                 JaltaRa.PointW se = ScreenToWorld(NetRectangle.X + NetRectangle.Width, NetRectangle.Y);
+                SavePreviousExtents(headIn);
                 SetScreen(nw.e, se.e, nw.n, se.n, headIn);
                 SetZoom();
                 return true;

@@ -2184,6 +2184,9 @@ namespace DrawTools
                                 uint tempPointId = mcarc.from;
                                 mcarc.from = mcarc.topt;
                                 mcarc.topt = tempPointId;
+                                tempPointId = obj.GetPointNo(0);
+                                obj.SetPointNo(0, obj.GetPointNo(2));
+                                obj.SetPointNo(2, tempPointId);
                             }
                         }
                     }

@@ -523,8 +523,8 @@ namespace DrawTools
             }
         }
         /// <summary>
-        /// Draws text when text is set, images when images is set, and line work (with text and
-        /// images) when linesAndImageText is set.
+        /// Draws text when text is set, images when images is set, and line work when
+        /// linesAndImageText is set.
         /// </summary>
         public void DrawFast(GraphicsObject g, DrawControlManager dcm, bool text, bool images, bool linesAndImageText, bool bitmapNotScreen)
         {
@@ -543,11 +543,11 @@ namespace DrawTools
                 bool draw;
                 if (entity is DrawImage)
                 {
-                    draw = images || linesAndImageText;
+                    draw = images;
                 }
                 else if (entity is DrawText)
                 {
-                    draw = text || linesAndImageText;
+                    draw = text;
                 }
                 else
                 {

@@ -1035,14 +1035,14 @@ namespace DrawTools
 
                         case "View.ZoomIn":
                             this.drawArea.SelectConsoleButton("Menu.400.226", false);
-                            this.drawArea.CommandZoom(true, 10);
+                            this.drawArea.CommandZoom(true, 1);
                             break;
 
-                        // Zooming out and then back in by the same step of 10 returns to the
+                        // Zooming out and then back in by the same step returns to about the
                         // current scale while forcing a zoom update.
                         case "View.Zoom.Reset":
-                            drawArea.CommandZoom(false, 10);
-                            drawArea.CommandZoom(true, 10);
+                            drawArea.CommandZoom(false, 1);
+                            drawArea.CommandZoom(true, 1);
                             break;
 
                         case "View.Zoom.nnn":
@@ -1051,7 +1051,7 @@ namespace DrawTools
 
                         case "View.ZoomOut":
                             this.drawArea.SelectConsoleButton("Menu.400.225", false);
-                            this.drawArea.CommandZoom(false, 10);
+                            this.drawArea.CommandZoom(false, 1);
                             break;
 
                         case "View.Save":

@@ -225,7 +225,7 @@ namespace DrawTools
                             bool valid = false;
                             // Only internal string layers may be edited; create is let through
                             // because its picks are plain lines or arcs.
-                            if (stringLayer.LayerInternal || Ex == "05.Change.String.Create")
+                            if (stringLayer.LayerInternal || Ex == "05.Change.String.Create" || Ex == "Draw.StringCreate")
                             {
                                 valid = true;
                                 switch (Ex)

@@ -104,7 +104,7 @@ namespace DrawTools
             Ex = "";
             // The fast entry skips the form and builds the tool's own data array from the saved
             // section style. Index 0 is a placeholder. The rest follow the order GetInputData
-            // reads: plot scale, exaggeration, start chainage "0", text style name, then unused
+            // reads: exaggeration, plot scale, start chainage "0", text style name, then unused
             // slots.
             if (func == "Terrain.Section.Fast")
             {
@@ -112,8 +112,8 @@ namespace DrawTools
                 Ex = func;
                 CommonSettings.SectionStyle sectionData = App.PgmSet.GetSectionStyle;
                 crossSection = false;
-                NewEntity(drawArea, new string[] { "Store", sectionData.scalePlot,
-                        sectionData.scaleExageration, "0", sectionData.textstylename, "", "false", "", "" });
+                NewEntity(drawArea, new string[] { "Store", sectionData.scaleExageration,
+                        sectionData.scalePlot, "0", sectionData.textstylename, "", "false", "", "" });
                 Ex = "";
             }
             else

@@ -8,7 +8,8 @@ using DrawTools;
 namespace DrawToolsWindows
 {
 	/// <summary>
-	/// The About box: the program's name, version and build.
+	/// The About box: the program's name, version and build, or the result lines of a merge or
+	/// volume (ToolModal "About.Merge", "About.Volume").
 	/// </summary>
 	internal class FrmAbout : MCModalForm
 	{
@@ -18,6 +19,7 @@ namespace DrawToolsWindows
 		private Label labelProduct;
 		private Label labelVersion;
 		private Label labelCopyright;
+		private string[] results;
 		public FrmAbout(DrawAreaControl drawArea, string help) : base(drawArea, help)
 		{
 			this.InitializeComponent();
@@ -34,8 +36,23 @@ namespace DrawToolsWindows
 			this.labelProduct.Text = ResourcesBase.PDN_Resources.GetString("Application.ProductName");
 			this.labelVersion.Text = "Version " + Application.ProductVersion;
 			this.labelCopyright.Text = ResourcesBase.PDN_Resources.GetString("Application.CompanyName");
+			if (this.results != null)
+			{
+				this.labelProduct.Text = string.Join(Environment.NewLine, Array.FindAll(this.results, line => !string.IsNullOrEmpty(line)));
+				this.labelVersion.Text = this.labelCopyright.Text = "";
+			}
 			this.SetFocus(1);
 			base.InternalFlag = false;
+		}
+		public override void SetExtraStringData(string func, string[] data)
+		{
+			if (func.StartsWith("CurrentFunction"))
+			{
+				base.SetCurrentFunction(func);
+				this.results = data;
+				return;
+			}
+			base.SetExtraStringData(func, data);
 		}
 		public override Point GetButtonStoreLocation()
 		{

@@ -31,7 +31,7 @@ namespace DrawToolsWindows
 			base.InitializeHelperObjects();
 			base.MCModalForm_Load(sender, e);
 			this.listLayer = new WindowsListLayerEntityManager(this.Dac);
-			this.listLayer.LoadList("");
+			this.listLayer.LoadList("Annotation.Layers");
 			this.listLayer.LoadListControl(this.listLayers);
 			this.SetFocus(1);
 			base.InternalFlag = false;

@@ -8,7 +8,8 @@ using DrawTools;
 namespace DrawToolsWindows
 {
 	/// <summary>
-	/// Dialog of the erase tool: Erase deletes the objects selected in the drawing.
+	/// Dialog of the erase tool: Erase deletes the point, line, arc or text picked or typed, or the
+	/// points or text of the selection chosen.
 	/// </summary>
 	internal class FrmEraseObject : MCModalForm
 	{
@@ -17,17 +18,33 @@ namespace DrawToolsWindows
 		private Button buttonCancel;
 		private GroupBox groupBox2;
 		private Label labelPrompt;
+		private RadioButton radioPoint;
+		private RadioButton radioLine;
+		private RadioButton radioArc;
+		private RadioButton radioText;
+		private Label labelFrom;
+		private DelayTextBox textFrom;
+		private Label labelTo;
+		private DelayTextBox textTo;
+		private Label labelCentre;
+		private DelayTextBox textCentre;
+		private Label labelSelection;
+		private ComboBox comboSelection;
+		private WindowsListPointSelectionEntityManager listSelection;
 		public FrmEraseObject(DrawAreaControl drawArea, string help) : base(drawArea, help)
 		{
 			this.InitializeComponent();
 			base.ToolType = 41;
-			base.ControlCountEdit = (base.ControlCountEditInitial = 0);
+			base.ControlCountEdit = (base.ControlCountEditInitial = 3);
 		}
 		public override void MCModalForm_Load(object sender, EventArgs e)
 		{
 			base.InternalFlag = true;
 			base.InitializeHelperObjects();
 			base.MCModalForm_Load(sender, e);
+			this.listSelection = new WindowsListPointSelectionEntityManager(this.Dac);
+			this.listSelection.LoadList("Extras.Standard");
+			this.listSelection.LoadListControl(this.comboSelection);
 			this.SetFocus(1);
 			base.InternalFlag = false;
 		}
@@ -42,6 +59,51 @@ namespace DrawToolsWindows
 		private void buttonCancel_Click(object sender, EventArgs e)
 		{
 			this.Final();
+		}
+		public override Control GetCurrentControl(int ix)
+		{
+			switch (ix)
+			{
+			case 1:
+				return this.textFrom;
+			case 2:
+				return this.textTo;
+			case 3:
+				return this.textCentre;
+			}
+			return null;
+		}
+		public override string GetFieldName(int ix)
+		{
+			switch (ix)
+			{
+			case 1:
+				return this.labelFrom.Text;
+			case 2:
+				return this.labelTo.Text;
+			case 3:
+				return this.labelCentre.Text;
+			}
+			return "";
+		}
+		/// <summary>
+		/// Index 0 gives the kind of object picked: 1 point, 2 line, 3 arc, 4 text.
+		/// </summary>
+		public override string GetExtraData(int func)
+		{
+			if (func == 0)
+			{
+				return this.radioText.Checked ? "4" : (this.radioArc.Checked ? "3" : (this.radioLine.Checked ? "2" : "1"));
+			}
+			return base.GetExtraData(func);
+		}
+		public override object GetListEntity(string func)
+		{
+			if (func == "PointSelection")
+			{
+				return this.comboSelection.SelectedItem;
+			}
+			return null;
 		}
 		public override bool Store()
 		{
@@ -64,6 +126,18 @@ namespace DrawToolsWindows
 			this.buttonCancel = new Button();
 			this.groupBox2 = new GroupBox();
 			this.labelPrompt = new Label();
+			this.radioPoint = new RadioButton();
+			this.radioLine = new RadioButton();
+			this.radioArc = new RadioButton();
+			this.radioText = new RadioButton();
+			this.labelFrom = new Label();
+			this.textFrom = new DelayTextBox();
+			this.labelTo = new Label();
+			this.textTo = new DelayTextBox();
+			this.labelCentre = new Label();
+			this.textCentre = new DelayTextBox();
+			this.labelSelection = new Label();
+			this.comboSelection = new ComboBox();
 			this.groupBox2.SuspendLayout();
 			base.SuspendLayout();
 			this.labelPrompt.AutoSize = true;
@@ -71,15 +145,95 @@ namespace DrawToolsWindows
 			this.labelPrompt.Name = "labelPrompt";
 			this.labelPrompt.TabIndex = 0;
 			this.labelPrompt.Text = "Select the objects to erase";
+			this.radioPoint.Checked = true;
+			this.radioPoint.Location = new Point(8, 38);
+			this.radioPoint.Name = "radioPoint";
+			this.radioPoint.Size = new Size(58, 20);
+			this.radioPoint.TabIndex = 1;
+			this.radioPoint.Text = "Point";
+			this.radioLine.Location = new Point(66, 38);
+			this.radioLine.Name = "radioLine";
+			this.radioLine.Size = new Size(54, 20);
+			this.radioLine.TabIndex = 2;
+			this.radioLine.Text = "Line";
+			this.radioArc.Location = new Point(120, 38);
+			this.radioArc.Name = "radioArc";
+			this.radioArc.Size = new Size(54, 20);
+			this.radioArc.TabIndex = 3;
+			this.radioArc.Text = "Arc";
+			this.radioText.Location = new Point(174, 38);
+			this.radioText.Name = "radioText";
+			this.radioText.Size = new Size(60, 20);
+			this.radioText.TabIndex = 4;
+			this.radioText.Text = "Text";
+			this.labelFrom.AutoSize = true;
+			this.labelFrom.Location = new Point(8, 67);
+			this.labelFrom.Name = "labelFrom";
+			this.labelFrom.TabIndex = 5;
+			this.labelFrom.Text = "Point / From";
+			this.textFrom.Anchor = (AnchorStyles.Top | AnchorStyles.Left | AnchorStyles.Right);
+			this.textFrom.HideOnEnter = false;
+			this.textFrom.UpperCase = false;
+			this.textFrom.Location = new Point(120, 64);
+			this.textFrom.Name = "textFrom";
+			this.textFrom.Size = new Size(112, 20);
+			this.textFrom.TabIndex = 6;
+			this.labelTo.AutoSize = true;
+			this.labelTo.Location = new Point(8, 93);
+			this.labelTo.Name = "labelTo";
+			this.labelTo.TabIndex = 7;
+			this.labelTo.Text = "To";
+			this.textTo.Anchor = (AnchorStyles.Top | AnchorStyles.Left | AnchorStyles.Right);
+			this.textTo.HideOnEnter = false;
+			this.textTo.UpperCase = false;
+			this.textTo.Location = new Point(120, 90);
+			this.textTo.Name = "textTo";
+			this.textTo.Size = new Size(112, 20);
+			this.textTo.TabIndex = 8;
+			this.labelCentre.AutoSize = true;
+			this.labelCentre.Location = new Point(8, 119);
+			this.labelCentre.Name = "labelCentre";
+			this.labelCentre.TabIndex = 9;
+			this.labelCentre.Text = "Centre";
+			this.textCentre.Anchor = (AnchorStyles.Top | AnchorStyles.Left | AnchorStyles.Right);
+			this.textCentre.HideOnEnter = false;
+			this.textCentre.UpperCase = false;
+			this.textCentre.Location = new Point(120, 116);
+			this.textCentre.Name = "textCentre";
+			this.textCentre.Size = new Size(112, 20);
+			this.textCentre.TabIndex = 10;
+			this.labelSelection.AutoSize = true;
+			this.labelSelection.Location = new Point(8, 145);
+			this.labelSelection.Name = "labelSelection";
+			this.labelSelection.TabIndex = 11;
+			this.labelSelection.Text = "Selection";
+			this.comboSelection.Anchor = (AnchorStyles.Top | AnchorStyles.Left | AnchorStyles.Right);
+			this.comboSelection.DropDownStyle = ComboBoxStyle.DropDownList;
+			this.comboSelection.Location = new Point(120, 142);
+			this.comboSelection.Name = "comboSelection";
+			this.comboSelection.Size = new Size(112, 21);
+			this.comboSelection.TabIndex = 12;
 			this.groupBox2.Anchor = (AnchorStyles.Top | AnchorStyles.Bottom | AnchorStyles.Left | AnchorStyles.Right);
 			this.groupBox2.Controls.Add(this.labelPrompt);
+			this.groupBox2.Controls.Add(this.radioPoint);
+			this.groupBox2.Controls.Add(this.radioLine);
+			this.groupBox2.Controls.Add(this.radioArc);
+			this.groupBox2.Controls.Add(this.radioText);
+			this.groupBox2.Controls.Add(this.labelFrom);
+			this.groupBox2.Controls.Add(this.textFrom);
+			this.groupBox2.Controls.Add(this.labelTo);
+			this.groupBox2.Controls.Add(this.textTo);
+			this.groupBox2.Controls.Add(this.labelCentre);
+			this.groupBox2.Controls.Add(this.textCentre);
+			this.groupBox2.Controls.Add(this.labelSelection);
+			this.groupBox2.Controls.Add(this.comboSelection);
 			this.groupBox2.Location = new Point(4, -3);
 			this.groupBox2.Name = "groupBox2";
-			this.groupBox2.Size = new Size(241, 44);
+			this.groupBox2.Size = new Size(241, 172);
 			this.groupBox2.TabIndex = 0;
 			this.groupBox2.TabStop = false;
 			this.buttonStore.Anchor = (AnchorStyles.Bottom | AnchorStyles.Right);
-			this.buttonStore.Location = new Point(74, 47);
+			this.buttonStore.Location = new Point(74, 175);
 			this.buttonStore.Name = "buttonStore";
 			this.buttonStore.Size = new Size(77, 25);
 			this.buttonStore.TabIndex = 1;
@@ -88,7 +242,7 @@ namespace DrawToolsWindows
 			this.buttonStore.Click += new EventHandler(this.buttonStore_Click);
 			this.buttonCancel.Anchor = (AnchorStyles.Bottom | AnchorStyles.Right);
 			this.buttonCancel.DialogResult = DialogResult.Cancel;
-			this.buttonCancel.Location = new Point(158, 47);
+			this.buttonCancel.Location = new Point(158, 175);
 			this.buttonCancel.Name = "buttonCancel";
 			this.buttonCancel.Size = new Size(77, 25);
 			this.buttonCancel.TabIndex = 2;
@@ -99,7 +253,7 @@ namespace DrawToolsWindows
 			base.AutoScaleDimensions = new SizeF(6f, 13f);
 			base.AutoScaleMode = AutoScaleMode.Font;
 			base.CancelButton = this.buttonCancel;
-			base.ClientSize = new Size(250, 78);
+			base.ClientSize = new Size(250, 206);
 			base.Controls.Add(this.buttonStore);
 			base.Controls.Add(this.buttonCancel);
 			base.Controls.Add(this.groupBox2);

@@ -22,6 +22,7 @@ namespace DrawToolsWindows
 		private ListView listViewFiles;
 		private ImageList imageListFiles;
 		private string path = "";
+		private string function = "MRU";
 		public FrmFilePreview(DrawAreaControl drawArea, string help) : base(drawArea, help)
 		{
 			this.InitializeComponent();
@@ -31,8 +32,8 @@ namespace DrawToolsWindows
 			this.imageListFiles.ImageSize = new Size(96, 72);
 			this.listViewFiles = new ListView();
 			this.listViewFiles.LargeImageList = this.imageListFiles;
-			this.listViewFiles.Dock = DockStyle.Bottom;
-			this.listViewFiles.Height = 220;
+			this.listViewFiles.Location = new Point(4, 70);
+			this.listViewFiles.Size = new Size(411, 220);
 			this.listViewFiles.SelectedIndexChanged += new EventHandler(this.listViewFiles_SelectedIndexChanged);
 			base.Controls.Add(this.listViewFiles);
 			base.ClientSize = new Size(base.ClientSize.Width, base.ClientSize.Height + 220);
@@ -44,6 +45,7 @@ namespace DrawToolsWindows
 			base.MCModalForm_Load(sender, e);
 			this.SetFocus(1);
 			base.InternalFlag = false;
+			base.SendMessage(74, base.GetData("<FileOpen>"), this.Dac.ControlID);
 		}
 		public override Point GetButtonStoreLocation()
 		{
@@ -111,13 +113,14 @@ namespace DrawToolsWindows
 			base.SetExtraStringData(func, data);
 		}
 		/// <summary>
-		/// "GetFunction" gives the folder and the file picked.
+		/// "GetFunction" gives what to do (MRU lists the recent jobs, Open opens the file picked),
+		/// the folder and the file picked.
 		/// </summary>
 		public override System.Collections.ArrayList GetArrayData(string func)
 		{
 			if (func == "GetFunction")
 			{
-				return new System.Collections.ArrayList { this.textFileName.Text, this.path };
+				return new System.Collections.ArrayList { this.function, this.path, this.textFileName.Text };
 			}
 			return base.GetArrayData(func);
 		}
@@ -149,6 +152,7 @@ namespace DrawToolsWindows
 		public override bool Store()
 		{
 			base.Store();
+			this.function = "Open";
 			base.SendMessage(74, base.GetData("<FileOpen>"), this.Dac.ControlID);
 			base.DialogResult = DialogResult.OK;
 			base.Close();
@@ -189,7 +193,7 @@ namespace DrawToolsWindows
 			this.checkShowBackups.TabIndex = 2;
 			this.checkShowBackups.Text = "Show Backups";
 			this.checkShowBackups.UseVisualStyleBackColor = true;
-			this.groupBox2.Anchor = (AnchorStyles.Top | AnchorStyles.Bottom | AnchorStyles.Left | AnchorStyles.Right);
+			this.groupBox2.Anchor = (AnchorStyles.Top | AnchorStyles.Left | AnchorStyles.Right);
 			this.groupBox2.Controls.Add(this.checkShowBackups);
 			this.groupBox2.Controls.Add(this.labelFileName);
 			this.groupBox2.Controls.Add(this.textFileName);

@@ -71,6 +71,17 @@ namespace DrawToolsWindows
 			}
 			return result;
 		}
+		/// <summary>
+		/// "Start" gives the file entered (name without extension, full path); "Next" ends the list.
+		/// </summary>
+		public override object GetListEntity(string func)
+		{
+			if (func == "Start" && !string.IsNullOrEmpty(this.textFileName.Text))
+			{
+				return new ListEntityBase(0, System.IO.Path.GetFileNameWithoutExtension(this.textFileName.Text), this.textFileName.Text);
+			}
+			return null;
+		}
 		private void Browse()
 		{
 			using (OpenFileDialog dialog = new OpenFileDialog())

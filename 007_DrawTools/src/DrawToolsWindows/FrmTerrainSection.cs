@@ -44,7 +44,7 @@ namespace DrawToolsWindows
 		{
 			this.InitializeComponent();
 			base.ToolType = 57;
-			base.ControlCountEdit = (base.ControlCountEditInitial = 11);
+			base.ControlCountEdit = (base.ControlCountEditInitial = 12);
 		}
 		public override void MCModalForm_Load(object sender, EventArgs e)
 		{
@@ -86,25 +86,25 @@ namespace DrawToolsWindows
 			case 4:
 				result = this.comboTextStyle;
 				break;
-			case 5:
+			case 6:
 				result = this.checkCrossSection;
 				break;
-			case 6:
+			case 7:
 				result = this.textSeparation;
 				break;
-			case 7:
+			case 8:
 				result = this.textOffsetLeft;
 				break;
-			case 8:
+			case 9:
 				result = this.textOffsetRight;
 				break;
-			case 9:
+			case 10:
 				result = this.checkStore;
 				break;
-			case 10:
+			case 11:
 				result = this.textCodeLeft;
 				break;
-			case 11:
+			case 12:
 				result = this.textCodeRight;
 				break;
 			}
@@ -127,25 +127,25 @@ namespace DrawToolsWindows
 			case 4:
 				result = this.labelTextStyle.Text;
 				break;
-			case 5:
+			case 6:
 				result = this.checkCrossSection.Text;
 				break;
-			case 6:
+			case 7:
 				result = this.labelSeparation.Text;
 				break;
-			case 7:
+			case 8:
 				result = this.labelOffsetLeft.Text;
 				break;
-			case 8:
+			case 9:
 				result = this.labelOffsetRight.Text;
 				break;
-			case 9:
+			case 10:
 				result = this.checkStore.Text;
 				break;
-			case 10:
+			case 11:
 				result = this.labelCodeLeft.Text;
 				break;
-			case 11:
+			case 12:
 				result = this.labelCodeRight.Text;
 				break;
 			}

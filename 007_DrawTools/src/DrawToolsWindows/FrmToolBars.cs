@@ -100,13 +100,13 @@ namespace DrawToolsWindows
 			base.SetArrayData(func, data);
 		}
 		/// <summary>
-		/// "GetFunction" gives the tool bar picked.
+		/// "GetFunction" gives the action ("Store": change the tool bar) and the tool bar picked.
 		/// </summary>
 		public override System.Collections.ArrayList GetArrayData(string func)
 		{
 			if (func == "GetFunction")
 			{
-				return new System.Collections.ArrayList { this.textSelection.Text };
+				return new System.Collections.ArrayList { "Store", this.textSelection.Text };
 			}
 			return base.GetArrayData(func);
 		}

@@ -49,6 +49,13 @@ namespace DrawTools.MenuSupport
         public void AddMenuItem(ToolStripMenuItem item, uint barUID)
         {
             items.Add(new ToolBarMenuItem(item, barUID));
+            foreach (ToolStripItem subItem in item.DropDownItems)
+            {
+                if (subItem is ToolStripMenuItem)
+                {
+                    AddMenuItem((ToolStripMenuItem)subItem, barUID);
+                }
+            }
         }
 
         /// <summary>

@@ -5,7 +5,7 @@ using Base.Interfaces;
 namespace Base.WindowsOnly
 {
 	/// <summary>
-	/// Help balloon shown as a tool tip over the owner window.
+	/// Help balloon shown as a tool tip over the owner window, at a point given in screen coordinates.
 	/// </summary>
 	[System.Runtime.InteropServices.ComVisible(false)]
 	public class WinBalloonHelp : IBalloonHelp
@@ -53,7 +53,9 @@ namespace Base.WindowsOnly
 		public void Show(int x, int y)
 		{
 			toolTip.ToolTipTitle = Caption ?? "";
-			toolTip.Show(Content ?? "", owner, x, y, Timeout);
+			Control control = owner as Control;
+			System.Drawing.Point p = control != null ? control.PointToClient(new System.Drawing.Point(x, y)) : new System.Drawing.Point(x, y);
+			toolTip.Show(Content ?? "", owner, p.X, p.Y, Timeout);
 		}
 
 		public void Dispose()

@@ -40,7 +40,9 @@ namespace Base.WindowsOnly
 			{
 				// do not start a new thread
 
-				System.Diagnostics.ProcessStartInfo earlyBindInfo = new System.Diagnostics.ProcessStartInfo(this.ProcessName);
+				// Away from Windows there is no notepad: the report opens in the desktop's viewer.
+				string name = (this.ProcessName == "notepad.exe" && Environment.OSVersion.Platform == PlatformID.Unix) ? "xdg-open" : this.ProcessName;
+				System.Diagnostics.ProcessStartInfo earlyBindInfo = new System.Diagnostics.ProcessStartInfo(name);
 				earlyBindInfo.WindowStyle = System.Diagnostics.ProcessWindowStyle.Normal;
 
 				earlyBindInfo.Arguments = this.Arguments;

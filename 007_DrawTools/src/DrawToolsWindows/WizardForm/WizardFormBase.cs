@@ -139,6 +139,16 @@ namespace DrawToolsWindows.WizardForm
         }
 
         /// <summary>
+        /// The form's texts are set from the string table on load; the title of the page shown is
+        /// put back after them.
+        /// </summary>
+        public override void MCModalForm_Load(object sender, EventArgs e)
+        {
+            base.MCModalForm_Load(sender, e);
+            PaintTitle();
+        }
+
+        /// <summary>
         /// Puts the current page's title and subtitle on the top panel.
         /// </summary>
         protected void PaintTitle()

@@ -1,0 +1,90 @@
+using System.Linq;
+using DrawTools;
+using Xunit;
+
+namespace Tests.DrawTools
+{
+    /// <summary>
+    /// Draw > Strings jobs as a user does them: points and lines through their forms, then the
+    /// string command and mouse picks on the drawing.
+    /// </summary>
+    [Collection("DrawTools")]
+    public class SweepDrawTests
+    {
+        private readonly MainWindow main;
+
+        public SweepDrawTests(MainWindow main)
+        {
+            this.main = main;
+            main.NewJob();
+        }
+
+        /// <summary>Points 1 to 4 on a 100 m square joined by lines 1-2, 2-3 and 3-4, all in view.</summary>
+        private void ThreeLines()
+        {
+            main.Command("Draw.Point");
+            main.Store("1", "1000", "2000", "", "N", "");
+            main.Store("2", "1100", "2000", "", "N", "");
+            main.Store("3", "1100", "2100", "", "N", "");
+            main.Store("4", "1000", "2100", "", "N", "");
+            main.Command("Draw.Line");
+            main.Store("1", "2", "N");
+            main.Store("2", "3", "N");
+            main.Store("3", "4", "N");
+            main.Command("View.All");
+            main.Command("View.ZoomOut");
+        }
+
+        /// <summary>A mouse click on the drawing at the given east and north.</summary>
+        private void Click(double east, double north)
+        {
+            main.Run(() =>
+            {
+                global::JaltaRa.PointI p = main.DrawArea.DcmMng.WorldToScreen(new global::JaltaRa.PointD(east, north));
+                main.DrawArea.DrawArea_OnMouseMove(main.DrawArea, new global::Base.Drawing.MouseEventArgs(global::Base.Drawing.MouseButtons.None, 0, p.X, p.Y, 0), false);
+                main.DrawArea.DrawArea_OnMouseDown(main.DrawArea, new global::Base.Drawing.MouseEventArgs(global::Base.Drawing.MouseButtons.Left, 1, p.X, p.Y, 0));
+                main.DrawArea.DrawArea_OnMouseUp(main.DrawArea, new global::Base.Drawing.MouseEventArgs(global::Base.Drawing.MouseButtons.Left, 1, p.X, p.Y, 0));
+            }, 600);
+        }
+
+        /// <summary>The lines of each string (internal layer) of the job, as "from-to" joined by spaces.</summary>
+        private string[] Strings()
+        {
+            return main.Run(() => main.DrawArea.LayerMng.TheLayers.Cast<Layer>().Where(l => l.LayerInternal && !l.Deleted)
+                .Select(l => string.Join(" ", l.GraphicEntities.Cast<Entity>().Where(e => e is DrawLine && !e.Deleted)
+                    .Select(e => e.GetPointNo(0) + "-" + e.GetPointNo(1)).OrderBy(s => s)))
+                .OrderBy(s => s).ToArray(), 0);
+        }
+
+        /// <summary>Draw > Strings > Create, picked on point 1, makes one string of the three lines.</summary>
+        [Fact]
+        public void CreateMakesOneStringOfTheJoinedLines()
+        {
+            ThreeLines();
+
+            main.Command("Draw.StringCreate");
+            Click(1000, 2000);
+
+            Assert.Equal(new[] { "1-2 2-3 3-4" }, Strings());
+        }
+
+        /// <summary>
+        /// Draw > Strings > Split, picked on the string and then on point 2, leaves two strings
+        /// 1-2 and 2-3-4.
+        /// </summary>
+        [Fact]
+        public void SplitLeavesBothParts()
+        {
+            ThreeLines();
+            main.Command("Draw.StringCreate");
+            Click(1000, 2000);
+            main.Command("Draw.Point");
+
+            main.Command("Draw.StringSplit");
+            Click(1050, 2000);
+            Click(1100, 2000);
+
+            Assert.Equal(new[] { "1-2", "2-3 3-4" }, Strings());
+        }
+    }
+}

@@ -1,0 +1,52 @@
+using System.IO;
+using System.Linq;
+using CommonSettings.Files;
+using Xunit;
+
+namespace Tests.DrawTools
+{
+    /// <summary>
+    /// File menu jobs through the main window.
+    /// </summary>
+    [Collection("DrawTools")]
+    public class SweepFileTests
+    {
+        private readonly MainWindow main;
+
+        public SweepFileTests(MainWindow main)
+        {
+            this.main = main;
+            main.NewJob();
+        }
+
+        /// <summary>
+        /// File > Merge of a saved job into the open one: the merged points are numbered after the
+        /// open job's highest point, and the merge result is shown in the About form.
+        /// </summary>
+        [Fact]
+        public void MergedJobIsRenumberedAndItsResultShown()
+        {
+            main.Command("Draw.Point");
+            main.Store("1", "1000", "2000", "", "N", "");
+            main.Store("2", "1100", "2000", "", "N", "");
+            string path = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName() + ".mcd");
+            try
+            {
+                Assert.True(main.Run(() => main.DrawArea.DocMng.SaveDocumentWorker(SaveType.SaveAs, path)));
+                int dialogs = main.Dialogs.Count;
+
+                main.Run(() => main.DrawArea.DocMng.OpenMergeDocument(path, true), 1000);
+
+                Assert.Equal(new uint[] { 1, 2, 3, 4 }, main.Points().Keys.ToArray());
+                Assert.Equal(main.Points()[1], main.Points()[3]);
+                Assert.Contains(main.DialogsSince(dialogs), d => d.StartsWith("FrmAbout"));
+            }
+            finally
+            {
+                main.NewJob();
+                foreach (string file in Directory.GetFiles(Path.GetDirectoryName(path), Path.GetFileNameWithoutExtension(path) + ".*"))
+                    File.Delete(file);
+            }
+        }
+    }
+}

@@ -1,0 +1,64 @@
+using System.Linq;
+using DrawTools;
+using Xunit;
+
+namespace Tests.DrawTools
+{
+    /// <summary>
+    /// Annotate and Terrain jobs as a user does them through the menus of the main window.
+    /// </summary>
+    [Collection("DrawTools")]
+    public class SweepQueryTests
+    {
+        private readonly MainWindow main;
+
+        public SweepQueryTests(MainWindow main)
+        {
+            this.main = main;
+            main.NewJob();
+        }
+
+        /// <summary>The bearing texts and all key annotation texts of the job.</summary>
+        private int[] Annotations()
+        {
+            return main.Run(() =>
+            {
+                global::File_MCD.TextXML[] texts = main.DrawArea.LayerMng.GetAnnotationText(null).Cast<global::File_MCD.TextXML>().ToArray();
+                return new[] { texts.Count(t => t.IsKeyAnnotationBearing()), texts.Length };
+            }, 0);
+        }
+
+        private void SelectLine()
+        {
+            main.Run(() =>
+            {
+                Entity line = main.DrawArea.LayerMng.GetAllLineEntities().Cast<Entity>().First(e => e is DrawLine && !e.Deleted);
+                main.DrawArea.LayerMng.SelectObject(line, true);
+            });
+        }
+
+        /// <summary>
+        /// Annotate > Add writes the bearing and distance of the picked line; Annotate > Renumber
+        /// renumbers short-line keys only and leaves both in place.
+        /// </summary>
+        [Fact]
+        public void RenumberKeepsTheBearingAndDistanceOfTheLine()
+        {
+            main.Command("Draw.Point");
+            main.Store("1", "1000", "2000", "", "N", "");
+            main.Store("2", "1040", "2000", "", "N", "");
+            main.Command("Draw.Line");
+            main.Store("1", "2");
+            main.Run(() => main.DrawArea.ToolCancel());
+
+            SelectLine();
+            main.Command("Annotate.Add");
+            int[] added = Annotations();
+            Assert.Equal(1, added[0]);
+
+            SelectLine();
+            main.Command("Annotate.Renumber");
+            Assert.Equal(added, Annotations());
+        }
+    }
+}

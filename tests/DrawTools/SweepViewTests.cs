@@ -1,0 +1,48 @@
+using Xunit;
+
+namespace Tests.DrawTools
+{
+    /// <summary>
+    /// View menu jobs as a user does them: zooming the view of a small job.
+    /// </summary>
+    [Collection("DrawTools")]
+    public class SweepViewTests
+    {
+        private readonly MainWindow main;
+
+        public SweepViewTests(MainWindow main)
+        {
+            this.main = main;
+            main.NewJob();
+            main.Command("Draw.Point");
+            main.Store("1", "1000", "2000", "", "N", "");
+            main.Store("2", "1100", "2000", "", "N", "");
+            main.Store("3", "1100", "2100", "", "N", "");
+            main.Run(() => main.DrawArea.ToolCancel());
+            main.Command("View.All");
+        }
+
+        private double ViewWidth()
+        {
+            return main.Run(() => main.DrawArea.MCDMng.JobExtents.ScreenWidth(), 0);
+        }
+
+        /// <summary>
+        /// View > Zoom In takes one step off the view and Zoom Out puts one back; neither collapses
+        /// the view nor doubles it.
+        /// </summary>
+        [Fact]
+        public void ZoomInAndOutStepTheView()
+        {
+            double all = ViewWidth();
+
+            main.Command("View.ZoomIn");
+            double zoomedIn = ViewWidth();
+            main.Command("View.ZoomOut");
+            double zoomedOut = ViewWidth();
+
+            Assert.InRange(zoomedIn, all * 0.5, all * 0.95);
+            Assert.InRange(zoomedOut, zoomedIn * 1.05, zoomedIn * 1.5);
+        }
+    }
+}
