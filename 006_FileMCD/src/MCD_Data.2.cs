@@ -32,7 +32,7 @@ namespace File_MCD
         public long LastId = _firstId;
         public long LastLayerId = _firstLayerId;
 
-        public Dictionary<uint, MCfilept> MCpointlist;
+        public ControlBase.CaldeLin.UndoRedoDictionary<uint, MCfilept> MCpointlist;
         public MCSurfaces SurfaceData;
         public MCjobdata MCjob;
 
@@ -46,7 +46,7 @@ namespace File_MCD
         {
             IsUndoRedo = isUndoRedo;
             MChead = new MCheader();
-            MCpointlist = new Dictionary<uint, MCfilept>();
+            MCpointlist = new ControlBase.CaldeLin.UndoRedoDictionary<uint, MCfilept>(isUndoRedo);
             MCsymbollist = new ArrayList();
             MClinestylelist = new ArrayList();
             SurfaceData = new MCSurfaces();

@@ -58,6 +58,25 @@ namespace Tests.DrawTools
             AssertAt(1000.5, 2000.25, main.Points()[7]);
         }
 
+        /// <summary>Edit > Delete of the whole drawing, then Edit > Undo, brings back its points and line.</summary>
+        [Fact]
+        public void DeletedSelectionComesBackWithUndo()
+        {
+            Points(1, 1000, 2000, 2, 1040, 2000);
+            main.Command("Draw.Line");
+            main.Store("1", "2");
+            main.Run(() => main.DrawArea.ToolCancel());
+
+            main.Command("Edit.SelectAll");
+            main.Command("Edit.Delete");
+            Assert.Empty(main.Points());
+            main.Command("Edit.Undo");
+            main.Settle(1500);
+
+            Assert.Equal(new uint[] { 1, 2 }, main.Points().Keys.ToArray());
+            Assert.Equal(new[] { "1-2" }, main.Lines());
+        }
+
         /// <summary>
         /// Draw > 2 Line Intersection: bearing 45 from (1000, 2000) and 315 from (1100, 2000)
         /// meet at (1050, 2050).

@@ -77,6 +77,9 @@ namespace Tests.DrawTools
                     break;
                 if (start == 2)
                     throw new InvalidOperationException("the main window did not stay open; dialogs: " + string.Join(" | ", Dialogs), startError);
+                // The user's next start is a new process; this one keeps the program's static
+                // state, so the idle pass lock the closing window left held is let go.
+                global::DrawTools.App.AppManager.LockSetState(false);
             }
         }
 
