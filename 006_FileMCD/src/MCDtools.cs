@@ -175,12 +175,12 @@ namespace File_MCD
         }
 
         /// <summary>
-        /// Decodes with the system default code page and stops at the first NUL, which reads
+        /// Decodes with the .mcd format's code page (Windows-1252) and stops at the first NUL, which reads
         /// fixed-length, zero-padded fields. The len parameter is not used.
         /// </summary>
         public static string ByteToString(byte[] data, int len = 0)
         {
-            char[] cs = System.Text.Encoding.Default.GetChars(data);
+            char[] cs = System.Text.Encoding.GetEncoding(1252).GetChars(data);
 
             StringBuilder str = new StringBuilder();
             for (int i = 0; i < cs.Length; i++)
@@ -193,15 +193,15 @@ namespace File_MCD
         }
 
         /// <summary>
-        /// Always returns exactly len bytes: longer text is cut at len bytes, possibly in the
-        /// middle of a multi-byte character, and shorter text is padded with zeros.
+        /// Always returns exactly len bytes: longer text is cut at len bytes, and shorter text is
+        /// padded with zeros.
         /// </summary>
         public static byte[] StringToByte(int len, string strin)
         {
             byte[] data = new byte[len];
             if (!string.IsNullOrEmpty(strin))
             {
-                byte[] sttemp = Encoding.Default.GetBytes(strin.ToCharArray());
+                byte[] sttemp = Encoding.GetEncoding(1252).GetBytes(strin.ToCharArray());
                 int i = 0;
                 foreach (byte b in sttemp)
                 {

@@ -11,7 +11,7 @@ namespace Tests.Settings
         [Fact]
         public void KeyLooksUpItsText()
         {
-            Assert.Equal("valroNia", PDN_Resources.GetString("Application.ProductName"));
+            Assert.Equal("valroNia.50", PDN_Resources.GetString("Application.ProductName"));
             Assert.Equal("East", PDN_Resources.GetStringCommon("East"));
         }
 

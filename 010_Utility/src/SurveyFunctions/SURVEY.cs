@@ -228,8 +228,9 @@ namespace SurveyFunctions
             // triangle formed on the chord.
             angle = (180.0 - (57.29577951308232 * Math.Abs(prevBulge))) / 2;
 
-            // Sine rule on that triangle: vector / sin(bulge) * sin(angle).
-            return vector / Math.Sin(Math.Abs(prevBulge)) * Math.Sin(angle * 3.141592653589793 / 180.0);
+            // Half the chord over the sine of half the included angle, which also holds for a
+            // semicircle (angle 0), where the sine rule's two sines are both 0.
+            return vector / (2.0 * Math.Sin(Math.Abs(prevBulge) / 2.0));
 
         }
 

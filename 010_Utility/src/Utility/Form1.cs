@@ -188,12 +188,12 @@ namespace Utility
                                 substring = layer.name.Substring(0, 6);
                             }
 
-                            // A first character with code 149 marks a range layer. That character
+                            // A first character '\u2022' (byte 149) marks a range layer. That character
                             // is replaced by "__RANGE__", and results longer than 21 characters
                             // are cut to 20. Example: a marker plus 15 characters gives 9 + 15 =
                             // 24, which is cut to 20; a result of exactly 21 is kept. An empty
                             // name throws here and ends up in the catch below.
-                            if (layer.name[0] == 149)
+                            if (layer.name[0] == '\u2022')
                             {
                                 String rangelayer = layer.name.Substring(1);
                                 rangelayer = "__RANGE__" + rangelayer;

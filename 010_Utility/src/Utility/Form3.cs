@@ -9,7 +9,7 @@ namespace Utility
 {
     /// <summary>
     /// Point Selection Union: lists the point selections of a job (layers whose name starts with
-    /// '\x95', their lines holding point number ranges) and adds a new selection holding every
+    /// '\u2022', their lines holding point number ranges) and adds a new selection holding every
     /// point of the ticked ones, then saves the job.
     /// </summary>
     public class Form3 : Form
@@ -28,7 +28,7 @@ namespace Utility
             mcd.ReadMCDFile();
             foreach (MClayer l in mcd.MClayerlist)
             {
-                if (l.name.Length > 0 && l.name[0] == '\x95')
+                if (l.name.Length > 0 && l.name[0] == '\u2022')
                 {
                     selections.Items.Add(l.name.Substring(1));
                 }
@@ -37,7 +37,7 @@ namespace Utility
 
         private void unionButton_Click(object sender, EventArgs e)
         {
-            string name = '\x95' + newName.Text.Trim();
+            string name = '\u2022' + newName.Text.Trim();
             if (selections.CheckedItems.Count < 2 || name.Length < 2)
             {
                 MessageBox.Show("Tick two or more point selections and enter a name for the union.", "Point Selection Union");
@@ -54,7 +54,7 @@ namespace Utility
             MClayer clash = null;
             foreach (MClayer l in mcd.MClayerlist)
             {
-                if (l.name.Length > 0 && l.name[0] == '\x95' && selections.CheckedItems.Contains(l.name.Substring(1)))
+                if (l.name.Length > 0 && l.name[0] == '\u2022' && selections.CheckedItems.Contains(l.name.Substring(1)))
                 {
                     ticked.Add(l);
                 }

@@ -78,7 +78,7 @@ namespace Utility
                     p.ptno = renumber(p.ptno);
                 }
 
-                if (l.name.Length > 0 && l.name[0] == '\x95')
+                if (l.name.Length > 0 && l.name[0] == '\u2022')
                 {
                     // A point selection holds ranges of point numbers, which are rebuilt.
                     l.lines = Form3.ToRanges(Form3.ExpandRanges(mcd, l.lines).Select(renumber));

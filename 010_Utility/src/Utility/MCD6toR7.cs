@@ -27,7 +27,7 @@ namespace Utility
                     // Strip out the "__RANGE__" code as that was only included so the network survey program could identify cad layers containing range dimension elements as opposed to other cad elements.
                     string rangeLayer = layer.name.Substring("__RANGE__".Length);
                     // Put the '0x95' delta sign at the beginning of the layer name.
-                    rangeLayer = '\u0095' + rangeLayer;
+                    rangeLayer = '\u2022' + rangeLayer;
                     // A name of exactly 21 characters is kept whole; only names of 22 or more are
                     // cut, and then to 20 characters, not 21.
                     if (rangeLayer.Length > 21)

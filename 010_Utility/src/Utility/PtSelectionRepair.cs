@@ -41,10 +41,10 @@ namespace Utility {
                 mcd.Name(openFileDialog1.FileName);
                 mcd.ReadMCDFile();
 
-                // Point-selection layers are recognised by '\x95' as the first character of the
+                // Point-selection layers are recognised by '\u2022' as the first character of the
                 // name.
                 foreach (MClayer l in mcd.MClayerlist)
-                    if (l.name[0] == '\x95') {
+                    if (l.name[0] == '\u2022') {
                         listBox1.Items.Add(l.name);
                         }
                 Activate();
