@@ -3711,7 +3711,8 @@ namespace CommonSettings
 		/// Columns are picked by name. BRG sets the bearing. Each DST fills the next slot of dsts,
 		/// or sets nulls for a DB null. NUM and INT are parsed only to check them, and their values
 		/// are discarded. Any other column fills text in order. Column 0 is skipped. A deleted row
-		/// returns false. The first error is shown to the user, stops the loop and returns false.
+		/// returns false, and so does a blank row. The first error is shown to the user, stops the loop
+		/// and returns false.
 		/// </summary>
 		public bool ParseDataRecord(DataTable tdata, DataRow row, string[] text, ref double brg, ref double[] dsts, ref bool[] nulls)
 		{
@@ -3739,6 +3740,11 @@ namespace CommonSettings
 			}
 
 			if (row.RowState == DataRowState.Deleted)
+			{
+				retval = false;
+			}
+			// A row with no value in any column after the key is a blank entry line, not a record.
+			else if (Array.FindIndex(row.ItemArray, 1, v => v != null && !Convert.IsDBNull(v)) < 0)
 			{
 				retval = false;
 			}

@@ -26,6 +26,8 @@ namespace ControlLib
         public DataGridViewTableEntryManager(IViewForm form, int TotalWidth)
             : base(form, TotalWidth)
         {
+            editTable.ColumnChanged += EditTable_ColumnChanged;
+            editTable.RowChanged += EditTable_RowChanged;
         }
 
         /// <summary>
@@ -46,7 +48,19 @@ namespace ControlLib
                 }
                 // The grid is bound only once; rebinding an existing grid would regenerate its
                 // columns.
-                if (dataGridView1.DataSource == null) dataGridView1.DataSource = editTable.DefaultView;
+                if (dataGridView1.DataSource == null)
+                {
+                    // Mono's grid commits its own new-row line blank and then takes no further
+                    // rows, so the view's new row stands in for it (see EditTable_ColumnChanged).
+                    if (dataGridView1.AllowUserToAddRows) entryGrid = dataGridView1;
+                    dataGridView1.AllowUserToAddRows = false;
+                    dataGridView1.DataSource = editTable.DefaultView;
+                }
+                // A grid made read-only after its first load shows no new row.
+                if (entryGrid != null && (newRow == null || !newRow.IsNew) && !dataGridView1.ReadOnly)
+                    newRow = editTable.DefaultView.AddNew();
+                else if (newRow != null && newRow.IsNew && dataGridView1.ReadOnly)
+                    newRow.CancelEdit();
                 dataGridView1.Columns[0].Visible = keyvisible;       //  have to do sort first then set visible
                 // show unformatted data
                 dataGridView1.ScrollBars = ScrollBars.Both;
@@ -1273,5 +1287,53 @@ namespace ControlLib
         }
 
         #endregion public methods
+
+        /// <summary>
+        /// The view's new row shown as the grid's last line: it is no row of the table, so a blank
+        /// line is never read as data.
+        /// </summary>
+        private DataRowView newRow;
+        private DataGridView entryGrid;
+
+        /// <summary>
+        /// The first value typed into the new row (or into any row once the new row has been
+        /// committed blank) adds it to the table, and a new row follows it.
+        /// </summary>
+        private void EditTable_ColumnChanged(object sender, DataColumnChangeEventArgs e)
+        {
+            if (newRow != null && (e.Row == newRow.Row || !newRow.IsNew) && e.Column.Ordinal >= startDataIx &&
+                e.ProposedValue != null && !Convert.IsDBNull(e.ProposedValue))
+            {
+                newRow = editTable.DefaultView.AddNew();
+                DropExtraGridRows();
+            }
+        }
+
+        private void EditTable_RowChanged(object sender, DataRowChangeEventArgs e)
+        {
+            if (e.Action != DataRowAction.Add) return;
+            DropExtraGridRows();
+            // Moving off the new row untouched commits it blank: that row goes again and a new row
+            // takes its place, once the grid has finished moving.
+            if (newRow != null && e.Row == newRow.Row && entryGrid.IsHandleCreated &&
+                Array.FindIndex(e.Row.ItemArray, startDataIx, v => v != null && !Convert.IsDBNull(v)) < 0)
+                entryGrid.BeginInvoke((MethodInvoker)delegate
+                {
+                    if (e.Row.RowState != DataRowState.Added || newRow.IsNew) return;
+                    e.Row.Delete();
+                    newRow = editTable.DefaultView.AddNew();
+                    DropExtraGridRows();
+                });
+        }
+
+        /// <summary>
+        /// Mono's grid shows a second line for a new row joining the table, one more than the
+        /// view holds; that line is dropped. Elsewhere grid and view count the same.
+        /// </summary>
+        private void DropExtraGridRows()
+        {
+            while (entryGrid != null && entryGrid.Rows.Count > editTable.DefaultView.Count)
+                entryGrid.Rows.RemoveAt(entryGrid.Rows.Count - 1);
+        }
     }
 }

@@ -34,7 +34,8 @@ namespace Tests.Controls
                 table.SetDataKeys(settings.GetDistanceKeyData(CSconstants.DISTANCE_KEY_METRE));
                 table.LoadView(grid, false, false);
 
-                Assert.Equal(2, grid.Rows.Count - (grid.AllowUserToAddRows ? 1 : 0));
+                // The grid shows the two rows and the new row below them.
+                Assert.Equal(3, grid.Rows.Count);
                 settings.ReplaceDistanceData(table.GetTableData(), CSconstants.DISTANCE_KEY_METRE);
             }
 
