@@ -299,11 +299,12 @@ namespace DrawToolsWindows
     }
 
     /// <summary>
-    /// A form counts as invalid once it has been closed, disabled or disposed.
+    /// A form counts as invalid once it has been closed or disposed. Mono disables a form while a
+    /// dialog it owns is open (Code File's detail dialogs), and the form is still there.
     /// </summary>
     public bool IsValid()
     {
-      return (Deleted || !Enabled || IsDisposed || Disposing) ? false : true;
+      return (Deleted || IsDisposed || Disposing) ? false : true;
     }
 
     public bool IsValid(string func, ArrayList Data)
