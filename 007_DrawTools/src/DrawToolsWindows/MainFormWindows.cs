@@ -158,7 +158,7 @@ namespace DrawToolsWindows
     {
       toolStripContainerUserToolBars = new ToolStripContainer();
       toolStripContainerUserToolBars.Dock = System.Windows.Forms.DockStyle.None;
-      toolStripContainerUserToolBars.Anchor = AnchorStyles.Left;
+      toolStripContainerUserToolBars.Anchor = AnchorStyles.Top | AnchorStyles.Left;
       toolStripContainerUserToolBars.Size = new System.Drawing.Size(700, 700);
       // Top panel auto size is turned off while the handler is attached and the side panels are
       // hidden, then turned back on. The resize handler then reacts to the settled layout.
@@ -171,9 +171,6 @@ namespace DrawToolsWindows
 
       toolStripContainerUserToolBars.TopToolStripPanel.AutoSize = true;
 
-
-      // Custom bars are created before the container is added to the form, so they appear with it.
-      ToolBarCustomMng.InitializeToolBar(this, false);
 
       this.Controls.Add(toolStripContainerUserToolBars);
     }
@@ -216,6 +213,8 @@ namespace DrawToolsWindows
 
         //Now we can load the help XML file
         App.PgmSet.GetGeneralSettings.SetHelp();
+        // Custom bars join the tool bar panel once it has been made, so that its rows place them.
+        ToolBarCustomMng.InitializeToolBar(this, false);
         ResizeDrawArea();
 
         // Students always start with the school menu.
@@ -830,7 +829,15 @@ namespace DrawToolsWindows
       }
       else if (function == "add")
       {
+          // The bar joins hidden and with its own width, so the panel row places it in one pass (a
+          // row that places a shown bar while widening it leaves it at its old location under
+          // Mono); the panel then lays out the rows again.
+          bool visible = stripControl.Visible;
+          stripControl.Visible = false;
+          stripControl.Width = stripControl.GetPreferredSize(Size.Empty).Width;
           toolStripContainerUserToolBars.TopToolStripPanel.Controls.Add(stripControl);
+          stripControl.Visible = visible;
+          toolStripContainerUserToolBars.TopToolStripPanel.PerformLayout();
           stripControl.LocationChanged += new EventHandler(control_LocationChanged);
       }
     }
@@ -1234,9 +1241,10 @@ namespace DrawToolsWindows
                   Base.Drawing.Point loc = drawArea.GetLocation();
                   
                   // The user tool bar container takes the draw area's width but keeps the height
-                  // of its own top panel. It is placed at the draw area's origin.
-                  toolStripContainerUserToolBars.Size = new Size(size.Width, toolStripContainerUserToolBars.TopToolStripPanel.Size.Height);
+                  // of its own top panel. It is placed at the draw area's origin first, since its new
+                  // size can call this again from the panel's size change.
                   toolStripContainerUserToolBars.Location = new Point(loc.X, loc.Y);
+                  toolStripContainerUserToolBars.Size = new Size(size.Width, toolStripContainerUserToolBars.TopToolStripPanel.Size.Height);
                   toolStripContainerUserToolBars.Invalidate();
                 }
 
