@@ -1241,10 +1241,9 @@ namespace DrawToolsWindows
                   Base.Drawing.Point loc = drawArea.GetLocation();
                   
                   // The user tool bar container takes the draw area's width but keeps the height
-                  // of its own top panel. It is placed at the draw area's origin first, since its new
-                  // size can call this again from the panel's size change.
-                  toolStripContainerUserToolBars.Location = new Point(loc.X, loc.Y);
+                  // of its own top panel. It is placed at the draw area's origin.
                   toolStripContainerUserToolBars.Size = new Size(size.Width, toolStripContainerUserToolBars.TopToolStripPanel.Size.Height);
+                  toolStripContainerUserToolBars.Location = new Point(loc.X, loc.Y);
                   toolStripContainerUserToolBars.Invalidate();
                 }
 
@@ -1903,8 +1902,12 @@ namespace DrawToolsWindows
     void TopToolStripPanel_SizeChanged(object sender, EventArgs e)
     {
       // When the top panel grows or shrinks as bars wrap, the container is resized and locations
-      // are saved.
-      SendCommand("ResizeToolStrip");
+      // are saved. The resize is posted: the panel changes size while the container is being
+      // sized, and a container sized again inside that is left at the first size under Mono.
+      if (IsHandleCreated)
+      {
+        BeginInvoke(new Action(() => SendCommand("ResizeToolStrip")));
+      }
 
       ToolBarCustomMng.SaveLocations();
     }
