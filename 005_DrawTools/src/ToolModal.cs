@@ -839,34 +839,41 @@ namespace DrawTools
                     if (val < 1 || val > 10)
                     {
                         ToolError(inCount - 1, ResourcesBase.PDN_Resources.GetString("mc.Error.Code.Settings.Num"));
+                        errCount = -99;
                     }
                     string temp = data[inCount++];
                     // Each control field must be exactly one character and may not be "-" or "+".
                     if (string.IsNullOrEmpty(temp) || temp.Length != 1)
                     {
                         ToolError(inCount - 1, ResourcesBase.PDN_Resources.GetString("mc.Error.Code.Settings.Control.100"));
+                        errCount = -99;
                     }
                     else if (temp == "-" || temp == "+")
                     {
                         ToolError(inCount - 1, ResourcesBase.PDN_Resources.GetString("mc.Error.Code.Settings.Control.200"));
+                        errCount = -99;
                     }
                     string temp2 = data[inCount++];
                     if (string.IsNullOrEmpty(temp2) || temp2.Length != 1)
                     {
                         ToolError(inCount - 1, ResourcesBase.PDN_Resources.GetString("mc.Error.Code.Settings.Control.100"));
+                        errCount = -99;
                     }
                     else if (temp2 == "-" || temp2 == "+")
                     {
                         ToolError(inCount - 1, ResourcesBase.PDN_Resources.GetString("mc.Error.Code.Settings.Control.200"));
+                        errCount = -99;
                     }
                     string temp3 = data[inCount++];
                     if (string.IsNullOrEmpty(temp3) || temp3.Length != 1)
                     {
                         ToolError(inCount - 1, ResourcesBase.PDN_Resources.GetString("mc.Error.Code.Settings.Control.100"));
+                        errCount = -99;
                     }
                     else if (temp3 == "-" || temp3 == "+")
                     {
                         ToolError(inCount - 1, ResourcesBase.PDN_Resources.GetString("mc.Error.Code.Settings.Control.200"));
+                        errCount = -99;
                     }
                     // The three control characters must be pairwise distinct. Each clash is
                     // reported on the earlier field, with inCount - 3 being the first and inCount
@@ -874,10 +881,12 @@ namespace DrawTools
                     if (temp == temp2 || temp == temp3)
                     {
                         ToolError(inCount - 3, ResourcesBase.PDN_Resources.GetString("mc.Error.Code.Settings.Control.200"));
+                        errCount = -99;
                     }
                     if (temp2 == temp3)
                     {
                         ToolError(inCount - 2, ResourcesBase.PDN_Resources.GetString("mc.Error.Code.Settings.Control.200"));
+                        errCount = -99;
                     }
                 }
                 // Every branch funnels into this line, so the "+= 99" steps inside branches are

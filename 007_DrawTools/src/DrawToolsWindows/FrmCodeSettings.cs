@@ -137,8 +137,12 @@ namespace DrawToolsWindows
 		{
 			base.Store();
 			base.SendMessage(74, base.GetData("<Store>"), this.Dac.ControlID);
-			base.DialogResult = DialogResult.OK;
-			base.Close();
+			// The dialog stays open while a setting is wrong, so it can be put right.
+			if (base.StoreComplete)
+			{
+				base.DialogResult = DialogResult.OK;
+				base.Close();
+			}
 			return base.StoreComplete;
 		}
 		protected override void Dispose(bool disposing)

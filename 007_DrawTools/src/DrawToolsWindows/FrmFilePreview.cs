@@ -8,7 +8,8 @@ using DrawTools;
 namespace DrawToolsWindows
 {
 	/// <summary>
-	/// Shows the jobs of a folder, or the recent jobs, as pictures to pick one to open.
+	/// Shows the jobs of a folder, a page at a time, or the recent jobs, as pictures to pick one to
+	/// open.
 	/// </summary>
 	internal class FrmFilePreview : MCModalForm
 	{
@@ -19,9 +20,16 @@ namespace DrawToolsWindows
 		private Label labelFileName;
 		private TextBox textFileName;
 		private CheckBox checkShowBackups;
+		private Label labelPageSize;
+		private ComboBox comboPageSize;
+		private Button buttonData;
+		private Button buttonOther;
+		private Button buttonPrevious;
+		private Button buttonNext;
 		private ListView listViewFiles;
 		private ImageList imageListFiles;
 		private string path = "";
+		private string dataPath = "";
 		private string function = "MRU";
 		public FrmFilePreview(DrawAreaControl drawArea, string help) : base(drawArea, help)
 		{
@@ -81,6 +89,40 @@ namespace DrawToolsWindows
 			}
 			return result;
 		}
+		/// <summary>
+		/// Lists a page of the folder's jobs: "Data" and "Other" start the folder, "Next" and
+		/// "Previous" page through it.
+		/// </summary>
+		private void ShowFolder(string function)
+		{
+			this.function = function;
+			base.SendMessage(74, base.GetData("<FileOpen>"), this.Dac.ControlID);
+		}
+		private void buttonData_Click(object sender, EventArgs e)
+		{
+			this.path = this.dataPath;
+			this.ShowFolder("Data");
+		}
+		private void buttonOther_Click(object sender, EventArgs e)
+		{
+			using (FolderBrowserDialog dialog = new FolderBrowserDialog())
+			{
+				dialog.SelectedPath = this.path;
+				if (dialog.ShowDialog(this) == DialogResult.OK)
+				{
+					this.path = dialog.SelectedPath;
+					this.ShowFolder("Other");
+				}
+			}
+		}
+		private void buttonPrevious_Click(object sender, EventArgs e)
+		{
+			this.ShowFolder("Previous");
+		}
+		private void buttonNext_Click(object sender, EventArgs e)
+		{
+			this.ShowFolder("Next");
+		}
 		private void listViewFiles_SelectedIndexChanged(object sender, EventArgs e)
 		{
 			if (this.listViewFiles.SelectedItems.Count > 0)
@@ -93,7 +135,8 @@ namespace DrawToolsWindows
 			switch (func)
 			{
 			case "PageSize":
-				return "Normal";
+				// 0, 1 and 2 are pages of 5, 10 and 20 jobs; All gives every job.
+				return this.comboPageSize.SelectedIndex.ToString();
 			case "ShowBackups":
 				return this.checkShowBackups.Checked ? "true" : "false";
 			}
@@ -106,7 +149,7 @@ namespace DrawToolsWindows
 				switch (func)
 				{
 				case "Path":
-					this.path = data[0];
+					this.path = this.dataPath = data[0];
 					return;
 				}
 			}
@@ -145,6 +188,8 @@ namespace DrawToolsWindows
 					item.Tag = bitmap.Key;
 					this.listViewFiles.Items.Add(item);
 				}
+				// Paging goes on in the folder listed; the recent jobs come as one list.
+				this.buttonPrevious.Enabled = this.buttonNext.Enabled = this.function != "MRU";
 				return;
 			}
 			base.SetArrayData(func, data);
@@ -175,6 +220,12 @@ namespace DrawToolsWindows
 			this.labelFileName = new Label();
 			this.textFileName = new TextBox();
 			this.checkShowBackups = new CheckBox();
+			this.labelPageSize = new Label();
+			this.comboPageSize = new ComboBox();
+			this.buttonData = new Button();
+			this.buttonOther = new Button();
+			this.buttonPrevious = new Button();
+			this.buttonNext = new Button();
 			this.groupBox2.SuspendLayout();
 			base.SuspendLayout();
 			this.labelFileName.AutoSize = true;
@@ -193,8 +244,56 @@ namespace DrawToolsWindows
 			this.checkShowBackups.TabIndex = 2;
 			this.checkShowBackups.Text = "Show Backups";
 			this.checkShowBackups.UseVisualStyleBackColor = true;
+			this.labelPageSize.AutoSize = true;
+			this.labelPageSize.Location = new Point(120, 45);
+			this.labelPageSize.Name = "labelPageSize";
+			this.labelPageSize.TabIndex = 3;
+			this.labelPageSize.Text = "Page Size";
+			this.comboPageSize.DropDownStyle = ComboBoxStyle.DropDownList;
+			this.comboPageSize.Items.AddRange(new object[] { "5", "10", "20", "All" });
+			this.comboPageSize.Location = new Point(180, 41);
+			this.comboPageSize.Name = "comboPageSize";
+			this.comboPageSize.Size = new Size(50, 21);
+			this.comboPageSize.SelectedIndex = 1;
+			this.comboPageSize.TabIndex = 4;
+			this.buttonData.Location = new Point(236, 40);
+			this.buttonData.Name = "buttonData";
+			this.buttonData.Size = new Size(40, 23);
+			this.buttonData.TabIndex = 5;
+			this.buttonData.Text = "Data";
+			this.buttonData.UseVisualStyleBackColor = true;
+			this.buttonData.Click += new EventHandler(this.buttonData_Click);
+			this.buttonOther.Location = new Point(278, 40);
+			this.buttonOther.Name = "buttonOther";
+			this.buttonOther.Size = new Size(52, 23);
+			this.buttonOther.TabIndex = 6;
+			this.buttonOther.Text = "Other...";
+			this.buttonOther.UseVisualStyleBackColor = true;
+			this.buttonOther.Click += new EventHandler(this.buttonOther_Click);
+			this.buttonPrevious.Enabled = false;
+			this.buttonPrevious.Location = new Point(332, 40);
+			this.buttonPrevious.Name = "buttonPrevious";
+			this.buttonPrevious.Size = new Size(36, 23);
+			this.buttonPrevious.TabIndex = 7;
+			this.buttonPrevious.Text = "<";
+			this.buttonPrevious.UseVisualStyleBackColor = true;
+			this.buttonPrevious.Click += new EventHandler(this.buttonPrevious_Click);
+			this.buttonNext.Enabled = false;
+			this.buttonNext.Location = new Point(370, 40);
+			this.buttonNext.Name = "buttonNext";
+			this.buttonNext.Size = new Size(36, 23);
+			this.buttonNext.TabIndex = 8;
+			this.buttonNext.Text = ">";
+			this.buttonNext.UseVisualStyleBackColor = true;
+			this.buttonNext.Click += new EventHandler(this.buttonNext_Click);
 			this.groupBox2.Anchor = (AnchorStyles.Top | AnchorStyles.Left | AnchorStyles.Right);
 			this.groupBox2.Controls.Add(this.checkShowBackups);
+			this.groupBox2.Controls.Add(this.labelPageSize);
+			this.groupBox2.Controls.Add(this.comboPageSize);
+			this.groupBox2.Controls.Add(this.buttonData);
+			this.groupBox2.Controls.Add(this.buttonOther);
+			this.groupBox2.Controls.Add(this.buttonPrevious);
+			this.groupBox2.Controls.Add(this.buttonNext);
 			this.groupBox2.Controls.Add(this.labelFileName);
 			this.groupBox2.Controls.Add(this.textFileName);
 			this.groupBox2.Location = new Point(4, -3);

@@ -21,10 +21,11 @@ namespace DrawToolsWindows
 		private DelayTextBox textRadius;
 		private Label labelScale;
 		private TextBox textScale;
-		private CheckBox checkPoints;
-		private CheckBox checkLines;
-		private CheckBox checkArcs;
-		private CheckBox checkText;
+		// The four units the tool reads, in its order: metre, international foot, US foot, US chain.
+		private RadioButton checkPoints;
+		private RadioButton checkLines;
+		private RadioButton checkArcs;
+		private RadioButton checkText;
 		private Label labelSymbolText;
 		private TextBox textSymbolText;
 		private Label labelFileName;
@@ -36,6 +37,8 @@ namespace DrawToolsWindows
 			if (key == 69)
 			{
 				this.Text = "Save Line Type";
+				// A line type reads the radius and the four units, with no scale and no text.
+				base.ControlCountEdit = (base.ControlCountEditInitial = 5);
 			}
 		}
 		public override void MCModalForm_Load(object sender, EventArgs e)
@@ -61,6 +64,10 @@ namespace DrawToolsWindows
 		public override Control GetCurrentControl(int ix)
 		{
 			Control result = null;
+			if (base.ToolType == 69 && ix > 1)
+			{
+				ix++;
+			}
 			switch (ix)
 			{
 			case 1:
@@ -90,6 +97,10 @@ namespace DrawToolsWindows
 		public override string GetFieldName(int ix)
 		{
 			string result = "";
+			if (base.ToolType == 69 && ix > 1)
+			{
+				ix++;
+			}
 			switch (ix)
 			{
 			case 1:
@@ -159,10 +170,10 @@ namespace DrawToolsWindows
 			this.textRadius = new DelayTextBox();
 			this.labelScale = new Label();
 			this.textScale = new TextBox();
-			this.checkPoints = new CheckBox();
-			this.checkLines = new CheckBox();
-			this.checkArcs = new CheckBox();
-			this.checkText = new CheckBox();
+			this.checkPoints = new RadioButton();
+			this.checkLines = new RadioButton();
+			this.checkArcs = new RadioButton();
+			this.checkText = new RadioButton();
 			this.labelSymbolText = new Label();
 			this.textSymbolText = new TextBox();
 			this.labelFileName = new Label();
@@ -194,25 +205,25 @@ namespace DrawToolsWindows
 			this.checkPoints.Location = new Point(10, 68);
 			this.checkPoints.Name = "checkPoints";
 			this.checkPoints.TabIndex = 4;
-			this.checkPoints.Text = "Points";
+			this.checkPoints.Text = "Metre";
 			this.checkPoints.UseVisualStyleBackColor = true;
 			this.checkLines.AutoSize = true;
 			this.checkLines.Location = new Point(10, 92);
 			this.checkLines.Name = "checkLines";
 			this.checkLines.TabIndex = 5;
-			this.checkLines.Text = "Lines";
+			this.checkLines.Text = "International Foot";
 			this.checkLines.UseVisualStyleBackColor = true;
 			this.checkArcs.AutoSize = true;
 			this.checkArcs.Location = new Point(10, 116);
 			this.checkArcs.Name = "checkArcs";
 			this.checkArcs.TabIndex = 6;
-			this.checkArcs.Text = "Arcs";
+			this.checkArcs.Text = "US Foot";
 			this.checkArcs.UseVisualStyleBackColor = true;
 			this.checkText.AutoSize = true;
 			this.checkText.Location = new Point(10, 140);
 			this.checkText.Name = "checkText";
 			this.checkText.TabIndex = 7;
-			this.checkText.Text = "Text";
+			this.checkText.Text = "US Chain";
 			this.checkText.UseVisualStyleBackColor = true;
 			this.labelSymbolText.AutoSize = true;
 			this.labelSymbolText.Location = new Point(8, 167);
