@@ -295,7 +295,8 @@ namespace DrawTools {
         
         // Draws a tracker for this object
         public virtual void DrawTracker(Base.Drawing.GraphicsObject g, DrawControlManager dcm, bool BitmapNotScreen) {
-            if ( !Selected && LockHandle == 0 ) { //may be 0,1,2
+            // An entity that Final() released (a rebuild replaced it) has no view to draw in.
+            if ( dac == null || !Selected && LockHandle == 0 ) { //may be 0,1,2
                 return; // no need to draw a tracker.
             }
             Color color = dcm.SnapMng.GetDefaultSnapColor();
@@ -815,7 +816,7 @@ namespace DrawTools {
                         ix = 0;
                     }
                     if ( Heights != null && Heights.Count > 0 ) {
-                        foreach ( double hgt in Heights ) {
+                        foreach ( float hgt in Heights ) {
                             drawObject.SetHeight( ix, (float)hgt );
                             ix++;
                         }

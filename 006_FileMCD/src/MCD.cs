@@ -69,10 +69,10 @@ namespace File_MCD
 
 
         /// <summary>
-        /// The layers by ID. Hides MCD_Data's ArrayList of the same name, which only the Utility
-        /// program's reader and writer fill.
+        /// The layers by ID, undone and redone with the job as the point list is. Hides MCD_Data's
+        /// ArrayList of the same name, which only the Utility program's reader and writer fill.
         /// </summary>
-        public new Dictionary<long, MClayer> MClayerlist = new Dictionary<long, MClayer>();
+        public new ControlBase.CaldeLin.UndoRedoDictionary<long, MClayer> MClayerlist;
 
         public SurfaceManager SurfaceMng;
         public TriangleDataManager MergedTriangleMng;
@@ -93,6 +93,7 @@ namespace File_MCD
         /// <param name="createManagers">Reset all the managers</param>
         public MCD( CurrentSettings set, bool createManagers, bool isUndoRedo ) : base( isUndoRedo )
             {
+            MClayerlist = new ControlBase.CaldeLin.UndoRedoDictionary<long, MClayer>( isUndoRedo );
             // Each instance takes a new open ID, and the shared counter in the settings is
             // advanced.
             OpenId = set.DgsOpenId++;
@@ -107,6 +108,7 @@ namespace File_MCD
         /// <param name="useDJV">Should open process be called now (read the file into memory)</param>
         public MCD( SerializationEventArgs e, CurrentSettings set, bool useDJV = false ) : base( e.IsUndoRedo )
             {
+            MClayerlist = new ControlBase.CaldeLin.UndoRedoDictionary<long, MClayer>( e.IsUndoRedo );
             OpenId = set.DgsOpenId++;
             SetMergeFile( e );
 

@@ -1,0 +1,175 @@
+using System;
+using System.IO;
+using System.Linq;
+using CommonSettings.Files;
+using DrawTools;
+using Xunit;
+
+namespace Tests.DrawTools
+{
+    /// <summary>
+    /// Undo and redo of the string jobs, Change > Layer of a point and Annotate > Renumber, as a
+    /// user does them through the menus of the main window; the jobs are read back from the
+    /// saved file.
+    /// </summary>
+    [Collection("DrawTools")]
+    public class LayerUndoTests
+    {
+        private readonly MainWindow main;
+
+        public LayerUndoTests(MainWindow main)
+        {
+            this.main = main;
+            main.NewJob();
+        }
+
+        /// <summary>Points 1 to 4 on a 100 m square joined by lines 1-2, 2-3 and 3-4, all in view.</summary>
+        private void ThreeLines()
+        {
+            main.Command("Draw.Point");
+            main.Store("1", "1000", "2000", "", "N", "");
+            main.Store("2", "1100", "2000", "", "N", "");
+            main.Store("3", "1100", "2100", "", "N", "");
+            main.Store("4", "1000", "2100", "", "N", "");
+            main.Command("Draw.Line");
+            main.Store("1", "2", "N");
+            main.Store("2", "3", "N");
+            main.Store("3", "4", "N");
+            main.Run(() => main.DrawArea.ToolCancel());
+            main.Command("View.All");
+            main.Command("View.ZoomOut");
+        }
+
+        /// <summary>A mouse click on the drawing at the given east and north.</summary>
+        private void Click(double east, double north)
+        {
+            main.Run(() =>
+            {
+                global::JaltaRa.PointI p = main.DrawArea.DcmMng.WorldToScreen(new global::JaltaRa.PointD(east, north));
+                main.DrawArea.DrawArea_OnMouseMove(main.DrawArea, new global::Base.Drawing.MouseEventArgs(global::Base.Drawing.MouseButtons.None, 0, p.X, p.Y, 0), false);
+                main.DrawArea.DrawArea_OnMouseDown(main.DrawArea, new global::Base.Drawing.MouseEventArgs(global::Base.Drawing.MouseButtons.Left, 1, p.X, p.Y, 0));
+                main.DrawArea.DrawArea_OnMouseUp(main.DrawArea, new global::Base.Drawing.MouseEventArgs(global::Base.Drawing.MouseButtons.Left, 1, p.X, p.Y, 0));
+            }, 600);
+        }
+
+        private void UndoRedo(string command)
+        {
+            main.Command(command);
+            main.Settle(1500);
+        }
+
+        /// <summary>The lines of the job, then the lines of each string as "from-to" joined by spaces.</summary>
+        private string Job()
+        {
+            string strings = main.Run(() => string.Join(" | ", main.DrawArea.LayerMng.TheLayers.Cast<Layer>().Where(l => l.LayerInternal && !l.Deleted)
+                .Select(l => string.Join(" ", l.GraphicEntities.Cast<Entity>().Where(e => e is DrawLine && !e.Deleted)
+                    .Select(e => e.GetPointNo(0) + "-" + e.GetPointNo(1)).OrderBy(s => s)))
+                .OrderBy(s => s)), 0);
+            return string.Join(" ", main.Lines()) + " / " + strings;
+        }
+
+        /// <summary>File > Save As to a new file, then File > Open of it; the job as it reopened.</summary>
+        private string SavedJob()
+        {
+            string path = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName() + ".mcd");
+            try
+            {
+                Assert.True(main.Run(() => main.DrawArea.DocMng.SaveDocumentWorker(SaveType.SaveAs, path)));
+                main.NewJob();
+                OpenFileRequestArgs open = new OpenFileRequestArgs(false);
+                open.SetOpenExisting(path);
+                Assert.True(main.Run(() => main.CommandMng.OpenDocumentWorker(open), 1000));
+                return Job();
+            }
+            finally
+            {
+                foreach (string file in Directory.GetFiles(Path.GetDirectoryName(path), Path.GetFileNameWithoutExtension(path) + ".*"))
+                    File.Delete(file);
+            }
+        }
+
+        /// <summary>
+        /// Edit > Undo of Draw > Strings > Create gives the lines back and the job saves; Redo,
+        /// Explode and Undo of the explode give the string back, and the job reopens with it.
+        /// </summary>
+        [Fact]
+        public void UndoneStringJobsSaveTheWholeJob()
+        {
+            ThreeLines();
+            main.Command("Draw.StringCreate");
+            Click(1000, 2000);
+            main.Run(() => main.DrawArea.ToolCancel());
+            UndoRedo("Edit.Undo");
+            Assert.Equal("1-2 2-3 3-4 / ", Job());
+            string path = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName() + ".mcd");
+            Assert.True(main.Run(() => main.DrawArea.DocMng.SaveDocumentWorker(SaveType.SaveAs, path)));
+            foreach (string file in Directory.GetFiles(Path.GetDirectoryName(path), Path.GetFileNameWithoutExtension(path) + ".*"))
+                File.Delete(file);
+
+            UndoRedo("Edit.Redo");
+            main.Command("Draw.StringExplode");
+            Click(1050, 2000);
+            main.Run(() => main.DrawArea.ToolCancel());
+            Assert.Equal("1-2 2-3 3-4 / ", Job());
+            UndoRedo("Edit.Undo");
+
+            Assert.Equal("1-2 2-3 3-4 / 1-2 2-3 3-4", SavedJob());
+        }
+
+        /// <summary>
+        /// Change > Layer of point 1 moves it to the chosen layer with its number, height and code,
+        /// and the job then saves without points with errors.
+        /// </summary>
+        [Fact]
+        public void ChangeLayerKeepsThePointHeightAndCode()
+        {
+            main.Command("Draw.Point");
+            main.Store("1", "1000", "2000", "10.5", "Y", "STN");
+            main.Run(() => main.DrawArea.ToolCancel());
+            long fence = main.Run(() => main.DrawArea.CreateNewLayerMCDAndDisplayList(global::File_MCD.LayerTypes.Display, "FENCE", false, false, 1, false), 0);
+
+            main.Command("Change.Layer");
+            global::DrawToolsWindows.MCModalForm form = main.InputForm;
+            main.Run(() =>
+            {
+                System.Windows.Forms.ListBox list = (System.Windows.Forms.ListBox)form.Controls.Find("listBoxLayers", true)[0];
+                list.SelectedItem = list.Items.Cast<global::ControlBase.ListEntityBase>().First(l => l.Key == fence);
+            });
+            main.Store("1");
+
+            Entity point = main.Run(() => main.DrawArea.LayerMng.TheLayers.Cast<Layer>().SelectMany(l => l.Items.Cast<Entity>()).Single(e => e is DrawPoint && !e.Deleted), 0);
+            Assert.Equal(fence, point.LayerID);
+            Assert.Equal(1u, point.GetPointNo(0));
+            global::File_MCD.MCfilept saved = main.Run(() => main.DrawArea.mcd.GetFilePoint(1), 0);
+            Assert.Equal(10.5, saved.height, 6);
+            Assert.Equal("STN", saved.code);
+            int dialogs = main.Dialogs.Count;
+            SavedJob();
+            Assert.DoesNotContain(main.DialogsSince(dialogs), d => d.Contains("errors"));
+        }
+
+        /// <summary>
+        /// Annotate > Renumber with everything selected: the rebuild that follows replaces the
+        /// selected entities, and one that is painted while it is replaced draws no tracker.
+        /// </summary>
+        [Fact]
+        public void RenumberOnAFullSelectionPaints()
+        {
+            ThreeLines();
+            main.Command("Edit.SelectAll");
+            main.Command("Annotate.Add");
+            main.Command("Edit.SelectAll");
+            Entity line = main.Run(() => main.DrawArea.LayerMng.GetAllLineEntities().Cast<Entity>().First(e => e.Selected), 0);
+
+            main.Command("Annotate.Renumber");
+            main.Settle(1500);
+
+            Assert.DoesNotContain(main.Run(() => main.DrawArea.LayerMng.GetAllLineEntities().Cast<Entity>().ToArray(), 0), e => ReferenceEquals(e, line));
+            using (System.Drawing.Bitmap bitmap = new System.Drawing.Bitmap(100, 100))
+            using (System.Drawing.Graphics graphics = System.Drawing.Graphics.FromImage(bitmap))
+            {
+                main.Run(() => line.DrawTracker(global::Base.Platform.GetGraphics(graphics), main.DrawArea.DcmMng, false), 0);
+            }
+        }
+    }
+}
