@@ -52,6 +52,8 @@ namespace DrawTools
                     AddAdditionalMenuName("Change.Mirror");
                     if (!ValidInputForm())
                         InputForm = drawArea.FormFactory.CreateForm(ToolType);
+                    // The form starts with Copy ticked for Mirror Copy (function 1).
+                    InputForm.SetExtraData("CurrentFunction." + (func == "Change.MirrorCopy" ? "1" : "0"));
                     InputForm.SendCommand("InputForm.StoreLocked.True");
                     InputForm.SendCommand("InputForm.LockActive.True");
                     // If points, images or text are already selected, the form is told to mirror

@@ -36,6 +36,8 @@ namespace DrawToolsWindows
 			base.InternalFlag = true;
 			base.InitializeHelperObjects();
 			base.MCModalForm_Load(sender, e);
+			// The menu command decides Copy: ticked for Mirror Copy, whatever was kept from the last use.
+			this.checkAddEntities.Checked = base.CurrentFunction == 1;
 			this.listSelection = new WindowsListPointSelectionEntityManager(this.Dac);
 			this.listSelection.LoadList("Extras.Standard");
 			this.listSelection.LoadListControl(this.comboSelection);

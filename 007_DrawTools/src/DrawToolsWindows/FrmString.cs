@@ -139,8 +139,31 @@ namespace DrawToolsWindows
 		/// </summary>
 		private void SendStore(string action)
 		{
+			this.RelayTypedPoints(this.textFrom, this.textTo);
 			base.Store();
 			base.SendMessage(74, base.GetData("<" + action + ((this.CurrentFunction == 1) ? "Modify>" : "New>")), this.Dac.ControlID);
+		}
+		private void textPoint_Leave(object sender, EventArgs e)
+		{
+			this.RelayTypedPoints((TextBox)sender);
+		}
+		/// <summary>
+		/// The Start and Next point numbers the user typed (not those the tool wrote back) are handed
+		/// to the tool as picks of those points, as the string's path is built from the points
+		/// picked. All are read first, since the tool writes each pick back into Next.
+		/// </summary>
+		private void RelayTypedPoints(params TextBox[] texts)
+		{
+			string[] numbers = Array.ConvertAll(texts, t => t.Modified ? t.Text : "");
+			Array.ForEach(texts, t => t.Modified = false);
+			foreach (string number in numbers)
+			{
+				Entity point = this.Dac.LayerMng.FindEntity(Utility.ToUInt32(number), typeof(DrawPoint));
+				if (point != null)
+				{
+					this.Dac.ToolGetActive().SelectEntity(this.Dac, point, true, null);
+				}
+			}
 		}
 		public override bool Store()
 		{
@@ -241,6 +264,7 @@ namespace DrawToolsWindows
 			this.textFrom.Name = "textFrom";
 			this.textFrom.Size = new Size(170, 20);
 			this.textFrom.TabIndex = 7;
+			this.textFrom.Leave += new EventHandler(this.textPoint_Leave);
 			this.labelTo.AutoSize = true;
 			this.labelTo.Location = new Point(8, 123);
 			this.labelTo.Name = "labelTo";
@@ -253,6 +277,7 @@ namespace DrawToolsWindows
 			this.textTo.Name = "textTo";
 			this.textTo.Size = new Size(170, 20);
 			this.textTo.TabIndex = 9;
+			this.textTo.Leave += new EventHandler(this.textPoint_Leave);
 			this.labelStatistics.AutoSize = true;
 			this.labelStatistics.Location = new Point(8, 149);
 			this.labelStatistics.Name = "labelStatistics";
