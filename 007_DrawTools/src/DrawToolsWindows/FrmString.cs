@@ -17,11 +17,11 @@ namespace DrawToolsWindows
 		private Button buttonStore;
 		private Button buttonApply;
 		private Button buttonCancel;
-		private GroupBox groupBox2;
+		protected GroupBox groupBox2;
 		private Label labelName;
 		private TextBox textName;
 		private Label labelType;
-		private ComboBox comboType;
+		protected ComboBox comboType;
 		private Label labelLayer;
 		private ComboBox comboLayer;
 		private Label labelFrom;
@@ -31,7 +31,7 @@ namespace DrawToolsWindows
 		private Label labelStatistics;
 		private TextBox textStatistics;
 		private Label labelTips;
-		private WindowsListStringTypesSelectionManager listTypes;
+		protected WindowsListStringTypesSelectionManager listTypes;
 		private WindowsListLayerEntityManager listLayer;
 		public FrmString(DrawAreaControl drawArea, string help) : base(drawArea, help)
 		{
