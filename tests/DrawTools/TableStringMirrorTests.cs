@@ -19,6 +19,9 @@ namespace Tests.DrawTools
         {
             this.main = main;
             main.NewJob();
+            // A tool form left open by an earlier job is closed, as its Cancel does: the command of
+            // a tool whose form is open only brings that form forward, as it was left.
+            main.Run(() => Application.OpenForms.OfType<MCModalForm>().ToList().ForEach(f => f.Final()));
         }
 
         /// <summary>Points 1 (1000, 2000), 2 (1040, 2000) and 3 (1040, 2030), no lines.</summary>
@@ -111,9 +114,11 @@ namespace Tests.DrawTools
             Click(1020, 2015);
             main.Store();
             Assert.Equal(new[] { "Lot=12", "Owner=Smith" }, TableTexts());
+            main.Run(() => main.InputForm.Final());
 
             main.Command("Text.Table.Modify");
-            Click(1020, 2015);
+            // On the first text, which hangs below and right of the point placed.
+            Click(1021, 2014);
             DataGridView grid = (DataGridView)main.InputForm.Controls.Find("dataGridView1", true)[0];
             main.Run(() => grid.Rows.Cast<DataGridViewRow>().Single(r => "Lot".Equals(r.Cells[1].Value)).Cells[2].Value = "13");
             main.Store();
