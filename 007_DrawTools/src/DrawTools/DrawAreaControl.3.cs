@@ -1097,6 +1097,7 @@ namespace DrawTools
                 logl(" RB Worker STA: " + AppManager.BuildCount.ToString("000") +" "+ Thread.CurrentThread.ManagedThreadId);
                 ok = CommandRebuild("DGS", redraw, keepSelections, false, inLine);
             }
+            catch (ThreadAbortException) { }
             catch (Exception e)
             {
                 ThrowException(e);

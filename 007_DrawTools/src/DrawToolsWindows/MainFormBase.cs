@@ -1468,6 +1468,7 @@ namespace DrawToolsWindows
             {
                 drawArea.SetStateOfControls();
             }
+            catch (ThreadAbortException) { }
             catch (Exception e)
             {
                 App.UnhandledException(e);
