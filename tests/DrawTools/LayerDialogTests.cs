@@ -116,7 +116,8 @@ namespace Tests.DrawTools
 
         /// <summary>
         /// A layer added in Layers with a colour and made current takes the points drawn next; the
-        /// saved job holds it with its colour, width and points, and opens with them.
+        /// saved job holds it with its colour, width and points, and opens with them. A layer added
+        /// and deleted again is not in the job.
         /// </summary>
         [Fact]
         public void AddedCurrentLayerTakesThePointsAndIsSavedWithThem()
@@ -124,6 +125,8 @@ namespace Tests.DrawTools
             long roads = 0;
             InDialog<LayerDialog>("Layer.Layers", dialog =>
             {
+                Add(dialog, "TEMP", Color.Blue);
+                Find<Button>(dialog, "buttonDelete").PerformClick();
                 roads = Add(dialog, "ROADS", Color.Red);
                 Current(dialog, roads);
                 Find<Button>(dialog, "buttonStore").PerformClick();
@@ -138,6 +141,7 @@ namespace Tests.DrawTools
                 Assert.True(main.Run(() => main.DrawArea.DocMng.SaveDocumentWorker(SaveType.SaveAs, path)));
                 MCD_Data job = new MCD_Data(path);
                 job.ReadMCDFile();
+                Assert.DoesNotContain(job.MClayerlist.Cast<MClayer>(), l => l.name == "TEMP");
                 MClayer saved = job.MClayerlist.Cast<MClayer>().Single(l => l.name == "ROADS");
                 Assert.Equal(ColorTranslator.ToWin32(Color.Red), saved.colour);
                 Assert.Equal(0.5, saved.lwidth);

@@ -219,6 +219,8 @@ namespace DrawToolsWindows
 			ListLayer layer = this.listBoxLayers.SelectedItem as ListLayer;
 			if (layer != null)
 			{
+				// Nothing stays selected while the list is bound anew, so no row past its end is kept.
+				this.listBoxLayers.SelectedIndex = -1;
 				this.listLayer.Remove(layer.Key);
 				this.ReloadLayers(-1);
 			}
