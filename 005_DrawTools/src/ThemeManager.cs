@@ -617,7 +617,7 @@ namespace DrawTools
                 else if (updateRegistration)
                 {
                     FirstTimeRegister = true;
-                    rc = "register now";
+                    rc = PDN_Resources.GetString("mc.Reg.Now");
                 }
             }
             return rc;
@@ -1039,8 +1039,7 @@ namespace DrawTools
                 PostBackMessageLogData = new string[] { msg, msg2 };
                 if (log)
                 {
-                    Write(msg);
-                    Write(msg2);
+                    WriteLine(msg, msg2, true);
                 }
             }
         }

@@ -250,7 +250,11 @@ namespace DrawTools
         public ControlBase.ListEntityBase GetNewSymbol(File_MCD.MC_Constants.SymbolType type, string name)
         {
             // The lookup uses the upper-cased name, so it only finds entries whose stored name is
-            // upper case.
+            // upper case. The support folders are read the first time a name is looked up.
+            if (Count(GetExtension(type)) == 0)
+            {
+                Load(GetExtension(type), "");
+            }
             string usedname = GetExtension(type) + ":::" + name.ToUpper();
             if (SymbolPathList.ContainsKey(usedname))
             {

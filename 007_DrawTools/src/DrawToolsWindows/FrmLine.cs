@@ -43,6 +43,8 @@ namespace DrawToolsWindows
 			base.InternalFlag = true;
 			this.textFrom.Text = (this.textTo.Text = "");
 			object text = "";
+			// Before the first line the label holds no line number.
+			this.labelLastLine.Text = string.Format(this.labelLastLine.Text, "");
 			// The last-line text is kept through ucFormMng between openings; SaveHelperObjects
 			// writes it back under the same key.
 			if (this.ucFormMng.getExtra(this.labelLastLine.Name, ref text))
