@@ -162,9 +162,12 @@ namespace Tests.DrawTools
             Entity line = main.Run(() => main.DrawArea.LayerMng.GetAllLineEntities().Cast<Entity>().First(e => e.Selected), 0);
 
             main.Command("Annotate.Renumber");
-            main.Settle(1500);
+            // The rebuild runs on a worker: on a busy machine it may take a while.
+            Func<bool> replaced = () => !main.Run(() => main.DrawArea.LayerMng.GetAllLineEntities().Cast<Entity>().ToArray(), 0).Any(e => ReferenceEquals(e, line));
+            for (int i = 0; i < 30 && !replaced(); i++)
+                main.Settle(500);
 
-            Assert.DoesNotContain(main.Run(() => main.DrawArea.LayerMng.GetAllLineEntities().Cast<Entity>().ToArray(), 0), e => ReferenceEquals(e, line));
+            Assert.True(replaced(), "the rebuild after Renumber kept the selected line");
             using (System.Drawing.Bitmap bitmap = new System.Drawing.Bitmap(100, 100))
             using (System.Drawing.Graphics graphics = System.Drawing.Graphics.FromImage(bitmap))
             {
