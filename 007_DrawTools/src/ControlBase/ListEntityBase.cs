@@ -148,11 +148,11 @@ namespace ControlBase
 		}
 
 		/// <summary>
-		/// Name of the member a list shows; entries show their long name unless they say otherwise.
+		/// Name of the member a list shows; entries show their short name unless they say otherwise.
 		/// </summary>
 		public virtual string DisplayMember()
 		{
-			return "LongName";
+			return "ShortName";
 		}
 
 		/// <summary>

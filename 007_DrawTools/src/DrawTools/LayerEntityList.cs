@@ -472,7 +472,8 @@ namespace DrawTools
             pens.Set(key, pen);
         }
         /// <summary>
-        /// Hands the layer's pens to the graphics object (black ones until SetPens is called).
+        /// Hands the layer's pens to the graphics object (black ones until SetPens is called); the
+        /// DXF writer draws with no graphics object.
         /// </summary>
         public void SetPens(GraphicsObject g)
         {
@@ -480,7 +481,10 @@ namespace DrawTools
             {
                 SetPens(Color.Black, Color.Black, 1f, 1f, false);
             }
-            g.SetPens(pens);
+            if (g != null)
+            {
+                g.SetPens(pens);
+            }
         }
         public int GetPenIndex(DrawControlManager dcm)
         {

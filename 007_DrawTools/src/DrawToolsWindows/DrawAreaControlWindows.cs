@@ -452,7 +452,12 @@ namespace DrawToolsWindows
                     // not dispose it.
                     gO.IsDisposable = false;
                     DrawingToolsEx.PrepareGraphics(gO, false);
-                    PrintPageE.HasMorePages = PrintMng.Print_PrintPage(gO, CStools.GetPaperDimensions(PrintMng.csPrint.PaperType,false,!PrintMng.csPrint.Portrait));
+                    Base.Drawing.RectangleF paper = CStools.GetPaperDimensions(PrintMng.csPrint.PaperType,false,!PrintMng.csPrint.Portrait);
+                    // Mono gives a printer Graphics no visible area and a preview page's one not in
+                    // the page unit; clipped to the paper (in inches, its unit now), both give the
+                    // page its size.
+                    PrintPageE.Graphics.SetClip(new System.Drawing.RectangleF(0, 0, paper.Width / 100F, paper.Height / 100F));
+                    PrintPageE.HasMorePages = PrintMng.Print_PrintPage(gO, paper);
                 }
             }
         }

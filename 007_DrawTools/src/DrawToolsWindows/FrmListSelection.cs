@@ -271,7 +271,9 @@ namespace DrawToolsWindows
 		{
 			this.RefreshInput();
 			// Selecting with no row chosen still closes the form, without storing and with
-			// DialogResult left unset.
+			// DialogResult left unset. The Select button sets no DialogResult of its own: Mono
+			// closes the form (and cancels the tool) as soon as one is set, so it is set here
+			// after the choice has gone to the tool through the hidden field.
 			if (this.listBox1.SelectedIndex > -1)
 			{
 				this.textBoxHidden01.Text = this.GetCurrentSelection();
@@ -443,7 +445,6 @@ namespace DrawToolsWindows
 			this.labelListTitle.TabIndex = 8;
 			this.labelListTitle.Text = "Plugins";
 			this.buttonStore.Anchor = ((System.Windows.Forms.AnchorStyles)(System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Right));
-			this.buttonStore.DialogResult = System.Windows.Forms.DialogResult.OK;
 			this.buttonStore.Location = new System.Drawing.Point(0x85, 212);
 			this.buttonStore.Name = "buttonStore";
 			this.buttonStore.Size = new System.Drawing.Size(0x4d, 25);

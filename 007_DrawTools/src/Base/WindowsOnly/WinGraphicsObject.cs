@@ -98,12 +98,14 @@ namespace Base.WindowsOnly {
 
         /// <summary>
         /// Returns the visible clip size packed into a PointF, with X as width and Y as height. It
-        /// falls back to the base value when no Graphics is attached.
+        /// falls back to the base value when no Graphics is attached. A printer Graphics of Mono
+        /// has no visible area of its own; its clip, set to the paper, stands for it.
         /// </summary>
         public override PointF VisibleClipBounds() {
             if (_graphics == null)
                 return base.VisibleClipBounds();
-            return new PointF(_graphics.VisibleClipBounds.Size.Width, _graphics.VisibleClipBounds.Size.Height);
+            RectangleF bounds = _graphics.IsVisibleClipEmpty ? _graphics.ClipBounds : _graphics.VisibleClipBounds;
+            return new PointF(bounds.Size.Width, bounds.Size.Height);
         }
 
         /// <summary>
@@ -804,6 +806,17 @@ namespace Base.WindowsOnly {
         public override void TransformPoints(PointF[] pts, bool destDevice) {
             if (_graphics == null)
                 return;
+            // Mono's GDI+ leaves the points as they are; an inch of the page (the printing unit)
+            // is DpiX by DpiY device pixels at the page scale.
+            if (_graphics.PageUnit == GraphicsUnit.Inch) {
+                float sx = _graphics.DpiX * _graphics.PageScale;
+                float sy = _graphics.DpiY * _graphics.PageScale;
+                for (int i = 0; i < pts.Length; i++) {
+                    pts[i].X = destDevice ? pts[i].X * sx : pts[i].X / sx;
+                    pts[i].Y = destDevice ? pts[i].Y * sy : pts[i].Y / sy;
+                }
+                return;
+            }
             System.Drawing.PointF[] ps = GetPointFArray(pts);
             if (destDevice)
                 _graphics.TransformPoints(CoordinateSpace.Device, CoordinateSpace.Page, ps);

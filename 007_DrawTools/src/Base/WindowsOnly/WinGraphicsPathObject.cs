@@ -118,26 +118,34 @@ namespace Base.WindowsOnly
 				// height. A failed lookup or cast, or a failed AddString, is swallowed and adds no
 				// text.
 				System.Drawing.Font fnt = (System.Drawing.Font) fontMng.Get(fontIndex);
+				// Mono's GDI+ places glyphs on a grid of 1/64 unit, so text a fraction of a unit
+				// high (inches on paper) is laid out 100 times larger and scaled back.
+				using (GraphicsPath text = new GraphicsPath())
+				using (Matrix back = new Matrix(0.01F, 0F, 0F, 0.01F, 0F, 0F))
+				{
 				// A null format falls back to GenericDefault.
 				if (format == null)
 				{
-					this._GraphicsPath.AddString(
+					text.AddString(
 						txtText ,
 						fnt.FontFamily, 
 						(int)fnt.Style, 
-						height, 
-						new System.Drawing.PointF(center.X, center.Y) , 
+						height * 100F, 
+						new System.Drawing.PointF(center.X * 100F, center.Y * 100F) , 
 						System.Drawing.StringFormat.GenericDefault);
 				}
 				else
 				{
-					this._GraphicsPath.AddString(
+					text.AddString(
 						txtText ,
 						fnt.FontFamily, 
 						(int)fnt.Style, 
-						height, 
-						new System.Drawing.PointF(center.X, center.Y) , 
+						height * 100F, 
+						new System.Drawing.PointF(center.X * 100F, center.Y * 100F) , 
 						(System.Drawing.StringFormat)format.GetStringFormat());
+				}
+				text.Transform(back);
+				this._GraphicsPath.AddPath(text, false);
 				}
 			}
 			catch 
