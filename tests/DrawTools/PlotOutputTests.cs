@@ -199,7 +199,7 @@ namespace Tests.DrawTools
 
         /// <summary>
         /// Plot Window to the print preview: the preview's page (its document drawn as the preview
-        /// draws it) shows the block and the text.
+        /// draws it) shows the block and the text, and its Close leaves the main window enabled.
         /// </summary>
         [Fact]
         public void PrintPreviewShowsTheSheet()
@@ -216,9 +216,13 @@ namespace Tests.DrawTools
                     document.PrintController = controller;
                     document.Print();
                     page = new System.Drawing.Bitmap(controller.GetPreviewPageInfo()[0].Image);
-                    preview.DialogResult = DialogResult.Cancel;
+                    // The print bar's Close ends the preview as a user does.
+                    object bar = typeof(PlotPrintPreview).GetField("ucPrintBar1", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(preview);
+                    ((ToolStripButton)bar.GetType().GetField("tsbClose", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(bar)).PerformClick();
                     return true;
                 });
+                // Closed, the preview gives the main window back to the user.
+                Assert.True(main.Run(() => Application.OpenForms.OfType<MainFormWindows>().Single().Enabled));
 
                 // The page is drawn at 100 pixels an inch (Mono's preview: 96): the block spans
                 // 160 by 120 mm, some 610 to 630 by 455 to 475 pixels.

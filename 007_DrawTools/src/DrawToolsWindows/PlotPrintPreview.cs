@@ -300,6 +300,18 @@ namespace DrawToolsWindows
             }
         }
 		/// <summary>
+		/// The print bar ends the preview by hiding it. Hidden with no result, Mono's dialog does
+		/// not close and leaves the windows it disabled disabled; a cancelled result closes it.
+		/// </summary>
+		protected override void OnVisibleChanged(EventArgs e)
+		{
+			if (!Visible && Modal && DialogResult == DialogResult.None)
+			{
+				DialogResult = DialogResult.Cancel;
+			}
+			base.OnVisibleChanged(e);
+		}
+		/// <summary>
 		/// The print bar is disposed explicitly, and the drawing reference is dropped so the form
 		/// does not keep the drawing alive.
 		/// </summary>
