@@ -61,14 +61,18 @@ namespace DrawToolsWindows
 		{
 			this.Final();
 		}
+		/// <summary>
+		/// A line type (69) has no scale field: its fields after the radius are the symbol's from
+		/// the units on.
+		/// </summary>
+		private int FieldIndex(int ix)
+		{
+			return (base.ToolType == 69 && ix > 1) ? ix + 1 : ix;
+		}
 		public override Control GetCurrentControl(int ix)
 		{
 			Control result = null;
-			if (base.ToolType == 69 && ix > 1)
-			{
-				ix++;
-			}
-			switch (ix)
+			switch (this.FieldIndex(ix))
 			{
 			case 1:
 				result = this.textRadius;
@@ -97,11 +101,7 @@ namespace DrawToolsWindows
 		public override string GetFieldName(int ix)
 		{
 			string result = "";
-			if (base.ToolType == 69 && ix > 1)
-			{
-				ix++;
-			}
-			switch (ix)
+			switch (this.FieldIndex(ix))
 			{
 			case 1:
 				result = this.labelRadius.Text;
