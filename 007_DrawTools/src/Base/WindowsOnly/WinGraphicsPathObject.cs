@@ -119,9 +119,12 @@ namespace Base.WindowsOnly
 				// text.
 				System.Drawing.Font fnt = (System.Drawing.Font) fontMng.Get(fontIndex);
 				// Mono's GDI+ places glyphs on a grid of 1/64 unit, so text a fraction of a unit
-				// high (inches on paper) is laid out 100 times larger and scaled back.
+				// high (inches on paper) is laid out 100 times larger and scaled back. The text is
+				// laid out at the origin and moved to its place, so that no coordinate grows past
+				// what the renderer holds (far-off text of a zoomed-in view).
+				float scale = height < 1F ? 100F : 1F;
 				using (GraphicsPath text = new GraphicsPath())
-				using (Matrix back = new Matrix(0.01F, 0F, 0F, 0.01F, 0F, 0F))
+				using (Matrix back = new Matrix(1F / scale, 0F, 0F, 1F / scale, center.X, center.Y))
 				{
 				// A null format falls back to GenericDefault.
 				if (format == null)
@@ -130,8 +133,8 @@ namespace Base.WindowsOnly
 						txtText ,
 						fnt.FontFamily, 
 						(int)fnt.Style, 
-						height * 100F, 
-						new System.Drawing.PointF(center.X * 100F, center.Y * 100F) , 
+						height * scale, 
+						new System.Drawing.PointF(0F, 0F) , 
 						System.Drawing.StringFormat.GenericDefault);
 				}
 				else
@@ -140,8 +143,8 @@ namespace Base.WindowsOnly
 						txtText ,
 						fnt.FontFamily, 
 						(int)fnt.Style, 
-						height * 100F, 
-						new System.Drawing.PointF(center.X * 100F, center.Y * 100F) , 
+						height * scale, 
+						new System.Drawing.PointF(0F, 0F) , 
 						(System.Drawing.StringFormat)format.GetStringFormat());
 				}
 				text.Transform(back);
