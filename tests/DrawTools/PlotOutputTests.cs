@@ -85,8 +85,10 @@ namespace Tests.DrawTools
                     {
                         try
                         {
+                            // Through the main window, whose thread is the windows' own: Mono runs a form's
+                            // Invoke on the calling thread when it takes that form for this thread's own.
                             if (form is T && !done)
-                                form.Invoke(new Action(() =>
+                                main.Run(() =>
                                 {
                                     try
                                     {
@@ -98,9 +100,9 @@ namespace Tests.DrawTools
                                         form.DialogResult = DialogResult.Cancel;
                                         done = true;
                                     }
-                                }));
+                                }, 0);
                             else if (form.Modal && !(form is T))
-                                form.Invoke(new Action(() => form.DialogResult = DialogResult.Cancel));
+                                main.Run(() => { form.DialogResult = DialogResult.Cancel; }, 0);
                         }
                         catch (InvalidOperationException)
                         {
