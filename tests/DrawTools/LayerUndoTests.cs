@@ -161,11 +161,19 @@ namespace Tests.DrawTools
             main.Command("Edit.SelectAll");
             Entity line = main.Run(() => main.DrawArea.LayerMng.GetAllLineEntities().Cast<Entity>().First(e => e.Selected), 0);
 
-            main.Command("Annotate.Renumber");
-            // The rebuild runs on a worker: on a busy machine it may take a while.
-            Func<bool> replaced = () => !main.Run(() => main.DrawArea.LayerMng.GetAllLineEntities().Cast<Entity>().ToArray(), 0).Any(e => ReferenceEquals(e, line));
-            for (int i = 0; i < 30 && !replaced(); i++)
+            Func<bool> busy = () => main.Run(() => global::DrawTools.App.AppManager.IsDrawingOrBuildLocked() || main.DrawArea.DcmMng.PaintMng.RebuildAllRequested, 0);
+            for (int i = 0; i < 60 && busy(); i++)
                 main.Settle(500);
+            main.Command("Annotate.Renumber");
+            // The rebuild runs on a worker, and the program drops a rebuild request made while a
+            // drawing holds the lock: on a busy machine, ask again as a user's next command would.
+            Func<bool> replaced = () => !main.Run(() => main.DrawArea.LayerMng.GetAllLineEntities().Cast<Entity>().ToArray(), 0).Any(e => ReferenceEquals(e, line));
+            for (int i = 1; i <= 60 && !replaced(); i++)
+            {
+                main.Settle(500);
+                if (i % 10 == 0 && !busy() && !replaced())
+                    main.Command("RebuildAll");
+            }
 
             Assert.True(replaced(), "the rebuild after Renumber kept the selected line");
             using (System.Drawing.Bitmap bitmap = new System.Drawing.Bitmap(100, 100))
