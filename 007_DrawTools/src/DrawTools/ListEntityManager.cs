@@ -174,8 +174,7 @@ namespace DrawTools
         }
 
         /// <summary>
-        /// Orders by each entry's ToString text, so the sort follows whatever an entry displays
-        /// rather than its key.
+        /// Orders by each entry's sort text (see CompareName) rather than its key.
         /// </summary>
         public virtual void SortNow()
         {
@@ -493,12 +492,19 @@ namespace DrawTools
         #region Sorting
 
         /// <summary>
-        /// Compares display text through Utility.StringCompare rather than the list's ShortName
-        /// field.
+        /// Compares through Utility.StringCompare the text entries showed before they showed their
+        /// short name: an entry of a kind that names its own display member (layer, symbol, title
+        /// block) by that text, any other by its long name, so views and paper sizes keep the order
+        /// of their codes ("1001", "1002", ...).
         /// </summary>
         protected static int CompareName(ListEntityBase listx, ListEntityBase listy)
         {
-            return Utility.StringCompare(listx.ToString(), listy.ToString());
+            return Utility.StringCompare(SortName(listx), SortName(listy));
+        }
+
+        private static string SortName(ListEntityBase le)
+        {
+            return le.GetType().GetMethod("DisplayMember").DeclaringType == typeof(ListEntityBase) ? le.LongName : le.ToString();
         }
         #endregion
     }

@@ -1,0 +1,77 @@
+using System.IO;
+using System.Linq;
+using System.Xml.Linq;
+using DrawToolsWindows;
+using Xunit;
+
+namespace Tests.DrawTools
+{
+    /// <summary>
+    /// Jobs that take the first entry of the search kinds (Code Search, Zoom to Code, Code Inverse
+    /// Search, ...), which keep the order of their codes while their list shows their names: File >
+    /// Export > LandXML with its defaults and Edit > Point Selection's View.
+    /// </summary>
+    [Collection("DrawTools")]
+    public class ListOrderTests
+    {
+        private readonly MainWindow main;
+
+        public ListOrderTests(MainWindow main)
+        {
+            this.main = main;
+            main.NewJob();
+        }
+
+        /// <summary>Points 1 to 13 typed in with Draw > Point.</summary>
+        private void Job()
+        {
+            main.Command("Draw.Point");
+            for (int i = 1; i <= 13; i++)
+                main.Store(i.ToString(), (1000 + 10 * i).ToString(), "2000", "10", "N", "");
+            main.Run(() => main.DrawArea.ToolCancel());
+            main.Command("Edit.UnSelectAll");
+        }
+
+        [Fact]
+        public void LandXmlExportWithItsDefaultsWritesEveryPoint()
+        {
+            Job();
+            string path = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName() + ".xml");
+            try
+            {
+                main.Run(() => main.DrawArea.CommandExport("xml", path));
+                MCModalForm form = main.InputForm;
+                main.Run(() => form.Store(), 1000);
+                Assert.Equal(Enumerable.Range(1, 13).Select(i => i.ToString()), XDocument.Load(path).Descendants().Where(e => e.Name.LocalName == "CgPoint").Select(e => (string)e.Attribute("name")));
+            }
+            finally
+            {
+                File.Delete(path);
+                main.NewJob();
+            }
+        }
+
+        [Fact]
+        public void PointSelectionViewSelectsTheRange()
+        {
+            Job();
+            try
+            {
+                main.Command("Edit.PointSelectionLoad");
+                MCModalForm form = main.InputForm;
+                main.Run(() =>
+                {
+                    form.GetCurrentControl(2).Text = "1-3";
+                    form.SetSwitch("View", false);
+                });
+                Assert.Equal(new object[] { 1u, 2u, 3u }, main.Run(() => main.DrawArea.LayerMng.GetSelectedPointNumbers().Keys.Cast<object>().ToArray()));
+                Assert.Equal(3, main.Run(() => main.DrawArea.SelectionCount));
+            }
+            finally
+            {
+                main.Run(() => main.DrawArea.ToolCancel());
+                main.NewJob();
+            }
+        }
+    }
+}
