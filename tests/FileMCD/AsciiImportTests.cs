@@ -43,6 +43,8 @@ namespace Tests.FileMCD
             Assert.Equal(200.0, obs[0].northGPS, 4);
             Assert.Equal(10.0, obs[0].heightGPS, 4);
             Assert.False(obs[1].targetHeightSet);
+            // The blank height is a column of its own: the code after it stays the point's code.
+            Assert.Equal("FENCE", obs[1].targetPointCode);
         }
     }
 }

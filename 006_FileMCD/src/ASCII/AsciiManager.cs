@@ -254,7 +254,9 @@ namespace File_MCD.ASCII
                 {
                     continue;
                 }
-                string[] fields = line.Split(delimiters, StringSplitOptions.RemoveEmptyEntries);
+                // Spaces that line up columns run together; any other delimiter with nothing
+                // between two of them leaves an empty value in its own column.
+                string[] fields = line.Split(delimiters, Array.IndexOf(delimiters, ' ') >= 0 ? StringSplitOptions.RemoveEmptyEntries : StringSplitOptions.None);
                 for (int i = 0; i < fields.Length; i++)
                 {
                     fields[i] = fields[i].Trim().Trim('"');
