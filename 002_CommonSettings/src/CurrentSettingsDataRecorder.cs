@@ -97,6 +97,8 @@ namespace CommonSettings
                         case "cmbInstrument": list[key] = Instrument; break;
                         case "cmbInstrumentModel": list[key] = InstrumentModel; break;
                     }
+                    // A setting never saved goes back empty, so the form keeps its own entry.
+                    if (list[key] == null) list[key] = "";
                 }
                 catch(Exception ex)
                 {

@@ -110,6 +110,8 @@ namespace DrawTools
             {
                 this.SetExtraKeyedData(this.InputForm.GetStringData("ExtrasOverrideList"));
                 this.App.PgmSet.GetDataRecorderSettings.Load(this.extraKeyedDataList);
+                // The saved settings go back to the form, which selects the saved model by name.
+                this.InputForm.SetExtraData("ExtrasOverrideList", this.GetExtraKeyedData());
                 this.ResetScanner();
             }
         }
