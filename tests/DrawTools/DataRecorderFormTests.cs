@@ -1,0 +1,92 @@
+using System;
+using System.Linq;
+using System.Windows.Forms;
+using ControlBase;
+using DrawTools;
+using DrawToolsWindows;
+using Xunit;
+
+namespace Tests.DrawTools
+{
+    /// <summary>
+    /// Tools > Data Recorder: the instrument model kept from one opening to the next, and the
+    /// captions of its tables.
+    /// </summary>
+    [Collection("DrawTools")]
+    public class DataRecorderFormTests
+    {
+        private readonly MainWindow main;
+
+        public DataRecorderFormTests(MainWindow main)
+        {
+            this.main = main;
+            main.NewJob();
+        }
+
+        private static Control Find(Control form, string name)
+        {
+            return form.Controls.Find(name, true)[0];
+        }
+
+        /// <summary>
+        /// Sokkia (standard) chosen on the Settings page and kept with OK is the model shown when
+        /// the data recorder opens again, not the instrument's first model.
+        /// </summary>
+        [Fact]
+        public void ModelKeptWithOkIsShownWhenTheFormOpensAgain()
+        {
+            main.Command("Tools.DataRecorder");
+            MCModalForm form = main.InputForm;
+            try
+            {
+                main.Run(() =>
+                {
+                    ((TabControl)Find(form, "tabControl1")).SelectedTab = (TabPage)Find(form, "tabPageSettings");
+                    ComboBox instrument = (ComboBox)Find(form, "cmbInstrument");
+                    instrument.SelectedItem = instrument.Items.Cast<ListEntityBase>().Single(item => item.ShortName == "Sokkia");
+                });
+                main.Run(() =>
+                {
+                    ComboBox model = (ComboBox)Find(form, "cmbInstrumentModel");
+                    model.SelectedItem = model.Items.Cast<ListEntityBase>().Single(item => item.ShortName == "Sokkia (standard)");
+                    ((Button)Find(form, "buttonStore")).PerformClick();
+                });
+                main.Run(() => main.DrawArea.ToolCancel());
+
+                main.Command("Tools.DataRecorder");
+                form = main.InputForm;
+                Assert.Equal("Sokkia (standard)", main.Run(() => Find(form, "cmbInstrumentModel").Text, 0));
+            }
+            finally
+            {
+                main.Run(() => main.DrawArea.ToolCancel());
+            }
+        }
+
+        /// <summary>
+        /// The Setout and Codes tables, built while the form shows the Station page, show their
+        /// captions and no key column once their pages are opened.
+        /// </summary>
+        [Fact]
+        public void TablesShowTheirCaptionsOnTheirPages()
+        {
+            main.Command("Tools.DataRecorder");
+            MCModalForm form = main.InputForm;
+            try
+            {
+                Func<string, string[]> headers = page => main.Run(() =>
+                {
+                    ((TabControl)Find(form, "tabControl1")).SelectedTab = (TabPage)Find(form, page);
+                    Application.DoEvents();
+                    return ((DataGridView)Find(form, page).Controls.Find("dataGridView1", true)[0]).Columns.Cast<DataGridViewColumn>().Where(c => c.Visible).Select(c => c.HeaderText).ToArray();
+                });
+                Assert.Equal(new[] { "Point", "Bearing", "Distance", "Code", "Layer", "Notes" }, headers("tabPageSetout"));
+                Assert.Equal(new[] { "Name", "Contents" }, headers("tabPageCodes"));
+            }
+            finally
+            {
+                main.Run(() => main.DrawArea.ToolCancel());
+            }
+        }
+    }
+}
