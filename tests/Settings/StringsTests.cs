@@ -40,6 +40,18 @@ namespace Tests.Settings
             }
         }
 
+        /// <summary>
+        /// The data recorder's set-up prompt, formatted with the instrument height as
+        /// InstrumentBase.GetMessageLine does, asks for the backsight and shows the height.
+        /// </summary>
+        [Fact]
+        public void SetUpPromptAsksForTheBacksight()
+        {
+            string prompt = string.Format(PDN_Resources.GetString("mc.Serial.DRString120.Text"), 1.5);
+            Assert.Contains("backsight", prompt);
+            Assert.Contains("1.500", prompt);
+        }
+
         [Fact]
         public void FileDialogFiltersComeInNamePatternPairs()
         {

@@ -45,7 +45,14 @@ namespace DrawToolsWindows
 		{
 			base.InternalFlag = true;
 			base.InitializeHelperObjects();
+			// The form texts are applied in the base load; the file name set before it is kept.
+			string fileName = this.labelFileName.Text;
 			base.MCModalForm_Load(sender, e);
+			this.labelFileName.Text = fileName;
+			if (base.ToolType == 69)
+			{
+				this.Text = ResourcesBase.PDN_Resources.GetFormTextString("LineType", this.Name);
+			}
 			this.SetFocus(1);
 			base.InternalFlag = false;
 		}
