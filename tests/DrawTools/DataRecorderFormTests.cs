@@ -9,8 +9,8 @@ using Xunit;
 namespace Tests.DrawTools
 {
     /// <summary>
-    /// Tools > Data Recorder: the instrument model kept from one opening to the next, and the
-    /// captions of its tables.
+    /// Tools > Data Recorder: the instrument model kept from one opening to the next, the
+    /// captions of its tables and the codes of a group.
     /// </summary>
     [Collection("DrawTools")]
     public class DataRecorderFormTests
@@ -82,6 +82,31 @@ namespace Tests.DrawTools
                 });
                 Assert.Equal(new[] { "Point", "Bearing", "Distance", "Code", "Layer", "Notes" }, headers("tabPageSetout"));
                 Assert.Equal(new[] { "Name", "Contents" }, headers("tabPageCodes"));
+            }
+            finally
+            {
+                main.Run(() => main.DrawArea.ToolCancel());
+            }
+        }
+
+        /// <summary>The Codes page shows the codes of the group chosen in its list: BOUNDARY holds two.</summary>
+        [Fact]
+        public void CodesPageShowsTheCodesOfTheChosenGroup()
+        {
+            main.Command("Tools.DataRecorder");
+            MCModalForm form = main.InputForm;
+            try
+            {
+                int rows = main.Run(() =>
+                {
+                    ((TabControl)Find(form, "tabControl1")).SelectedTab = (TabPage)Find(form, "tabPageCodes");
+                    Application.DoEvents();
+                    ListBox groups = (ListBox)Find(form, "DtrCod_listBoxA10");
+                    groups.SelectedItem = groups.Items.Cast<ListEntityBase>().Single(item => item.ShortName == "BOUNDARY");
+                    Application.DoEvents();
+                    return ((DataGridView)Find(form, "tabPageCodes").Controls.Find("dataGridView1", true)[0]).Rows.Count;
+                });
+                Assert.Equal(2, rows);
             }
             finally
             {

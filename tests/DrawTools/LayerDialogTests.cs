@@ -246,5 +246,28 @@ namespace Tests.DrawTools
             Assert.True(stopped, "no tick was stopped in its rebuild");
             Assert.Equal(before, File.Exists(log) ? new FileInfo(log).Length : 0);
         }
+
+        /// <summary>
+        /// Tools > DXF Names: the Colours and Text Styles tables, built while their pages are
+        /// hidden, show their captions and no key column once their pages are opened.
+        /// </summary>
+        [Fact]
+        public void DxfNamesTablesShowTheirCaptions()
+        {
+            string[][] headers = new string[2][];
+            InDialog<FrmEditDXFNames>("Tools.DXFNames", dialog =>
+            {
+                for (int i = 0; i < 2; i++)
+                {
+                    TabPage page = Find<TabPage>(dialog, "tabPage" + (i + 1));
+                    Find<TabControl>(dialog, "tabControl1").SelectedTab = page;
+                    Application.DoEvents();
+                    headers[i] = Find<DataGridView>(page, "dataGridView1").Columns.Cast<DataGridViewColumn>().Where(c => c.Visible).Select(c => c.HeaderText).ToArray();
+                }
+                Find<Button>(dialog, "buttonCancel").PerformClick();
+            });
+            Assert.Equal(new[] { "Number", "Contents" }, headers[0]);
+            Assert.Equal(new[] { "Name", "Contents" }, headers[1]);
+        }
     }
 }

@@ -379,6 +379,9 @@ namespace DrawToolsWindows
                         theRv = (int)((long)control.SelectedValue);
                     else if (control.SelectedValue.GetType() == typeof(int))
                         theRv = (int)control.SelectedValue;
+                    // Bound lists take the whole entry as their value (ListEntityBase.KeyMember).
+                    else if (control.SelectedValue is ListEntityBase)
+                        theRv = (int)((ListEntityBase)control.SelectedValue).Key;
                 }
             }
             return theRv;
