@@ -176,6 +176,36 @@ namespace Tests.DrawTools
             }
         }
 
+        /// <summary>
+        /// Plot Window to PDF: the job's PDF holds an A4 page with the block at 1:250 (160 by 120
+        /// mm, some 630 by 472 pixels at 100 dpi) 40 mm in from the page's foot and left.
+        /// </summary>
+        [Fact]
+        public void PlotToPdfWritesTheJobAtPaperSizeAndScale()
+        {
+            Job();
+            try
+            {
+                MCModalForm form = Plot("Whole Area", "990", "1990", "250", "PDF");
+                main.Run(() => form.Store());
+                main.Settle(2000);
+                string pdf = Assert.Single(Directory.GetFiles(folder, "*.pdf"));
+                Assert.Matches("Page size: +59[45] x 84[12] pts", Run("pdfinfo", "\"" + pdf + "\""));
+
+                string image = Path.Combine(folder, "page");
+                Run("pdftoppm", "-r 100 -gray -singlefile \"" + pdf + "\" \"" + image + "\"");
+                Tuple<int, int, int, int> extent = Extent(Pgm(image + ".pgm"));
+                Assert.InRange(extent.Item1, 150, 165);
+                Assert.InRange(extent.Item4, 1004, 1020);
+                Assert.InRange(extent.Item3 - extent.Item1, 620, 640);
+                Assert.InRange(extent.Item4 - extent.Item2, 462, 482);
+            }
+            finally
+            {
+                Clean();
+            }
+        }
+
         /// <summary>Plot Window on the DXF Extents sheet to DXF (R12): the file holds the job's points, lines and text where they are.</summary>
         [Fact]
         public void PlotToDxfHoldsTheJobCoordinates()

@@ -436,7 +436,12 @@ namespace DrawToolsWindows
                 {
                     using (GraphicsObject gO = Platform.GetGraphics(bitmapObjectoI, GraphicsObject.StatisticsSubject(GraphicsObject.StatisticsSource.PrintToPdf)))
                     {
-                        DrawingToolsEx.PrepareGraphics(gO, false);
+                        // White, as paper is; the page drawn below stops short of the bitmap's
+                        // last fraction of a hundredth of an inch.
+                        DrawingToolsEx.PrepareGraphicsAndClear(gO, false, Base.Drawing.Color.White);
+                        // Mono gives a bitmap's visible area in pixels whatever the page unit;
+                        // clipped to the paper in inches, it gives the page its size.
+                        ((System.Drawing.Graphics)gO.GetGraphics()).SetClip(new System.Drawing.RectangleF(0, 0, Size.Width / 100F, Size.Height / 100F));
                         PrintPageE.HasMorePages = PrintMng.Print_PrintPage(gO, Size);
                     }
                     // The page bitmap is handed over only after its graphics object is disposed,

@@ -32,12 +32,13 @@ namespace Base.WindowsOnly
 		}
 
 		/// <summary>
-		/// resolution is in dots per inch, the same for both directions.
+		/// width and height are in hundredths of an inch (a page of the printer), resolution in
+		/// dots per inch, the same for both directions; the bitmap holds that many dots.
 		/// </summary>
 		public WinBitmapObject(float width, float height, int resolution)
 			: base(width, height, resolution)
 		{
-			SetBitmap(new Bitmap((int)width, (int)height));
+			SetBitmap(new Bitmap((int)(width * resolution / 100F), (int)(height * resolution / 100F)));
 			if (resolution > 0)
 				SetResolution(resolution, resolution);
 		}
