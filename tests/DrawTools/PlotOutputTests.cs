@@ -240,25 +240,12 @@ namespace Tests.DrawTools
             try
             {
                 MCModalForm form = Plot("Whole Area", "1000", "2000", "250", "Print Preview");
-                System.Drawing.Bitmap page = null;
-                WithForm<PlotPrintPreview>(() => main.Run(() => form.Store()), preview =>
-                {
-                    var document = (System.Drawing.Printing.PrintDocument)typeof(PlotPrintPreview).GetField("printDocument1", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(preview);
-                    var controller = new System.Drawing.Printing.PreviewPrintController();
-                    document.PrintController = controller;
-                    document.Print();
-                    page = new System.Drawing.Bitmap(controller.GetPreviewPageInfo()[0].Image);
-                    // The print bar's Close ends the preview as a user does.
-                    object bar = typeof(PlotPrintPreview).GetField("ucPrintBar1", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(preview);
-                    ((ToolStripButton)bar.GetType().GetField("tsbClose", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(bar)).PerformClick();
-                    return true;
-                });
+                byte[][] rows = Preview(form);
                 // Closed, the preview gives the main window back to the user.
                 Assert.True(main.Run(() => Application.OpenForms.OfType<MainFormWindows>().Single().Enabled));
 
                 // The page is drawn at 100 pixels an inch (Mono's preview: 96): the block spans
                 // 160 by 120 mm, some 610 to 630 by 455 to 475 pixels.
-                byte[][] rows = Enumerable.Range(0, page.Height).Select(y => Enumerable.Range(0, page.Width).Select(x => (byte)page.GetPixel(x, y).G).ToArray()).ToArray();
                 Tuple<int, int, int, int> extent = Extent(rows);
                 Assert.InRange(extent.Item3 - extent.Item1, 600, 640);
                 Assert.InRange(extent.Item4 - extent.Item2, 450, 482);
@@ -267,6 +254,57 @@ namespace Tests.DrawTools
             {
                 Clean();
             }
+        }
+
+        /// <summary>
+        /// Print preview of an A3 landscape sheet at 1:500: the page is landscape and shows the
+        /// block (80 by 60 mm) whole, 320 mm from the page's left, past a portrait page's width.
+        /// </summary>
+        [Fact]
+        public void PrintPreviewOfLandscapeSheetShowsTheWholeSheet()
+        {
+            Job();
+            try
+            {
+                MCModalForm form = Plot("Whole Area", "840", "1980", "500", "Print Preview");
+                main.Run(() =>
+                {
+                    form.GetCurrentControl(2).Text = "A3";
+                    ((RadioButton)form.GetCurrentControl(4)).Checked = true;
+                });
+                byte[][] rows = Preview(form);
+
+                Assert.True(rows[0].Length > rows.Length);
+                Tuple<int, int, int, int> extent = Extent(rows);
+                Assert.InRange(extent.Item1, 1180, 1270);
+                Assert.InRange(extent.Item3 - extent.Item1, 295, 320);
+            }
+            finally
+            {
+                Clean();
+            }
+        }
+
+        /// <summary>
+        /// Stores the Plot Window form and draws the preview's page as the preview draws it (its
+        /// document printed to a preview controller); the print bar's Close then ends the
+        /// preview as a user does. The page comes back as grey rows.
+        /// </summary>
+        private byte[][] Preview(MCModalForm form)
+        {
+            System.Drawing.Bitmap page = null;
+            WithForm<PlotPrintPreview>(() => main.Run(() => form.Store()), preview =>
+            {
+                var document = (System.Drawing.Printing.PrintDocument)typeof(PlotPrintPreview).GetField("printDocument1", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(preview);
+                var controller = new System.Drawing.Printing.PreviewPrintController();
+                document.PrintController = controller;
+                document.Print();
+                page = new System.Drawing.Bitmap(controller.GetPreviewPageInfo()[0].Image);
+                object bar = typeof(PlotPrintPreview).GetField("ucPrintBar1", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(preview);
+                ((ToolStripButton)bar.GetType().GetField("tsbClose", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(bar)).PerformClick();
+                return true;
+            });
+            return Enumerable.Range(0, page.Height).Select(y => Enumerable.Range(0, page.Width).Select(x => (byte)page.GetPixel(x, y).G).ToArray()).ToArray();
         }
 
         /// <summary>File > Save As with the DXF type writes the whole job, and File > Open reads its points and lines back.</summary>
