@@ -286,6 +286,31 @@ namespace Tests.DrawTools
         }
 
         /// <summary>
+        /// Print preview on the A4 Portrait title block (the sheet file beside the job): its title
+        /// PLAN, 5 mm high, shows in the title box at the sheet's foot as a word some 12 mm wide
+        /// with capitals some 3.6 mm high.
+        /// </summary>
+        [Fact]
+        public void PrintPreviewShowsTheTitleBlockText()
+        {
+            Job();
+            try
+            {
+                File.Copy(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "A4 Portrait.ttl"), Path.Combine(folder, "A4 Portrait.ttl"));
+                byte[][] rows = Preview(Plot("A4 Portrait.ttl", "1000", "2000", "250", "Print Preview"));
+
+                // The title box's inside, left of the job's block, at 96 pixels an inch.
+                Tuple<int, int, int, int> title = Extent(rows.Skip(975).Take(105).Select(r => r.Skip(45).Take(355).ToArray()).ToArray());
+                Assert.InRange(title.Item3 - title.Item1, 38, 60);
+                Assert.InRange(title.Item4 - title.Item2, 11, 17);
+            }
+            finally
+            {
+                Clean();
+            }
+        }
+
+        /// <summary>
         /// Stores the Plot Window form and draws the preview's page as the preview draws it (its
         /// document printed to a preview controller); the print bar's Close then ends the
         /// preview as a user does. The page comes back as grey rows.

@@ -510,16 +510,13 @@ namespace Base.WindowsOnly {
             if (_graphics == null)
                 return;
             System.Drawing.PointF point = new System.Drawing.PointF(insertPointf.X, insertPointf.Y);
-            Font font = (Font) fontMng.Get();
-            using (GraphicsPath path = new System.Drawing.Drawing2D.GraphicsPath()) {
+            using (WinGraphicsPathObject textPath = new WinGraphicsPathObject()) {
+                // The text is laid out as the job's own text is, which holds text under a unit
+                // high (inches on paper) under Mono. If that fails, the path stays empty and the
+                // fill or outline below draws nothing, but the call is still counted.
+                textPath.AddText(text, fontMng, -1, ht, insertPointf, format);
+                GraphicsPath path = (GraphicsPath) textPath.GetGraphicsPathObject();
                 using (MatrixManager MatrixMng = Platform.GetMatrixManager()) {
-                    try {
-                        // If AddString fails, the path stays empty and the fill or outline below
-                        // draws nothing, but the call is still counted.
-                        path.AddString(text, font.FontFamily, (int) font.Style, ht, point, (System.Drawing.StringFormat) format.GetStringFormat());
-                    }
-                    catch {
-                    }
                     // The rotation is applied only when it is non-zero, and it pivots on the
                     // insert point.
                     if (!Tools.IsZero(rot)) {
