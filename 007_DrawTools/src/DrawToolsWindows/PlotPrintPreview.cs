@@ -157,12 +157,10 @@ namespace DrawToolsWindows
                 if (!String.IsNullOrEmpty(printerSet.PaperType) && printerSet.Width != 0 && printerSet.Height != 0)
                 {
                     preview.Document.DefaultPageSettings.PaperSize = new PaperSize(printerSet.PaperType, printerSet.Width, printerSet.Height);
-                    // The preview page takes the shape of the page bounds, which Mono does not
-                    // turn for landscape (nor are the print bar's defaults always there to set
-                    // it); a landscape sheet then gets its paper turned. Printing sets the paper
-                    // upright again.
-                    Rectangle bounds = preview.Document.DefaultPageSettings.Bounds;
-                    if (!printerSet.Portrait && bounds.Width < bounds.Height)
+                    // Mono's preview page takes the paper as it is given, whatever the
+                    // orientation; a landscape sheet's preview gets its paper turned there.
+                    // Printing (PrintNow) sets the paper upright again.
+                    if (!printerSet.Portrait && Type.GetType("Mono.Runtime") != null)
                     {
                         preview.Document.DefaultPageSettings.PaperSize = new PaperSize(printerSet.PaperType, printerSet.Height, printerSet.Width);
                     }
