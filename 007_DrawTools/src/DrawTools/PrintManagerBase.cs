@@ -128,6 +128,9 @@ namespace DrawTools
             plotSettingsID++;
 
             drawArea.StartConsole();
+            // The job's path as it is now: the plot form can stay open over a new job or a
+            // job saved under another name, and the plot's files go beside the job.
+            Initial();
             csPrint.PrintType = type;
             csPrint.Portrait = portrait;
             

@@ -1542,8 +1542,9 @@ namespace DrawTools
             if (plot.ttl != null)
             {
                 // A title block whose key matches clearKey has its window cleared, so the outline
-                // is rebuilt below from the printer or the extents.
-                if (plot.ttl.Key == plot.clearKey)
+                // is rebuilt below from the printer or the extents. The whole area is always
+                // rebuilt: its window kept from an earlier plot holds that plot's paper.
+                if (plot.ttl.Key == plot.clearKey || plot.ttl.WholeArea)
                 {
                     plot.ttl.WindowPoints.Clear();
                 }
