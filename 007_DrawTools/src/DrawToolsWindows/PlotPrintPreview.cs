@@ -157,6 +157,13 @@ namespace DrawToolsWindows
                 if (!String.IsNullOrEmpty(printerSet.PaperType) && printerSet.Width != 0 && printerSet.Height != 0)
                 {
                     preview.Document.DefaultPageSettings.PaperSize = new PaperSize(printerSet.PaperType, printerSet.Width, printerSet.Height);
+                    // Mono's preview page takes the paper as it is given, whatever the
+                    // orientation; a landscape sheet's preview gets its paper turned there.
+                    // Printing (PrintNow) sets the paper upright again.
+                    if (!printerSet.Portrait && Type.GetType("Mono.Runtime") != null)
+                    {
+                        preview.Document.DefaultPageSettings.PaperSize = new PaperSize(printerSet.PaperType, printerSet.Height, printerSet.Width);
+                    }
                 }
             }
         }
