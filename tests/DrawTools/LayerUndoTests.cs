@@ -182,5 +182,33 @@ namespace Tests.DrawTools
                 main.Run(() => line.DrawTracker(global::Base.Platform.GetGraphics(graphics), main.DrawArea.DcmMng, false), 0);
             }
         }
+
+        /// <summary>A selected line that the rebuild's worker releases (Final) as the paint reads its handles.</summary>
+        private class LineReleasedWhilePainted : DrawLine
+        {
+            public LineReleasedWhilePainted(DrawAreaControl view) : base(view, 1000, 2000, 1100, 2000) { Selected = true; }
+
+            public override global::JaltaRa.PointD GetHandleD(int handleNumber)
+            {
+                Final();
+                return base.GetHandleD(handleNumber);
+            }
+        }
+
+        /// <summary>
+        /// The rebuild after Annotate > Renumber releases the selected lines it replaces on its
+        /// worker while the view paints them: a line released after the paint's look at it and
+        /// before its handles is still drawn without an error.
+        /// </summary>
+        [Fact]
+        public void TrackerOfALineReleasedWhilePaintedIsDrawn()
+        {
+            Entity line = new LineReleasedWhilePainted(main.DrawArea);
+            using (System.Drawing.Bitmap bitmap = new System.Drawing.Bitmap(100, 100))
+            using (System.Drawing.Graphics graphics = System.Drawing.Graphics.FromImage(bitmap))
+            {
+                main.Run(() => line.DrawTracker(global::Base.Platform.GetGraphics(graphics), main.DrawArea.DcmMng, false), 0);
+            }
+        }
     }
 }
