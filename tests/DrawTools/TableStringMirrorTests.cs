@@ -65,6 +65,27 @@ namespace Tests.DrawTools
             Assert.Equal(new[] { "2-" + copy, "2-3" }.OrderBy(l => l), main.Lines().OrderBy(l => l));
         }
 
+        /// <summary>
+        /// Change > Mirror Copy with the Mirror form already open ticks its Copy: the line 2-3
+        /// mirrored about the line 1-2 is added to a new point at (1040, 1970) and point 3 stays.
+        /// </summary>
+        [Fact]
+        public void MirrorCopyWithTheMirrorFormOpenCopies()
+        {
+            ThreePoints();
+            main.Command("Draw.Line");
+            main.Store("2", "3", "N");
+            main.Run(() => main.DrawArea.ToolCancel());
+            main.Command("Edit.SelectAll");
+            main.Command("Change.Mirror");
+            main.Command("Change.MirrorCopy");
+            main.Store("1", "2");
+
+            var points = main.Points();
+            Assert.Equal(System.Tuple.Create(1040.0, 2030.0), points[3]);
+            Assert.Contains(points.Values, p => System.Math.Abs(p.Item1 - 1040) < 1e-6 && System.Math.Abs(p.Item2 - 1970) < 1e-6);
+        }
+
         /// <summary>A mouse click on the drawing at the given east and north.</summary>
         private void Click(double east, double north)
         {

@@ -44,6 +44,17 @@ namespace DrawToolsWindows
 			this.SetFocus(1);
 			base.InternalFlag = false;
 		}
+		/// <summary>
+		/// The menu command reaches an open form too: Mirror Copy ticks Copy, Mirror clears it.
+		/// </summary>
+		public override void SetExtraData(string func)
+		{
+			base.SetExtraData(func);
+			if (func.StartsWith("CurrentFunction"))
+			{
+				this.checkAddEntities.Checked = base.CurrentFunction == 1;
+			}
+		}
 		public override Point GetButtonStoreLocation()
 		{
 			return base.GetButtonStoreLocation(1, this.buttonStore.Location);
