@@ -68,6 +68,7 @@ namespace Tests.DrawTools
         /// <summary>
         /// Change > Mirror Copy with the Mirror form already open ticks its Copy: the line 2-3
         /// mirrored about the line 1-2 is added to a new point at (1040, 1970) and point 3 stays.
+        /// The line tool stays in the history, so the open form is only brought forward.
         /// </summary>
         [Fact]
         public void MirrorCopyWithTheMirrorFormOpenCopies()
@@ -75,7 +76,6 @@ namespace Tests.DrawTools
             ThreePoints();
             main.Command("Draw.Line");
             main.Store("2", "3", "N");
-            main.Run(() => main.DrawArea.ToolCancel());
             main.Command("Edit.SelectAll");
             main.Command("Change.Mirror");
             main.Command("Change.MirrorCopy");

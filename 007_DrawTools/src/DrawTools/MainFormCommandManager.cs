@@ -2445,6 +2445,11 @@ namespace DrawTools
         public void CommandMirror(string cmd)
         {
             this.drawArea.ToolStart(59, cmd);
+            // A Mirror form already open is only brought forward; it takes the command as it does when it opens.
+            if (this.drawArea.ToolGetActive() is ToolMirrorEntity mirror && mirror.ValidInputForm())
+            {
+                mirror.InputForm.SetExtraData("CurrentFunction." + (cmd == "Change.MirrorCopy" ? "1" : "0"));
+            }
         }
 
         public void CommandRegression(string cmd)
