@@ -206,6 +206,36 @@ namespace Tests.DrawTools
             }
         }
 
+        /// <summary>
+        /// Plot Window to PDF on the A4 Portrait title block, whose window starts 15 mm from the
+        /// paper's left and 45 mm from its foot: at 1:1000 from (960, 1990) point 1 lands 40 by
+        /// 10 mm into the window, 55 mm from the page's left and foot (217 and 953 pixels at 100
+        /// dpi), so the block shows inside the window.
+        /// </summary>
+        [Fact]
+        public void PlotToPdfPutsTheJobInTheTitleBlockWindow()
+        {
+            Job();
+            try
+            {
+                File.Copy(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "A4 Portrait.ttl"), Path.Combine(folder, "A4 Portrait.ttl"));
+                main.Run(() => Plot("A4 Portrait.ttl", "960", "1990", "1000", "PDF").Store());
+                main.Settle(2000);
+                string pdf = Assert.Single(Directory.GetFiles(folder, "*.pdf"));
+                string image = Path.Combine(folder, "page");
+                Run("pdftoppm", "-r 100 -gray -singlefile \"" + pdf + "\" \"" + image + "\"");
+
+                // The dark pixels inside the window's frame (16 to 194 mm across, 46 to 281 mm up).
+                Tuple<int, int, int, int> extent = Extent(Pgm(image + ".pgm").Skip(63).Take(925).Select(r => r.Skip(63).Take(701).ToArray()).ToArray());
+                Assert.InRange(extent.Item1 + 63, 210, 224);
+                Assert.InRange(extent.Item4 + 63, 946, 960);
+            }
+            finally
+            {
+                Clean();
+            }
+        }
+
         /// <summary>Plot Window on the DXF Extents sheet to DXF (R12): the file holds the job's points, lines and text where they are.</summary>
         [Fact]
         public void PlotToDxfHoldsTheJobCoordinates()

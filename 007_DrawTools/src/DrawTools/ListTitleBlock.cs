@@ -15,6 +15,8 @@ public class ListTitleBlock : ControlBase.ListEntityBase
 {
 	public List<double> BorderPoints = new List<double>();
 	public List<double> WindowPoints = new List<double>();
+	// What ShiftToZeroOrigin took off the window points: the window's corner on the sheet.
+	public JaltaRa.PointD WindowShift = new JaltaRa.PointD();
 	public ArrayList DrawEntities = new ArrayList();
 	public JaltaRa.PointF OriginPoint = new JaltaRa.PointF();
 	public bool Portrait = true;
@@ -541,6 +543,7 @@ public class ListTitleBlock : ControlBase.ListEntityBase
 				this.WindowPoints[count - 1] = pntX - shiftX;
 				this.WindowPoints[count] = pntY - shiftY;
 			}
+			this.WindowShift.Copy(this.WindowShift.X + shiftX, this.WindowShift.Y + shiftY);
 		}
 	}
 	

@@ -577,6 +577,13 @@ namespace DrawTools
 
                 printDcmMng.FixedPlotOrDraw = false;
                 printDcmMng.CurrentPlot.PlotImages = saveImagesSetting;
+
+                // The job and its window go where the window lies on the sheet: its points were
+                // moved to 0,0 and the border keeps its own, so the shift taken off is put back.
+                JaltaRa.PointF windowShift = new JaltaRa.PointF((float)PrintTitleBlock.WindowShift.X / 0.0254F, (float)PrintTitleBlock.WindowShift.Y / -0.0254F);
+                printDcmMng.SetDeviceScreenShift(windowShift);
+                borderCentre.X += windowShift.X;
+                borderCentre.Y += windowShift.Y;
             }
 
             // Shifts the plot window by the same centring offset as the title block, so the clip
