@@ -1,9 +1,11 @@
 using System;
 using System.Linq;
+using System.Reflection;
 using System.Windows.Forms;
 using ControlBase;
 using DrawTools;
 using DrawToolsWindows;
+using ResourcesBase;
 using Xunit;
 
 namespace Tests.DrawTools
@@ -107,6 +109,31 @@ namespace Tests.DrawTools
                     return ((DataGridView)Find(form, "tabPageCodes").Controls.Find("dataGridView1", true)[0]).Rows.Count;
                 });
                 Assert.Equal(2, rows);
+            }
+            finally
+            {
+                main.Run(() => main.DrawArea.ToolCancel());
+            }
+        }
+
+        /// <summary>
+        /// A station that is not in the job, set up on the Station page, marks the Station box with
+        /// the message alone: the data recorder's boxes have no field name to put before it.
+        /// </summary>
+        [Fact]
+        public void ErrorTipOfAStationNotFoundIsTheMessageAlone()
+        {
+            main.Command("Tools.DataRecorder");
+            MCModalForm form = main.InputForm;
+            try
+            {
+                main.Run(() =>
+                {
+                    Find(form, "DtrSta_textBoxA10").Text = "999";
+                    ((Button)Find(form, "DtrSta_buttonSetUp")).PerformClick();
+                }, 1000);
+                ErrorProvider marks = (ErrorProvider)typeof(MCModalForm).GetField("errorProvider1", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(form);
+                Assert.Equal(PDN_Resources.GetString("mc.Error.PointNotFound"), main.Run(() => marks.GetError(Find(form, "DtrSta_textBoxA10")), 0));
             }
             finally
             {

@@ -1,6 +1,10 @@
 using System.IO;
 using System.Linq;
+using System.Reflection;
+using Base.Interfaces;
 using CommonSettings.Files;
+using DrawTools;
+using DrawToolsWindows;
 using Xunit;
 
 namespace Tests.DrawTools
@@ -21,7 +25,8 @@ namespace Tests.DrawTools
 
         /// <summary>
         /// File > Merge of a saved job into the open one: the merged points are numbered after the
-        /// open job's highest point, and the merge result is shown in the About form.
+        /// open job's highest point, the merge result is shown in the About form, and a balloon gives
+        /// the time the program has run.
         /// </summary>
         [Fact]
         public void MergedJobIsRenumberedAndItsResultShown()
@@ -40,6 +45,10 @@ namespace Tests.DrawTools
                 Assert.Equal(new uint[] { 1, 2, 3, 4 }, main.Points().Keys.ToArray());
                 Assert.Equal(main.Points()[1], main.Points()[3]);
                 Assert.Contains(main.DialogsSince(dialogs), d => d.StartsWith("FrmAbout"));
+                // The balloon the merge ends with gives the hours and minutes the program has run.
+                IBalloonHelp balloon = main.Run(() => (IBalloonHelp)typeof(HelpManager).GetField("balloonHelp", BindingFlags.NonPublic | BindingFlags.Instance)
+                    .GetValue(((MainFormBase)main.DrawArea.Owner).HelpMng), 0);
+                Assert.Matches(@"^The program has run for \d+ h \d+ min\.$", balloon.Content);
             }
             finally
             {

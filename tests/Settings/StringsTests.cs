@@ -1,3 +1,5 @@
+using CommonSettings;
+using ControlLib;
 using ResourcesBase;
 using Xunit;
 
@@ -59,6 +61,38 @@ namespace Tests.Settings
             {
                 string filter = PDN_Resources.GetString("Filter.SaveType." + i.ToString("00"));
                 Assert.True(filter != null && filter.Split('|').Length % 2 == 0, "Filter.SaveType." + i.ToString("00"));
+            }
+        }
+
+        /// <summary>
+        /// The balloon File > Merge ends with (DrawAreaControl.ClearAllTools), looked up as the main
+        /// window looks it up and given the hours and minutes, and the tips of the boxes of the Point
+        /// Selection form and the data recorder that can carry an error mark, looked up as the forms
+        /// set them ("Help.form.control.Text", else "form.control"), read as text; the rename box of
+        /// the Point Selection form has no name.
+        /// </summary>
+        [Fact]
+        public void RunningTimeBalloonAndErrorMarkTipsHaveTheirTexts()
+        {
+            global::Base.Platform.SetPlatform(new global::Base.PlatformWin());
+            using (new RegistryBackup())
+            {
+                CurrentSettings settings = new CurrentSettings();
+                Assert.Equal("The program has run for 2 h 35 min.", string.Format(settings.StringMng.GetStandardString("DGS.Time.Running", ""), 2, 35));
+                foreach (string box in new[] { "", "textBoxPointRange", "comboBoxPointsAndOr", "comboBoxPointSelection", "comboBoxView" })
+                    Assert.False(ControlTools.GetFormHelpTextString(settings, box, "FrmPointSelectionDialog").StartsWith("FrmPointSelectionDialog."), box);
+                string[] recorder =
+                {
+                    "DtrSta_textBoxA10", "DtrSta_textBoxA20", "DtrSta_textBoxA30",
+                    "DtrObs_textBoxA10", "DtrObs_textBoxA20", "DtrObs_textBoxA30", "DtrObs_textBoxA40", "DtrObs_textBoxA50",
+                    "DtrSet_textBoxA10", "DtrSet_textBoxA20", "DtrSet_textBoxA30", "DtrSet_textBoxA40", "DtrSet_textBoxA50", "DtrSet_textBoxA60",
+                    "DtrRov_textBoxA20", "DtrRov_textBoxA40", "DtrRov_textBoxA60", "DtrRov_textBoxA80", "DtrRov_textBoxA90",
+                    "DtrSca_textBoxA10", "DtrSca_textBoxA20", "DtrSca_textBoxA30", "DtrSca_textBoxA40", "DtrSca_textBoxA50", "DtrSca_textBoxA60", "DtrSca_comboBoxA70",
+                    "cmbPortName", "cmbBaudRate", "cmbParity", "cmbDataBits", "cmbStopBits", "cmbFlowControl", "cmbInstrument", "cmbInstrumentModel",
+                    "DtrPor_tbReceiveWait", "DtrPor_tbSendData"
+                };
+                foreach (string box in recorder)
+                    Assert.False(ControlTools.GetFormHelpTextString(settings, box, "FrmDataRecorder").StartsWith("FrmDataRecorder."), box);
             }
         }
     }

@@ -1505,10 +1505,15 @@ namespace DrawToolsWindows
     public virtual void SetFocus(int ix, string error, bool focusOnError, int page, bool activate)
     {
       // A non-empty error is prefixed with the field name, for example "Distance: value out of
-      // range". Earlier errors are cleared first, so only this one shows.
+      // range"; a field without a name leaves the error as it is. Earlier errors are cleared
+      // first, so only this one shows.
       if (!string.IsNullOrEmpty(error))
       {
-        error = this.GetFieldName(ix, page) + ": " + error;
+        string fieldName = this.GetFieldName(ix, page);
+        if (!string.IsNullOrEmpty(fieldName))
+        {
+          error = fieldName + ": " + error;
+        }
       }
       this.ClearErrors();
 

@@ -1746,6 +1746,12 @@ namespace DrawToolsWindows
         //Ignore the captions
         string message = ((text.StartsWith("mc.") ||
                            text.StartsWith("DGS."))) ? StringMng.GetStandardString(text, "") : text;
+        // The values that come with a text fill its places, as the hours and minutes of
+        // "DGS.Time.Running".
+        if (messageData != null && !string.IsNullOrEmpty(message))
+        {
+          message = string.Format(message, messageData);
+        }
 
         HelpMng.SetBalloonHelp(Base.Platform.GetNewBalloonHelp(this, false));
         HelpMng.PrepareBalloon(caption, icon, timeToShow);
