@@ -106,7 +106,7 @@ namespace DrawTools {
 				offset++;
 				offset = 99;
 			} catch(Exception e) {
-				ToolError(offset - 1, e.Message);
+				ToolError(offset, e.Message);
 			} finally {
 				if(offset >= 99) {
 					if((ValidInputForm())) {

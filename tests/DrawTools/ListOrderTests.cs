@@ -1,5 +1,7 @@
 using System.IO;
 using System.Linq;
+using System.Reflection;
+using System.Windows.Forms;
 using System.Xml.Linq;
 using DrawToolsWindows;
 using Xunit;
@@ -9,7 +11,8 @@ namespace Tests.DrawTools
     /// <summary>
     /// Jobs that take the first entry of the search kinds (Code Search, Zoom to Code, Code Inverse
     /// Search, ...), which keep the order of their codes while their list shows their names: File >
-    /// Export > LandXML with its defaults and Edit > Point Selection's View.
+    /// Export > LandXML with its defaults and Edit > Point Selection's View; and Point Selection's
+    /// error mark on a bad range.
     /// </summary>
     [Collection("DrawTools")]
     public class ListOrderTests
@@ -66,6 +69,25 @@ namespace Tests.DrawTools
                 });
                 Assert.Equal(new object[] { 1u, 2u, 3u }, main.Run(() => main.DrawArea.LayerMng.GetSelectedPointNumbers().Keys.Cast<object>().ToArray()));
                 Assert.Equal(3, main.Run(() => main.DrawArea.SelectionCount));
+            }
+            finally
+            {
+                main.Run(() => main.DrawArea.ToolCancel());
+                main.NewJob();
+            }
+        }
+
+        [Fact]
+        public void PointSelectionMarksABadRangeOnTheRangeBox()
+        {
+            Job();
+            try
+            {
+                main.Command("Edit.PointSelectionLoad");
+                MCModalForm form = main.InputForm;
+                main.Run(() => form.GetCurrentControl(2).Text = "9-5", 1000);
+                ErrorProvider marks = (ErrorProvider)typeof(MCModalForm).GetField("errorProvider1", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(form);
+                Assert.StartsWith(main.Run(() => form.Controls.Find("labelPointRange", true)[0].Text) + ": ", main.Run(() => marks.GetError(form.GetCurrentControl(2))));
             }
             finally
             {

@@ -602,9 +602,9 @@ namespace DrawToolsWindows
         case 1:
           return this.labelPointSelection.Text;
         case 2:
-          return this.labelPointSelection.Text;
-        case 3:
           return this.labelPointRange.Text;
+        case 3:
+          return this.labelPointSelection.Text;
       }
       return "";
     }
