@@ -506,5 +506,71 @@ namespace Tests.DrawTools
                 return output;
             }
         }
+
+        /// <summary>
+        /// Plot Window on the DXF Extents sheet (a sheet of no size) to PDF, refused and
+        /// cancelled, then on the Whole Area to PDF at 1:250 from (990, 1990): the north point of
+        /// the plot settings shows above the block, 80% across and up the sheet, and its offsets
+        /// stay 0.8 for the settings saved at Exit.
+        /// </summary>
+        [Fact]
+        public void WholeAreaPlotAfterDxfExtentsShowsTheNorthPoint()
+        {
+            Job();
+            File.Copy(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "TREE.sym"), Path.Combine(folder, "TREE.sym"));
+            var plot = main.Run(() => main.DrawArea.GetApp().PgmSet.GetPlotSettings, 0);
+            bool shown = plot.PlotNorthPoint;
+            string name = plot.NorthPointName;
+            double east = plot.NorthPointOffsetE, north = plot.NorthPointOffsetN;
+            try
+            {
+                main.Run(() => { plot.PlotNorthPoint = true; plot.NorthPointName = "TREE"; });
+                MCModalForm form = Plot("DXF Extents", "990", "1990", "250", "PDF");
+                main.Run(() => form.Controls.Find("buttonCancel", true).OfType<Button>().Single().PerformClick());
+                main.Run(() => Plot("Whole Area", "990", "1990", "250", "PDF").Store());
+                main.Settle(2000);
+
+                Assert.Equal(0.8, plot.NorthPointOffsetE, 6);
+                Assert.Equal(0.8, plot.NorthPointOffsetN, 6);
+                string pdf = Assert.Single(Directory.GetFiles(folder, "*.pdf"));
+                string image = Path.Combine(folder, "page");
+                Run("pdftoppm", "-r 100 -gray -singlefile \"" + pdf + "\" \"" + image + "\"");
+                // Above the block (whose top is some 540 pixels down at 100 dpi) only the north
+                // point is drawn: the TREE symbol, some 3 mm across, 655 pixels in and 228 down.
+                Tuple<int, int, int, int> point = Extent(Pgm(image + ".pgm").Take(500).ToArray());
+                Assert.InRange(point.Item1, 640, 670);
+                Assert.InRange(point.Item2, 213, 243);
+                Assert.InRange(point.Item3 - point.Item1, 6, 20);
+            }
+            finally
+            {
+                main.Run(() => plot.SetNorthPointOffsetPercentage(east, north));
+                main.Run(() => { plot.PlotNorthPoint = shown; plot.NorthPointName = name; });
+                Clean();
+            }
+        }
+
+        /// <summary>
+        /// Print preview with Draw > Line left open, so that the plot tool stands in the tool
+        /// history: the preview's Close gives the plot form back to the user.
+        /// </summary>
+        [Fact]
+        public void PrintPreviewCloseGivesThePlotFormBack()
+        {
+            Job();
+            try
+            {
+                main.Command("Draw.Line");
+                MCModalForm form = Plot("Whole Area", "1000", "2000", "250", "Print Preview");
+                Preview(form);
+                main.Settle(1000);
+
+                Assert.True(main.Run(() => form.Visible, 0));
+            }
+            finally
+            {
+                Clean();
+            }
+        }
     }
 }

@@ -1766,8 +1766,13 @@ namespace DrawTools
 								}
                                 double offsetE = plot.width * settingsPlot.NorthPointOffsetE;
                                 double offsetN = plot.height * settingsPlot.NorthPointOffsetN;
-                                settingsPlot.NorthPointOffsetE = 1d / (plot.width / offsetE);
-                                settingsPlot.NorthPointOffsetN = 1d / (plot.height / offsetN);
+                                // The DXF Extents sheet has no size (its window is four corners at
+                                // 0,0): 0/0 would store NaN, so its fractions are kept as they are.
+                                if (plot.width > 0 && plot.height > 0)
+                                {
+                                    settingsPlot.NorthPointOffsetE = 1d / (plot.width / offsetE);
+                                    settingsPlot.NorthPointOffsetN = 1d / (plot.height / offsetN);
+                                }
                                 plot.ttl.NorthPointLocation.X = 0;
                                 plot.ttl.NorthPointLocation.Y = 0;
 								if (!SurveyMaths.iszero(plot.rotation))

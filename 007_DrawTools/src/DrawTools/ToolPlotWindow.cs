@@ -626,8 +626,11 @@ namespace DrawTools
 				}
 
 				// mod 11-11-13 to not drawarea.view.refresh, and to post plot window command for others
+				// The form hidden above is shown here: when the plot tool is in the tool history
+				// (another tool was left open), the posted command only refocuses it.
 				if (plotagain)
 				{
+					InputBringToFront();
 					drawArea.PostCommand("File.PlotWindow", true);
 				}
 				else if (dodraw)
