@@ -129,7 +129,7 @@ namespace ControlLib {
             // DtrCod
             // 
             this.AutoScaleDimensions = new System.Drawing.SizeF(6F, 13F);
-            this.AutoScaleMode = System.Windows.Forms.AutoScaleMode.Font;
+            this.AutoScaleMode = System.Windows.Forms.AutoScaleMode.Inherit;
             this.Controls.Add(this.DtrCod_buttonB60);
             this.Controls.Add(this.DtrCod_buttonB50);
             this.Controls.Add(this.DtrCod_buttonB40);

@@ -401,7 +401,7 @@ namespace ControlLib
             // 
             // DtrPor_cbManualClose
             // 
-            this.DtrPor_cbManualClose.Anchor = System.Windows.Forms.AnchorStyles.None;
+            this.DtrPor_cbManualClose.Anchor = ((System.Windows.Forms.AnchorStyles)((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Left)));
             this.DtrPor_cbManualClose.CheckAlign = System.Drawing.ContentAlignment.MiddleRight;
             this.DtrPor_cbManualClose.Location = new System.Drawing.Point(166, 114);
             this.DtrPor_cbManualClose.Name = "DtrPor_cbManualClose";
@@ -412,7 +412,7 @@ namespace ControlLib
             // 
             // DtrPor_cbInstrumentDisabled
             // 
-            this.DtrPor_cbInstrumentDisabled.Anchor = System.Windows.Forms.AnchorStyles.None;
+            this.DtrPor_cbInstrumentDisabled.Anchor = ((System.Windows.Forms.AnchorStyles)((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Left)));
             this.DtrPor_cbInstrumentDisabled.CheckAlign = System.Drawing.ContentAlignment.MiddleRight;
             this.DtrPor_cbInstrumentDisabled.Location = new System.Drawing.Point(24, 115);
             this.DtrPor_cbInstrumentDisabled.Name = "DtrPor_cbInstrumentDisabled";
@@ -460,7 +460,7 @@ namespace ControlLib
             // 
             // DtrPor_tbReceiveWait
             // 
-            this.DtrPor_tbReceiveWait.Anchor = System.Windows.Forms.AnchorStyles.None;
+            this.DtrPor_tbReceiveWait.Anchor = ((System.Windows.Forms.AnchorStyles)((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Left)));
             this.DtrPor_tbReceiveWait.HideOnEnter = false;
             this.DtrPor_tbReceiveWait.Location = new System.Drawing.Point(402, 114);
             this.DtrPor_tbReceiveWait.Name = "DtrPor_tbReceiveWait";
@@ -470,7 +470,7 @@ namespace ControlLib
             // 
             // DtrPor_labelReceiveWait
             // 
-            this.DtrPor_labelReceiveWait.Anchor = System.Windows.Forms.AnchorStyles.None;
+            this.DtrPor_labelReceiveWait.Anchor = ((System.Windows.Forms.AnchorStyles)((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Left)));
             this.DtrPor_labelReceiveWait.AutoSize = true;
             this.DtrPor_labelReceiveWait.Location = new System.Drawing.Point(290, 116);
             this.DtrPor_labelReceiveWait.Name = "DtrPor_labelReceiveWait";
@@ -748,7 +748,7 @@ namespace ControlLib
             // DtrPor
             // 
             this.AutoScaleDimensions = new System.Drawing.SizeF(6F, 13F);
-            this.AutoScaleMode = System.Windows.Forms.AutoScaleMode.Font;
+            this.AutoScaleMode = System.Windows.Forms.AutoScaleMode.Inherit;
             this.Controls.Add(this.btnClosePort);
             this.Controls.Add(this.DtrPor_gbB20);
             this.Controls.Add(this.DtrPor_gbA10);

@@ -225,7 +225,7 @@ namespace ControlLib
             // DtrRov
             // 
             this.AutoScaleDimensions = new System.Drawing.SizeF(6F, 13F);
-            this.AutoScaleMode = System.Windows.Forms.AutoScaleMode.Font;
+            this.AutoScaleMode = System.Windows.Forms.AutoScaleMode.Inherit;
             this.AutoSizeMode = System.Windows.Forms.AutoSizeMode.GrowAndShrink;
             this.Controls.Add(this.DtrRov_buttonStorePoint);
             this.Controls.Add(this.DtrRov_groupBoxB20);

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using System.Windows.Forms;
 using ControlBase;
@@ -107,6 +108,82 @@ namespace Tests.DrawTools
                     return ((DataGridView)Find(form, "tabPageCodes").Controls.Find("dataGridView1", true)[0]).Rows.Count;
                 });
                 Assert.Equal(2, rows);
+            }
+            finally
+            {
+                main.Run(() => main.DrawArea.ToolCancel());
+            }
+        }
+
+        /// <summary>
+        /// The Codes page shows the codes of the group selected in its list when it is first
+        /// shown and again after Reload, not an empty table under the selected group.
+        /// </summary>
+        [Fact]
+        public void CodesPageShowsTheSelectedGroupsCodesWhenShownAndAfterReload()
+        {
+            main.Command("Tools.DataRecorder");
+            MCModalForm form = main.InputForm;
+            try
+            {
+                Func<Action, string> shown = action => main.Run(() =>
+                {
+                    action();
+                    Application.DoEvents();
+                    ListBox groups = (ListBox)Find(form, "DtrCod_listBoxA10");
+                    return ((ListEntityBase)groups.SelectedItem).ShortName + ": " + ((DataGridView)Find(form, "tabPageCodes").Controls.Find("dataGridView1", true)[0]).Rows.Count;
+                });
+                string first = shown(() => ((TabControl)Find(form, "tabControl1")).SelectedTab = (TabPage)Find(form, "tabPageCodes"));
+                Assert.Matches(": [1-9]", first);
+                Assert.Equal(first, shown(() => ((Button)Find(form, "DtrCod_buttonB50")).PerformClick()));
+            }
+            finally
+            {
+                main.Run(() => main.DrawArea.ToolCancel());
+            }
+        }
+
+        /// <summary>
+        /// Every control on each page of the form lies whole inside the controls that hold it, at
+        /// the size the form opens with and enlarged: none is cut off or pushed past its page.
+        /// </summary>
+        [Fact]
+        public void PageControlsLieWithinTheirPages()
+        {
+            main.Command("Tools.DataRecorder");
+            MCModalForm form = main.InputForm;
+            try
+            {
+                string[] outside = main.Run(() =>
+                {
+                    TabControl tabs = (TabControl)Find(form, "tabControl1");
+                    Func<Control, IEnumerable<Control>> all = null;
+                    all = c => c.Controls.Cast<Control>().SelectMany(k => new[] { k }.Concat(all(k)));
+                    List<string> found = new List<string>();
+                    foreach (TabPage page in tabs.TabPages)
+                    {
+                        tabs.SelectedTab = page;
+                        // The form keeps a size for each page: it is set once the page is shown.
+                        foreach (System.Drawing.Size size in new[] { form.Size, new System.Drawing.Size(1100, 800) })
+                        {
+                            form.Size = size;
+                            Application.DoEvents();
+                            foreach (Control c in all(page).Where(c => c.Visible && c.Controls.Count == 0))
+                            {
+                                found.AddRange(c.Parent.Controls.Cast<Control>().Where(k => k != c && k.Visible && !(k is Label) && !(c is Label) && k.Bounds.IntersectsWith(c.Bounds))
+                                    .Select(k => size + " " + page.Text + ": " + c.Name + " over " + k.Name));
+                                System.Drawing.Rectangle r = c.Bounds;
+                                for (Control p = c.Parent; p != page.Parent; r.Offset(p.Location), p = p.Parent)
+                                {
+                                    if (!p.ClientRectangle.Contains(r))
+                                        found.Add(size + " " + page.Text + ": " + c.Name + " " + c.Bounds + " outside " + p.Name);
+                                }
+                            }
+                        }
+                    }
+                    return found.Distinct().ToArray();
+                });
+                Assert.True(outside.Length == 0, string.Join("\n", outside));
             }
             finally
             {

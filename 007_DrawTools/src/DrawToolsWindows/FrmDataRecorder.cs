@@ -507,11 +507,11 @@ namespace DrawToolsWindows
 
             this.LoadTableNamesText_Groups(0);
             InternalFlag = false;
-            // Selecting the first group fires SelectedValueChanged with the flag already cleared.
-            // That loads the group's codes through SetSwitch.
+            // The first group is already selected, and selecting it again raises no change event
+            // (Mono), so its codes are loaded here.
             if (this.DtrCod1.GetListBox.Items.Count > 0)
             {
-                this.DtrCod1.GetListBox.SetSelected(0, true);
+                this.LoadTableNamesText(0);
             }
         }
 
@@ -885,7 +885,7 @@ namespace DrawToolsWindows
 
                 case "DtrCod_buttonB50":
                     // Full reload of the code list and groups from disk. It is locked so the
-                    // rebuild does not dispatch list events, then the first group is selected.
+                    // rebuild does not dispatch list events, then the first group's codes are loaded.
                     InternalFlag = true;
                     this.Refresh();
                     this.CodeTableContextMenuStrip.Visible = false;
@@ -896,7 +896,7 @@ namespace DrawToolsWindows
                     InternalFlag = false;
                     if (this.DtrCod1.GetListBox.Items.Count > 0)
                     {
-                        this.DtrCod1.GetListBox.SetSelected(0, true);
+                        this.LoadTableNamesText(0);
                     }
                     break;
 
@@ -1901,7 +1901,7 @@ namespace DrawToolsWindows
             // DtrSet1
             // 
             this.DtrSet1.AutoSize = true;
-            this.DtrSet1.AutoSizeMode = System.Windows.Forms.AutoSizeMode.GrowAndShrink;
+            this.DtrSet1.AutoSizeMode = System.Windows.Forms.AutoSizeMode.GrowOnly;
             this.DtrSet1.Location = new System.Drawing.Point(0, 0);
             this.DtrSet1.Name = "DtrSet1";
             this.DtrSet1.Size = new System.Drawing.Size(625, 224);
