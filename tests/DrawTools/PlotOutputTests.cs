@@ -506,5 +506,38 @@ namespace Tests.DrawTools
                 return output;
             }
         }
+
+        /// <summary>
+        /// Plot Window to PDF on the A4 Portrait title block: its title PLAN is a Bottom Left text
+        /// at 15, 25 mm, so the word stands on that point (its frame's foot, the font's descent
+        /// below the capitals' foot) rather than hanging below it.
+        /// </summary>
+        [Fact]
+        public void PlotToPdfStandsTheTitleBlockTextOnItsPoint()
+        {
+            Job();
+            try
+            {
+                File.Copy(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "A4 Portrait.ttl"), Path.Combine(folder, "A4 Portrait.ttl"));
+                // A Plot Window kept from an earlier job lists that job's title blocks: closed first.
+                main.Command("File.PlotWindow");
+                main.Run(() => main.DrawArea.ToolCancel());
+                main.Run(() => Plot("A4 Portrait.ttl", "960", "1990", "1000", "PDF").Store());
+                main.Settle(2000);
+                string pdf = Assert.Single(Directory.GetFiles(folder, "*.pdf"));
+                string image = Path.Combine(folder, "page");
+                Run("pdftoppm", "-r 100 -gray -singlefile \"" + pdf + "\" \"" + image + "\"");
+                byte[][] rows = Pgm(image + ".pgm");
+
+                // The title box's inside (11 to 100 mm across, 11 to 39 mm up) at 100 dpi: the
+                // word's foot lies from 25 to 26.5 mm up, 99 to 105 pixels above the page's foot.
+                Tuple<int, int, int, int> title = Extent(rows.Skip(rows.Length - 153).Take(110).Select(r => r.Skip(44).Take(350).ToArray()).ToArray());
+                Assert.InRange(153 - title.Item4, 99, 105);
+            }
+            finally
+            {
+                Clean();
+            }
+        }
     }
 }
