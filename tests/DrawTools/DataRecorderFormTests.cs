@@ -1,6 +1,11 @@
 using System;
+using System.Collections.Concurrent;
+using System.Diagnostics;
+using System.IO;
 using System.Linq;
+using System.Threading;
 using System.Windows.Forms;
+using CommonSettings.Files;
 using ControlBase;
 using DrawTools;
 using DrawToolsWindows;
@@ -111,6 +116,104 @@ namespace Tests.DrawTools
             finally
             {
                 main.Run(() => main.DrawArea.ToolCancel());
+            }
+        }
+
+        /// <summary>
+        /// With the Sokkia stand-in on COM5, a station on point 1 and backsight 2 and two
+        /// observations stored as 3 and 4, File > Save stores no point and hands the focus back
+        /// to the recorder without an input error: the form still changes pages and the next
+        /// observation is stored as 5.
+        /// </summary>
+        [Fact]
+        public void SaveAfterObservationsStoresNoPoint()
+        {
+            BlockingCollection<string> said = new BlockingCollection<string>();
+            Process standIn = Process.Start(new ProcessStartInfo("python3", Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "../../../../stubs/Instrument/sokkia.py"))
+            {
+                UseShellExecute = false,
+                RedirectStandardInput = true,
+                RedirectStandardOutput = true
+            });
+            new Thread(() =>
+            {
+                string line;
+                while ((line = standIn.StandardOutput.ReadLine()) != null)
+                    said.Add(line);
+            }) { IsBackground = true }.Start();
+            Func<string> next = () => { string line; return said.TryTake(out line, 10000) ? line : null; };
+            Action<string> aim = pointing =>
+            {
+                standIn.StandardInput.WriteLine("aim " + pointing);
+                standIn.StandardInput.Flush();
+                Assert.Equal("ok", next());
+            };
+            string port = Path.Combine(Environment.CurrentDirectory, "COM5");
+            Process.Start("ln", "-sf " + next() + " " + port).WaitForExit();
+            string folder = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
+            Directory.CreateDirectory(folder);
+            try
+            {
+                main.Command("Draw.Point");
+                main.Store("1", "1000", "2000", "", "N", "");
+                main.Store("2", "1100", "2100", "", "N", "");
+                main.Run(() => main.DrawArea.ToolCancel());
+                Assert.True(main.Run(() => main.DrawArea.DocMng.SaveDocumentWorker(SaveType.SaveAs, Path.Combine(folder, "job.mcd"))));
+
+                main.Command("Tools.DataRecorder");
+                MCModalForm form = main.InputForm;
+                ToolDataRecorder recorder = main.Run(() => (ToolDataRecorder)main.DrawArea.ToolGetActive(), 0);
+                Action<string, string> pick = (combo, name) => main.Run(() =>
+                {
+                    ComboBox box = (ComboBox)Find(form, combo);
+                    box.SelectedItem = box.Items.Cast<ListEntityBase>().Single(item => item.ShortName == name);
+                });
+                pick("cmbInstrument", "Sokkia");
+                pick("cmbInstrumentModel", "Sokkia (standard)");
+                main.Run(() =>
+                {
+                    ((ComboBox)Find(form, "cmbPortName")).SelectedItem = "COM5";
+                    Find(form, "DtrSta_textBoxA10").Text = "1";
+                    Find(form, "DtrSta_textBoxA20").Text = "2";
+                    Find(form, "DtrSta_textBoxA30").Text = "1.5";
+                });
+                // The instrument work ("20") and its end ("30") run in turn on the window's thread.
+                Action<string, string> step = (button, pointing) =>
+                {
+                    aim(pointing);
+                    main.Run(() => ((Button)Find(form, button)).PerformClick());
+                    main.Run(() => recorder.PerformCommand(main.DrawArea, button + "20", null));
+                    main.Run(() => recorder.PerformCommand(main.DrawArea, button + "30", null));
+                    next();
+                };
+                main.Answer = DialogResult.Yes;
+                step("DtrSta_buttonSetUp", "200 90 10");
+                main.Answer = DialogResult.Cancel;
+                TabControl tabs = (TabControl)Find(form, "tabControl1");
+                main.Run(() => tabs.SelectedTab = (TabPage)Find(form, "tabPageObservation"));
+                step("DtrObs_buttonObserve", "290 88.5 25");
+                step("DtrObs_buttonObserve", "300 88.5 20");
+                Assert.Equal(new uint[] { 1, 2, 3, 4 }, main.Points().Keys.ToArray());
+
+                main.Run(() => main.DrawArea.CommandSave());
+                Assert.Equal(new uint[] { 1, 2, 3, 4 }, main.Points().Keys.ToArray());
+                Assert.Equal("tabPageCodes", main.Run(() => { tabs.SelectedTab = (TabPage)Find(form, "tabPageCodes"); return tabs.SelectedTab.Name; }));
+                main.Run(() => tabs.SelectedTab = (TabPage)Find(form, "tabPageObservation"));
+                step("DtrObs_buttonObserve", "310 88.5 15");
+                Assert.Equal(new uint[] { 1, 2, 3, 4, 5 }, main.Points().Keys.ToArray());
+                // The Setout page's empty Point field clears the number the recorder keeps from its
+                // last point, so the next job's first observation takes the first free number.
+                main.Run(() => tabs.SelectedTab = (TabPage)Find(form, "tabPageSetout"));
+            }
+            finally
+            {
+                main.Answer = DialogResult.Cancel;
+                main.Run(() => main.DrawArea.ToolCancel());
+                File.Delete(port);
+                Directory.Delete(folder, true);
+                standIn.StandardInput.Close();
+                if (!standIn.WaitForExit(5000))
+                    standIn.Kill();
             }
         }
     }

@@ -667,8 +667,8 @@ namespace DrawTools
             if (IsSaveOkCheck() == false)
                 return;
 
-            // A tool is started around the save and cancelled afterwards. After a save the active
-            // tool is no longer the one running before.
+            // A tool is started around the save and cancelled afterwards, which gives the focus
+            // back to the tool running before.
             ToolStart(1);
             DocMng.SaveDocument(SaveType.Save);
             ToolCancel(false);

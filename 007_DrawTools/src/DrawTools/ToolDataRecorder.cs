@@ -133,7 +133,9 @@ namespace DrawTools
         {
             bool changed = false;
             FocusOnError = false;
-            if (GetInputData(drawArea, data))
+            // The start message, sent when the tool gets the focus back (after File > Save, for
+            // one), names no page, so it is not read as a page's input.
+            if (data[0] != "InputChangedStart" && GetInputData(drawArea, data))
             {
                 changed =  true;
             }
