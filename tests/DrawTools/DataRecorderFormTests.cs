@@ -322,5 +322,3 @@ namespace Tests.DrawTools
         }
     }
 }
-    }
-}
