@@ -295,10 +295,7 @@ namespace DrawTools {
         
         // Draws a tracker for this object
         public virtual void DrawTracker(Base.Drawing.GraphicsObject g, DrawControlManager dcm, bool BitmapNotScreen) {
-            // An entity that Final() released (a rebuild replaced it) has no view to draw in; the
-            // rebuild's worker may release it while it is drawn, so the view is read once.
-            DrawAreaControl view = dac;
-            if ( view == null || !Selected && LockHandle == 0 ) { //may be 0,1,2
+            if ( !Selected && LockHandle == 0 ) { //may be 0,1,2
                 return; // no need to draw a tracker.
             }
             Color color = dcm.SnapMng.GetDefaultSnapColor();
@@ -309,7 +306,7 @@ namespace DrawTools {
                 if ( snapHandle && SnapType != 0 && SnapHandle != -1 ) {// if snap type is set and selected to snap to.
                     rect = GetDrawnSnapHandleRectangle( handle, BitmapNotScreen); // If point or line tool enlarge handle.
                 } else {
-                    rect = view.DcmMng.GetDrawnHandleRectangle( GetHandleD( handle ), BitmapNotScreen );
+                    rect = GetDrawnHandleRectangle( handle, BitmapNotScreen );
                 }
                 if ( ( SnapType == 4 ) && ( SnapHandle == -1 || SnapHandle == handle ) || snapHandle && SnapType != 0 ) {
                     dcm.SnapMng.SetSnapColor( ref color, SnapType, AllowNew ); //special case for handle 1 of snap tracker as it can reverse
@@ -993,7 +990,7 @@ namespace DrawTools {
             if ( this.PointNos != null ) {
                 uint ptno = PointNos[ix];
                 if ( ptno != 0 ) {
-                    File_MCD.MCfilept hdr = mcdMng?.GetFilePoint( ptno ); // null once Final() (a rebuild's worker) released it
+                    File_MCD.MCfilept hdr = mcdMng.GetFilePoint( ptno );
                     if ( hdr != null ) {
                         return hdr.GetPointD();
                     }

@@ -150,7 +150,7 @@ namespace Tests.DrawTools
 
         /// <summary>
         /// Annotate > Renumber with everything selected: the rebuild that follows replaces the
-        /// selected entities, and one that is painted while it is replaced draws no tracker.
+        /// selected entities, and the view then paints the selection without an error.
         /// </summary>
         [Fact]
         public void RenumberOnAFullSelectionPaints()
@@ -179,35 +179,79 @@ namespace Tests.DrawTools
             using (System.Drawing.Bitmap bitmap = new System.Drawing.Bitmap(100, 100))
             using (System.Drawing.Graphics graphics = System.Drawing.Graphics.FromImage(bitmap))
             {
-                main.Run(() => line.DrawTracker(global::Base.Platform.GetGraphics(graphics), main.DrawArea.DcmMng, false), 0);
-            }
-        }
-
-        /// <summary>A selected line that the rebuild's worker releases (Final) as the paint reads its handles.</summary>
-        private class LineReleasedWhilePainted : DrawLine
-        {
-            public LineReleasedWhilePainted(DrawAreaControl view) : base(view, 1000, 2000, 1100, 2000) { Selected = true; }
-
-            public override global::JaltaRa.PointD GetHandleD(int handleNumber)
-            {
-                Final();
-                return base.GetHandleD(handleNumber);
+                main.Run(() => main.DrawArea.DrawArea_OnPaint(main.DrawArea, global::Base.Platform.GetGraphics(graphics)), 0);
             }
         }
 
         /// <summary>
-        /// The rebuild after Annotate > Renumber releases the selected lines it replaces on its
-        /// worker while the view paints them: a line released after the paint's look at it and
-        /// before its handles is still drawn without an error.
+        /// A selected point whose paint starts the rebuild's worker, as the rebuild after Annotate >
+        /// Renumber starts while the view paints, and gives it a while to release the point.
+        /// </summary>
+        private class PointReleasedWhilePainted : DrawPoint
+        {
+            public System.Threading.Thread Worker;
+            private bool drawing;
+            private volatile bool released;
+
+            public PointReleasedWhilePainted(DrawAreaControl view) : base(view, 1000, 2000, 10.5f, "STN") { Selected = true; }
+
+            public override void Draw(global::Base.Drawing.GraphicsObject g, DrawControlManager dcm, int pen, bool bitmapNotScreen)
+            {
+                drawing = true;
+                base.Draw(g, dcm, pen, bitmapNotScreen);
+                drawing = false;
+            }
+
+            public override bool IsValid()
+            {
+                bool valid = base.IsValid();
+                if (drawing && Worker == null)
+                {
+                    DrawAreaControl view = dac;
+                    Worker = new System.Threading.Thread(() => view.CommandRebuildBackWorker("DGS", true, true, false)) { IsBackground = true };
+                    Worker.Start();
+                    System.Diagnostics.Stopwatch wait = System.Diagnostics.Stopwatch.StartNew();
+                    while (!released && wait.ElapsedMilliseconds < 600)
+                        System.Threading.Thread.Sleep(10);
+                }
+                return valid;
+            }
+
+            public override bool Final()
+            {
+                bool done = base.Final();
+                released = true;
+                return done;
+            }
+        }
+
+        /// <summary>
+        /// The rebuild's worker, started while the view paints the selection, releases the point
+        /// it replaces only once the paint is done with it: the paint draws it without an error.
         /// </summary>
         [Fact]
-        public void TrackerOfALineReleasedWhilePaintedIsDrawn()
+        public void PointReleasedByTheRebuildWhilePaintedIsDrawn()
         {
-            Entity line = new LineReleasedWhilePainted(main.DrawArea);
-            using (System.Drawing.Bitmap bitmap = new System.Drawing.Bitmap(100, 100))
-            using (System.Drawing.Graphics graphics = System.Drawing.Graphics.FromImage(bitmap))
+            PointReleasedWhilePainted point = main.Run(() =>
             {
-                main.Run(() => line.DrawTracker(global::Base.Platform.GetGraphics(graphics), main.DrawArea.DcmMng, false), 0);
+                PointReleasedWhilePainted p = new PointReleasedWhilePainted(main.DrawArea);
+                main.DrawArea.LayerMng.GetCurrentEntityLayer().GraphicEntities.AddEntityToEnd(main.DrawArea, p);
+                return p;
+            }, 0);
+            try
+            {
+                using (System.Drawing.Bitmap bitmap = new System.Drawing.Bitmap(100, 100))
+                using (System.Drawing.Graphics graphics = System.Drawing.Graphics.FromImage(bitmap))
+                {
+                    main.Run(() => main.DrawArea.DrawArea_OnPaint(main.DrawArea, global::Base.Platform.GetGraphics(graphics)), 0);
+                }
+                Assert.NotNull(point.Worker);
+            }
+            finally
+            {
+                if (point.Worker != null)
+                    point.Worker.Join(30000);
+                main.Settle(1000);
             }
         }
     }

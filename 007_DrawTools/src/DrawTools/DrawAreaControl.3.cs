@@ -1176,8 +1176,9 @@ namespace DrawTools
             MouseRefreshRequired = false;
             bool locked = false;
             // Captured before the spinlock so the drawing lock is only taken and released here
-            // when no caller already holds it.
-            bool wasLocked = AppManager.IsDrawingLocked();      //added for thread locking
+            // when no caller already holds it. A worker's caller holds none: the lock held then is
+            // the paint's, and ClearAll must not release the entities the paint is drawing.
+            bool wasLocked = !ViewInvokeRequired() && AppManager.IsDrawingLocked();      //added for thread locking
             try
             {
                 // Only one rebuild runs at a time; a second caller gets locked == false and skips
