@@ -1,11 +1,8 @@
 using System;
-using System.Collections.Concurrent;
 using System.Collections.Generic;
-using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Reflection;
-using System.Threading;
 using System.Windows.Forms;
 using CommonSettings.Files;
 using ControlBase;
@@ -232,30 +229,9 @@ namespace Tests.DrawTools
         [Fact]
         public void SaveAfterObservationsStoresNoPoint()
         {
-            BlockingCollection<string> said = new BlockingCollection<string>();
-            Process standIn = Process.Start(new ProcessStartInfo("python3", Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "../../../../stubs/Instrument/sokkia.py"))
-            {
-                UseShellExecute = false,
-                RedirectStandardInput = true,
-                RedirectStandardOutput = true
-            });
-            new Thread(() =>
-            {
-                string line;
-                while ((line = standIn.StandardOutput.ReadLine()) != null)
-                    said.Add(line);
-            }) { IsBackground = true }.Start();
-            Func<string> next = () => { string line; return said.TryTake(out line, 10000) ? line : null; };
-            Action<string> aim = pointing =>
-            {
-                standIn.StandardInput.WriteLine("aim " + pointing);
-                standIn.StandardInput.Flush();
-                Assert.Equal("ok", next());
-            };
-            string port = Path.Combine(Environment.CurrentDirectory, "COM5");
-            Process.Start("ln", "-sf " + next() + " " + port).WaitForExit();
             string folder = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
             Directory.CreateDirectory(folder);
+            using (SokkiaStandIn standIn = new SokkiaStandIn())
             try
             {
                 main.Command("Draw.Point");
@@ -284,11 +260,11 @@ namespace Tests.DrawTools
                 // The instrument work ("20") and its end ("30") run in turn on the window's thread.
                 Action<string, string> step = (button, pointing) =>
                 {
-                    aim(pointing);
+                    standIn.Aim(pointing);
                     main.Run(() => ((Button)Find(form, button)).PerformClick());
                     main.Run(() => recorder.PerformCommand(main.DrawArea, button + "20", null));
                     main.Run(() => recorder.PerformCommand(main.DrawArea, button + "30", null));
-                    next();
+                    standIn.Next();
                 };
                 main.Answer = DialogResult.Yes;
                 step("DtrSta_buttonSetUp", "200 90 10");
@@ -313,11 +289,7 @@ namespace Tests.DrawTools
             {
                 main.Answer = DialogResult.Cancel;
                 main.Run(() => main.DrawArea.ToolCancel());
-                File.Delete(port);
                 Directory.Delete(folder, true);
-                standIn.StandardInput.Close();
-                if (!standIn.WaitForExit(5000))
-                    standIn.Kill();
             }
         }
     }

@@ -1,9 +1,6 @@
 using System;
-using System.Collections.Concurrent;
-using System.Diagnostics;
 using System.IO;
 using System.Linq;
-using System.Threading;
 using System.Windows.Forms;
 using ControlBase;
 using DrawTools;
@@ -150,29 +147,7 @@ namespace Tests.DrawTools
         [Fact]
         public void SokkiaObservationIsStoredAsAPoint()
         {
-            BlockingCollection<string> said = new BlockingCollection<string>();
-            Process standIn = Process.Start(new ProcessStartInfo("python3", Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "../../../../stubs/Instrument/sokkia.py"))
-            {
-                UseShellExecute = false,
-                RedirectStandardInput = true,
-                RedirectStandardOutput = true
-            });
-            new Thread(() =>
-            {
-                string line;
-                while ((line = standIn.StandardOutput.ReadLine()) != null)
-                    said.Add(line);
-            }) { IsBackground = true }.Start();
-            Func<string> next = () => { string line; return said.TryTake(out line, 10000) ? line : null; };
-            Action<string> aim = pointing =>
-            {
-                standIn.StandardInput.WriteLine("aim " + pointing);
-                standIn.StandardInput.Flush();
-                Assert.Equal("ok", next());
-            };
-            // The program opens the port by the name picked in its list, in the folder it runs from.
-            string port = Path.Combine(Environment.CurrentDirectory, "COM5");
-            Process.Start("ln", "-sf " + next() + " " + port).WaitForExit();
+            using (SokkiaStandIn standIn = new SokkiaStandIn())
             try
             {
                 main.Command("Draw.Point");
@@ -201,19 +176,19 @@ namespace Tests.DrawTools
 
                 // The main window runs each step's instrument work ("20") and its end ("30") on
                 // its background worker; the test window's thread runs them in turn.
-                aim("200 90 10");
+                standIn.Aim("200 90 10");
                 main.Answer = DialogResult.Yes;
                 main.Run(() => ((Button)control("DtrSta_buttonSetUp")).PerformClick());
                 main.Run(() => recorder.PerformCommand(main.DrawArea, "DtrSta_buttonSetUp20", null));
                 main.Run(() => recorder.PerformCommand(main.DrawArea, "DtrSta_buttonSetUp30", null));
-                Assert.Equal("rx /Dc 45.0000", next());
+                Assert.Equal("rx /Dc 45.0000", standIn.Next());
 
-                aim("290 88.5 25");
+                standIn.Aim("290 88.5 25");
                 main.Run(() => ((TabControl)control("tabControl1")).SelectedTab = (TabPage)control("tabPageObservation"));
                 main.Run(() => ((Button)control("DtrObs_buttonObserve")).PerformClick());
                 main.Run(() => recorder.PerformCommand(main.DrawArea, "DtrObs_buttonObserve20", null));
                 main.Run(() => recorder.PerformCommand(main.DrawArea, "DtrObs_buttonObserve30", null));
-                Assert.Equal("rx Ea", next());
+                Assert.Equal("rx Ea", standIn.Next());
 
                 Tuple<double, double> point = main.Points()[3];
                 Assert.Equal(1017.672, point.Item1, 3);
@@ -223,10 +198,6 @@ namespace Tests.DrawTools
             {
                 main.Answer = DialogResult.Cancel;
                 main.Run(() => main.DrawArea.ToolCancel());
-                File.Delete(port);
-                standIn.StandardInput.Close();
-                if (!standIn.WaitForExit(5000))
-                    standIn.Kill();
             }
         }
     }
