@@ -57,5 +57,20 @@ namespace Tests.DrawTools
                     File.Delete(file);
             }
         }
+
+        /// <summary>
+        /// File > Merge as the first file command of a session, before any File > Open, shows the
+        /// file dialog.
+        /// </summary>
+        [Fact]
+        public void MergeBeforeAnyOpenShowsTheFileDialog()
+        {
+            main.Run(() => main.DrawArea.DocMng.UsePreviewFileOpen = true);
+            int dialogs = main.Dialogs.Count;
+
+            main.Command("File.Merge");
+
+            Assert.Equal(new[] { "DialogForm: Open" }, main.DialogsSince(dialogs));
+        }
     }
 }

@@ -2226,6 +2226,7 @@ namespace DrawTools
             // points.
             uint nextnum = this.App.PgmSet.GetGeneralSettings.NextPointNumber;
             this.drawArea.ToolStart(1);
+            this.DocMng.UsePreviewFileOpen = false;
             this.DocMng.OpenMergeDocument();
             drawArea.ToolCancel(DrawToolType.FileOperations);
             this.App.PgmSet.SetNextPointNumber(nextnum);
