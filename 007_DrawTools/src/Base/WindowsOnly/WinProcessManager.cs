@@ -40,8 +40,8 @@ namespace Base.WindowsOnly
 			{
 				// do not start a new thread
 
-				// Away from Windows there is no notepad: the report opens in the desktop's viewer.
-				string name = (this.ProcessName == "notepad.exe" && Environment.OSVersion.Platform == PlatformID.Unix) ? "xdg-open" : this.ProcessName;
+				// Away from Windows there is no notepad or explorer: the report or folder opens in the desktop's opener.
+				string name = ((this.ProcessName == "notepad.exe" || this.ProcessName == "explorer.exe") && Environment.OSVersion.Platform == PlatformID.Unix) ? "xdg-open" : this.ProcessName;
 				System.Diagnostics.ProcessStartInfo earlyBindInfo = new System.Diagnostics.ProcessStartInfo(name);
 				earlyBindInfo.WindowStyle = System.Diagnostics.ProcessWindowStyle.Normal;
 
