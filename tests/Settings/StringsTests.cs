@@ -1,3 +1,6 @@
+using System.Collections.Generic;
+using System.Linq;
+using System.Windows.Forms;
 using CommonSettings;
 using ControlLib;
 using ResourcesBase;
@@ -94,6 +97,26 @@ namespace Tests.Settings
                 foreach (string box in recorder)
                     Assert.False(ControlTools.GetFormHelpTextString(settings, box, "FrmDataRecorder").StartsWith("FrmDataRecorder."), box);
             }
+        }
+
+        /// <summary>
+        /// Every caption of the Options colour page, looked up as FrmToolsOptions sets it, is a text
+        /// and not its control name; the target height label of Setout and Observe fits the room
+        /// left of its box; the point selection form's name message speaks of a point selection.
+        /// </summary>
+        [Fact]
+        public void OptionsColoursTargetHeightAndPointSelectionNameHaveTheirTexts()
+        {
+            List<Control> controls = new List<Control> { new UCTOC() };
+            for (int i = 0; i < controls.Count; i++) controls.AddRange(controls[i].Controls.Cast<Control>());
+            foreach (Control c in controls.Where(c => !(c is TextBoxBase) && c.Text != ""))
+                Assert.NotEqual(c.Name, PDN_Resources.GetFormTextString(c.Name, "FrmToolsOptions"));
+            foreach (UserControl page in new UserControl[] { new DtrSet(), new DtrObs() })
+            {
+                Control label = page.Controls.Find(page.Name + "_labelA40", true)[0], box = page.Controls.Find(page.Name + "_textBoxA40", true)[0];
+                Assert.True(TextRenderer.MeasureText(PDN_Resources.GetFormTextString(label.Name, "FrmDataRecorder"), label.Font).Width <= box.Left - label.Left, page.Name);
+            }
+            Assert.Contains("point selection", PDN_Resources.GetString("mc.Error.PSName.Invalid.Text"));
         }
     }
 }
