@@ -55,25 +55,21 @@ namespace ControlLib
                     if (dataGridView1.AllowUserToAddRows) entryGrid = dataGridView1;
                     dataGridView1.AllowUserToAddRows = false;
                     dataGridView1.DataSource = editTable.DefaultView;
+                    // Mono makes the columns again when the grid is first shown (a grid bound on a
+                    // hidden page) or its rows are reset, without the captions and the hidden key
+                    // column, so they are set again each time.
+                    dataGridView1.DataBindingComplete += (s, e) => ShowColumns(dataGridView1, keyvisible);
                 }
                 // A grid made read-only after its first load shows no new row.
                 if (entryGrid != null && (newRow == null || !newRow.IsNew) && !dataGridView1.ReadOnly)
                     newRow = editTable.DefaultView.AddNew();
                 else if (newRow != null && newRow.IsNew && dataGridView1.ReadOnly)
                     newRow.CancelEdit();
-                dataGridView1.Columns[0].Visible = keyvisible;       //  have to do sort first then set visible
                 // show unformatted data
                 dataGridView1.ScrollBars = ScrollBars.Both;
                 // Despite its name, this ends up holding the index of the last visible data
                 // column, which receives any spare width below.
-                int visColCount = 0;
-                for (int i = startDataIx; i < dataGridView1.Columns.Count; i++)
-                {
-                    // colHeaders, like colSorts, is indexed one lower than the grid column.
-                    dataGridView1.Columns[i].HeaderText = (string)colHeaders[i - 1];
-                    dataGridView1.Columns[i].Visible = !colHides.Contains(dataGridView1.Columns[i].Name);
-                    if (dataGridView1.Columns[i].Visible) visColCount = i;
-                }
+                int visColCount = ShowColumns(dataGridView1, keyvisible);
                 // Non-short-circuit OR: the stored flag is read and cleared whenever either
                 // request is set.
                 if (adjustWidth | adjust)
@@ -1294,6 +1290,23 @@ namespace ControlLib
         /// </summary>
         private DataRowView newRow;
         private DataGridView entryGrid;
+
+        /// <summary>
+        /// Sets the captions and the shown columns; returns the index of the last visible data column.
+        /// </summary>
+        private int ShowColumns(DataGridView dataGridView1, bool keyvisible)
+        {
+            dataGridView1.Columns[0].Visible = keyvisible;       //  have to do sort first then set visible
+            int visColCount = 0;
+            for (int i = startDataIx; i < dataGridView1.Columns.Count; i++)
+            {
+                // colHeaders, like colSorts, is indexed one lower than the grid column.
+                dataGridView1.Columns[i].HeaderText = (string)colHeaders[i - 1];
+                dataGridView1.Columns[i].Visible = !colHides.Contains(dataGridView1.Columns[i].Name);
+                if (dataGridView1.Columns[i].Visible) visColCount = i;
+            }
+            return visColCount;
+        }
 
         /// <summary>
         /// The first value typed into the new row (or into any row once the new row has been

@@ -1,6 +1,7 @@
 using System;
 using System.Linq;
 using System.Windows.Forms;
+using DrawToolsWindows;
 using Xunit;
 
 namespace Tests.DrawTools
@@ -70,6 +71,29 @@ namespace Tests.DrawTools
 
             Assert.Equal(new[] { "1005 1010", "1005 1050", "1005 1090", "995 1010", "995 1050", "995 1090" },
                 main.Points().Where(p => p.Key > 2).Select(p => Math.Round(p.Value.Item2, 6) + " " + Math.Round(p.Value.Item1, 6)).OrderBy(p => p).ToArray());
+        }
+
+        /// <summary>
+        /// View > Annotation Settings: the Distances table, filled while its page is hidden, shows
+        /// its captions and no key column once the page is opened.
+        /// </summary>
+        [Fact]
+        public void AnnotationDistancesTableShowsItsCaptions()
+        {
+            string[] headers = main.Run(() =>
+            {
+                MCModalForm form = (MCModalForm)main.DrawArea.FormFactory.CreateForm(86);
+                form.SetExtraData("Load", new[] { main.DrawArea.GetMCFileName(global::File_MCD.MC_Constants.FileNameAnnotate) });
+                form.Show();
+                Application.DoEvents();
+                TabPage page = (TabPage)form.Controls.Find("tabPageC00", true)[0];
+                ((TabControl)page.Parent).SelectedTab = page;
+                Application.DoEvents();
+                string[] shown = ((DataGridView)page.Controls.Find("dataGridView1", true)[0]).Columns.Cast<DataGridViewColumn>().Where(c => c.Visible).Select(c => c.HeaderText).ToArray();
+                form.Close();
+                return shown;
+            });
+            Assert.Equal(new[] { "Unit", "Distance", "Rounding" }, headers);
         }
     }
 }

@@ -1639,19 +1639,8 @@ namespace DrawToolsWindows
 
             if (currentPage == ControlBase.FormEnums.DataRecorderFormPages.SetoutPage)
             {
-                // Under Mono a grid bound while its page was hidden makes its columns when the
-                // page is first shown, without the captions and the hidden key column. The tables
-                // are not made yet when the form opens on this page.
-                if (this.setoutTableManager != null)
-                {
-                    this.setoutTableManager.LoadView(this.DtrSet1.GetDataGrid, false, false);
-                }
                 this.SetFocus(6,
                     (int)this.currentPage);
-            }
-            else if (currentPage == ControlBase.FormEnums.DataRecorderFormPages.CodesPage && this.codeTableManager != null)
-            {
-                this.codeTableManager.LoadView(this.DtrCod1.GetDataGrid, false, false);
             }
         }
 

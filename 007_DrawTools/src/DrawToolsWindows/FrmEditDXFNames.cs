@@ -1220,16 +1220,6 @@ namespace DrawToolsWindows
             // restored afterwards.
             this.RefreshInput();
             this.SetDirty(dirty);
-            // Under Mono a grid bound while its page was hidden makes its columns when the page is
-            // first shown, without the captions and the hidden key column.
-            if (this.currentPage == FormEnums.EditDXFNamesFormPages.ColourPage)
-            {
-                this.colourTableManager.LoadView(this.ucdxfColour1.DataGrid, false, false);
-            }
-            else if (this.currentPage == FormEnums.EditDXFNamesFormPages.TextPage)
-            {
-                this.textTableManager.LoadView(this.ucdxfText1.DataGrid, false, false);
-            }
         }
 
         /// <summary>
