@@ -184,6 +184,28 @@ namespace Tests.DrawTools
         }
 
         /// <summary>
+        /// Annotate > Add on a full selection deletes and releases the selected annotations it
+        /// makes again; a pointer click inside the square, in the same call and so before the
+        /// rebuild that follows, hit-tests the selection without an error.
+        /// </summary>
+        [Fact]
+        public void ClickAfterAnnotatingAFullSelection()
+        {
+            ThreeLines();
+            main.Command("Edit.SelectAll");
+            main.Command("Annotate.Add");
+            main.Command("Edit.SelectAll");
+            main.Run(() =>
+            {
+                main.CommandMng.ExecuteCommand("Annotate.Add");
+                global::JaltaRa.PointI p = main.DrawArea.DcmMng.WorldToScreen(new global::JaltaRa.PointD(1050, 2050));
+                global::Base.Drawing.MouseEventArgs click = new global::Base.Drawing.MouseEventArgs(global::Base.Drawing.MouseButtons.Left, 1, p.X, p.Y, 0);
+                main.DrawArea.ToolGetActive().OnMouseDown(main.DrawArea, click);
+                main.DrawArea.ToolGetActive().OnMouseUp(main.DrawArea, click);
+            }, 1500);
+        }
+
+        /// <summary>
         /// A selected point whose paint starts the rebuild's worker, as the rebuild after Annotate >
         /// Renumber starts while the view paints, and gives it a while to release the point.
         /// </summary>

@@ -123,6 +123,8 @@ namespace DrawTools {
           foreach (var entity in EntityArrayBag) {
             if (entity == null)
               continue;
+            if (entity.Deleted)
+              continue;
             if (entity.Selected)
               yield return entity;
           }
