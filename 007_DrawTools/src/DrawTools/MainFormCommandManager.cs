@@ -1016,6 +1016,8 @@ namespace DrawTools
 
                         case "Edit.UnSelectAll":
                             drawArea.UnSelectAll(true);
+                            drawArea.ReDrawAll();
+                            drawArea.StatusMessageSelectionCount();
                             break;
 
                         case "Edit.PointSelectionLoad":
