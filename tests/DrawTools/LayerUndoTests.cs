@@ -206,6 +206,19 @@ namespace Tests.DrawTools
         }
 
         /// <summary>
+        /// Edit > Unselect All after Select All takes the selection count off the status line.
+        /// </summary>
+        [Fact]
+        public void UnselectAllClearsTheSelectionStatus()
+        {
+            ThreeLines();
+            main.Run(() => main.DrawArea.ToolCancel());
+            main.Command("Edit.SelectAll");
+            main.Command("Edit.UnSelectAll");
+            Assert.NotEqual("mc.Selection.Count.Text", main.Run(() => main.DrawArea.lastStatusMessageKey));
+        }
+
+        /// <summary>
         /// A selected point whose paint starts the rebuild's worker, as the rebuild after Annotate >
         /// Renumber starts while the view paints, and gives it a while to release the point.
         /// </summary>
