@@ -45,7 +45,8 @@ namespace Base.WindowsOnly
 				System.Diagnostics.ProcessStartInfo earlyBindInfo = new System.Diagnostics.ProcessStartInfo(name);
 				earlyBindInfo.WindowStyle = System.Diagnostics.ProcessWindowStyle.Normal;
 
-				earlyBindInfo.Arguments = this.Arguments;
+				// notepad and explorer take their whole command line as the one path; Mono splits Arguments like a shell, so it goes to the opener in single quotes.
+				earlyBindInfo.Arguments = (name == "xdg-open") ? "'" + this.Arguments.Replace("'", "'\\''") + "'" : this.Arguments;
 				earlyBindInfo.WorkingDirectory = this.WorkingDirectory;
 
 				System.Diagnostics.Process newProcess = new System.Diagnostics.Process();
