@@ -78,5 +78,31 @@ namespace Tests.Base
             cache.Close();
             Directory.Delete(dir, true);
         }
+
+        /// <summary>
+        /// A folder handed to explorer reaches the desktop's opener as one argument, blanks and
+        /// quote marks included.
+        /// </summary>
+        [Fact]
+        public void ExplorerFolderReachesTheOpenerWhole()
+        {
+            string dir = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
+            string folder = Path.Combine(dir, "my 'jobs' \"a\"");
+            Directory.CreateDirectory(folder);
+            File.WriteAllText(Path.Combine(dir, "xdg-open"), "#!/bin/sh\nprintf '%s\\n' \"$#\" \"$@\" > \"$0.log\"\n");
+            System.Diagnostics.Process.Start("chmod", "+x " + Path.Combine(dir, "xdg-open")).WaitForExit();
+            string path = Environment.GetEnvironmentVariable("PATH");
+            Environment.SetEnvironmentVariable("PATH", dir + ":" + path);
+            try
+            {
+                Platform.GetProcessManager("explorer.exe", folder, folder, true);
+            }
+            finally
+            {
+                Environment.SetEnvironmentVariable("PATH", path);
+            }
+            Assert.Equal(new[] { "1", folder }, File.ReadAllLines(Path.Combine(dir, "xdg-open.log")));
+            Directory.Delete(dir, true);
+        }
     }
 }
