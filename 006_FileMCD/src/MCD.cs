@@ -2556,7 +2556,7 @@ namespace File_MCD
 
             try
                 {
-                layertext = new MCtext();
+                layertext = MCtext.CreateMCtext( IsUndoRedo, 0, 0, 0, 0 );
 
                 sea.pos += layertext.Load( memr, NextId() );
                 }

@@ -206,6 +206,34 @@ namespace Tests.DrawTools
         }
 
         /// <summary>
+        /// On a job opened from its file, Change > Move of a point with a text (Shift texts) and
+        /// Edit > Undo put the text back with the point; Redo moves both again.
+        /// </summary>
+        [Fact]
+        public void MoveOfATextReadFromTheFileIsUndone()
+        {
+            main.Command("Draw.Point");
+            main.Store("1", "1000", "5000", "", "N", "");
+            main.Command("Text.Add");
+            main.Store("TXT1", "1020", "5020");
+            main.Run(() => main.DrawArea.ToolCancel());
+            SavedJob();
+            Func<string> job = () => main.Run(() =>
+            {
+                global::File_MCD.MCtext text = main.DrawArea.mcd.MClayerlist.Values.SelectMany(l => l.texts.Cast<global::File_MCD.MCtext>()).Single(t => t.str == "TXT1");
+                return main.Points()[1] + " " + text.e + "/" + text.n;
+            }, 0);
+
+            main.Command("Edit.SelectAll");
+            main.Command("Change.Move");
+            main.Store("5", "5", "0", "Y", "N");
+            UndoRedo("Edit.Undo");
+            Assert.Equal("(1000, 5000) 1020/5020", job());
+            UndoRedo("Edit.Redo");
+            Assert.Equal("(1005, 5005) 1025/5025", job());
+        }
+
+        /// <summary>
         /// Edit > Unselect All after Select All takes the selection count off the status line.
         /// </summary>
         [Fact]
