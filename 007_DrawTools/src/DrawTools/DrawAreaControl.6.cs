@@ -896,9 +896,9 @@ namespace DrawTools
 
             e.ErrorCode = mcd.ReadAllTriangles();
 
-            // The triangle read always ends at the end of the file; that is no error when the surface
-            // has at least one edge vertex, or when the file holds no surface (a job saved without one).
-            if (mcd.IsSurfaceManagerValid && (mcd.SurfaceMng.EdgeVertexCount() > 0 || !mcd.IsSurfaceDataAvailable))
+            // The triangle read always ends at the end of the file; that is no error, whether the file
+            // holds triangles, surfaces with no triangle, or no surface (a job saved without one).
+            if (mcd.IsSurfaceManagerValid)
             {
                 e.Error = false;
             }
