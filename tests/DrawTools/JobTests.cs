@@ -256,5 +256,38 @@ namespace Tests.DrawTools
                     File.Delete(file);
             }
         }
+
+        /// <summary>
+        /// File > Open of a job saved again after an earlier open: its .tri then holds the job's
+        /// surfaces with no triangle, and the open succeeds with an empty Edit > Undo.
+        /// </summary>
+        [Fact]
+        public void JobSavedAfterAnOpenOpensAgainWithNoUndo()
+        {
+            Points(1, 1000, 2000);
+            string path = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName() + ".mcd");
+            OpenFileRequestArgs open = new OpenFileRequestArgs(false);
+            open.SetOpenExisting(path);
+
+            try
+            {
+                Assert.True(main.Run(() => main.DrawArea.DocMng.SaveDocumentWorker(SaveType.SaveAs, path)));
+                main.NewJob();
+                Assert.True(main.Run(() => main.CommandMng.OpenDocument(open, true), 1000));
+                Assert.True(main.Run(() => main.DrawArea.DocMng.SaveDocumentWorker(SaveType.Save, path)));
+                main.NewJob();
+
+                bool opened = main.Run(() => main.CommandMng.OpenDocument(open, true), 1000);
+                Assert.False(global::ControlBase.CaldeLin.UndoRedoManager.CanUndo);
+                Assert.True(opened);
+                Assert.Equal(new uint[] { 1 }, main.Points().Keys.ToArray());
+            }
+            finally
+            {
+                main.NewJob();
+                foreach (string file in Directory.GetFiles(Path.GetDirectoryName(path), Path.GetFileNameWithoutExtension(path) + ".*"))
+                    File.Delete(file);
+            }
+        }
     }
 }
