@@ -505,8 +505,7 @@ namespace MCCompression
         /// <summary>
         /// Returns the part after "BridevioV01Images" up to the last backslash, e.g.
         /// "...BridevioV01Images\\Menu\\Common\\a.png" gives "Menu\\Common", or "Menu.Common" with
-        /// useDots. Throws if nothing remains after the tag, since fol[0] is read without a length
-        /// check.
+        /// useDots. Returns an empty string if no subfolder remains after the tag.
         /// </summary>
         public static string GetFolderFromPath(string srcPath, bool useDots = false)
         {
@@ -520,8 +519,8 @@ namespace MCCompression
                 fol = tmp.Substring(0, il);
             }
             if (useDots) fol = fol.Replace('\\', '.');
-            if (fol[0] == '.') fol = fol.Substring(1);
-            if (fol[0] == '\\') fol = fol.Substring(1);
+            if (fol.Length > 0 && fol[0] == '.') fol = fol.Substring(1);
+            if (fol.Length > 0 && fol[0] == '\\') fol = fol.Substring(1);
 
             return fol;
         }
