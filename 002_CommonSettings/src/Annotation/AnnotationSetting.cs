@@ -282,9 +282,9 @@ namespace CommonSettings.Annotation
                     dri.Key = ii;
                     dri.NameText = ar[0];
                     dri.SetDistance(ar[1]);
-                    // Reads ar[2], so any entry with more than one element must have at least
-                    // three.
-                    dri.Contents = ar[2];
+                    // Reads ar[2] only when the entry has at least three elements.
+                    if (ar.Length > 2)
+                        dri.Contents = ar[2];
                     this.DistanceItems.Add(dri);
                 }
                 ii++;
@@ -401,7 +401,8 @@ namespace CommonSettings.Annotation
                     dri.Key = ii;
                     dri.NameText = ar[0];
                     dri.SetDistance(ar[1]);
-                    dri.Contents = ar[2];
+                    if (ar.Length > 2)
+                        dri.Contents = ar[2];
                     this.BearingItems.Add(dri);
                 }
                 ii++;
