@@ -129,7 +129,7 @@ namespace CommonSettings
                                 if (ChildNode.Name == ValueElement)
                                 {
                                     ChildNode.InnerText = Value;
-                                    return false;
+                                    return true;
                                 }
                             }
                         }
@@ -146,12 +146,11 @@ namespace CommonSettings
             //last one wins - single shared list
             XmlNode xNode = Document.SelectSingleNode(GetInsertPath(element));
             
-            // If the group element is missing it is created under the document's first child,
-            // which must be the root element; a document that starts with an XML declaration would
-            // put the group in the wrong place and the insert path would still not resolve.
+            // If the group element is missing it is created under the document's root element,
+            // so a document that starts with an XML declaration is handled as well.
             if (xNode == null && Document.HasChildNodes)
             {
-                XmlNode firstElement = Document.FirstChild;
+                XmlNode firstElement = Document.DocumentElement;
                 XmlNode node1 = Document.CreateElement(element);
                 firstElement.AppendChild(node1);
             }
@@ -413,7 +412,7 @@ namespace CommonSettings
         {
             XmlDocument document = new XmlDocument();
             // The declaration is created but never appended, so a new document starts directly
-            // with the root element, which SetValue relies on when it uses FirstChild.
+            // with the root element.
             XmlDeclaration declarationNode = (XmlDeclaration)document.CreateXmlDeclaration("1.0", null, "yes");
             XmlElement firstElement = (XmlElement)document.CreateElement(RootElement);
             document.AppendChild(firstElement);
