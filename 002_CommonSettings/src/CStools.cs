@@ -61,13 +61,14 @@ namespace CommonSettings
             if (string.IsNullOrEmpty(name)) return rf;
             int index = 0;
             string UpperName = name.ToUpper();
-            // With no match, index ends at PaperTypes.Length and is then used to index
-            // PaperSizesPortrait, so that array is reached one past the type list.
+            // With no match, index ends at PaperTypes.Length; when that is past the end of
+            // PaperSizesPortrait, an empty rectangle is returned.
             foreach(string text in CSconstants.PaperTypes)
             {
                 if (UpperName.Contains(text)) break;
                 index++;
             }
+            if (index >= CSconstants.PaperSizesPortrait.Length) return rf;
             string[] paperUnits = CSconstants.PaperSizesPortrait[index].Split(' ');
             double width = ToDouble(paperUnits[0]);
             double height = ToDouble(paperUnits[2]);
@@ -441,7 +442,7 @@ namespace CommonSettings
         public static string GetTextXmlKeyFromName(string name)
         {
             string key = CStools.GetXmlKeyFromName(name);
-            if (!string.IsNullOrEmpty(key)) return string.Format("K{0:000}", key);
+            if (!string.IsNullOrEmpty(key)) return string.Format("K{0:000}", CStools.ToInt(key));
             return name;
         }
 
@@ -620,7 +621,7 @@ namespace CommonSettings
             int num = 0;
             foreach (string word in words)
             {
-                if (int.TryParse(word, out num))
+                if (count < 3 && int.TryParse(word, out num))
                     RGB[count++] = num;
             }
             return RGB;

@@ -567,9 +567,7 @@ namespace CommonSettings
             string key = GetXmlKeyFromName(name);
             if (!string.IsNullOrEmpty(key))
             {
-                // key is a string, so the numeric format is not applied and "K" is put in front of
-                // the digits as they are, e.g. "123" gives "K123".
-                return string.Format("K{0:000}", key);
+                return string.Format("K{0:000}", ToInt(key));
             }
             return name;
         }
@@ -744,7 +742,7 @@ namespace CommonSettings
             int ix = 0; int t = 0;
             foreach (string x in splitters)
             {
-                if (int.TryParse(x, out t)) RGB[ix++] = t;
+                if (ix < 3 && int.TryParse(x, out t)) RGB[ix++] = t;
             }
             return RGB;
         }
