@@ -20,11 +20,11 @@ namespace CommonSettings
         public string baud = "9600";
 
         /// <summary>
-        /// Defaults give stopBits "8" and dataBits "1"; GetProperties prints them under their own
+        /// Defaults give stopBits "1" and dataBits "8"; GetProperties prints them under their own
         /// labels as they stand.
         /// </summary>
         [XmlAttribute]
-        public string stopBits = "8";
+        public string stopBits = "1";
 
         [XmlAttribute]
         public string parity = "None";
@@ -33,7 +33,7 @@ namespace CommonSettings
         public string flowControl = "None";
 
         [XmlAttribute]
-        public string dataBits = "1";
+        public string dataBits = "8";
 
         [XmlAttribute]
         public string instrumentKey = "801";
