@@ -205,8 +205,8 @@ namespace CommonSettings
         public void WriteLinesFormat(string[] formatStringAndDataList)
         {
             // Items are taken in pairs; with an odd count the last pass reads past the end, and
-            // the catch stores the missing second item, which throws again.
-            string[] output = new string[formatStringAndDataList.Length / 2];
+            // the catch stores the unpaired last item on its own.
+            string[] output = new string[(formatStringAndDataList.Length + 1) / 2];
             int ix = 0;
             for (int n = 0; n < formatStringAndDataList.Length; n = n + 2)
             {
@@ -216,7 +216,7 @@ namespace CommonSettings
                 }
                 catch
                 {
-                    output[ix] = formatStringAndDataList[n + 1];
+                    output[ix] = formatStringAndDataList[n];
                 }
                 ix++;
             }
@@ -322,11 +322,14 @@ namespace CommonSettings
                     break;
                 }
             }
-            // A flush happens when asked, or when no free slot is left. It writes all ten slots,
+            // A flush happens when asked, or when no free slot is left. It writes the filled slots,
             // adds a count suffix for repeats, then empties the buffer.
             if (flushNow || !wasFound)
             {
-                lastMessages[lastMessages.Length - 1] = GetFormattedMessage(data);
+                if (!wasFound)
+                {
+                    lastMessages[lastMessages.Length - 1] = GetFormattedMessage(data);
+                }
                 try
                 {
                     if (this.Lock(true))
@@ -336,7 +339,10 @@ namespace CommonSettings
                             for (int n = 0; n < lastMessages.Length; n++)
                             {
                                 string count = lastMessageCounts[n] > 1 ? " Count:" + lastMessageCounts[n] : "";
-                                w.Write("\r\n" + lastMessages[n] + count + "<br/>");
+                                if (!string.IsNullOrEmpty(lastMessages[n]))
+                                {
+                                    w.Write("\r\n" + lastMessages[n] + count + "<br/>");
+                                }
                                 lastMessageKeys[n] = lastMessages[n] = null;
                                 lastMessageCounts[n] = 0;
                             }
