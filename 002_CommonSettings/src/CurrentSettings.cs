@@ -1585,8 +1585,8 @@ namespace CommonSettings
 					buffer = parsedist(buffer);
 					returndata = Convert.ToDouble(buffer);
 
-					// In Feet convert to MM
-                    if (this.DistanceSurveyFeet || this.DistanceFeet)
+					// In feet or inches convert to MM
+                    if (!this.DistanceMetric)
 					{
 						returndata *= 25.4;
 					}
@@ -2106,7 +2106,7 @@ namespace CommonSettings
 		    string firstPart = parts[0].ToString();
 		    string secondPart = parts[1].ToString();
 		    string thirdPart = parts[2].ToString();
-		    returnvalue = SurveyMaths.decdg(Convert.ToDouble(secondPart));
+		    returnvalue = SurveyMaths.decdg(Convert.ToDouble(secondPart, cult));
 		    
 			// The angle inside a quadrant is measured from north or south, so anything above 90
 			// degrees is refused.

@@ -1363,7 +1363,7 @@ namespace CommonSettings {
                 string dir2 = (string)words[2];
 
 
-                bearing = SurveyMaths.decdg(Convert.ToDouble(degs));
+                bearing = SurveyMaths.decdg(Convert.ToDouble(degs, cult));
                 // The angle within a quadrant cannot go over 90 degrees. For example, N95E is
                 // refused.
                 if (bearing > 90) {
