@@ -351,9 +351,8 @@ namespace CommonSettings
 							list[key] = TextScale.ToString();
 							break;
 						case "UCTOPR_checkBoxA20":
-							// Written as "True" or "False" rather than "Y"/"N", while Update reads
-							// this key only as "Y".
-							list[key] = SchoolMenu.ToString();
+							// Written as "Y" or "N", matching how Update reads this key.
+							list[key] = SchoolMenu ? "Y" : "N";
 							break;
 						case "UCTOPR_checkBoxA32":
 							list[key] = DXFCodeIsLayer ? "Y" : "N";
