@@ -522,7 +522,7 @@ namespace CommonSettings
 
         public bool CopyLastDGSToolDetails(FileFolderManager data)
         {
-            string path = LastDGSFolderPath + System.IO.Path.DirectorySeparatorChar + LastDGSFilename;
+            string path = LastDGSToolFolderPath + System.IO.Path.DirectorySeparatorChar + LastDGSToolFilename;
 
             if (System.IO.File.Exists(path))
             {

@@ -526,10 +526,8 @@ namespace CommonSettings
 //Used to copy the last opened login/Job tool folder and file names to here for reuse
         public bool CopyLastDGSToolDetails(ResourcesBase.FileFolderManager data)
         {
-            string path = LastDGSFolderPath + System.IO.Path.DirectorySeparatorChar;
-            // This checks that the job file exists, not the tool file. The tool details are passed
-            // on only when the last job can still be found.
-            if (System.IO.File.Exists(path + LastDGSFilename))
+            string path = LastDGSToolFolderPath + System.IO.Path.DirectorySeparatorChar;
+            if (System.IO.File.Exists(path + LastDGSToolFilename))
             {
                 data.SetAllFileDetails(LastDGSToolFilename, LastDGSToolFolder, LastDGSToolFolderPath);
                 return true;
