@@ -207,8 +207,7 @@ namespace CommonSettings
                         case "UCTOU_checkBoxC30":
                             list[st] = SmallIcons ? "Y" : "N";
                             break;
-                        // Load writes the visibility to D20 while Update reads it from D10, so a
-                        // D20 edit is not read back.
+                        // Load writes the visibility to D20; Update reads it from D10 or D20.
                         case "UCTOU_checkBoxD20": // vistage 19 row format
                             list[st] = BarVisible ? "Y" : "N";
                             break;
@@ -251,6 +250,7 @@ namespace CommonSettings
                             SmallIcons = ((string)list[st] == "Y");
                             break;
                         case "UCTOU_checkBoxD10":
+                        case "UCTOU_checkBoxD20":
                             BarVisible = ((string)list[st] == "Y");
                             break;
 
