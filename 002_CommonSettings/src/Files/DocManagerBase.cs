@@ -652,9 +652,9 @@ namespace CommonSettings.Files
         }
         public string GetShortFileName()
         {
-            string folder = Path.GetDirectoryName(fileName);
+            string folder = IsEmpty(fileName) ? null : Path.GetDirectoryName(fileName);
             string simple = Path.GetFileName(fileName);
-            if (folder.Length < 10)
+            if (folder == null || folder.Length < 10)
             {
                 return fileName;
             }
@@ -861,7 +861,7 @@ namespace CommonSettings.Files
                     {
                         SerializationEventArgs sa = new SerializationEventArgs(formatter, stream, newFileName, SaveType.Merge, readOnly, true);
                         LoadEvent(this, sa);
-                        cancelResult = sa.Cancelled;
+                        cancelResult = !sa.Cancelled;
                     }
                 }
             }
