@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Globalization;
 using System.Collections;
 using System.Xml.Serialization;
 using System.Xml;
@@ -93,9 +94,9 @@ namespace CommonSettings
 			}
 
 			double retFact = 0.0;
-			// PreviewFactor is parsed with the current culture; any text that fails to parse gives
+			// PreviewFactor is parsed with the invariant culture; any text that fails to parse gives
 			// 1.0.
-			if(double.TryParse(PreviewFactor, out retFact))
+			if(double.TryParse(PreviewFactor, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out retFact))
 			{
 				return retFact;
 			}
