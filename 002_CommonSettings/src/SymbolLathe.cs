@@ -1077,6 +1077,10 @@ namespace CommonSettings
 
         public double GetCutEdgeLengthForDisplay(bool imperial)
         {
+            if (!imperial)
+            {
+                return GetCutEdgeLength();
+            }
             return UnitConversions.ConvertFromTo(GetCutEdgeLength(), UnitConversions.unit.mm, UnitConversions.unit.inch);
         }
 
@@ -1160,7 +1164,7 @@ namespace CommonSettings
                 case "B":
                 case "K":
                 case "L":
-                    return (refLineLength / 2.0) * GetCutEdgeLength();
+                    return (1.0 / refLineLength) * (GetCutEdgeLength() / 2.0);
 
 
                 default:
@@ -1377,7 +1381,7 @@ namespace CommonSettings
             {
                 if (parentFolder.StartsWith("TOOLS") && parentFolder.Length > 5)
                 {
-                    parentFolder = "T" + parentFolder.Substring(5, 2);
+                    parentFolder = "T" + parentFolder.Substring(5, Math.Min(2, parentFolder.Length - 5));
                 }
                 else
                 {
