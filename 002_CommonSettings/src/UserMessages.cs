@@ -67,8 +67,8 @@ namespace CommonSettings
         /// Scroll-bar codes are shared by both axes. With WM_VSCROLL they mean top and bottom, with
         /// WM_HSCROLL left and right.
         /// </summary>
-        public const int SB_BOTTOM = 1; // = SB_RIGHT
-        public const int SB_TOP = 0; // = SB_LEFT
+        public const int SB_BOTTOM = 7; // = SB_RIGHT
+        public const int SB_TOP = 6; // = SB_LEFT
         #endregion
 
         /// <summary>
