@@ -360,11 +360,13 @@ namespace ControlLib
             float width = 1f;
             float height = 1f;
 
-            SizeF drwSize = getPathSize(drawningPath);
+            SizeF drwSize = new SizeF(drawningSize.Width - (borderSize + 5), drawningSize.Height - (borderSize + 5));
 
             ReScale(ref width, ref height, e.Graphics, drwSize);
             // Width is used for both axes so the glyphs keep their proportions.
+            e.Graphics.TranslateTransform(drawningPoint.X, drawningPoint.Y);
             e.Graphics.ScaleTransform(width, width);
+            e.Graphics.TranslateTransform(-drawningPoint.X, -drawningPoint.Y);
             // draw the outline of the path 
             e.Graphics.DrawPath(drawningPen, drawningPath);
 
@@ -375,13 +377,16 @@ namespace ControlLib
             drawningPath.AddString(text, Font.FontFamily, (int)Font.Style, Font.Size, drawningPoint, StringFormat.GenericTypographic);
 
             // fill the path with the forecolor brush 
+            drawningForecolorBrush.Color = ForeColor;
             e.Graphics.FillPath(drawningForecolorBrush, drawningPath);
 
             // draw the border path 
             e.Graphics.DrawPath(drawningPen, drawningPath);
 
             // Undoes the scale so the box below is drawn in unscaled control coordinates.
+            e.Graphics.TranslateTransform(drawningPoint.X, drawningPoint.Y);
             e.Graphics.ScaleTransform(1 / width, 1 / width);
+            e.Graphics.TranslateTransform(-drawningPoint.X, -drawningPoint.Y);
 
             if (drawBox)
             {
