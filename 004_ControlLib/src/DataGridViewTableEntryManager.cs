@@ -746,7 +746,8 @@ namespace ControlLib
                         {
                             cursor.X = cell.ColumnIndex;
                             cursor.Y = cell.RowIndex;
-                            selectedKey = (long)dataGridView1.Rows[cell.RowIndex].Cells[0].Value;
+                            if (dataGridView1.Rows[cell.RowIndex].Cells[0].Value is long)
+                                selectedKey = (long)dataGridView1.Rows[cell.RowIndex].Cells[0].Value;
                             // Pasted keys start below the current row's scaled key, e.g. current
                             // key 30 gives 21000, which lies between the scaled keys 20000 and
                             // 30000 of rows 20 and 30.
@@ -779,17 +780,19 @@ namespace ControlLib
                             // as given.
                             clone.Columns[0].AutoIncrement = false;
                             int rowsCut = 0;
+                            int gridIx = 0;
                             foreach (DataRow row in editTable.Rows)
                             {
                                 if (row.RowState != DataRowState.Deleted)
                                 {
                                     // Rows selected in the grid are left out, so the paste
                                     // replaces them; lines counts every table row, deleted ones
-                                    // included, and is used as the grid row index.
-                                    if (lines < dataGridView1.RowCount && !dataGridView1.Rows[lines].Selected)            // no need for lines property
+                                    // included, while gridIx counts only live rows as the grid row index.
+                                    if (gridIx < dataGridView1.RowCount && !dataGridView1.Rows[gridIx].Selected)            // no need for lines property
                                     {
                                         clone.ImportRow(editTable.Rows[lines]);
                                     }
+                                    gridIx++;
                                 }
                                 lines++;
                             }
