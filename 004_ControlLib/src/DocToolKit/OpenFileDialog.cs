@@ -28,8 +28,8 @@ namespace ControlLib.DocToolKit
     const int WM_NOTIFY = 0x004E;
     const int WM_INITDIALOG = 0x0110;
     const uint CDM_GETFILEPATH = 0x0465;
-    const uint CDN_INITDONE = 64934;
-    const uint CDN_SELCHANGE = 64930;
+    const uint CDN_INITDONE = 0xFFFFFDA7; // CDN_FIRST (-601) as NMHDR's 32-bit code
+    const uint CDN_SELCHANGE = 0xFFFFFDA6; // CDN_FIRST - 1
     const uint CDM_SETDEFEXT = 64929;
 
     // codes for OpenFileName
@@ -89,7 +89,7 @@ namespace ControlLib.DocToolKit
       _ofn.lpstrDefExt = Marshal.StringToCoTaskMemUni(defaultExtension);
       _ofn.lpstrFileTitle = _fileTitleBuffer;
       _ofn.nMaxFileTitle = _MAX_PATH;
-      _ofn.lpstrFilter = Marshal.StringToCoTaskMemUni(filter);
+      _ofn.lpstrFilter = Marshal.StringToCoTaskMemUni(filter == null ? null : filter.Replace('|', '\0') + "\0");
       
       // OFN_EXPLORER flag address this error:
       // https://stackoverflow.com/questions/326591/using-openfiledialog-in-c-sharp-throws-comexception
@@ -122,7 +122,7 @@ namespace ControlLib.DocToolKit
         UnicodeEncoding unicode = new UnicodeEncoding();
         byte[] bytes = unicode.GetBytes(fileName);
         // GetBytes adds no terminator; the earlier zeroing supplies it.
-        Marshal.Copy(bytes, 0, _fileNameBuffer, bytes.Length);
+        Marshal.Copy(bytes, 0, _fileNameBuffer, Math.Min(bytes.Length, _MAX_PATH * 2 - 2));
       }
       // Its Handle is used on WM_INITDIALOG and WM_SIZE, so it must not be null.
       _userControl = userControl;
