@@ -34,14 +34,14 @@ namespace ControlLib
             if (!string.IsNullOrEmpty(Text))
             {
                 Font itemFont = Font;
-                Point point = new Point(Bounds.X, Bounds.Y);
+                Point point = new Point(0, 0);
                     point.X += 12;
-                Point point1 = new Point(Bounds.X + 7, Bounds.Y + 2);
+                Point point1 = new Point(7, 2);
                 // Moves the swatch down from the top: Height 24 gives offset 5. The frozen icon
                 // stays at a fixed Y + 2.
                 int   offset = (Bounds.Height/2)- 7;
                 // define bounding rectangle for fill area
-                Rectangle fillArea = new Rectangle(new Point(Bounds.X + 2, Bounds.Y + offset),
+                Rectangle fillArea = new Rectangle(new Point(2, offset),
                                                     new Size(8, 8));
                 // Parent is dereferenced, so the button must be on a ToolStrip when it paints. Its
                 // renderer draws the background, so hover and pressed states look like the other
