@@ -54,6 +54,10 @@ namespace ControlLib
 
         void BrowseButton01_Click(object sender, EventArgs e)
         {
+            // Only the browse button opens the template dialog.
+            if (sender != this.UCTOPR_buttonC10)
+                return;
+
             OpenFileDialog O = new OpenFileDialog();
 
             string strAll = ResourcesBase.PDN_Resources.GetString("Filter.All.Files");
