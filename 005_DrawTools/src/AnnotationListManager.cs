@@ -221,9 +221,15 @@ namespace DrawTools
                         }
                     }
                     // When the chain breaks, the loop stops; segments that were not reached are
-                    // dropped from the list below.
+                    // appended after the chain below.
                     if (!found)
                         break;
+                }
+
+                foreach (Annotation.LineSegment seg in AnnoLineSegments)
+                {
+                    if (!holdingList.Contains(seg))
+                        holdingList.Add(seg);
                 }
 
                 AnnoLineSegments.Clear();
