@@ -871,14 +871,13 @@ namespace DrawTools {
 
 			// complete with the end to one or both the end pointers
 			if( !SurveyMaths.iszero(lastl) && !SurveyMaths.iszero(lastr) ) {
-				// The closing pieces use apt as their far point, which here is the last branch
-				// point found, or the run end when there are none.
-				error = AnnotateArcShortTable(lflp, bpt, apt, flp.east, flp.north, 'l', linkTxt); // left
-				error = AnnotateArcShortTable(rflp, bpt, apt, flp.east, flp.north, 'r', linkTxt); // right
+				// The closing pieces use the run end as their far point.
+				error = AnnotateArcShortTable(lflp, bpt, LayerMng.GetFilePoint(end), flp.east, flp.north, 'l', linkTxt); // left
+				error = AnnotateArcShortTable(rflp, bpt, LayerMng.GetFilePoint(end), flp.east, flp.north, 'r', linkTxt); // right
 			} else if( !SurveyMaths.iszero(lastl) ) {
-				error = AnnotateArcShortTable(lflp, bpt, apt, flp.east, flp.north, 'l', linkTxt); // left
+				error = AnnotateArcShortTable(lflp, bpt, LayerMng.GetFilePoint(end), flp.east, flp.north, 'l', linkTxt); // left
 			} else if( !SurveyMaths.iszero(lastr) ) {
-				error = AnnotateArcShortTable(rflp, bpt, apt, flp.east, flp.north, 'r', linkTxt); // right
+				error = AnnotateArcShortTable(rflp, bpt, LayerMng.GetFilePoint(end), flp.east, flp.north, 'r', linkTxt); // right
 			}
 
 			// possible arc of all short lines
@@ -1058,10 +1057,9 @@ namespace DrawTools {
 			CommandTEXTAnno(names[0], annoConfig.GetDisplayText("short", annoConfig.shortLineCount), i, annoConfig, annoConfig.sle + (adj[6] * annoConfig.textht), annoConfig.sln + annoConfig.shiftN, CSconstants.KeyTypes.KeyPointShortNumber, annoLink);
 
 			if(annoConfig.BearingOnly || annoConfig.BearingDistance || mode == AnnotationEnums.AnnoFunction.UpdateAnnotationText) {
-				// Non-DMS units use the bearing from the centre to the chord midpoint, while DMS
-				// uses the chord bearing, so the two settings show different angles.
+				// Both non-DMS and DMS units show the chord bearing.
 				if(this.App.PgmSet.AngleUnitDMS == false) { 
-					string tx = annoConfig.GetDisplayTextBearing(angm, dist, App.PgmSet);
+					string tx = annoConfig.GetDisplayTextBearing(brg, dist, App.PgmSet);
 					CommandTEXTAnno(names[1], tx, i, annoConfig, annoConfig.sle + (adj[7] * annoConfig.textht), annoConfig.sln + annoConfig.shiftN, CSconstants.KeyTypes.KeyBearingDeg, annoLink);
 
 				} else {

@@ -1033,8 +1033,8 @@ namespace DrawTools
       IComparer mySorter = new SortCompare();
       lineGroupList.Sort(mySorter);
 
-      // apt now holds the arc end point and bpt the centre. The final calls below use apt as the
-      // end of the last sub-arc.
+      // apt now holds the arc end point and bpt the centre. The closing calls below end the last
+      // sub-arc at the run end, the "Draw Arc Only" call at apt.
       apt = bpt;
       bpt = LayerMng.GetFilePoint(lpos.centre);
       SurveyMaths.polar(bpt.east, bpt.north, ref fsbrg, ref adst);
@@ -1079,19 +1079,19 @@ namespace DrawTools
       // Check Last Item
       if (!SurveyMaths.iszero(lastl) && !SurveyMaths.iszero(lastr))
       {
-        error = AnnotateArcShortTable(lflp, bpt, apt, flp.east, flp.north,
+        error = AnnotateArcShortTable(lflp, bpt, LayerMng.GetFilePoint(end), flp.east, flp.north,
           'l', annoLinked);
-        error = AnnotateArcShortTable(rflp, bpt, apt, flp.east, flp.north,
+        error = AnnotateArcShortTable(rflp, bpt, LayerMng.GetFilePoint(end), flp.east, flp.north,
           'r', annoLinked);
       }
       else if (!SurveyMaths.iszero(lastl))
       {
-        error = AnnotateArcShortTable(lflp, bpt, apt, flp.east, flp.north,
+        error = AnnotateArcShortTable(lflp, bpt, LayerMng.GetFilePoint(end), flp.east, flp.north,
           'l', annoLinked);
       }
       else if (!SurveyMaths.iszero(lastr))
       {
-        error = AnnotateArcShortTable(rflp, bpt, apt, flp.east, flp.north,
+        error = AnnotateArcShortTable(rflp, bpt, LayerMng.GetFilePoint(end), flp.east, flp.north,
           'r', annoLinked);
       }
 
@@ -1388,7 +1388,7 @@ namespace DrawTools
       {
         if (!App.PgmSet.AngleUnitDMS)
         {
-          string anoText = annoConfig.GetDisplayTextBearing(rbrg, dpa, App.PgmSet);
+          string anoText = annoConfig.GetDisplayTextBearing(brgb, dpa, App.PgmSet);
 
           CommandTEXTAnno(names[1], anoText, t, annoConfig,
             annoConfig.sle + adj[7] * annoConfig.textht,
