@@ -612,19 +612,28 @@ namespace DrawTools.App
                     SaveJobName();
                     break;
 
-                // These menu cases write to devices without a null check, so they need the device
-                // file to have loaded.
+                // These menu cases write to devices, so they do nothing unless the device file
+                // has loaded.
                 case "Menu.300.330":
+                    if (devices == null)
+                        break;
+
                     this.commsType = devices.Comms = "usb";
                     SaveDevices();
                     break;
 
                 case "Menu.300.331":
+                    if (devices == null)
+                        break;
+
                     this.commsType = devices.Comms = "bt";
                     SaveDevices();
                     break;
 
                 case "Menu.300.332":
+                    if (devices == null)
+                        break;
+
                     this.commsType = devices.Comms = "none";
                     SaveDevices();
                     break;
@@ -758,7 +767,7 @@ namespace DrawTools.App
         }
         /// <summary>
         /// Tries 10 times with a 10 ms event pump between tries, about 100 ms in total. If the lock
-        /// is still held by another caller, it is forced back to 0 and false is returned. The
+        /// is still held by another caller, it is left held and false is returned. The
         /// caller must not draw in that case.
         /// </summary>
         public static bool LockOffScreenBitmap(bool lockNow)
@@ -779,9 +788,8 @@ namespace DrawTools.App
                 // below 10.
                 if (iter == 10)
                 {
-                    // Reaching this point means the lock belonged to someone else. Writing 0 here
-                    // releases that holder's lock as well.
-                    Interlocked.Exchange(ref AppManager.OffScreenBitmapLock, 0);
+                    // Reaching this point means the lock belongs to someone else, so it is left
+                    // as it is.
                     return false;
                 }
             }
@@ -845,7 +853,6 @@ namespace DrawTools.App
 
                 if (iter == 100)
                 {
-                    Interlocked.Exchange(ref AppManager.BuildLock, 0);
                     AppManager.loglx(">>lock: -OFF BUILD thr: " + Thread.CurrentThread.ManagedThreadId.ToString());
                     return false;
                 }

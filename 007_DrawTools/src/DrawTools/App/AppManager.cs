@@ -641,17 +641,23 @@ namespace DrawTools.App
                         SaveJobName();
                     }
                     break;
-                // These three cases dereference devices without a null check, so devices must be
-                // loaded first. The field and the saved file are updated together.
+                // These three cases write to devices, so they do nothing unless the device file
+                // has loaded. The field and the saved file are updated together.
                 case "Menu.300.330": //MENUID.MENU_COMMS_USB
+                    if (devices == null)
+                        break;
                     commsType = devices.Comms = "usb";
                     SaveDevices();
                     break;
                 case "Menu.300.331": //MENUID.MENU_COMMS_BLUETOOTH
+                    if (devices == null)
+                        break;
                     commsType = devices.Comms = "bt";
                     SaveDevices();
                     break;
                 case "Menu.300.332": //MENUID.MENU_COMMS_DISCONNECT
+                    if (devices == null)
+                        break;
                     commsType = devices.Comms = "none";
                     SaveDevices();
                     break;
@@ -800,8 +806,7 @@ namespace DrawTools.App
 
         /// <summary>
         /// Tries up to 10 times, pumping events for 10 units between tries. If every try fails, it
-        /// forces the flag to 0 and returns false, which also releases a lock held by another
-        /// caller.
+        /// returns false and leaves the lock held by the other caller.
         /// </summary>
         public static bool LockOffScreenBitmap(bool lockNow)
         {
@@ -822,7 +827,6 @@ namespace DrawTools.App
 
                 if (i == 10)
                 {
-                    System.Threading.Interlocked.Exchange(ref OffScreenBitmapLock, 0);
                     return false;
                 }
             }
@@ -893,11 +897,10 @@ namespace DrawTools.App
                     }
                 }
 
-                // i equals 100 only when the loop ran out without a break. The flag is then forced
-                // to 0, clearing whoever held it.
+                // i equals 100 only when the loop ran out without a break. The flag is then left
+                // to whoever holds it.
                 if (i == 100)
                 {
-                    System.Threading.Interlocked.Exchange(ref BuildLock, 0);
                     loglx(">>lock: -OFF BUILD thr: " + System.Threading.Thread.CurrentThread.ManagedThreadId.ToString());
                     return false;
                 }
