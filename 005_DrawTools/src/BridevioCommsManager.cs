@@ -252,7 +252,7 @@ namespace DrawTools
                 pos = offset;
                 while (pos < sb.Length)
                 {
-                    // A record starts at control character 2 or at "xy". Version 110 exactly has
+                    // A record starts at control character 2 or at "xy". Version 110 and later have
                     // no leading control character, so "xy" is the start; other versions take the
                     // character before it.
                     if (sb[pos] == 0x02)
@@ -263,7 +263,7 @@ namespace DrawTools
                     else if (sb[pos] == 'x' && pos + 1 < sb.Length && sb[pos + 1] == 'y')
                     {
                         //version 1.10 no starting <stx>
-                        if (version==110)
+                        if (V110_Hardware)
                         {
                             start = pos;
                         }
