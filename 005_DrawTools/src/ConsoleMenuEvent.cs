@@ -20,7 +20,7 @@ namespace DrawTools
         public SortedList HiddenControls;
 
         public ConsoleMenuEvent(string controlId, int step)
-        { CreateArray(); Initial(controlId, step); ParentId = id; }
+        { CreateArray(); ParentId = (int)GetSetupId(controlId); Initial(controlId, step); }
 
         public ConsoleMenuEvent(string controlId, int step, int parentId)
         { CreateArray(); ParentId = parentId; Initial(controlId, step); }

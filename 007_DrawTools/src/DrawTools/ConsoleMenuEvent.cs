@@ -8,15 +8,16 @@ namespace DrawTools
     public class ConsoleMenuEvent
     {
         /// <summary>
-        /// ParentId here takes the id Initial just worked out, so this call must follow Initial.
+        /// ParentId takes the control's own id, set before Initial so SetHiddenControls overrides
+        /// already see it.
         /// </summary>
         public ConsoleMenuEvent(string controlId, int step)
         {
             // HiddenControls must exist before Initial, since HideAllExtras adds to it without a
             // null check.
             this.CreateArray();
+            this.ParentId = (int)GetSetupId(controlId);
             this.Initial(controlId, step);
-            this.ParentId = id;
         }
         /// <summary>
         /// ParentId is set before Initial, so SetHiddenControls overrides already see it.
