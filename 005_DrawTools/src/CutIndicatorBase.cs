@@ -1468,6 +1468,7 @@ namespace DrawTools
             }
             if (num1 == -1)
             {
+                index1 = 0;
                 foreach (VectorPathSegment pathSegment in this.PathSegments)
                 {
                     if (pathSegment != null && !pathSegment.IsArc)
