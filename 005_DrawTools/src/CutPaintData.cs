@@ -140,7 +140,7 @@ namespace DrawTools
 
             // For circular cutters the swing is recomputed whenever the current side points back
             // within 90 degrees of the work.
-            if (reverseSwing || (circularCutterOnly && !CheckSwing(data, bearingFromWork)))
+            if (reverseSwing || (circularCutterOnly && !CheckSwing(this, bearingFromWork)))
             {
                 SetSwing(data, bearingFromWork);
             }
@@ -215,7 +215,7 @@ namespace DrawTools
                 data.TargetRotationArrow = SurveyMaths.degrees(data.TargetPathBearing + aswing);
                 // The indicator sits half the initial swing back from the arrow, e.g. a 30 degree
                 // swing puts it 15 degrees behind.
-                data.TargetRotationIndicator = SurveyMaths.degrees(data.TargetRotationArrow - (data.SwingAngleInitial / 2));
+                data.TargetRotationIndicator = SurveyMaths.degrees(data.TargetRotationArrow - (aswing / 2));
 
                 if (CheckSwing(data, bearingFromWork) || cnt > 0) { break; }
 
