@@ -579,7 +579,8 @@ namespace DrawTools
                 // non-intersecting ones first.
                 if (ordered.Count > 2)
                 {
-                    for (int ix = ordered.Keys.Count - 1; cutPointPositionsByVertex.Count > 2 && ix > 0; ix--)
+                    int remaining = ordered.Count;
+                    for (int ix = ordered.Keys.Count - 1; remaining > 2 && ix > 0; ix--)
                     {
                         int key = ordered.Keys[ix];
 
@@ -587,6 +588,7 @@ namespace DrawTools
                         if (!cp.IsIntersectionSegment)
                         {
                             cp.SetInvalid();
+                            remaining--;
                         }
                     }
                     ordered = PurgeCutPointPositionsByVertex();
@@ -892,9 +894,8 @@ namespace DrawTools
                     }
                 }
             }
-            // allOrtho starts false and is only ever set false, so the block below never runs as
-            // written.
-            bool allOrtho = false;
+            // allOrtho starts true and is cleared as soon as any bearing is not ortho.
+            bool allOrtho = true;
             foreach (float brg in actualBearings)
             {
                 if (!SurveyMaths.IsBearingOrtho(brg))
@@ -1147,6 +1148,7 @@ namespace DrawTools
                         }
                         if (toolPosMng.IsDistanceValid(vert2, bestDistance2, false))
                         {
+                            double vertDistance = bestDistance2;
                             JaltaRa.PointD vertex = currentTargetPath.GetVertex(vert2);
                             JaltaRa.PointD pt = new JaltaRa.PointD();
                             pt.Traverse(cc, SurveyMaths.bearing(vertex.X, vertex.Y, cc.X, cc.Y), item.GetRadius());
@@ -1157,7 +1159,7 @@ namespace DrawTools
                                 toolPosMng.DistanceAway = bestDistance2;
                                 bestDistance2 = SurveyMaths.bearing(vertex.X, vertex.Y, cc.X, cc.Y);
                             }
-                            toolPosMng.SetUnderCut(bestDistance2);
+                            toolPosMng.SetUnderCut(vertDistance);
                         }
                         if (toolPosMng.IsDistanceValid(arcHold, bestDistance1, false))
                         {

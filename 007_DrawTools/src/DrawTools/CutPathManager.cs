@@ -585,11 +585,13 @@ namespace DrawTools
                 // nearest always stays. Indexes from RemoveOrtho stay valid because SetInvalid
                 // removes nothing until the purge.
                 if (RemoveOrtho.Count > 2) {
-                    for (int ix = RemoveOrtho.Keys.Count - 1; cutPointPositionsByVertex.Count > 2 && ix > 0; ix--) {
+                    int remaining = RemoveOrtho.Count;
+                    for (int ix = RemoveOrtho.Keys.Count - 1; remaining > 2 && ix > 0; ix--) {
                         int key = RemoveOrtho.Keys[ix];
                         CutPosition cPos = cutPointPositionsByVertex.Values[RemoveOrtho[key]];
                         if (cPos.IsIntersectionSegment == false) {
                             cPos.SetInvalid();
+                            remaining--;
                         }
                     }
                     RemoveOrtho = PurgeCutPointPositionsByVertex();
@@ -912,7 +914,7 @@ namespace DrawTools
                 }
             }
 
-            bool allOrtho = false;
+            bool allOrtho = true;
             foreach (float brg in brgs) {
                 if (SurveyMaths.IsBearingOrtho(brg) == false) {
                     allOrtho = false;
@@ -1191,6 +1193,7 @@ namespace DrawTools
                         // first try choosing vertex (not offset)
                         if (toolPosMng.IsDistanceValid(crashVertex2, t4, false))
                         {
+                            double vertDistance = t4;
                             PointD pt = currentTargetPath.GetVertex(crashVertex2);
                             PointD sympt = new PointD();
                             // The point on the tool arc facing the vertex: from the arc centre,
@@ -1202,7 +1205,7 @@ namespace DrawTools
                                 toolPosMng.DistanceAway = t4;
                                 t4 = SurveyMaths.bearing(pt.X, pt.Y, arcCentre.X, arcCentre.Y);
                             }
-                            toolPosMng.SetUnderCut(t4);
+                            toolPosMng.SetUnderCut(vertDistance);
                         }
                         // then use the offset and override setting from above
                         if (toolPosMng.IsDistanceValid(crashVertex1, t3, false)) {
