@@ -273,8 +273,8 @@ namespace DrawTools
 
         /// <summary>
         /// Expects at least 9 fields. Coordinates are read from fields 3 and 4, fields 5 to 8 are
-        /// skipped, and ticks come from fields 9 and 10. With exactly 9 fields, field 10 is read
-        /// past the end of the array.
+        /// skipped, and ticks come from fields 9 and 10. Each tick is read only when its field is
+        /// present.
         /// </summary>
         public void SetReferenceSettings(string[] stringData)
         {
@@ -287,9 +287,11 @@ namespace DrawTools
                 lastRefToolCoords[1] = StringTools.ToDouble(stringData[pos]);
                 pos++;
                 pos = pos + 4;
-                lastOffsetRefTicks[0] = StringTools.ToInt(stringData[pos]);
+                if (stringData.Length > pos)
+                    lastOffsetRefTicks[0] = StringTools.ToInt(stringData[pos]);
                 pos++;
-                lastOffsetRefTicks[1] = StringTools.ToInt(stringData[pos]);
+                if (stringData.Length > pos)
+                    lastOffsetRefTicks[1] = StringTools.ToInt(stringData[pos]);
                 pos++;
             }
         }
