@@ -314,6 +314,7 @@ namespace DrawTools
             if (Header(1000.0f))
             {
                 StartExport(null);
+                CurrentDatumShift = DatumShift.ToDxfUnits;
                 MainLine();
 
                 if (PlotSettings.DXF_WireFrame_Triangles || PlotSettings.DXF_ContourLines)
@@ -902,7 +903,7 @@ namespace DrawTools
 
                 if (p.Y * -1 < y)
                 {
-                    y = p.Y * 1;
+                    y = p.Y * -1;
                 }
             }
 
@@ -912,7 +913,7 @@ namespace DrawTools
             UnitConvert(plotGraphicsUnit, titleBlockUnit, ref x, ref y);
 
             OrgShiftx = origin.X - x;
-            OrgShifty = y - origin.Y;
+            OrgShifty = origin.Y - y;
 
             UnitConvert(titleBlockUnit, dxfDistanceUnit, ref OrgShiftx, ref OrgShifty);
 
