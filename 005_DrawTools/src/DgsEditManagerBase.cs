@@ -498,23 +498,22 @@ namespace DrawTools
                     App.PgmSet.GetPlotSettings.Output = text.ToUpper();
                     break;
                 case IdSettingsDraw.TemplateField + IdSettingsDraw.ButtonPlotScale:
-                    // Plot values are saved as strings of the absolute value, so a negative
-                    // easting, northing or rotation is stored as positive, for example -30 as
-                    // "30".
+                    // Plot values are saved as strings; the scale is stored as its absolute
+                    // value, while easting, northing and rotation keep their sign.
                     App.PgmSet.GetPlotSettings.PlotScale = Math.Abs(distance).ToString();
                     res = Math.Abs(distance).ToString();
                     break;
                 case IdSettingsDraw.TemplateField + IdSettingsDraw.ButtonPlotEasting:
-                    App.PgmSet.GetPlotSettings.OriginX = Math.Abs(distance).ToString();
-                    res = Math.Abs(distance).ToString();
+                    App.PgmSet.GetPlotSettings.OriginX = distance.ToString();
+                    res = distance.ToString();
                     break;
                 case IdSettingsDraw.TemplateField + IdSettingsDraw.ButtonPlotNorthing:
-                    App.PgmSet.GetPlotSettings.OriginY = Math.Abs(distance).ToString();
-                    res = Math.Abs(distance).ToString();
+                    App.PgmSet.GetPlotSettings.OriginY = distance.ToString();
+                    res = distance.ToString();
                     break;
                 case IdSettingsDraw.TemplateField + IdSettingsDraw.ButtonPlotRotation:
-                    App.PgmSet.GetPlotSettings.Rotation = Math.Abs(distance).ToString();
-                    res = Math.Abs(distance).ToString();
+                    App.PgmSet.GetPlotSettings.Rotation = distance.ToString();
+                    res = distance.ToString();
                     break;
             }
             // Runs for every key, including unknown ones, so GetData returns the last value

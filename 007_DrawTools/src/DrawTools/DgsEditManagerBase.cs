@@ -509,18 +509,18 @@ namespace DrawTools
                     break;
 
                 case "SettingsPlot.Easting":
-                    App.PgmSet.GetPlotSettings.OriginX = Math.Abs(distance).ToString();
-                    displayValuetext = Math.Abs(distance).ToString();
+                    App.PgmSet.GetPlotSettings.OriginX = distance.ToString();
+                    displayValuetext = distance.ToString();
                     break;
 
                 case "SettingsPlot.Northing":
-                    App.PgmSet.GetPlotSettings.OriginY = Math.Abs(distance).ToString();
-                    displayValuetext = Math.Abs(distance).ToString();
+                    App.PgmSet.GetPlotSettings.OriginY = distance.ToString();
+                    displayValuetext = distance.ToString();
                     break;
 
                 case "SettingsPlot.Rotation":
-                    App.PgmSet.GetPlotSettings.Rotation = Math.Abs(distance).ToString();
-                    displayValuetext = Math.Abs(distance).ToString();
+                    App.PgmSet.GetPlotSettings.Rotation = distance.ToString();
+                    displayValuetext = distance.ToString();
                     break;
             }
             // Runs for every command, unknown ones included, caching the display text (upper case
