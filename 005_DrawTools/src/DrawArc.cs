@@ -45,6 +45,14 @@ namespace DrawTools
 					}
 				}
 			}
+			if (ArcType == 3)
+			{
+				double x = 0, y = 0, r = 0;
+				SurveyMaths.centre(p1, p2, p3, ref x, ref y, ref r);
+				p2 = new PointD(p2);
+				p2.X = x;
+				p2.Y = y;
+			}
 			if ((dcm.PlotOrDrawSymbol) && (!dxf.PlotSettings.DXF_Export_To_File))
 				CutArcAtSymbol(dcm, ref p1, ref p3, ref p2); 
 			if ((linetype > 0) && (dcm.PlotOrDrawLineStyle) && (!dxf.PlotSettings.DXF_Export_To_File))
@@ -262,10 +270,17 @@ namespace DrawTools
 			if (Points.Count == 0)
 				return false;
 			PointD[] p = new PointD[3] { GetPointD(0), GetPointD(1), GetPointD(2) };
+			if (ArcType == 3)
+			{
+				double x = 0, y = 0, r = 0;
+				SurveyMaths.centre(p[0], p[1], p[2], ref x, ref y, ref r);
+				p[1] = new PointD(p[1]);
+				p[1].X = x;
+				p[1].Y = y;
+			}
 			SurveyMaths.polar(p[0], p[1], ref h1, ref v1);
-			// Both ends are measured to slot 1, so a valid arc needs equal, nonzero radii. Because
-			// the test compares distances to slot 1 as a centre, a three-point arc fails it unless
-			// its middle point happens to lie at that distance.
+			// Both ends are measured to the centre (slot 1, or for a three-point arc the centre
+			// through all three points), so a valid arc needs equal, nonzero radii.
 			SurveyMaths.polar(p[2], p[1], ref h1, ref v2);
 			if ((v1.issamepoint(v2) == false) || (v1.iszero()))
 			{
