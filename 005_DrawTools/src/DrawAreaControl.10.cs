@@ -151,6 +151,7 @@ namespace DrawTools
                         if (!this.App.IsDGSMeltaDexOnly || DrawTools.App.AppManager.IsDrawingOrBuildLocked() || !DgsMng.IsCutDrawTrace() || DgsMng.IsDROMode() || IsDgsConsoleOpenInProgress || DgsMng.IsDrawMouseInUse)
                             return false;
 
+                        bool mandrelLocked = false;
                         try
                         {
                             // When the lock is still held after waiting, another refresh is
@@ -162,9 +163,10 @@ namespace DrawTools
                             if (tl != null)
                             {
                                 // The lock covers the guide restore and the simulated mouse move,
-                                // and the finally block always releases it, even if the tool
-                                // throws.
+                                // and the finally block releases the lock taken here, even if the
+                                // tool throws.
                                 DrawTools.App.AppManager.LockMandrelRefresh(true);
+                                mandrelLocked = true;
                                 tl.TrackerRestoreGuideEntities(this);
                                 // An index of -1 asks for the mouse or mandrel position as event
                                 // args, so the tool redraws as if the mouse had moved.
@@ -177,7 +179,8 @@ namespace DrawTools
                         }
                         finally
                         {
-                            DrawTools.App.AppManager.LockMandrelRefresh(false);
+                            if (mandrelLocked)
+                                DrawTools.App.AppManager.LockMandrelRefresh(false);
                         }
                     }
                     return true;

@@ -230,6 +230,7 @@ namespace DrawTools {
                     case SetState.MandrelCutterRefresh:
                         if (App.IsDGSMeltaDexOnly && !AppManager.IsDrawingOrBuildLocked() && DgsMng.IsCutDrawTrace() && !DgsMng.IsDROMode() && !IsDgsConsoleOpenInProgress && !DgsMng.IsDrawMouseInUse) {
                             Tool tool;
+                            bool mandrelLocked = false;
                             try {
                                 // Waits for any refresh already running, then checks again; if the
                                 // lock is still held this call gives up but still returns true,
@@ -241,9 +242,10 @@ namespace DrawTools {
                                 tool = ToolGetActive(true);
                                 if (tool != null) {
                                     // The lock is taken only when there is a tool to refresh, and
-                                    // the finally block releases it even when none was found or
+                                    // the finally block releases the lock taken here, even when
                                     // the tool threw.
                                     AppManager.LockMandrelRefresh(true);
+                                    mandrelLocked = true;
                                     tool.TrackerRestoreGuideEntities(this);
                                     // The -1 argument is passed through to
                                     // GetMouseOrMandrelEventArgs and replays a mouse move so the
@@ -253,7 +255,8 @@ namespace DrawTools {
                             } catch (System.Exception ex1) {
                                 App.UnhandledException(ex1, "MandrelRefreshNow");
                             } finally {
-                                AppManager.LockMandrelRefresh(false);
+                                if (mandrelLocked)
+                                    AppManager.LockMandrelRefresh(false);
                             }
                             return true;
                         }else {
