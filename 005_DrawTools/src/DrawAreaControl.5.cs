@@ -1031,11 +1031,11 @@ namespace DrawTools
 				{
 					string ext = Path.GetExtension(fileName);
 					// A name whose extension is not a drawing-save type gets ".dxf" or ".mcd" from
-					// the DXF setting; the folder part is dropped, so the file goes to a relative
-					// path.
+					// the DXF setting; the folder part is kept, so the file stays in the data
+					// folder.
 					if (!CSconstants.IsExtensionDrawingSave(ext))
 					{
-						fileName = Path.GetFileNameWithoutExtension(fileName) + (isdxf ? ".dxf" : ".mcd");
+						fileName = Path.ChangeExtension(fileName, isdxf ? ".dxf" : ".mcd");
 					}
 
 					if (endCommand)

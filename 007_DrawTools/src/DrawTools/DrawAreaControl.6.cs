@@ -58,11 +58,10 @@ namespace DrawTools
                     string ext = Path.GetExtension(filename);
 
                     // An extension that drawing saves do not accept is replaced by .dxf or .mcd
-                    // according to the DXF setting. GetFileNameWithoutExtension also drops the
-                    // directory part of the path.
+                    // according to the DXF setting; the directory part of the path is kept.
                     if (!CSconstants.IsExtensionDrawingSave(ext))
                     {
-                        filename = Path.GetFileNameWithoutExtension(filename) + (saveDXF ? ".dxf" : ".mcd");
+                        filename = Path.ChangeExtension(filename, saveDXF ? ".dxf" : ".mcd");
                     }
 
                     if (endCommand) MCDMng.DeleteEmptyPolylineLayers(LayerMng);
