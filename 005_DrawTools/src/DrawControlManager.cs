@@ -828,7 +828,7 @@ namespace DrawTools
 		/// <param name="useTouchPoint">use normal from external fixed</param>
 		public PointD BackTrackMouseD(Base.Drawing.Point p, bool ismouse, bool useTouchPoint)
         {
-            return ScreenToWorldD(p.X, p.Y);
+            return ScreenToWorldD(p.X, p.Y, true, true, false);
         }
         public PointI BackTrackMouse(Base.Drawing.Point p, bool ismouse, bool useTouchPoint)
         {
@@ -867,7 +867,7 @@ namespace DrawTools
         /// </summary>
         public PointD ScreenToWorldD(int X, int Y)
         {
-            return ScreenToWorldD(X,Y,true, true, false);
+            return ScreenToWorldD(X,Y,true, false, false);
 		}
         /// <summary>
         /// convert doubles from point

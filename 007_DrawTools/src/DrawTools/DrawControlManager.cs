@@ -607,7 +607,7 @@ namespace DrawTools
 
         public JaltaRa.PointD BackTrackMouseD(Base.Drawing.Point p, bool ismouse, bool useTouchPoint)
         {
-            return ScreenToWorldD(p.X, p.Y);
+            return ScreenToWorldD(p.X, p.Y, true, true, false);
         }
         /// <summary>
         /// point is backtracked for DGS when mouse in use
@@ -642,7 +642,7 @@ namespace DrawTools
         }
         public JaltaRa.PointD ScreenToWorldD(int X, int Y)
         {
-            return ScreenToWorldD(X, Y, true, true, false);
+            return ScreenToWorldD(X, Y, true, false, false);
         }
         public JaltaRa.PointD ScreenToWorldD(int X, int Y, bool touchpoint, bool rememberWorldPoint, bool bitmap)
         {
