@@ -93,16 +93,18 @@ namespace DrawTools
 
             String vertexTypes = layer.GetVertexEntityTypes();
             int vertexIndex = 0;
+            int entityIndex = 0;
             if (layer.GraphicEntities != null)
             {
                 foreach (DrawTools.Entity entity in layer.Items)
                 {
                     // so far only lines and 2 point 2 point arcs supported.
-                    if (!entity.Deleted && vertexIndex < vertexTypes.Length) // could have a point or text label in the layer
+                    if (!entity.Deleted && entityIndex < vertexTypes.Length) // could have a point or text label in the layer
                     {
                         if (entity.GetType() == typeof(DrawLine) || entity.GetType() == typeof(Draw2PointArc))
                         {
-                            AddDrawEntity(entity, vertexTypes[vertexIndex], ref vertexIndex, false);
+                            AddDrawEntity(entity, vertexTypes[entityIndex], ref vertexIndex, false);
+                            entityIndex++;
                         }
                     }
                 }
@@ -240,13 +242,31 @@ namespace DrawTools
                                 }
                                 else
                                 {
-                                        // Both calls pass the same vertexIndex and the index is
-                                        // not advanced. Pieces are added end-first, and only with
-                                        // step 2 points.
+                                        // The index is advanced between pieces. Pieces are added
+                                        // end-first, using the step 2 or step 4 points; coords
+                                        // run from the end point here.
+                                    if (step == 2)
+                                    {
                                         AddArcSegment(typeCode, vertexIndex, new UInt32[] { 0, lastPoint.ptno, extra.ptno },
                                                             new JaltaRa.PointD[] { ((PointW)coords[1]).ToPointD(), lastPoint.GetPointD(), extra.GetPointD() });
+                                        vertexIndex++;
                                         AddArcSegment(typeCode, vertexIndex, new UInt32[] { firstPoint.ptno, 0, extra.ptno },
                                                             new JaltaRa.PointD[] { firstPoint.GetPointD(), ((PointW)coords[1]).ToPointD(), extra.GetPointD() });
+                                    }
+                                    else if (step == 4)
+                                    {
+                                        AddArcSegment(typeCode, vertexIndex, new UInt32[] { 0, lastPoint.ptno, extra.ptno },
+                                                            new JaltaRa.PointD[] { ((PointW)coords[1]).ToPointD(), lastPoint.GetPointD(), extra.GetPointD() });
+                                        vertexIndex++;
+                                        AddArcSegment(typeCode, vertexIndex, new UInt32[] { 0, 0, extra.ptno },
+                                                            new JaltaRa.PointD[] { ((PointW)coords[2]).ToPointD(), ((PointW)coords[1]).ToPointD(), extra.GetPointD() });
+                                        vertexIndex++;
+                                        AddArcSegment(typeCode, vertexIndex, new UInt32[] { 0, 0, extra.ptno },
+                                                            new JaltaRa.PointD[] { ((PointW)coords[3]).ToPointD(), ((PointW)coords[2]).ToPointD(), extra.GetPointD() });
+                                        vertexIndex++;
+                                        AddArcSegment(typeCode, vertexIndex, new UInt32[] { firstPoint.ptno, 0, extra.ptno },
+                                                            new JaltaRa.PointD[] { firstPoint.GetPointD(), ((PointW)coords[3]).ToPointD(), extra.GetPointD() });
+                                    }
                                 }
                             }
                         }
@@ -887,9 +907,9 @@ namespace DrawTools
                 isEqual = false;
                 if (shifted != null) // we should flip i around and compare
                 {
-                    // The reversed array ends with the shared start point. It only matches when
-                    // pts also repeats that point, or when the reversal lines up in another way.
-                    uint[] shiftedRev = ReversePathPointList(shifted);
+                    // The reversed array is shifted again so that it starts at the shared start
+                    // point.
+                    uint[] shiftedRev = ShiftPathStartPoint(ReversePathPointList(shifted), point);
                     isEqual = true;
                     for (int i = 0; i < pts.Length; i++)
                     {
