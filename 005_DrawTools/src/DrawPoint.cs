@@ -134,9 +134,9 @@ namespace DrawTools
                 }
                 else
                 {
-                    // attrs[2] holds the code only in the shrunk three-slot form; in the four-slot
-                    // form it holds the height decimals.
-                    drawCross = dcm.PlotOrDrawPointCross(GetHeight(0, dcm.PgmSet.NULLHeightWorld), attrs[2]);
+                    // The code is in the last slot: attrs[2] in the shrunk three-slot form and
+                    // attrs[3] in the four-slot form.
+                    drawCross = dcm.PlotOrDrawPointCross(GetHeight(0, dcm.PgmSet.NULLHeightWorld), attrs[attrs.Length - 1]);
                 }
                 // A layer that plots points as symbols suppresses the cross, but a temporary entry
                 // still gets a cross.
@@ -1016,8 +1016,8 @@ namespace DrawTools
         {
             DrawPoint clone = new DrawPoint();
             base.CopyTo(clone);
-            // SetId is called with this entity's own id, not the clone's.
-            SetId(dac);
+            // The clone gets an id of its own.
+            clone.SetId(dac);
             return clone;
         }
 

@@ -88,8 +88,8 @@ namespace DrawTools
 
             bool isText = false;
             // With shrink false the array has four slots and the code sits at index 3, leaving
-            // index 2 for the height's decimal part; with shrink true the code sits at index 2. On
-            // screen shrink is true unless plotting, so attrs[2] is the code there.
+            // index 2 for the height's decimal part; with shrink true the code sits at index 2. In
+            // both forms the code is the last slot.
             String[] attrs = GetAttributeStrings(dcm, ref isText, !dcm.PlotActive);
 
             bool symbolused = false;
@@ -119,7 +119,7 @@ namespace DrawTools
                 }
                 else
                 {
-                    useCross = dcm.PlotOrDrawPointCross(GetHeight(0, dcm.PgmSet.NULLHeightWorld), attrs[2]);
+                    useCross = dcm.PlotOrDrawPointCross(GetHeight(0, dcm.PgmSet.NULLHeightWorld), attrs[attrs.Length - 1]);
                 }
 
                 if ((useCross) && (PlotAttributes(MC_Constants.LayerAttributeEnum.NoPlotPointCross)))
@@ -1103,8 +1103,8 @@ namespace DrawTools
         {
             DrawPoint clone = new DrawPoint();
             base.CopyTo(clone);
-            // SetId is called on this entity, not on the clone.
-            SetId(this.dac); 
+            // The clone gets an id of its own.
+            clone.SetId(this.dac); 
             return clone;
         }
 
