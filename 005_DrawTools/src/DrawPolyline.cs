@@ -23,6 +23,7 @@ namespace DrawTools
 		{
 			DrawPolyline e=new DrawPolyline(dac,closed,drawFrame,filled,smooth);
 			CopyTo(e);
+			e.fillColor=fillColor;
 			return(e);
 		}
 
@@ -80,7 +81,7 @@ namespace DrawTools
 						
 						// Control point arrays have one entry per segment, so the loop bound here
 						// follows them rather than the point count.
-						maxPoint=firstControlPoints.Length-1;
+						maxPoint=firstControlPoints.Length;
 						for(int i=0;i<maxPoint;i++)
 						{
 							DrawingToolsEx.DrawBezier(g,pen,dummyScreen[i],firstControlPoints[i],secondControlPoints[i],dummyScreen[i+1]);

@@ -17,6 +17,7 @@ namespace DrawTools
         {
             DrawPolyline entityNew = new DrawPolyline(dac, closed, drawFrame, filled, smooth);
             CopyTo(entityNew);
+            entityNew.fillColor = fillColor;
             return entityNew;
         }
 
@@ -90,7 +91,7 @@ namespace DrawTools
                         PointD[] secondControlPoints;
                         BezierSpline.GetCurveControlPoints(S, out firstControlPoints, out secondControlPoints);
                         // draw the curve
-                        cnt = firstControlPoints.Length - 1;
+                        cnt = firstControlPoints.Length;
                         for (int k = 0; k < cnt; k++)
                         {
                             DrawingToolsEx.DrawBezier(g, pen, S[k], firstControlPoints[k], secondControlPoints[k], S[k + 1]);
