@@ -79,10 +79,13 @@ namespace DrawTools
 
 		public override JaltaRa.Entity Clone()
 		{
-			// Only the screen rectangle is copied here; the world corners stay at their defaults
-			// unless CopyTo sets them.
+			// The screen rectangle, world corners and fill settings are copied here.
 			DrawRectangle r = new DrawRectangle();
 			r.rectangle = this.rectangle;
+			r.fromWorld.Copy(this.fromWorld);
+			r.toWorld.Copy(this.toWorld);
+			r.FillColor = this.FillColor;
+			r.Filled = this.Filled;
 			CopyTo(r);
 			return r;
 		}
@@ -165,14 +168,14 @@ namespace DrawTools
 
 		public override int HitTest(DrawControlManager dcmMng)
 		{
-			if (!Selected)
+			if (Selected)
 			{
 				int n = base.HitTest(dcmMng);
 				if (n != -1)
 					return n;
 			}
 			// Returns 0 for a hit on the body, the handle number for a hit on a handle, and -1 for
-			// a miss. Handles are tested only when the rectangle is not selected.
+			// a miss. Handles are tested only when the rectangle is selected.
 			if (PointInObject(dcmMng.Touch.ScreenPoint))
 				return 0;
 			return -1;
@@ -299,7 +302,7 @@ namespace DrawTools
 			this.fromWorld.Y += deltaY;
 			this.toWorld.X +=deltaX;
 			this.toWorld.Y +=deltaY;
-			SetRectangle(true);
+			SetRectangle(false);
 		}
 
 		public override void Dump()

@@ -97,9 +97,12 @@ namespace DrawTools
         public override Entity Clone()
         {
             DrawRectangle entityNew = new DrawRectangle();
-            // Only the screen box is copied; the world corners of the clone stay at their
-            // defaults.
+            // The screen box, world corners and fill settings are copied.
             entityNew.rectangle = this.rectangle;
+            entityNew.fromWorld.Copy(this.fromWorld);
+            entityNew.toWorld.Copy(this.toWorld);
+            entityNew.FillColor = this.FillColor;
+            entityNew.Filled = this.Filled;
             CopyTo(entityNew);
             return entityNew;
         }
@@ -181,9 +184,9 @@ namespace DrawTools
 
         public override int HitTest(DrawControlManager dcmMng)
         {
-            // Handle hits are tested only while the rectangle is not selected; otherwise only a
+            // Handle hits are tested only while the rectangle is selected; otherwise only a
             // hit on the body is reported.
-            if (!Selected)
+            if (Selected)
             {
                 int handleNumber = base.HitTest(dcmMng);
                 if (handleNumber != -1)
@@ -301,7 +304,7 @@ namespace DrawTools
         }
 
         /// <summary>
-        /// Moves both world corners, then rebuilds the screen box in bitmap coordinates.
+        /// Moves both world corners, then rebuilds the screen box in screen coordinates.
         /// </summary>
         public override void Move(double deltaX, double deltaY)
         {
@@ -309,7 +312,7 @@ namespace DrawTools
             fromWorld.Y += deltaY;
             toWorld.X += deltaX;
             toWorld.Y += deltaY;
-            SetRectangle(true);
+            SetRectangle(false);
         }
 
         public override void Dump()
