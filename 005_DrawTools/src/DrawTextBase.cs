@@ -130,7 +130,7 @@ namespace DrawTools
 				// When the target holds XML text and this one holds plain text, only the
 				// "Contents" element of the target's XML is replaced, so the rest of its XML is
 				// kept; otherwise the text is copied as is.
-				if (!string.IsNullOrEmpty(drawthis._theText) && (drawthis.IsXML) && (!IsXML))
+				if (!string.IsNullOrEmpty(drawthis._theText) && (drawthis.IsXML) && (_theText != null) && (!IsXML))
 				{
 					drawthis._theText = "__PX__" + TextXML.GetUpdatedXML("Contents", TheText, (drawthis._theText.Substring("__PX__".Length)));
 				}

@@ -237,7 +237,7 @@ namespace DrawTools
 				DrawTextBase txt = (DrawTextBase)entityin;
                 txt.InsertEast = InsertEast;
                 txt.InsertNorth = InsertNorth;
-                if (!String.IsNullOrEmpty(txt._theText) && txt.IsXML && !this.IsXML)
+                if (!String.IsNullOrEmpty(txt._theText) && txt.IsXML && this._theText != null && !this.IsXML)
                 {
                     txt._theText = "__PX__" + TextXML.GetUpdatedXML("Contents", this.TheText, txt._theText.Substring("__PX__".Length));
                 }
