@@ -98,7 +98,7 @@ namespace DrawTools
 #endif
 			return symbol;
 		}
-		public void Add(Int32 item) => Add(ArrayBag.Count, item);
+		public void Add(Int32 item) => Add(ArrayBag.IsEmpty ? 0 : ArrayBag.Keys.Max() + 1, item);
 		public void Add(Int32 ix, Int32 item)
 		{
 			ArrayBag.TryAdd(ix, item);
@@ -1142,7 +1142,7 @@ namespace DrawTools
 				Clear(false);
 				Int32 cnt = entities.Length;
 				ArrayList sel = new ArrayList();
-				for (Int32 i = cnt - 1; i >=0; i--)
+				for (Int32 i = 0; i < cnt; i++)
 				{
 					if (!entities[i].Selected) 
                     {
@@ -1169,24 +1169,23 @@ namespace DrawTools
 				Clear(false);
 				Int32 cnt = entities.Length;
 				ArrayList sel = new ArrayList();
-				for (Int32 i = cnt - 1; i >= 0; i--)
+				for (Int32 i = 0; i < cnt; i++)
 				{
 					if (entities[i].Selected)
 					{
 						sel.Add(entities[i]);
+						entities[i].Front = false;
+						EntityArrayBag.Enqueue(entities[i]);
 					}
-					else
+				}
+				for (Int32 i = 0; i < cnt; i++)
+				{
+					if (!entities[i].Selected)
 					{
 						EntityArrayBag.Enqueue(entities[i]);
 					}
 				}
 				cnt = sel.Count;
-				for (Int32 i = cnt - 1; i >= 0; i--)
-				{
-					Entity entity = ((Entity)sel[i]);
-					entity.Front = false;
-					EntityArrayBag.Enqueue(entity);
-				}
 				if (cnt > 0) _isDirty = true;
 				return sel;
 		}
@@ -1195,7 +1194,7 @@ namespace DrawTools
             if (EntityArrayBag.Count == 0) return;
             Entity[] entities = EntityArrayBag.ToArray();
             Clear(false);
-			for (Int32 i = 0; i < entities.Length; i++)
+			for (Int32 i = entities.Length - 1; i >= 0; i--)
             {
 					EntityArrayBag.Enqueue(entities[i]);
             }

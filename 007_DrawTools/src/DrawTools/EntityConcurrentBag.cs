@@ -699,8 +699,8 @@ namespace DrawTools {
       }
     }
     /// <summary>
-    /// Rebuilds the queue from a snapshot. The unselected entities are re-enqueued in reverse
-    /// order, and the selected ones follow, also reversed. With A,B*,C,D*, the result is C,A,D,B.
+    /// Rebuilds the queue from a snapshot. The unselected entities are re-enqueued in their
+    /// order, and the selected ones follow, also in order. With A,B*,C,D*, the result is A,C,B,D.
     /// Being last in the queue puts the selection at the end of every enumeration. Returns null on
     /// an empty bag and an empty list when nothing is selected.
     /// </summary>
@@ -711,7 +711,7 @@ namespace DrawTools {
       Clear();
       int count = col.Length;
       ArrayList list = new ArrayList();
-      for (int i = count - 1; i >= 0; --i) {
+      for (int i = 0; i < count; i++) {
         if (col[i].Selected) {
           col[i].Front = true;
           list.Add(col[i]);
@@ -728,9 +728,9 @@ namespace DrawTools {
       return list;
     }
     /// <summary>
-    /// Same snapshot and rebuild as MoveSelectionToFront. The selected entities are taken from the
-    /// end backwards and then re-added in reverse of that, so they keep their original relative
-    /// order. They still land after the unselected ones. With A,B*,C,D*, the result is C,A,B,D.
+    /// Same snapshot and rebuild as MoveSelectionToFront. The selected entities are enqueued
+    /// first, in their order, and the unselected ones follow in theirs. With A,B*,C,D*, the
+    /// result is B,D,A,C.
     /// </summary>
     public ArrayList MoveSelectionToBack() {
       if (EntityArrayBag.Count == 0)
@@ -739,35 +739,32 @@ namespace DrawTools {
       Clear();
       int count = col.Length;
       ArrayList list = new ArrayList();
-      for (int i = count - 1; i >= 0; --i) {
-        if (col[i].Selected)
+      for (int i = 0; i < count; i++) {
+        if (col[i].Selected) {
+          col[i].Front = false;
           list.Add(col[i]);
-        else
+          EntityArrayBag.Enqueue(col[i]);
+        }
+      }
+      for (int i = 0; i < count; i++) {
+        if (!col[i].Selected)
           EntityArrayBag.Enqueue(col[i]);
       }
       count = list.Count;
-      // Walking the list backwards restores the original order of the selected entities, because
-      // the collecting loop reversed them.
-      for (int i = count - 1; i >= 0; --i) { // their order is already reversed
-        Entity entity = (Entity)list[i];
-        entity.Front = false;
-        EntityArrayBag.Enqueue(entity);
-      }
       if (count > 0)
         _isDirty = true;
       return list;
     }
     /// <summary>
-    /// This re-enqueues the snapshot in its original order, so the resulting order equals the
-    /// previous one. The only effects are clearing the dirty flag and dropping any concurrent
-    /// additions.
+    /// This re-enqueues the snapshot in reverse order. It also clears the dirty flag and drops
+    /// any concurrent additions.
     /// </summary>
     public void ReverseAll() {
       if (EntityArrayBag.Count == 0)
         return;
       Entity[] col = EntityArrayBag.ToArray();
       Clear();
-      for (int i = 0; i < col.Length; i++) {
+      for (int i = col.Length - 1; i >= 0; --i) {
         EntityArrayBag.Enqueue(col[i]);
       }
     }

@@ -88,12 +88,11 @@ namespace DrawTools
         }
 
         /// <summary>
-        /// The next key is the current count, so after a removal this can hit a key still in use
-        /// and the add is silently dropped.
+        /// The next key is one past the largest key in use, so it is free after a removal too.
         /// </summary>
         public void Add(int item)
         {
-            this.Add(ArrayBag.Count, item);
+            this.Add(ArrayBag.IsEmpty ? 0 : ArrayBag.Keys.Max() + 1, item);
         }
 
         public void Add(int ix, int item)
