@@ -987,7 +987,7 @@ namespace DrawTools {
                     return ptd;
                 }
             }
-            if ( this.PointNos != null ) {
+            if ( this.PointNos != null && this.PointNos.Count > ix ) {
                 uint ptno = PointNos[ix];
                 if ( ptno != 0 ) {
                     File_MCD.MCfilept hdr = mcdMng.GetFilePoint( ptno );
