@@ -146,12 +146,13 @@ namespace DrawTools
         }
 
         /// <summary>
-        /// The next key is the current count, so after a RemoveAt this key may already exist and
-        /// TryAdd then silently adds nothing.
+        /// The next key is the first unused index counting up from the current count.
         /// </summary>
         public void Add(VectorPathFBase item)
         {
-            Add(ArrayBag.Count, item);
+            int ix = ArrayBag.Count;
+            while (ArrayBag.ContainsKey(ix)) { ++ix; }
+            Add(ix, item);
         }
 
         public void Add(int ix, VectorPathFBase item)
@@ -331,9 +332,10 @@ namespace DrawTools
 
         public void Add(DrawPath item)
         {
-            // Keys come from the current count, so after a removal this can hit an existing key
-            // and add nothing.
-            Add(ArrayBag.Count, item);
+            // The key is the first unused index counting up from the current count.
+            int ix = ArrayBag.Count;
+            while (ArrayBag.ContainsKey(ix)) { ++ix; }
+            Add(ix, item);
         }
 
         public void Add(int ix, DrawPath item)
