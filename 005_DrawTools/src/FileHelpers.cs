@@ -559,7 +559,7 @@ namespace DrawTools
                                             if (face.indicies[c] > 0) // 0 is none
                                             {
                                                 // no need to add the point to mcsurface as this was done earlier. It does the point no first
-                                                corr_edge.v[c] = surface.FaceIndicies[face.indicies[c]];
+                                                corr_edge.v[c] = xmlManager.GetNewPointFromNewKeys(surface.FaceIndicies[face.indicies[c]]);
                                             }
                                         }
                                         neighbour = (JaltaRa.Face)surface.Neighbours[nei_indx];
@@ -672,6 +672,8 @@ namespace DrawTools
                                 currentOperationalLayer = drawArea.LayerMng.TheLayers.CreateNewLayerTypePolyline("CgPoints");
                                 currentOperationalLayer.SetAttributes(monName, "Table", "CgPoints", "");
                             }
+                            TextXML txt = new TextXML(k_use, "CgPoint", xml_cgpoints[k]);
+                            currentOperationalLayer.CreateInternalText(southwestEastOrigin, southwestNorthOrigin, "__PX__" + txt.GetXMLData(), true);
                             southwestNorthOrigin -= TextxShift;
                         }
                     }

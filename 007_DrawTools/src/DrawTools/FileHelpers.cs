@@ -595,7 +595,7 @@ namespace DrawTools
                                         // corner and leaves that vertex at its default.
                                         if (face.indicies[iter] > 0)
                                         { //store index to points in triangles
-                                            vertexEdge.v[iter] = (uint)surface.FaceIndicies[face.indicies[iter]];
+                                            vertexEdge.v[iter] = xmlManager.GetNewPointFromNewKeys(surface.FaceIndicies[face.indicies[iter]]);
                                         }
                                     }
                                     // Neighbours are matched to faces by position, which is why
@@ -740,6 +740,9 @@ namespace DrawTools
                                 txtLayer = drawArea.LayerMng.TheLayers.CreateNewLayerTypePolyline("CgPoints");
                                 txtLayer.SetAttributes(txtLayerName, "Table", "CgPoints", "");
                             }
+                            TextXML textXML = new TextXML(label2, "CgPoint", cgPointText[key]);
+                            txtLayer.CreateInternalText(x, y,
+                                                            "__PX__" + textXML.GetXMLData(), true);
                             y -= shiftPosition;
                         }
                     }
