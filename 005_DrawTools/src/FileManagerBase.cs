@@ -232,8 +232,9 @@ namespace DrawTools
 			{
 				head = PDN_Resources.GetString("Print.Setout.Head12.Text");
 				MCfilept backpt = MCDMng.GetFilePoint(bspt);
-				// Throws if the backsight point number is not in the file.
-				SurveyMaths.polar(backpt.east-refpt.east, backpt.north-refpt.north, ref backBearing, ref dist);
+				// A backsight point number not in the file leaves the bearing at 0, north.
+				if (backpt != null)
+					SurveyMaths.polar(backpt.east-refpt.east, backpt.north-refpt.north, ref backBearing, ref dist);
 			}
 
 			if (func == "set")
@@ -407,12 +408,11 @@ namespace DrawTools
 										{
 											SetoutData setptdata = new SetoutData();
 											setptdata.Point = thePoint;
-											// This adds the backsight bearing, where SetoutSave
-											// subtracts it, so the bearing sort key differs from
-											// the reported bearing whenever there is a backsight.
+											// The backsight bearing is subtracted, as in SetoutSave,
+											// so the bearing sort key matches the reported bearing.
 											// The value in brg is also overwritten by the next
 											// polar call.
-											brg = SurveyMaths.degrees(backBearing+brg);
+											brg = SurveyMaths.degrees(brg - backBearing);
 											// Flag 2 sorts by point number and flag 3 by bearing
 											// in thousandths of a degree, e.g. 123.4567 becomes
 											// 123456. With neither set, the SortKey is left unset.

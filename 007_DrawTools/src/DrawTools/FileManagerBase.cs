@@ -250,8 +250,9 @@ namespace DrawTools
                 MCfilept filePoint = MCDMng.GetFilePoint(bspt);
                 // The backsight bearing is taken from the station to the backsight point. Listed
                 // bearings are measured from it. Without a backsight it stays 0, so bearings are
-                // plain grid bearings.
-                SurveyMaths.polar(filePoint.east - mCPoint.east, filePoint.north - mCPoint.north, ref num, ref num3);
+                // plain grid bearings, as they are when the backsight point is not in the file.
+                if (filePoint != null)
+                    SurveyMaths.polar(filePoint.east - mCPoint.east, filePoint.north - mCPoint.north, ref num, ref num3);
             }
             if (func == "set")
             {
@@ -459,10 +460,11 @@ namespace DrawTools
                                         {
                                             SetoutData setoutData = new SetoutData();
                                             setoutData.Point = num2;
-                                            // The stored angle is the point's bearing plus
-                                            // backBearing, in degrees. It becomes the sort key
-                                            // only when flags[3] is set and flags[2] is not.
-                                            num = SurveyMaths.degrees(backBearing + num);
+                                            // The stored angle is the point's bearing less
+                                            // backBearing, in degrees, as in SetoutSave. It becomes
+                                            // the sort key only when flags[3] is set and flags[2]
+                                            // is not.
+                                            num = SurveyMaths.degrees(num - backBearing);
                                             if (flags[2])
                                             {
                                                 // With flags[2], entries sort by point number. With
