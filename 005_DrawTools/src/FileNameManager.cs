@@ -51,7 +51,7 @@ namespace DrawTools
         {
             if (String.IsNullOrEmpty(lastCommand)) return true;
             if (String.Compare(lastCommand, "Menu.100.109", StringComparison.OrdinalIgnoreCase) == 0) return true;
-            if (String.Compare(lastCommand, "Menu.100.108", StringComparison.OrdinalIgnoreCase) == 0 && renameAttempts == 0) return true;
+            if (String.Compare(lastCommand, "Menu.100.108", StringComparison.OrdinalIgnoreCase) == 0 && renameAttempts == 1) return true;
             return false;
         }
 
