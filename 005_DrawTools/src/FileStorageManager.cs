@@ -184,10 +184,10 @@ namespace DrawTools
                     control.InsertNorth = startHighlite.Y + HighliteOffset * (folderIdx - 1);
                 }
             }
-            else if (IsFileCommand(key))
+            else if (IsFileCommand(key) || (DrawSeperateImagePreview && IsGraphicsControl(key)))
             {
-                // Row ids are 1-based (171 gives 1). Preview ids are 0-based (131 gives 0).
-                int fileOnPageCount = DrawSeperateImagePreview ? GetGraphicsIndex(key) : GetFilesOnPageCount(key);
+                // Row ids and preview ids both map to a 1-based count (171 and 131 give 1).
+                int fileOnPageCount = (DrawSeperateImagePreview && IsGraphicsControl(key)) ? GetGraphicsIndex(key) + 1 : GetFilesOnPageCount(key);
                 GetTheFilePath(fileOnPageCount);
                 // A row is shown only while the page holds at least that many entries.
                 control.Visible = DynamicText.Count >= fileOnPageCount;
@@ -643,15 +643,15 @@ namespace DrawTools
                         {
                             int num = 1;
                             while (Directory.Exists(newName))
-                                newName = CurrentFolderPath + Path.DirectorySeparatorChar + justName + num++ + extension;
+                                newName = Path.GetDirectoryName(newName) + Path.DirectorySeparatorChar + justName + num++ + extension;
                             SetFullFilePath(ContextMenuAction01, newName);
-                            newName = Utility.CopyExistingFileWithSuffixAndVersion(ContextMenuAction01, Path.GetDirectoryName(newName), "_Copy");
+                            Directory.Move(ContextMenuAction01, newName);
                         }
                         else
                         {
                             int num = 1;
                             while (File.Exists(newName))
-                                newName = CurrentFolderPath + Path.DirectorySeparatorChar + justName + num++ + extension;
+                                newName = Path.GetDirectoryName(newName) + Path.DirectorySeparatorChar + justName + num++ + extension;
                             SetFullFilePath(ContextMenuAction01, newName);
                             // The source is deleted only after the copy returns. If the copy
                             // throws, the source stays.
