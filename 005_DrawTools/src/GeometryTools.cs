@@ -824,11 +824,15 @@ namespace DrawTools {
 			if (centres.Count == 0) {
 				return "not.enough.points";
 			}
-			// With a single centre the radius is not computed and stays 0, and largestVector is
-			// reset to 0.
+			// With a single centre the radius is the mean edge distance from it, and
+			// largestVector is reset to 0.
 			if (centres.Count == 1) {
 			  centre.Copy((PointD)centres[0]);
 			  largestVector = 0;
+			  for (int e = 0; e < edges.Count; e++) {
+				radius += SurveyMaths.distance((PointD)edges[e], centre);
+			  }
+			  radius /= edges.Count;
 			}
 			else {
 			  // largestVector is reused as the largest step between successive centres in list
@@ -1194,7 +1198,7 @@ namespace DrawTools {
 					return new PointD(ibeast, ibnorth);
 				}
 			} else if (SurveyMaths.line_arc_intersection_nearest_point_extend_line(arc1[Tool.ARC_FROM], 
-				arc1[Tool.ARC_TO], arc2[Tool.ARC_CENTRE], arc1Rad, sidesW)) {
+				arc1[Tool.ARC_TO], arc2[Tool.ARC_CENTRE], arc2Rad, sidesW)) {
 				return sidesW;
 			}
 			return null;
@@ -1801,8 +1805,8 @@ namespace DrawTools {
 		/// <param name="corners">The corners.</param>
 		public static PointD[] GetRectangleExtents(PointD[] corners) {
 			// Extents are returned as [0] top-left, with the minimum X and maximum Y, and [1]
-			// bottom-right. The starting values of 9999 limit coordinates to within that range.
-			PointD [] rect = new PointD [] { new PointD(9999, -9999), new PointD(-9999, 9999)};
+			// bottom-right. The starting values are the extremes of the double range.
+			PointD [] rect = new PointD [] { new PointD(double.MaxValue, double.MinValue), new PointD(double.MinValue, double.MaxValue)};
 			foreach (PointD pt in corners) {
 				if (rect [0].X > pt.X) {
 					rect [0].X = pt.X;
