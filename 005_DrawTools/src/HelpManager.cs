@@ -90,10 +90,13 @@ namespace DrawTools
         public void Clear(bool create)
         {
 
-            // The balloon is disposed but the field still points to it, so it has to be set again
+            // The balloon is disposed and the field is emptied, so it has to be set again
             // before it is shown.
             if (balloonHelp != null)
+            {
                 ((IDisposable)balloonHelp).Dispose();
+                balloonHelp = null;
+            }
 
             ClearBalloonItems();
         }

@@ -80,7 +80,10 @@ namespace DrawTools
         public void Clear(bool create)
         {
             if (balloonHelp != null)
+            {
                 balloonHelp.Dispose();
+                balloonHelp = null;
+            }
             ClearBalloonItems();
         }
 
