@@ -897,7 +897,7 @@ namespace DrawTools
 				{
 					foreach (Entity cobj in layer.Items)
 					{
-						if (cobj.GetType() == typeof(DrawImage) && !cobj.Deleted)
+						if (cobj.GetType() == type && !cobj.Deleted)
 						{
 							if (cobj.Selected)
 							{
@@ -1230,6 +1230,7 @@ namespace DrawTools
         public ArrayList GetAllUniqueLineEntities(Rectangle rectangle, WorldPoint[] worldRectangle, bool crossing)
 		{
 			ArrayList orgEntities = GetAllUniqueLineEntities(true);
+			if (orgEntities == null) orgEntities = new ArrayList();
             ArrayList rEntities = new ArrayList(orgEntities.Count);
 
 			foreach (Entity entity in orgEntities)
@@ -3137,6 +3138,7 @@ namespace DrawTools
 		public double FindNearestPerpendicularDistance(double snapwindow, ref PointD startAndReturnPoint, ref bool snapped, ref double distance, PointNoConcurrentDictionary snapCanditates)
 		{
 			ArrayList objectList = GetAllUniqueLineEntities(0, snapCanditates, true);
+			if (objectList == null) objectList = new ArrayList();
 			MCfilept[] mcpts = new MCfilept[3];
 
 			double halfsnapwindow = snapwindow / 2;
