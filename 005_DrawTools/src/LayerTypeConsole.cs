@@ -382,11 +382,11 @@ namespace DrawTools
                     }
 
                     bool selected = false;
-                    // selectsUpdated is overwritten for every image, so after the loop it holds
-                    // only the last image's result.
-                    selectsUpdated = selectMng.SetSelectionNow(ent.ID, ent.Selected, ref selected);
-                    if (selectsUpdated)
+                    // selectsUpdated is kept once any image reports an update.
+                    bool imageUpdated = selectMng.SetSelectionNow(ent.ID, ent.Selected, ref selected);
+                    if (imageUpdated)
                     {
+                        selectsUpdated = true;
                         ent.Selected = selected;
                         ent.Invalidate();
                     }
@@ -395,7 +395,7 @@ namespace DrawTools
                 }
             }
 
-            // The result is true when the last image was updated or when any visible image ended
+            // The result is true when any image was updated or when any visible image ended
             // up selected.
             return selectsUpdated || selectCount > 0;
         }
