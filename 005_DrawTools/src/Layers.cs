@@ -886,7 +886,7 @@ namespace DrawTools
 
             if (l != null)
             {
-                int ix = GetLayerIndex(l.LayerName);
+                int ix = Index(id);
                 // The active state is taken before the layer moves, because the move changes the
                 // index that ActiveLayerIndex reports. It is then set again by id once the layer
                 // is in its new place.
@@ -908,7 +908,7 @@ namespace DrawTools
 
             if (l != null)
             {
-                int ix = GetLayerIndex(l.LayerName);
+                int ix = Index(id);
                 bool isActive = ix == ActiveLayerIndex;
 
                 // There is no check on index 0 here, so a layer already at the bottom is removed
@@ -952,9 +952,9 @@ namespace DrawTools
         }
         public long CreateNewLayer(MClayer data, Type layerType, bool last)
         {
-            // The last argument is not passed on here, so this overload always inserts the layer
+            // The last argument decides whether the layer is appended at the back or inserted
             // at the front.
-            return CreateNewLayerWorker(data, data.name, data.ID, layerType, false);
+            return CreateNewLayerWorker(data, data.name, data.ID, layerType, last);
         }
 
         private long CreateNewLayerWorker(MClayer data, string name, long id, Type layerType, bool last)
