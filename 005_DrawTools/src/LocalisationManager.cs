@@ -125,6 +125,11 @@ namespace DrawTools
         internal bool IsHoriz { get { return numHoriz > 0; } }
         internal bool IsHeights { get { return numHeights > 0; } }
 
+        private bool HasPair(int t)
+        {
+            return CoordListlLocal[t] != null && CoordListGlobal[t] != null;
+        }
+
         /// <summary>
         /// Needs at least two common pairs; with fewer, every result keeps its previous value apart
         /// from the two counters.
@@ -150,7 +155,7 @@ namespace DrawTools
                     CoordinateData CoLcl = CoordListlLocal.ElementAt(t);
                     CoordinateData CoGlbl = CoordListGlobal.ElementAt(t);
 
-                    if (ListCommonPoints.ElementAt(t).Horizontal)
+                    if (ListCommonPoints.ElementAt(t).Horizontal && HasPair(t))
                     {
                         tLCE += CoLcl.East;
                         tLCN += CoLcl.North;
@@ -158,7 +163,7 @@ namespace DrawTools
                         tGCN += CoGlbl.North;
                         numHoriz++;
                     }
-                    if (ListCommonPoints.ElementAt(t).Vertical)
+                    if (ListCommonPoints.ElementAt(t).Vertical && HasPair(t))
                     {
                         tLHt += CoLcl.Height;
                         tGHt += CoGlbl.Height;
@@ -186,7 +191,7 @@ namespace DrawTools
 
                 for (int t = 0; t < CoordListlLocal.Count; t++)
                 {
-                    if (ListCommonPoints.ElementAt(t).Horizontal)
+                    if (ListCommonPoints.ElementAt(t).Horizontal && HasPair(t))
                     {
                         CoordinateData CoLcl = CoordListlLocal.ElementAt(t);
                         CoordinateData CoGlbl = CoordListGlobal.ElementAt(t);
@@ -203,7 +208,7 @@ namespace DrawTools
                 int nloca = 0;
                 for (int t = 0; t < CoordListlLocal.Count; t++)
                 {
-                    if (ListCommonPoints.ElementAt(t).Horizontal)
+                    if (ListCommonPoints.ElementAt(t).Horizontal && HasPair(t))
                     {
                         LocaliseBD loc = loca.ElementAt(nloca++);
                         // Wraps the difference into -180..180 so bearings either side of north
@@ -268,7 +273,7 @@ namespace DrawTools
                     CoordinateData CoLcl = CoordListlLocal.ElementAt(t);
                     CoordinateData CoGlbl = CoordListGlobal.ElementAt(t);
 
-                    if (ListCommonPoints.ElementAt(t).Horizontal)
+                    if (ListCommonPoints.ElementAt(t).Horizontal && HasPair(t))
                     {
                         LocaliseBD loc = loca.ElementAt(nloca);
                         // Rebuilds each global point in the local frame from its bearing plus
@@ -287,7 +292,7 @@ namespace DrawTools
                         ListCommonPoints.ElementAt(t).ResultHz = "0";
                     }
 
-                    if (ListCommonPoints.ElementAt(t).Vertical)
+                    if (ListCommonPoints.ElementAt(t).Vertical && HasPair(t))
                     {
                         // Vertical residual is this pair's height difference less the mean
                         // difference, so residuals over the height pairs sum to zero.
@@ -378,16 +383,25 @@ namespace DrawTools
 
             for (int t = 0; t < ListCommonPoints.Count; t++)
             {
-                // A pair contributes to each list only when that point exists in the file.
+                // A pair contributes its point to each list when that point exists in the file,
+                // otherwise a null placeholder keeps the lists aligned.
                 if (drawArea.MCDMng.IsFilePoint(ListCommonPoints[t].LocalNumber))
                 {
                     MCfilept pt = drawArea.MCDMng.GetMcd().GetFilePoint(ListCommonPoints[t].LocalNumber);
                     CoordListlLocal.Add(new CoordinateData(pt));
                 }
+                else
+                {
+                    CoordListlLocal.Add(null);
+                }
                 if (drawArea.MCDMng.IsFilePoint(ListCommonPoints[t].GlobalNumber))
                 {
                     MCfilept pt = drawArea.MCDMng.GetMcd().GetFilePoint(ListCommonPoints[t].GlobalNumber);
                     CoordListGlobal.Add(new CoordinateData(pt));
+                }
+                else
+                {
+                    CoordListGlobal.Add(null);
                 }
             }
         }
@@ -408,6 +422,7 @@ namespace DrawTools
                         break;
                     }
                 }
+                if (CoordListlLocal.Count <= t) CoordListlLocal.Add(null);
                 for (int n = 0; n < CoordListAllGlobal.Count; n++)
                 {
                     if (CoordListAllGlobal[n].Number == this.ListCommonPoints[t].GlobalNumber)
@@ -416,6 +431,7 @@ namespace DrawTools
                         break;
                     }
                 }
+                if (CoordListGlobal.Count <= t) CoordListGlobal.Add(null);
             }
         }
     }
