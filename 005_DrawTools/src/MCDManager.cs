@@ -159,8 +159,8 @@ namespace DrawTools
             return cnt;
         }
         /// <summary>
-        /// A layer counts as content if it has texts or any points; the code match does not exclude
-        /// a point, because count rises for every point.
+        /// A layer counts as content if it has texts or any point whose code is not in the skip
+        /// list.
         /// </summary>
         public bool IsFileEmpty(string[] skipCodes)
         {
@@ -177,17 +177,20 @@ namespace DrawTools
                 foreach (MCpoint p in lay.points)
                 {
                     MCfilept fpt = this.GetFilePoint(p.ptno);
+                    bool skip = false;
                     if (fpt != null)
                     {
                         foreach (string c in skipCodes)
                         {
                             if (String.Compare(c, fpt.code, StringComparison.OrdinalIgnoreCase) == 0)
                             {
+                                skip = true;
                                 break;
                             }
                         }
                     }
-                    count++;
+                    if (!skip)
+                        count++;
                 }
                 // Rejected and empty layers are skipped, so the job counts as empty only if every
                 // other layer has no points and no texts.
@@ -531,7 +534,7 @@ namespace DrawTools
 
         /// <summary>
         /// Returns the listed point nearest e and n; a listed number with no file point is skipped,
-        /// and ix counts only found points.
+        /// and ix is the position of the key in the list.
         /// </summary>
         public UInt32 FindNearestMCPoint(double e, double n, SortedList snapPoints)
         {
@@ -549,11 +552,12 @@ namespace DrawTools
                         dist = d1;
                         ix = ptcnt;
                     }
-                    ptcnt++;
                 }
+                ptcnt++;
             }
-            // ix counts found points, so when a listed number has no file point the key read here
-            // can be a different one; an empty list throws.
+            // ix is the list position of the nearest found key; an empty list gives 0.
+            if (snapPoints.Count == 0)
+                return 0;
             return (UInt32)snapPoints.GetKey(ix);
         }
 
@@ -1191,7 +1195,7 @@ namespace DrawTools
                 foreach (MCfilept fpt in mcd.MCpointlist.Values)
                 {
                     if (fpt.ptno == todelete) continue;
-                    if (DgsMode)
+                    if (DgsMode && currentpt != null)
                     {
                         // Points closer than 0.011 count as the same position, so two points 0.009
                         // apart are merged.
@@ -2574,9 +2578,8 @@ namespace DrawTools
                             if (result != null && result.Length == 2)
                             {
                                 int upper, lower;
-                                // upper and lower index the two crossings; when the two Y values
-                                // are equal both are 1 and both shifts go to the same crossing.
-                                upper = result[1].Y > result[0].Y ? 0 : 1; lower = result[0].Y > result[1].Y ? 1 : 0;
+                                // upper and lower index the two crossings, never the same one.
+                                upper = result[1].Y > result[0].Y ? 0 : 1; lower = upper == 0 ? 1 : 0;
                                 bool onfromto = SurveyMaths.IsPointOnArc(from.GetPointD(), to.GetPointD(), cen.GetPointD(),
                                     result[upper].X, result[upper].Y, false);
                                 bool ontofrom = SurveyMaths.IsPointOnArc(from.GetPointD(), to.GetPointD(), cen.GetPointD(),
@@ -2593,7 +2596,7 @@ namespace DrawTools
                                 }
                                 else if ((uint)arcpoints[ptNoCount] == (uint)arcpoints[ptNoCount + 1]) // circle
                                 {
-                                    upper = result[1].Y > result[0].Y ? 0 : 1; lower = result[0].Y > result[1].Y ? 1 : 0;
+                                    upper = result[1].Y > result[0].Y ? 0 : 1; lower = upper == 0 ? 1 : 0;
                                     ShiftAndKeepPoint(to, result[lower], pointsInUse, armpointsToDelete);
                                     MClayer fromLay = null;
                                     MCarc arc = mcd.GetMCArcByPoints(new uint[] { (uint)arcpoints[ptNoCount],

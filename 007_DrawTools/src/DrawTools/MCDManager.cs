@@ -174,7 +174,7 @@ namespace DrawTools
         }
 
         /// <summary>
-        /// skipCodes does not exclude any points from the count.
+        /// Points whose code is in skipCodes are not counted.
         /// </summary>
         public bool IsFileEmpty(string[] skipCodes)
         {
@@ -195,16 +195,20 @@ namespace DrawTools
                             foreach (MCpoint mcpoint in lay.points)
                             {
                                 MCfilept pt = GetFilePoint(mcpoint.ptno);
+                                bool skip = false;
                                 if (pt != null)
                                 {
                                     foreach (string code in skipCodes)
                                     {
                                         if (String.Compare(code, pt.code, StringComparison.OrdinalIgnoreCase) == 0)
                                         {
+                                            skip = true;
+                                            break;
                                         }
                                     }
                                 }
-                                count++;
+                                if (!skip)
+                                    count++;
                             }
                             if (lay.texts.Count > 0 || count > 0) return false;
                         }
@@ -570,9 +574,11 @@ namespace DrawTools
                         mindist = dist;
                         whichone = ix;
                     }
-                    ix++;
                 }
+                ix++;
             }
+            if (snapPoints.Count == 0)
+                return 0;
             return (uint)snapPoints.GetKey(whichone);
         }
         //	Returns a MCFiles text object link, given its ID
@@ -1242,7 +1248,7 @@ namespace DrawTools
                 {
                     if (newptf.ptno != thispt)
                     {
-                        if (DgsMode && filept.Distance(newptf) < 0.011)
+                        if (DgsMode && filept != null && filept.Distance(newptf) < 0.011)
                         {
                             duplic[thispt] = newptf.ptno;
                             foundOne = true;
