@@ -100,12 +100,13 @@ namespace DrawTools
         #region public functions
 
         /// <summary>
-        /// Resets the path and the fork memory. It leaves hitids, hitPoints and pathEntityList
+        /// Resets the path, its segments and the fork memory. It leaves hitids and hitPoints
         /// alone, and callers clear those themselves.
         /// </summary>
         private void Clear()
         {
             nodes.Clear();
+            pathEntityList.Clear();
             if (pathObjectList != null)
                 pathObjectList.Clear();
             this.StartPoint = 0;
@@ -313,7 +314,7 @@ namespace DrawTools
                             inperpendicular = true;
                             // Compared with the nearest distance from earlier segments only.
                             // nearestdist is updated below, after this choice.
-                            if (SurveyMaths.ispointlessthanorequalto(offs, nearestdist))
+                            if (SurveyMaths.ispointlessthanorequalto(Math.Abs(offs), nearestdist))
                             {
                                 perpendicularSegmentIndex = i;
                                 retVal = t;
@@ -330,7 +331,7 @@ namespace DrawTools
                         if (y2 > 0 || y3 > 0)
                         {
                             inperpendicular = true;
-                            if (SurveyMaths.ispointlessthanorequalto(offs, nearestdist))
+                            if (SurveyMaths.ispointlessthanorequalto(Math.Abs(offs), nearestdist))
                             {
                                 perpendicularSegmentIndex = i;
                                 retVal = y2;
@@ -521,6 +522,7 @@ namespace DrawTools
                 Entity selentity = db.LayerMng.FindNearestLineArcEntity(startptno, clickLocation);
                 if (selentity != null)
                 {
+                    hitids.Clear();
                     stid = selentity.ID;
                     LoadRelatedObjects(stid, selentity, allEntities);
                 }
@@ -765,6 +767,8 @@ namespace DrawTools
                             }
                             if (selectedIndex > -1 && commonObjectIndexToUse != selectedIndex && selectedIndex < commonobjs.Count)
                                 commonObjectIndexToUse = selectedIndex;
+                            if (selectedIndex > -1)
+                                nodes[lvl] = cmp.Substring(0, selectedIndex) + "X" + cmp.Substring(selectedIndex + 1);
                         }
                     }// nodes ContainsKey
                     else

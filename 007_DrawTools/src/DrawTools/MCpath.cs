@@ -47,6 +47,7 @@ namespace DrawTools
         private void Clear()
         {
             nodes.Clear();
+            pathEntityList.Clear();
             if (pathObjectList != null)
                 pathObjectList.Clear();
 
@@ -292,7 +293,7 @@ namespace DrawTools
                         {
                             isWithin = true;
 
-                            if (SurveyMaths.ispointlessthanorequalto(crosec, pe))
+                            if (SurveyMaths.ispointlessthanorequalto(Math.Abs(crosec), pe))
                             {
                                 perpendicularSegmentIndex = index; //begining segment
                                 chainage = lc;
@@ -309,7 +310,7 @@ namespace DrawTools
                         {
                             isWithin = true;
 
-                            if (SurveyMaths.ispointlessthanorequalto(crosec, pe))
+                            if (SurveyMaths.ispointlessthanorequalto(Math.Abs(crosec), pe))
                             {
                                 perpendicularSegmentIndex = index; //begining segment.
                                 chainage = lc;
@@ -495,6 +496,7 @@ namespace DrawTools
                 Entity pathObject = db.LayerMng.FindNearestLineArcEntity(startptno, clickLocation);
                 if (pathObject != null)
                 {
+                    hitids.Clear();
                     prevfed = pathObject.ID;
                     LoadRelatedObjects(prevfed, pathObject, allEntities);
                 }
@@ -755,6 +757,7 @@ namespace DrawTools
                                         if (iod < commonobjs.Count)
                                             candidate = iod;
                                     }
+                                    nodes[r] = str.Substring(0, iod) + "X" + str.Substring(iod + 1);
 
                                 }
                             }
