@@ -144,8 +144,11 @@ namespace DrawTools.Mainline
                         uint pt2 = (pts[0] != pt) ? pts[0] : pts[1]; //The other point
                         File_MCD.MCfilept pt2p = MCDMng.GetFilePoint(pt2); //The other point
                         // Only the bearing in North is used; East is filled but never read.
-                        SurveyMaths.polar(pp.east - pt2p.east, pp.north - pt2p.north, ref North, ref East);
-                        bearings.Add(North);
+                        if (pt2p != null)
+                        {
+                            SurveyMaths.polar(pp.east - pt2p.east, pp.north - pt2p.north, ref North, ref East);
+                            bearings.Add(North);
+                        }
                     }
                     if (SurveyMaths.BearingsAreSquare(bearings))
                     {
@@ -161,7 +164,7 @@ namespace DrawTools.Mainline
             }
 
             // A point on the V codes is always kept when not square, and when square only with
-            // updateAll. Unlike the H loop, lines whose far point is missing add no bearing.
+            // updateAll. As in the H loop, lines whose far point is missing add no bearing.
             foreach (uint pt in pointsV.Keys)
             {
                 ArrayList entities = LayerMng.FindAllEntities(pt, typeof(DrawLine));
@@ -239,7 +242,7 @@ namespace DrawTools.Mainline
         }
 
         /// <summary>
-        /// With removeUnlinkedPoints, only points that lie on lines or arcs and carry a join-any
+        /// With removeUnlinkedPoints, only points that lie on no line or arc and carry a join-any
         /// code are deleted.
         /// </summary>
         public void ResetSetupPoint(DrawAreaControl drawArea, bool clearOnly, bool removeUnlinkedPoints)
