@@ -1220,7 +1220,7 @@ namespace DrawTools
 			{
 				foreach (ListSymbol ls in smng.TheList)
 				{
-					if (!sl.ContainsKey(ls.ShortName))
+					if (!sl.ContainsKey(ls.ShortName) && !sl.ContainsKey(CStools.GetValidName(ls.ShortName, true)))
 					{
 						ArrayList al = GetLayerCodes(ls.ShortName, ref lce);
 						if(lce == null)
@@ -1238,7 +1238,7 @@ namespace DrawTools
 							// after that layer's existing codes, so its key continues the layer's
 							// key range.
 							layerCount = (int)lce.Key;
-							icnt = al.Count + 1;
+							icnt = al.Count + 2;
                         }
 						string expected = CStools.GetValidName(ls.ShortName, true);
 						lce = new ListCodeEntity(layerCount*1000+icnt, expected, "", 1, "", false, false);
@@ -1246,10 +1246,8 @@ namespace DrawTools
 						lce.SetImage(smng.GetSymbolIcon(expected, true));
 						lce.DefaultEntry = true;
 						base.Add(lce);
-						// The code is recorded under its valid-name form. The check above uses the
-						// symbol's raw ShortName, so a symbol whose name changes under
-						// GetValidName is looked for under a different string than the one stored
-						// here.
+						// The code is recorded under its valid-name form. The check above looks for
+						// both the symbol's raw ShortName and its valid-name form.
 						sl.Add(expected, true);
 
 					}

@@ -450,7 +450,7 @@ namespace DrawTools
             {   // Find layers that are not currently loaded from the support file.
                 foreach (ListSymbol symbol in layers.TheList)
                 {
-                    if (!layerChecker.ContainsKey(symbol.ShortName))
+                    if (!layerChecker.ContainsKey(symbol.ShortName) && !layerChecker.ContainsKey(CStools.GetValidName(symbol.ShortName, true)))
                     {   
                         // Check if layer already exists with a default code...
                         ArrayList existing = GetLayerCodes(symbol.ShortName, ref entity);
@@ -468,7 +468,7 @@ namespace DrawTools
                             // Puts the new code in the band of the layer found, after the codes it
                             // already has.
                             layerCount = (int)entity.Key;
-                            numbers = existing.Count + 1;
+                            numbers = existing.Count + 2;
                         }
 
                         // Add the code.
