@@ -83,12 +83,15 @@ namespace DrawTools {
                 if (sn != null)
                     output  = ParseNameString(sn);
                 else
-                    return SplitNameString(data);
+                    output  = SplitNameString(data.Replace("%%d", "°"));
             }
 
+            if (output == null)
+                return "";
+
             // "%%d" becomes the degree sign only after variable substitution, so values supplied
-            // by special names are converted as well. The early returns above never reach this
-            // step.
+            // by special names are converted as well. The "__PX__" early return above never
+            // reaches this step.
             if (output.Contains("%%d"))
                 return output.Replace("%%d", "°");
 
