@@ -220,7 +220,9 @@ namespace DrawTools
                             // and " inches", so all three give type 3. Inches are checked before
                             // feet and millimetres. The line is then reduced to the plain header
                             // so the switch below picks it up.
-                            if (strLine.Contains("origin"))
+                            // Inside the text section only a line that starts with the word and has
+                            // no comma counts as the origin header.
+                            if (strLine.Contains("origin") && (strType != "text" || (strLine.StartsWith("origin") && !strLine.Contains(","))))
                             {
                                 if (strLine.Contains(" inch") || strLine.Contains(" in") || strLine.Contains(" inches")) type = 3;
                                 else if (strLine.Contains(" feet") || strLine.Contains(" foot")) type = 4;
@@ -1017,9 +1019,8 @@ namespace DrawTools
     {
         int IComparer.Compare(Object x, Object y)
         {
-            // The distance difference is cast to int, which cuts off the fraction. Distances less
-            // than 1 apart compare as equal, for example 2.9 against 2.1.
-            return (int)(((LineGroup)x).distance - ((LineGroup)y).distance);
+            // Groups are ordered by distance, smallest first.
+            return ((LineGroup)x).distance.CompareTo(((LineGroup)y).distance);
         }
     }
 

@@ -205,7 +205,9 @@ public class ListTitleBlock : ControlBase.ListEntityBase
 						if (!string.IsNullOrEmpty(line))
 						{
 							string lower = line.Trim().ToLower();
-							if (lower.Contains("origin"))
+							// Inside the text section only a line that starts with the word and has
+							// no comma counts as the origin header.
+							if (lower.Contains("origin") && (lastOK != "text" || (lower.StartsWith("origin") && !lower.Contains(","))))
 							{
 								// The inch check comes first, so a line containing " in" is taken
 								// as inches even if it names other units further on.

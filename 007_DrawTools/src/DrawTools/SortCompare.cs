@@ -12,8 +12,8 @@ namespace DrawTools
 	{
 		int IComparer.Compare( Object x, Object y )
 		{
-			// The difference is cut to an int, so distances less than 1 apart compare as equal.
-			return (int)(((Annotation.LineGroup)x).distance - ((Annotation.LineGroup)y).distance);
+			// Groups are ordered by distance, smallest first.
+			return ((Annotation.LineGroup)x).distance.CompareTo(((Annotation.LineGroup)y).distance);
 		}
 	}
 }
