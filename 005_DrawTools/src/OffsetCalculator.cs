@@ -213,6 +213,8 @@ namespace DrawTools
                         //didn't get one - try reverse
                         if (!ciData.ChangeInsertPosition()) break;
                         if (ciData.IsTurnLockBearingSet) { ciData.ClearLockedBearing(); break; }
+                        bv = 0;
+                        break;
                     }
                     // Ends both loops once all three candidates have been tried, so there is no
                     // third round.
