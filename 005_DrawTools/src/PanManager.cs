@@ -406,7 +406,7 @@ namespace DrawTools
                 else
                 {
                     //consider the shiftjob and the readout point shifting or it will occur an offset!:
-                    this.MandrelZeroPosTicks.X -= (int)(this.MandrelTargetPoint.X / TickStepX * (invX ? -1.0 : 1.0));
+                    this.MandrelZeroPosTicks.X -= (int)(eastShift / TickStepX * (invX ? -1.0 : 1.0));
                     this.MandrelZeroPosTicks.X -= this.shiftReadoutTicks.X;
                     this.MandrelZeroPosTicks.X -= (int)(this.shiftJob.X / this.TickStepX);
                 }
