@@ -91,11 +91,11 @@ namespace DrawTools
         }
 
         /// <summary>
-        /// Throws when the command was created from an ID and has no text.
+        /// Returns the command ID when the command was created from an ID and has no text.
         /// </summary>
         public override string ToString()
         {
-            return this.command.ToString();
+            return this.command != null ? this.command : this.commandID.ToString();
         }
     }
 }

@@ -120,7 +120,7 @@ namespace DrawTools
 
 		public override String ToString()
 		{
-			return command.ToString();
+			return command != null ? command : commandID.ToString();
 		}
 	}
 }
