@@ -208,8 +208,8 @@ namespace DrawTools
         }
 
         /// <summary>
-        /// The queue is snapshotted, cleared and refilled without the matching entries, so every
-        /// match is removed, including those with a CommandObject. Adds made by other threads
+        /// The queue is snapshotted, cleared and refilled without the matching entries that have no
+        /// CommandObject; matches that carry one are kept. Adds made by other threads
         /// between the snapshot and the refill can be lost. Dirty ends up true only if something is
         /// re-added.
         /// </summary>
@@ -228,7 +228,7 @@ namespace DrawTools
                     {
                         // Skipping nulls drops the placeholder that ToArray returns for an empty
                         // queue.
-                        if(val != null && !val.Equals(cmd, id))
+                        if(val != null && !(val.Equals(cmd, id) && val.CommandObject == null))
                             // put it back in the queue
                             Add(val);
                     }

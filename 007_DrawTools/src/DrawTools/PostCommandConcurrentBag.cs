@@ -215,8 +215,8 @@ namespace DrawTools
 		}
 
 		/// <summary>
-		/// Removes every command matching cmd and id, with or without an object, but only when one
-		/// without an object is present.
+		/// Removes every command matching cmd and id that has no object, but only when one is
+		/// present; matches that carry an object are kept.
 		/// </summary>
 		public bool RemoveIfFound(string cmd, int id)
 		{
@@ -232,7 +232,7 @@ namespace DrawTools
 				{
 					foreach(PostCommand command in temp)
 					{
-						if (command != null && !command.Equals(cmd, id))
+						if (command != null && !(command.Equals(cmd, id) && command.CommandObject == null))
 						{
 							this.Add(command);
 						}
