@@ -288,7 +288,11 @@ namespace DrawTools
                         rman.Dispose();
                     }
                     else
+                    {
+                        if (cmd1 != null)
+                            PostCommandsBag.Add(cmd1);
                         break;
+                    }
                 }
                 else
                     break;

@@ -221,7 +221,11 @@ namespace DrawTools
                     renameObj.Dispose();
                 }
                 else
+                {
+                    if (postCommand != null)
+                        PostCommandsBag.Add(postCommand);
                     break;
+                }
             }
         }
     }
