@@ -190,7 +190,7 @@ namespace DrawTools
             if (!string.IsNullOrEmpty(data[0]))
             {
                 this.fprintf(key + " " + data[0]);
-                this.fprintf();
+                this.fprintf("");
                 LineCount++;
             }
         }
