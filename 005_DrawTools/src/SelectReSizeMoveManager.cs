@@ -55,7 +55,8 @@ namespace DrawTools
 				{
 					if (ix == x)
 					{
-						foundObject = lastPointSelectedEntities[x];
+						if (lastPointSelectedEntities[x] != null)
+							foundObject = lastPointSelectedEntities[x];
 						lastPointSelectedEntities[x] = null;
                     }
 					else
@@ -74,10 +75,13 @@ namespace DrawTools
 				{
 					if (ix == x)
 					{
-						foundObject = lastArcLineSelectedEntities[x];
 						// The flip flag is returned only for lines and arcs; for points flipNow
 						// stays false.
-						flipNow = lastArcLineFlip[x];
+						if (lastArcLineSelectedEntities[x] != null)
+						{
+							foundObject = lastArcLineSelectedEntities[x];
+							flipNow = lastArcLineFlip[x];
+						}
 						lastArcLineSelectedEntities[x] = null;
 					}
 					else

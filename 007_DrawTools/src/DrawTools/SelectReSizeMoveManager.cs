@@ -86,7 +86,8 @@ namespace DrawTools
             {
                 if (ix == i)
                 {
-                    entity = lastPointSelectedEntities[i];
+                    if (lastPointSelectedEntities[i] != null)
+                        entity = lastPointSelectedEntities[i];
                     lastPointSelectedEntities[i] = null;
                 }
                 else
@@ -107,8 +108,11 @@ namespace DrawTools
                 {
                     if (ix == i)
                     {
-                        entity = lastArcLineSelectedEntities[i];
-                        flipNow = lastArcLineFlip[i];
+                        if (lastArcLineSelectedEntities[i] != null)
+                        {
+                            entity = lastArcLineSelectedEntities[i];
+                            flipNow = lastArcLineFlip[i];
+                        }
                         lastArcLineSelectedEntities[i] = null;
                     }
                     else
