@@ -335,11 +335,11 @@ namespace DrawTools
                 }
             }
             // The lathe option appears only after at least one point exists.
-            if (SetupPoints.Count >= 1)
+            if (current != null && SetupPoints.Count >= 1)
             {
                 current.ShowItem((int)WorkSetupMenu200.Lathe);
             }
-            else
+            else if (current != null)
             {
                 current.HideItem((int)WorkSetupMenu200.Lathe);
             }
