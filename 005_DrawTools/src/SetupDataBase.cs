@@ -229,6 +229,10 @@ namespace DrawTools
             // one.
             CurrentId = ParentId;
             PriorId = ControlManagerConsole.WorkSetupMenu200.NoMenu;
+            SetupPoints.Clear();
+            IsError = false;
+            ErrorText = "";
+            CloseNow = false;
         }
 
         /// <summary>

@@ -216,6 +216,10 @@ namespace DrawTools
             // Clearing returns the current selection to the setup's own root menu.
             CurrentId = ParentId;
             PriorId = WorkSetupMenu200.None;
+            SetupPoints.Clear();
+            IsError = false;
+            ErrorText = "";
+            CloseNow = false;
         }
 
         /// <summary>
