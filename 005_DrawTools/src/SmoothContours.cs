@@ -64,6 +64,9 @@ namespace DrawTools {
 			}
 			else {
 				spacingDevice = spacing / 25.4;
+				if(spacingDevice < 0.1) {
+					spacingDevice = 0.1;
+				}
 			}
 		}
 		public void Reset(){
@@ -340,9 +343,9 @@ namespace DrawTools {
 					else{
 						csqx = 8d;
 					}
-					// The parameter is divided by the total vertex count, not by SmoothToSeg, so
-					// each span is sampled over only part of its length.
-					cbx = Count / (1d*Seg);
+					// The parameter is divided by SmoothToSeg, so each span is sampled over its
+					// whole length.
+					cbx = Count / (1d*SmoothToSeg);
 					cx1 = (((((ctx3*cbx)+ctx2)*cbx)+ctx1)*cbx) + ctx0;
 					cy1 = (((((cty3*cbx)+cty2)*cbx)+cty1)*cbx) + cty0;
 					// centerline points are also output if required
