@@ -288,7 +288,7 @@ namespace DrawTools
 			ix = dac.MCDMng.GetSymbolIndex(type, name);
 			if (ix > -1)
 			{
-				MCsymbol src = dac.MCDMng.GetSymbol(ix);
+				MCsymbol src = GetSymbol(ix, true, type == MC_Constants.SymbolType.LINESTYLE);
 				if (src != null)
 				{
 					result = new MCsymbolfile();
@@ -919,7 +919,9 @@ namespace DrawTools
 							if (SurveyMaths.distance(tx, ty, lef, lnf) > dist)
 							{
 								double remain = dist - SurveyMaths.distance(tx, ty, lef, lnf);
-								SurveyMaths.coordAddition(bearing + lx, remain, out tx, out ty);
+								SurveyMaths.coord(bearing, dist, out tx, out ty);
+								tx += lef;
+								ty += lnf;
 								breaked = true;
 							}
 							DrawingToolsEx.DrawSymbolComponent(dxf, e, dcm, pen, ex, ey, tx, ty, fromPoint, BitmapNotScreen);

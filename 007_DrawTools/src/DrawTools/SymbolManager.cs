@@ -275,7 +275,7 @@ namespace DrawTools
             ix = dac.MCDMng.GetSymbolIndex(type, name);
             if(ix >-1)
             {
-                File_MCD.MCsymbol sym = dac.MCDMng.GetSymbol(ix);
+                File_MCD.MCsymbol sym = GetSymbol(ix, true, type == File_MCD.MC_Constants.SymbolType.Linestyle);
                 if (sym != null)
                 {
                     file = new File_MCD.MCsymbolfile();
