@@ -438,7 +438,7 @@ namespace DrawTools
         {
             // The previous list is emptied in place, so any other holder of that list sees it
             // cleared.
-            if (arrayData != null)
+            if (arrayData != null && !ReferenceEquals(arrayData, data))
             {
                 arrayData.Clear();
             }
@@ -601,10 +601,10 @@ namespace DrawTools
                 {
                     return null;
                 }
-                // Stack.ToArray lists items from the top down, so index Count - 2 is the event
-                // pushed second, counted from the bottom. With fewer than two events this returns
+                // Stack.ToArray lists items from the top down, so index 1 is the event pushed
+                // just before the current one. With fewer than two events this returns
                 // null.
-                return MenuEvents.ToArray()[MenuEvents.Count - 2];
+                return MenuEvents.ToArray()[1];
             }
         }
         #endregion
