@@ -2520,7 +2520,7 @@ namespace DrawTools
 
         /// <summary>
         /// The move is passed on to the message manager first. Location is copied only when e is
-        /// present, but e.Button is read further down whatever the case.
+        /// present, and e.Button is read further down only when e is present.
         /// </summary>
         public virtual void OnMouseMoveTool(DrawAreaControl drawArea, MouseEventArgs e)
         {
@@ -2542,7 +2542,7 @@ namespace DrawTools
             SetCursor(drawArea);
             // A pointer tool with no button held skips the view refresh, which keeps hovering
             // cheap.
-            if (this.IsPointer == false || e.Button != MouseButtons.None)
+            if (this.IsPointer == false || (e != null && e.Button != MouseButtons.None))
             {
                 drawArea.ViewRefresh();
             }
