@@ -209,6 +209,9 @@ namespace DrawTools
                             DisplayMessage(drawArea, "mc.StringLineArc.Pick.Text");
 
                         drawArea.LayerMng.UnSelectAll();
+                        modifyEntity = null;
+                        modifyStringEntity = null;
+                        CurrentStep = 1;
                         done = true;
                     }
                     if (got)
