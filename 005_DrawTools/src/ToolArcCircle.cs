@@ -603,12 +603,12 @@ namespace DrawTools
             {
                 if (!e.IsMouseDown && e.IsMouseUsed)
                 {
-                    base.OnMouseUp(drawArea, e);
+                    base.OnMouseMove(drawArea, e);
                     return;
                 }
                 if (!drawArea.IsDGSMouseInUse && !e.IsDGSMandrel)
                 {
-                    base.OnMouseUp(drawArea, e);
+                    base.OnMouseMove(drawArea, e);
                     return;
                 }
             }
