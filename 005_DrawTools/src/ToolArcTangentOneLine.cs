@@ -490,10 +490,8 @@ namespace DrawTools
                     {
                         coords[0] = fpts[1].east;
                         coords[1] = fpts[1].north;
-                        // coords[4,5] are not filled in this branch, so this chord comes from
-                        // whatever the caller's array held. In the preview that array is all
-                        // zeros.
-                        polar(coords[4] - fpts[1].east, coords[5] - fpts[1].north, ref brg1, ref chord);
+                        // The chord is the length of the new line from the arc end point.
+                        polar(coords[2] - fpts[1].east, coords[3] - fpts[1].north, ref brg1, ref chord);
 
                         if (updateNow)
                         {
