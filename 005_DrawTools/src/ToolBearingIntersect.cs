@@ -216,7 +216,10 @@ namespace DrawTools
             double w = drawArea.DcmMng.WorldViewPortWidth;
 
             base.TrackerReset(drawArea);
-            ClearLastPointData();
+            if (!InputComplete)
+            {
+                ClearLastPointData();
+            }
             if (CalculateNewPoints(drawArea, newPointD, ref fpt, ref topt, ref dst, false))
             {
                 TrackerDrawCross(drawArea, newPointD);
