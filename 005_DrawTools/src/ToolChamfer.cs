@@ -691,9 +691,8 @@ namespace DrawTools
             if (InputDataKey < 0)
             {
               data[CurrentStep - 1] = App.PgmSet.IntegerText(guidept);
-              // Steps 3-6 map to point slots 1-4; a step-3 pick therefore writes slot 1 and leaves
-              // slot 0 untouched.
-              clickPointNos[CurrentStep - 2] = guidept;
+              // Steps 3-6 map to point slots 0-3; a step-3 pick therefore writes slot 0.
+              clickPointNos[CurrentStep - 3] = guidept;
               InputDataKey = 0;
             }
           }
@@ -755,7 +754,11 @@ namespace DrawTools
       }
       if (IsDGS)
       {
-        if (CurrentStep > 3)
+        if (CurrentStep == 4 && InputDataKey == 0)
+        {
+          NextStep();
+        }
+        else if (CurrentStep == Steps)
         {
           // In DGS each line's point pair is reversed before storing, and the same reversed order
           // is passed as the points for the layer lookup.
