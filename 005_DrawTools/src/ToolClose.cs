@@ -188,10 +188,11 @@ namespace DrawTools
             TrackerClearGuideEntities(drawArea);
             // A SkipMessage set after an entity is created suppresses exactly one refresh, then
             // clears itself.
+            bool skip = SkipMessage;
             if (SkipMessage) { SkipMessage = !SkipMessage; }
             if (update || InputForm.IsValid("StoreLocked"))
             {
-                if (!SkipMessage)
+                if (!skip)
                 {
                     // Any changes to input values, update back and forth
                     MCfilept[] pts = new MCfilept[2];

@@ -181,14 +181,15 @@ namespace DrawTools
             // only when the form was locked on entry.
             bool locked = InputForm.IsValid("StoreLocked");
             TrackerClearGuideEntities(drawArea);
-            // A pending SkipMessage is used up here. The same flag is then tested again below.
+            // A pending SkipMessage is used up here; its value on entry is tested below.
+            bool skip = SkipMessage;
             if (SkipMessage)
             {
                 SkipMessage = !SkipMessage;
             }
             if (changed || InputForm.IsValid("StoreLocked"))
             {
-                if (!SkipMessage)
+                if (!skip)
                 {
                     MCfilept[] fePoint = new MCfilept[2];
                     bool success = true;
