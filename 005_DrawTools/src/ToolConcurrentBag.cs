@@ -84,8 +84,7 @@ namespace DrawTools
             if (this.Count>0)
             {
                 // Invalid tools at the head are marked deleted and removed until a valid one is
-                // found; a null head is neither removed nor skipped, so the loop keeps running
-                // while one is there.
+                // found; a null head is dequeued and discarded.
                 while (this.Count > 0)
                 {
                     Tool Holder = this.LastTool;                    
@@ -99,6 +98,11 @@ namespace DrawTools
                         {
                             Holder.Deleted = true;
                             this.RemoveDeleted();
+                        }
+                        else
+                        {
+                            Tool discard;
+                            this.ToolArrayBag.TryDequeue(out discard);
                         }
                     }
                 }
@@ -236,9 +240,9 @@ namespace DrawTools
             {
                 // Rebuilds the queue from a snapshot because a queue cannot be edited in place;
                 // this is not atomic, so items added concurrently between the snapshot and the
-                // Clear are lost.
+                // reset are lost.
                 Tool[] temp = this.ToolArrayBag.ToArray();
-                this.Clear();
+                this.ToolArrayBag = new ConcurrentQueue<Tool>();
                 for (int ii = 0; ii < temp.Length; ii++)
                 {
                     if (ii == index)
@@ -260,7 +264,7 @@ namespace DrawTools
             if (index >= 0 && index < this.ToolArrayBag.Count)
             {
                 Tool[] temp = this.ToolArrayBag.ToArray();
-                this.Clear();
+                this.ToolArrayBag = new ConcurrentQueue<Tool>();
                 for (int ii = 0; ii < temp.Length; ii++)
                 {
                     if (ii != index)
@@ -280,7 +284,7 @@ namespace DrawTools
             if (this.ToolArrayBag.Count > 0)
             {
                 Tool[] temp = this.ToolArrayBag.ToArray();
-                this.Clear();
+                this.ToolArrayBag = new ConcurrentQueue<Tool>();
                 for (int ii = 0; ii < temp.Length; ii++)
                 {
                     // Only non-deleted tools are re-queued, keeping their order; removed ones are

@@ -138,6 +138,11 @@ namespace DrawTools
                             this.RemoveDeleted();
                         }
                     }
+                    else
+                    {
+                        // A null at the front is taken off the queue.
+                        ToolArrayBag.TryDequeue(out t);
+                    }
                 }
             }
             return null;
@@ -326,7 +331,7 @@ namespace DrawTools
             if (index >= 0 && index < ToolArrayBag.Count)
             {
                 Tool[] ts = this.ToolArrayBag.ToArray();
-                Clear();
+                ToolArrayBag = new ConcurrentQueue<Tool>();
                 for (int i = 0; i < ts.Length; i++)
                 {
                     if (i == index)
@@ -352,7 +357,7 @@ namespace DrawTools
             if (index >= 0 && index < ToolArrayBag.Count)
             {
                 Tool[] ts = this.ToolArrayBag.ToArray();
-                Clear();
+                ToolArrayBag = new ConcurrentQueue<Tool>();
                 for (int i = 0; i < ts.Length; i++)
                 {
                     if (i != index)
@@ -377,7 +382,7 @@ namespace DrawTools
             if (ToolArrayBag.Count > 0)
             {
                 Tool[] ts = this.ToolArrayBag.ToArray();
-                this.Clear();
+                ToolArrayBag = new ConcurrentQueue<Tool>();
                 for(int i=0; i < ts.Length; i++)
                 {
                     if (!ts[i].Deleted)
