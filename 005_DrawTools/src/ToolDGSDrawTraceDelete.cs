@@ -1,4 +1,6 @@
 using System;
+using System.Collections.Generic;
+using System.Linq;
 using BaseDrawingEventArgs = Base.Drawing.MouseEventArgs;
 using jaltaraPointD = JaltaRa.PointD;
 using jaltaraPointI = JaltaRa.PointI;
@@ -210,6 +212,7 @@ namespace DrawTools
                             "Erase.Object"))
                         {
                             uint[] pnos = null;
+                            List<uint> allPnos = new List<uint>();
 
                             // Lines are deleted in a chain: after each removal the next line
                             // sharing one of its points is found, until none is left.
@@ -219,6 +222,7 @@ namespace DrawTools
                                 // These point numbers are read before removal, because the next
                                 // connected line and the string cleanup both need them.
                                 pnos = this.CurrentEntity.GetAllPointNos();
+                                allPnos.AddRange(pnos);
 
                                 // Call one RemoveAllPoints and RemoveDeletedEntities here.
                                 if (drawArea.IsDGSMeltaDexOnly == true)
@@ -249,12 +253,13 @@ namespace DrawTools
                                 }
                             }
                             while (this.CurrentEntity != null);
+                            pnos = allPnos.Distinct().ToArray();
 
                             // Delete the duplicates in the string layers for each of the points.
                             foreach (uint pno in pnos)
                             {
-                                // pnos holds only the points of the last entity in the chain, so
-                                // string duplicates are cleaned for those points only.
+                                // pnos holds the points of every entity in the chain, so
+                                // string duplicates are cleaned for all of them.
                                 drawArea.LayerMng.DeleteDuplicateStringLayers(pno);
                             }
 
