@@ -90,7 +90,7 @@ namespace DrawTools
           _currentFolder = func.Substring(0, p);
           // GetDirectoryName drops the trailing name part of the path before the pattern, so
           // "C:\cnc\*.*" gives "C:\cnc".
-          _currentFolder = Path.GetDirectoryName(_currentFolder);
+          _currentFolder = Path.GetDirectoryName(_currentFolder) ?? _currentFolder;
           if (Directory.Exists(_currentFolder))
           {
             foreach (String folder in Directory.GetDirectories(_currentFolder))

@@ -82,7 +82,7 @@ namespace DrawTools
                 {
                     int pos = func.IndexOf(@"*.*");
                     _currentFolder = func.Substring(0, pos);
-                    _currentFolder = System.IO.Path.GetDirectoryName(_currentFolder);
+                    _currentFolder = System.IO.Path.GetDirectoryName(_currentFolder) ?? _currentFolder;
                     if (System.IO.Directory.Exists(_currentFolder))
                     {
                         foreach (string subDirs in System.IO.Directory.GetDirectories(_currentFolder))
