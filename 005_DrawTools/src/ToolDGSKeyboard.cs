@@ -1122,7 +1122,7 @@ namespace DrawTools
                     this.currentStartZone = 5;
                     drawArea.DgsMng.EditMng.CurrentKeyboardPromptA = PDN_Resources.GetString("DGS.Prompt.Quantity");
                     drawArea.DgsMng.EditMng.CurrentKeyboardPromptB = "(2-2)";
-                    drawArea.DgsMng.EditMng.CurrentTextEntry = this.App.PgmSet.DistanceText(App.PgmSet.GetToolSettings.LastPCDQuantity, 0);
+                    drawArea.DgsMng.EditMng.CurrentTextEntry = this.App.PgmSet.NumberText(App.PgmSet.GetToolSettings.LastPCDQuantity, 0, -1);
                     break;
 
                 case "Menu.400.436":

@@ -910,7 +910,7 @@ namespace DrawTools
                     drawArea.DgsMng.EditMng.CurrentKeyboardPromptA = ResourcesBase.PDN_Resources.GetString("DGS.Prompt.Quantity");
                     drawArea.DgsMng.EditMng.CurrentKeyboardPromptB = "(2-2)";
                     // The quantity is shown with 0 decimals, for example 6 rather than 6.000.
-                    drawArea.DgsMng.EditMng.CurrentTextEntry = this.App.PgmSet.DistanceText(this.App.PgmSet.GetToolSettings.LastPCDQuantity, 0);
+                    drawArea.DgsMng.EditMng.CurrentTextEntry = this.App.PgmSet.NumberText(this.App.PgmSet.GetToolSettings.LastPCDQuantity, 0, -1);
                     break;
                 case "Menu.400.436":
                     this.currentStartZone = 2;
