@@ -235,6 +235,7 @@ namespace DrawTools
                         Tracker.SetTrackerPoint(0, p1, pno1);
                         Tracker.SetTrackerPoint(1, p2, pno2);
                         CurrentStep = 6;
+                        waitcount = 3;
                     }
                     //
                     // previous was draw arc
@@ -507,10 +508,10 @@ namespace DrawTools
                                 if (lastCode == Tool.CW)
                                 {
                                     ent = new Draw2PointArc(drawArea,
-                                        q.X, q.Y, lasts[1].X, lasts[1].Y,
+                                        q.X, q.Y, lasts[0].X, lasts[0].Y,
                                         lasts[2].X, lasts[2].Y);
                                     CreateNewUniqueLine(ent, clickPointNos[1],
-                                        output2[1].ptno, output2[2].ptno,
+                                        output2[0].ptno, output2[2].ptno,
                                         startpos, Tool.CCW);
                                 }
                                 else
@@ -877,6 +878,13 @@ namespace DrawTools
                     else
                     {
                         x = 0;
+                        double[] pts = {
+                           LastEntity.GetPointD(Tool.LINE_FROM).X,
+                           LastEntity.GetPointD(Tool.LINE_FROM).Y,
+                           LastEntity.GetPointD(Tool.LINE_TO).X,
+                           LastEntity.GetPointD(Tool.LINE_TO).Y };
+                        closePath.AddNearestLineSegment(pts);
+                        ent3 = LastEntity;
                     }
                 }
             }
@@ -916,7 +924,7 @@ namespace DrawTools
                         c)) // intersection needed
                     {
                         // When the line never reaches the arc's circle, the entities are left as
-                        // drawn. The close path still receives segments built from the new arc's
+                        // drawn. The close path still receives a segment built from the new arc's
                         // end points.
                         drawArea.Owner.ShowBalloon("mc.Error.Line.Arc.Intersect");
                         double[] pts = {
@@ -925,7 +933,6 @@ namespace DrawTools
                        LastEntity.GetPointD(Tool.ARC_TO).X,
                        LastEntity.GetPointD(Tool.ARC_TO).Y };
                         closePath.AddNearestLineSegment(pts);
-                        closePath.AddNearestLineSegment(pts);   
                         ent3 = LastEntity;
                     }
                     else
@@ -1352,9 +1359,8 @@ namespace DrawTools
                             (long)ConsoleEntry.Offset);
                         break;
                     case 6:
-                        // waitcount is reset on every step-6 move and decremented at the end of
+                        // waitcount is set when step 6 is entered and decremented at the end of
                         // every move. The arc tracker is drawn only when it has reached zero.
-                        waitcount = 3;
                         promptMgr.AddToConsoleLayer(drawArea,
                             (long)ConsoleEntry.ArcTail);
                         break;
