@@ -314,7 +314,7 @@ namespace DrawTools
 
                         if (cell > 1)
                         {
-                            x = bar.X - (cell / 2) * bar.Gap;
+                            x = bar.X + (ColNo + remainder) * bar.Gap;
                         }
                     }
                     else
