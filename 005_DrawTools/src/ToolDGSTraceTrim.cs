@@ -873,7 +873,7 @@ namespace DrawTools
 								}
 								// Otherwise the other candidate crossing is tried on the next loop
 								// pass.
-								if (entitys.Length > 1)
+								if (entitys != null && entitys.Length > 1)
 								{
                                     jump = false;
                                     if (crossingEntity.ID == entitys[1].ID)
