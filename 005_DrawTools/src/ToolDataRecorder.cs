@@ -882,6 +882,7 @@ namespace DrawTools
 					SerialDataCommand trackCommand = insMgr.GetSerialDataCommand('\0');
 					ret = insMgr.SendTrackingCommands(trackCommand, trackingCommand, sender);
 					trackCommand.Error = (ret == 0);
+					StoreObservation(trackCommand);
 					break;
 
 				case "DtrTrack30":
@@ -1655,8 +1656,8 @@ namespace DrawTools
 
                     // Ticks are 100 ns units, so dividing by 1000 gives ten-thousandths of a
                     // second. Example: 2 s is 20,000,000 ticks, giving 20,000 here and 2.0 once
-                    // divided by TICKSPERSECONDS. The DeltaTime test below compares against this
-                    // scaled value, not plain seconds.
+                    // divided by TICKSPERSECONDS. The DeltaTime test below converts this scaled
+                    // value to seconds first.
                     Delta_Secs = (sdCommand.Times[1].Ticks - sdCommand.Times[0].Ticks) / 1000d;
                     Delta_Height = Math.Abs(sdCommand.Altitudes[1] - sdCommand.Altitudes[0]);
                     // Running distance since the last stored point: the carried total at index 0
@@ -1672,7 +1673,7 @@ namespace DrawTools
 					// Only the first trigger that fires sets the reason code; time is tested
 					// first, then altitude, distance and bearing. Each trigger moves the reference
 					// sample at index 0 forward so the next test measures from this point.
-					if (localObsn.roverReasonCode == 0 && sdCommand.DeltaTimeFlag && Delta_Secs > sdCommand.DeltaTime) {
+					if (localObsn.roverReasonCode == 0 && sdCommand.DeltaTimeFlag && (Delta_Secs / TICKSPERSECONDS) > sdCommand.DeltaTime) {
 						localObsn.roverReasonCode = 't';
 						sdCommand.Times[0] = sdCommand.Times[1];
 					}
@@ -1686,7 +1687,7 @@ namespace DrawTools
 						sdCommand.Times[0] = sdCommand.Times[1];
                         sdCommand.Distances[0] = 0.0f;
                     }
-                    if (localObsn.roverReasonCode == 0 && sdCommand.DeltaBearingFlag && Delta_Horz > sdCommand.DeltaBearing)
+                    if (localObsn.roverReasonCode == 0 && sdCommand.DeltaBearingFlag && Math.Abs(Delta_Horz) > sdCommand.DeltaBearing)
                     {
                         localObsn.roverReasonCode = 'b';
                         sdCommand.Bearings[0] = sdCommand.Bearings[1];

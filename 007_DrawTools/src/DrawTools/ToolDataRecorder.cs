@@ -932,6 +932,7 @@ namespace DrawTools
                     sdCmdTrack = this.insMgr.GetSerialDataCommand('\0');
                     error = this.insMgr.SendTrackingCommands(sdCmdTrack, this.trackingCommand, sender);
                     sdCmdTrack.Error = error == 0;
+                    this.StoreObservation(sdCmdTrack);
                     break;
                 case "DtrTrack30":
                     if (this.gObsn.cancel)
@@ -1793,8 +1794,8 @@ namespace DrawTools
                     // Ticks are 100-nanosecond units, so dividing by 1000.0 and then by
                     // TICKSPERSECONDS (10000) gives seconds scaled by 1/1000. For example, 2
                     // seconds is 20,000,000 ticks, which becomes t = 20000 here and elapsedSeconds
-                    // grows by 2. The DeltaTime comparison below uses t in this
-                    // 1/1000-second-of-ticks scale, not in plain seconds.
+                    // grows by 2. The DeltaTime comparison below turns t into seconds the same
+                    // way.
                     t = (sdCommand.Times[1].Ticks - sdCommand.Times[0].Ticks) / 1000.0;
                     da = Math.Abs(sdCommand.Altitudes[1] - sdCommand.Altitudes[0]);
                     // The step distance is added to the distance already stored in slot 0, which
@@ -1808,7 +1809,7 @@ namespace DrawTools
                     // Only the first rule that matches sets the reason code, tested in the order
                     // time, altitude, distance, bearing. Each rule resets only its own reference
                     // values, and every rule resets the reference time.
-                    if ((localObsn.roverReasonCode == 0) && (sdCommand.DeltaTimeFlag && (t > sdCommand.DeltaTime)))
+                    if ((localObsn.roverReasonCode == 0) && (sdCommand.DeltaTimeFlag && (t / TICKSPERSECONDS > sdCommand.DeltaTime)))
                     {
                         localObsn.roverReasonCode = 't';
                         sdCommand.Times[0] = sdCommand.Times[1];
@@ -1825,7 +1826,7 @@ namespace DrawTools
                         sdCommand.Times[0] = sdCommand.Times[1];
                         sdCommand.Distances[0] = 0;
                     }
-                    if ((localObsn.roverReasonCode == 0) && (sdCommand.DeltaBearingFlag && (bd > sdCommand.DeltaBearing)))
+                    if ((localObsn.roverReasonCode == 0) && (sdCommand.DeltaBearingFlag && (Math.Abs(bd) > sdCommand.DeltaBearing)))
                     {
                         localObsn.roverReasonCode = 'b';
                         sdCommand.Bearings[0] = sdCommand.Bearings[1];
