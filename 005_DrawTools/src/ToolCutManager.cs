@@ -107,7 +107,7 @@ namespace DrawTools
 
         public override void SaveCommonSettings(CurrentSettings pgmset, bool clear)
         {
-            pgmset.GetToolSettings.LastToolDGSCutReadoutsVisible = JaltaRa.StringTools.CharArrayToString(ReadoutsVisible);
+            pgmset.GetToolSettings.LastToolDGSCutReadoutsVisible = JaltaRa.StringTools.CharArrayToString(ReadoutsSave);
             // For a cut station or lathe, _Diameter came from the symbol, yet its half is still
             // saved as the cutter radius.
             pgmset.GetToolSettings.LastToolCutterRadius = Diameter / 2;

@@ -32,7 +32,7 @@ namespace DrawTools
         }
         public override void SaveCommonSettings(CurrentSettings pgmset, bool clear)
         {
-            pgmset.GetToolSettings.LastToolDGSDrawReadoutsVisible = StringTools.CharArrayToString(ReadoutsVisible);
+            pgmset.GetToolSettings.LastToolDGSDrawReadoutsVisible = StringTools.CharArrayToString(ReadoutsSave);
             if (clear)
             {
                 Clear();

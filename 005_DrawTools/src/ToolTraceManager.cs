@@ -52,9 +52,7 @@ namespace DrawTools
             // session starts the same way.
             pgmset.GetToolSettings.LastTraceEdgeFinder = IsDataTrue("edgefinder");
             pgmset.GetToolSettings.LastToolMandrelRadius = Diameter / 2f;
-            // This saves ReadoutsVisible, not ReadoutsSave, so any readouts shown only for the
-            // moment get persisted too.
-            pgmset.GetToolSettings.LastToolDGSTraceReadoutsVisible = JaltaRa.StringTools.CharArrayToString(ReadoutsVisible);
+            pgmset.GetToolSettings.LastToolDGSTraceReadoutsVisible = JaltaRa.StringTools.CharArrayToString(ReadoutsSave);
 
             if (clear)
             {
