@@ -88,7 +88,8 @@ namespace DrawTools
             bool ret = false;
             int hits = 0;
             PointRangeManager prm = null;
-            if (data[0] == "Store" && GetInputData(drawArea, data))
+            bool valid = data[0] == "Store" && GetInputData(drawArea, data);
+            if (valid)
             {
                 ListPointSelection a = (ListPointSelection)InputForm.GetListEntity("PointSelection");
                 ListEntityBase b = (ListEntityBase)InputForm.GetListEntity("EntitySelection");
@@ -104,7 +105,7 @@ namespace DrawTools
                     ret = true;
                 }
             }
-            if (hits > 0 || (Surfaces == true))
+            if (valid && (hits > 0 || (Surfaces == true)))
             {
                 if (ValidInputForm())
                     InputForm.Close();
