@@ -44,9 +44,8 @@ namespace DrawTools
                 InputForm.SetArrayData("GetAllToolBars", drawArea.Owner.GetArrayData("GetAllToolBars"));
             }
             else if (Ex == "PlugIns") {
-                // The plug-in folder path is built with the platform separator rather than a
-                // literal backslash.
-                InputForm.SetExtraData("CurrentFunction.0", new String[] { "D:" + System.IO.Path.DirectorySeparatorChar + "vs2" + System.IO.Path.DirectorySeparatorChar + "valroNiaV50" + System.IO.Path.DirectorySeparatorChar + "MCDrawTools" + System.IO.Path.DirectorySeparatorChar + "bin" + System.IO.Path.DirectorySeparatorChar + "Plugins" });
+                // The plug-in folder is the one the settings hold (Plugin Path).
+                InputForm.SetExtraData("CurrentFunction.0", new String[] { this.App.PgmSet.GetGeneralSettings.PluginPath });
             }
             else if (Ex == "PlotSettings") {
                 // Plot settings must always carry a name, so the blank-entry option is withheld

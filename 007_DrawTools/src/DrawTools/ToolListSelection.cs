@@ -59,7 +59,7 @@ namespace DrawTools
 			 }
 			 else if (Ex == "PlugIns")
 			 {
-				 InputForm.SetExtraData("CurrentFunction.0", new string[] {"D:" +  System.IO.Path.DirectorySeparatorChar + "vs2" + System.IO.Path.DirectorySeparatorChar + "valroNiaV50" + System.IO.Path.DirectorySeparatorChar + "MCDrawTools"+System.IO.Path.DirectorySeparatorChar+"bin"+ System.IO.Path.DirectorySeparatorChar+"Plugins"});
+				 InputForm.SetExtraData("CurrentFunction.0", new string[] { App.PgmSet.GetGeneralSettings.PluginPath });
 			 }
 			 else if (Ex == "PlotSettings")
 			 {
