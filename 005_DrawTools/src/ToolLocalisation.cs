@@ -25,6 +25,7 @@ namespace DrawTools
     string input_function = "";
 
     private bool unityScale;
+    private bool matrixValid;
     LocalisationManager locMng = new LocalisationManager();
 
     public ToolLocalisation(App.AppManager Appin, string data, int type)
@@ -235,6 +236,7 @@ namespace DrawTools
               bool valid = zerotest || DataComplete(drawArea, allin) ? true : false;
 
               InputForm.SendCommand("InputForm.StoreLocked." + (valid ? "False" : "True"));
+              matrixValid = valid;
 
               if (valid)
               {
@@ -277,7 +279,7 @@ namespace DrawTools
       {
         // The transform is applied only when the input is valid. A count of 0 is reported as
         // "selection not found" and storing is locked again.
-        if (GetInputData(drawArea, data))
+        if (GetInputData(drawArea, data) && matrixValid)
           count = TransformEntities(drawArea, matrix, "Localisation", unityScale, false, locMng.ShiftH);
       }
 
@@ -383,7 +385,7 @@ namespace DrawTools
                           else
                           {
                             CheckString[lastGoodRowIndex] = "Ok (Extra)";
-                            continue;
+                            break;
                           }
                         }
 
