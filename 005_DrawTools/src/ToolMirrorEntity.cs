@@ -225,8 +225,9 @@ namespace DrawTools
                         // Any selected line, arc or point means the user chose the entities
                         // explicitly, so selecting everything is not forced.
                         selectall = false;
-                        if (element is DrawPoint)
-                            points.Add(element.GetPointD(0));
+                        points.Add(element.GetPointD(0));
+                        if (!(element is DrawPoint))
+                            points.Add(element.GetPointD(1));
                     }
 
                 }
