@@ -469,11 +469,11 @@ namespace DrawTools
                     // zero minor never reaches the division.
                     if (minor > 0 && major > 0)
                     {//major should be a multiple of minor
-                        // The truncated ratio checks that major is a whole multiple of minor,
+                        // The rounded ratio checks that major is a whole multiple of minor,
                         // within 0.05. Example: minor 0.5 and major 2.0 give div 4, calc 2.0, and
                         // pass. Major 2.2 gives div 4, calc 2.0, a difference of 0.2, and raises
                         // an error.
-                        double div = (int)(major / minor);
+                        double div = Math.Round(major / minor);
                         double calc = minor * div;
                         if (Math.Abs(major - calc) > 0.05)
                             ToolError(2, ResourcesBase.PDN_Resources.GetString("mc.Error.Contour.Interval.Text"), rowCount);
