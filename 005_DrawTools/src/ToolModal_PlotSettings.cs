@@ -67,6 +67,7 @@ internal class ToolModal_PlotSettings : ToolModal
                 if (drawArea.ProfileMng.LoadPlotSettings(drawArea.PostBackMng.Get("PlotSettings"), plot_new))
                 {
                     plot_new.Load(this.extraKeyedDataList);
+                    currentsettingsPlot = plot_new;
                 }
                 else
                 {

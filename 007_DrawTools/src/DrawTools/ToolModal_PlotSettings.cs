@@ -102,6 +102,7 @@ namespace DrawTools
                         // When the profile loads, only the copy receives the extra data, and the
                         // live settings are not reloaded.
                         PbPlot.Load(extraKeyedDataList);
+                        p = PbPlot;
                     }
                     else
                     {
