@@ -364,7 +364,7 @@ namespace DrawTools
 		}
 		/// <summary>
 		/// Computes the left point into newfe/newfn and the right point into newte/newtn, plus the
-		/// end heights for the grade. On an arc the left and right outputs swap roles (see the
+		/// end heights for the grade. On an arc the same slots are used (see the
 		/// traverses below). Returns false when the needed file points cannot be read.
 		/// </summary>
 		private bool CalcNewPoint(DrawAreaControl drawArea, ref double newfe, ref double newfn, ref double newte,
@@ -393,8 +393,8 @@ namespace DrawTools
 					internalLayer.DistanceToNearestEnd(0u);
 					uint[] nearestvertexpair = null;
 					double workremainder = remainder;
-					// On return, workremainder holds what is left of the distance beyond the start
-					// of the found segment, so remainder becomes the distance within that segment.
+					// On return, workremainder holds the distance consumed by the segments before
+					// the found one, so remainder becomes the distance within that segment.
 					// Example: Distance 55 with 40 consumed by earlier segments leaves 15 along
 					// the found segment.
 					nearestvertexpair = internalLayer.FindClosestVertexPair(ref workremainder, ref arcside);
@@ -503,16 +503,16 @@ namespace DrawTools
 					{
 						// The radial bearing runs from the radius point outwards, so the left
 						// offset shortens the radius for an anticlockwise arc and lengthens it for
-						// a clockwise one. The left value is written into newte here, the opposite
-						// slot to the straight-line case.
-						SurveyMaths.traverse(cb, radius - offsets[LEFT], ref newte, ref newtn);
-						SurveyMaths.traverse(cb, radius + offsets[RIGHT], ref newfe, ref newfn);
+						// a clockwise one. The left value is written into newfe here, the same
+						// slot as the straight-line case.
+						SurveyMaths.traverse(cb, radius - offsets[LEFT], ref newfe, ref newfn);
+						SurveyMaths.traverse(cb, radius + offsets[RIGHT], ref newte, ref newtn);
 						result = true;
 					}
 					else
 					{
-						SurveyMaths.traverse(cb, radius + offsets[LEFT], ref newte, ref newtn);
-						SurveyMaths.traverse(cb, radius - offsets[RIGHT], ref newfe, ref newfn);
+						SurveyMaths.traverse(cb, radius + offsets[LEFT], ref newfe, ref newfn);
+						SurveyMaths.traverse(cb, radius - offsets[RIGHT], ref newte, ref newtn);
 						result = true;
 					}
 				}
