@@ -125,7 +125,7 @@ namespace DrawTools
         {
             // Under DGS the path is committed on cancel, since there is no mouse release to
             // trigger NewEntity.
-            if (IsDGS)
+            if (IsDGS && Tracker.CurrentEntity != null)
             {
                 NewEntity(drawArea, new string[]
                 {
