@@ -557,8 +557,8 @@ namespace DrawTools
 						drawArea.SaveCursor();
 						drawArea.PrintMng.PrintTitleBlock = plotSheet.ttl;
 						drawArea.PrintMng.Clear();
-						SetPagesDefault(drawArea, (int)plotSheet.rows * (int)plotSheet.cols, 
-							SetPlotDefault((int)destination_type, plotSheet.ttl.DXF_Extents, App.PgmSet.GetPlotSettings.PointSymbol));
+						CurrentSettingsPlot pagePlot = SetPlotDefault((int)destination_type, plotSheet.ttl.DXF_Extents, App.PgmSet.GetPlotSettings.PointSymbol);
+						SetPagesDefault(drawArea, (int)plotSheet.rows * (int)plotSheet.cols, pagePlot);
 						result = true;
 						pointType++;
 					}

@@ -575,10 +575,11 @@ namespace DrawTools
 						// mod 19-1-13 for new DXF extents feature
 						drawArea.PrintMng.PrintTitleBlock = plotSheet.ttl;
 						drawArea.PrintMng.Clear();
+						CommonSettings.CurrentSettingsPlot pagePlot = SetPlotDefault((int)lastPrinter,
+							plotSheet.ttl.DXF_Extents, this.App.PgmSet.GetPlotSettings.PointSymbol);
 						int rows = (int)plotSheet.rows;
 						int cols = (int)plotSheet.cols;
-						SetPagesDefault(drawArea, rows * cols, SetPlotDefault((int)lastPrinter,
-							plotSheet.ttl.DXF_Extents, this.App.PgmSet.GetPlotSettings.PointSymbol));
+						SetPagesDefault(drawArea, rows * cols, pagePlot);
 
 						result = true;
 						printCount++;
