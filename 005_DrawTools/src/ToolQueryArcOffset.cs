@@ -156,6 +156,9 @@ namespace DrawTools
 
 
                 }
+                // A clockwise mouse pick holds for its own query only; typed points keep their
+                // given from and to order.
+                arcSelectedClockwise = false;
             }
             return result;
             }
