@@ -359,8 +359,11 @@ namespace DrawTools
                 foundPoints++;
                 testPointNos[fieldtotest] = centre = clickPointNos[fieldtotest];
                 dataout[fieldtotest] = App.PgmSet.IntegerText(clickPointNos[fieldtotest]);
-                // A valid centre overrides the line type even if the to point was invalid.
-                type = typeof(Draw2PointArc);
+                // A valid centre overrides the line type when the to point is also valid.
+                if ((pointtest1 != null) && pointtest1.IsValid())
+                {
+                    type = typeof(Draw2PointArc);
+                }
             }
 
             fieldtotest++;
