@@ -175,9 +175,8 @@ namespace DrawTools
         /// <param name="item"></param>
         public void Add(string item)
         {
-            // Uses the counter and then increments it. Add(long, string) raises the counter only
-            // to the given key, so after Add(5, x) the next automatic key is also 5, and TryAdd
-            // then skips that item.
+            // Uses the counter and then increments it. Add(long, string) moves the counter past
+            // any given key that is not below it, so the next automatic key is unused.
             Add(nextid++, item);
         }
 
@@ -188,8 +187,8 @@ namespace DrawTools
                 ArrayBag.TryAdd(ix, item);
             }
             _isDirty = true;
-            if (ix > nextid)
-                nextid = ix;
+            if (ix >= nextid)
+                nextid = ix + 1;
         }
 
         public bool Clear()

@@ -21,8 +21,8 @@ namespace DrawTools
         /// 
         private ConcurrentDictionary<long, string> ArrayBag = new ConcurrentDictionary<long, string>();
         /// <summary>
-        /// The next key used by Add(string). Add(long, string) raises it to the largest explicit
-        /// key, so a later automatic Add reuses that key and its TryAdd is silently dropped.
+        /// The next key used by Add(string). Add(long, string) moves it past the largest explicit
+        /// key, so a later automatic Add uses an unused key.
         /// </summary>
         private long nextid = 0;
         /// <summary>
@@ -212,9 +212,9 @@ namespace DrawTools
             // A duplicate key keeps the old value but still sets Dirty.
             ArrayBag.TryAdd(ix, item);
             _isDirty = true;
-            if (ix > nextid)
+            if (ix >= nextid)
             {
-                nextid = ix;
+                nextid = ix + 1;
             }
         }
 
