@@ -1094,9 +1094,9 @@ namespace DrawTools
 
                 if (InputForm.IsValid("StoreLocked"))
                 {
-                    // Store is unlocked when the data is incomplete or the path already has more
-                    // than two points.
-                    if ((DataComplete(true, PathData.StartPointNo, clickPointNos[0]) ? false : true) || PathData.Count > 2)
+                    // Store is unlocked only when the data is complete and the path has more
+                    // than one point.
+                    if (DataComplete(true, PathData.StartPointNo, clickPointNos[0]) && PathData.Count > 1)
                     {
                         InputForm.SendCommand("InputForm.StoreLocked.False");
                     }
