@@ -124,8 +124,8 @@ namespace DrawTools
 
                         // Only the final entity, by count, may add the closing end coordinate.
                         LoadPointDetails(drawArea, screenPoint, dataout, false, cnt == path);
-                        path++;
                     }
+                    path++;
                 }
                 PathData.Dump();
 
@@ -198,13 +198,13 @@ namespace DrawTools
                     {
                         drawArea.LayerMng.SelectObject(entity);
                         PathData.AddPoint(clickPointNos[0]);
-                        // The first point of a new path only records zero totals and a zero
+                        // The first point of a new path only records zero totals and its own
                         // coordinate before it is added to calcs, so the area starts from there.
                         if (p1 == PathData.StartPointNo && first)
                         {
                             PathData.AddArea(calcs.area);
                             PathData.AddPerimeter(calcs.perimeter);
-                            PathData.AddCoordinate(0, 0);
+                            PathData.AddCoordinate(filept.east, filept.north);
                             calcs.AddPoint(filept);
                             drawArea.GuideMng.ClearGuideEntities();
                         }
