@@ -255,7 +255,7 @@ namespace DrawTools
                         bool go = false;
 
                         // Point must be in an internal layer
-                        if (cLayer.LayerInternal || this.Ex == "05.Change.String.Create")
+                        if (cLayer.LayerInternal || this.Ex == "05.Change.String.Create" || this.Ex == "Draw.StringCreate")
                         {
                             go = true;
                             switch (this.Ex)
