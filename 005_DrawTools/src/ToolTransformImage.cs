@@ -210,8 +210,8 @@ namespace DrawTools
             {
                 mcpts[i] = drawArea.mcd.GetFilePoint(pts[i]);
 
-                // A missing survey point leaves the matrix untouched, but the method still returns
-                // true. NewEntity then applies whatever the matrix already holds.
+                // A missing survey point leaves the matrix untouched and the method returns false,
+                // so NewEntity applies no transform.
                 if (mcpts[i] == null)
                 {
                     valid = false;
@@ -239,7 +239,7 @@ namespace DrawTools
                 matrix.unityScale = false;
                 matrix.rotation = SurveyMaths.degrees(rot);
             }
-            return true;
+            return valid;
         }
 
         /// <summary>
