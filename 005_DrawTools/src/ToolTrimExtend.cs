@@ -290,11 +290,11 @@ namespace DrawTools
             do
             {
                 operationsComplete = false;
+                selectedEntityList = drawArea.LayerMng.GetAllSelectedLineArcEntities();
                 if (selectedEntityList != null)
                 {
-                    // The last entity in the list is never used as the split entity; it only
-                    // serves as a crossing partner.
-                    for (int e1 = 0; e1 < selectedEntityList.Count - 1; e1++)
+                    // Every entity in the list is used in turn as the split entity.
+                    for (int e1 = 0; e1 < selectedEntityList.Count; e1++)
                     {
                         Entity splitEntity = (Entity)selectedEntityList[e1];
                         int e2 = 0;
@@ -429,7 +429,23 @@ namespace DrawTools
                         double[] newCoords = new double[] { mcdPts[0].east, mcdPts[0].north, E, N };
                         SurveyMaths.polar(newCoords[2] - newCoords[0], newCoords[3] - newCoords[1], ref angle, ref length);
                         thisPoint.CalculateHeight(drawArea, mcdPts[0], mcdPts[1], length);
-                        TrimExtendLineArc(drawArea, data, newCoords, mcdPts[1].code, false, false, thisPoint);
+                        clickPointNos[0] = mcdPts[0].ptno;
+                        clickPointNos[1] = mcdPts[1].ptno;
+                        using (CaldeLin.UndoRedoManager.StartAndLock(drawArea.DrawingLock(), "Trim/Extend"))
+                        {
+                            TrimExtendLineArc(drawArea, data, newCoords, mcdPts[1].code, false, false, thisPoint);
+                            Entity newLineEntity = new DrawLine(drawArea, mcdPts[1].east, mcdPts[1].north, E, N);
+                            CreateNewUniqueLine(newLineEntity, mcdPts[1].ptno, clickPointNos[1], thisPoint.LastLayer);
+
+                            EntitiesToDeleteList.Add(splitEnt.ID, splitEnt);
+                            if (splitEnt.Final())
+                            {
+                                splitEnt.Dispose();
+                            }
+                            drawArea.MCDMng.DeleteEntities(drawArea.LayerMng, EntitiesToDeleteList, false, typeof(DrawLine));
+
+                            CaldeLin.UndoRedoManager.CommitAndUnlock(drawArea.DrawingUnLock());
+                        }
                     }
                 }
             }
@@ -585,7 +601,7 @@ namespace DrawTools
                 // the crossing.
                 double[] newCoords = new double[] { mcdCPts[0].east, mcdCPts[0].north, point.X, point.Y };
                 SurveyMaths.polar(newCoords[2] - newCoords[0], newCoords[3] - newCoords[1], ref angle, ref linearLength);
-                thisPoint.CalculateHeight(drawArea, mcdPts[0], mcdPts[1], linearLength);
+                thisPoint.CalculateHeight(drawArea, mcdCPts[0], mcdCPts[1], linearLength);
 
                 clickPointNos[0] = mcdCPts[0].ptno;
                 clickPointNos[1] = mcdCPts[1].ptno;
