@@ -31,6 +31,7 @@ namespace DrawTools
 
             SetInitialExtents();
             usedEntities.Clear();
+            CurrentOutlineV = null;
 
             string line = drawArea.ClipMng.GetClipString();
             if (string.IsNullOrEmpty(line))
