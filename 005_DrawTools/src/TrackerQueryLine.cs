@@ -26,7 +26,7 @@ namespace DrawTools
 		{
 			AppManager app = drawArea.GetApp();
 			MCfilept[] points = drawArea.mcd.GetFilePointsValidOnly(ptnos);
-			if (points == null)
+			if (points == null || points.Length < 2 || points[0] == null || points[1] == null)
 			{
 				return false;
 			}

@@ -26,7 +26,7 @@ namespace DrawTools
             DrawTools.App.AppManager App = drawArea.GetApp();
             MCfilept[] pt = drawArea.mcd.GetFilePointsValidOnly(ptnos);
             // Invalid points give null, and no guides are drawn.
-            if (pt == null)
+            if (pt == null || pt.Length < 2 || pt[0] == null || pt[1] == null)
             {
                 return false;
             }
