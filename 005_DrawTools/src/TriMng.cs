@@ -81,8 +81,6 @@ public class TriMng
 		}
 		cont_on = contOn;
 		tri_on = triOn;
-		cont_on = true;
-		tri_on = true;
 		// These lists are recreated on every Start, so breaklines and duplicates from an earlier
 		// build never carry over.
 		duplicateContourablePoints = new System.Collections.ArrayList();

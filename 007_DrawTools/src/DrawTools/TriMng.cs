@@ -89,8 +89,6 @@ namespace DrawTools
             }
             cont_on = contOn;
             tri_on = triOn;
-            cont_on = true;
-            tri_on = true;
 
             duplicateContourablePoints = new ArrayList();
             breakLinesJob = new ArrayList();
