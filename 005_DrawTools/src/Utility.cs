@@ -224,7 +224,7 @@ namespace DrawTools
 							// With a prefix, the character tested for a digit is the first one
 							// after the prefix. For prefix "cfg" and file "cfg7abc", '7' is
 							// tested.
-							ch = nameOut[matchPrefix.Length];
+							ch = nameOut.Length > matchPrefix.Length ? nameOut[matchPrefix.Length] : ' ';
 						}
 						if (!string.IsNullOrEmpty(nameOut) && !Char.IsDigit(ch))
 							removeFile = true;//remove it user created
@@ -358,9 +358,9 @@ namespace DrawTools
 				{
 					string fileNameOnly = Path.GetFileNameWithoutExtension(file);
 					// A match needs the name to start with fileName and have exactly three
-					// characters after it. For fileName "job", "job(2)" matches, and so does
-					// "jobabc". "job(12)" does not match.
-					if(fileNameOnly.StartsWith(fileName) && fileNameOnly.Length > 3)
+					// characters after it, a digit in parentheses. For fileName "job", "job(2)"
+					// matches, but "jobabc" and "job(12)" do not.
+					if(fileNameOnly.StartsWith(fileName) && fileNameOnly.Length > 3 && fileNameOnly[fileNameOnly.Length - 3] == '(' && Char.IsDigit(fileNameOnly[fileNameOnly.Length - 2]) && fileNameOnly[fileNameOnly.Length - 1] == ')')
 					{
 						// The case-insensitive equality is the real test. StartsWith above uses
 						// the current culture and only narrows the list.
@@ -2271,9 +2271,8 @@ namespace DrawTools
 		{
 			string line1 = "";
 			string[] test = data.Split(new char[] { ' ', '-', '_' });
-			// A single word shorter than splitAt still goes through Substring(0, splitAt), which
-			// throws because the text is shorter than splitAt.
-			if (test.Length == 1 && test[0].Length < splitAt)
+			// A single word longer than splitAt is cut at splitAt, and the rest goes to newText.
+			if (test.Length == 1 && test[0].Length > splitAt)
 			{
 				line1 = data.Substring(0, splitAt);
 				newText = data.Substring(splitAt);
