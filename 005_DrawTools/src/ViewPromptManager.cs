@@ -271,8 +271,8 @@ namespace DrawTools
 			{
 				this.stringLength = text.Length;
 				bool flag = this.stringLength < 23;
-				// The layout is built once, on the first non-empty text. Slots 7 and 8 are the two
-				// text lines, pushed further right when the text is 23 characters or longer.
+				// The layout is built once, on the first call. Slots 7 and 8 are the two text
+				// lines, pushed further right when the text is 23 characters or longer.
 				if (this.positions == null || this.positions[0] == null)
 				{
 					this.CreatePositionsArray(9);
@@ -281,6 +281,13 @@ namespace DrawTools
 					this.positions[8].Offset(flag ? 80 : 120, 130);
 				}
 				this.AddTextItem(drawArea, text, promptType);
+			}
+			if (this.positions == null || this.positions[0] == null)
+			{
+				this.CreatePositionsArray(9);
+				this.positions[0].Offset(this.App.MessageStartX, this.App.MessageStartY);
+				this.positions[7].Offset(80, 80);
+				this.positions[8].Offset(80, 130);
 			}
 			// Each prompt type chooses its button set. Type 20 gets no buttons, and any type not
 			// listed gets the single 902 button at slot 3.
@@ -476,10 +483,9 @@ namespace DrawTools
 				int num3 = text.IndexOf(this.SplitCharacter);
 				if (num3 > -1 && num3 < num)
 				{
-					// This ends the first line one character before the split character and starts
-					// the second line just after it. If the split character is at index 0, this
-					// gives -1, which Substring rejects.
-					num = num3 - 1;
+					// This ends the first line just before the split character and starts the
+					// second line just after it.
+					num = num3;
 					num2 = num3 + 1;
 					flag = false;
 				}
