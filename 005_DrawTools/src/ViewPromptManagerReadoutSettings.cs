@@ -245,9 +245,9 @@ namespace DrawTools
                 {
                     // For example, c = 4 gives index 10 (OFF) and 11 (ON).
                     int imageIndex = 2 + (c * 2);
-                    // The id number counts only drawn buttons, so the ids stay consecutive even
-                    // when a slot is skipped. In the draw menu, slot 2 gets "Pressed.01".
-                    string idText = string.Format("Pressed.{0:00}", startSettingsMode);
+                    // The id number is the slot's key, the index of its readout flag, even when a
+                    // slot is skipped. In the draw menu, slot 2 gets "Pressed.02".
+                    string idText = string.Format("Pressed.{0:00}", key);
                     startSettingsMode++;
                     bool isVisibile = this.visibleSettings[key] == '1' ? true : false;
                     // When the readout is visible the ON image is shown first, and ToggleImages

@@ -220,7 +220,8 @@ namespace DrawTools
 
       
 
-      // Button names are numbered only for shown slots. In draw mode slot 2 becomes "Pressed.01".
+      // Button names carry the slot's key, the index of its readout flag. In draw mode slot 2
+      // becomes "Pressed.02".
       int l = 0;
       for (int i = 0; i < buttonKeys.Length; i++)
         {
@@ -228,7 +229,7 @@ namespace DrawTools
         if (bhk != -1)
           {
           int j = 2+ i * 2;
-          string pressed = String.Format("Pressed.{0:00}", l);
+          string pressed = String.Format("Pressed.{0:00}", bhk);
           l++;
           // The state is read at the key index bhk, not at the slot index i.
           bool visib=(this.visibleSettings[bhk] == '1');
@@ -264,8 +265,7 @@ namespace DrawTools
 
         if (pos > -1)
           {
-          // The parsed number indexes visibleSettings directly. It equals the key index only where
-          // the numbering has no gaps, as in trace and cut mode.
+          // The parsed number is the key index into visibleSettings.
           this.visibleSettings[pos] = (this.visibleSettings[pos] == '1') ? '0' : '1';
           Entity e = this.GetSelectedEntity(func);
           if (e != null)
