@@ -55,7 +55,7 @@ namespace DrawTools
         public void ShowBalloon(IBalloonHelp balloon, string content, DrawAreaControl drawArea)
         {
             // Showing a new balloon disposes the old one, so only one is ever alive.
-            if (DGSPromptMng != null) DGSPromptMng.Dispose();
+            if (DGSPromptMng != null) ToolResetBalloon(drawArea, ref DGSPromptMng);
             DGSPromptMng = new ViewPromptManager(DGSToolPrompt.MessageOnly, balloon.Timeout, balloon.CharacterCutOff, balloon.SplitCharacter);
             DGSPromptMng.Start(drawArea);
             DGSPromptMng.AddEntity(drawArea, content, (int)DGSToolPrompt.MessageOnly);
