@@ -54,7 +54,7 @@ namespace File_MCD
             if (reader == null)
             {
                 FileInfo fi = new FileInfo(textFile);
-                fi.OpenText();
+                reader = new BinaryReader(fi.OpenRead());
             }
 
             // The loop ends only when GetLineCouple reports "EOF" in line2, which happens once the
@@ -421,6 +421,8 @@ namespace File_MCD
                         sb.Append(c);
                     }
                 }
+                if (line2Flag && sb.Length > 0)
+                    line2 = sb.ToString().Trim();
             }
             else
             {
