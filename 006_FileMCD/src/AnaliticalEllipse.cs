@@ -44,24 +44,23 @@ namespace File_MCD
         public override AnaliticalPoint[] GetCurvePoints()
         {
             List<AnaliticalPoint> points = new List<AnaliticalPoint>();
-            // The step is negative when endAngle is below startAngle, and then neither loop runs
-            // and the result is empty. A segments value of zero gives an infinite step, which
-            // yields one point.
-            double step = (this.endAngle - this.startAngle) / this.segments;
+            // When endAngle is below startAngle the arc is taken to cross angle zero. A segments
+            // value of zero gives an infinite step, which yields one point.
+            double sweepEnd = this.endAngle < this.startAngle ? this.endAngle + 2 * Math.PI : this.endAngle;
+            double step = (sweepEnd - this.startAngle) / this.segments;
 
             if (reversed)
             {
                 // The bound is strict, so the end angle in the forward loop (and the start angle
                 // in the reversed one) is never emitted; use GetLastPoint or GetFirstPoint to
                 // close the arc. Floating-point stepping can also add or drop a point.
-                for (double arcAngle = endAngle; arcAngle > startAngle; arcAngle -= step)
+                for (double arcAngle = sweepEnd; arcAngle > startAngle; arcAngle -= step)
                 {
                     double x = (centerX + majorRadius * Math.Cos(arcAngle));
                     double y = (centerY + minorRadius * Math.Sin(arcAngle));
                     AnaliticalPoint p = new AnaliticalPoint(x, y);
-                    // Curve points are rotated first and then mirrored, while GetFirstPoint and
-                    // GetLastPoint mirror first and then rotate. The two orders agree only when
-                    // the rotation angle is zero or neither mirror is set.
+                    // Curve points are rotated first and then mirrored, as in GetFirstPoint and
+                    // GetLastPoint.
                     p = p.Rotate(centerX, centerY, angle);
                     if (verticalMirror)
                     {
@@ -76,7 +75,7 @@ namespace File_MCD
             }
             else
             {
-                for (double arcAngle = startAngle; arcAngle < endAngle; arcAngle += step)
+                for (double arcAngle = startAngle; arcAngle < sweepEnd; arcAngle += step)
                 {
                     double x = (centerX + majorRadius * Math.Cos(arcAngle));
                     double y = (centerY + minorRadius * Math.Sin(arcAngle));
@@ -125,6 +124,7 @@ namespace File_MCD
             AnaliticalPoint calcPoint = new AnaliticalPoint();
             calcPoint.x = (centerX + majorRadius * Math.Cos(arcAngle));
             calcPoint.y = (centerY + minorRadius * Math.Sin(arcAngle));
+            calcPoint = calcPoint.Rotate(centerX, centerY, angle);
             if (verticalMirror)
             {
                 calcPoint = calcPoint.VMirror(centerX);
@@ -133,7 +133,7 @@ namespace File_MCD
             {
                 calcPoint = calcPoint.HMirror(centerY);
             }
-            return calcPoint.Rotate(centerX, centerY, angle);
+            return calcPoint;
         }
 
         public override AnaliticalPoint GetLastPoint()
@@ -146,6 +146,7 @@ namespace File_MCD
             AnaliticalPoint calcPoint = new AnaliticalPoint();
             calcPoint.x = (centerX + majorRadius * Math.Cos(arcAngle));
             calcPoint.y = (centerY + minorRadius * Math.Sin(arcAngle));
+            calcPoint = calcPoint.Rotate(centerX, centerY, angle);
             if (verticalMirror)
             {
                 calcPoint = calcPoint.VMirror(centerX);
@@ -154,7 +155,7 @@ namespace File_MCD
             {
                 calcPoint = calcPoint.HMirror(centerY);
             }
-            return calcPoint.Rotate(centerX, centerY, angle);
+            return calcPoint;
         }
 
         public override void Reverse()
