@@ -151,9 +151,8 @@ namespace File_MCD
             this.y2 = 0.0;
             this.angleRad = angleRad;
 
-            // Only an angle within 1e-5 of +π/2 is treated as vertical; -π/2 or 3π/2 go to Tan and
-            // give an extreme slope.
-            if (Math.Abs(angleRad - Math.PI / 2) < 0.00001)
+            // An angle within about 1e-5 of any odd multiple of π/2 (up or down) is treated as vertical.
+            if (Math.Abs(Math.Cos(angleRad)) < 0.00001)
             {
                 this.isVerticalLine = true;
                 this.n = x1;
@@ -388,11 +387,12 @@ namespace File_MCD
         }
 
         /// <summary>
-        /// For a vertical line m = 0 and n = x, so this compares x against the point's y; the
-        /// result is not meaningful for vertical lines.
+        /// For a vertical line m = 0 and n = x, so the point's x is compared against n.
         /// </summary>
         public bool IsPointInLine(AnaliticalPoint point)
         {
+            if (this.isVerticalLine)
+                return (Math.Abs(point.x - this.n) < 0.001);
             return (Math.Abs(point.x * this.m + this.n - point.y) < 0.001);
         }
 
@@ -407,9 +407,8 @@ namespace File_MCD
                 double minY = (this.y1 < this.y2) ? this.y1 : this.y2;
                 double maxY = (this.y1 > this.y2) ? this.y1 : this.y2;
 
-                // The lower bounds are strict, so a point at the smaller end is excluded. Because
-                // a horizontal segment has minY equal to maxY, no point ever passes for it.
-                return (minX < point.x && point.x <= maxX && minY < point.y && point.y <= maxY);
+                // Both bounds are inclusive, so the ends and horizontal or vertical segments are handled.
+                return (minX <= point.x && point.x <= maxX && minY <= point.y && point.y <= maxY);
             }
         }
 
@@ -428,7 +427,7 @@ namespace File_MCD
         {
             this.x2 = this.x1 + length * Math.Cos(this.angleRad);
             if (this.isVerticalLine)
-                this.y2 = this.y1 + length;
+                this.y2 = this.y1 + length * Math.Sin(this.angleRad);
             else
                 this.y2 = this.GetY(this.x2);
         }
