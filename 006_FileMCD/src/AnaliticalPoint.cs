@@ -111,6 +111,7 @@ namespace File_MCD
             AnaliticalPoint rotatedPoint = new AnaliticalPoint();
             rotatedPoint.x = centerX + radius * Math.Cos(lineAngle);
             rotatedPoint.y = centerY + radius * Math.Sin(lineAngle);
+            rotatedPoint.z = this.z;
             return rotatedPoint;
         }
 
