@@ -133,6 +133,12 @@ namespace File_MCD
             // call do not change the cached curve.
             if(curvePoints != null)
             {
+                if (reversed)
+                {
+                    List<AnaliticalPoint> rev = new List<AnaliticalPoint>(curvePoints);
+                    rev.Reverse();
+                    return rev.ToArray();
+                }
                 return curvePoints.ToArray();
             }
             curveLines = null;
