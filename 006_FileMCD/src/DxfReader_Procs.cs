@@ -63,7 +63,7 @@ namespace File_MCD
 			if (reader == null)
 			{
 				FileInfo fi = new FileInfo(textFile);
-				fi.OpenText();
+				reader = new BinaryReader(fi.OpenRead());
 			}
 
 			// Both pairs start at "0"/"0", so no section matches on the first pass and the loop
