@@ -263,7 +263,7 @@ namespace File_MCD.LX
         /// <summary>
         /// Core point import. Names are matched first: a numeric name becomes the point number, and
         /// a non-numeric name already in PointRefList returns its stored number without importing
-        /// again. When pntRef is not numeric, a new number is taken from the MCD. The point is only
+        /// again. When the name is not numeric, a new number is taken from the MCD. The point is only
         /// written when coordinates were parsed; otherwise the number comes from PointRefList or
         /// from the numeric pntRef. While PasteTrackerOnly is set, only coordinates are collected
         /// and nothing is written to the MCD.
@@ -348,9 +348,8 @@ namespace File_MCD.LX
             }
 
 
-            // This tests ptnopnt rather than ptno, so a numeric name is replaced by the next free
-            // number whenever pntRef is not numeric.
-            if (ptnopnt == 0)
+            // A new number is taken from the MCD only when the name did not supply one.
+            if (ptno == 0)
             {
                 if (mcd != null)
                 {
@@ -501,7 +500,7 @@ namespace File_MCD.LX
                 {
                     ptno = PointRefList[point.pntRef];
                 }
-                else if (ptnopnt != 0 && ptno == 0) // No point or coords, use the PntRef number
+                else if (ptnopnt != 0 && !double.TryParse(name, out temp)) // No point or coords, use the PntRef number
                 {
                     ptno = ptnopnt;
                 }
@@ -1130,9 +1129,9 @@ namespace File_MCD.LX
             {
                 if (!string.IsNullOrEmpty(localFeature.FeatureString))
                 {
-                    // Name, then "0", then the string value, for example "FENCE0" followed by the
-                    // string value. The string value is then appended again below.
-                    code = localFeature.Name + "0" + localFeature.FeatureString;
+                    // Name, then "0"; the string value is appended below, for example "FENCE0"
+                    // followed by the string value.
+                    code = localFeature.Name + "0";
                 }
                 else if (!string.IsNullOrEmpty(desc))
                 {
@@ -1144,7 +1143,7 @@ namespace File_MCD.LX
 
                 }
             }
-            // A string value is added whenever present, so it appears twice when a name is set.
+            // A string value is added whenever present.
             if(!string.IsNullOrEmpty(localFeature.FeatureString))
             {
                 if(string.IsNullOrEmpty(code))
@@ -1465,12 +1464,11 @@ namespace File_MCD.LX
                         }
                         if(points.Count > 0)
                         {
-                            // The intermediate point list is built but not read here. Each pass
-                            // adds the current segment, ended at irregular.End, and then starts a
-                            // new DrawLine segment from that same end point.
+                            // Each pass ends the current segment at the next intermediate point,
+                            // adds it, and then starts a new DrawLine segment from that point.
                             foreach (PointType pntType in points)
                             {
-                                uint fromPnt = GetOrStoreCgPoint(irregular.End, 
+                                uint fromPnt = GetOrStoreCgPoint(pntType, 
                                     CoordinateGeometry.PointType.End, mcCoordGeom, ud);
                                 PointD thisPoint2 = new PointD(mcCoordGeom.toD);
                                 geometry.Add(mcCoordGeom);

@@ -380,9 +380,8 @@ namespace File_MCD.LX
                 return PointRefList[pointref]; //so return the actual point number
             }
 
-            // Whenever the reference is not numeric, the next free point number replaces any
-            // number taken from the name above.
-            if (currentptno == 0 && mcd != null)
+            // A new number is taken from the MCD only when the name did not supply one.
+            if (ptno == 0 && mcd != null)
             {
                 ptno = mcd.GetNextAvailablePointNo();
             }
@@ -529,7 +528,7 @@ namespace File_MCD.LX
                     {
                         ptno = PointRefList[point.pntRef];
                     }
-                    else if (currentptno != 0 && ptno == 0)
+                    else if (currentptno != 0 && !Double.TryParse(pointname, out returnval))
                     {
                         ptno = currentptno;
                     }
@@ -1244,7 +1243,7 @@ namespace File_MCD.LX
             {
                 if (!string.IsNullOrEmpty(mcfeature.FeatureString))
                 {
-                    cdString = mcfeature.Name + "0" + mcfeature.FeatureString;
+                    cdString = mcfeature.Name + "0";
                 }
                 else if (!string.IsNullOrEmpty(desc))
                 {
@@ -1255,8 +1254,8 @@ namespace File_MCD.LX
                     cdString = mcfeature.Name;
                 }
             }
-            // A string property is appended again after any name-based code, so when both exist it
-            // appears twice, e.g. name "FN" with string "5" gives "FN055".
+            // A string property is appended after any name-based code, e.g. name "FN" with string
+            // "5" gives "FN05".
             if (!string.IsNullOrEmpty(mcfeature.FeatureString))
             {
                 if (string.IsNullOrEmpty(cdString))
