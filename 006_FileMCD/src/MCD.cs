@@ -490,6 +490,16 @@ namespace File_MCD
                 }
             catch( Exception )
                 {
+                // A negative code marks a writing error for FileError.
+                errorCode = -errorCode;
+
+                try
+                    {
+                    fs.Close();
+                    }
+                catch( Exception )
+                    {
+                    }
                 }
 
             // Final releases the import readers whether or not the copy above succeeded.
@@ -3981,8 +3991,17 @@ namespace File_MCD
 
             if( MCpointlist.Values.Count > ix )
                 {
-                // Returns Current of a new enumerator not yet moved, whatever the index.
-                retvar = MCpointlist.Values.GetEnumerator().Current;
+                // Walks the values in order and returns the one at the index.
+                int i = 0;
+
+                foreach( MCfilept pt in MCpointlist.Values )
+                    {
+                    if( i++ == ix )
+                        {
+                        retvar = pt;
+                        break;
+                        }
+                    }
                 }
 
             return retvar;
