@@ -441,8 +441,8 @@ namespace File_MCD
 			{
 				int j = 0;
 
-				// The array has one slot per point. A point that GetFilePoint cannot find leaves
-				// its slot null at the end of the array.
+				// The array has one slot per point. A point that GetFilePoint cannot find is left
+				// out, and the array is then trimmed to the points found.
 				pntsField = new LX.P[trianglePoints.Count];
 
 				foreach (uint k in trianglePoints)
@@ -458,6 +458,8 @@ namespace File_MCD
 						pntsField[j++] = pnt;
 					}
 				}
+
+				Array.Resize(ref pntsField, j);
 
 				ArrayList list = new ArrayList();
 				
