@@ -1139,7 +1139,7 @@ namespace File_MCD
 				{
 					string newname = split[1] + "-" + split[0];
 
-					if (Name.Contains(newname))
+					if (("-" + Name + "-").Contains("-" + newname + "-"))
 					{
 						return true;
 					}
