@@ -329,17 +329,19 @@ namespace File_MCD
         /// </summary>
         public void ExpandFlatExtents()
         {
-            // When one axis has a usable size and the other is flat, the flat axis copies the
-            // other axis's range so the extents are not zero in one direction.
+            // When one axis has a usable size and the other is flat, the flat axis takes the
+            // other axis's size about its own centre so the extents are not zero in one direction.
             if (IsValidWidth() && !IsValidHeight())
             {
-                maxn = maxe;
-                minn = mine;
+                double centre = (maxn + minn) / 2;
+                maxn = centre + Width() / 2;
+                minn = centre - Width() / 2;
             }
             else if(!IsValidWidth() && IsValidHeight())
             {
-                maxe = maxn;
-                mine = minn;
+                double centre = (maxe + mine) / 2;
+                maxe = centre + Height() / 2;
+                mine = centre - Height() / 2;
             }
         }
         /// <summary>
