@@ -20,7 +20,7 @@ namespace File_MCD
             // The runtime type follows isUndoRedo, so callers always get a McdUndoRedoLayer when
             // undo tracking is wanted.
             MClayer newLayer = (isUndoRedo) ? new McdUndoRedoLayer() : new MClayer();
-            newLayer.Initial(isUndoRedo, LayerTypes.Display, 0, false);
+            newLayer.Initial(isUndoRedo, LayerTypes.Display, 0, true);
             return newLayer;
         }
         /// <summary>
