@@ -166,18 +166,17 @@ namespace File_MCD.SVG
 
 
 
-            // The stream is closed only on success. Any write failure is swallowed, and the caller
-            // gets no error.
+            // The stream is closed only on success. Any write failure is passed on to the caller.
             StreamWriter outStream = new StreamWriter(e.SerializationStream);
 
             try
             {
                 var startString = "<?xml version=\"1.0\" standalone=\"no\"?>" + "\r\n";
-                startString += "<svg xmlns=\"http://www.w3.org/1999/svg\" xmlns:xlink=\"http://www.w3.org/1999/xlink\" width=\"" +
+                startString += "<svg xmlns=\"http://www.w3.org/2000/svg\" xmlns:xlink=\"http://www.w3.org/1999/xlink\" width=\"" +
                                 WorldSize.X.ToString(CultureInfo.InvariantCulture) +
                                 "\" height=\"" +
                                 WorldSize.Y.ToString(CultureInfo.InvariantCulture) + "\">" + "\r\n";
-                startString += "<desc>" + Description + "</desc>" + "\r\n";
+                startString += "<desc>" + System.Security.SecurityElement.Escape(Description) + "</desc>" + "\r\n";
                 startString += _graphicsList.GetXmlString(scale);
                 startString += "</svg>" + "\r\n";
 
@@ -186,6 +185,7 @@ namespace File_MCD.SVG
             }
             catch
             {
+                throw;
             }
         }
 
