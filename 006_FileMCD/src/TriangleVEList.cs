@@ -613,7 +613,10 @@ namespace File_MCD
                         // A line with either end point missing is skipped silently.
                         if (!mcd.GetTriangleCoordinate((uint)from, ref fx, ref fy) ||
                             !mcd.GetTriangleCoordinate((uint)topt, ref tx, ref ty))
+                        {
+                            bta.Clear();
                             continue;
+                        }
 
                         fr--;
                         rscnt = 0;
