@@ -87,7 +87,7 @@ namespace Base
             {
                 Bitmap bmp = (Bitmap)((BitmapObject)cloneMe).GetBitmap();
                 if (extents.Width > 0)
-                    newbitmap = GetBitmapObject(extents.Width, extents.Height, (int)bmp.PixelFormat);
+                    newbitmap = GetBitmapObject((int)extents.Width, (int)extents.Height, (int)bmp.PixelFormat);
                 else
                     newbitmap = GetBitmapObject(bmp.Width, bmp.Height, (int)bmp.PixelFormat);
                 newbitmap.Clone(bmp, filePath, rot, extents);
