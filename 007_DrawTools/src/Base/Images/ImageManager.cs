@@ -65,8 +65,10 @@ namespace Base.Images
 
 		public virtual ImageList Items(string listKey)
 		{
-			// Lookup lowercases the key but AddList stores it as given, so lists added with
-			// capitals cannot be found here.
+			// Lookup tries the key as stored by AddList first, then its lowercase form.
+			ImageList list;
+			if (this.imageLists.TryGetValue(listKey, out list))
+				return list;
 			return this.imageLists[listKey.ToLower()];
 		} 
 
