@@ -45,13 +45,13 @@ namespace Base
         }
 
         /// <summary>
-        /// Returns true when either side is null, even when both are null. This makes it not the
-        /// exact inverse of ==. a == null calls operator == recursively.
+        /// Returns true when exactly one side is null and false when both are null, matching ==.
+        /// The null checks compare references and do not call operator ==.
         /// </summary>
         public static bool operator !=(MessageBase a, MessageBase b)
         {
-            if (a == (MessageBase)null || b == (MessageBase)null)
-                return true;
+            if ((object)a == null || (object)b == null)
+                return (object)a != (object)b;
             // A nonzero Type on the left compares by Type only. A zero Type compares by Command.
             // The check uses only a's Type, so the comparison is not symmetric.
             if (a.Type != 0)
