@@ -51,7 +51,7 @@ namespace Base
         {
             if (this.timerThread != null)
             {
-                if (this.timerThread.IsBackground)
+                if (this.timerThread.IsAlive && this.timerThread.IsBackground)
                     this.timerThread.IsBackground = false;
                 try
                 {
@@ -105,11 +105,12 @@ namespace Base
         }
 
         /// <summary>
-        /// Start creates a new thread each time, but timerThreadAbort is never reset. After Stop, a
-        /// restarted timer exits at once.
+        /// Start creates a new thread each time and clears timerThreadAbort, so a timer restarted
+        /// after Stop runs again.
         /// </summary>
         public virtual void Start()
         {
+            timerThreadAbort = false;
             this.CreateThread();
             this.timerThread.Priority = ThreadPriority.Lowest;
             timerThread.Start();
