@@ -142,11 +142,27 @@ namespace Base.WindowsOnly
 			{
 				System.Drawing.FontFamily ff = new System.Drawing.FontFamily( font.FontFamily.Name );
 
-				// The checks form an else-if chain, so at most one style is considered; a family
-				// that has Regular returns Regular and drops the styles that were passed in.
+				// The checks form an else-if chain; a family that has Regular keeps those styles
+				// that were passed in and that the family supports.
 				if ( ff.IsStyleAvailable( System.Drawing.FontStyle.Regular ) )
 				{
 					fstyle = FontStyle.Regular;
+					if ( ( fontStyleIn & FontStyle.Italic ) == FontStyle.Italic && ff.IsStyleAvailable( System.Drawing.FontStyle.Italic ) )
+					{
+						fstyle = fstyle | FontStyle.Italic;
+					}
+					if ( ( fontStyleIn & FontStyle.Bold ) == FontStyle.Bold && ff.IsStyleAvailable( System.Drawing.FontStyle.Bold ) )
+					{
+						fstyle = fstyle | FontStyle.Bold;
+					}
+					if ( ( fontStyleIn & FontStyle.Underline ) == FontStyle.Underline && ff.IsStyleAvailable( System.Drawing.FontStyle.Underline ) )
+					{
+						fstyle = fstyle | FontStyle.Underline;
+					}
+					if ( ( fontStyleIn & FontStyle.Strikeout ) == FontStyle.Strikeout && ff.IsStyleAvailable( System.Drawing.FontStyle.Strikeout ) )
+					{
+						fstyle = fstyle | FontStyle.Strikeout;
+					}
 				}
 				else if ( ff.IsStyleAvailable( System.Drawing.FontStyle.Italic ) )
 				{
