@@ -422,11 +422,12 @@ namespace Base.WindowsOnly {
             if (_graphics == null || image == null || !image.IsDrawable())
                 return;
             try {
-                // The source rectangle reuses the destination coordinates, so the source region
-                // equals the destination region. A second, unattributed draw follows over the same
-                // area.
-                _graphics.DrawImage((Bitmap) image.GetBitmap(), new System.Drawing.Rectangle(posX, posY, dstWidth, dstHeight), posX, posY, dstWidth, dstHeight, GraphicsUnit.Pixel, (ImageAttributes) transObject);
-                _graphics.DrawImage((Bitmap) image.GetBitmap(), new RectangleF(posX, posY, dstWidth, dstHeight));
+                // The whole image is drawn into the area, through the attributes when given.
+                Bitmap bitmap = (Bitmap) image.GetBitmap();
+                if (transObject != null)
+                    _graphics.DrawImage(bitmap, new System.Drawing.Rectangle(posX, posY, dstWidth, dstHeight), 0, 0, bitmap.Width, bitmap.Height, GraphicsUnit.Pixel, (ImageAttributes) transObject);
+                else
+                    _graphics.DrawImage(bitmap, new RectangleF(posX, posY, dstWidth, dstHeight));
                 cnt++;
                 StatsIncrement(StatisticsObject.DrawTypes.Image);
             }
@@ -559,7 +560,7 @@ namespace Base.WindowsOnly {
             // The size shrinks in steps of 10 and grows in steps of 5. Growing stops at the first
             // fit, so the final height can end up above the maximum.
             int minMax = 10;
-            while (size.Height > maxHeight) {
+            while (size.Height > maxHeight && em > minMax) {
                 em = em - minMax;
                 fEm.Dispose();
                 fEm = new Font(font, em, fs);
@@ -683,14 +684,14 @@ namespace Base.WindowsOnly {
         }
 
         /// <summary>
-        /// The rotation is applied to the caller's path object itself, so it stays rotated for
-        /// later use. Repeated calls keep adding the rotation.
+        /// The rotation is applied to a copy of the caller's path, so the caller's path object
+        /// keeps its original orientation.
         /// </summary>
         public override void DrawFillPath(GraphicsPathObject gpath, int pen, PointF center, float rotation) {
             if (_graphics == null)
                 return;
             Pen p = (Pen) PenMng.Get(pen);
-            System.Drawing.Drawing2D.GraphicsPath gp = (System.Drawing.Drawing2D.GraphicsPath) gpath.GetGraphicsPathObject();
+            System.Drawing.Drawing2D.GraphicsPath gp = (System.Drawing.Drawing2D.GraphicsPath) ((System.Drawing.Drawing2D.GraphicsPath) gpath.GetGraphicsPathObject()).Clone();
             try {
                 using (Matrix matrix = new Matrix()) {
                     matrix.RotateAt(rotation, new System.Drawing.PointF(center.X, center.Y), MatrixOrder.Append);
@@ -700,6 +701,7 @@ namespace Base.WindowsOnly {
                 }
             }
             catch {}
+            gp.Dispose();
             cnt++;
             StatsIncrement(StatisticsObject.DrawTypes.Region);
         }
