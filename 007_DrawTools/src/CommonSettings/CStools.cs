@@ -79,15 +79,17 @@ namespace CommonSettings
 
             if (string.IsNullOrEmpty(name)) return R;
             int ix = 0;
+            bool found = false;
             string t = name.ToUpper();
             // ix becomes the index of the first paper type contained in the name.
             // PaperSizesPortrait is read by the same index, so the two lists must stay in the same
             // order.
             foreach (string s in CSconstants.PaperTypes)
             {
-                if (t.Contains(s)) break;
+                if (t.Contains(s)) { found = true; break; }
                 ix++;
             }
+            if (!found) return R;
             string x = CSconstants.PaperSizesPortrait[ix];
             //W H
             //210 297 a4
