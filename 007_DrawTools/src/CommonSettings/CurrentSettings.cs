@@ -1033,7 +1033,7 @@ namespace CommonSettings {
                 try {
                     temp = parsedist(temp);
                     returnval = Convert.ToDouble(temp);
-                    if (DistanceSurveyFeet || DistanceFeet) {
+                    if (!DistanceMetric) {
                         returnval = returnval * 25.4;
                     }
                 } catch {
@@ -1957,7 +1957,7 @@ namespace CommonSettings {
                 filter = CSconstants.BEARING_KEY_GONS;
             } else if (AngleUnitQuadrant) {
                 filter = CSconstants.BEARING_KEY_QUAD;
-            } else {
+            } else if (AngleUnitDecimal) {
                 filter = CSconstants.BEARING_KEY_DEC;
             }
             return filter;
