@@ -1,3 +1,5 @@
+using System.Globalization;
+using System.Threading;
 using CommonSettings;
 using Xunit;
 
@@ -49,6 +51,30 @@ namespace Tests.Settings
             using (new RegistryBackup())
             {
                 Assert.Equal(metres, new CurrentSettings().DistanceValue(typed), 9);
+            }
+        }
+
+        /// <summary>
+        /// A quadrant bearing read in English (as a title block gives it) keeps its
+        /// decimal point on a system whose culture writes decimals with a comma.
+        /// </summary>
+        [Fact]
+        public void EnglishQuadrantBearingIsReadUnderACommaCulture()
+        {
+            using (new RegistryBackup())
+            {
+                CurrentSettings settings = new CurrentSettings();
+                settings.GetUnitSettings.AngleUnitQuadrant = true;
+                CultureInfo before = Thread.CurrentThread.CurrentCulture;
+                try
+                {
+                    Thread.CurrentThread.CurrentCulture = new CultureInfo("de-DE");
+                    Assert.Equal(149.5, settings.BearingValueUS("S30.3000E"), 9);
+                }
+                finally
+                {
+                    Thread.CurrentThread.CurrentCulture = before;
+                }
             }
         }
     }
