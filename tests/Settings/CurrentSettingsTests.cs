@@ -77,5 +77,17 @@ namespace Tests.Settings
                 }
             }
         }
+
+        /// <summary>
+        /// A sheet whose paper name holds none of the known paper types (a title block's "B3")
+        /// gives an empty sheet, as a sheet with no paper name does.
+        /// </summary>
+        [Fact]
+        public void PaperOfNoKnownTypeGivesAnEmptySheet()
+        {
+            global::Base.Drawing.RectangleF sheet = CStools.GetPaperDimensions("B3", false, true);
+            Assert.Equal(0f, sheet.Width);
+            Assert.Equal(0f, sheet.Height);
+        }
     }
 }
