@@ -1,3 +1,4 @@
+using System.Linq;
 using System.Windows.Forms;
 using CommonSettings;
 using CommonSettings.Annotation;
@@ -40,6 +41,36 @@ namespace Tests.Controls
             }
 
             Assert.Equal(new[] { "Feet 50 0.5", "Metre 100 0.01", "Metre 1000 0.1" }, Rows(settings));
+        }
+
+        /// <summary>
+        /// A cut leaves its row in the table as a deleted row; a paste over the grid row selected
+        /// after it replaces that row and keeps the others.
+        /// </summary>
+        [Fact]
+        public void PasteAfterCutReplacesTheSelectedRow()
+        {
+            using (Form form = new Form())
+            using (DataGridView grid = new DataGridView())
+            {
+                form.Controls.Add(grid);
+                DataGridViewTableEntryManager table = new DataGridViewTableEntryManager(new ViewFormRecorder().View, 100);
+                table.AddColumn("Table.Name", typeof(string), -30);
+                table.AddColumn("Table.Distance", typeof(double), -30);
+                Assert.True(table.PasteData(grid, "A\t1\r\nB\t2\r\nC\t3\r\nD\t4\r\n"));
+
+                grid.ClearSelection();
+                grid.Rows[1].Selected = true;
+                table.CopyData(grid, true, null);
+                grid.ClearSelection();
+                // The grid shows A, C and D; C is selected.
+                grid.Rows[1].Selected = true;
+                Assert.True(table.PasteData(grid, "X\t9\r\n"));
+
+                string[] names = table.GetTableData().Rows.Cast<System.Data.DataRow>()
+                    .Where(r => r.RowState != System.Data.DataRowState.Deleted).Select(r => r[1].ToString()).OrderBy(n => n).ToArray();
+                Assert.Equal(new[] { "A", "D", "X" }, names);
+            }
         }
 
         private static string[] Rows(AnnotationSetting settings)
