@@ -44,5 +44,30 @@ namespace Tests.DrawTools
             Assert.InRange(zoomedIn, all * 0.5, all * 0.95);
             Assert.InRange(zoomedOut, zoomedIn * 1.05, zoomedIn * 1.5);
         }
+
+        /// <summary>
+        /// The coordinate readout keeps the point under the mouse when the view's corners and
+        /// centre are looked up, as the grid and the zoom do.
+        /// </summary>
+        [Fact]
+        public void ReadoutKeepsTheMousePointOverViewLookups()
+        {
+            var mouse = main.Run(() =>
+            {
+                global::JaltaRa.PointI p = main.DrawArea.DcmMng.WorldToScreen(new global::JaltaRa.PointD(1050, 2050));
+                main.DrawArea.DrawArea_OnMouseMove(main.DrawArea, new global::Base.Drawing.MouseEventArgs(global::Base.Drawing.MouseButtons.None, 0, p.X, p.Y, 0), false);
+                return System.Tuple.Create(main.DrawArea.DcmMng.LastMouseWorldPoint.e, main.DrawArea.DcmMng.LastMouseWorldPoint.n);
+            });
+            var after = main.Run(() =>
+            {
+                main.DrawArea.DcmMng.GetScreenWorldRectangle();
+                main.DrawArea.DcmMng.ScreenToWorldCenter();
+                return System.Tuple.Create(main.DrawArea.DcmMng.LastMouseWorldPoint.e, main.DrawArea.DcmMng.LastMouseWorldPoint.n);
+            });
+
+            Assert.InRange(mouse.Item1, 1045, 1055);
+            Assert.InRange(mouse.Item2, 2045, 2055);
+            Assert.Equal(mouse, after);
+        }
     }
 }
