@@ -289,5 +289,20 @@ namespace Tests.DrawTools
                     File.Delete(file);
             }
         }
+
+        /// <summary>
+        /// A rectangle on survey coordinates (east and north far past 9999) set to a new width, as
+        /// the readout's width does: the side away from its first corner moves by the difference.
+        /// </summary>
+        [Fact]
+        public void RectangleOnSurveyCoordinatesTakesTheNewWidth()
+        {
+            var corners = new[] { new global::JaltaRa.PointD(500000, 6000010), new global::JaltaRa.PointD(500010, 6000010),
+                new global::JaltaRa.PointD(500010, 6000000), new global::JaltaRa.PointD(500000, 6000000) };
+
+            global::DrawTools.GeometryTools.ExpandRectangle(corners, 20, 0);
+
+            Assert.Equal(new double[] { 500000, 500020, 500020, 500000 }, corners.Select(c => c.X).ToArray());
+        }
     }
 }
