@@ -258,6 +258,33 @@ namespace Tests.DrawTools
         }
 
         /// <summary>
+        /// The backup a save takes (Utility.BackupExistingDataFile) in a folder that also holds
+        /// another job, named as this one plus three characters, leaves that other job alone.
+        /// </summary>
+        [Fact]
+        public void SaveBackupLeavesAnotherJobWithALongerNameAlone()
+        {
+            Points(1, 1000, 2000);
+            string folder = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
+            Directory.CreateDirectory(folder);
+            string path = Path.Combine(folder, "job.mcd");
+            string other = Path.Combine(folder, "jobabc.mcd");
+
+            try
+            {
+                Assert.True(main.Run(() => main.DrawArea.DocMng.SaveDocumentWorker(SaveType.SaveAs, path)));
+                File.Copy(path, other);
+                Assert.True(global::DrawTools.Utility.BackupExistingDataFile(path, false));
+                Assert.True(File.Exists(other));
+            }
+            finally
+            {
+                main.NewJob();
+                Directory.Delete(folder, true);
+            }
+        }
+
+        /// <summary>
         /// File > Open of a job saved again after an earlier open: its .tri then holds the job's
         /// surfaces with no triangle, and the open succeeds with an empty Edit > Undo.
         /// </summary>
