@@ -71,5 +71,48 @@ namespace Tests.FileMCD
             MCtext text = Assert.Single(lay.texts);
             Assert.Equal(("GATE", 105.0, 205.0, 60.0), (text.str, text.e, text.n, text.rot));
         }
+
+        /// <summary>
+        /// A file whose last line has no line end still gives its last record.
+        /// </summary>
+        [Fact]
+        public void As5LastLineWithoutLineEndIsRead()
+        {
+            CurrentSettings set = McdJobTests.Settings();
+            string path = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName() + ".as5");
+            File.WriteAllText(path, string.Join("\r\n",
+                "[VERSION]", "5",
+                "[LAYERS]", "L=FENCE,SC=1,P1=0,P2=0,T=0",
+                "[POINTS]",
+                "ID=1,L=FENCE,T=16,P=3", "X=100,Y=200,Z=5,C=FN",
+                "ID=2,L=FENCE,T=16,P=3", "X=110,Y=200,Z=6,C=FN"));
+
+            MCD mcd;
+            using (Stream stream = new FileStream(path, FileMode.Open, FileAccess.Read))
+            {
+                SerializationEventArgs e = new SerializationEventArgs(new BinaryFormatter(), stream, path, SaveType.Open, true, true);
+                mcd = new MCD(e, set, true);
+                e.ErrorCode = mcd.GetAS5Head();
+                Assert.False(mcd.FileError(e), mcd.LastErrorMessage);
+                mcd.SetNextPointNo(set.NextPointNumber);
+                mcd.GetEntityLayers();
+                int index = 0;
+                e.ErrorCode = mcd.GetImportFileLayer(index++);
+                while (e.ErrorCode == 0)
+                {
+                    mcd.AddUniqueLayerByName(mcd.layer);
+                    mcd.CheckCurrentLayer();
+                    e.ErrorCode = mcd.GetImportFileLayer(index++);
+                }
+                mcd.NewPointLists();
+                foreach (MClayer layert in mcd.MClayerlist.Values)
+                {
+                    mcd.GetImportEntities(layert, "POINT");
+                }
+            }
+
+            Assert.Equal(new uint[] { 1, 2 }, mcd.MCpointlist.Keys.OrderBy(k => k).ToArray());
+            Assert.Equal((110.0, 200.0), (mcd.GetFilePoint(2).east, mcd.GetFilePoint(2).north));
+        }
     }
 }
