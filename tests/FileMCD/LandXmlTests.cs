@@ -109,6 +109,22 @@ namespace Tests.FileMCD
             Assert.Equal((1030.0, 2020.0, 12f), (mcd.GetFilePoint(third).east, mcd.GetFilePoint(third).north, mcd.GetFilePoint(third).height));
         }
 
+        /// <summary>
+        /// A point whose name is a number keeps that number when its pntRef is not a number.
+        /// </summary>
+        [Fact]
+        public void NumericNameIsThePointNumberBesideATextPntRef()
+        {
+            CurrentSettings set = McdJobTests.Settings();
+            string text = HandMade.Replace(@"<CgPoint name=""3"">", @"<CgPoint name=""30"" pntRef=""CORNER"">");
+
+            MCD mcd = Merge(set, Write(text), out ArrayList features, out ArrayList surfaces);
+
+            MCfilept p30 = mcd.GetFilePoint(30);
+            Assert.NotNull(p30);
+            Assert.Equal((1020.0, 2010.0), (p30.east, p30.north));
+        }
+
         [Fact]
         public void ExportedJobReadsBack()
         {
