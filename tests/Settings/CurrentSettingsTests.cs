@@ -89,5 +89,23 @@ namespace Tests.Settings
             Assert.Equal(0f, sheet.Width);
             Assert.Equal(0f, sheet.Height);
         }
+
+        /// <summary>
+        /// With inches as the distance unit a paper distance is shown in inches, so one typed in
+        /// inches is held in millimetres.
+        /// </summary>
+        [Fact]
+        public void PaperDistanceTypedInInchesIsHeldInMillimetres()
+        {
+            using (new RegistryBackup())
+            {
+                CurrentSettings set = new CurrentSettings();
+                set.GetUnitSettings.DistanceMetre = false;
+                set.GetUnitSettings.DistanceMillimetre = false;
+                set.GetUnitSettings.DistanceInch = true;
+                Assert.Equal(50.8, set.PaperDistanceValue("2"), 9);
+                Assert.Equal(2.0, set.ConvertPaperDistance(50.8), 9);
+            }
+        }
     }
 }
