@@ -205,6 +205,40 @@ namespace Tests.DrawTools
             Assert.Equal(2000.003, points[11].Item2, 3);
         }
 
+        /// <summary>
+        /// Change > Localisation with the one pair 1 / 11 typed in three rows: the repeats add no
+        /// control points, so "store" is refused and the grid points stay where they are.
+        /// </summary>
+        [Fact]
+        public void LocalisationFromOnePairTypedThriceIsRefused()
+        {
+            main.Command("Draw.Point");
+            main.Store("1", "1000", "2000", "10", "N", "");
+            main.Store("11", "5000", "7000", "20", "N", "");
+            main.Store("14", "4950", "7050", "21", "N", "");
+            main.Run(() => main.DrawArea.ToolCancel());
+
+            main.Command("Change.Localisation");
+            MCModalForm form = main.InputForm;
+            main.Run(() =>
+            {
+                form.GetCurrentControl(2).Text = "1";
+                form.GetCurrentControl(3).Text = "11";
+            });
+            TypeRows(new[] { "1", "11", "Y", "Y" }, new[] { "1", "11", "Y", "Y" }, new[] { "1", "11", "Y", "Y" });
+            main.Run(() =>
+            {
+                ComboBox selection = (ComboBox)form.Controls.Find("comboSelection", true)[0];
+                selection.SelectedItem = selection.Items.Cast<global::ControlBase.ListEntityBase>().Single(i => i.ShortName == global::ResourcesBase.PDN_Resources.GetString("Combo.Selection.All.Text"));
+                ((ComboBox)form.GetCurrentControl(4)).SelectedItem = "store";
+            });
+            main.Store();
+
+            var points = main.Points();
+            Assert.Equal(System.Tuple.Create(5000.0, 7000.0), points[11]);
+            Assert.Equal(System.Tuple.Create(4950.0, 7050.0), points[14]);
+        }
+
         /// <summary>Draw > Strings > String with Start 1, Next 2 typed and then Apply stores the string 1-2.</summary>
         [Fact]
         public void StringTypedByPointNumbersIsStored()
