@@ -222,6 +222,23 @@ namespace Tests.DrawTools
         }
 
         /// <summary>
+        /// Query > Area with a from point and an arc centre but no to point takes the from point
+        /// alone: it builds no arc without its end and writes no crash log.
+        /// </summary>
+        [Fact]
+        public void QueryAreaWithACentreAndNoToPointWritesNoCrashLog()
+        {
+            Points(1, 1000, 2000, 2, 1100, 2000, 3, 1050, 2000);
+            string log = Path.Combine(global::Base.Platform.MyDocumentsPath, "valroNia-Crash.log");
+            long before = File.Exists(log) ? new FileInfo(log).Length : 0;
+
+            main.Command("Query.Area");
+            main.Store("1", "", "3");
+
+            Assert.Equal(before, File.Exists(log) ? new FileInfo(log).Length : 0);
+        }
+
+        /// <summary>
         /// The job the tools made is saved as the File > Save As dialog's choice saves it
         /// (DocManagerBase.SaveDocumentWorker, MCDManager) and opened as a start or File > Open
         /// opens it.
