@@ -4,6 +4,7 @@ using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using System.Text.RegularExpressions;
 using System.Threading;
 using System.Windows.Forms;
 using CommonSettings.Files;
@@ -199,6 +200,33 @@ namespace Tests.DrawTools
                 Assert.InRange(extent.Item4, 1004, 1020);
                 Assert.InRange(extent.Item3 - extent.Item1, 620, 640);
                 Assert.InRange(extent.Item4 - extent.Item2, 462, 482);
+            }
+            finally
+            {
+                Clean();
+            }
+        }
+
+        /// <summary>
+        /// Plot Window to PDF with 2 rows and 2 columns of sheets: PDF output plots one sheet,
+        /// so the job's PDF holds one page.
+        /// </summary>
+        [Fact]
+        public void PlotToPdfOfSeveralSheetsWritesOnePage()
+        {
+            Job();
+            try
+            {
+                MCModalForm form = Plot("Whole Area", "990", "1990", "250", "PDF");
+                main.Run(() =>
+                {
+                    form.GetCurrentControl(13).Text = "2";
+                    form.GetCurrentControl(14).Text = "2";
+                    form.Store();
+                });
+                main.Settle(2000);
+                string pdf = Assert.Single(Directory.GetFiles(folder, "*.pdf"));
+                Assert.Equal("1", Regex.Match(Run("pdfinfo", "\"" + pdf + "\""), "Pages: +(\\d+)").Groups[1].Value);
             }
             finally
             {
