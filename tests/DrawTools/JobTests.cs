@@ -130,6 +130,20 @@ namespace Tests.DrawTools
             Assert.Equal(new uint[] { 1 }, main.Points().Keys.ToArray());
         }
 
+        /// <summary>
+        /// A job whose only point carries the skipped code JZ counts as empty, as a new data file
+        /// is saved only when it holds content.
+        /// </summary>
+        [Fact]
+        public void JobWithOnlySkippedCodePointsIsEmpty()
+        {
+            main.Command("Draw.Point");
+            main.Store("1", "1000", "2000", "", "N", "JZ");
+
+            Assert.Equal(new uint[] { 1 }, main.Points().Keys.ToArray());
+            Assert.True(main.Run(() => main.DrawArea.IsCurrentDataFileEmpty(), 0));
+        }
+
         /// <summary>Draw > Traverse: a leg of 100 on bearing 30 adds its end point and the line to it.</summary>
         [Fact]
         public void TraverseLegAddsItsEndPointAndLine()
