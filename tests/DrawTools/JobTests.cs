@@ -144,6 +144,19 @@ namespace Tests.DrawTools
             Assert.True(main.Run(() => main.DrawArea.IsCurrentDataFileEmpty(), 0));
         }
 
+        /// <summary>Text > Add of a bearing with the degree marker %%d shows the degree sign.</summary>
+        [Fact]
+        public void TextWithADegreeMarkerShowsTheDegreeSign()
+        {
+            main.Command("Text.Add");
+            main.Store("N45%%d30'E", "1010", "2015");
+            main.Run(() => main.DrawArea.ToolCancel());
+
+            string shown = main.Run(() => main.DrawArea.NameMng.GetNameString(main.DrawArea.mcd.MClayerlist.Values
+                .SelectMany(l => l.texts.Cast<global::File_MCD.MCtext>()).Single().str), 0);
+            Assert.Equal("N45\u00b030'E", shown);
+        }
+
         /// <summary>Draw > Traverse: a leg of 100 on bearing 30 adds its end point and the line to it.</summary>
         [Fact]
         public void TraverseLegAddsItsEndPointAndLine()
