@@ -288,6 +288,30 @@ namespace Tests.DrawTools
         }
 
         /// <summary>
+        /// Plot Window on the A4 Portrait sheet to DXF: the window's lowest corner goes onto the
+        /// title block's origin, so the block 10 m east and north of the window's corner at 1:250
+        /// stands 40 mm (in inches) right of and above it, with north up.
+        /// </summary>
+        [Fact]
+        public void PlotToDxfPutsTheWindowCornerOnTheOrigin()
+        {
+            Job();
+            try
+            {
+                MCModalForm form = Plot("A4 Portrait", "990", "1990", "250", "DXF (R12)");
+                main.Run(() => form.Store());
+                main.Settle(2000);
+                string dxf = Assert.Single(Directory.GetFiles(folder, "*.dxf"));
+
+                Assert.Equal(new[] { "1.575,1.575-7.874,1.575", "1.575,6.299-1.575,1.575", "7.874,1.575-7.874,6.299", "7.874,6.299-1.575,6.299" }, Entities(dxf).Where(e => e.StartsWith("LINE ")).Select(e => e.Substring(5)).OrderBy(e => e, StringComparer.Ordinal));
+            }
+            finally
+            {
+                Clean();
+            }
+        }
+
+        /// <summary>
         /// Plot Window to the print preview: the preview's page (its document drawn as the preview
         /// draws it) shows the block and the text, and its Close leaves the main window enabled.
         /// </summary>
