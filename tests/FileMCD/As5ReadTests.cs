@@ -18,9 +18,7 @@ namespace Tests.FileMCD
         [Fact]
         public void As5FileOpensWithItsLayerPointsLineArcAndText()
         {
-            CurrentSettings set = McdJobTests.Settings();
-            string path = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName() + ".as5");
-            File.WriteAllText(path, string.Join("\r\n",
+            MCD mcd = Read(string.Join("\r\n",
                 "[VERSION]", "5",
                 "[LAYERS]", "L=FENCE,SC=1,P1=0,P2=0,T=0",
                 "[POINTS]",
@@ -32,30 +30,6 @@ namespace Tests.FileMCD
                 "[ARCS]", "L=FENCE,T=0", "P1=2,P2=4", "P3=3,RAD=-10",
                 "[TEXT]", "L=FENCE,T=0", "TX=GATE", "X=105,Y=205", "R=60",
                 ""));
-
-            MCD mcd;
-            using (Stream stream = new FileStream(path, FileMode.Open, FileAccess.Read))
-            {
-                SerializationEventArgs e = new SerializationEventArgs(new BinaryFormatter(), stream, path, SaveType.Open, true, true);
-                mcd = new MCD(e, set, true);
-                e.ErrorCode = mcd.GetAS5Head();
-                Assert.False(mcd.FileError(e), mcd.LastErrorMessage);
-                mcd.SetNextPointNo(set.NextPointNumber);
-                mcd.GetEntityLayers();
-                int index = 0;
-                e.ErrorCode = mcd.GetImportFileLayer(index++);
-                while (e.ErrorCode == 0)
-                {
-                    mcd.AddUniqueLayerByName(mcd.layer);
-                    mcd.CheckCurrentLayer();
-                    e.ErrorCode = mcd.GetImportFileLayer(index++);
-                }
-                mcd.NewPointLists();
-                foreach (MClayer layert in mcd.MClayerlist.Values)
-                {
-                    mcd.GetImportEntities(layert, "POINT");
-                }
-            }
 
             Assert.Equal(new uint[] { 1, 2, 3, 4 }, mcd.MCpointlist.Keys.OrderBy(k => k).ToArray());
             MCfilept p2 = mcd.GetFilePoint(2);
@@ -78,14 +52,23 @@ namespace Tests.FileMCD
         [Fact]
         public void As5LastLineWithoutLineEndIsRead()
         {
-            CurrentSettings set = McdJobTests.Settings();
-            string path = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName() + ".as5");
-            File.WriteAllText(path, string.Join("\r\n",
+            MCD mcd = Read(string.Join("\r\n",
                 "[VERSION]", "5",
                 "[LAYERS]", "L=FENCE,SC=1,P1=0,P2=0,T=0",
                 "[POINTS]",
                 "ID=1,L=FENCE,T=16,P=3", "X=100,Y=200,Z=5,C=FN",
                 "ID=2,L=FENCE,T=16,P=3", "X=110,Y=200,Z=6,C=FN"));
+
+            Assert.Equal(new uint[] { 1, 2 }, mcd.MCpointlist.Keys.OrderBy(k => k).ToArray());
+            Assert.Equal((110.0, 200.0), (mcd.GetFilePoint(2).east, mcd.GetFilePoint(2).north));
+        }
+
+        /// <summary>The AS5 text read as DrawAreaControl.OpenFile_AS5 reads it: head, layers, then each layer's entities.</summary>
+        private static MCD Read(string text)
+        {
+            CurrentSettings set = McdJobTests.Settings();
+            string path = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName() + ".as5");
+            File.WriteAllText(path, text);
 
             MCD mcd;
             using (Stream stream = new FileStream(path, FileMode.Open, FileAccess.Read))
@@ -110,9 +93,7 @@ namespace Tests.FileMCD
                     mcd.GetImportEntities(layert, "POINT");
                 }
             }
-
-            Assert.Equal(new uint[] { 1, 2 }, mcd.MCpointlist.Keys.OrderBy(k => k).ToArray());
-            Assert.Equal((110.0, 200.0), (mcd.GetFilePoint(2).east, mcd.GetFilePoint(2).north));
+            return mcd;
         }
     }
 }
