@@ -24,6 +24,7 @@ namespace ControlBase
 		private string[] alarms = new string[4];
 		private bool[] flags = new bool[4];
 		private double[] wait = new double[4];
+		private int current = 0;
 
 		public MCTimer()
 		{
@@ -69,6 +70,7 @@ namespace ControlBase
 			this.alarms[found]	= name;
 			this.flags[found]	= true;
 			this.wait[found]	= minutes;
+			this.current = found;
 
 			// Set to Now first because DelayAlarm only moves an alarm below MaxValue. Once an
 			// alarm has fired it stays at MaxValue.
@@ -106,8 +108,8 @@ namespace ControlBase
 
 				if (AlarmSounded != null)
 				{
-					// The event always carries the name from slot 0.
-					AlarmSounded(this, new AlarmSoundedEventArgs(ay, alarms[0]));
+					// The event carries the name of the alarm that was last set.
+					AlarmSounded(this, new AlarmSoundedEventArgs(ay, alarms[current]));
 				}
 			}
 		}
