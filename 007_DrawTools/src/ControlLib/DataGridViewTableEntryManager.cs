@@ -859,6 +859,14 @@ namespace ControlLib
 							// not generate its own.
 							tmpTable.Columns[0].AutoIncrement = false;
 
+							var selectedDataRows = new List<DataRow>();
+							foreach (DataGridViewRow selrow in view.SelectedRows)
+							{
+								var selview = selrow.DataBoundItem as DataRowView;
+								if (selview != null)
+									selectedDataRows.Add(selview.Row);
+							}
+
 							//Update the data before the current cursor position with the data currently in the table - don't check
 							for (int ii = 0; ii < (int)editTable.Rows.Count; ii++)
 							{
@@ -866,9 +874,8 @@ namespace ControlLib
 								if (editrow.RowState != DataRowState.Deleted)
 								{
 									// Selected grid rows are left out of the rebuilt table, so
-									// pasting over a row selection replaces those rows. Rows at or
-									// past view.RowCount are left out too.
-									if (ii < view.RowCount && !view.Rows[ii].Selected)
+									// pasting over a row selection replaces those rows.
+									if (!selectedDataRows.Contains(editrow))
 									{
 										tmpTable.ImportRow(editTable.Rows[ii]);
 									}
