@@ -221,6 +221,7 @@ namespace ControlLib.DocToolKit
                     // closes. A new one is built on every pass of the loop.
                     var result = Ofd.Show();
                     OpenFileDialogVisible = false;
+                    if (_picBox.Image != null) _picBox.Image.Dispose();
                     _picBox.Image = null;
                     _picBox.Dispose();
                     if (!result)
@@ -309,7 +310,9 @@ namespace ControlLib.DocToolKit
         {
             // The preview is cleared first, so a file that is missing or fails to load leaves the
             // box empty.
+            var oldImage = _picBox.Image;
             _picBox.Image = null;
+            if (oldImage != null) oldImage.Dispose();
             if (!File.Exists(path))
             {
                 return;
