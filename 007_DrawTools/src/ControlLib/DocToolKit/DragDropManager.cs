@@ -56,10 +56,9 @@ namespace ControlLib.DocToolKit
                 if (FileDroppedEvent != null)
                 {
                     
-                    // BeginInvoke runs the handler on a thread-pool thread, so the handler has to
-                    // marshal back to the UI thread itself. A delegate can only be invoked this
-                    // way when it has exactly one subscriber.
-                    FileDroppedEvent.BeginInvoke(this,new FileDroppedEventArgs(o), null, null);
+                    // The handlers are posted to the owner's UI thread, so the drop returns
+                    // before they run.
+                    frmOwner.BeginInvoke(FileDroppedEvent, this, new FileDroppedEventArgs(o));
                     
                     // This brings the window forward, because the drag source still has focus
                     // after the drop.
