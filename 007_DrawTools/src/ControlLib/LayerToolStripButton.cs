@@ -33,14 +33,14 @@ namespace ControlLib
             if (!String.IsNullOrEmpty(this.Text))
             {
                 Font _Font = Font;
-                Point _Point = new Point(Bounds.X, Bounds.Y);
+                Point _Point = new Point(0, 0);
                 // Text starts 12 px in, leaving room for the 8x8 swatch at X+2.
                 _Point.X = _Point.X + 12;
-                Point iconPoint = new Point(Bounds.X + 7, Bounds.Y + 2);
+                Point iconPoint = new Point(7, 2);
                 // Centres the swatch vertically. A height of 22 gives colorTop 4, so the swatch
                 // spans Y+4 to Y+12.
                 int colorTop = Bounds.Height / 2 - 7;
-                Rectangle ColorRect = new Rectangle(new Point(Bounds.X + 2, Bounds.Y + colorTop), new Size(8, 8));
+                Rectangle ColorRect = new Rectangle(new Point(2, colorTop), new Size(8, 8));
 
                 // The background is drawn first so text, swatch and icon paint over it. This needs
                 // Parent to be set.
