@@ -30,6 +30,7 @@ namespace DrawTools
         private SortedList PointsUpdated = new SortedList();
 
 		private bool annoDataLoaded = false;
+		private string annoDataFunc = "";
         private double jobScale = 1.0;
 
 		private bool DGSToolInsertMode = false;
@@ -101,12 +102,14 @@ namespace DrawTools
 
         public void LoadAnnoData( string MngFunc, bool revBrg, bool revSide )
         {
-            // The file is read only once per load cycle. Later calls only reset the command and
-            // reversal flags on the existing data, so a changed annotation file is not seen until
-            // ClearAnnoData runs.
-            if (!annoDataLoaded)
+            // The file is read once per load cycle, and again when the command name changes. Other
+            // later calls only reset the reversal flags on the existing data, so a changed annotation
+            // file is not seen until ClearAnnoData runs or the command changes.
+            if (!annoDataLoaded || annoDataFunc != MngFunc)
             {
+                annotateVertexTool = null;
                 annoData = new CommonSettings.Annotation.AnnotationData(revBrg, revSide, dac.DcmMng.GetScaledPixels(96), IsDGS, MngFunc);
+                annoDataFunc = MngFunc;
                 // If the file fails to load, annoDataLoaded stays false and the next call builds
                 // new data and tries again.
                 annoDataLoaded = annoData.LoadAnnotationFile(annoFilename);
@@ -349,7 +352,7 @@ namespace DrawTools
             {
                 case "Vertex":
                     // The vertex tool is kept between calls so the lathe loop can reuse it. It is
-                    // reset only by Finish.
+                    // reset by Finish and when the data is rebuilt.
                     if (annotateVertexTool == null)
                         annotateVertexTool = new AnnotationTool(dac, LayerMng, annoData, PgmSet.GetPlotSettings, null);
                     // Scale and start positions are reset on every call, even when the tool is
