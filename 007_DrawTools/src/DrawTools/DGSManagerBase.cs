@@ -267,6 +267,7 @@ namespace DrawTools
                         PgmSet.GetToolSettings.LastDGSToolFolder = CuttingAnyTool.GetLastFolder();
                         PgmSet.GetToolSettings.LastDGSToolFolderPath = CuttingAnyTool.GetLastFolderPathAndSubfolder();
                     }
+                    CuttingRefTool = new SELDAVEXLatheSettings();
                     CuttingRefTool.SetAllFolders(CuttingAnyTool.GetLastFolder());
                     CuttingRefTool.SetLastFileName(SymbolCutStation.GetStandardToolFileName(Symbols.CutStationStandardTools.RefPoint));
                     CuttingRefTool.SetLastFileName(SymbolCutStation.GetStandardToolFileName(Symbols.CutStationStandardTools.RefPoint));
@@ -447,7 +448,7 @@ namespace DrawTools
         
         public bool Comms_StartPan(long[] diffenz, char[] order)
         {
-            if (!_app.IsCommsActive && (BridevioMgr == null))
+            if (BridevioMgr == null)
             {
                 return false;
             }
@@ -669,6 +670,7 @@ namespace DrawTools
                 case "Menu.100.104":
                     {
                         firstCutterMandrelGraphicResize = true;
+                        string requestedLayout = menuLayout;
                         menuLayout = "Menu.600";
                         // Without a job file the cut menu falls back to the DRO menu; a lathe
                         // needing setup also needs a reference tool.
@@ -684,9 +686,9 @@ namespace DrawTools
                                 this.DisplayMessagesNow("SetupAndNoRefTool");
                             }
                         }
-                        else if (DGS.IsDGSCutStation && menuLayout == "Menu.600.452" && BladeOrCutterSymbol != null && BladeOrCutterSymbol.IsRotationAllowed)
+                        else if (DGS.IsDGSCutStation && requestedLayout == "Menu.600.452" && BladeOrCutterSymbol != null && BladeOrCutterSymbol.IsRotationAllowed)
                         {
-                            LoadCutStationToolByMenu(menuLayout);
+                            LoadCutStationToolByMenu(requestedLayout);
                         }
                         break;
                     }
@@ -846,9 +848,10 @@ namespace DrawTools
                 {
                     WorkOrToolSetUpStarted = true;
                     StartNewMenu();
-                    // Keeps the last three characters, so "Menu.200.221" becomes "Menu.221" and
+                    // Keeps the last three characters, ignoring a ".B" suffix, so "Menu.200.221" becomes "Menu.221" and
                     // "Menu.221" stays as it is.
-                    CurrentMenu = "Menu." + menuLayout.Substring(menuLayout.Length - 3);
+                    string setupLayout = menuLayout.EndsWith(".B") ? menuLayout.Substring(0, menuLayout.Length - 2) : menuLayout;
+                    CurrentMenu = "Menu." + setupLayout.Substring(setupLayout.Length - 3);
                     this.DgsToolMng.StartToolSetup(CurrentMenu);
 
                     currentTaskMng = new WorkSetupManager (CurrentMenu, this.ConsoleScale, _app, this.CuttingAnyTool, this.ToolSetupComplete, DGS.machineType);
