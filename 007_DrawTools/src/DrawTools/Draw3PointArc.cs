@@ -30,6 +30,7 @@ namespace DrawTools
         {
             Draw3PointArc clone = new Draw3PointArc();
             CopyTo(clone);
+            clone.ArcType = ArcType;
             return clone;
         }
 	}
