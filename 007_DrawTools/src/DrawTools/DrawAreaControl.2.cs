@@ -243,17 +243,19 @@ namespace DrawTools
         /// Rebuilds the off-screen bitmaps in order. First the images bitmap, then the master
         /// bitmap (background, images, grid, contours, rotated layers, unrotated text and images),
         /// then a copy into the final bitmap that OnPaint shows. The draw lock and the off-screen
-        /// lock are released in the finally block on every path.
+        /// lock, when taken here, are released in the finally block on every path.
         /// </summary>
         void DrawArea_OnPaint_RebuildBitmaps()
         {
+            bool drawLocked = false;
+            bool offScreenLocked = false;
+
             try
             {
 
                 // If a command is active or a lock cannot be taken, the method returns inside the
-                // try. The finally block still runs, so DrawingUnLock(true) and the bitmap unlock
-                // happen even though the lock was not taken.
-                if (UndoRedoManager.IsCommandActive || !DrawingLock() || AppManager.IsBuildLocked())
+                // try. The finally block still runs, but only releases the locks taken here.
+                if (UndoRedoManager.IsCommandActive || !(drawLocked = DrawingLock()) || AppManager.IsBuildLocked())
                     return;
 
                 // RebuildBitmapsStart is paired with RebuildBitmapsEnd: true on success, false
@@ -313,7 +315,7 @@ namespace DrawTools
                     }
                 }
 
-                if (AppManager.LockOffScreenBitmap(true))
+                if (offScreenLocked = AppManager.LockOffScreenBitmap(true))
                 {
                     using (GraphicsObject graphics =
                            Platform.GetGraphics(offScreenBackBmp, GraphicsObject.StatisticsSubject(GraphicsObject.StatisticsSource.RebuildOffScreenMasterBitmap)))
@@ -403,10 +405,12 @@ namespace DrawTools
             }
             finally
             {
-                AppManager.LockOffScreenBitmap(false);
+                if (offScreenLocked)
+                    AppManager.LockOffScreenBitmap(false);
                 // The true argument makes every console layer visible again. If that changes
                 // anything, a refresh is posted after 1000 ms.
-                DrawingUnLock(true);
+                if (drawLocked)
+                    DrawingUnLock(true);
             }
         }
 
@@ -903,7 +907,9 @@ namespace DrawTools
 
         public void SetMandrelPointTicks(string command, LatheAxis axis)
         {
-            SaveCoordinatePosInTicks = DcmMng.PanMng.GetMandrelExpPosTicks_X();
+            SaveCoordinatePosInTicks = axis == LatheAxis.Y_Diameter
+                ? DcmMng.PanMng.GetMandrelExpPosTicks_Y()
+                : DcmMng.PanMng.GetMandrelExpPosTicks_X();
         }
 
         /// <summary>
