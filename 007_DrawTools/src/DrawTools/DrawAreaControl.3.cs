@@ -682,7 +682,7 @@ namespace DrawTools
             DcmMng.Dump();
             // Zooming in stops once the absolute scale is 0.005 or less; zooming out always goes
             // ahead.
-            if (!isZoomOut || Math.Abs(DcmMng.GetScale()) > .005)
+            if (isZoomOut || Math.Abs(DcmMng.GetScale()) > .005)
             {
                 if (isZoomOut || !SurveyMaths.iszero(Xshift))
                 {
@@ -1258,12 +1258,12 @@ namespace DrawTools
                 // lock, so a failed build cannot leave the spinlock held.
                 if (locked)
                 {
-                    AppManager.BuildSpinlock.Exit(false);
                     AppManager.LockBuild(false);
                     if (!wasLocked)
                     {
                         DrawingUnLock();
                     }
+                    AppManager.BuildSpinlock.Exit(false);
                 }
             }
             if (locked)
