@@ -858,6 +858,8 @@ namespace DrawTools
             // name is restored afterwards so the recorded name stays the normal image.
             string saveFileName = FileName; //The recorded name for button .up for both ups and downs
             imageType = ImageType.ConsoleButton; // this sets the other DGS tile up button down path which is saveFileName
+            if (this.images == null || this.images.Length < 2)
+                Array.Resize(ref this.images, 2);
             bool result = SetImage(images, fileName, mcdfile, false);
             FileName = saveFileName;  // the .up default without .downs
             return result;

@@ -778,6 +778,10 @@ namespace DrawTools
             // to the primary image.
             string org = this.FileName;
             this.imageType = ImageType.ConsoleButton;
+            if (this.images == null || this.images.Length < 2)
+            {
+                Array.Resize(ref this.images, 2);
+            }
             bool b = this.SetImage(images, fileName, mcdfile, false);
             this.FileName = org;
             return b;
