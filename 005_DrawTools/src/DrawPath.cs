@@ -237,7 +237,7 @@ namespace DrawTools
                                                             new JaltaRa.PointD[] { ((PointW)coords[2]).ToPointD(), ((PointW)coords[3]).ToPointD(), extra.GetPointD() });
                                         vertexIndex++;
                                         this.AddArcSegment(typeCode, vertexIndex, new UInt32[] { 0, endPtno, extra.ptno },
-                                                            new JaltaRa.PointD[] { ((PointW)coords[3]).ToPointD(), lastPoint.GetPointD(), extra.GetPointD() });
+                                                            new JaltaRa.PointD[] { ((PointW)coords[3]).ToPointD(), pointArray[1].ToPointD(), extra.GetPointD() });
                                     }
                                 }
                                 else
@@ -410,8 +410,8 @@ namespace DrawTools
         }
 
         /// <summary>
-        /// Rebuilds the coordinate lists from point numbers held in pathDataItems. It reads one
-        /// item per entry in pathDataItemCounts. Items that do not parse as a positive number, such
+        /// Rebuilds the coordinate lists from point numbers held in pathDataItems. It reads every
+        /// item of each entry in pathDataItemCounts. Items that do not parse as a positive number, such
         /// as 0 for an unnumbered split point, add no coordinate.
         /// </summary>
         public void LoadVertices(MCDManager mcdMng)
@@ -421,6 +421,7 @@ namespace DrawTools
             double east = 0.0;
             double north = 0.0;
             for (int i = 0; i < pathDataItemCounts.Count; i++)
+            for (int j = 0; j < pathDataItemCounts[i]; j++)
             {
                 pathDataItems[idx].ToString().ToCharArray();
                 if (i == 0)

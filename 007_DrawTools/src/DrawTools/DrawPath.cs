@@ -255,14 +255,15 @@ namespace DrawTools
                                             vertexIndex++;
                                             this.AddArcSegment(typeCode, vertexIndex, new uint[] { 0, 0, point_3.ptno }, new JaltaRa.PointD[] { ((JaltaRa.PointW)arcPts[2]).ToPointD(), ((JaltaRa.PointW)arcPts[3]).ToPointD(), point_3.GetPointD() });
                                             vertexIndex++;
-                                            this.AddArcSegment(typeCode, vertexIndex, new uint[] { 0, endPtno, point_3.ptno }, new JaltaRa.PointD[] { ((JaltaRa.PointW)arcPts[3]).ToPointD(), point_2.GetPointD(), point_3.GetPointD() });
+                                            this.AddArcSegment(typeCode, vertexIndex, new uint[] { 0, endPtno, point_3.ptno }, new JaltaRa.PointD[] { ((JaltaRa.PointW)arcPts[3]).ToPointD(), points[1].ToPointD(), point_3.GetPointD() });
                                         }
                                     }
                                     else
                                     {
                                         // For other arc codes the parts go in reverse order, and
-                                        // both use the same vertexIndex without incrementing it.
+                                        // vertexIndex advances between them.
                                         this.AddArcSegment(typeCode, vertexIndex, new uint[] { 0, point_2.ptno, point_3.ptno }, new JaltaRa.PointD[] { ((JaltaRa.PointW)arcPts[1]).ToPointD(), point_2.GetPointD(), point_3.GetPointD() });
+                                        vertexIndex++;
                                         this.AddArcSegment(typeCode, vertexIndex, new uint[] { point_1.ptno, 0, point_3.ptno }, new JaltaRa.PointD[] { point_1.GetPointD(), ((JaltaRa.PointW)arcPts[1]).ToPointD(), point_3.GetPointD() });
                                     }
                                 }
@@ -422,6 +423,7 @@ namespace DrawTools
             double east = 0;
             double north = 0;
             for (int pathIndex = 0; pathIndex < this.pathDataItemCounts.Count; pathIndex++)
+            for (int itemIndex = 0; itemIndex < Convert.ToInt32(this.pathDataItemCounts[pathIndex]); itemIndex++)
             {
                 if (pathIndex == 0)
                 {
