@@ -295,7 +295,7 @@ namespace DrawTools
 
                         // Near-reversal turns make the cosine approach zero. When that happens the
                         // whole offset stops here, leaving the vertices added so far.
-                        if (bP > 999999)
+                        if (System.Math.Abs(bP) > 999999)
                             return;// do not calc or add a bad vertex
 
                         SurveyMaths.traverse(bearing, bP, pFrom);
