@@ -140,7 +140,7 @@ namespace DrawTools
 
         public bool IsXML
         {
-            get { return ((ConsoleTextKey > 0) || (_theText.StartsWith("__PX__"))); }
+            get { return ((ConsoleTextKey > 0) || (_theText != null && _theText.StartsWith("__PX__"))); }
         }
 
         public bool IsConsoleTextXML
@@ -470,7 +470,7 @@ namespace DrawTools
             }
             else
             {
-                TextType = TextType ^ MC_Constants.TextImageAttributeEnum.Locked;
+                TextType = TextType & ~MC_Constants.TextImageAttributeEnum.Locked;
             }
         }
 
