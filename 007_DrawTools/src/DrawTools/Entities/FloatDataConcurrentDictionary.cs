@@ -16,7 +16,7 @@ namespace DrawTools.Entities
         public FloatDataConcurrentDictionary(string defKey)
 
         {
-            _defaultKey = "null";
+            _defaultKey = defKey;
         }
 
          public void Dispose()
@@ -152,7 +152,9 @@ namespace DrawTools.Entities
 
         public void Remove(float data)
         {
-            ArrayBag.Values.Remove(data);
+            var match = ArrayBag.FirstOrDefault(p => p.Value.Equals(data));
+            float r;
+            if (match.Key != null) ArrayBag.TryRemove(match.Key, out r);
         }
     }
 }
