@@ -2,6 +2,7 @@ using System;
 using System.Collections;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
+using System.Linq;
 using File_MCD;
 using JaltaRa;
 using Microsoft.Win32;
@@ -477,6 +478,7 @@ namespace DrawTools
         public Entity ChooseSelectedEntity(DrawAreaControl drawArea)
         {
             int testItem = 0;
+            int live = Items.Count();
             
             // A fresh cycle sorts by distance from the last click point first.
             if (SelectionsUsed.Count == 0)
@@ -487,7 +489,7 @@ namespace DrawTools
             {
                 // Once every entity has been returned, the cycle restarts and FirstSelection
                 // flips.
-                if (SelectionsUsed.Count == Count)
+                if (SelectionsUsed.Count == live)
                 {
                     SelectionsUsed.Clear();
                     FirstSelection = !FirstSelection;
@@ -519,7 +521,7 @@ namespace DrawTools
 
                 // When the whole list has been passed with nothing new, only the first used ID is
                 // kept so the next call moves on to the following entity.
-                if (testItem == Count)
+                if (testItem == live)
                 {
                     if (SelectionsUsed.Count > 1)
                     {
@@ -538,7 +540,7 @@ namespace DrawTools
                 }
             }           
 
-            return LastEntity;
+            return Items.FirstOrDefault();
         }
 
         #endregion

@@ -2,6 +2,7 @@ using System;
 using System.Collections;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
+using System.Linq;
 using System.Runtime.InteropServices;
 
 using JaltaRa;
@@ -110,6 +111,7 @@ namespace DrawTools
 		public Entity ChooseSelectedEntity(DrawAreaControl drawArea)
 		{
 			int count = 0;
+			int live = Items.Count();
 
 			// A fresh cycle reorders the queue by distance from the last click point, so it must
 			// follow ResetClickPoint.
@@ -120,7 +122,7 @@ namespace DrawTools
 			else
 			{
 				// Every entity has been offered, so the cycle starts over.
-				if (SelectionsUsed.Count == this.Count)
+				if (SelectionsUsed.Count == live)
 				{
 					SelectionsUsed.Clear();
 					FirstSelection = !FirstSelection;
@@ -150,7 +152,7 @@ namespace DrawTools
 				count++;
 				// Reached the end of the list without a new pick: restart, keeping the first ID
 				// used so the next pass skips it.
-				if (count == Count)
+				if (count == live)
 				{
 					if (SelectionsUsed.Count > 1)
 					{
@@ -166,8 +168,8 @@ namespace DrawTools
 				}
 			}
 	
-			// The head of the queue, which is the nearest entity after Sort, or null when empty.
-			return LastEntity;
+			// The first live entity in the queue, which is the nearest after Sort, or null when none.
+			return Items.FirstOrDefault();
 		}
 
 		public bool ContainsEntityById (long id)
