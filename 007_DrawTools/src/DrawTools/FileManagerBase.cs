@@ -624,7 +624,7 @@ namespace DrawTools
                 }
             }
             string[] sortedLayerNamesList = this.GetSortedLayerNamesList();
-            for (int j = 0; j < sortedLayerNamesList.Length; j++)
+            for (int j = 0; sortedLayerNamesList != null && j < sortedLayerNamesList.Length; j++)
             {
                 this.fprintf(string.Format("L={0},SC=0.000,P1=-1,P2=-1,T=0", sortedLayerNamesList[j]));
                 this.fprintf("\n");
