@@ -40,14 +40,14 @@ namespace DrawTools
         //=====================================================
         public void Dispose()
         {
-            Clear();
             ClearFileManagers(true);
+            Clear();
         }
         //=====================================================
         public void Clear()
         {
-            // Drops references without disposing the file managers; Dispose calls this before
-            // disposing them, so it must not null them first.
+            // Drops references without disposing the file managers; Dispose disposes them
+            // before calling this.
             App = null;
             PgmSet = null;
             ClearFileManagers(false);
@@ -228,8 +228,9 @@ namespace DrawTools
                                 {
                                     DrawingToolsEx.DrawImage(gOrig, previewBmp, new Rectangle(hOffset,vOffset,previewBmp.Width,previewBmp.Height));
                                 }
+                                previewBmp.Dispose();
                             }
-                            OrigBitmap.Dispose();
+                            if (OrigBitmap != null) OrigBitmap.Dispose();
                         }
                     }
                     else if (e.GetExtensionType() == FileExtensionType.Symbol)
