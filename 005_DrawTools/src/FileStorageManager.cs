@@ -664,6 +664,8 @@ namespace DrawTools
                                 EntityRenameManager.AddTask(ContextMenuAction01, newName, "Rename.Job", ParentMenu);
                             }
                         }
+                        if (FolderFiles.ContainsKey(ContextMenuAction01))
+                            FolderFiles.Remove(ContextMenuAction01);
                         if (isFile)
                             FolderFiles.Add(newName, true);
                         LoadCurrentPage();

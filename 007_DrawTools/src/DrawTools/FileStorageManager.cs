@@ -789,23 +789,22 @@ namespace DrawTools
                             if (Directory.Exists(this.ContextMenuAction01))
                             {
                                 // Adds a number until the name is free, for example name1, name2.
-                                // Numbered names are always built in CurrentFolderPath, even when
-                                // a target folder was chosen.
                                 while (Directory.Exists(newname))
                                 {
-                                    newname = this.CurrentFolderPath + Path.DirectorySeparatorChar + filename + xx.ToString() + extension;
+                                    newname = Path.GetDirectoryName(newname) + Path.DirectorySeparatorChar + filename + xx.ToString() + extension;
                                     xx++;
                                 }
 
                                 SetFullFilePath(ContextMenuAction01, newname);
-                                newname = Utility.CopyExistingFileWithSuffixAndVersion(this.ContextMenuAction01,
-                                        Path.GetDirectoryName(newname), "_Copy");
+                                Directory.Move(this.ContextMenuAction01, newname);
+                                if (FolderFiles.ContainsKey(ContextMenuAction01))
+                                    FolderFiles.Remove(ContextMenuAction01);
                             }
                             else
                             {
                                 while (File.Exists(newname))
                                 {
-                                    newname = this.CurrentFolderPath + Path.DirectorySeparatorChar + filename + xx.ToString() + extension;
+                                    newname = Path.GetDirectoryName(newname) + Path.DirectorySeparatorChar + filename + xx.ToString() + extension;
                                     xx++;
                                 }
 
@@ -814,6 +813,8 @@ namespace DrawTools
                                 // only after the copy has succeeded.
                                 File.Copy(ContextMenuAction01, newname);
                                 File.Delete(ContextMenuAction01);
+                                if (FolderFiles.ContainsKey(ContextMenuAction01))
+                                    FolderFiles.Remove(ContextMenuAction01);
                                 if (this.ParentMenu == "Menu.150")
                                 {
                                     this.EntityRenameManager = new RenameManager(this.App.PgmSet);
