@@ -38,6 +38,7 @@ namespace DrawTools
             // written by SaveInputGuideSymbol.
             symbolGuideGeometry = CommonSettings.SymbolBase.GetEmptyGeometry();
             this.App.Routing.Clear();
+            this.toolType = CommonSettings.SymbolLathe.GetToolEditorType(this.CurrentToolOrSymbolFileFullPath);
 
             if (!File.Exists(this.CurrentToolOrSymbolFileFullPath))
             {
