@@ -207,12 +207,14 @@ namespace DrawTools
 			JaltaRa.SurveyMaths.polar(fre - cpt.east, frn - cpt.north, ref X, ref R); // δ12 + (90÷ρ)°
 			JaltaRa.SurveyMaths.polar(toe - cpt.east, ton - cpt.north, ref Y, ref R); //// δ23 + (90÷ρ)°
 			if (anticlockwise) {
-				// After the first element the sweep is normalised with degrees(), not with the
-				// +360 wrap used for the first element.
+				// After the first element the sweep is normalised with degrees(), then a zero
+				// sweep is wrapped to 360 as for the first element.
 				C = JaltaRa.SurveyMaths.degrees(X - Y);
 			} else {
 				C = JaltaRa.SurveyMaths.degrees(Y - X);
 			}
+			if (C <= 0)
+				C += 360;
 			
 			A = R * R * (System.Math.PI * C / 360 - 0.5 * System.Math.Sin(System.Math.PI * C / 180));
 			area += (A * (anticlockwise ? -2.0 : 2.0));
