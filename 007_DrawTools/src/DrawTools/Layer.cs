@@ -1826,6 +1826,8 @@ namespace DrawTools
                                 if (eCnt == 0)
                                 {
                                     previousType = Tool.CW;
+                                    eptNos[0] = obj.GetPointNo(0);
+                                    eptNos[1] = obj.GetPointNo(2);
                                 }
                                 else if (toPt == obj.GetPointNo(2))
                                 {
