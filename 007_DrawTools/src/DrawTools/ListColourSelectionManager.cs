@@ -26,6 +26,7 @@ namespace DrawTools
         public void LoadList(string func)
         {
             TheList.Clear();
+            Count = 0;
         }
 
         public ListColour ReadRecord(long key)
