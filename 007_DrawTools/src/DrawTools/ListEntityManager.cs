@@ -394,6 +394,7 @@ namespace DrawTools
         public void LoadList(string[] names, bool allowBlanks)
         {
             _List.Clear();
+            Count = _List.Count;
             Key = -1;
             int nextKey = 10;
             ListEntityBase le;
