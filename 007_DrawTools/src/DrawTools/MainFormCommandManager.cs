@@ -1713,9 +1713,9 @@ namespace DrawTools
         }
 
         /// <summary>
-        /// Exit commands reset the console and reopen it. "Menu.Exit.Hold" maps to "Menu.100".
-        /// Every other command is recorded in routing, and its console data is saved before the new
-        /// menu opens.
+        /// Menu.Exit.Hold, Menu.902 and Menu.903 reset the console and reopen it; "Menu.Exit.Hold"
+        /// maps to "Menu.100". Every other command, Menu.Exit included, is recorded in routing, and
+        /// its console data is saved before the new menu opens.
         /// </summary>
         public void CommandDGSMenuChange(string cmd, string gotoCmd, string returnCmd, bool saveData, bool clearRouting)
         {
@@ -1795,7 +1795,7 @@ namespace DrawTools
                     }
                     if (UndoRedoManager.IsCommandActive)
                     {
-                        UndoRedoManager.Commit();
+                        UndoRedoManager.CommitAndUnlock(this.drawArea.DrawingUnLock());
                     }
                 }
                 this.drawArea.OpenConsoleFile(cmd);
