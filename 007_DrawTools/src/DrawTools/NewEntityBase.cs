@@ -537,7 +537,8 @@ namespace DrawTools
         /// <summary>
         /// Point data is kept as name/value pairs in PointData: the name goes in an even slot and
         /// its value in the next one. Point, HeightRule, Height, Contourable and Code have fixed
-        /// slots 0, 2, 4, 6 and 8. Any other name takes the first empty even slot from 10 up. With
+        /// slots 0, 2, 4, 6 and 8. Any other name reuses its own slot, or else takes the first
+        /// empty even slot from 10 up. With
         /// pointsize 20 that leaves five extra pairs, and once they are full the value is dropped
         /// without notice.
         /// </summary>
@@ -570,14 +571,13 @@ namespace DrawTools
                     case "Code":
                         nullindex = 8;
                         break;
-                    // A name outside the fixed set is never looked up before it is stored. Storing
-                    // it a second time adds another pair, and GetStringData returns the first one
-                    // it finds.
+                    // A name outside the fixed set that is already stored keeps its pair, and
+                    // storing it again replaces the value.
                     default:
                         ii = 10;
                         while (ii < PointData.Length)
                         {
-                            if (string.IsNullOrEmpty(PointData[ii]))
+                            if (string.IsNullOrEmpty(PointData[ii]) || PointData[ii] == func)
                             {
                                 nullindex = ii;
                                 break;
@@ -866,7 +866,7 @@ namespace DrawTools
 
             if (bDGS)
             {
-                ListEntityBase symbol = drawArea.SymMng.GetNewSymbol(type, Utility_Data.GetCodeFromInputString(GetCode(), pgmset.GetFieldSettings.CommentDelimiter[0]));
+                ListEntityBase symbol = drawArea.SymMng.GetNewSymbol(type, Utility_Data.GetCodeFromInputString(code, pgmset.GetFieldSettings.CommentDelimiter[0]));
                 if (symbol != null)
                 {
                     if (drawArea.MCDMng.GetSymbolIndex(type, symbol.ShortName) == -1)
