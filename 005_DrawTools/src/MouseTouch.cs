@@ -222,6 +222,7 @@ namespace DrawTools
             origins.Clear();
             paperSize = drawArea.GetApp().PgmSet.GetPlotSettings.PaperSize;
             portrait = drawArea.GetApp().PgmSet.GetPlotSettings.Portrait;
+            IsPageSettingDirty = true;
             east = drawArea.GetApp().PgmSet.DistanceValue(drawArea.GetApp().PgmSet.GetPlotSettings.OriginX);
             north = drawArea.GetApp().PgmSet.DistanceValue(drawArea.GetApp().PgmSet.GetPlotSettings.OriginY);
 

@@ -81,6 +81,7 @@ namespace DrawTools
 
             this.paperSize = drawArea.GetApp().PgmSet.GetPlotSettings.PaperSize ;
             this.portrait = drawArea.GetApp().PgmSet.GetPlotSettings.Portrait ;
+            this.IsPageSettingDirty = true;
             this.east = drawArea.GetApp().PgmSet.DistanceValue(drawArea.GetApp().PgmSet.GetPlotSettings.OriginX);
             this.north = drawArea.GetApp().PgmSet.DistanceValue(drawArea.GetApp().PgmSet.GetPlotSettings.OriginY);
             // A zero origin falls back to the job extents minimum, for each axis separately.
