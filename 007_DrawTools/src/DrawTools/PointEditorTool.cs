@@ -193,7 +193,7 @@ namespace DrawTools
 
             if (!string.IsNullOrEmpty(diffcode))
             {
-                diffptparse(drawArea, diffcode, ref offsetUpDownOrig, ref offsetRightLeft, ref offsetInOutOrig);
+                diffptparse(drawArea, diffcode, ref offsetUpDownOrig, ref offsetInOutOrig, ref offsetRightLeft);
             }
 
 
@@ -1390,7 +1390,7 @@ namespace DrawTools
 									s = Tools.MCatoi(tstring);
 									Boolean foundstring = false;
 									System.Text.StringBuilder tmpbuilder2 = new System.Text.StringBuilder();
-									for(n = 0; n < z; n++)
+									for(n = 0; n < sl; n++)
 									{
 										if(!Char.IsDigit(d[n]))
 										{
