@@ -46,11 +46,11 @@ namespace DrawTools
 				string[] strings = new string[6];
 				strings[idx++] = obs.targetPointName;
 				strings[idx++] = " ";
-				// The GPS line fills the same three columns as the coord check, differences
-				// included, and adds the point code as a sixth entry.
-				strings[idx++] = PgmSet.DistanceText(obs.eastGPS - obs.eChk);
-				strings[idx++] = PgmSet.DistanceText(obs.northGPS - obs.nChk);
-				strings[idx++] = PgmSet.DistanceText(obs.heightGPS - obs.hChk);
+				// The GPS line fills the same three columns as the coord check with the measured
+				// coordinates, and adds the point code as a sixth entry.
+				strings[idx++] = PgmSet.CoordinateText(obs.eastGPS);
+				strings[idx++] = PgmSet.CoordinateText(obs.northGPS);
+				strings[idx++] = PgmSet.HeightText(obs.heightGPS);
 				strings[idx++] = obs.targetPointCode;
 				WriteLine(type, PgmSet, strings);
 			}
