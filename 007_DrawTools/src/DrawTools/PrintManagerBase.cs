@@ -649,8 +649,8 @@ namespace DrawTools
                     }
                     else
                     {
-                        viewPortHeight = PgmSet.ConvertDistanceToUser(pageHeight) * ((int)drawArea.MILLIMETRE_CONVERT / csPlot.PlotTextScale);
-                        minEast = PgmSet.ConvertDistanceToUser(pageWidth) * ((int)drawArea.MILLIMETRE_CONVERT / csPlot.PlotTextScale);
+                        viewPortHeight = PgmSet.ConvertDistanceToUser(pageHeight) * ((double)(int)drawArea.MILLIMETRE_CONVERT / csPlot.PlotTextScale);
+                        minEast = PgmSet.ConvertDistanceToUser(pageWidth) * ((double)(int)drawArea.MILLIMETRE_CONVERT / csPlot.PlotTextScale);
                         maxEast = minEast / 2.0;
                         maxNorth = viewPortHeight / 2.0;
                     }
