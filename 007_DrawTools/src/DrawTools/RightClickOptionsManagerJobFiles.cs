@@ -33,9 +33,9 @@ namespace DrawTools
 
         protected override List<ConsoleMenuItem> LoadMenuItems()
         {
-            // Row spacing is scaled by the console X factor only, so rows keep their 52 step on
-            // the X scale even when Y differs.
-            int deltaY = (int)(52.0 * ConsoleScale.X);
+            // Row spacing is scaled by the console Y factor, so rows keep their 52 step on
+            // the vertical scale.
+            int deltaY = (int)(52.0 * ConsoleScale.Y);
             int index = 0;
             PointI size = new PointI(150, 46);
             ApplyConsoleScale(ref size);
