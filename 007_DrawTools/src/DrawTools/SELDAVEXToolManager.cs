@@ -330,7 +330,7 @@ namespace DrawTools
 
         /// <summary>
         /// Needs more than 8 fields: coordinates come from fields 3 and 4, ticks from fields 9 and
-        /// 10; fields 5 to 8 are skipped.
+        /// 10 where the row holds them; fields 5 to 8 are skipped.
         /// </summary>
         public void SetReferenceSettings(string[] stringData)
         {
@@ -342,9 +342,11 @@ namespace DrawTools
                 this.lastRefToolCoords[1] = StringTools.ToDouble(stringData[pos]);
                 pos++;
                 pos += 4;
-                this.lastOffsetRefTicks[0] = StringTools.ToInt(stringData[pos]);
+                if (stringData.Length > pos)
+                    this.lastOffsetRefTicks[0] = StringTools.ToInt(stringData[pos]);
                 pos++;
-                this.lastOffsetRefTicks[1] = StringTools.ToInt(stringData[pos]);
+                if (stringData.Length > pos)
+                    this.lastOffsetRefTicks[1] = StringTools.ToInt(stringData[pos]);
                 pos++;
             }
         }
