@@ -339,9 +339,9 @@ namespace DrawTools
                         finish += separation;
                     }
                     
-                    // The end of the last segment always gets a section, even when it also lands
-                    // on a regular station.
-                    if (j == currentPath.Count - 1)
+                    // The end of the last segment gets a section unless it already landed on a
+                    // regular station.
+                    if (j == currentPath.Count - 1 && !SurveyMaths.isequal(finish - separation, dist))
                     {
                         double walkdst2 = currentPath.Distance(item2, item1);
                         AddCrossSectionPath(startDist, walkdst2, item2, item1, j, offsets, rev);

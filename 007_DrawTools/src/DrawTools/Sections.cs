@@ -272,9 +272,9 @@ namespace DrawTools
                         AddCrossSectionPath(x_src, walkdst, lastp, p, i, offsets, rev);
                         x_dest += separation;
                     }
-                    // The final vertex always gets a section at the path's end, even when the
-                    // interval loop has already placed one there, which gives a duplicate.
-                    if (i == this.currentPath.Count - 1) 
+                    // The final vertex gets a section at the path's end unless the interval loop
+                    // has already placed one there.
+                    if (i == this.currentPath.Count - 1 && !SurveyMaths.isequal(x_dest - separation, distance)) 
                     {
                         double walkdst = this.currentPath.Distance(lastp, p);
                         AddCrossSectionPath(x_src, walkdst, lastp, p, i, offsets, rev);
@@ -429,9 +429,11 @@ namespace DrawTools
 
         public void Add(VectorPathFBase item)
             {
-            // The key is the current count, so after a RemoveAt this key may already exist, and
-            // TryAdd then silently drops the item.
-            this.Add(this.ArrayBag.Count, item);
+            // The key starts at the current count; if that key already exists (after a RemoveAt)
+            // the next free key is used.
+            int ix = this.ArrayBag.Count;
+            while (!this.ArrayBag.TryAdd(ix, item)) ix++;
+            this._isDirty = true;
             }
 
         public void Add(int ix, VectorPathFBase item)
@@ -592,9 +594,11 @@ namespace DrawTools
 
         public void Add(DrawPath item)
         {
-            // The key is the current count, so after a RemoveAt this key may already exist, and
-            // TryAdd then drops the item.
-            this.Add(this.ArrayBag.Count, item);
+            // The key starts at the current count; if that key already exists (after a RemoveAt)
+            // the next free key is used.
+            int ix = this.ArrayBag.Count;
+            while (!this.ArrayBag.TryAdd(ix, item)) ix++;
+            this._isDirty = true;
         }
 
         public void Add(int ix, DrawPath item)
