@@ -315,10 +315,13 @@ namespace DrawTools
                         break;
                 }
             }
-            if (SetupPoints.Count >= 1)
-                current.ShowItem((int)WorkSetupMenu200.EdgeAssignmentActive);
-            else
-                current.HideItem((int)WorkSetupMenu200.EdgeAssignmentActive);
+            if (current != null)
+            {
+                if (SetupPoints.Count >= 1)
+                    current.ShowItem((int)WorkSetupMenu200.EdgeAssignmentActive);
+                else
+                    current.HideItem((int)WorkSetupMenu200.EdgeAssignmentActive);
+            }
 
             // createa new setup edges
             if (current != null)
