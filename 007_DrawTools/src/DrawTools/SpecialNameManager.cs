@@ -122,7 +122,7 @@ namespace DrawTools
 				if (sn != null)
 					s = ParseNameString(sn);
 				else
-					return SplitNameString(data);
+					return SplitNameString(data.Replace("%%d", "°"));
 			}
 			// "%%d" stands for a degree sign and is replaced after the name has been resolved.
 			if (s.Contains("%%d"))
