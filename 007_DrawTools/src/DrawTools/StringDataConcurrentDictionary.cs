@@ -113,8 +113,9 @@ namespace DrawTools
       if (Count == 0)
         return new string[] { "", "", "" }; // ie so as not to fail
 
-      string[] objs = new string[ArrayBag.Values.Count];
-      ArrayBag.Values.CopyTo(objs, 0);
+      ICollection<string> values = ArrayBag.Values;
+      string[] objs = new string[values.Count];
+      values.CopyTo(objs, 0);
       return objs;
     }
 
