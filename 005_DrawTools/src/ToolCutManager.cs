@@ -45,7 +45,7 @@ namespace DrawTools
         /// keep the same length. The imperial strings are not worked out from the float steps.
         /// </summary>
         string[] cutSensitivityStepsMET = { "0.01", "0.02", "0.03", "0.05", "0.07", "0.10", "0.25", "0.50", "1.00", "2.00" };
-        string[] cutSensitivityStepsIMP = { "0.0004", "0.0008", "0.0010", "0.0020", "0.0050", "0.0070", "0.0100", "0.0200", "0.0400", "0.0800" };
+        string[] cutSensitivityStepsIMP = { "0.0004", "0.0008", "0.0010", "0.0020", "0.0030", "0.0040", "0.0100", "0.0200", "0.0400", "0.0800" };
         int cutSensitivityStepIndex = 5;
 
         Dictionary<string, string> _cutterImages = new Dictionary<string, string>();
@@ -458,10 +458,10 @@ namespace DrawTools
             else if (controlId.StartsWith("sensitivity."))
             {
                 int step = cutSensitivityStepIndex;
-                if (int.TryParse(controlId.Substring("sensitivity.".Length), out step))
+                if (int.TryParse(controlId.Substring("sensitivity.".Length), out step) && step >= 1 && step <= cutSensitivitySteps.Length)
                 {
-                    // Buttons count from 1, so "sensitivity.3" selects index 2. The index is not
-                    // range-checked here.
+                    // Buttons count from 1, so "sensitivity.3" selects index 2. A step outside
+                    // 1..10 is ignored.
                     step--; // its a one base index on the button
                     cutSensitivityStepIndex = step;
                     if (ciData != null)

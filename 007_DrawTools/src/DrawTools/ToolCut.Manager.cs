@@ -34,7 +34,7 @@ namespace DrawTools
     /// </summary>
     private float[] cutSensitivitySteps = new float[] {0.01f, 0.02f, 0.03f, 0.05f, 0.07f, 0.1f, 0.25f, 0.5f, 1.0f, 2.0f };
     private string[] cutSensitivityStepsMET = new string[] {"0.01", "0.02", "0.03", "0.05", "0.07", "0.10", "0.25", "0.50", "1.00", "2.00" };
-    private string[] cutSensitivityStepsIMP = new string[] {"0.0004", "0.0008", "0.0010", "0.0020", "0.0050", "0.0070", "0.0100", "0.0200", "0.0400", "0.0800" };
+    private string[] cutSensitivityStepsIMP = new string[] {"0.0004", "0.0008", "0.0010", "0.0020", "0.0030", "0.0040", "0.0100", "0.0200", "0.0400", "0.0800" };
     private bool imperial = false;
     /// <summary>
     /// Overwritten in the constructor by the saved index or the middle fallback.
@@ -425,9 +425,8 @@ namespace DrawTools
               int step = cutSensitivityStepIndex;
 
               // The control id carries a one-based step after the "sensitivity." prefix, which is
-              // stored zero-based; the stored index is not range-checked here, so a value outside
-              // 1..10 makes the display lookup for "sensitivity.display" throw.
-              if (int.TryParse(controlId.Substring(12), out step))
+              // stored zero-based; a step outside 1..10 is ignored.
+              if (int.TryParse(controlId.Substring(12), out step) && step >= 1 && step <= cutSensitivitySteps.Length)
               {
                 step -= 1;
                 cutSensitivityStepIndex = step;
@@ -637,9 +636,11 @@ namespace DrawTools
       }
       else if(key == "redraw.now")
       {
-        // No null check is made here, unlike the other handlers, and the key does not reach the
-        // base class.
-        ciData.SetState(CutState.StopRedraw);
+        // The key does not reach the base class.
+        if (ciData != null)
+        {
+          ciData.SetState(CutState.StopRedraw);
+        }
         return;
       }
       base.SetData(key, data);
