@@ -75,6 +75,7 @@ namespace DrawTools
 				InputForm.ShowViewDialog(drawArea.Owner);
                 if (repeat)
                 {
+                    repeat = false;
                     // Apply reposts the same command, so the dialog reopens for further additions.
                     drawArea.PostCommand("Tools." + ex, 100);
                 }
