@@ -106,7 +106,9 @@ namespace DrawTools
             {
                 // Get data
                 newname = data[index++];
-                // An empty name skips the uniqueness check.
+                // An empty name skips the uniqueness check: an added bar gets the next free name,
+                // but a renamed bar must keep a name.
+                if (string.IsNullOrEmpty(newname) && ex == "UpdateToolBar") { throw new Exception("Toolbar name in use or invalid"); }
                 if (!string.IsNullOrEmpty(newname))
                 {
                     if(!drawArea.Owner.IsValid("ToolBarCustomMng.IsNewNameValid", new string[] { oldname, newname })) // Must be unique
