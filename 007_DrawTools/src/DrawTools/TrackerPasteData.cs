@@ -42,6 +42,7 @@ namespace DrawTools
             TrackerClearGuideEntities();
             SetInitialExtents();
             usedEntities.Clear();
+            this.CurrentOutlineV = null;
 
             string clip = drawArea.ClipMng.GetClipString();
             // An empty clipboard leaves no guides and no outline, and StartVector is then set on
