@@ -160,7 +160,7 @@ namespace DrawTools
            
             // The guard keeps Pop from throwing on an empty stack when the history holds more
             // point steps than points.
-            if (SetupPoints.Count > 0)
+            if (SetupPoints.Count > 0 && removed != null)
             {
                 // Only these event ids added a clicked point, so only their removal pops the
                 // stack. This keeps the stack in step with the steps.
