@@ -235,7 +235,7 @@ namespace DrawToolsWindows
             {
                 keyspressed = Base.Keys.Shift;
             }
-           else if (Control.ModifierKeys == System.Windows.Forms.Keys.Menu) // alt
+           else if (Control.ModifierKeys == System.Windows.Forms.Keys.Alt) // alt
             {
                 keyspressed = Base.Keys.Menu;
             }
