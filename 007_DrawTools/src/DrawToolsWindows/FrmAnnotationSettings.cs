@@ -661,13 +661,15 @@ namespace DrawToolsWindows
 
         /// <summary>
         /// Switching tabs is refused while errors are shown. currentPage and the help topic are
-        /// updated before that check.
+        /// updated only when the switch goes ahead.
         /// </summary>
         private void tabControl1_Selecting(object sender, TabControlCancelEventArgs e)
         {
+            e.Cancel     = (errorCount > 0);
+            if (e.Cancel)
+                return;
             currentPage  = (PagesEnum)e.TabPageIndex;
             HelpTopic    = helpTopics[e.TabPageIndex];
-            e.Cancel     = (errorCount > 0);
         }
 
         /// <summary>
@@ -717,20 +719,20 @@ namespace DrawToolsWindows
                         dataGridView2.SelectAll();
                     break;
                 
-                // Cut and Copy run the same code. CopyData with false leaves the rows in place,
-                // and the text goes to the clipboard through clipSpy_CopyData. On a tab without a
-                // grid, "" is sent.
+                // Cut and Copy differ only in the flag. CopyData with true removes the rows for Cut,
+                // false leaves them in place for Copy, and the text goes to the clipboard through
+                // clipSpy_CopyData. On a tab without a grid, "" is sent.
                 case "Table.Edit.Cut":
                     if (currentPage == PagesEnum.DistancePage)
                     {
-                         data1 = DistanceTableManager.CopyData(dataGridView1, false);
+                         data1 = DistanceTableManager.CopyData(dataGridView1, true);
                          DistanceTableManager.LoadView(dataGridView1, false, false);
                     }
                     else
                     {
                         if (currentPage == PagesEnum.BearingPage)
                         {
-                             data1 = BearingTableManager.CopyData(dataGridView2, false);
+                             data1 = BearingTableManager.CopyData(dataGridView2, true);
                              BearingTableManager.LoadView(dataGridView2, false, false);
                         }
                     }
