@@ -63,7 +63,7 @@ namespace DrawToolsWindows {
             InternalFlag = true;
             // load point selection
             listSelection = new WindowsListPointSelectionEntityManager(Dac);
-            listSelection.LoadList("Extras.Strings");
+            listSelection.LoadList("Extras.Standard");
             listSelection.LoadListControl(cbPointSelection);
             // load layer
             listLayer = new WindowsListLayerEntityManager(Dac);
