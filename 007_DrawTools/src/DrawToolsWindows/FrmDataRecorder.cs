@@ -1657,6 +1657,14 @@ namespace DrawToolsWindows
         {
             // Cleared so Escape is not tied to the previous page's cancel button.
             this.CancelButton = null;
+
+            // Page changes are refused while input errors remain.
+            e.Cancel = this.errorCount > 0;
+            if (e.Cancel)
+            {
+                return;
+            }
+
             this.currentPage = (ControlBase.FormEnums.DataRecorderFormPages)e.TabPageIndex;
             this.HelpTopic = this.helpTopics[e.TabPageIndex];
             this.SetCurrentPageSize((int)this.currentPage);
@@ -1688,9 +1696,6 @@ namespace DrawToolsWindows
                     }
                     break;
             }
-
-            // Page changes are refused while input errors remain.
-            e.Cancel = this.errorCount > 0;
         }
 
         #endregion FormFunctionButtonEvents
