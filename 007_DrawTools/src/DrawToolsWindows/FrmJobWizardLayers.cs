@@ -588,6 +588,8 @@ namespace DrawToolsWindows
 						else
 						{
 							retval = CodeNameEditSaveText (ref newCode, currentEditEntity.Key);
+							if (retval)
+								currentEditEntity.contour = MC_Convert.ParseTrueFalse (ModalInputForm.GetExtraData ("Contourable"));
 							if (retval && layerName != currentEditEntity.layername)
 							{
 								long hold = LastLayerKey;
@@ -642,6 +644,8 @@ namespace DrawToolsWindows
 								MoveCodeToNewLayer (currentEditEntity, LayB.Key);
 								listCodes.Add (currentEditEntity);
 							}
+							else
+								retval = false;
 							if (addNewLayer)
 							{
 								listLayer.LoadListControl (listBoxLayers);
