@@ -655,7 +655,8 @@ namespace DrawToolsWindows
 
                         if (!le.IsSeperator())
                             ListRemove(listSelection1, listBox1, le, false);
-                        ListAdd(listSelection2, listBox2, le, false, replace2);
+                        if (ListAdd(listSelection2, listBox2, le, false, replace2) && replace2 != -1)
+                            replace2++;
                     }
                     break;
 
@@ -694,7 +695,7 @@ namespace DrawToolsWindows
                         {
                             if (replace2 != -1)
                                 replace2++;
-                            ListAdd(listSelection2, listBox2, le, false, replace2);
+                            ListAdd(listSelection2, listBox2, le, true, replace2);
                             break;
                         }
                     }
