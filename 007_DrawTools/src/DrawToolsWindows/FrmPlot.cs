@@ -205,7 +205,7 @@ namespace DrawToolsWindows
             if (Reload)
             {
                 // Keeps the sheet the user had picked across a list reload. If that name is gone,
-                // the first entry is used, which fails when the reloaded list is empty.
+                // the first entry is used; an empty reloaded list stays at -1.
                 string currentText = this.cbPlotSheet.Text;
                 TitleBlockListMng.LoadList("Extras.Standard");
                 TitleBlockListMng.LoadListControl(cbPlotSheet);
@@ -217,7 +217,7 @@ namespace DrawToolsWindows
                 int index = -1;
                 if ((index = TitleBlockListMng.FindName(currentText)) > -1)
                     cbPlotSheet.SelectedIndex = index;
-                else
+                else if (cbPlotSheet.Items.Count > 0)
                     cbPlotSheet.SelectedIndex = 0;
             }
 
@@ -291,10 +291,12 @@ namespace DrawToolsWindows
         public override void ClearInputFields(int func)
         {
             base.ClearInputFields(func);
+            bool _mode = InternalFlag;
             InternalFlag = true;
             // Both lookups give -1 when the name is not in the list, which clears the selection.
             cbPlotSheet.SelectedIndex = TitleBlockListMng.FindName(PDN_Resources.GetString("mc.Name.Whole.Area.Landscape.Text"));
             cbOutput.SelectedIndex = outputListMng.FindName(PDN_Resources.GetString("mc.Name.To.Printer.Preview.Text"));
+            InternalFlag = _mode;
         }
 
         /// <summary>
