@@ -510,6 +510,7 @@ namespace DrawToolsWindows
                 {
                   Int32 inum = Convert.ToInt32(num);
                   SelectPointSelectionItem(inum);
+                  RefreshDisplay(ControlTools.SelectedValueChanged(comboBoxPointSelection, new EventArgs(), selectionCombo.ParentType));
                   CurrentKey = inum;
                 }
               }
@@ -517,6 +518,7 @@ namespace DrawToolsWindows
               {
               }
             }
+            InternalFlag = false;
             break;
           case "Layers":
             this.SetSwitch("ClearSpecialNames", false);
