@@ -80,7 +80,7 @@ namespace DrawToolsWindows
             // sets.
             listSelection = new WindowsListPointSelectionEntityManager(Dac);
 
-            listSelection.LoadList("Extras.Strings");
+            listSelection.LoadList("Extras.Standard");
             listSelection.LoadListControl(cbSelection);
 
             this.InitializeHelperObjects();
