@@ -30,7 +30,7 @@ namespace DrawToolsWindows
             // internal; it is cleared again at the end.
             this.InternalFlag = true;
             this.listSelection = new WindowsListPointSelectionEntityManager(this.Dac);
-            this.listSelection.LoadList("Extras.Strings");
+            this.listSelection.LoadList("Extras.Standard");
             this.listSelection.LoadListControl(this.cbPointSelection);
             // Falls back to the first entry when nothing was preselected; an empty list leaves the
             // index at -1.
