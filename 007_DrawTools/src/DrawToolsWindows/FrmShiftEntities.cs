@@ -25,7 +25,7 @@ namespace DrawToolsWindows
             MouseWheelToolOnly = false;
             
             listSelection = new WindowsListPointSelectionEntityManager(Dac);
-            listSelection.LoadList("Extras.Strings");
+            listSelection.LoadList("Extras.Standard");
             listSelection.LoadListControl(cbPointSelection);
 
             InitializeHelperObjects();
