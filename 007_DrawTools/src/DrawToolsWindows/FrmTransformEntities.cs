@@ -76,7 +76,7 @@ namespace DrawToolsWindows
             InternalFlag = true;
 
             listSelection = new WindowsListPointSelectionEntityManager(Dac);
-            listSelection.LoadList("Extras.Strings");
+            listSelection.LoadList("Extras.Standard");
             listSelection.LoadListControl(cbSelection);
 
             InitializeHelperObjects();
