@@ -135,6 +135,7 @@ namespace DrawToolsWindows
     public bool HandleMessages;
     public bool Reverse;  // radio buttons are set up in a reverse order
     public bool EscapeKeyCloses;
+    private bool f1ShownByControl;  // the focused control showed its F1 help on KeyDown
     private ErrorProvider errorProvider1;
     protected int errorCount = 0;
     public bool InputDirty;
@@ -980,6 +981,8 @@ namespace DrawToolsWindows
     private void MCModalForm_KeyDown(object sender, KeyEventArgs e)
     {
       Keys keyCode = e.KeyCode;
+      // Runs before the control's KeyDown, which sets it again when it shows the F1 help.
+      f1ShownByControl = false;
       // Escape only cancels the background worker here. Closing on Escape is handled in
       // MCModalFormControl_KeyDown when EscapeKeyCloses is set.
       if (keyCode == Keys.Escape)
@@ -1065,8 +1068,9 @@ namespace DrawToolsWindows
         }
       }
 
-      // F1 and Escape reach the help and close handling on KeyUp as well.
-      if (e.KeyCode == Keys.F1 || e.KeyCode == Keys.Escape)
+      // F1 and Escape reach the help and close handling on KeyUp as well; F1 on the form only
+      // when no control showed its help on KeyDown.
+      if (e.KeyCode == Keys.Escape || (e.KeyCode == Keys.F1 && !(sender.Equals(this) && f1ShownByControl)))
       {
         MCModalFormControl_KeyDown(sender, e);
       }
@@ -2560,6 +2564,7 @@ namespace DrawToolsWindows
       {
         // inhibit some controls like enter from getting the event
         this.InternalFlag = true;
+        this.f1ShownByControl = !sender.Equals(this);
         // Shift+F1, F1 on the form itself, or turning off context help opens the help file topic.
         // Otherwise a popup shows the field's help text.
         if (e.Modifiers == Keys.Shift || sender.Equals(this) || !this.AllowContextHelp)
@@ -3216,7 +3221,7 @@ namespace DrawToolsWindows
 
       string[] arr = new string[2];
       // Mono does not support sub items parameter=-1
-      if (ds.Tables.Count > 0)
+      if (ds.Tables.Count > 0 && ds.Tables[0].Rows.Count > 0)
       {
         DataTable dataTable1 = ds.Tables[0];
 
