@@ -1199,12 +1199,12 @@ namespace DrawToolsWindows
                 if (toolStrip != null)
                 {
                     // Rebuilds the item list from the strip itself so that the current settings
-                    // can be applied. Separators carry no Tag, so their Text stands in as the
+                    // can be applied. Separators carry no Tag, so "Separator" stands in as the
                     // command.
                     var newTools = new ArrayList();
                     foreach (ToolStripItem item in toolStrip.Items)
                     {
-                        var command = item.Text;
+                        var command = item is ToolStripSeparator ? "Separator" : item.Text;
                         if (item.Tag != null)
                         {
                             command = item.Tag.ToString();
