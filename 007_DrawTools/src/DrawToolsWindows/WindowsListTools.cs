@@ -328,9 +328,9 @@ namespace DrawToolsWindows
         }
 
         /// <summary>
-        /// Returns the bound SelectedValue cast to ListEntityBase, or null for a control that is
-        /// not a ListControl. This only works if ValueMember gives back the entity itself rather
-        /// than a key.
+        /// Returns the bound SelectedValue when it is a ListEntityBase, otherwise the entry of list
+        /// at the selected index; null when nothing is selected or for a control that is not a
+        /// ListControl.
         /// </summary>
         public static ListEntityBase GetSelectedItem(ListEntityManager list, object controlIn)
         {
@@ -340,7 +340,10 @@ namespace DrawToolsWindows
                 ListControl control = (ListControl)controlIn;
 
 
-                theRv = (ListEntityBase)control.SelectedValue;
+                if (control.SelectedValue is ListEntityBase)
+                    theRv = (ListEntityBase)control.SelectedValue;
+                else if (control.SelectedIndex > -1)
+                    theRv = (ListEntityBase)list.TheList[control.SelectedIndex];
                 
              }
             return theRv;			
