@@ -445,7 +445,9 @@ namespace DrawToolsWindows
         /// </summary>
         public void PrevPage()
         {
-            int page = (System.Convert.ToInt32(tstxtPageNo.Text));
+            int page;
+            if (!int.TryParse(tstxtPageNo.Text, out page))
+                return;
             page = page - 1;
             tstxtPageNo.Text = page.ToString();
             checkButtons();
@@ -456,7 +458,9 @@ namespace DrawToolsWindows
         /// </summary>
         public void NextPage()
         {
-            int page = (System.Convert.ToInt32(tstxtPageNo.Text));
+            int page;
+            if (!int.TryParse(tstxtPageNo.Text, out page))
+                return;
             page = page + 1;
             tstxtPageNo.Text = page.ToString();
             checkButtons();
@@ -966,7 +970,7 @@ namespace DrawToolsWindows
                     string b;
                     if (ucfm.Extras.ContainsKey("IsLandscape"))
                     {
-                        b = (string)ucfm.Extras["IsLandscape"];
+                        b = System.Convert.ToString(ucfm.Extras["IsLandscape"]);
                         if (string.IsNullOrEmpty(b) == false)
                         {
                             isLandscape = System.Convert.ToBoolean(b);
@@ -980,7 +984,7 @@ namespace DrawToolsWindows
 
                     if (ucfm.Extras.ContainsKey("LoadPrinterSettings"))
                     {
-                        string loadPrinterSettings = (string)ucfm.Extras["LoadPrinterSettings"];
+                        string loadPrinterSettings = System.Convert.ToString(ucfm.Extras["LoadPrinterSettings"]);
                         if (string.IsNullOrEmpty(loadPrinterSettings) == false)
                         {
                             // Any value containing "yes" or "true" in any case enables it. The
