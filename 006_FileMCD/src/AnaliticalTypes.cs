@@ -35,16 +35,18 @@ namespace File_MCD
             {
                 return curveLines.ToArray();
             }
+            List<AnaliticalPoint> points = curvePoints;
             if (curvePoints == null)
             {
-               GetCurvePoints();
+               AnaliticalPoint[] returned = GetCurvePoints();
+               points = curvePoints ?? new List<AnaliticalPoint>(returned ?? new AnaliticalPoint[0]);
             }
             curveLines = new List<File_MCD.AnaliticalLine>();
-            // A shape with one point yields no lines. curvePoints is read after the GetCurvePoints
-            // call, so an override must fill curvePoints or this throws.
-            for (int i = 0; i < curvePoints.Count - 1; i++)
+            // A shape with one point yields no lines. An override that does not fill curvePoints
+            // has its returned points used; no points at all give no lines.
+            for (int i = 0; i < points.Count - 1; i++)
             {
-                curveLines.Add(new File_MCD.AnaliticalLine(curvePoints[i], curvePoints[i + 1]));
+                curveLines.Add(new File_MCD.AnaliticalLine(points[i], points[i + 1]));
             }
             return curveLines.ToArray();
         }

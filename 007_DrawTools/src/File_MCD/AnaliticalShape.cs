@@ -33,17 +33,18 @@ namespace File_MCD
         {
             if (curveLines != null)
                 return curveLines.ToArray();
-            if (curvePoints == null)
+            List<AnaliticalPoint> points = curvePoints;
+            if (points == null)
             {
-                // The return value is discarded; this only works when the override fills
-                // curvePoints as a side effect, otherwise curvePoints stays null at the loop
-                // below.
-                GetCurvePoints();
+                // Uses curvePoints when the override fills it as a side effect, otherwise the
+                // returned array; no points at all give no lines.
+                AnaliticalPoint[] returned = GetCurvePoints();
+                points = curvePoints ?? (returned != null ? new List<AnaliticalPoint>(returned) : new List<AnaliticalPoint>());
             }
             curveLines = new List<AnaliticalLine>();
-            for (int i = 0; i < curvePoints.Count - 1; i++)
+            for (int i = 0; i < points.Count - 1; i++)
             {
-                curveLines.Add(new AnaliticalLine(curvePoints[i], curvePoints[i+1]));
+                curveLines.Add(new AnaliticalLine(points[i], points[i+1]));
             }
             return curveLines.ToArray();
         }
