@@ -51,7 +51,12 @@ namespace File_MCD
         public override AnaliticalPoint[] GetCurvePoints()
         {
             if (this.curvePoints != null)
-                return this.curvePoints.ToArray();
+            {
+                AnaliticalPoint[] cached = this.curvePoints.ToArray();
+                if (reversed)
+                    Array.Reverse(cached);
+                return cached;
+            }
             this.curveLines = null;
             this.curvePoints = new List<AnaliticalPoint>(this.splineSegments);
 
