@@ -50,8 +50,8 @@ namespace JaltaRa.GPS
                 try
                 {
                     // Time is hhmmss, so "225444" gives 22:54:44. Fractional seconds such as
-                    // "225444.00" fail int.Parse and leave the time null.
-                    _timeOfSolution = new TimeSpan(int.Parse(values[5].Substring(0, 2)), int.Parse(values[5].Substring(2, 2)), int.Parse(values[5].Substring(4)));
+                    // "225444.00" are ignored.
+                    _timeOfSolution = new TimeSpan(int.Parse(values[5].Substring(0, 2)), int.Parse(values[5].Substring(2, 2)), int.Parse(values[5].Substring(4, 2)));
                 }
                 catch
                 {

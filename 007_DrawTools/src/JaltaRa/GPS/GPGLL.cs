@@ -41,12 +41,12 @@ namespace JaltaRa.GPS
 
                 try
                 {
-                    // Reads hhmmss, so "123519" gives 12:35:19. Fractional seconds make int.Parse
-                    // throw, which leaves the time null.
+                    // Reads hhmmss, so "123519" gives 12:35:19. Any fractional seconds after the
+                    // first six digits are ignored.
                     _timeOfSolution = new TimeSpan(
                                             int.Parse(gpsData[5].Substring(0, 2)),
                                             int.Parse(gpsData[5].Substring(2, 2)),
-                                            int.Parse(gpsData[5].Substring(4)));
+                                            int.Parse(gpsData[5].Substring(4, 2)));
                 }
                 catch
                 {
