@@ -326,7 +326,7 @@ namespace JaltaRa.GPS
             double q = Math.Tan(lat2);
             // Offset from the zone's central meridian in radians; lon 121 with meridian 123 gives
             // -2 degrees, about -0.0349.
-            double l = (lon2 - lon0) * System.Math.PI / 180.0;
+            double l = (position.lon - lon0) * System.Math.PI / 180.0;
             double A1 = Math.Pow(l, 2.0) / 6.0 * Math.Pow(Math.Cos(lat2), 2.0) * (t - Math.Pow(q, 2.0));
             double A2 = (Math.Pow(l, 4.0) / 120.0 * Math.Pow(Math.Cos(lat2), 4.0) * (4.0 * Math.Pow(t, 3.0) * (1.0 - 6.0 * Math.Pow(q, 2.0)) + Math.Pow(t, 2.0) * (1.0 + 8.0 * Math.Pow(q, 2.0)) - 2.0 * t * Math.Pow(q, 2.0) + Math.Pow(q, 4.0)));
             double A3 = Math.Pow(l, 6.0) / 5040.0 * Math.Pow(Math.Cos(lat2), 6.0) * (61.0 - 479.0 * Math.Pow(q, 2.0) + 179.0 * Math.Pow(q, 4.0) - Math.Pow(q, 6.0));
@@ -338,9 +338,9 @@ namespace JaltaRa.GPS
             double B3 = Math.Pow(l, 6.0) / 720.0 * _n * Math.Sin(lat2) * Math.Pow(Math.Cos(lat2), 5.0) * (8.0 * Math.Pow(t, 4.0) * (11.0 - 24.0 * Math.Pow(q, 2.0)) - 28.0 * Math.Pow(t, 3.0) * (1 - 6.0 * Math.Pow(q, 2.0)) + Math.Pow(t, 2.0) * (1.0 - 32.0 * Math.Pow(q, 2.0)) - t * 2.0 * Math.Pow(q, 2.0) + Math.Pow(q, 4.0));
             double B4 = (Math.Pow(l, 8.0) / 40320.0 * _n * Math.Sin(lat2) * Math.Pow(Math.Cos(lat2), 7.0) * (1385.0 - 3111.0 * Math.Pow(q, 2.0) + 543.0 * Math.Pow(q, 4.0) - Math.Pow(q, 6.0)));
             double y2 = r * (S + y + B2 + B3 + B4);
-            // With l = 0 and lat 0, S and every series term are zero, so N comes out as exactly m0
-            // = 10,000,000.
-            x = m0 - y2;
+            // With l = 0 and lat 0, S and every series term are zero, so N comes out as exactly 0;
+            // southern latitudes are measured down from m0 = 10,000,000.
+            x = position.lat < 0 ? m0 - y2 : y2;
             N = x;
             returnvalue = 1;
             return returnvalue;
