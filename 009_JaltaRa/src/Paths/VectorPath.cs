@@ -294,7 +294,7 @@ namespace JaltaRa.Paths
         public void Reverse()
         {
             if (IsArc)
-                Type = (Type == '3') ? '2' : '3';
+                Type = (Type == '3') ? '2' : (Type == '2') ? '3' : (Type == '5') ? '4' : (Type == '4') ? '5' : Type;
         }
 
         /// <summary>

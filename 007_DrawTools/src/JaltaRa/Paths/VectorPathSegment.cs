@@ -118,7 +118,7 @@ namespace JaltaRa.Paths
 		{
 			if (IsArc)
 			{
-				Type = (Type == '3') ? '2' : '3';
+				Type = (Type == '3') ? '2' : (Type == '2') ? '3' : (Type == '5') ? '4' : (Type == '4') ? '5' : Type;
 			}
 		}
 
@@ -223,6 +223,8 @@ namespace JaltaRa.Paths
                 JaltaRa.ArcD arc = ToArcD();
                 points[0] = arc.GetSegmentPoint(distance, false);
                 points[1] = arc.GetSegmentPoint(distance, true);
+
+                return (refPoint.Length(points[0]) < refPoint.Length(points[1]) ? points[0] : points[1]);
             }
 
             // The two candidates are the distance in from the From end and the same distance in
