@@ -171,14 +171,12 @@ namespace JaltaRa.Paths
         }
 
         /// <summary>
-        /// Changes 2 to 3 , 3 to 2
+        /// Changes 2 to 3 , 3 to 2, 4 to 5, 5 to 4
         /// </summary>
         public void Reverse()
         {
-            // Any arc code other than '3' becomes '3', so '2' gives '3', '3' gives '2' and '5'
-            // gives '3'.
             if (IsArc)
-                Type = (Type == '3') ? '2' : '3';
+                Type = (Type == '3') ? '2' : (Type == '2') ? '3' : (Type == '5') ? '4' : (Type == '4') ? '5' : Type;
         }
     }
 

@@ -78,9 +78,8 @@ namespace JaltaRa.Paths
 		
 		public void Reverse()
 		{
-			// '3' becomes '2', and every other arc code, '5' included, becomes '3'. Lines are left
-			// unchanged.
-			if (IsArc) { Type = (Type == '3') ? '2' : '3'; }
+			// '2' and '3' swap, and '4' and '5' swap. Lines are left unchanged.
+			if (IsArc) { Type = (Type == '3') ? '2' : (Type == '2') ? '3' : (Type == '5') ? '4' : (Type == '4') ? '5' : Type; }
 		}
 	}
 }
