@@ -45,7 +45,7 @@ namespace Scryber.OpenType.SubTables
         /// Kerning values are provided that specify horizontal distance to move glyphs
         /// closer together unless they would this produce a touching condition.
         /// </summary>
-        Format0 = 0x01,
+        Format0 = 0x00,
 
         /// <summary>
         /// A sparse array.
