@@ -270,18 +270,16 @@ namespace ResourcesBase
         }
 
         /// <summary>
-        /// Stores the name, then replaces it with its full-path form if that differs, so the
-        /// previous path and rename state update through SetLastFilePath.
+        /// Resolves the name to its full-path form and stores that, so the previous path and
+        /// rename state update through SetLastFilePath.
         /// </summary>
         public virtual void SetLastFileName(string data)
         {
             if (string.IsNullOrEmpty(data)) return;
+            string currentPath = _lastFilePath;
             _lastFilePath = data;
             string oldForm = GetFileNameFullPath();
-            if (string.Compare(_lastFilePath, oldForm, StringComparison.OrdinalIgnoreCase) == 0)
-            {
-                return;
-            }
+            _lastFilePath = currentPath;
             SetLastFilePath(oldForm);
         }
         public virtual void SetAllFileDetails(string fileName, string folder, string folderPath)
