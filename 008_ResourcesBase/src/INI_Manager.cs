@@ -67,7 +67,7 @@ namespace ResourcesBase
                 {
                     if (data[j] == allCR && j + 1 < data.Length && data[j + 1] == allLF)
                     {
-                        j++;
+                        j += 2;
                         break;
                     }
                     sb.Append(data[j]);
