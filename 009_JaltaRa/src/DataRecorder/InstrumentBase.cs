@@ -209,6 +209,8 @@ namespace JaltaRa.DataRecorder
                 chars = new char[str_len];
                 foreach (char ch in charArray)
                 {
+                    if (i >= str_len)
+                        break;
                     chars[i] = ch;
                     ++i;
                 }
