@@ -228,8 +228,9 @@ namespace JaltaRa.DataRecorder
                             if (comport.ReadData(ref works, worker, ref glb.Cancel) == 0)
                                 return -1.0;
                             glb.RecordReceivedCommand(works);
-                            Tools.sprintf(ref works, "?%c%c", 13, 10);
-                            comport.WriteSerialString(works);
+                            string qry = "";
+                            Tools.sprintf(ref qry, "?%c%c", 13, 10);
+                            comport.WriteSerialString(qry);
                         }
                         else if (glb.pentax == 2)
                         {
