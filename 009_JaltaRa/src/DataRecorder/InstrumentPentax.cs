@@ -59,9 +59,9 @@ namespace JaltaRa.DataRecorder
                             if ((!string.IsNullOrEmpty(works)) && (Tools.StrLen(works) > 3))
                             {
                                 glb.RecordReceivedCommand(works);
-                                // Index 9 is read only when the reply is longer than 8 characters,
+                                // Index 9 is read only when the reply is longer than 9 characters,
                                 // so it exists.
-                                if (Tools.StrLen(works) > 8)
+                                if (Tools.StrLen(works) > 9)
                                     comcode = works[9];
                                 else
                                 {
