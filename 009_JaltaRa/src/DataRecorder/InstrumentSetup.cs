@@ -94,10 +94,10 @@ namespace JaltaRa.DataRecorder
 
         public void SetSwing(double azimuthin, double circlein)
         {
-            // Skipped when both the azimuth and the circle reading are zero; the circle is only
-            // tested here, never used in the result.
+            // Skipped when both the azimuth and the circle reading are zero; otherwise the swing
+            // is the circle reading less the azimuth.
             if ((!SurveyMaths.iszero(azimuthin)) || (!SurveyMaths.iszero(circlein)))
-                swing = SurveyMaths.degrees(swing - SurveyMaths.degrees(azimuthin));
+                swing = SurveyMaths.degrees(circlein - SurveyMaths.degrees(azimuthin));
         }
 
 		/// <summary>
