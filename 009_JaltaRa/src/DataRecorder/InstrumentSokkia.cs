@@ -250,9 +250,10 @@ namespace JaltaRa.DataRecorder
                     strtok(null, ","); //* prism const */
                     strtok(null, ","); //* ht */
                     strtok(null, ","); //* sd */
-                    // The value taken here is field 5, which the full observation reads as the
-                    // vertical angle.
-                    ha = Tools.MCatof(strtok(null, ",")); //* va */
+                    // The value taken here is field 6, which the full observation reads as the
+                    // horizontal angle.
+                    strtok(null, ","); //* va */
+                    ha = Tools.MCatof(strtok(null, ",")); //* ha */
                 }
             }
             return ha;
