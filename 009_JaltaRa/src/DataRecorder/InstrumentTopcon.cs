@@ -239,18 +239,25 @@ namespace JaltaRa.DataRecorder
                     works = works1 + works2;
                     if (comport.WriteSerialString(works) == -1)
                     {
-                        return -1;
+                        Tools.StrCopy(ref glb.command1, works1);
+                        glb.ResponseReceived = false;
+                        return 0;
                     }
                     System.Threading.Thread.Sleep(200);
 
                     if (comport.ReadData(ref works, bgWorker, ref glb.Cancel, false) == 0)
                     {
-                        return -1;
+                        Tools.StrCopy(ref glb.command1, works1);
+                        glb.ResponseReceived = false;
+                        return 0;
                     }
 
                     // The turn has to finish before completion is polled.
                     System.Threading.Thread.Sleep(5000);
-                    CheckForCompletion(glb, comport, sender);
+                    if (CheckForCompletion(glb, comport, sender) == -1)
+                    {
+                        glb.Error = true;
+                    }
                     if (!glb.Error)
                     {
                         ResponseReceived = true;
