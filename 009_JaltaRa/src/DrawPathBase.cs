@@ -489,11 +489,11 @@ namespace JaltaRa
         // or maxdistance determination.
         public void AddCoordinate( double e, double n)
         {
-            pathDataEasts.Add(lastEast);
             lastEast = e ;
+            pathDataEasts.Add(lastEast);
 
-            pathDataNorths.Add(lastNorth);
             lastNorth = n ;
+            pathDataNorths.Add(lastNorth);
         }
 
         //methods we are going to use
@@ -889,10 +889,9 @@ namespace JaltaRa
                     double len = verts[ix - 1].Length(verts[ix]);
                     if(len < minlen)
                     {
-                        // Removes from the path at the same index while verts2 skips the vertex.
-                        // The path's indices shift after the first removal, but verts is not
-                        // updated.
-                        RemoveAt(ix);
+                        // Removes from the path at its current index, which equals the number of
+                        // vertices kept so far, while verts2 skips the vertex.
+                        RemoveAt(verts2.Count);
                         leave = true;
                     }
                 }
@@ -1322,16 +1321,9 @@ Schematic for splitting a segment.
                 {
                     if(node.IsArc)
                     {
-                        if(arcNode != null)
-                        {
-                            AddArc(node.PointNo, arcNode.PointNoCentre, arcNode.SegmentType.ToString(),
-                                    node.east, node.north, arcNode.ce, arcNode.cn);
-                        }
-                        else
-                        {
-                            AddPathCoordinate(node.PointNo, node.east, node.north);
-                        }
-                        arcNode = node;
+                        AddArc(node.PointNo, node.PointNoCentre, node.SegmentType.ToString(),
+                                node.east, node.north, node.ce, node.cn);
+                        arcNode = null;
                     }
                     else
                     {
@@ -1398,7 +1390,7 @@ Schematic for splitting a segment.
                 }
 
             }                       
-            return true;
+            return obj is DrawPathBase;
         }
 
 
@@ -1470,7 +1462,7 @@ Schematic for splitting a segment.
         }
 
         /// <summary>
-        /// Walks entities to the requested one, moving the item position by 1 for a line and 2 for
+        /// Walks entities to the requested one, moving the item position by 1 for a line and 3 for
         /// an arc. Returns "" for an out-of-range index.
         /// </summary>
         public string GetVertexData(int index)
@@ -1486,7 +1478,7 @@ Schematic for splitting a segment.
                     if(count == 1)
                         itemPos++;// 1 count items
                     else if(count == 3)
-                        itemPos += 2;// 3 count items
+                        itemPos += 3;// 3 count items
                 }
             }
             return description;
@@ -2122,12 +2114,13 @@ Schematic for splitting a segment.
                 next = iter.GetNextNode();
             }
             distances.Sort();
+            cutoff = Math.Min(cutoff, distances.Count);
 
             for(int ix = 0; ix < cutoff; ++ix)
             {
                 result += distances[ix];
             }
-            return result / cutoff / 1000;
+            return (double) (result / cutoff) / 1000;
         }
 
         public bool Intersects(DrawPathBase target)
@@ -2771,18 +2764,24 @@ Schematic for splitting a segment.
                     pathDataPerimeters.RemoveAt(index);
                 }
 
+                if(count == 3 && pathDataEasts.Count > 0 && pathDataNorths.Count > 0)
+                {
+                    pathDataEasts.RemoveAt(pathDataEasts.Count - 1);
+                    pathDataNorths.RemoveAt(pathDataNorths.Count - 1);
+                }
+
                 if(pathDataEasts.Count > 0)
                 {
-                    int index = pathDataEasts.Count - 1;
-                    lastEast = (double) pathDataEasts[ index ];
-                    pathDataEasts.RemoveAt(index);
+                    // The removed coordinate was the last one added, so the one before it
+                    // becomes the last position again.
+                    pathDataEasts.RemoveAt(pathDataEasts.Count - 1);
+                    lastEast = pathDataEasts.Count > 0 ? (double) pathDataEasts[ pathDataEasts.Count - 1 ] : 0;
                 }
 
                 if(pathDataNorths.Count > 0)
                 {
-                    int index = pathDataNorths.Count - 1;
-                    lastNorth = (double) pathDataNorths[ index ];
-                    pathDataNorths.RemoveAt(index);
+                    pathDataNorths.RemoveAt(pathDataNorths.Count - 1);
+                    lastNorth = pathDataNorths.Count > 0 ? (double) pathDataNorths[ pathDataNorths.Count - 1 ] : 0;
                 }
             }
             if(IsClear() == true)
@@ -2933,8 +2932,8 @@ Schematic for splitting a segment.
                                     pathDataEasts.Insert(ix, ieast);
                                     pathDataNorths.Insert(ix, inorth);
 
-                                    highPoint++;
-                                    pathDataItems.Insert(ix, highPoint.ToString());
+                                    pathDataItems.Insert(ix, GetIncrementNextHighPoint().ToString());
+                                    pathDataItemCounts.Insert(ix, 1);
 
                                     found = true;
                                     ret++;
