@@ -75,7 +75,7 @@ namespace JaltaRa.GPS
                     sat.PRN = values[(z * 4) + 4];
                     sat.Elevation = Convert.ToByte(values[(z * 4) + 5]);
                     sat.Azimuth = Convert.ToInt16(values[(z * 4) + 6]);
-                    sat.SNR = Convert.ToByte(values[(z * 4) + 7]);
+                    sat.SNR = (Byte)GPSHandler.intTryParse(values[(z * 4) + 7].Split('*')[0]);
                     _satellites.Add(sat);
                 }
             }
