@@ -282,7 +282,7 @@ namespace JaltaRa.GPS
             num4 = num3 / num2; num5 = Math.Tan(radLat);
             // This is the longitude offset from the central meridian in radians. For example, 3.5
             // - 3 = 0.5 degrees gives 0.00873.
-            num6 = (lonDeg - zone) * Math.PI / 180.0;
+            num6 = (position.lon - zone) * Math.PI / 180.0;
             num7 = Math.Pow(num6, 2.0) / 6.0 * Math.Pow(Math.Cos(radLat), 2.0) * (num4 - Math.Pow(num5, 2.0));
             num8 = Math.Pow(num6, 4.0) / 120.0 * Math.Pow(Math.Cos(radLat), 4.0) * (4.0 * Math.Pow(num4, 3.0) * (1.0 - 6.0 * Math.Pow(num5, 2.0)) + Math.Pow(num4, 2.0) * (1.0 + 8.0 * Math.Pow(num5, 2.0)) - num4 * 2.0 * Math.Pow(num5, 2.0) + Math.Pow(num5, 4.0));
             double num19 = Math.Pow(num6, 6.0) / 5040.0 * Math.Pow(Math.Cos(radLat), 6.0) * (61.0 - 479.0 * Math.Pow(num5, 2.0) + 179.0 * Math.Pow(num5, 4.0) - Math.Pow(num5, 6.0));
@@ -296,8 +296,8 @@ namespace JaltaRa.GPS
             A8 = Math.Pow(num6, 6.0) / 720.0 * num3 * Math.Sin(radLat) * Math.Pow(Math.Cos(radLat), 5.0) * (8.0 * Math.Pow(num4, 4.0) * (11.0 - 24.0 * Math.Pow(num5, 2.0)) - 28.0 * Math.Pow(num4, 3.0) * (1.0 - 6.0 * Math.Pow(num5, 2.0)) + Math.Pow(num4, 2.0) * (1.0 - 32.0 * Math.Pow(num5, 2.0)) - num4 * (2.0 * Math.Pow(num5, 2.0)) + Math.Pow(num5, 4.0));
             A10 = Math.Pow(num6, 8.0) / 40320.0 * num3 * Math.Sin(radLat) * Math.Pow(Math.Cos(radLat), 7.0) * (1385.0 - 3111.0 * Math.Pow(num5, 2.0) + 543.0 * Math.Pow(num5, 4.0) - Math.Pow(num5, 6.0));
             A12 = kZero * (M + A4 + A6 + A8 + A10);
-            // The northing is measured down from 10000000 m.
-            num17 = X - A12;
+            // In the southern hemisphere the northing is measured down from 10000000 m.
+            num17 = position.lat < 0.0 ? X - A12 : A12;
             N = num17;
             return 1;
         }
