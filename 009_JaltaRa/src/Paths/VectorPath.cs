@@ -403,11 +403,14 @@ namespace JaltaRa.Paths
                 pt[0] = arc.GetSegmentPoint(distance, false);
                 pt[1] = arc.GetSegmentPoint(distance, true);
             }
-            t = SurveyMaths.bearing(ToPointD, FrPointD);
-            pt[0] = new PointD();
-            pt[0].Traverse(FrPointD, t, distance);
-            pt[1] = new PointD();
-            pt[1].Traverse(ToPointD, t, (-distance));
+            else
+            {
+                t = SurveyMaths.bearing(ToPointD, FrPointD);
+                pt[0] = new PointD();
+                pt[0].Traverse(FrPointD, t, distance);
+                pt[1] = new PointD();
+                pt[1].Traverse(ToPointD, t, (-distance));
+            }
             
             // Picks whichever candidate is nearer refPoint, measured either from the start or back
             // from the end. On a tie, pt[1] is returned.
