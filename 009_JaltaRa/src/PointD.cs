@@ -50,7 +50,7 @@ namespace JaltaRa
         /// </summary>
         public bool IsValidPoint()
         {
-            return Length(HIGH_VALUE_OFFSET, HIGH_VALUE_OFFSET) > 1;
+            return SurveyMaths.distance(HIGH_VALUE_OFFSET - X, HIGH_VALUE_OFFSET - Y) > 1;
         }
         public static PointD InvalidPoint
         {
