@@ -260,6 +260,7 @@ namespace JaltaRa
                         if (resp == SerialDeviceResponse.PortOpen) break;
                     }
                 }
+                return resp;
             }
 
             return SerialDeviceResponse.InvalidParameters;
@@ -322,9 +323,9 @@ namespace JaltaRa
                 gReceiveBlocks = new ArrayList(64);
             }
 
-            // Only 'R' runs allocate the line buffer, and the func 2 read path writes into
+            // Every run type allocates the line buffer, and the func 2 read path writes into
             // gtempchardata, so it must exist before reading.
-            if (gruntype == 'R' && gtempchardata == null)
+            if (gtempchardata == null)
             {
                 gtempchardata = new char[4096];
             }
@@ -541,18 +542,18 @@ namespace JaltaRa
                             }
                             else if (tempcount > 0)
                             {
-                                tempcount++;
+                                tempcount = bytesUsed;
                                 int lenNotCvt = bytebuf.Length - tempcount;
 
                                 // A remainder that is only a trailing line feed, as after a CR LF
                                 // ending, is dropped rather than queued again.
                                 if (lenNotCvt > 1 || (lenNotCvt == 1 && bytebuf[bytebuf.Length - 1] != 10))
                                 {
-                                    byte[] bufFirst = new byte[bytebuf.Length - tempcount + 1];
+                                    byte[] bufFirst = new byte[bytebuf.Length - tempcount];
 
                                     for (int i = 0; i < bufFirst.Length; i++)
                                     {
-                                        bufFirst[i] = bytebuf[tempcount + i - 1];
+                                        bufFirst[i] = bytebuf[tempcount + i];
                                     }
 
                                     if (System.Threading.Monitor.TryEnter(gReceiveBlocks, 300))
