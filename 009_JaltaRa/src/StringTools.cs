@@ -215,15 +215,16 @@ namespace JaltaRa
                     if (TryParse(stb.ToString(), out num))
                     {
                         num++;
+                        int ndigits = stb.Length;
                         stb.Remove(0, stb.Length);
                         stb.Append(num.ToString());
                         // The prefix is the original text minus the new number's length, so
                         // leading zeros absorb a carry. For example, "ST0099" gives "100" with 3
                         // prefix characters "ST0", so the result is "ST0100".
-                        if (text.Length > stb.Length)
+                        int nprefix = Math.Max(text.Length - stb.Length, text.Length - ndigits);
+                        if (nprefix > 0)
                         {
-                            int nprefix = text.Length - stb.Length;
-                            for (int i = 0; i < nprefix; i++)
+                            for (int i = nprefix - 1; i >= 0; i--)
                             {
                                 stb.Insert(0, text[i]);
                             }
@@ -377,7 +378,7 @@ namespace JaltaRa
             // Fields must be rejoined before splitting so that a quoted field containing a
             // delimiter survives as one element.
             string cleantext = CleanCommasInText(text, delimiters);
-            string[] sa = cleantext.Split(delimiters);
+            string[] sa = cleantext.Split(',');
             int i = 0;
             foreach (string s in sa)
             {
