@@ -839,7 +839,7 @@ public static class SurveyMaths
 			brgb = brga;
 			brga = num;
 		}
-		if ((islessthan(brgb - brga, 180.0) && islessthan(brga, brgc) && isgreaterthan(brgb, brgc)) || (islessthan(brgb - brga, 180.0) && (islessthan(brgb, brgc) || isgreaterthan(brga, brgc))))
+		if ((islessthan(brgb - brga, 180.0) && islessthan(brga, brgc) && isgreaterthan(brgb, brgc)) || (isgreaterthan(brgb - brga, 180.0) && (islessthan(brgb, brgc) || isgreaterthan(brga, brgc))))
 		{
 			result = 1;
 		}
@@ -1659,7 +1659,7 @@ public static class SurveyMaths
 		{
 			return 0;
 		}
-		double num6 = Math.Sqrt(rad * rad - num2 * num2);
+		double num6 = Math.Sqrt(Math.Max(0.0, rad * rad - num2 * num2));
 		e1 = ea + (num - num6) * Math.Sin(num4);
 		n1 = na + (num - num6) * Math.Cos(num4);
 		e2 = ea + (num + num6) * Math.Sin(num4);
@@ -2305,7 +2305,7 @@ public static class SurveyMaths
 				double num5 = r1 * r1;
 				double num6 = r2 * r2;
 				double num7 = (num4 - num6 + num5) / (2.0 * num3);
-				double num8 = Math.Sqrt(num5 - num7 * num7);
+				double num8 = Math.Sqrt(Math.Max(0.0, num5 - num7 * num7));
 				double num9 = num7 / num3;
 				double num10 = num8 / num3;
 				double num11 = x2 - x1;
