@@ -23,10 +23,10 @@ namespace JaltaRa
 		}
 		public TriangleLine( double fr_east, double fr_north, double to_east, double to_north)
 		{
-			freast = to_east;
-			frnorth= to_north;
-			toeast = fr_east;
-			tonorth = fr_north;
+			freast = fr_east;
+			frnorth= fr_north;
+			toeast = to_east;
+			tonorth = to_north;
 		}
 		/// <summary>
 		/// Stores the end with the smaller easting as the "from" coordinates, so an edge gets the
