@@ -189,9 +189,9 @@ namespace JaltaRa
                         case unit.foot:
                             return dbl / 12.0;
                         case unit.surveyfoot:
-                            // Inches are first turned into feet by multiplying by 12, so 1 inch
-                            // gives about 11.99998 survey feet rather than a twelfth of a foot.
-                            return dbl * 12.0 * 0.99999803149994; 
+                            // Inches are first turned into feet by dividing by 12, so 1 inch
+                            // gives about a twelfth of a survey foot.
+                            return dbl / 12.0 * 0.99999803149994; 
                     }
                     break;
                 case unit.surveyfoot:
@@ -204,9 +204,9 @@ namespace JaltaRa
                         case unit.foot: // international foot
                             return dbl * 1.0000019685039;
                         case unit.inch:
-                            // Survey feet are scaled by 1.000002 and then divided by 12, giving a
-                            // twelfth of the international-foot value rather than inches.
-                            return dbl * 1.0000019685039 / 12.0;
+                            // Survey feet are scaled by 1.000002 and then multiplied by 12, giving
+                            // inches.
+                            return dbl * 1.0000019685039 * 12.0;
                     }
                     break;
             }
