@@ -194,13 +194,22 @@ namespace JaltaRa
                     // AddNodes grows the fixed arrays, which switches AddNode and Count from the
                     // temporary lists to the arrays from here on.
                     AddNodes(tempPoints.Count);
+                    int firstPt = stPt;
                     for (int i = 0; i < tempPoints.Count; i++)
                     {
+                        PointD point = tempPoints[stPt];
+                        VectorPathNode node = tempNodes[stPt];
+                        // A rotated closed path ends on its start again, which is stored as a copy.
+                        if (i > 0 && stPt == firstPt)
+                        {
+                            point = new PointD(point);
+                            node = new VectorPathNode(node);
+                        }
                         // IDs are handed out in output order, so after a rotation the new first
                         // vertex gets the lowest ID.
-                        tempNodes[stPt].ID = NextLineSegmentID++;
-                        Points[i] = tempPoints[stPt];
-                        this.Nodes[i] = tempNodes[stPt];
+                        node.ID = NextLineSegmentID++;
+                        Points[i] = point;
+                        this.Nodes[i] = node;
                         ++stPt;
                         if (stPt > endPt)
                             stPt = 0;
@@ -272,6 +281,8 @@ namespace JaltaRa
             NextLineSegmentID = segmentID;
             LineMaxLength = minStep;
             ExtensionsUsed = path.TangentExtensionsUsed;
+            Points = null;
+            Nodes = null;
             StartTemporaryObjects();
             if (path.Count > 0)
             {
@@ -308,6 +319,7 @@ namespace JaltaRa
                             //first point while in entity loop, starting with an arc
                             prior = path.GetVertex(vix);
                             AddNode(0, prior, ExtensionsUsed);
+                            ptThreeArcCntr++;
                             vix++;
                         }
                         // The arc uses the previous vertex as its start, the next drawn vertex as
@@ -352,8 +364,8 @@ namespace JaltaRa
         {
             if (path.Count > 0)
             {
+                int ptix = Points == null ? 0 : Points.Length;
                 AddNodes(path.Count);
-                int ptix = 0;
                 for (int i = 0; i < path.Count; i++)
                 {
                     AddNode(ptix, path.GetVertex(i));
@@ -452,7 +464,10 @@ namespace JaltaRa
         public int AddContiguoseLineSegment(double[] pts)
         {
             if (Count == 0)
+            {
+                AddNode(new PointD(pts[0], pts[1]));
                 return AddLineSegments(pts[0], pts[1], pts[2], pts[3]);
+            }
             if (GetVertex(Count - 1).IsEqual(pts[0], pts[1]))
                 return AddLineSegments(pts[0], pts[1], pts[2], pts[3]);
             return AddLineSegments(pts[2], pts[3], pts[0], pts[1]);
@@ -466,7 +481,7 @@ namespace JaltaRa
             // Distances to both ends of the segment are compared. The segment is added so that it
             // runs toward the end farther from the last vertex, which then becomes the new path
             // end.
-            if (SurveyMaths.distance(last, pts[0], pts[1]) > SurveyMaths.distance(last, pts[2], pts[3]))
+            if (SurveyMaths.distance(last, pts[0], pts[1]) < SurveyMaths.distance(last, pts[2], pts[3]))
                 return AddLineSegments(pts[0], pts[1], pts[2], pts[3]);
             return AddLineSegments(pts[2], pts[3], pts[0], pts[1]);
         }
@@ -576,9 +591,14 @@ namespace JaltaRa
         public int AddContiguoseArcSegment(double[] coords, char typeCode, PointD centre)
         {
             PointD[] Points = new PointD[3];
-            // On an empty path, points[0] and points[1] are still null at this point.
+            // On an empty path, the ends are taken in the given order.
             if (Count == 0)
+            {
+                Points[0] = new PointD(coords[0], coords[1]);
+                Points[1] = new PointD(coords[2], coords[3]);
+                Points[2] = centre;
                 return AddArcSegments(typeCode, 0, Points, 0);
+            }
             // Arranges the two ends so that the end not touching the path comes second.
             if (!GetVertex(Count - 1).IsEqual(coords[0], coords[1]))
             {
@@ -682,8 +702,8 @@ namespace JaltaRa
         }
 
         /// <summary>
-        /// Drops the last vertex. For fixed arrays the slot is nulled and AddNodes(ix) then makes
-        /// arrays of length ix + ix, so Count does not go down by one.
+        /// Drops the last vertex. For fixed arrays the slot is nulled and the arrays are then cut
+        /// to length ix, so Count goes down by one.
         /// </summary>
         public void RemoveNode()
         {
@@ -703,7 +723,8 @@ namespace JaltaRa
                     {
                         Points[ix] = null;
                         Nodes[ix] = null;
-                        AddNodes(ix);
+                        Array.Resize(ref Points, ix);
+                        Array.Resize(ref Nodes, ix);
                     }
                 }
             }
@@ -955,9 +976,10 @@ namespace JaltaRa
             PointD current = GetVertex(currentindex);
             int ix = ResolveVertex(currentindex + offset);
             PointD vertex = GetVertex(ix);
-            // Skips vertices equal to the current one, e.g. the closing duplicate. This never ends
-            // if every vertex is the same point.
-            while (current.IsEqual(vertex))
+            // Skips vertices equal to the current one, e.g. the closing duplicate. The search
+            // stops after Count steps if every vertex is the same point.
+            int steps = 0;
+            while (current.IsEqual(vertex) && steps++ < Count)
             {
                 ix = ix + (offset < 1 ? -1 : 1);
                 vertex = GetVertex(ix = ResolveVertex(ix));
@@ -1242,7 +1264,9 @@ namespace JaltaRa
                     }
                 }
             }
-            // If no line qualified, targetVert stays -1 and GetVertexNode returns null here.
+            // If no line qualified, targetVert stays -1 and the bearings are returned as found.
+            if (targetVert[0] == -1)
+                return brg;
             if (centrePoint.Length(GetVertex(targetVert[0])) < centrePoint.Length(GetVertex(targetVert[1])))
             {
                 vert = targetVert[0];
@@ -1484,6 +1508,11 @@ namespace JaltaRa
                             else
                                 if (arc.Intersects(fome, fomn, tome, tomn))
                                 return true;
+                            fome = tome;
+                            fomn = tomn;
+                        }
+                        else
+                        {
                             fome = tome;
                             fomn = tomn;
                         }
@@ -1754,11 +1783,11 @@ namespace JaltaRa
             double fe = 0, fn = 0, te = 0, tn = 0;
             int startVert = ResolveVertex(vertex - 1);
             int ix = startVert;
-            // ResolveVertex(-1) stays -1 only on an open path; the start then moves to the last
-            // vertex while reading begins at 0.
+            // ResolveVertex(-1) stays -1 only on an open path; the start then moves to vertex 0,
+            // where reading begins.
             if (startVert == -1)
             {
-                startVert = Count - 1;
+                startVert = 0;
                 ix = 0;
             }
             int limiter = 3;
@@ -2425,9 +2454,8 @@ namespace JaltaRa
 
         /// <summary>
         /// Area-weighted polygon centroid using the shoelace terms. Dividing by the unsigned area
-        /// makes the sign depend on winding, which is why cx and cy are negated together when cx is
-        /// negative. This assumes the true centroid has a positive X. Zero area leaves the raw
-        /// sums.
+        /// makes the sign depend on winding, which is why cx and cy are negated together when the
+        /// winding gives a negative shoelace area. Zero area leaves the raw sums.
         /// </summary>
         public void FindCentroid()
         {
@@ -2461,7 +2489,7 @@ namespace JaltaRa
                 cy /= (6 * area);
             }
 
-            if (cx < 0.0)
+            if (SignedPolygonArea() > 0.0)
             {
                 cx = -cx;
                 cy = -cy;
