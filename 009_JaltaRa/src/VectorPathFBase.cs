@@ -351,7 +351,9 @@ namespace JaltaRa
             }
             else
             {
-
+                AddNodes(1);
+                Array.Copy(Points, ix, Points, ix + 1, Points.Length - 1 - ix);
+                Array.Copy(Nodes, ix, Nodes, ix + 1, Nodes.Length - 1 - ix);
                 Points[ix] = point;
                 Nodes[ix] = node;
             }
@@ -364,6 +366,10 @@ namespace JaltaRa
             if (data != null)
             {                
                 int start = Count;                
+                if (Points == null)
+                {
+                    TransferTemporaryObjects();
+                }
                 AddNodes(data.Count);
                 foreach (PointF pt in data)
                 {
@@ -435,6 +441,7 @@ namespace JaltaRa
         {
             if (Count == 0)
             {
+                AddNode(pts[0]);
                 AddLineSegments(pts[0].X, pts[0].Y, pts[1].X, pts[1].Y);
                 return true;
             }
@@ -476,9 +483,9 @@ namespace JaltaRa
 				double dp1 = SurveyMaths.distance(lastPoint.X,lastPoint.Y, pts[0], pts[1]);
                 double dp2 = SurveyMaths.distance(lastPoint.X, lastPoint.Y, pts[2], pts[3]);
 
-                // Takes the farther end of the segment as the start point, which puts the nearer
+                // Takes the nearer end of the segment as the start point, which puts the farther
                 // end after the start.
-                if (dp1 > dp2)
+                if (dp1 < dp2)
 				{
 					return AddLineSegments(pts[0], pts[1], pts[2], pts[3]);
 				}
@@ -646,7 +653,8 @@ namespace JaltaRa
                     Points[i] = null;
                     Nodes[i] = null;
                     // resize array
-                    AddNodes(i);
+                    Array.Resize(ref Points, i);
+                    Array.Resize(ref Nodes, i);
                 }
             }
 		}
