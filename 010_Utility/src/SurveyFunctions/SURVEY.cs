@@ -114,9 +114,9 @@ namespace SurveyFunctions
             double dms;
             // Packs the parts back as ddd.mmss. Example: 12.5125 gives 12, 30, 45, which becomes
             // 12.3045.
-            dmssplit(decdeg, out d, out m, out s);
+            dmssplit(Math.Abs(decdeg), out d, out m, out s);
             dms = d + m / 100.0 + s / 10000.0;
-            return dms;
+            return decdeg < 0 ? -dms : dms;
         }
         // Split decimal degrees into degrees, minutes and seconds
         // Input format = decimal degrees
