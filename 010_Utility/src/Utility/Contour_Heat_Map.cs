@@ -394,8 +394,8 @@ namespace Utility
                 if (!dxf.Layers.Contains(layername))
                 {
                     // The colour wraps modulo 256 and is then narrowed through a byte, so an index
-                    // past 255 starts again from 0.
-                    layer = new Layer(layername) { Color = new AciColor((short)(byte)(colourCode % 256)) };
+                    // past 255 starts again; an index of 0 is raised to 1.
+                    layer = new Layer(layername) { Color = new AciColor((short)Math.Max((byte)(colourCode % 256), (byte)1)) };
                 }
                 else
                 {
