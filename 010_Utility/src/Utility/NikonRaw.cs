@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Windows.Forms;
 using System.IO;
+using System.Globalization;
 using NFFtoMCD;
 
 namespace Utility
@@ -76,9 +77,9 @@ namespace Utility
                                 // All point record types become the same C line. The angles and
                                 // prism code stay set because a following ST record reuses them.
                                 ptnr = Convert.ToInt32(cleanrawline[1]);
-                                bearing = Convert.ToDouble(cleanrawline[3]);
-                                ztilt = Convert.ToDouble(cleanrawline[4]);
-                                slope = Convert.ToDouble(cleanrawline[5]);
+                                bearing = Convert.ToDouble(cleanrawline[3], CultureInfo.InvariantCulture);
+                                ztilt = Convert.ToDouble(cleanrawline[4], CultureInfo.InvariantCulture);
+                                slope = Convert.ToDouble(cleanrawline[5], CultureInfo.InvariantCulture);
                                 prismcode = cleanrawline[6];
                                 nffline = "C " + ptnr.ToString() + " " + bearing.ToString() + " " + ztilt.ToString() + " " + slope.ToString() + " " + prismcode;
                                 Convertinfo.Add(nffline);
@@ -86,8 +87,8 @@ namespace Utility
                             case "ST":
                                 stnr = Convert.ToInt32(cleanrawline[1]);
                                 bsnr = Convert.ToInt32(cleanrawline[3]);
-                                hc = Convert.ToDouble(cleanrawline[5]);
-                                muldist = Convert.ToDouble(cleanrawline[6]);
+                                hc = Convert.ToDouble(cleanrawline[5], CultureInfo.InvariantCulture);
+                                muldist = Convert.ToDouble(cleanrawline[6], CultureInfo.InvariantCulture);
                                 // The station line takes its angles and prism code from the last
                                 // point record. The angles are then zeroed, so an ST with no point
                                 // record before it writes zeros, while the prism code carries
@@ -98,7 +99,7 @@ namespace Utility
                                 break;
                             case "SS":
                                 ptnr = Convert.ToInt32(cleanrawline[1]);
-                                pressure = Convert.ToDouble(cleanrawline[2]);
+                                pressure = Convert.ToDouble(cleanrawline[2], CultureInfo.InvariantCulture);
                                 if (pressure != oldpressure)
                                 {
                                     oldpressure = pressure;
@@ -106,9 +107,9 @@ namespace Utility
                                     Convertinfo.Add(nffline);
                                 }
                                 // Fields are read as 3, 4, 5 but written in the order 4, 5, 3.
-                                zd = Convert.ToDouble(cleanrawline[3]);
-                                sd = Convert.ToDouble(cleanrawline[4]);
-                                vslope = Convert.ToDouble(cleanrawline[5]);
+                                zd = Convert.ToDouble(cleanrawline[3], CultureInfo.InvariantCulture);
+                                sd = Convert.ToDouble(cleanrawline[4], CultureInfo.InvariantCulture);
+                                vslope = Convert.ToDouble(cleanrawline[5], CultureInfo.InvariantCulture);
                                 prismcode = cleanrawline[7];
 
                                 nffline = "V " + ptnr.ToString() + " " + sd.ToString() + " " + vslope.ToString() + " " + zd.ToString() + " " + prismcode;
