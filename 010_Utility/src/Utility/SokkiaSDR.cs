@@ -77,7 +77,7 @@ namespace Utility {
                     double ptN = 0;
                     double ptZ = 0;
                     double dE, dN, dZ = 0;
-                    string prismCode = null;
+                    string prismCode = "";
                     string nffline = null;
                     nffline = "J " + path;
                     Convertinfo.Add(nffline);
@@ -203,7 +203,7 @@ namespace Utility {
                                 break;
                             case 9: //PointNR to MSNR distance, Zenith angle and MS description
                                 if (line[2] != 'M') {
-                                    ptnr = Convert.ToUInt32(line.Substring(4, r3s));
+                                    ptnr = Convert.ToUInt32(line.Substring(4, l3s));
                                     // When measurements move to another station, its earlier S or
                                     // C line is written again so the following V lines attach to
                                     // it. If the number matches none of the remembered ones,
