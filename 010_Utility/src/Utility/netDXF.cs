@@ -1116,10 +1116,10 @@ namespace Utility
                 {
                     // straight line
                     plStraight = true;
-                    // A straight vertex adds a code only when a segment follows it. The last
-                    // vertex of an open polyline therefore adds nothing, keeping the code count
-                    // equal to the segment count.
-                    if (i < lwps.Vertexes.Count - 1 || (i == lwps.Vertexes.Count - 1 && lwps.IsClosed)) cont += "1";
+                    // A straight vertex adds a code here only when a segment to the next vertex
+                    // follows it. The last vertex therefore adds nothing here, keeping the code
+                    // count equal to the segment count.
+                    if (i < lwps.Vertexes.Count - 1) cont += "1";
                     // prevPt is set to the vertex index so that the Polyline2D overload of
                     // FilePointExists reads this vertex. On a match it comes back as the existing
                     // point number.
@@ -1132,10 +1132,13 @@ namespace Utility
                 {
                     // arc
                     plStraight = false;
-                    // An arc vertex always adds its code here, including the last vertex of an
-                    // open polyline.
-                    if (lwps.Vertexes[i].Bulge > 0.0) cont += "2";
-                    else cont += "3";
+                    // An arc vertex adds its code here only when a segment to the next vertex
+                    // follows it, as for straight vertices.
+                    if (i < lwps.Vertexes.Count - 1)
+                    {
+                        if (lwps.Vertexes[i].Bulge > 0.0) cont += "2";
+                        else cont += "3";
+                    }
                     // The included angle of a bulged segment is 4·atan(bulge) radians. For
                     // example, bulge 1 gives π, a semicircle, and bulge 0.4142 gives about π/2.
                     // The sign is kept, so direction survives into PolylineEntities.
