@@ -114,6 +114,32 @@ namespace Tests.DrawTools
         }
     
         /// <summary>
+        /// A tool bar with a separator keeps it as a separator, not a blank button, when the bar
+        /// is rebuilt from its strip (as the image and text toggles of its menu do).
+        /// </summary>
+        [Fact]
+        public void ToolBarSeparatorStaysASeparatorWhenTheBarIsRebuilt()
+        {
+            MainFormWindows form = (MainFormWindows)main.DrawArea.Owner;
+            ToolStripContainer container = (ToolStripContainer)typeof(MainFormWindows)
+                .GetField("toolStripContainerUserToolBars", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(form);
+            ArrayList tools = new ArrayList { new ListEntityBase(0, "Tools.Tools.FieldCodeSettings", "Field Code Settings..."),
+                new ListEntityBase(1, "Separator", ""), new ListEntityBase(2, "View.View.Redraw", "Redraw") };
+            main.Run(() => form.LoadToolBar("AddToolBar", "", "Test Tools", true, true, tools), 1000);
+            try
+            {
+                main.Run(() => form.ToolBarCustomMng.UpdateToolBarButton(form, "Test Tools"));
+
+                Assert.Equal(new[] { "ToolStripButton", "ToolStripSeparator", "ToolStripButton" }, main.Run(() => container.TopToolStripPanel.Controls.OfType<ToolStrip>()
+                    .Single(s => s.Name == "Test Tools").Items.Cast<ToolStripItem>().Select(i => i.GetType().Name).ToArray(), 0));
+            }
+            finally
+            {
+                main.Run(() => form.LoadToolBar("UpdateToolBar", "Test Tools", "Test Tools", true, true, null));
+            }
+        }
+
+        /// <summary>
         /// File > Export of a symbol in US feet: the Save Symbol form offers the units ToolModal
         /// reads, so the radius of 2 is written in US feet (0.08333 a unit), not in metres (0.001).
         /// </summary>
