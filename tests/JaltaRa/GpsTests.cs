@@ -58,6 +58,24 @@ namespace Tests.JaltaRa
         }
 
         /// <summary>
+        /// North of the equator the northing is the distance from the equator, with no false
+        /// northing: 48 07.038 N 11 31 E lies in zone 32 (central meridian 9 E).
+        /// </summary>
+        [Fact]
+        public void NorthLatitudeGivesNorthingFromTheEquator()
+        {
+            GPSData gps = new GPSData();
+            gps.NMEAStrings.Add("$GPGLL,4807.038,N,01131.000,E,101530,A,A*43");
+            Assert.True(gps.GetPositionData("observe"));
+
+            double east = 0, north = 0;
+            char ns = ' ', ew = ' ';
+            Assert.Equal(1, gps.ConvertGPSPosition(ref east, ref north, ref ns, ref ew));
+            Assert.Equal(687299.575, east, 2);
+            Assert.Equal(5332401.245, north, 1);
+        }
+
+        /// <summary>
         /// A sentence whose checksum does not match is dropped whole, so a garbled line gives no fix.
         /// </summary>
         [Fact]
