@@ -151,6 +151,20 @@ namespace Tests.JaltaRa
         }
 
         /// <summary>
+        /// A line passing the circle just outside the radius, within the tangent tolerance,
+        /// touches it at one point: bearing 90 through (-10, 5.0002) and radius 5 give (0, 5.0002).
+        /// </summary>
+        [Fact]
+        public void NearTangentLineTouchesCircle()
+        {
+            double e1 = 0, n1 = 0, e2 = 0, n2 = 0;
+            Assert.Equal(1, SurveyMaths.arc_line_intersects(90, 5, 0, 0, -10, 5.0002, ref e1, ref n1, ref e2, ref n2));
+            Assert.Equal(0, e1, 9);
+            Assert.Equal(5.0002, n1, 9);
+            Assert.Equal(0, e2, 9);
+        }
+
+        /// <summary>
         /// As the volume job splits a triangle: the line where the planes x + 2y + 3z = 14 and
         /// 2x - y + z = 3 meet passes (1, 2, 3) with direction (5, 5, -5), and crosses the
         /// edge (14, 0, 0)-(0, 7, 0) of the first plane at (4, 5, 0).
