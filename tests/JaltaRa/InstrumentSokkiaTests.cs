@@ -59,6 +59,19 @@ namespace Tests.JaltaRa
             Assert.Equal("ok", Next());
         }
 
+        /// <summary>
+        /// Backsight azimuth 45 read as circle 100: the swing turns that reading back into 45, and a
+        /// reading 90 further right into 135.
+        /// </summary>
+        [Fact]
+        public void SwingReducesCircleReadingsToAzimuths()
+        {
+            InstrumentSetup station = new InstrumentSetup();
+            station.SetSwing(45, 100);
+            Assert.Equal(45, station.SwingHA(100), 6);
+            Assert.Equal(135, station.SwingHA(190), 6);
+        }
+
         [Fact]
         public void StationSetUpThenObservationGiveTheInstrumentReadings()
         {
