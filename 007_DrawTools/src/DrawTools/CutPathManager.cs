@@ -3247,7 +3247,7 @@ namespace DrawTools
                 foreach (int key in cutPointPositionsByVertex.Keys) {
                     removeKeys.Add(key);
                 }
-                for (int ix = 0; cutPointPositionsByVertex.Count > 1 && ix < cutPointPositionsByVertex.Count; ix++) {
+                for (int ix = 0; cutPointPositionsByVertex.Count > 1 && ix < removeKeys.Count; ix++) {
                     int key = (int)removeKeys[ix];
                     if (cutPointPositionsByVertex[key].GetPointD().IsEqual(point) == false && key != found) {
                         cutPointPositionsByVertex.Remove(key);
@@ -3730,7 +3730,8 @@ namespace DrawTools
             if (SurveyMaths.issamebearingbothdirections(GetLockedVertexBearing(), BearingLineSegment, grace)) {
                 return true;
             }
-            return LockedCount == 2 && SurveyMaths.issamebearingbothdirections(LockedVertexBearing2, BearingLineSegment, grace);
+            return LockedCount == 2 && (SurveyMaths.issamebearingbothdirections(LockedVertexBearing1, BearingLineSegment, grace) ||
+                SurveyMaths.issamebearingbothdirections(LockedVertexBearing2, BearingLineSegment, grace));
         }
         public void SetLockedVertexSingle(double bearing)
         {
