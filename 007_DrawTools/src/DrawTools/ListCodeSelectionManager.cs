@@ -286,6 +286,12 @@ namespace DrawTools
                                         // different layer; only the first one counts.
                                         if (!layerChecker.ContainsKey(model))
                                         {
+                                            if (layerCount == 0)
+                                            {   // Codes before any layer line get an implied layer to hold their keys.
+                                                ++layerCount;
+                                                entity = new ListCodeEntity(layerCount, defaultLayerName, "", colour, "", false, false);
+                                                Add(entity);
+                                            }
                                             ++numbers;
                                             // layerCount is the key of the layer line read last,
                                             // which makes this code's key fall in that layer's
