@@ -2670,7 +2670,7 @@ namespace DrawTools
                                 // x1 picks the crossing with the lower Y and x2 the other one.
                                 // When both Y values are equal, x1 = 1 and x2 = 0.
                                 int x1 = cpsol[1].Y > cpsol[0].Y ? 0 : 1;
-                                int x2 = cpsol[0].Y > cpsol[1].Y ? 1 : 0;
+                                int x2 = 1 - x1;
                                 //       If Arc crosses y=0 line
                                 bool arcTest1 = SurveyMaths.IsPointOnArc(filept1.GetPointD(), filept2.GetPointD(), filept3.GetPointD(), cpsol[x1].X, cpsol[x1].Y, false);
                                 bool arcTest2 = SurveyMaths.IsPointOnArc(filept1.GetPointD(), filept2.GetPointD(), filept3.GetPointD(), cpsol[x2].X, cpsol[x2].Y, false);
@@ -2685,7 +2685,7 @@ namespace DrawTools
                                 else if ((uint)arcs[ix_arcs] == (uint)arcs[ix_arcs + 1])//both need to be shifted
                                 {
                                     x1 = cpsol[1].Y > cpsol[0].Y ? 0 : 1;
-                                    x2 = cpsol[0].Y > cpsol[1].Y ? 1 : 0;
+                                    x2 = 1 - x1;
                                     ShiftAndKeepPoint(filept2, cpsol[x2], pointsInUse, removeedgePoints);
                                     MClayer moveLay = null;
                                     MCarc mcarc = mcd.GetMCArcByPoints(new uint[] { (uint)arcs[ix_arcs], (uint)arcs[ix_arcs + 1], (uint)arcs[ix_arcs + 2] }, ref moveLay);
@@ -2964,8 +2964,8 @@ namespace DrawTools
                     }
                 }
             }
-            // Repointing and deletion run only when at least two pairs are found.
-            if (duplicates.Count > 1)
+            // Repointing and deletion run only when at least one pair is found.
+            if (duplicates.Count > 0)
             {
                 foreach (long id in mcd.MClayerlist.Keys)
                 {
@@ -3002,7 +3002,7 @@ namespace DrawTools
 
             }
 
-            if (duplicates.Count > 1)
+            if (duplicates.Count > 0)
             {
                 SortedList allfound = new SortedList();
                 foreach (long id in mcd.MClayerlist.Keys)
