@@ -79,6 +79,7 @@ namespace DrawTools
             // slot is cleared either way, so one call empties the point history or the line/arc
             // history.
             Entity entity = null;
+            bool slotFilled = false;
             if (typeOf == typeof(DrawPoint))
             {
                 
@@ -88,13 +89,15 @@ namespace DrawTools
                 {
                     if (lastPointSelectedEntities[i] != null)
                         entity = lastPointSelectedEntities[i];
+                    slotFilled = lastPointSelectedEntities[i] != null;
                     lastPointSelectedEntities[i] = null;
                 }
                 else
                 {
                     if (lastPointSelectedEntities[i] != null)
                     {
-                        entity = lastPointSelectedEntities[i];
+                        if (!slotFilled)
+                            entity = lastPointSelectedEntities[i];
                         lastPointSelectedEntities[i] = null;
                     }
                 }
@@ -112,6 +115,7 @@ namespace DrawTools
                         {
                             entity = lastArcLineSelectedEntities[i];
                             flipNow = lastArcLineFlip[i];
+                            slotFilled = true;
                         }
                         lastArcLineSelectedEntities[i] = null;
                     }
@@ -119,8 +123,11 @@ namespace DrawTools
                     {
                         if (lastArcLineSelectedEntities[i] != null)
                         {
-                            entity = lastArcLineSelectedEntities[i];
-                            flipNow = lastArcLineFlip[i];
+                            if (!slotFilled)
+                            {
+                                entity = lastArcLineSelectedEntities[i];
+                                flipNow = lastArcLineFlip[i];
+                            }
                             lastArcLineSelectedEntities[i] = null;
                         }
 
