@@ -85,6 +85,10 @@ namespace DrawTools
                 // minor one becomes 0.
                 double cont = cont_maj / cont_min;
                 int i = (int)cont;
+                if (SurveyMaths.iszero(cont - Math.Round(cont)))
+                {
+                    i = (int)Math.Round(cont);
+                }
                 cont_maj = cont_min * i;
             }
             cont_on = contOn;
@@ -1877,7 +1881,7 @@ namespace DrawTools
                                             // segment between its two vertex heights.
                                             if (SurveyMaths.issamepoint(hgt1, App.PgmSet.NULLHeightWorld))
                                             {
-                                                if (!SurveyMaths.iszero(leg1) && !SurveyMaths.issamepoint(h, App.PgmSet.NULLHeightWorld) || !SurveyMaths.issamepoint(h1, App.PgmSet.NULLHeightWorld))
+                                                if (!SurveyMaths.iszero(leg1) && !SurveyMaths.issamepoint(h, App.PgmSet.NULLHeightWorld) && !SurveyMaths.issamepoint(h1, App.PgmSet.NULLHeightWorld))
                                                 {
                                                     slp = (h - h1) / leg1;
                                                     hgt1 = h1 + (float)(slp * leg1o);
