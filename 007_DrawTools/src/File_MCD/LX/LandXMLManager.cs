@@ -285,7 +285,7 @@ namespace File_MCD.LX
         uint storeCgPoint(PointType point, bool allowDuplicate, Utility_Data ud)
         {
             //Only copy CGPoints
-            if (!PasteTrackerOnly && point is CgPoint)
+            if (!PasteTrackerOnly && point is CgPoint && !string.IsNullOrEmpty(point.name))
             {
                 CgPoint cgPoint = (CgPoint)point;
 
@@ -1535,6 +1535,7 @@ namespace File_MCD.LX
             {
                 return "";
             }
+            int startCount = geometry.Count;
             for (int i = 0; i < coordGeom.Items.Length; i++)
             {
                 if (coordGeom.Items[i].GetType() == typeof(Line))
@@ -1643,18 +1644,18 @@ namespace File_MCD.LX
                     }
                 }
             }
-            // The codes are built from the whole geometry list the caller passed in, not only the
-            // items added by this call, so repeated calls on one list repeat the earlier codes.
-            if (geometry.Count == 0)
+            // The codes are built only from the items added by this call, so callers can append
+            // the results of repeated calls on one list.
+            if (geometry.Count == startCount)
             {
                 return "";
             }
             else
             {
                 StringBuilder pointCodes = new StringBuilder();
-                foreach (CoordinateGeometry geom in geometry)
+                for (int g = startCount; g < geometry.Count; g++)
                 {
-                    pointCodes.Append(geom.PolylineCodeAsString);
+                    pointCodes.Append(((CoordinateGeometry)geometry[g]).PolylineCodeAsString);
                 }
                 return pointCodes.ToString();
             }
