@@ -125,6 +125,20 @@ namespace Tests.FileMCD
             Assert.Equal((1020.0, 2010.0), (p30.east, p30.north));
         }
 
+        /// <summary>
+        /// A point with a pntRef and no name, as older files write, is read under that number.
+        /// </summary>
+        [Fact]
+        public void PointWithOnlyAPntRefIsRead()
+        {
+            CurrentSettings set = McdJobTests.Settings();
+            string text = HandMade.Replace(@"<CgPoint name=""3"">", @"<CgPoint pntRef=""40"">");
+
+            MCD mcd = Merge(set, Write(text), out ArrayList features, out ArrayList surfaces);
+
+            Assert.Equal((1020.0, 2010.0), (mcd.GetFilePoint(40).east, mcd.GetFilePoint(40).north));
+        }
+
         [Fact]
         public void ExportedJobReadsBack()
         {
