@@ -95,5 +95,37 @@ namespace Tests.DrawTools
             });
             Assert.Equal(new[] { "Unit", "Distance", "Rounding" }, headers);
         }
+
+        /// <summary>
+        /// View > Annotation Settings: Edit > Cut on the Distances table takes the selected row
+        /// out of the table, where Copy leaves it.
+        /// </summary>
+        [Fact]
+        public void AnnotationDistancesCutRemovesTheRow()
+        {
+            int[] rows = main.Run(() =>
+            {
+                MCModalForm form = (MCModalForm)main.DrawArea.FormFactory.CreateForm(86);
+                form.SetExtraData("Load", new[] { main.DrawArea.GetMCFileName(global::File_MCD.MC_Constants.FileNameAnnotate) });
+                form.Show();
+                Application.DoEvents();
+                TabPage page = (TabPage)form.Controls.Find("tabPageC00", true)[0];
+                ((TabControl)page.Parent).SelectedTab = page;
+                Application.DoEvents();
+                DataGridView grid = (DataGridView)page.Controls.Find("dataGridView1", true)[0];
+                main.DrawArea.ClipMng.SetClipString("Metre\t10\t0.1\r\nMetre\t100\t1\r\n");
+                form.SetSwitch("Table.Edit.Paste", true);
+                Application.DoEvents();
+                int before = grid.Rows.Count;
+                grid.ClearSelection();
+                grid.Rows[0].Selected = true;
+                form.SetSwitch("Table.Edit.Cut", true);
+                Application.DoEvents();
+                int after = grid.Rows.Count;
+                form.Close();
+                return new[] { before, after };
+            });
+            Assert.Equal(new[] { 3, 2 }, rows);
+        }
     }
 }
