@@ -1,5 +1,7 @@
+using System.Globalization;
 using System.IO;
 using System.Linq;
+using System.Threading;
 using System.Windows.Forms;
 using File_MCD;
 using Xunit;
@@ -52,6 +54,32 @@ namespace Tests.Utility
             MCD_Data job = ReadJob(Path.Combine(dir, "nikon.mcd"));
             AssertAt(Point(job, 2), 500, 1010, 100.2);
             AssertAt(Point(job, 4), 510, 1000, 100.2);
+        }
+
+        /// <summary>
+        /// The raw file has dot decimals whatever the regional settings, while the .nff it writes
+        /// is read back in the regional format.
+        /// </summary>
+        [Fact]
+        public void NikonRawMakesJobUnderACommaCulture()
+        {
+            string dir = NewFolder();
+            string raw = Write(dir, "nikon.raw",
+                "UP,1,,500.000,1000.000,100.000,STN",
+                "ST,1,,2,,1.500,0.0000,0.0000",
+                "SS,4,1.300,10.500,90.0000,90.0000,10:02:00,FENCE1");
+            CultureInfo before = Thread.CurrentThread.CurrentCulture;
+            try
+            {
+                Thread.CurrentThread.CurrentCulture = new CultureInfo("de-DE");
+                global::Utility.NikonRaw.ConvertfromNikonRaw(raw, new TextBox());
+            }
+            finally
+            {
+                Thread.CurrentThread.CurrentCulture = before;
+            }
+
+            AssertAt(Point(ReadJob(Path.Combine(dir, "nikon.mcd")), 4), 510.5, 1000, 100.2);
         }
 
         /// <summary>
