@@ -375,5 +375,24 @@ namespace Tests.DrawTools
 
             Assert.Equal(new double[] { 500000, 500020, 500020, 500000 }, corners.Select(c => c.X).ToArray());
         }
+
+        /// <summary>
+        /// The area of an outline whose second element is a full circle, from point 2 round centre
+        /// 3 back to 2, takes in the circle: the doubled area grows by 2πR².
+        /// </summary>
+        [Fact]
+        public void FullCircleAfterALineAddsItsArea()
+        {
+            var calc = new global::DrawTools.GeometryAreaCalc();
+            var p1 = new global::File_MCD.MCfilept { ptno = 1, east = 0, north = 0 };
+            var p2 = new global::File_MCD.MCfilept { ptno = 2, east = 10, north = 10 };
+            var p3 = new global::File_MCD.MCfilept { ptno = 3, east = 20, north = 10 };
+            calc.AddLine(p1, p2);
+            double before = calc.area;
+
+            calc.AddArc(p2, p2, p3, false);
+
+            Assert.Equal(2 * Math.PI * 100, calc.area - before, 6);
+        }
     }
 }
