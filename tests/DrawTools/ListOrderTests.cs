@@ -95,5 +95,16 @@ namespace Tests.DrawTools
                 main.NewJob();
             }
         }
+
+        /// <summary>A list loaded again with only blanks, which it skips, is empty: no entry is read at its old places.</summary>
+        [Fact]
+        public void ListLoadedAgainWithOnlyBlanksIsEmpty()
+        {
+            global::DrawTools.ListEntityManager list = new global::DrawTools.ListEntityManager();
+            list.LoadList(new[] { "A", "B" }, false);
+            list.LoadList(new[] { "" }, false);
+            Assert.Equal(0, list.Count);
+            Assert.Null(list.ReadRecordAt(0));
+        }
     }
 }
