@@ -174,20 +174,17 @@ namespace DrawTools {
                 // States are tried in array order and the first one that reports work ends the
                 // pass, so a pending rebuild always wins over delayed commands and the printer
                 // test.
+                // The lock is released on every return path, and also when one of the state
+                // checks throws.
                 try {
                     foreach (SetState s in sa) {
                         if (SetStateOfControls(s)) {
-                            // The lock is released on every return path, and also when one of
-                            // the state checks throws.
-                            AppManager.LockSetState(false);
                             return true;
                         }
                     }
-                } catch {
+                } finally {
                     AppManager.LockSetState(false);
-                    throw;
                 }
-                AppManager.LockSetState(false);
                 // This is reached only when no state asked for more work, so the start message
                 // shows only once the view has settled.
                 App.ShowStartMessage();
