@@ -413,8 +413,8 @@ namespace CommonSettings
             XmlDocument document = new XmlDocument();
             // The declaration is created but never appended, so a new document starts directly
             // with the root element.
-            XmlDeclaration declarationNode = (XmlDeclaration)document.CreateXmlDeclaration("1.0", null, "yes");
-            XmlElement firstElement = (XmlElement)document.CreateElement(RootElement);
+            XmlDeclaration declarationNode = document.CreateXmlDeclaration("1.0", null, "yes");
+            XmlElement firstElement = document.CreateElement(RootElement);
             document.AppendChild(firstElement);
             return document;
         }

@@ -265,7 +265,7 @@ namespace CommonSettings
 			SetStandardPaths();
             
             if (firsttime) {
-                TransparentAttribute = new TransparentAttribute((float)vs.TransparentFactor);
+                TransparentAttribute = new TransparentAttribute(vs.TransparentFactor);
             }
             
             // Runs after the loads so that NULLHeightWorld picks up the newly loaded null height
@@ -444,7 +444,7 @@ namespace CommonSettings
 		{
 			if (who == "CommonSettings.CurrentSettingsTool")
 			{
-				NULLHeightWorld = (float)ts.NullHeight;
+				NULLHeightWorld = ts.NullHeight;
 			}
 		}
 
@@ -2681,7 +2681,7 @@ namespace CommonSettings
 		public bool CreateMessagePump(int messagePumpDelayMilliSeconds)
 		{
 			_delayInMilliSeconds = messagePumpDelayMilliSeconds;
-			return this.CreateMessagePump(false, (long)messagePumpDelayMilliSeconds);
+			return this.CreateMessagePump(false, messagePumpDelayMilliSeconds);
 		}
 
 		/// <summary>

@@ -530,7 +530,7 @@ namespace CommonSettings
 						int integer = TextScale;
                         if (int.TryParse(val, out integer))
                         {
-                            TextScale = (int)integer;
+                            TextScale = integer;
                         }
 					}
 				}

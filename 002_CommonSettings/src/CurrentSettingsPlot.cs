@@ -306,7 +306,7 @@ namespace CommonSettings
          config.Set("DXF Point Ht", DXF_Point_Number_Paper_Height);
          // The exaggeration is stored as a double even though the field is a float; Load reads it
          // back into the float field.
-         config.Set("DXF Vexag", (double)DXF_Wire_Vertical_Exageration);
+         config.Set("DXF Vexag", DXF_Wire_Vertical_Exageration);
          config.Set("DXF Cont Label", DXF_Contour_Label_Spacing);
          // Keep the trailing space in "DXF Decp ". Existing stores hold the value under this exact
          // key, and Load reads it back with the same string.

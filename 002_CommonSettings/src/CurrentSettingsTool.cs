@@ -300,7 +300,7 @@ namespace CommonSettings
 
             // The pen width is widened to double for storage. Load reads it back into the float
             // field.
-            config.Set("Tracker Pen Width mm", (double)TrackerPenWidth);
+            config.Set("Tracker Pen Width mm", TrackerPenWidth);
 
             config.Set("String Rectangle", StringRectangle);
             config.Set("String Polygon", StringPolygon);

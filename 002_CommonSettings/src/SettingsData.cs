@@ -130,7 +130,7 @@ namespace CommonSettings
             // loading; the other categories call only Final.
             aclrs.SetColoursAndBrushes();
             aclrs.Final();
-            ((CurrentSettingsBase)pgmset.GetColourSettings).Load(aclrs);
+            pgmset.GetColourSettings.Load(aclrs);
             // The reader and writer are released before each variable is reused for the next
             // category.
             sr.Dispose();
@@ -142,7 +142,7 @@ namespace CommonSettings
             sr = new StringReader(sw.ToString());
             CurrentSettingsComms acomms = (CurrentSettingsComms)serc1.Deserialize(sr);
             acomms.Final();
-            ((CurrentSettingsBase)pgmset.GetCommsSettings).Load(acomms);
+            pgmset.GetCommsSettings.Load(acomms);
             sr.Dispose();
             sw.Dispose();
 
@@ -152,7 +152,7 @@ namespace CommonSettings
             sr = new StringReader(sw.ToString());
             CurrentSettingsFieldData afield = (CurrentSettingsFieldData)serci.Deserialize(sr);
             afield.Final();
-            ((CurrentSettingsBase)pgmset.GetFieldSettings).Load(afield);
+            pgmset.GetFieldSettings.Load(afield);
             sr.Dispose();
             sw.Dispose();
 
@@ -162,7 +162,7 @@ namespace CommonSettings
             sr = new StringReader(sw.ToString());
             CurrentSettingsGeneral ageneral = (CurrentSettingsGeneral)serg.Deserialize(sr);
             ageneral.Final();
-            ((CurrentSettingsBase)pgmset.GetGeneralSettings).Load(ageneral);
+            pgmset.GetGeneralSettings.Load(ageneral);
             sr.Dispose();
             sw.Dispose();
 
@@ -194,7 +194,7 @@ namespace CommonSettings
             sr = new StringReader(sw.ToString());
             CurrentSettingsUnits aunits = (CurrentSettingsUnits)seru.Deserialize(sr);
             aunits.Final();
-            ((CurrentSettingsBase)pgmset.GetUnitSettings).Load(aunits);
+            pgmset.GetUnitSettings.Load(aunits);
             sr.Dispose();
             sw.Dispose();
 
