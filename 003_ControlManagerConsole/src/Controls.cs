@@ -47,7 +47,7 @@ namespace ControlManagerConsole
             string basePath)
         {
             // The file cache is rooted at basePath, and loading skips files it already holds.
-            FileCacheBase fileMgr = Base.Platform.CreateFileCache((string)basePath, "", "1.0");
+            FileCacheBase fileMgr = Base.Platform.CreateFileCache(basePath, "", "1.0");
             LoadControlFiles(fileMgr, assName, sourceFile, parentFolder, product);
         }
 
@@ -541,7 +541,7 @@ namespace ControlManagerConsole
                 //MCT+DGS = ControlLayouts.xml ControlLayoutsMCTouch.xml
                 //================================================================
                ControlLayouts readWarehouse = ResourcesBase.ObjectXMLSerializer<ControlLayouts>.LoadStream(Config.GetEmbeddedFile(fileName, assName), SerializedFormat.XML);
-               return (ControlLayouts)readWarehouse;
+               return readWarehouse;
             }
             catch (Exception e)
             {
