@@ -54,7 +54,7 @@ namespace ControlLib
 
                     Base.Drawing.Color useBaseColour = aListColour.GetColour();
                     int argb = useBaseColour.ToArgb();
-                    System.Drawing.Color useColour = (System.Drawing.Color)Base.Drawing.ColorTools.FromBaseColor(useBaseColour);
+                    System.Drawing.Color useColour = Base.Drawing.ColorTools.FromBaseColor(useBaseColour);
 
                     // Draw the text on the ComboBox from the Items collection
                     using (Brush brush = new SolidBrush(e.ForeColor))

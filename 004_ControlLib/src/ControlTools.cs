@@ -199,7 +199,7 @@ namespace ControlLib
                 }
                 foreach (string s in sl.Keys)
                 {
-                    ret.Append((string)s);
+                    ret.Append(s);
                     ret.Append("?");
                 }
                 if (ret.Length > 0)

@@ -16,7 +16,7 @@ namespace ControlLib
 
         public virtual Control GetCurrentControl (int ix)
             {
-            Control currentControl = (Control) null;
+            Control currentControl = null;
             // Only index 1 maps to a control; any other index returns null.
             switch (ix)
                 {

@@ -31,7 +31,7 @@ namespace ControlLib
 
         public virtual Control GetCurrentControl (int ix)
             {
-            Control currentControl = (Control) null;
+            Control currentControl = null;
             switch (ix)
                 {
                 case 1:
