@@ -184,7 +184,7 @@ namespace DrawTools
                     ConsoleButton cbF = cbb.GetFirstButton();
                     if (cbF != null)
                     {
-                        LayerTypeConsole lc = (LayerTypeConsole)drawArea.LayerMng.GetConsoleLayer();
+                        LayerTypeConsole lc = drawArea.LayerMng.GetConsoleLayer();
                         DrawImage obj = lc.GraphicEntities.GetConsoleButton(cbF.GetFormattedFileName());
                         if (obj != null)
                         {

@@ -194,10 +194,10 @@ namespace DrawTools
                 // Because num2 must exceed timeBetweenChecks, it is at least 1 whenever
                 // timeBetweenChecks is zero or more, so the rate divisions below have a non-zero
                 // divisor.
-                if (num2 > (long)timeBetweenChecks)
+                if (num2 > timeBetweenChecks)
                 {
                     // For example, 300 reads over 10 seconds gives 30.0 reads per second.
-                    float num3 = (float)this.commsReadCount / (float)num2;
+                    float num3 = this.commsReadCount / (float)num2;
                     // Fewer than 25 reads in the interval marks the link as weak and forces the
                     // report even if tracing was not requested. Only the caller's commsError is
                     // changed, because traceNow is passed by value.
@@ -221,7 +221,7 @@ namespace DrawTools
                             "READS / Sec . . . . . ",
                             string.Format("{0:0.0} . . . POSFEED . . . {1}", num3 , positionFeedRate),
                             "REDRAWS / Sec . . . . ",
-                            string.Format("{0:0.0} ", (float)this.redrawCount / (float)num2)
+                            string.Format("{0:0.0} ", this.redrawCount / (float)num2)
                         };
                         this.PgmSet.ConsoleMng.WriteLinesFormat(lines);
                     }

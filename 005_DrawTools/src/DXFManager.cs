@@ -894,7 +894,7 @@ namespace DrawTools
             double y = 9999999;
             for (int i = 0; i < PrMList.Length; i++)
             {
-                PointF p = (PointF) PrMList[i];
+                PointF p = PrMList[i];
 
                 if (p.X < x)
                 {
@@ -1535,10 +1535,10 @@ namespace DrawTools
 
         public void DxfLine(string layer, string colour, PointF from, PointF to, float z1, float z2)
         {
-            double x1 = (double) from.X;
-            double y1 = (double) from.Y;
-            double x2 = (double) to.X;
-            double y2 = (double) to.Y;
+            double x1 = from.X;
+            double y1 = from.Y;
+            double x2 = to.X;
+            double y2 = to.Y;
             DxfLine(layer, colour, x1, y1, x2, y2, z1, z2);
         }
 

@@ -151,7 +151,7 @@ namespace DrawTools
                 // worker while selected.
                 if ((this.linetype > 0) && (!this.Selected) && dcm.PlotOrDrawLineStyle && dac != null)
                 {
-                    ret = dac.SymMng.DrawLinetype((DXFManager)null, g, dcm, pen, fromOffset_east, fromOffset_north,
+                    ret = dac.SymMng.DrawLinetype(null, g, dcm, pen, fromOffset_east, fromOffset_north,
                         endOffset_east, endOffset_north, false, linetype, BitmapNotScreen);
                 }
 

@@ -208,7 +208,7 @@ namespace DrawTools
                             // coords holds the split points from start to end. With step 4,
                             // coords[1] to coords[3] are the inner points, so coords needs at
                             // least 4 entries. The guard below only checks for more than 1.
-                            ArrayList coords = (ArrayList)JaltaRa.SurveyMaths.arc_segment(step, pointArray[0], pointArray[1], pointArray[2], typeCode);
+                            ArrayList coords = JaltaRa.SurveyMaths.arc_segment(step, pointArray[0], pointArray[1], pointArray[2], typeCode);
                             // segment it ourself, as xyarc might remove points if they are close to each other
                             if (coords != null && coords.Count > 1)
                             {
@@ -336,10 +336,10 @@ namespace DrawTools
             // In smooth mode the segment count and the maximum segment length both limit the chord
             // length. Otherwise only ArcSegmentCount is used.
             if (this.DrawSmoothArcs )
-                coords = (ArrayList)JaltaRa.SurveyMaths.arc_segment(ArcSegmentCount, 
+                coords = JaltaRa.SurveyMaths.arc_segment(ArcSegmentCount,
                                             ArcSegmentLengthForSmoothEdge, points[0].ToPointW(), points[1].ToPointW(), points[2].ToPointW(), typeCode);
             else
-                coords = (ArrayList)JaltaRa.SurveyMaths.arc_segment(ArcSegmentCount, points[0].ToPointW(), points[1].ToPointW(), points[2].ToPointW(), typeCode);
+                coords = JaltaRa.SurveyMaths.arc_segment(ArcSegmentCount, points[0].ToPointW(), points[1].ToPointW(), points[2].ToPointW(), typeCode);
 
             if (coords != null && coords.Count > 1)
             {
@@ -1141,7 +1141,7 @@ namespace DrawTools
                             percent = 0.75;
                         if (!JaltaRa.SurveyMaths.iszero(percent))
                         {
-                            double markDim = (double)drawArea.DcmMng.ScaledPointCross * 5;
+                            double markDim = drawArea.DcmMng.ScaledPointCross * 5;
                             JaltaRa.SurveyMaths.polar(east - prevEast, north - prevNorth, ref bearing, ref distance);
                             stepX = 0;
                             stepY = 0;

@@ -79,8 +79,8 @@ namespace DrawTools
                     else
                     {
                         // global Gdi
-                        g.DrawLine(pen, (float)pt.X, (float)pt.Y - crossHalfLength, (float)pt.X, (float)pt.Y + crossHalfLength);
-                        g.DrawLine(pen, (float)pt.X - crossHalfLength, (float)pt.Y, (float)pt.X + crossHalfLength, (float)pt.Y);
+                        g.DrawLine(pen, pt.X, pt.Y - crossHalfLength, pt.X, pt.Y + crossHalfLength);
+                        g.DrawLine(pen, pt.X - crossHalfLength, pt.Y, pt.X + crossHalfLength, pt.Y);
                     }
                 }
             }
@@ -1005,7 +1005,7 @@ namespace DrawTools
             if (transObject != null)
                 g.DrawImage(bitmap, ef, nf, width, height, transObject);
             else
-                g.DrawImage(bitmap, (float)ef, (float)nf, (float)width, (float)height);
+                g.DrawImage(bitmap, ef, nf, width, height);
 
         }
 
@@ -1103,7 +1103,7 @@ namespace DrawTools
                                             int width,
                                             int height)
         {
-            g.DrawImage(bitmap, 0f, 0f, (float)width, (float)height);
+            g.DrawImage(bitmap, 0f, 0f, width, height);
         }
 
         public static void DrawImage(GraphicsObject g,
@@ -1190,10 +1190,10 @@ namespace DrawTools
                     // to be drawn from the partial form of the image in a positive (no rotating)
                     // image mode
 
-                    var factorx = canvasRect.Width / (float)image.Width;
+                    var factorx = canvasRect.Width / image.Width;
                     // factorx and factory are device units per image pixel, so dividing a target
                     // size by them gives the matching size in image pixels.
-                    var factory = canvasRect.Height / (float)image.Height;
+                    var factory = canvasRect.Height / image.Height;
 
 
                     var wpi = targetRect.Width / factorx;
@@ -1305,10 +1305,10 @@ namespace DrawTools
 
             // szXX and szYY are tile sizes in image pixels, szWW and szHH the matching sizes on
             // the canvas, taken from the three corner points.
-            float szXX = (float)szX / xDivisor;
+            float szXX = szX / xDivisor;
             float szWW = (pts[1].X - pts[0].X) / xDivisor; ;
 
-            float szYY = (float)szY / xDivisor;
+            float szYY = szY / xDivisor;
 
             float szHH = (pts[2].Y - pts[0].Y) / xDivisor;
 
@@ -1553,7 +1553,7 @@ namespace DrawTools
 
         public static void PathAddString(GraphicsPathObject gpath, string txtText, Base.Drawing.FontManager fontMng, int fontIndex, float height, PointF center)
         {
-            gpath.AddText(txtText, fontMng, fontIndex, height, center, (StringFormat)null);
+            gpath.AddText(txtText, fontMng, fontIndex, height, center, null);
         }
 
         public static void PathAddString(GraphicsPathObject gpath, string txtText, Base.Drawing.FontManager fontMng, int fontIndex, float height, PointF center, StringFormat format)

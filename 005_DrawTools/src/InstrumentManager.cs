@@ -49,7 +49,7 @@ namespace DrawTools
             if (mcComPort!=null)
             {
                 mcComPort.ManualClose = false;
-                mcComPort.CloseSerial((ushort)9, false);
+                mcComPort.CloseSerial(9, false);
                 mcComPort.Dispose();
             }
             if (mcInstrument != null)

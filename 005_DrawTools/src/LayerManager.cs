@@ -556,7 +556,7 @@ namespace DrawTools
 					if (annotate)
 					{
 						this.App.PgmSet.GetViewSettings.DrawText = true;
-						double height = ((MCD_Data)MCDMng.GetMcd()).MChead.ScreenWidth();
+						double height = MCDMng.GetMcd().MChead.ScreenWidth();
 						// The text height is 8 times the screen width above 10, or 5 times
 						// otherwise. For example, a width of 20 gives 160.
 						height = (height > 10 ? (height * 8) : (height * 5));
@@ -1018,7 +1018,7 @@ namespace DrawTools
 
 		public Entity GetSelectedEntity()
 		{
-			return GetAllSelectedEntities((ArrayList)null, false);
+			return GetAllSelectedEntities(null, false);
 		}
 
 		public ArrayList GetAllSelectedLineArcEntities()
@@ -1917,11 +1917,11 @@ namespace DrawTools
 				{
 					if (layerType == typeof(LayerTypeConsole))
 					{
-						newlay = _consoleLayers.GetLayer(_consoleLayers.CreateNewLayer(name, layerType, ((MCD_Data)MCDMng.GetMcd()).NextLayerId(), last));
+						newlay = _consoleLayers.GetLayer(_consoleLayers.CreateNewLayer(name, layerType, MCDMng.GetMcd().NextLayerId(), last));
 					}
 					else
 					{
-						newlay = _layers.GetLayer(_layers.CreateNewLayer(name, layerType, ((MCD_Data)MCDMng.GetMcd()).NextLayerId(), last));
+						newlay = _layers.GetLayer(_layers.CreateNewLayer(name, layerType, MCDMng.GetMcd().NextLayerId(), last));
 					}
 				}
 				newlay.LayerInternal = MC_Constants.IsInternalLayer(newlay.LayerNameInternal);
@@ -2364,7 +2364,7 @@ namespace DrawTools
 			{
 				if (layer != null)
 				{
-					foreach (MCSurface surface in ((MCD_Data)this.mcd).SurfaceData.SurfacesData)
+					foreach (MCSurface surface in this.mcd.SurfaceData.SurfacesData)
 					{
 						if (layer.LayerNameInternal == "_MTRI_" + surface.Name)
 						{
@@ -3388,7 +3388,7 @@ namespace DrawTools
 										// case belongs to the intersection-only mode.
 										if (OnLine)
 										{ // do when line check next projects line
-											if (!SurveyMaths.linesIntersect(mcpts[0].east, mcpts[0].north, mcpts[1].east, mcpts[1].north, from.e, from.n, to.e, to.n, (PointD)null))
+											if (!SurveyMaths.linesIntersect(mcpts[0].east, mcpts[0].north, mcpts[1].east, mcpts[1].north, from.e, from.n, to.e, to.n, null))
 											{
 												lister.AddNearestEntity(idata, snaplocation, ins_from_x, ins_from_y, from, to);
 											}
@@ -5377,7 +5377,7 @@ namespace DrawTools
 
 		public void GetScreenCentre(ref double we, ref double wn, ref double width)
 		{
-			((MCD_Data)mcd).MChead.GetScreenCentre(ref we, ref wn, ref width);
+            mcd.MChead.GetScreenCentre(ref we, ref wn, ref width);
 		}
 
 		public List<string> GetAllFontFamilyNames(string func)

@@ -44,7 +44,7 @@ namespace DrawTools
                 if (index < 0 || (index >= layerList.Count))
                     return null;
 
-                return (Layer)layerList[index];
+                return layerList[index];
             }
         }
 
@@ -54,7 +54,7 @@ namespace DrawTools
             {                
                 if (layerList.Count == 0)
                     return null;
-                return (Layer)layerList.LastLayer;
+                return layerList.LastLayer;
             }
         }
 
@@ -93,7 +93,7 @@ namespace DrawTools
                     Layer t = GetLayerListLayer(i);
                     if (t != null)
                     {
-                        if (((Layer)t).Active) break;
+                        if (t.Active) break;
                         count++;
                     }
                 }
@@ -177,11 +177,11 @@ namespace DrawTools
                     dac.PlotLayer = t;
                     // Guide layers are drawn only by DrawGuideLayer. In a plot the MCPlot flag
                     // decides instead, which can bring in guide or hidden layers.
-                    bool visible = ((Layer)t).IsVisible && !((Layer)t).IsGuide;
+                    bool visible = t.IsVisible && !t.IsGuide;
                     if (dcm.PlotActive)
-                        visible = ((Layer)t).MCPlot;
+                        visible = t.MCPlot;
                     if (visible)
-                        ((Layer)t).DrawFast(g, dcm, text, images, linesAndImageText, polygons, BitmapNotScreen);
+                        t.DrawFast(g, dcm, text, images, linesAndImageText, polygons, BitmapNotScreen);
                 }
             }
         }
@@ -199,15 +199,15 @@ namespace DrawTools
                             continue;
 
                         dac.PlotLayer = t;
-                        bool visible = ((Layer)t).IsVisible;
+                        bool visible = t.IsVisible;
                         if (dcm.PlotActive)
-                            visible = ((Layer)t).MCPlot;
+                            visible = t.MCPlot;
                         // DrawSmoothContours returns true once it has drawn the layer, and then
                         // the fast line draw is skipped.
                         if (visible)
-                            visible = !((Layer)t).DrawSmoothContours(g, dcm, BitmapNotScreen);
+                            visible = !t.DrawSmoothContours(g, dcm, BitmapNotScreen);
                         if (visible)
-                            ((Layer)t).DrawFast(g, dcm, false, false, true, false, BitmapNotScreen);                        
+                            t.DrawFast(g, dcm, false, false, true, false, BitmapNotScreen);                        
                     }
                 }
             }
@@ -261,9 +261,9 @@ namespace DrawTools
                         if ((t is LayerTypeConsole) && !dcm.DrawConsoleNow)
                             continue;
 
-                        if (((Layer)t).IsVisible && ((Layer)t).IsGuide)
+                        if (t.IsVisible && t.IsGuide)
                         {
-                            ((Layer)t).Draw(g, dcm, true, false, false, BitmapNotScreen);
+                            t.Draw(g, dcm, true, false, false, BitmapNotScreen);
                         }
                     }
                 }
@@ -350,22 +350,22 @@ namespace DrawTools
                         continue;
 
                     dac.PlotLayer = t;
-                    visible = ((Layer)t).IsVisible && !((Layer)t).IsGuide;
+                    visible = t.IsVisible && !t.IsGuide;
                     if (dcm.PlotActive)
-                        visible = ((Layer)t).MCPlot;
+                        visible = t.MCPlot;
                     if (visible)
                     {
-                        if (((Layer)t).GraphicEntities.Count > maxObjects)
+                        if (t.GraphicEntities.Count > maxObjects)
                         {
                             Base.MessageBox.Show(string.Format("Current layer: {0} contains {1} entities. Draw suspended. \r\nIncrease point size to draw. (Tools - Options - Points)",
-                                ((Layer)t).LayerNameInternal, ((Layer)t).GraphicEntities.Count));
+                                t.LayerNameInternal, t.GraphicEntities.Count));
                             // A layer over the limit is hidden for good, so the message shows only
                             // once and later draws skip that layer.
-                            visible = ((Layer)t).IsVisible = false;
+                            visible = t.IsVisible = false;
                         }
                         if (visible)
                         {
-                            ((Layer)t).Draw(g, dcm, front, textonly, imagesOnly, bitmapNotScreen);
+                            t.Draw(g, dcm, front, textonly, imagesOnly, bitmapNotScreen);
                         }
                     }
                 }
@@ -384,7 +384,7 @@ namespace DrawTools
                 {
                     visible = t.IsVisible;
                     if (dcm.PlotActive)
-                        visible = ((Layer)t).MCPlot;
+                        visible = t.MCPlot;
                     if (visible)
                     {
                         elementCount += t.DrawSelected(g, dcm, ref recentCnt, bitmapNotScreen);
@@ -581,7 +581,7 @@ namespace DrawTools
                 Layer l = GetLayerListLayer(i);
                 if (l != null && l.IsVisible)
                 {
-                    foreach (Entity e in ((Layer)l).Items)
+                    foreach (Entity e in l.Items)
                     {
                         if (!e.Deleted)
                             return false;
@@ -796,7 +796,7 @@ namespace DrawTools
                 Layer t = GetLayerListLayer(ix);
                 if (t != null && t.IsValidUserLayer)
                 {
-                    foreach (Entity e in ((Layer)t).Items)
+                    foreach (Entity e in t.Items)
                     {
                         if (e.Selected
                             && !e.Deleted

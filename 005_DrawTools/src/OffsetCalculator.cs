@@ -114,7 +114,7 @@ namespace DrawTools
         public bool SetTravelBearing(float currentTravel, PointD here, bool forwardTravel)
         {
             float orthoCompass = SurveyMaths.GetOrthoBearing(currentTravel);
-            if (SurveyMaths.isequal((double)_lastOrthoCompassTravelled, orthoCompass))
+            if (SurveyMaths.isequal(_lastOrthoCompassTravelled, orthoCompass))
                 _orthoCount++;
             else
             {

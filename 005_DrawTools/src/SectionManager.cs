@@ -365,7 +365,7 @@ namespace DrawTools
 
             string nat_surface = dac.GetApp().PgmSet.GetGeneralSettings.NATURAL_SURFACE;
 
-            foreach (MCSurface item in ((MCD_Data)dac.mcd).SurfaceData.SurfacesData)
+            foreach (MCSurface item in dac.mcd.SurfaceData.SurfacesData)
             {
                 if (item.InUse == true)
                 {

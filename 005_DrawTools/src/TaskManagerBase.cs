@@ -200,8 +200,8 @@ namespace DrawTools
         public virtual void ApplyConsoleScale(ref PointI location)
         {
             // The cast truncates toward zero. For example, 101 scaled by 0.5 gives 50.
-            location.X = (int)((double)location.X * ConsoleScale.X);
-            location.Y = (int)((double)location.Y * ConsoleScale.Y);
+            location.X = (int)(location.X * ConsoleScale.X);
+            location.Y = (int)(location.Y * ConsoleScale.Y);
 
         }
         public virtual void SetDiameter(double data)

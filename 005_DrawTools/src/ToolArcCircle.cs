@@ -270,13 +270,13 @@ namespace DrawTools
                         PointD p1 = new PointD(centrept.X, centrept.Y + rad);
                         // A circle point equal to the centre would give zero radius, so it is
                         // dropped and a new one is made from the radius instead.
-                        if(Tracker.CurrentEntity.GetValidPointNo(((int)Tool.ARC_FROM)) == Tracker.CurrentEntity.GetValidPointNo((int)Tool.ARC_CENTRE))
+                        if(Tracker.CurrentEntity.GetValidPointNo(ARC_FROM) == Tracker.CurrentEntity.GetValidPointNo(ARC_CENTRE))
                         {
-                            Tracker.CurrentEntity.SetPointNo((int)Tool.ARC_FROM, 0);
+                            Tracker.CurrentEntity.SetPointNo(ARC_FROM, 0);
                         }
                         if (IsDGS)
                         {
-                            if (Tracker.CurrentEntity.GetValidPointNo((int)Tool.ARC_FROM) != 0)
+                            if (Tracker.CurrentEntity.GetValidPointNo(ARC_FROM) != 0)
                             {
                                 p1 = Tracker.CurrentEntity.GetHandleD(1);
                                 // In DGS a snapped circle point only sets the radius; the stored
@@ -285,15 +285,15 @@ namespace DrawTools
                             }
                             p1 = new PointD(centrept.X + rad, centrept.Y);
                             // The readout shows the diameter, e.g. a radius of 1.5 gives 3.0.
-                            drawArea.DgsMng.DGSReadoutQD = (double)(rad * 2.0f);
+                            drawArea.DgsMng.DGSReadoutQD = rad * 2.0f;
                         }
-                        else if (Tracker.CurrentEntity.GetValidPointNo((int)Tool.ARC_FROM) != 0)
+                        else if (Tracker.CurrentEntity.GetValidPointNo(ARC_FROM) != 0)
                         {
                             p1 = Tracker.CurrentEntity.GetHandleD(1);
                         }
                         // Start and end are the same point p1, which makes the arc a full circle
                         // around p0.
-                        objStore = new Draw2PointArc((DrawAreaControl)drawArea, p1, p1, p0);
+                        objStore = new Draw2PointArc(drawArea, p1, p1, p0);
                         
                         long clayer = 0;
                         bool centreKnown = false;
@@ -301,7 +301,7 @@ namespace DrawTools
                         // and points are found or added again at the coordinates.
                         if (!thisPoint.OverWrite() )
                         {
-                            ptnos[0] = Tracker.CurrentEntity.GetValidPointNo((int)Tool.ARC_CENTRE);
+                            ptnos[0] = Tracker.CurrentEntity.GetValidPointNo(ARC_CENTRE);
                             centreKnown = ptnos[0] != 0;
                         }
                         if (!centreKnown)
@@ -322,7 +322,7 @@ namespace DrawTools
                         bool arcPointKnown = false;
                         if (!thisPoint.OverWrite() && !IsDGS)
                         {
-                            ptnos[1] = Tracker.CurrentEntity.GetValidPointNo((int)Tool.ARC_FROM);
+                            ptnos[1] = Tracker.CurrentEntity.GetValidPointNo(ARC_FROM);
                             arcPointKnown = ptnos[1] != 0;
                         }
                         if (!arcPointKnown)
@@ -485,7 +485,7 @@ namespace DrawTools
                             {
                                 double angle = 0;
                                 uint frpno = snappoint;
-                                uint tpno = Tracker.CurrentEntity.GetPointNo((int)Tool.ARC_CENTRE);
+                                uint tpno = Tracker.CurrentEntity.GetPointNo(ARC_CENTRE);
                                 MCfilept frpt = drawArea.mcd.GetFilePoint(frpno);
                                 MCfilept topt = drawArea.mcd.GetFilePoint(tpno);
                                 // Needs two distinct points; the same point as centre would give
@@ -493,8 +493,8 @@ namespace DrawTools
                                 if (frpt != null && topt != null && frpt.ptno != topt.ptno)
                                 {
                                     SurveyMaths.polar(frpt.east - topt.east, frpt.north - topt.north, ref angle, ref dist);
-                                    Tracker.CurrentEntity.SetPointNo((int)Tool.ARC_FROM, snappoint);
-                                    Tracker.CurrentEntity.SetPointNo((int)Tool.ARC_TO, snappoint);
+                                    Tracker.CurrentEntity.SetPointNo(ARC_FROM, snappoint);
+                                    Tracker.CurrentEntity.SetPointNo(ARC_TO, snappoint);
                                 }
                             }
                             else if (snapent != null)
@@ -502,8 +502,8 @@ namespace DrawTools
                                 double arcangle = 0;
                                 // Snapping to an existing arc copies its radius, measured from its
                                 // start point to its centre.
-                                MCfilept frpt = drawArea.mcd.GetFilePoint(snapent.GetPointNo((int)Tool.ARC_FROM));
-                                MCfilept topt = drawArea.mcd.GetFilePoint(snapent.GetPointNo((int)Tool.ARC_CENTRE));
+                                MCfilept frpt = drawArea.mcd.GetFilePoint(snapent.GetPointNo(ARC_FROM));
+                                MCfilept topt = drawArea.mcd.GetFilePoint(snapent.GetPointNo(ARC_CENTRE));
                                 if (frpt != null && topt != null)
                                 {
                                     SurveyMaths.polar(frpt.east - topt.east, frpt.north - topt.north, ref arcangle, ref dist);

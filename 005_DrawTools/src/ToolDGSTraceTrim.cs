@@ -1028,7 +1028,7 @@ namespace DrawTools
 
 		public override void OnMouseMove(DrawAreaControl drawArea, Base.Drawing.MouseEventArgs e)
 		{
-            PointD realWorldp = (PointD)(drawArea.BackTrackMouseD(e.Location, true, !e.IsMouseDown));
+            PointD realWorldp = drawArea.BackTrackMouseD(e.Location, true, !e.IsMouseDown);
 			PointI viewp = drawArea.BackTrackMouse(e.Location, true, !e.IsMouseDown);
 			// The step is updated even without a button pressed. Snapping and the base move logic
 			// run only while dragging.

@@ -732,11 +732,11 @@ namespace DrawTools
             drawArea.CommandRefreshTool();
             // Cancelling a type that is not active first brings it to the top of the history, if
             // it is there. A type of 0 means "whatever is active".
-            if (this.ActiveToolType != type && (int)type != 0)
+            if (this.ActiveToolType != type && type != 0)
 			{
                 refresh = this.ToolGoBack(type);
 			}
-            if (this.ActiveToolType == type || (int)type == 0)
+            if (this.ActiveToolType == type || type == 0)
             {
                 // Auto-save was paused when the file operation tool started, and is resumed here
                 // only when that tool is the one being cancelled.

@@ -483,7 +483,7 @@ namespace DrawTools
 
                 // Snap order: first-point snap while empty, then guide snap, then second-point
                 // snap from the last vertex, then a guide snap from the last click.
-                if (ptno == (uint)0)
+                if (ptno == 0)
                 {
                     if (pointCount == 0)
                     {

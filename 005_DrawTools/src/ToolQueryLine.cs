@@ -186,7 +186,7 @@ namespace DrawTools
                 MCfilept pt2 = drawArea.mcd.GetFilePoint(clickPointNos[1]);
                 // A guide line is built only when none exists and both points are found in the
                 // file.
-                if (((CurrentEntity == null) && ((object)pt1 != null) && ((object)pt2 != null)))
+                if (((CurrentEntity == null) && (pt1 != null) && (pt2 != null)))
                 {
                     CurrentEntity = new DrawLine(drawArea);
                     CurrentEntity.SetPoint(Tool.LINE_FROM, clickPointNos[0], pt1);
@@ -225,7 +225,7 @@ namespace DrawTools
             double Bearing = 0;
             double Distance = 0;
             MCfilept pt1 = drawArea.mcd.GetFilePoint(ptno);
-            if ((((object)pt1 != null)))
+            if (((pt1 != null)))
             {
                 if (((pt1.IsValid())))
                 {
@@ -237,7 +237,7 @@ namespace DrawTools
                 }
             }
             MCfilept pt2 = drawArea.mcd.GetFilePoint(ptnoto);
-            if ((((object)pt2 != null)))
+            if (((pt2 != null)))
             {
                 if (((pt2.IsValid())))
                 {
@@ -361,7 +361,7 @@ namespace DrawTools
                 if ((clickPointNos[0] > 0))
                 {
                     MCfilept pt1 = drawArea.mcd.GetFilePoint(clickPointNos[0]);
-                    if ((((object)pt1 != null)))
+                    if (((pt1 != null)))
                     {
                         if (((pt1.IsValid())))
                         {
@@ -376,7 +376,7 @@ namespace DrawTools
             {
                 // Handle 2 forces the end to the stored to point when that point exists.
                 MCfilept pt2 = drawArea.mcd.GetFilePoint(clickPointNos[1]);
-                if ((((object)pt2 != null)))
+                if (((pt2 != null)))
                 {
                     if (((pt2.IsValid())))
                     {
@@ -574,7 +574,7 @@ namespace DrawTools
                     if ((fpno != clickPointNos[0] && fpno != this.App.PgmSet.NEWPOINT && clickPointNos[0] > 0))
                     {
                         MCfilept pt1 = drawArea.mcd.GetFilePoint(clickPointNos[0]);
-                        if ((((object)pt1 != null)))
+                        if (((pt1 != null)))
                         {
                             CurrentEntity.SetPoint(Tool.LINE_FROM, clickPointNos[0], pt1);
                         }

@@ -125,7 +125,7 @@ namespace DrawTools
                                 else if(c.Type == "Draw2PointArc")
                                     {
                                     char arc_rotation = c.ArcType == "ccw" ? Tool.CCW : Tool.CW;
-                                    Draw2PointArc ge = new Draw2PointArc(drawArea, c.fromD, c.toD, c.ceD, (UInt32[])null, arc_rotation);
+                                    Draw2PointArc ge = new Draw2PointArc(drawArea, c.fromD, c.toD, c.ceD, null, arc_rotation);
                                     GuideEntities.Add(ge);
                                     // Arc handles from 5 onward are sampled into the extents until
                                     // GetHandleD returns null, which is capped at handle 76.

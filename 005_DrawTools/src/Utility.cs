@@ -32,7 +32,7 @@ namespace DrawTools
 
 			// Neither ratio nor the logo size is used further on. The thumbnail keeps the size
 			// requested by the caller.
-			float ratio = (float)fullSizeImage.Width / (float)fullSizeImage.Height;
+			float ratio = fullSizeImage.Width / (float)fullSizeImage.Height;
 			newImage = ImageTools.GetBitmapObject(fullSizeImage.GetThumbnailImage(NewWidth, NewHeight));
 
 			// The caller's full-size image is disposed here and must not be used after this call.

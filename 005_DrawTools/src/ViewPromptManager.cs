@@ -429,7 +429,7 @@ namespace DrawTools
 				num2 *= this.scale.Y;
 			}
 			DrawImage drawImage = new DrawImage(drawArea, start.X, start.Y, num, num2, 0.0);
-			drawImage.ID = ((MCD_Data)drawArea.mcd).NextId();
+			drawImage.ID = drawArea.mcd.NextId();
 			// Locked items are static backgrounds with one image. Buttons get a two-slot image
 			// array only when a pressed image exists.
 			if (locked)
@@ -550,7 +550,7 @@ namespace DrawTools
 		protected virtual void AddTextItem(DrawAreaControl drawArea, PointI start, string text, int promptType, PromptButtonType key, bool rightJustify, float fontHeightIn)
 		{
 			DrawText drawText = new DrawText(drawArea, start.X, start.Y, "", fontHeightIn, 90f, rightJustify ? "Bottom Right" : "Bottom Left");
-			drawText.ID = ((MCD_Data)drawArea.mcd).NextId();
+			drawText.ID = drawArea.mcd.NextId();
 			// The text is stored as XML, so it is assigned through TextXML and not as a raw
 			// string.
 			TextXML textXML = new TextXML(310, "", text);
@@ -578,7 +578,7 @@ namespace DrawTools
 
 		protected PointI ScalePoint(PointI point)
 		{
-			return new PointI((int)((double)point.X * this.scale.X), (int)((double)point.Y * this.scale.Y));
+			return new PointI((int)(point.X * this.scale.X), (int)(point.Y * this.scale.Y));
 		}
 
 		public void PositionEntities(DrawAreaControl drawArea, double factor)
@@ -588,8 +588,8 @@ namespace DrawTools
 				Rectangle screenRectangle = drawArea.DcmMng.GetScreenRectangle();
 				// This scales every entity about the screen centre. Example: a width of 800 with
 				// factor 0.5 gives an east shift of 200.
-				double num = ((double)screenRectangle.Width - (double)screenRectangle.Width * factor) / 2.0;
-				double num2 = ((double)screenRectangle.Height - (double)screenRectangle.Height * factor) / 2.0;
+				double num = (screenRectangle.Width - screenRectangle.Width * factor) / 2.0;
+				double num2 = (screenRectangle.Height - screenRectangle.Height * factor) / 2.0;
 				foreach (Entity temporaryPromptObject in this.temporaryPromptObjects)
 				{
 					if (temporaryPromptObject.GetType() == typeof(DrawImage))
@@ -713,7 +713,7 @@ namespace DrawTools
 
 		public bool AddToConsoleLayer(DrawAreaControl drawArea, long id)
 		{
-			return this.AddToConsoleLayer(drawArea, (long)id, this.CurrentConsoleLayerNo);
+			return this.AddToConsoleLayer(drawArea, id, this.CurrentConsoleLayerNo);
 		}
 
 		public bool AddToConsoleLayer(DrawAreaControl drawArea, long id, int layerNo)

@@ -373,7 +373,7 @@ namespace DrawTools.Mainline
                 try
                 {
                     drawArea.MCDMng.RemoveDuplicateLinesArcs(null);
-                    MCDMng.RemoveDuplicatePoints((string)null);
+                    MCDMng.RemoveDuplicatePoints(null);
 
                     if (dgs.IsDGSLathe)
                     {
