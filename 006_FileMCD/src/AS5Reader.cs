@@ -141,9 +141,9 @@ namespace File_MCD
             //points
             if (line1.Contains("POINTS"))
             {
-                double x = (double)0;
-                double y = (double)0;
-                double z = (double)0;
+                double x = 0;
+                double y = 0;
+                double z = 0;
                 string code = "";
                 bool show = true;
                 EntityCommon ecom = new EntityCommon();
@@ -282,8 +282,8 @@ namespace File_MCD
             else if (line1.Contains("TEXT"))
             {
                 string text = "";
-                double x = (double)0;
-                double y = (double)0;
+                double x = 0;
+                double y = 0;
                 double rot = 0;
                 EntityCommon ecom = new EntityCommon();
                 GetLineCouple(reader, out line1, out line2);

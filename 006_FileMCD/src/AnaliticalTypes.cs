@@ -306,7 +306,7 @@ namespace File_MCD
             else
             {
                 interval = 0.0;
-                increm = (knotVector[knotVectorSize]) / ((double)resolution - 1.0);
+                increm = (knotVector[knotVectorSize]) / (resolution - 1.0);
             }
 
             icrv = 0;

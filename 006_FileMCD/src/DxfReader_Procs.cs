@@ -1952,7 +1952,7 @@ namespace File_MCD
 			{
 				// The cast needs GetCurvePoints to return something that is already a sequence of
 				// AnaliticalPoint; any other type throws.
-				points.AddRange((IEnumerable<AnaliticalPoint>)MasterDrawingList[i].GetCurvePoints());
+				points.AddRange(MasterDrawingList[i].GetCurvePoints());
 			}
 			return points.ToArray();
 		}

@@ -1864,7 +1864,7 @@ namespace File_MCD
                     this.currentlayer = MCDtools.CharToString( memr, 6 );
                     sea.pos += 6;
 
-                    this.filesizepoints = (UInt16)memr.ReadUInt16();
+                    this.filesizepoints = memr.ReadUInt16();
                     // Release 1 stores the point count in a 2-byte field, yet 4 is added; this
                     // matches the byte count the loader expects.
                     sea.pos += 4;
@@ -2094,7 +2094,7 @@ namespace File_MCD
 
                 if( IsReleaseOne )
                     {
-                    this.ptno = (UInt32)memr.ReadUInt16();
+                    this.ptno = memr.ReadUInt16();
 
                     sea.pos += 2;
 
@@ -2102,7 +2102,7 @@ namespace File_MCD
                     }
                 else
                     {
-                    this.ptno = (UInt32)memr.ReadUInt32();
+                    this.ptno = memr.ReadUInt32();
 
                     sea.pos += 4;
 
@@ -2182,14 +2182,14 @@ namespace File_MCD
 
                 if( func == 's' )
                     {
-                    this.symbolcount = (UInt16)this.memr.ReadUInt16();
+                    this.symbolcount = this.memr.ReadUInt16();
 
                     this.memr.ReadUInt16();
                     sea.pos += 4;
                     }
                 else if( func == 'l' )
                     {
-                    this.linestylecount = (UInt16)this.memr.ReadUInt16();
+                    this.linestylecount = this.memr.ReadUInt16();
 
                     this.memr.ReadUInt16();
                     sea.pos += 4;
@@ -4495,7 +4495,7 @@ namespace File_MCD
                     {
                     for( int i = 0; i < mclayer.lines.Count; i++ )
                         {
-                        MCline mcline = (MCline)mclayer.lines[i];
+                        MCline mcline = mclayer.lines[i];
                         MCfilept from = this.GetFilePoint( mcline.from );
                         MCfilept topt = this.GetFilePoint( mcline.topt );
 
@@ -4591,7 +4591,7 @@ namespace File_MCD
                     {
                     for( int ii = 0; ii < mclayer.lines.Count; ii++ )
                         {
-                        MCline mcline = (MCline)mclayer.lines[ii];
+                        MCline mcline = mclayer.lines[ii];
                         MCfilept from = this.GetFilePoint( mcline.from );
                         MCfilept topt = this.GetFilePoint( mcline.topt );
 
@@ -4976,7 +4976,7 @@ namespace File_MCD
                     }
                 else
                     {
-                    MCsymbollist[ix] = (MCsymbol)sym;
+                    MCsymbollist[ix] = sym;
                     }
                 }
             else if( func == MC_Constants.SymbolType.Linestyle )
@@ -5000,7 +5000,7 @@ namespace File_MCD
                     }
                 else
                     {
-                    MClinestylelist[ix] = (MCsymbol)sym;
+                    MClinestylelist[ix] = sym;
                     }
                 }
             }
@@ -5891,7 +5891,7 @@ namespace File_MCD
 
         public Dictionary<uint, TrianglePointHeight> GetTriangleBoundaryPoints()
             {
-            return GetTriangleBoundaryPoints( (string)null );
+            return GetTriangleBoundaryPoints(null);
             }
 
         public Dictionary<uint, TrianglePointHeight> GetTriangleBoundaryPoints( string SurfaceName )
@@ -5927,7 +5927,7 @@ namespace File_MCD
 
         public ArrayList GetTrianglePoints()
             {
-            return GetTrianglePoints( (string)null );
+            return GetTrianglePoints(null);
             }
 
         public ArrayList GetTrianglePoints( string SurfaceName )

@@ -101,7 +101,7 @@ namespace File_MCD
 				MClinestylelist = new ArrayList();
 				
 				// Every symbol count is followed by two bytes that are skipped.
-				symbolcount = (ushort)rdr.ReadUInt16();
+				symbolcount = rdr.ReadUInt16();
 				rdr.ReadUInt16();
 				
 				for (int i=0 ; i< symbolcount; i++)
@@ -129,7 +129,7 @@ namespace File_MCD
 					}
 				}
 
-                linestylecount = (ushort)rdr.ReadUInt16();
+                linestylecount = rdr.ReadUInt16();
 				rdr.ReadUInt16();
 				for (int i=0 ; i< linestylecount; i++)
 				{
@@ -286,7 +286,7 @@ namespace File_MCD
 				
 				foreach(MCtext t in l.texts)
 				{  
-					t.Save(wtr,t.str,t.rot,(int)t.texttype,(int)t.chain);
+					t.Save(wtr,t.str,t.rot, t.texttype, t.chain);
 				}
 				
 				

@@ -605,8 +605,8 @@ namespace File_MCD
 				on = 'y';
 				breakline = 'N';
 			}
-			colour = (int)rdr.ReadInt16();
-			ltype = (int)rdr.ReadInt16();   
+			colour = rdr.ReadInt16();
+			ltype = rdr.ReadInt16();   
             npts = (uint)rdr.ReadInt16();
             nlins = (uint)rdr.ReadInt16();
             narcs = (uint)rdr.ReadInt16();

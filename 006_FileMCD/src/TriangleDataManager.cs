@@ -237,7 +237,7 @@ namespace File_MCD
         public TrianglePointHeight GetTriangleVolumePoint(uint data)
         {
             if (MCtemp3Dpointlist.ContainsKey(data))
-                return (TrianglePointHeight)MCtemp3Dpointlist[data];
+                return MCtemp3Dpointlist[data];
 
             return null;
         }

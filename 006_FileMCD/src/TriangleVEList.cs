@@ -56,9 +56,9 @@ namespace File_MCD
 
             // The grid is n^0.25 bins per side. For example, 10,000 points give a 10×10 grid. The
             // 1.01 factor keeps the maximum coordinate out of a bin past the last one.
-            nbin = (int)Math.Pow((double)points.Count, 0.25);
-            xfac = (double)nbin / ((limit.xmax - limit.xmin) * 1.01 / limit.dmax);
-            yfac = (double)nbin / ((limit.ymax - limit.ymin) * 1.01 / limit.dmax);
+            nbin = (int)Math.Pow(points.Count, 0.25);
+            xfac = nbin / ((limit.xmax - limit.xmin) * 1.01 / limit.dmax);
+            yfac = nbin / ((limit.ymax - limit.ymin) * 1.01 / limit.dmax);
 
             for (int i = 0; i < points.Count; i++)
             {
@@ -426,7 +426,7 @@ namespace File_MCD
             uint oldcount = (uint)numtri;
             int loopcounter = 0;
             if (evs != null)
-                loopcounter = (int)evs.Count;
+                loopcounter = evs.Count;
             int safecount = 0;
             bool loop = true;
             while (loop && loopcounter > 0)
@@ -611,8 +611,8 @@ namespace File_MCD
                     if (flag == 0)
                     {
                         // A line with either end point missing is skipped silently.
-                        if (!mcd.GetTriangleCoordinate((uint)from, ref fx, ref fy) ||
-                            !mcd.GetTriangleCoordinate((uint)topt, ref tx, ref ty))
+                        if (!mcd.GetTriangleCoordinate(from, ref fx, ref fy) ||
+                            !mcd.GetTriangleCoordinate(topt, ref tx, ref ty))
                         {
                             bta.Clear();
                             continue;
@@ -623,10 +623,10 @@ namespace File_MCD
                         for (k = 0; k < fr; k++)
                         {
                             bt = (btri)bta[(int)k];
-                            if (mcd.GetTriangleCoordinate((uint)bt.pta, ref triPtAx, ref triPtAy))
+                            if (mcd.GetTriangleCoordinate(bt.pta, ref triPtAx, ref triPtAy))
                             {
                                 det1 = SurveyMaths.det(fx, fy, tx, ty, triPtAx, triPtAy);
-                                if (mcd.GetTriangleCoordinate((uint)bt.ptb, ref triPtBx, ref triPtBy))
+                                if (mcd.GetTriangleCoordinate(bt.ptb, ref triPtBx, ref triPtBy))
                                 {
                                     det2 = SurveyMaths.det(fx, fy, tx, ty, triPtBx, triPtBy);
                                     if ((det1 != SurveyMaths.TRI.ON) && (det2 != SurveyMaths.TRI.ON) && (det1 != det2))
@@ -782,7 +782,7 @@ namespace File_MCD
                 if (trvt.v[i] == t)
                     break;
             }
-            opp = (uint)trvt.v[(i + 2) % 3];
+            opp = trvt.v[(i + 2) % 3];
             t2 = trvt.e[i % 3];
             t2_1 = trvt.e[(i + 1) % 3];
             t2_2 = trvt.e[(i + 2) % 3];

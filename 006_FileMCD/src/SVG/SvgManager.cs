@@ -205,7 +205,7 @@ namespace File_MCD.SVG
                 mcd.NextLayerId(), true);
             layer.SetNameAndDefaults(layerName);
             layer.attribute = (ushort)layerattrs;
-            layer.colour = (int)colour;
+            layer.colour = colour;
             mcd.AddUniqueLayerByName(layer);
 
 
