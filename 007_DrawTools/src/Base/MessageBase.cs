@@ -51,7 +51,7 @@ namespace Base
         public static bool operator !=(MessageBase a, MessageBase b)
         {
             if ((object)a == null || (object)b == null)
-                return (object)a != (object)b;
+                return a != (object)b;
             // A nonzero Type on the left compares by Type only. A zero Type compares by Command.
             // The check uses only a's Type, so the comparison is not symmetric.
             if (a.Type != 0)

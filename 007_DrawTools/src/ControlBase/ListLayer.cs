@@ -258,10 +258,10 @@ namespace ControlBase
 			// is used.
 			int.TryParse(colix, out col);
 
-			ListColour acolour = new ListColour((long)col);
+			ListColour acolour = new ListColour(col);
 
 			// Writes the fields directly so LayerColor and Colour always change together.
-			this._color  = acolour.GetColour((long)col);
+			this._color  = acolour.GetColour(col);
             this._colour = col;
 		}
 	}

@@ -533,7 +533,7 @@ namespace DrawTools
 
       for (cnt = 0; cnt < lineSegmentCount; cnt++)
       {
-        lpos2 = (Annotation.LineSegment)lineSegmentList[cnt];
+        lpos2 = lineSegmentList[cnt];
 
         if (lpos != lpos2 && lpos2.centre == 0)
         {
@@ -614,28 +614,28 @@ namespace DrawTools
               if (opos.onPointNo == start)
               {
                 start = opos.offPointNo;
-                lpos2 = (Annotation.LineSegment)lineSegmentList[(int)opos.distance];
+                lpos2 = lineSegmentList[(int)opos.distance];
                 lpos2.anno = 'y';
                 opos.hit = true;
               }
               else if (opos.offPointNo == start)
               {
                 start = opos.onPointNo;
-                lpos2 = (Annotation.LineSegment)lineSegmentList[(int)opos.distance];
+                lpos2 = lineSegmentList[(int)opos.distance];
                 lpos2.anno = 'y';
                 opos.hit = true;
               }
               else if (opos.onPointNo == end)
               {
                 end = opos.offPointNo;
-                lpos2 = (Annotation.LineSegment)lineSegmentList[(int)opos.distance];
+                lpos2 = lineSegmentList[(int)opos.distance];
                 lpos2.anno = 'y';
                 opos.hit = true;
               }
               else if (opos.offPointNo == end)
               {
                 end = opos.onPointNo;
-                lpos2 = (Annotation.LineSegment)lineSegmentList[(int)opos.distance];
+                lpos2 = lineSegmentList[(int)opos.distance];
                 lpos2.anno = 'y';
                 opos.hit = true;
               }
@@ -894,7 +894,7 @@ namespace DrawTools
 
       for (cnt = 0; cnt < lineSegmentCount; cnt++)
       {
-        lpos2 = (Annotation.LineSegment)lineSegmentList[cnt];
+        lpos2 = lineSegmentList[cnt];
 
         if (lpos != lpos2 && lpos2.centre != 0)
         {
@@ -941,7 +941,7 @@ namespace DrawTools
           {
             if (opos.onPointNo == start)
             {
-              lpos2 = (Annotation.LineSegment)lineSegmentList[(int)opos.distance];
+              lpos2 = lineSegmentList[(int)opos.distance];
               if (lpos2.centre != 0)
               {
                 start = opos.offPointNo;
@@ -950,7 +950,7 @@ namespace DrawTools
             }
             else if (opos.offPointNo == start)
             {
-              lpos2 = (Annotation.LineSegment)lineSegmentList[(int)opos.distance];
+              lpos2 = lineSegmentList[(int)opos.distance];
               if (lpos2.centre != 0)
               {
                 start = opos.onPointNo;
@@ -959,7 +959,7 @@ namespace DrawTools
             }
             else if (opos.onPointNo == end)
             {
-              lpos2 = (Annotation.LineSegment)lineSegmentList[(int)opos.distance];
+              lpos2 = lineSegmentList[(int)opos.distance];
               if (lpos2.centre != 0)
               {
                 end = opos.offPointNo;
@@ -968,7 +968,7 @@ namespace DrawTools
             }
             else if (opos.offPointNo == end)
             {
-              lpos2 = (Annotation.LineSegment)lineSegmentList[(int)opos.distance];
+              lpos2 = lineSegmentList[(int)opos.distance];
               if (lpos2.centre != 0)
               {
                 end = opos.onPointNo;
@@ -1380,7 +1380,7 @@ namespace DrawTools
       // The counter is incremented once, before both the table number and the marker number, so
       // the two always match.
       annoConfig.shortLineCount++;
-      CommandTEXTAnno(names[0], annoConfig.GetDisplayText("short", (double)annoConfig.shortLineCount), t, annoConfig,
+      CommandTEXTAnno(names[0], annoConfig.GetDisplayText("short", annoConfig.shortLineCount), t, annoConfig,
         annoConfig.sle + adj[6] * annoConfig.textht, annoConfig.sln + annoConfig.shiftN, CommonSettings.CSconstants.KeyTypes.KeyAnnoShortKeyTable, annoLink);
 
       if (annoConfig.BearingOnly || annoConfig.BearingDistance ||
@@ -1446,12 +1446,12 @@ namespace DrawTools
 
       if (annoConfig.GetUprightBearing(brgb) < 180)
       {
-        CommandTEXTAnno(names[0], annoConfig.GetDisplayText("short", (double)annoConfig.shortLineCount), 4, annoConfig,
+        CommandTEXTAnno(names[0], annoConfig.GetDisplayText("short", annoConfig.shortLineCount), 4, annoConfig,
           brga + (360 - annoConfig.rotatePlot), midst, middle, CommonSettings.CSconstants.KeyTypes.KeyAnnoShortKeyLine, annoLink);
       }
       else
       {
-        CommandTEXTAnno(names[0], annoConfig.GetDisplayText("short", (double)annoConfig.shortLineCount), 4, annoConfig,
+        CommandTEXTAnno(names[0], annoConfig.GetDisplayText("short", annoConfig.shortLineCount), 4, annoConfig,
           brga + (180 - annoConfig.rotatePlot), midst, middle, CommonSettings.CSconstants.KeyTypes.KeyAnnoShortKeyLine, annoLink);
       }
 
@@ -1526,7 +1526,7 @@ namespace DrawTools
 
       ShortLineDetail();
       annoConfig.shortLineCount++;
-      CommandTEXTAnno(names[0], annoConfig.GetDisplayText("short", (double)annoConfig.shortLineCount), t, annoConfig,
+      CommandTEXTAnno(names[0], annoConfig.GetDisplayText("short", annoConfig.shortLineCount), t, annoConfig,
         annoConfig.sle + adj[6] * annoConfig.textht, annoConfig.sln + annoConfig.shiftN, CommonSettings.CSconstants.KeyTypes.KeyAnnoShortKeyTable, annoLink);
 
       if (annoConfig.BearingOnly || annoConfig.BearingDistance ||
@@ -1573,13 +1573,13 @@ namespace DrawTools
 
       if (skew < 180.0)
       {
-        CommandTEXTAnno(names[0], annoConfig.GetDisplayText("short", (double)annoConfig.shortLineCount), 4, annoConfig,
+        CommandTEXTAnno(names[0], annoConfig.GetDisplayText("short", annoConfig.shortLineCount), 4, annoConfig,
           plotbrg + (360.0 - annoConfig.rotatePlot),
           midst + plot, middle + plot2, CommonSettings.CSconstants.KeyTypes.KeyAnnoShortKeyLine, annoLink);
       }
       else
       {
-        CommandTEXTAnno(names[0], annoConfig.GetDisplayText("short", (double)annoConfig.shortLineCount), 4, annoConfig,
+        CommandTEXTAnno(names[0], annoConfig.GetDisplayText("short", annoConfig.shortLineCount), 4, annoConfig,
           plotbrg + (180.0 - annoConfig.rotatePlot),
           midst + plot, middle + plot2, CommonSettings.CSconstants.KeyTypes.KeyAnnoShortKeyLine, annoLink);
       }
@@ -1865,7 +1865,7 @@ namespace DrawTools
         // Estimated text width is textht × characters × 0.9, plus twice the end space when it is
         // over 1. For example, textht 2, 10 characters and end space 1.5 give 18 + 3 = 21.
         // Spreading is cancelled if this exceeds dst × shortLineScale.
-        double display = annoConfig.textht * (double)cclen * 0.9;
+        double display = annoConfig.textht * cclen * 0.9;
 
         if (annoConfig.endSpacePaperUnits > 1.0)
         {

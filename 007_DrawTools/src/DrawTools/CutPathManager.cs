@@ -523,7 +523,7 @@ namespace DrawTools
                 // placed by SetBestUnderCutFinal unless the segments are orthogonal.
                 SortedList<int, bool> undercutKeys = GetDoubleUnderCutKeys(ciData.VertexCurrent);
                 if (undercutKeys.Count > 1  && cutPointPositionsByVertex.Count > 0) {
-                    if (ciData.IsTurnLockBearingSet == false || SurveyMaths.issamebearingbothdirections((double)ciData.TurnLockBearing, (double)cutPointPositionsByVertex.Values[0].BearingTravel, 0.005) == false) {
+                    if (ciData.IsTurnLockBearingSet == false || SurveyMaths.issamebearingbothdirections(ciData.TurnLockBearing, cutPointPositionsByVertex.Values[0].BearingTravel, 0.005) == false) {
                         if (ciData.IsTurnLockBearingSet) {
                             SetDoubleUnderCutPosition(undercutKeys, ciData.TurnLockBearing);
                         } else {
@@ -4192,7 +4192,7 @@ namespace DrawTools
             // A new path resets the lock counter and returns true. When the same path is seen more
             // than pathHitLimit times in a row, that is on the 11th, it locks if the cutter lies
             // within one diameter of a vertex or the diameter is zero.
-            if (currentTargetPath == null || (object)currentTargetPath != (object)path)
+            if (currentTargetPath == null || currentTargetPath != path)
             {
                 PathLocked = false;
                 pathHitCount = 0;

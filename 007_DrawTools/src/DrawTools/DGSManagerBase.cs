@@ -284,7 +284,7 @@ namespace DrawTools
                     {
                         CuttingAnyTool.IsToolChosen = true;
                     }
-                    CuttingAnyTool.CopyTo((FileFolderManager)DGSLatheToolEditFolderMng);
+                    CuttingAnyTool.CopyTo(DGSLatheToolEditFolderMng);
                     DGSLatheToolEditFolderMng.SetBaseFolder(CuttingAnyTool.GetBaseFolder());
 
                     CuttingRefTool = new SELDAVEXLatheSettings();
@@ -294,7 +294,7 @@ namespace DrawTools
                     CuttingAnyTool.CopyFolderNamesTo(CuttingRefTool);
                     if (CuttingRefTool.IsToolChosen && !CuttingAnyTool.IsToolChosen)
                     {
-                        CuttingAnyTool.Copy((FileFolderManager)CuttingRefTool);
+                        CuttingAnyTool.Copy(CuttingRefTool);
                     }
                     CuttingRefTool.SetBaseFolder(CuttingAnyTool.GetBaseFolder());
                     CuttingCurrentTool = new SELDAVEXLatheSettings(CuttingAnyTool);
@@ -1326,7 +1326,7 @@ namespace DrawTools
             }
 
             gridManager.CurrentAlignment = DgsGridAlignment.CentreCentre;
-            gridManager.CurrentPoint.Copy((double)(displaySize.Width / 2), (double)(displaySize.Height / 2));
+            gridManager.CurrentPoint.Copy(displaySize.Width / 2, displaySize.Height / 2);
             gridManager.CurrentWindow.Width = displaySize.Width;
             gridManager.CurrentWindow.Height = displaySize.Height;
 
@@ -2023,7 +2023,7 @@ namespace DrawTools
                             {
                                 LogAllTools(drawArea, Path.GetDirectoryName(lastRefToolPath), lastRefToolPath, "Setup");
                             }
-                            CuttingAnyTool.Copy((FileFolderManager)CuttingCurrentTool);
+                            CuttingAnyTool.Copy(CuttingCurrentTool);
                             CuttingAnyTool.IsToolChosen = true;
                             CuttingRefTool.IsToolChosen = true;
 
@@ -2880,16 +2880,16 @@ namespace DrawTools
             {
                 // This is a reference comparison, so the copy runs unless both fields hold the
                 // same object.
-                if (!((object)CuttingCurrentTool).Equals(CuttingAnyTool)) 
+                if (!CuttingCurrentTool.Equals(CuttingAnyTool)) 
                 {
-                    CuttingCurrentTool.Copy((FileFolderManager)CuttingAnyTool); 
+                    CuttingCurrentTool.Copy(CuttingAnyTool); 
                 }
             }
             else
             {
-                if (!((object)CuttingCurrentTool).Equals(CuttingRefTool)) 
+                if (!CuttingCurrentTool.Equals(CuttingRefTool)) 
                 {
-                    CuttingCurrentTool.Copy((FileFolderManager)CuttingRefTool); 
+                    CuttingCurrentTool.Copy(CuttingRefTool); 
                 }
             }
 
@@ -4253,7 +4253,7 @@ namespace DrawTools
                     drawArea.PostCommand(currentCommand);
                     if (itemSelected)
                     {
-                        SetData("Reset.Right.Click", (string)null);
+                        SetData("Reset.Right.Click", null);
                     }
                 }
                 else

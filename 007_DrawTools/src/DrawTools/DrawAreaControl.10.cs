@@ -381,10 +381,10 @@ namespace DrawTools {
             }
         }
         public void StatusMessage(string key) {
-            StatusMessage(key, (string)null, false);
+            StatusMessage(key, null, false);
         }
         public void StatusMessage(string key, bool sound) {
-            StatusMessage(key, (string)null, sound);
+            StatusMessage(key, null, sound);
         }
         /// <summary>
         /// Only the first two items are used, as key and data; a null or empty array changes

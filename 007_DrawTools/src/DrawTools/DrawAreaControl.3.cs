@@ -768,7 +768,7 @@ namespace DrawTools
             CommandZoomExtents(false, "View.All", lastzoom == 0 ? DgsMng.GetZoomExtentsPercentage() : 100, true);
             //set last zoom level
             if (lastzoom > 5 && lastzoom < 10000)
-                CommandZoom((float)lastzoom, false);
+                CommandZoom(lastzoom, false);
         }
         public void CommandZoomExtents(bool includeTextAndImages)
         {

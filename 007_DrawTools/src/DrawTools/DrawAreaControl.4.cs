@@ -405,7 +405,7 @@ namespace DrawTools
                 // Width over height. Near 4:3, between 1.30 and 1.35, the preview keeps a width of
                 // 640. Exactly square gives 640 by 640, and any other shape wider than 640 drops
                 // to a width of 480. For example, 1024 by 768 (ratio 1.333) becomes 640 by 480.
-                float ratio = (float)bitmap.Width / (float)bitmap.Height;
+                float ratio = bitmap.Width / (float)bitmap.Height;
                 // Images 640 pixels wide or narrower keep their own size. A zero height gives an
                 // infinite or NaN ratio but does not throw here.
                 if (bitmap.Width > 640)
@@ -415,7 +415,7 @@ namespace DrawTools
                         NewWidth = 640; 
                         // Height is scaled by the same factor as the width. For example, 800 by
                         // 600 gives a factor of 1.25 and a height of 480.
-                        NewHeight = System.Convert.ToInt32(bitmap.Height / ((float)bitmap.Width / (float)NewWidth));
+                        NewHeight = System.Convert.ToInt32(bitmap.Height / (bitmap.Width / (float)NewWidth));
                     }
                     else
                     {
@@ -429,7 +429,7 @@ namespace DrawTools
                             NewWidth = 480;
                             // For example, 1920 by 1080 with a width of 480 gives a factor of 4
                             // and a height of 270.
-                            NewHeight = System.Convert.ToInt32(bitmap.Height / ((float)bitmap.Width / (float)NewWidth));
+                            NewHeight = System.Convert.ToInt32(bitmap.Height / (bitmap.Width / (float)NewWidth));
                         }
                     }
 

@@ -744,7 +744,7 @@ namespace DrawTools
                 if (ets.LoadAnnotationFile(GetMCFileName(File_MCD.MC_Constants.FileNameAnnotate)))
                 {
                     AnnotationTool at = new AnnotationTool(this, LayerMng, ets, App.PgmSet.GetPlotSettings, null);
-                    at.SetScaleAndRotationAnnotate((double)textScale);
+                    at.SetScaleAndRotationAnnotate(textScale);
                     at.LoadStartPositions(false);
                     string action = "Update"; 
                     // A pending PostBack value overrides the "Update" action. The queue is cleared
@@ -865,10 +865,10 @@ namespace DrawTools
             bool firstPass = true;
             for (int i = 0; i < 5; i++)
             {
-                double d = (double)(startEast + (i * PtInc));
+                double d = startEast + (i * PtInc);
                 // The lookup uses northing 0, while new points are added at the given north, so
                 // reuse works as written only when north is 0.
-                ixs = MCDMng.FindMCPointInternal(d, (double)0);
+                ixs = MCDMng.FindMCPointInternal(d, 0);
                 if (ixs == 0)
                 {
                     lid = ResetPointSymbolAddNew(newSymbol, new PointD(d, north), ref ixs);
@@ -1351,7 +1351,7 @@ namespace DrawTools
                         ControlBase.ListEntityBase le = null;
                         if (msd.AllData)
                         {
-                            le = new DrawTools.ListPointSelection((long)File_MCD.MC_Constants.LayerAllKey, this);
+                            le = new DrawTools.ListPointSelection(File_MCD.MC_Constants.LayerAllKey, this);
                         }
                         else
                         {

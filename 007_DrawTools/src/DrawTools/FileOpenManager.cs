@@ -253,7 +253,7 @@ namespace DrawTools
                         {
                             if (previewBitmapStyle)
                             {
-                                LayerMng.CreatePreviewBitmap(drawArea, factorShrink, (SymbolBase)null, preview);
+                                LayerMng.CreatePreviewBitmap(drawArea, factorShrink, null, preview);
                             }
                             else
                             {

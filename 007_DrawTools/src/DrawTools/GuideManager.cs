@@ -217,7 +217,7 @@ namespace DrawTools
 			this._guideEntities.AddEntityUnique(this.dac, obj);
 			this.LastEntity = obj;
 			if (dashed) {
-				this.LastEntity.penOverride = (int)this._guideEntities.ThinPenDash;
+				this.LastEntity.penOverride = this._guideEntities.ThinPenDash;
 			}
 			// guideIDs is updated even when the list already held the entity, which keeps the
 			// lookup in step.

@@ -57,7 +57,7 @@ namespace DrawTools
 
         public ConsoleMenuItem GetMenuItem(bool locked)
         {
-            ConsoleMenuItem o = new ConsoleMenuItem(0, ButtonID, new PointD((long)Location.X, (long)Location.Y), false, (double)ButtonSize.X, (double)ButtonSize.Y);
+            ConsoleMenuItem o = new ConsoleMenuItem(0, ButtonID, new PointD(Location.X, Location.Y), false, ButtonSize.X, ButtonSize.Y);
             if (locked)
             {
                 o.Locked = true;

@@ -1210,7 +1210,7 @@ namespace DrawTools
         {
             if (!IsSystemLayer)
             {
-                ListColour col = new ListColour((long)data);
+                ListColour col = new ListColour(data);
                 Colour = col.GetColour(data);
                 Colour2 = col.GetColour(data);
             }
@@ -1549,7 +1549,7 @@ namespace DrawTools
             double north = 0;
             // Each new text line is placed 3.5 thousandths of the text scale below the previous
             // one.
-            double floc = (double)(3.5f / 1000f) * (double)App.PgmSet.TextScaleUp;
+            double floc = (double)(3.5f / 1000f) * App.PgmSet.TextScaleUp;
             newLayer.GetLastTextPosition(MC_Constants.TEXT_XML, ref east, ref north);
             north -= floc; //new line
             if (_entityList != null)
@@ -4427,7 +4427,7 @@ namespace DrawTools
                     {
                         if (obj.LinkID != 0 || !onlyLinked)
                         {
-                            Entity onee = (Entity)obj;
+                            Entity onee = obj;
                             int assigned = 2;
                             int atCnt = 0;
                             // With no vertex pair every entity qualifies. When both vertices are

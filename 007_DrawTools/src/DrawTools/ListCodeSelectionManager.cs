@@ -37,7 +37,7 @@ namespace DrawTools
         /// </summary>
         public static ListCodeSelectionManager CreateListCodeSelectionManager(DrawAreaControl dac)
         {
-            ListCodeSelectionManager codeMng = (ListCodeSelectionManager)new ListCodeSelectionManager(dac);
+            ListCodeSelectionManager codeMng = new ListCodeSelectionManager(dac);
             codeMng.LoadList(null, false);
 
             return codeMng;
@@ -727,7 +727,7 @@ namespace DrawTools
 
         public ListCodeEntity ReadRecord(long key)
         {
-            ListEntityBase entity = (ListEntityBase)ReadRecordByKey(key);
+            ListEntityBase entity = ReadRecordByKey(key);
             if (entity != null)
             {
                 return (ListCodeEntity)entity;

@@ -493,7 +493,7 @@ namespace DrawTools
         }
         public IEnumerator GetMCPointEnum()
         {
-            IEnumerator ie = (IEnumerator)mcd.MCpointlist.Values.GetEnumerator();
+            IEnumerator ie = mcd.MCpointlist.Values.GetEnumerator();
             ie.Reset();
             return ie;
         }
@@ -694,7 +694,7 @@ namespace DrawTools
         {
             if (mcd.MClayerlist.ContainsKey(id))
             {
-                return (MClayer)mcd.MClayerlist[id];
+                return mcd.MClayerlist[id];
             }
             return null;
         }
@@ -1009,7 +1009,7 @@ namespace DrawTools
         {
             foreach (long id in mcd.MClayerlist.Keys)
             {
-                MClayer lay = (MClayer)mcd.MClayerlist[id];
+                MClayer lay = mcd.MClayerlist[id];
                 if (lay.RejectThisLayer)
                 {
                     foreach (MCpoint mcpoint in lay.points)
@@ -2853,7 +2853,7 @@ namespace DrawTools
             List<MCline> linelist = new List<MCline>();
             foreach (long id in mcd.MClayerlist.Keys)
             {
-                MClayer checklayer = (MClayer)mcd.MClayerlist[id];
+                MClayer checklayer = mcd.MClayerlist[id];
                 if (checklayer != null)
                 {
                     foreach (MCline check in checklayer.lines)
@@ -2884,7 +2884,7 @@ namespace DrawTools
 
                     foreach (long id2 in mcd.MClayerlist.Keys)
                     {
-                        MClayer checklayer = (MClayer)mcd.MClayerlist[id2];
+                        MClayer checklayer = mcd.MClayerlist[id2];
                         if (checklayer != null)
                         {
                             foreach (MCline checkline in checklayer.lines)
@@ -2935,7 +2935,7 @@ namespace DrawTools
 
             foreach (long id in mcd.MClayerlist.Keys)
             {
-                MClayer checklayer = (MClayer)mcd.MClayerlist[id];
+                MClayer checklayer = mcd.MClayerlist[id];
                 if (checklayer != null && !checklayer.RejectThisLayer)
                 {
                     foreach (MCpoint point in checklayer.points)
@@ -2969,7 +2969,7 @@ namespace DrawTools
             {
                 foreach (long id in mcd.MClayerlist.Keys)
                 {
-                    MClayer checklayer = (MClayer)mcd.MClayerlist[id];
+                    MClayer checklayer = mcd.MClayerlist[id];
                     if (checklayer != null)
                     {
                         foreach (uint key in duplicates.Keys)
@@ -3007,7 +3007,7 @@ namespace DrawTools
                 SortedList allfound = new SortedList();
                 foreach (long id in mcd.MClayerlist.Keys)
                 {
-                    MClayer checklayer = (MClayer)mcd.MClayerlist[id];
+                    MClayer checklayer = mcd.MClayerlist[id];
                     if (checklayer != null)
                     {
                         foreach (uint key in duplicates.Keys)
@@ -3064,7 +3064,7 @@ namespace DrawTools
                 long newlayerid = tolay.ID;
                 foreach (long id in mcd.MClayerlist.Keys)
                 {
-                    MClayer checklayer = (MClayer)mcd.MClayerlist[id];
+                    MClayer checklayer = mcd.MClayerlist[id];
                     if (newlayerid != checklayer.ID &&
                     !checklayer.RejectThisLayer &&
                     !checklayer.system &&
@@ -3105,7 +3105,7 @@ namespace DrawTools
             long oldid = 0;
             foreach (long id in mcd.MClayerlist.Keys)
             {
-                MClayer checklayer = (MClayer)mcd.MClayerlist[id];
+                MClayer checklayer = mcd.MClayerlist[id];
                 if (newLayerID != checklayer.ID)
                 {
                     MCpoint remove = null;
@@ -3128,7 +3128,7 @@ namespace DrawTools
             // add to new layer
             foreach (long id in mcd.MClayerlist.Keys)
             {
-                MClayer checklayer = (MClayer)mcd.MClayerlist[id];
+                MClayer checklayer = mcd.MClayerlist[id];
                 if (newLayerID == checklayer.ID)
                 {
                     checklayer.AddPoint((oldid == 0) ? mcd.NextId() : oldid, ptno, true);
@@ -3220,7 +3220,7 @@ namespace DrawTools
 
             foreach (uint key in mcd.MCpointlist.Keys)
             {
-                MCfilept point = (MCfilept)mcd.MCpointlist[key];
+                MCfilept point = mcd.MCpointlist[key];
                 if (MC_Constants.IsDGSZeroCode(point.code)) // set symbol
                 {
                     list.Add(point.ptno);
@@ -3276,7 +3276,7 @@ namespace DrawTools
                 {
                     if (circlepts.ContainsKey(key))
                     {
-                        MCfilept point = (MCfilept)mcd.MCpointlist[key];
+                        MCfilept point = mcd.MCpointlist[key];
                         if (point != null)
                         {
                             if (String.IsNullOrEmpty(from) || point.code == from)
@@ -3296,7 +3296,7 @@ namespace DrawTools
         {
             foreach (uint key in mcd.MCpointlist.Keys)
             {
-                MCfilept point = (MCfilept)mcd.MCpointlist[key];
+                MCfilept point = mcd.MCpointlist[key];
                 if (point != null)
                 {
                     // The result is ignored here. The call is kept for whatever it does to the
@@ -3659,8 +3659,8 @@ namespace DrawTools
         {
             foreach (uint ptno in GetTrianglePoints(SurfaceName))
             {
-                MCfilept point = (MCfilept)mcd.MCpointlist[ptno];
-                if (point != null && point.Contourable((double)PgmSet.NULLHeightWorld))
+                MCfilept point = mcd.MCpointlist[ptno];
+                if (point != null && point.Contourable(PgmSet.NULLHeightWorld))
                 {
                     duplic dup = new duplic(point);
                     duplicates.Add(dup);

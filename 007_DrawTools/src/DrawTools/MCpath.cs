@@ -491,7 +491,7 @@ namespace DrawTools
             uint firstpt = startptno;
             long prevfed = -1;
 
-            if (db.mcd.GetFilePoint((uint)startptno) != null)
+            if (db.mcd.GetFilePoint(startptno) != null)
             {
                 Entity pathObject = db.LayerMng.FindNearestLineArcEntity(startptno, clickLocation);
                 if (pathObject != null)
@@ -555,7 +555,7 @@ namespace DrawTools
         {
             Clear();
 
-            if (db.mcd.GetFilePoint((uint)startptno) != null)
+            if (db.mcd.GetFilePoint(startptno) != null)
             {
                 Entity pathObject = db.LayerMng.FindNearestLineArcEntity(startptno, clickLocation);
 

@@ -34,7 +34,7 @@ namespace DrawTools
 			Layer layer;
 			int i;
 			for(i = 0 ; i < layerMng.TheLayers.Count ; i++)	{
-				layer = (Layer)layerMng.TheLayers[i];
+				layer = layerMng.TheLayers[i];
 				// Internal layers are left out even when valid.
 				if(layer.IsValidUserLayer && !layer.LayerInternal)	{	// 要求内部图层不与显示
 					fprintf(string.Format(" {0}", layer.LayerName));
@@ -47,7 +47,7 @@ namespace DrawTools
 			fprintf();
 			//打印系统图层------------------
 			for(i = 0 ; i < layerMng.TheSystemLayers.Count ; i++) {
-				layer = (Layer)layerMng.TheSystemLayers[i];
+				layer = layerMng.TheSystemLayers[i];
 				if(layer.SystemFlag && !layer.Deleted)	{
 					fprintf(string.Format(" {0}", layer.LayerName));
 					fprintf();

@@ -542,7 +542,7 @@ namespace DrawTools
                                 DrawText text = (DrawText)entity;
 
                                 worldPt[0].Copy(text.InsertEast, text.InsertNorth);
-                                DrawingToolsEx.TransformPointsToPaper((short)1, worldPt, borderCentre, Pg.Height, scale);
+                                DrawingToolsEx.TransformPointsToPaper(1, worldPt, borderCentre, Pg.Height, scale);
                                 // Text height is in millimetres and divided by 25.4 to give inches
                                 // on paper.
                                 DrawingToolsEx.DrawTextToBorder(graphic, pn.GetPen(penLightBlue), text, new Base.Drawing.PointF((float)worldPt[0].X, (float)worldPt[0].Y), text.Height / 25.4F);
@@ -555,7 +555,7 @@ namespace DrawTools
                                     worldPt[l].Copy(draw2PointArc.GetPointD(l));
                                 }
          
-                                DrawingToolsEx.TransformPointsToPaper((short)3, worldPt, borderCentre, Pg.Height, scale);
+                                DrawingToolsEx.TransformPointsToPaper(3, worldPt, borderCentre, Pg.Height, scale);
 
                                 DrawingToolsEx.DrawArc(graphic, printDcmMng, pn.GetPen(penBlack), worldPt[0], worldPt[2], worldPt[1], false, true);
                             }
@@ -566,11 +566,11 @@ namespace DrawTools
                             DrawImage image = (DrawImage)entity;
                             worldPt[0].Copy(image.InsertEast, image.InsertNorth);
 
-                            DrawingToolsEx.TransformPointsToPaper((short)1, worldPt, borderCentre, Pg.Height, scale);
+                            DrawingToolsEx.TransformPointsToPaper(1, worldPt, borderCentre, Pg.Height, scale);
                             // Images are inserted at their top-left in world terms, so the height
                             // is subtracted to get the paper corner the draw call expects.
-                            worldPt[0].Y -= ((float)image.Height / 0.0254F);
-                            image.Draw(graphic, printDcmMng, penBlack, new Base.Drawing.RectangleF((float)worldPt[0].X, (float)worldPt[0].Y, (float)image.Width / 0.0254F, (float)image.Height / 0.0254F), true);
+                            worldPt[0].Y -= (image.Height / 0.0254F);
+                            image.Draw(graphic, printDcmMng, penBlack, new Base.Drawing.RectangleF((float)worldPt[0].X, (float)worldPt[0].Y, (float)image.Width / 0.0254F, image.Height / 0.0254F), true);
                         }
                     }
                 }
@@ -701,7 +701,7 @@ namespace DrawTools
                                 drawArea.SymMng.PlotPointSymbol(dxfExport, graphic, printDcmMng, penBlack,
                                                       northMCSym, northPointOffset,
                                                       new JaltaRa.PointD(originX, originY),
-                                                      (float)((float)csPlot.PlotTextScale / CommonSettings.CSconstants.MCD_MILLIMETRE_CONVERT),
+                                                      (float)(csPlot.PlotTextScale / CommonSettings.CSconstants.MCD_MILLIMETRE_CONVERT),
                                                       csPlot.PlotTextRotation);
                             }
                         }
@@ -749,10 +749,10 @@ namespace DrawTools
                         JaltaRa.PointD northPointOffset = new JaltaRa.PointD(pageWidth * csPlot.NorthPointOffsetE,
                                                       pageHeight * csPlot.NorthPointOffsetN);
 
-                        drawArea.SymMng.PlotPointSymbol((DXFManager)null, graphic, printDcmMng, penBlue,
+                        drawArea.SymMng.PlotPointSymbol(null, graphic, printDcmMng, penBlue,
                                               northMCSym, northPointOffset,
                                               new JaltaRa.PointD(originX, originY),
-                                              (float)((float)csPlot.PlotTextScale / CommonSettings.CSconstants.MCD_MILLIMETRE_CONVERT),
+                                              (float)(csPlot.PlotTextScale / CommonSettings.CSconstants.MCD_MILLIMETRE_CONVERT),
                                               csPlot.PlotTextRotation);
                     }
                     drawArea.LayerMng.SetPensAndPlotToPrinter(graphic, printDcmMng, true);

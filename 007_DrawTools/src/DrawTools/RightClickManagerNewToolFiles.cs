@@ -66,7 +66,7 @@ namespace DrawTools
             {
                 // One item per enum value, stacked 52 scaled pixels apart below the base point,
                 // e.g. the third item lies 156 scaled pixels down.
-                this.menuItems.Add(new ConsoleMenuItem("Menu.900." + ((int)cmd).ToString(), new PointD(sizeB.X, sizeB.Y + (index * pixelDist2)), false, (double)sizeA.X, (double)sizeA.Y, "tool"));
+                this.menuItems.Add(new ConsoleMenuItem("Menu.900." + ((int)cmd).ToString(), new PointD(sizeB.X, sizeB.Y + (index * pixelDist2)), false, sizeA.X, sizeA.Y, "tool"));
                 index++;
             }
             return this.menuItems;

@@ -201,7 +201,7 @@ namespace DrawTools
 					lineSnap = this.GetSnap(DrawAreaControl.DrawToolSnapType.LineSnap);
 					if (ortho != null && lineSnap != null)
 					{
-						if (this.CalculateFinalPoint(lineSnap.FromPoint, lineSnap.ToPoint, ortho.FromPoint, (double)ortho.brg,
+						if (this.CalculateFinalPoint(lineSnap.FromPoint, lineSnap.ToPoint, ortho.FromPoint, ortho.brg,
 							snapwindow))
 						{
 							if (hitTracker)
@@ -218,7 +218,7 @@ namespace DrawTools
                     SnapAttribute arcSnap = this.GetSnap(DrawAreaControl.DrawToolSnapType.ArcSnap);
                     if (ortho != null && arcSnap != null)
                     {
-                        if (this.CalculateFinalPoint(arcSnap.FromPoint, arcSnap.ToPoint, arcSnap.CenterPoint, ortho.FromPoint, (double)ortho.brg,
+                        if (this.CalculateFinalPoint(arcSnap.FromPoint, arcSnap.ToPoint, arcSnap.CenterPoint, ortho.FromPoint, ortho.brg,
                             snapwindow))
                         {
                             if (hitTracker)
@@ -239,7 +239,7 @@ namespace DrawTools
 				SnapAttribute ortho2 = this.GetSnap(DrawAreaControl.DrawToolSnapType.OrthoSnap, 2); // Get the second ortho
                 if (ortho != null && ortho2 != null)
 				{
-					if (this.CalculateFinalPoint(ortho.FromPoint, (double)ortho.brg, ortho2.FromPoint, (double)ortho2.brg,
+					if (this.CalculateFinalPoint(ortho.FromPoint, ortho.brg, ortho2.FromPoint, ortho2.brg,
 						snapwindow))
 					{
 						if (hitTracker)
@@ -265,7 +265,7 @@ namespace DrawTools
 					lineSnap = this.GetSnap(DrawAreaControl.DrawToolSnapType.TangentSnap);
 				if (ortho != null && lineSnap != null)
 				{
-					if (this.CalculateFinalPoint(ortho.FromPoint, (double)ortho.brg, lineSnap.FromPoint, (double)lineSnap.brg,
+					if (this.CalculateFinalPoint(ortho.FromPoint, ortho.brg, lineSnap.FromPoint, lineSnap.brg,
 						snapwindow))
 					{
 						if (hitTracker)

@@ -302,7 +302,7 @@ namespace DrawTools
         public bool Clear(bool destroy)
         {            
             // The result shows whether anything was present before clearing.
-            bool lastState = (bool) (ToolArrayBag.Count > 0);
+            bool lastState = ToolArrayBag.Count > 0;
             if (destroy)
             {
                 foreach (Tool t in ToolArrayBag)

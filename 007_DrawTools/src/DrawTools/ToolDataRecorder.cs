@@ -1026,7 +1026,7 @@ namespace DrawTools
                     // guidance first. The user can cancel before the instrument is pointed again.
                     if (this.gObsn.position && (command != "DtrSca_buttonObserveAuto30") && (command != "DtrSca_buttonObserve30"))
                     {
-                        proceed = Base.Tools.FrmCustomAlert((object) null, "Data Recorder Alert", this.gObsn.command2, "", "");
+                        proceed = Base.Tools.FrmCustomAlert(null, "Data Recorder Alert", this.gObsn.command2, "", "");
                         if (proceed)
                         {
                             this.InputSetFocusToControl(false);

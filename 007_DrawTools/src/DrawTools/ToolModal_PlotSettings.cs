@@ -404,8 +404,8 @@ namespace DrawTools
                         bm = Base.ImageTools.GetBitmapObject(sz.Width, sz.Height);
                         // The size is converted to inches. For example, 300 px at 96 dpi gives
                         // 3.125.
-                        float Width = (float)bm.Width / bm.HorizontalResolution;
-                        float Height = (float)bm.Height / bm.HorizontalResolution;
+                        float Width = bm.Width / bm.HorizontalResolution;
+                        float Height = bm.Height / bm.HorizontalResolution;
                         d.SetDeviceScreen(true, 0.0, 0.0, new RectangleF(0, 0, Width, Height), bm.HorizontalResolution, bm.VerticalResolution, 1);
                         //
                         // Draw

@@ -232,7 +232,7 @@ namespace DrawTools
 						drawArea.CreateTrianglePointList(this.select);
 
 						// add selection with name to list...
-						ListEntityBase selListEntity = (ListEntityBase) new ListPointSelection((long) MC_Constants.LayerAllKey, drawArea);
+						ListEntityBase selListEntity = new ListPointSelection(MC_Constants.LayerAllKey, drawArea);
 
 						SortedList<uint, bool> pointsFound = new SortedList<uint, bool>(512);
 						SortedList<long, bool> layersFound = new SortedList<long, bool>(64);

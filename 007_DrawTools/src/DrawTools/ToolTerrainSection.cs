@@ -621,7 +621,7 @@ namespace DrawTools
             // the base point and chainage 25.
             foreach (TrianglePointHeight tdl in sortedItems)
             {
-                easting = ((double)tdl.num / scaleH);
+                easting = (tdl.num / scaleH);
                 PointD posn = new PointD(basePoint.X + easting, basePoint.Y);
                 lx.CreateCgPoint(pointNo, posn, naturalCode, cgPoints);
                 //save for lines
@@ -651,7 +651,7 @@ namespace DrawTools
                 // section.
                 if (num < 3) AddText(GetStaticText("Datum.Text", App.PgmSet.HeightRLText(datum)), posn, "90", this.tl, textStyle, lx, planFeatures, 0.75);
 
-                double chainage = (double)tdl.num / 1000.0;
+                double chainage = tdl.num / 1000.0;
                 chainage += currentStartChainage;
                 // In a cross section, the zero chainage marks the centre line, where the title
                 // with the long-section chainage is placed.

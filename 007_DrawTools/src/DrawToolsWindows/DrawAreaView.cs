@@ -125,7 +125,7 @@ namespace DrawToolsWindows
                 // Example: ViewStart (10,5), ConsoleScale (2,2), pos 1 gives x = 10 + 300*2 = 610,
                 // y = 5 + 26*2 = 57.
                 if (show == true)
-                    led.SetLocation((float)drawArea.DcmMng.ViewStart.X + ((pos == 1) ? 300 : 320) * (float)drawArea.DcmMng.ConsoleScale.X, (float)drawArea.DcmMng.ViewStart.Y + 26 * (float)drawArea.DcmMng.ConsoleScale.Y);
+                    led.SetLocation(drawArea.DcmMng.ViewStart.X + ((pos == 1) ? 300 : 320) * (float)drawArea.DcmMng.ConsoleScale.X, drawArea.DcmMng.ViewStart.Y + 26 * (float)drawArea.DcmMng.ConsoleScale.Y);
             }
 
             if (show == true)

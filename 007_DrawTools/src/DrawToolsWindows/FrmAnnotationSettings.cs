@@ -392,7 +392,7 @@ namespace DrawToolsWindows
                 case "Load":
                     // Must arrive before the Load event, because MCModalForm_Load reads the file
                     // named here.
-                    fullFileName = (String)(data[0]);
+                    fullFileName = data[0];
                     break;
             }
             base.SetExtraStringData(func, data);

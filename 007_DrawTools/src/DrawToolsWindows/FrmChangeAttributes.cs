@@ -67,7 +67,7 @@ namespace DrawToolsWindows {
             listSelection.LoadListControl(cbPointSelection);
             // load layer
             listLayer = new WindowsListLayerEntityManager(Dac);
-            listLayer.LoadList((string) null);
+            listLayer.LoadList(null);
             // The list manager's Key is read right after LoadList, before the control is filled,
             // so activelayer holds the key the list reported on loading.
             activelayer = listLayer.Key;
@@ -141,13 +141,13 @@ namespace DrawToolsWindows {
             InternalFlag = true;
             string oldLayerItemSelectedText = comboBoxLayer.Text;
             int oldLayerKey = listLayer.GetSelectedKey(comboBoxLayer);
-            listLayer.LoadList((string) null);
+            listLayer.LoadList(null);
             activelayer = listLayer.Key;
             listLayer.LoadListControl(comboBoxLayer);
             // The old layer is restored by its key, and only if something was selected before; a
             // negative key means no selection.
             if (!string.IsNullOrEmpty(oldLayerItemSelectedText) && oldLayerKey >= 0) {
-                listLayer.SelectItem(comboBoxLayer, (long) oldLayerKey);
+                listLayer.SelectItem(comboBoxLayer, oldLayerKey);
             }
             InternalFlag = false;
             // from here on is the standard necessary steps

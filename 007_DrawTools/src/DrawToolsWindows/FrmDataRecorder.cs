@@ -178,7 +178,7 @@ namespace DrawToolsWindows
             this.listInstrument = new WindowsListInstrumentSelectionManager(this.Dac);
             this.listInstrument.LoadList(null);
             this.listInstrument.SortList = false;
-            this.listInstrument.LoadListControl((ComboBox)this.DtrPor1.GetInstrumentCombo());
+            this.listInstrument.LoadListControl(this.DtrPor1.GetInstrumentCombo());
 
             this.listInstrumentModel = new WindowsListInstrumentModelSelectionManager(this.Dac);
 
@@ -218,7 +218,7 @@ namespace DrawToolsWindows
                 {
                     listInstrumentModel.LoadList(entity.LongName);
                     listInstrumentModel.SortList = false;
-                    listInstrumentModel.LoadListControl((ComboBox)this.DtrPor1.GetInstrumentModelCombo());
+                    listInstrumentModel.LoadListControl(this.DtrPor1.GetInstrumentModelCombo());
                     // This assumes the model list has at least one entry. An empty list makes this
                     // throw, and the catch below only logs the error.
                     this.DtrPor1.GetInstrumentModelCombo().SelectedIndex = 0;
@@ -569,7 +569,7 @@ namespace DrawToolsWindows
 
                 // The group label is coloured from the group's colour key, converted to a drawing
                 // colour.
-                DtrCod1.SetLabelGroupColour((Color)Base.Drawing.ColorTools.FromBaseColor(lc.GetColour(entity.colourKey)));
+                DtrCod1.SetLabelGroupColour(Base.Drawing.ColorTools.FromBaseColor(lc.GetColour(entity.colourKey)));
             }
 
             string d = this.listCodesManager.GetGridDisplayData("Codes", layerkey);
@@ -741,7 +741,7 @@ namespace DrawToolsWindows
                     }
                     this.listInstrumentModel.LoadList(instrument.LongName);
                     this.listInstrumentModel.SortList = false;
-                    this.listInstrumentModel.LoadListControl((ComboBox)this.DtrPor1.GetInstrumentModelCombo());
+                    this.listInstrumentModel.LoadListControl(this.DtrPor1.GetInstrumentModelCombo());
                     this.DtrPor1.GetInstrumentModelCombo().SelectedIndex = 0;
                     break;
                 #endregion
@@ -856,7 +856,7 @@ namespace DrawToolsWindows
                             {
                                 continue;
                             }
-                            nkv = (int)nkv / 1000;
+                            nkv = nkv / 1000;
                             DrawTools.ListCodeEntity entity1 = this.listCodesManager.ReadRecord(nkv);
                             if (entity1 == null || String.IsNullOrEmpty(entity1.LinestyleName))
                             {
@@ -1253,7 +1253,7 @@ namespace DrawToolsWindows
             {
                 // Scroll text goes only to the active page. Rover, Codes and Settings have no
                 // scroll text.
-                if ((int)this.currentPage == (int)FormEnums.DataRecorderFormPages.StationPage)
+                if (this.currentPage == (int)FormEnums.DataRecorderFormPages.StationPage)
                 {
                     this.DtrSta1.SetScrollText(data[0]);
                 }

@@ -405,7 +405,7 @@ namespace DrawToolsWindows {
             // labelCode
             // 
             this.labelCode.AutoSize = true;
-            this.labelCode.Font = new System.Drawing.Font("Microsoft Sans Serif", 11.25F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
+            this.labelCode.Font = new System.Drawing.Font("Microsoft Sans Serif", 11.25F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, 0);
             this.labelCode.Location = new System.Drawing.Point(12, 21);
             this.labelCode.Name = "labelCode";
             this.labelCode.Size = new System.Drawing.Size(44, 18);
@@ -415,7 +415,7 @@ namespace DrawToolsWindows {
             // labelSymbol
             // 
             this.labelSymbol.AutoSize = true;
-            this.labelSymbol.Font = new System.Drawing.Font("Microsoft Sans Serif", 11.25F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
+            this.labelSymbol.Font = new System.Drawing.Font("Microsoft Sans Serif", 11.25F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, 0);
             this.labelSymbol.Location = new System.Drawing.Point(12, 139);
             this.labelSymbol.Name = "labelSymbol";
             this.labelSymbol.Size = new System.Drawing.Size(58, 18);
@@ -460,7 +460,7 @@ namespace DrawToolsWindows {
             // labelLayer
             // 
             this.labelLayer.AutoSize = true;
-            this.labelLayer.Font = new System.Drawing.Font("Microsoft Sans Serif", 11.25F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
+            this.labelLayer.Font = new System.Drawing.Font("Microsoft Sans Serif", 11.25F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, 0);
             this.labelLayer.Location = new System.Drawing.Point(40, 49);
             this.labelLayer.Name = "labelLayer";
             this.labelLayer.Size = new System.Drawing.Size(44, 18);
@@ -498,7 +498,7 @@ namespace DrawToolsWindows {
             this.checkBoxContourable.Anchor = ((System.Windows.Forms.AnchorStyles)((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Right)));
             this.checkBoxContourable.AutoSize = true;
             this.checkBoxContourable.CheckAlign = System.Drawing.ContentAlignment.MiddleRight;
-            this.checkBoxContourable.Font = new System.Drawing.Font("Microsoft Sans Serif", 11.25F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
+            this.checkBoxContourable.Font = new System.Drawing.Font("Microsoft Sans Serif", 11.25F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, 0);
             this.checkBoxContourable.Location = new System.Drawing.Point(99, 92);
             this.checkBoxContourable.Name = "checkBoxContourable";
             this.checkBoxContourable.Size = new System.Drawing.Size(108, 22);

@@ -139,7 +139,7 @@ namespace DrawToolsWindows
             // labelComEmployee
             // 
             this.labelComEmployee.AutoSize = true;
-            this.labelComEmployee.Font = new System.Drawing.Font("Microsoft Sans Serif", 9.75F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
+            this.labelComEmployee.Font = new System.Drawing.Font("Microsoft Sans Serif", 9.75F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, 0);
             this.labelComEmployee.Location = new System.Drawing.Point(60, 36);
             this.labelComEmployee.Name = "labelComEmployee";
             this.labelComEmployee.Size = new System.Drawing.Size(84, 16);
@@ -156,7 +156,7 @@ namespace DrawToolsWindows
             // labelComDate
             // 
             this.labelComDate.AutoSize = true;
-            this.labelComDate.Font = new System.Drawing.Font("Microsoft Sans Serif", 9.75F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
+            this.labelComDate.Font = new System.Drawing.Font("Microsoft Sans Serif", 9.75F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, 0);
             this.labelComDate.Location = new System.Drawing.Point(60, 66);
             this.labelComDate.Name = "labelComDate";
             this.labelComDate.Size = new System.Drawing.Size(98, 16);
@@ -180,7 +180,7 @@ namespace DrawToolsWindows
             // labelComName
             // 
             this.labelComName.AutoSize = true;
-            this.labelComName.Font = new System.Drawing.Font("Microsoft Sans Serif", 9.75F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
+            this.labelComName.Font = new System.Drawing.Font("Microsoft Sans Serif", 9.75F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, 0);
             this.labelComName.Location = new System.Drawing.Point(60, 120);
             this.labelComName.Name = "labelComName";
             this.labelComName.Size = new System.Drawing.Size(66, 16);
@@ -197,7 +197,7 @@ namespace DrawToolsWindows
             // labelComAddress
             // 
             this.labelComAddress.AutoSize = true;
-            this.labelComAddress.Font = new System.Drawing.Font("Microsoft Sans Serif", 9.75F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
+            this.labelComAddress.Font = new System.Drawing.Font("Microsoft Sans Serif", 9.75F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, 0);
             this.labelComAddress.Location = new System.Drawing.Point(60, 157);
             this.labelComAddress.Name = "labelComAddress";
             this.labelComAddress.Size = new System.Drawing.Size(59, 16);
@@ -221,7 +221,7 @@ namespace DrawToolsWindows
             // checkBoxOpenNew
             // 
             this.checkBoxOpenNew.AutoSize = true;
-            this.checkBoxOpenNew.Font = new System.Drawing.Font("Microsoft Sans Serif", 8.25F, System.Drawing.FontStyle.Italic, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
+            this.checkBoxOpenNew.Font = new System.Drawing.Font("Microsoft Sans Serif", 8.25F, System.Drawing.FontStyle.Italic, System.Drawing.GraphicsUnit.Point, 0);
             this.checkBoxOpenNew.Location = new System.Drawing.Point(13, 306);
             this.checkBoxOpenNew.Name = "checkBoxOpenNew";
             this.checkBoxOpenNew.Size = new System.Drawing.Size(126, 17);

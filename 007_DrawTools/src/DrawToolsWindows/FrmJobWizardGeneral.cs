@@ -167,7 +167,7 @@ namespace DrawToolsWindows
             // labelGenName
             // 
             this.labelGenName.AutoSize = true;
-            this.labelGenName.Font = new System.Drawing.Font("Microsoft Sans Serif", 9.75F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
+            this.labelGenName.Font = new System.Drawing.Font("Microsoft Sans Serif", 9.75F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, 0);
             this.labelGenName.Location = new System.Drawing.Point(60, 36);
             this.labelGenName.Name = "labelGenName";
             this.labelGenName.Size = new System.Drawing.Size(71, 16);
@@ -189,7 +189,7 @@ namespace DrawToolsWindows
             // labelGenDescription
             // 
             this.labelGenDescription.AutoSize = true;
-            this.labelGenDescription.Font = new System.Drawing.Font("Microsoft Sans Serif", 9.75F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
+            this.labelGenDescription.Font = new System.Drawing.Font("Microsoft Sans Serif", 9.75F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, 0);
             this.labelGenDescription.Location = new System.Drawing.Point(60, 88);
             this.labelGenDescription.Name = "labelGenDescription";
             this.labelGenDescription.Size = new System.Drawing.Size(76, 16);
@@ -207,7 +207,7 @@ namespace DrawToolsWindows
             // labelGenRef
             // 
             this.labelGenRef.AutoSize = true;
-            this.labelGenRef.Font = new System.Drawing.Font("Microsoft Sans Serif", 9.75F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
+            this.labelGenRef.Font = new System.Drawing.Font("Microsoft Sans Serif", 9.75F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, 0);
             this.labelGenRef.Location = new System.Drawing.Point(60, 62);
             this.labelGenRef.Name = "labelGenRef";
             this.labelGenRef.Size = new System.Drawing.Size(53, 16);
@@ -224,7 +224,7 @@ namespace DrawToolsWindows
             // labelGenAddress
             // 
             this.labelGenAddress.AutoSize = true;
-            this.labelGenAddress.Font = new System.Drawing.Font("Microsoft Sans Serif", 9.75F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
+            this.labelGenAddress.Font = new System.Drawing.Font("Microsoft Sans Serif", 9.75F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, 0);
             this.labelGenAddress.Location = new System.Drawing.Point(60, 214);
             this.labelGenAddress.Name = "labelGenAddress";
             this.labelGenAddress.Size = new System.Drawing.Size(59, 16);
@@ -262,7 +262,7 @@ namespace DrawToolsWindows
             // labelGenClient
             // 
             this.labelGenClient.AutoSize = true;
-            this.labelGenClient.Font = new System.Drawing.Font("Microsoft Sans Serif", 9.75F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
+            this.labelGenClient.Font = new System.Drawing.Font("Microsoft Sans Serif", 9.75F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, 0);
             this.labelGenClient.Location = new System.Drawing.Point(60, 152);
             this.labelGenClient.Name = "labelGenClient";
             this.labelGenClient.Size = new System.Drawing.Size(41, 16);
@@ -279,7 +279,7 @@ namespace DrawToolsWindows
             // labelGenContact
             // 
             this.labelGenContact.AutoSize = true;
-            this.labelGenContact.Font = new System.Drawing.Font("Microsoft Sans Serif", 9.75F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
+            this.labelGenContact.Font = new System.Drawing.Font("Microsoft Sans Serif", 9.75F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, 0);
             this.labelGenContact.Location = new System.Drawing.Point(60, 178);
             this.labelGenContact.Name = "labelGenContact";
             this.labelGenContact.Size = new System.Drawing.Size(95, 16);

@@ -65,7 +65,7 @@ namespace DrawToolsWindows
                 this.checkBoxBreakline.Checked = lay.Breakline;
                 // The layer colour is stored as a Win32 value and converted for display. It is
                 // returned as an ARGB integer string under "Colour".
-                this.textBox1.BackColor = (Color)Base.Drawing.ColorTools.FromBaseColor(Base.Drawing.Color.FromWin32(lay.Colour));
+                this.textBox1.BackColor = Base.Drawing.ColorTools.FromBaseColor(Base.Drawing.Color.FromWin32(lay.Colour));
                 long keyLinestyle = ListSymbol.FindNameKey(lay.LinetypeName);
                 // A line style name that is not in the list is still shown as free text with
                 // nothing selected. An empty or null name falls through to the default "0 -
@@ -204,7 +204,7 @@ namespace DrawToolsWindows
                         if (oo != null)
                         {
                             bFlag = true;
-                            this.pictureBox1.BackgroundImage = (Image)(Bitmap)oo;
+                            this.pictureBox1.BackgroundImage = (Bitmap)oo;
                         };
                     };
                 };
@@ -338,7 +338,7 @@ namespace DrawToolsWindows
             // labelLayername
             // 
             this.labelLayername.AutoSize = true;
-            this.labelLayername.Font = new System.Drawing.Font("Microsoft Sans Serif", 11.25F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
+            this.labelLayername.Font = new System.Drawing.Font("Microsoft Sans Serif", 11.25F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, 0);
             this.labelLayername.Location = new System.Drawing.Point(13, 23);
             this.labelLayername.Margin = new System.Windows.Forms.Padding(4, 0, 4, 0);
             this.labelLayername.Name = "labelLayername";
@@ -376,7 +376,7 @@ namespace DrawToolsWindows
             this.checkBoxBreakline.Anchor = ((System.Windows.Forms.AnchorStyles)((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Right)));
             this.checkBoxBreakline.AutoSize = true;
             this.checkBoxBreakline.CheckAlign = System.Drawing.ContentAlignment.MiddleRight;
-            this.checkBoxBreakline.Font = new System.Drawing.Font("Microsoft Sans Serif", 11.25F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
+            this.checkBoxBreakline.Font = new System.Drawing.Font("Microsoft Sans Serif", 11.25F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, 0);
             this.checkBoxBreakline.Location = new System.Drawing.Point(183, 124);
             this.checkBoxBreakline.Margin = new System.Windows.Forms.Padding(4);
             this.checkBoxBreakline.Name = "checkBoxBreakline";
@@ -399,7 +399,7 @@ namespace DrawToolsWindows
             // labelLinestyle
             // 
             this.labelLinestyle.AutoSize = true;
-            this.labelLinestyle.Font = new System.Drawing.Font("Microsoft Sans Serif", 11.25F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
+            this.labelLinestyle.Font = new System.Drawing.Font("Microsoft Sans Serif", 11.25F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, 0);
             this.labelLinestyle.Location = new System.Drawing.Point(16, 89);
             this.labelLinestyle.Margin = new System.Windows.Forms.Padding(4, 0, 4, 0);
             this.labelLinestyle.Name = "labelLinestyle";

@@ -133,7 +133,7 @@ namespace DrawToolsWindows
 			// The codes view is placed 1 pixel right of the layer list and matches its top and
 			// height. The add and delete buttons sit 50 and 25 pixels in from the right edge of
 			// each list.
-			var x2 = (int) (x1 + s1.Width + 1);
+			var x2 = x1 + s1.Width + 1;
 			s1 = this.listBoxLayers.Size;
 			int h = s1.Height;
 			p1 = this.listBoxLayers.Location;
@@ -144,13 +144,13 @@ namespace DrawToolsWindows
 			p1 = this.listBoxLayers.Location;
 			int x4 = p1.X;
 			s1 = this.listBoxLayers.Size;
-			var x3 = (int) (x4 + s1.Width - 50);
+			var x3 = x4 + s1.Width - 50;
 			p1 = this.listBoxLayers.Location;
 			int x5 = p1.X;
 			s1 = this.listBoxLayers.Size;
-			int x42 = (int) (x5 + s1.Width);
+			int x42 = x5 + s1.Width;
 			s1 = this.listViewCodes.Size;
-			var x3a = (int) (x42 + s1.Width - 50);
+			var x3a = x42 + s1.Width - 50;
 
 			this.buttonLayerAdd.Location = new System.Drawing.Point (x3, this.buttonLayerAdd.Location.Y);
 			this.buttonLayerDelete.Location = new System.Drawing.Point (x3 + 25, this.buttonLayerAdd.Location.Y);
@@ -437,7 +437,7 @@ namespace DrawToolsWindows
 					foreach (ListViewItem lvi in this.listViewCodes.SelectedItems)
 					{
 						var Key = (long) lvi.Tag;
-						var codeEnt = (ListCodeEntity) this.listCodes.ReadRecord (Key);
+						var codeEnt = this.listCodes.ReadRecord(Key);
 						if (delete)
 						{
 							if (codeEnt.DefaultEntry)
@@ -673,7 +673,7 @@ namespace DrawToolsWindows
 						}
 						//--------
 						long layerid = listLayer.GetNewLayerKey (currentEditEntity.layername);
-						ListCodeEntity layerEntity = (ListCodeEntity) listCodes.ReadRecord (layerid);
+						ListCodeEntity layerEntity = listCodes.ReadRecord(layerid);
 						if (layerEntity != null)
 						{
 							layerEntity.DefaultEntry = false;
@@ -716,7 +716,7 @@ namespace DrawToolsWindows
 		{
 			// Each layer is stored in the code list as well, under the layer's own key. An entry
 			// is created here on first store.
-			var laycode = (ListCodeEntity) listCodes.ReadRecord (lay.Key);
+			var laycode = listCodes.ReadRecord(lay.Key);
 			if (laycode == null)
 			{
 				laycode = new ListCodeEntity (lay.Key);
@@ -936,7 +936,7 @@ namespace DrawToolsWindows
 			// labelLayLayers
 			// 
 			this.labelLayLayers.AutoSize = true;
-			this.labelLayLayers.Font = new System.Drawing.Font ("Microsoft Sans Serif", 9.75F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte) (0)));
+			this.labelLayLayers.Font = new System.Drawing.Font ("Microsoft Sans Serif", 9.75F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, 0);
 			this.labelLayLayers.Location = new System.Drawing.Point (32, 21);
 			this.labelLayLayers.Name = "labelLayLayers";
 			this.labelLayLayers.Size = new System.Drawing.Size (108, 16);
@@ -957,7 +957,7 @@ namespace DrawToolsWindows
 			// labelLayCodes
 			// 
 			this.labelLayCodes.AutoSize = true;
-			this.labelLayCodes.Font = new System.Drawing.Font ("Microsoft Sans Serif", 9.75F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte) (0)));
+			this.labelLayCodes.Font = new System.Drawing.Font ("Microsoft Sans Serif", 9.75F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, 0);
 			this.labelLayCodes.Location = new System.Drawing.Point (217, 21);
 			this.labelLayCodes.Name = "labelLayCodes";
 			this.labelLayCodes.Size = new System.Drawing.Size (88, 16);

@@ -880,7 +880,7 @@ namespace DrawToolsWindows
             // 
             this.buttonSelectionEdit.Anchor = ((AnchorStyles)((AnchorStyles.Top | AnchorStyles.Right)));
             this.buttonSelectionEdit.Enabled = false;
-            this.buttonSelectionEdit.Font = new System.Drawing.Font("Microsoft Sans Serif", 8.25F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
+            this.buttonSelectionEdit.Font = new System.Drawing.Font("Microsoft Sans Serif", 8.25F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, 0);
             this.buttonSelectionEdit.Location = new Point(143, 422);
             this.buttonSelectionEdit.Name = "buttonSelectionEdit";
             this.buttonSelectionEdit.Size = new Size(27, 22);

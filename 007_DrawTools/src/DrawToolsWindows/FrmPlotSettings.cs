@@ -219,7 +219,7 @@ namespace DrawToolsWindows
                 // PageKey holds the last active tab as text. If it is missing or not a number, the
                 // catch leaves the dialog on its default tab.
                 pageKey = int.Parse(PageKey);
-                tabControl1.SelectedIndex = (int)pageKey;
+                tabControl1.SelectedIndex = pageKey;
                 // Index 0 does not change SelectedIndex, so SelectedIndexChanged does not fire and
                 // the input is refreshed here instead.
                 if (pageKey == 0)

@@ -808,7 +808,7 @@ namespace DrawToolsWindows
             this.checkBoxMultiline.CheckAlign = System.Drawing.ContentAlignment.MiddleCenter;
             this.checkBoxMultiline.FlatAppearance.CheckedBackColor = System.Drawing.SystemColors.ButtonHighlight;
             this.checkBoxMultiline.FlatStyle = System.Windows.Forms.FlatStyle.Flat;
-            this.checkBoxMultiline.Font = new System.Drawing.Font("Arial", 8.25F, System.Drawing.FontStyle.Bold, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
+            this.checkBoxMultiline.Font = new System.Drawing.Font("Arial", 8.25F, System.Drawing.FontStyle.Bold, System.Drawing.GraphicsUnit.Point, 0);
             this.checkBoxMultiline.Image = ((System.Drawing.Image)(resources.GetObject("checkBoxMultiline.Image")));
             this.checkBoxMultiline.Location = new System.Drawing.Point(294, 68);
             this.checkBoxMultiline.Name = "checkBoxMultiline";
@@ -823,7 +823,7 @@ namespace DrawToolsWindows
             this.checkBoxSizable.CheckAlign = System.Drawing.ContentAlignment.MiddleCenter;
             this.checkBoxSizable.FlatAppearance.CheckedBackColor = System.Drawing.SystemColors.ButtonHighlight;
             this.checkBoxSizable.FlatStyle = System.Windows.Forms.FlatStyle.Flat;
-            this.checkBoxSizable.Font = new System.Drawing.Font("Arial", 8.25F, System.Drawing.FontStyle.Bold, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
+            this.checkBoxSizable.Font = new System.Drawing.Font("Arial", 8.25F, System.Drawing.FontStyle.Bold, System.Drawing.GraphicsUnit.Point, 0);
             this.checkBoxSizable.Image = ((System.Drawing.Image)(resources.GetObject("checkBoxSizable.Image")));
             this.checkBoxSizable.Location = new System.Drawing.Point(269, 68);
             this.checkBoxSizable.Name = "checkBoxSizable";
@@ -838,7 +838,7 @@ namespace DrawToolsWindows
             this.checkBoxOpaque.CheckAlign = System.Drawing.ContentAlignment.MiddleCenter;
             this.checkBoxOpaque.FlatAppearance.CheckedBackColor = System.Drawing.SystemColors.ButtonHighlight;
             this.checkBoxOpaque.FlatStyle = System.Windows.Forms.FlatStyle.Flat;
-            this.checkBoxOpaque.Font = new System.Drawing.Font("Arial", 8.25F, System.Drawing.FontStyle.Bold, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
+            this.checkBoxOpaque.Font = new System.Drawing.Font("Arial", 8.25F, System.Drawing.FontStyle.Bold, System.Drawing.GraphicsUnit.Point, 0);
             this.checkBoxOpaque.Image = ((System.Drawing.Image)(resources.GetObject("checkBoxOpaque.Image")));
             this.checkBoxOpaque.Location = new System.Drawing.Point(244, 68);
             this.checkBoxOpaque.Name = "checkBoxOpaque";
@@ -853,7 +853,7 @@ namespace DrawToolsWindows
             this.checkBoxHollow.CheckAlign = System.Drawing.ContentAlignment.MiddleCenter;
             this.checkBoxHollow.FlatAppearance.CheckedBackColor = System.Drawing.SystemColors.ButtonHighlight;
             this.checkBoxHollow.FlatStyle = System.Windows.Forms.FlatStyle.Flat;
-            this.checkBoxHollow.Font = new System.Drawing.Font("Arial", 8.25F, System.Drawing.FontStyle.Bold, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
+            this.checkBoxHollow.Font = new System.Drawing.Font("Arial", 8.25F, System.Drawing.FontStyle.Bold, System.Drawing.GraphicsUnit.Point, 0);
             this.checkBoxHollow.Image = ((System.Drawing.Image)(resources.GetObject("checkBoxHollow.Image")));
             this.checkBoxHollow.Location = new System.Drawing.Point(219, 68);
             this.checkBoxHollow.Name = "checkBoxHollow";
@@ -868,7 +868,7 @@ namespace DrawToolsWindows
             this.checkBoxFrame.CheckAlign = System.Drawing.ContentAlignment.MiddleCenter;
             this.checkBoxFrame.FlatAppearance.CheckedBackColor = System.Drawing.SystemColors.ButtonHighlight;
             this.checkBoxFrame.FlatStyle = System.Windows.Forms.FlatStyle.Flat;
-            this.checkBoxFrame.Font = new System.Drawing.Font("Arial", 8.25F, System.Drawing.FontStyle.Bold, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
+            this.checkBoxFrame.Font = new System.Drawing.Font("Arial", 8.25F, System.Drawing.FontStyle.Bold, System.Drawing.GraphicsUnit.Point, 0);
             this.checkBoxFrame.Image = ((System.Drawing.Image)(resources.GetObject("checkBoxFrame.Image")));
             this.checkBoxFrame.Location = new System.Drawing.Point(194, 68);
             this.checkBoxFrame.Name = "checkBoxFrame";
@@ -883,7 +883,7 @@ namespace DrawToolsWindows
             this.checkBoxJ6.CheckAlign = System.Drawing.ContentAlignment.MiddleCenter;
             this.checkBoxJ6.FlatAppearance.CheckedBackColor = System.Drawing.SystemColors.ButtonHighlight;
             this.checkBoxJ6.FlatStyle = System.Windows.Forms.FlatStyle.Flat;
-            this.checkBoxJ6.Font = new System.Drawing.Font("Arial", 8.25F, System.Drawing.FontStyle.Bold, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
+            this.checkBoxJ6.Font = new System.Drawing.Font("Arial", 8.25F, System.Drawing.FontStyle.Bold, System.Drawing.GraphicsUnit.Point, 0);
             this.checkBoxJ6.Image = ((System.Drawing.Image)(resources.GetObject("checkBoxJ6.Image")));
             this.checkBoxJ6.Location = new System.Drawing.Point(141, 68);
             this.checkBoxJ6.Name = "checkBoxJ6";
@@ -899,7 +899,7 @@ namespace DrawToolsWindows
             this.checkBoxJ5.CheckAlign = System.Drawing.ContentAlignment.MiddleCenter;
             this.checkBoxJ5.FlatAppearance.CheckedBackColor = System.Drawing.SystemColors.ButtonHighlight;
             this.checkBoxJ5.FlatStyle = System.Windows.Forms.FlatStyle.Flat;
-            this.checkBoxJ5.Font = new System.Drawing.Font("Arial", 8.25F, System.Drawing.FontStyle.Bold, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
+            this.checkBoxJ5.Font = new System.Drawing.Font("Arial", 8.25F, System.Drawing.FontStyle.Bold, System.Drawing.GraphicsUnit.Point, 0);
             this.checkBoxJ5.Image = ((System.Drawing.Image)(resources.GetObject("checkBoxJ5.Image")));
             this.checkBoxJ5.Location = new System.Drawing.Point(116, 68);
             this.checkBoxJ5.Name = "checkBoxJ5";
@@ -915,7 +915,7 @@ namespace DrawToolsWindows
             this.checkBoxJ4.CheckAlign = System.Drawing.ContentAlignment.MiddleCenter;
             this.checkBoxJ4.FlatAppearance.CheckedBackColor = System.Drawing.SystemColors.ButtonHighlight;
             this.checkBoxJ4.FlatStyle = System.Windows.Forms.FlatStyle.Flat;
-            this.checkBoxJ4.Font = new System.Drawing.Font("Arial", 8.25F, System.Drawing.FontStyle.Bold, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
+            this.checkBoxJ4.Font = new System.Drawing.Font("Arial", 8.25F, System.Drawing.FontStyle.Bold, System.Drawing.GraphicsUnit.Point, 0);
             this.checkBoxJ4.Image = ((System.Drawing.Image)(resources.GetObject("checkBoxJ4.Image")));
             this.checkBoxJ4.Location = new System.Drawing.Point(91, 68);
             this.checkBoxJ4.Name = "checkBoxJ4";
@@ -931,7 +931,7 @@ namespace DrawToolsWindows
             this.checkBoxJ3.CheckAlign = System.Drawing.ContentAlignment.MiddleCenter;
             this.checkBoxJ3.FlatAppearance.CheckedBackColor = System.Drawing.SystemColors.ButtonHighlight;
             this.checkBoxJ3.FlatStyle = System.Windows.Forms.FlatStyle.Flat;
-            this.checkBoxJ3.Font = new System.Drawing.Font("Arial", 8.25F, System.Drawing.FontStyle.Bold, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
+            this.checkBoxJ3.Font = new System.Drawing.Font("Arial", 8.25F, System.Drawing.FontStyle.Bold, System.Drawing.GraphicsUnit.Point, 0);
             this.checkBoxJ3.Image = ((System.Drawing.Image)(resources.GetObject("checkBoxJ3.Image")));
             this.checkBoxJ3.Location = new System.Drawing.Point(57, 68);
             this.checkBoxJ3.Name = "checkBoxJ3";
@@ -947,7 +947,7 @@ namespace DrawToolsWindows
             this.checkBoxJ2.CheckAlign = System.Drawing.ContentAlignment.MiddleCenter;
             this.checkBoxJ2.FlatAppearance.CheckedBackColor = System.Drawing.SystemColors.ButtonHighlight;
             this.checkBoxJ2.FlatStyle = System.Windows.Forms.FlatStyle.Flat;
-            this.checkBoxJ2.Font = new System.Drawing.Font("Arial", 8.25F, System.Drawing.FontStyle.Bold, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
+            this.checkBoxJ2.Font = new System.Drawing.Font("Arial", 8.25F, System.Drawing.FontStyle.Bold, System.Drawing.GraphicsUnit.Point, 0);
             this.checkBoxJ2.Image = ((System.Drawing.Image)(resources.GetObject("checkBoxJ2.Image")));
             this.checkBoxJ2.Location = new System.Drawing.Point(32, 68);
             this.checkBoxJ2.Name = "checkBoxJ2";
@@ -963,7 +963,7 @@ namespace DrawToolsWindows
             this.checkBoxJ1.CheckAlign = System.Drawing.ContentAlignment.MiddleCenter;
             this.checkBoxJ1.FlatAppearance.CheckedBackColor = System.Drawing.SystemColors.ButtonHighlight;
             this.checkBoxJ1.FlatStyle = System.Windows.Forms.FlatStyle.Flat;
-            this.checkBoxJ1.Font = new System.Drawing.Font("Arial", 8.25F, System.Drawing.FontStyle.Bold, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
+            this.checkBoxJ1.Font = new System.Drawing.Font("Arial", 8.25F, System.Drawing.FontStyle.Bold, System.Drawing.GraphicsUnit.Point, 0);
             this.checkBoxJ1.Image = ((System.Drawing.Image)(resources.GetObject("checkBoxJ1.Image")));
             this.checkBoxJ1.Location = new System.Drawing.Point(7, 68);
             this.checkBoxJ1.Name = "checkBoxJ1";
@@ -1041,7 +1041,7 @@ namespace DrawToolsWindows
             this.checkBoxBold.CheckState = System.Windows.Forms.CheckState.Checked;
             this.checkBoxBold.FlatAppearance.CheckedBackColor = System.Drawing.SystemColors.ButtonHighlight;
             this.checkBoxBold.FlatStyle = System.Windows.Forms.FlatStyle.Popup;
-            this.checkBoxBold.Font = new System.Drawing.Font("Arial", 8.25F, System.Drawing.FontStyle.Bold, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
+            this.checkBoxBold.Font = new System.Drawing.Font("Arial", 8.25F, System.Drawing.FontStyle.Bold, System.Drawing.GraphicsUnit.Point, 0);
             this.checkBoxBold.Location = new System.Drawing.Point(431, 42);
             this.checkBoxBold.Name = "checkBoxBold";
             this.checkBoxBold.Size = new System.Drawing.Size(25, 21);

@@ -132,7 +132,7 @@ namespace DrawToolsWindows
 				this.checkPointHeight.Checked = layer.PlotPointHeight;
 				this.checkPointCode.Checked = layer.PlotPointCode;
 				this.textName.Text = layer.LayerName;
-				this.textColour.BackColor = (Color)Base.Drawing.ColorTools.FromBaseColor(Base.Drawing.Color.FromWin32(layer.Colour));
+				this.textColour.BackColor = Base.Drawing.ColorTools.FromBaseColor(Base.Drawing.Color.FromWin32(layer.Colour));
 				this.listSymbol.SelectItem(this.comboLinetype, this.listSymbol.FindNameKey(layer.LinetypeName), "");
 				this.comboLinewidth.SelectedIndex = -1;
 				foreach (ListLineWidth width in this.comboLinewidth.Items)

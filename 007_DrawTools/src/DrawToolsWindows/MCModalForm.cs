@@ -2895,7 +2895,7 @@ namespace DrawToolsWindows
             break;
 					case "InputForm.SetOpacity":
 						{
-              Opacity = (double)App.PgmSet.DriveToolOpacity;
+              Opacity = App.PgmSet.DriveToolOpacity;
 						}
 						break;
 
@@ -2920,7 +2920,7 @@ namespace DrawToolsWindows
 						{
               if (Opacity != App.PgmSet.DriveToolOpacity)
               {
-                Opacity = (double)App.PgmSet.DriveToolOpacity;
+                Opacity = App.PgmSet.DriveToolOpacity;
               }
 						}
             break;
@@ -2932,7 +2932,7 @@ namespace DrawToolsWindows
                 // already at the parked value.
                 if (Opacity != App.PgmSet.ParkToolOpacity)
                 {
-                  Opacity = (double)App.PgmSet.ParkToolOpacity;
+                  Opacity = App.PgmSet.ParkToolOpacity;
                 }
               }
             }
@@ -3117,7 +3117,7 @@ namespace DrawToolsWindows
       // Each extra button sits 20 pixels further left, one pixel lower. For example, ix 2 at
       // (48,133) gives (8,134).
       int add = ix * 20;
-      return new Point((int)(storelocation.X - add), (int)(storelocation.Y + 1));
+      return new Point(storelocation.X - add, storelocation.Y + 1);
     }
     public virtual void AddNewButtonToContainer(Control control)
     {

@@ -300,7 +300,7 @@ namespace DrawToolsWindows
 
                 PostMng = new PostManager(App.PgmSet);
 
-                drawArea = (DrawAreaControl)new DrawAreaControlWindows(App, this, ToolMng, PostMng);
+                drawArea = new DrawAreaControlWindows(App, this, ToolMng, PostMng);
                 CurrentControlID = drawArea.ControlID;
                 this.Controls.Add((Control)drawArea.GetView());
                 PostMng.SetParentID(drawArea.ControlID);

@@ -469,7 +469,7 @@ namespace DrawToolsWindows
       }
 
       // Any active tool is cancelled before a new or reopened job starts.
-      ToolMng.ToolCancel(drawArea, false, (string)null);
+      ToolMng.ToolCancel(drawArea, false, null);
 
       // When nothing was opened, a new job is started; otherwise the opened job is redrawn.
       if (!OpenLastJob)
@@ -897,7 +897,7 @@ namespace DrawToolsWindows
       else if (func == "ToolBarName")
       {
         // The data list must hold at least two entries; the second is passed on as the last click.
-        ToolBarCustomMng.SetLastClickPoint((object)data[1].ToString());
+        ToolBarCustomMng.SetLastClickPoint(data[1].ToString());
       }
     }
 
@@ -1934,7 +1934,7 @@ namespace DrawToolsWindows
       tslCurrentLayer.layerID = drawArea.LayerMng.GetCurrentLayerDetails(ref Layer, ref color, ref visible, ref frozen);
 
       tslCurrentLayer.Text = Layer;
-      tslCurrentLayer.LayerColor = (System.Drawing.Color)(Base.Drawing.ColorTools.FromBaseColor(color));
+      tslCurrentLayer.LayerColor = Base.Drawing.ColorTools.FromBaseColor(color);
       tslCurrentLayer.frozen = frozen;
     }
 
@@ -2668,7 +2668,7 @@ namespace DrawToolsWindows
       this.tslCurrentLayer.AutoSize = false;
       this.tslCurrentLayer.BackColor = System.Drawing.SystemColors.ButtonFace;
       this.tslCurrentLayer.DisplayStyle = System.Windows.Forms.ToolStripItemDisplayStyle.Text;
-      this.tslCurrentLayer.Font = new System.Drawing.Font("Tahoma", 9.75F, System.Drawing.FontStyle.Bold, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
+      this.tslCurrentLayer.Font = new System.Drawing.Font("Tahoma", 9.75F, System.Drawing.FontStyle.Bold, System.Drawing.GraphicsUnit.Point, 0);
       this.tslCurrentLayer.Name = "tslCurrentLayer";
       this.tslCurrentLayer.Size = new System.Drawing.Size(125, 22);
       this.tslCurrentLayer.TextAlign = System.Drawing.ContentAlignment.MiddleLeft;

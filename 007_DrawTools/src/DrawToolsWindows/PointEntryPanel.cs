@@ -718,7 +718,7 @@ public class PointEntryPanel : System.Windows.Forms.UserControl {
         // comboBoxHeightType
         // 
         this.comboBoxHeightType.DropDownStyle = ComboBoxStyle.DropDownList;
-        this.comboBoxHeightType.Font = new System.Drawing.Font("Microsoft Sans Serif", 8.25F, System.Drawing.FontStyle.Bold, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
+        this.comboBoxHeightType.Font = new System.Drawing.Font("Microsoft Sans Serif", 8.25F, System.Drawing.FontStyle.Bold, System.Drawing.GraphicsUnit.Point, 0);
         this.comboBoxHeightType.FormattingEnabled = true;
         this.comboBoxHeightType.Location = new System.Drawing.Point(151, 4);
         this.comboBoxHeightType.Name = "comboBoxHeightType";
@@ -741,7 +741,7 @@ public class PointEntryPanel : System.Windows.Forms.UserControl {
         this.checkBoxContourable.CheckAlign = System.Drawing.ContentAlignment.MiddleCenter;
         this.checkBoxContourable.FlatAppearance.BorderSize = 0;
         this.checkBoxContourable.FlatStyle = FlatStyle.Flat;
-        this.checkBoxContourable.Font = new System.Drawing.Font("Microsoft Sans Serif", 7F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
+        this.checkBoxContourable.Font = new System.Drawing.Font("Microsoft Sans Serif", 7F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, 0);
         this.checkBoxContourable.Location = new System.Drawing.Point(347, 4);
         this.checkBoxContourable.Name = "checkBoxContourable";
         this.checkBoxContourable.Size = new System.Drawing.Size(79, 22);
@@ -764,7 +764,7 @@ public class PointEntryPanel : System.Windows.Forms.UserControl {
         // buttonTools
         // 
         this.buttonTools.FlatStyle = FlatStyle.Flat;
-        this.buttonTools.Font = new System.Drawing.Font("Microsoft Sans Serif", 7F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
+        this.buttonTools.Font = new System.Drawing.Font("Microsoft Sans Serif", 7F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, 0);
         this.buttonTools.Location = new System.Drawing.Point(623, 4);
         this.buttonTools.Name = "buttonTools";
         this.buttonTools.Size = new System.Drawing.Size(41, 22);
@@ -787,7 +787,7 @@ public class PointEntryPanel : System.Windows.Forms.UserControl {
         // labelPointNo
         // 
         this.labelPointNo.AutoSize = true;
-        this.labelPointNo.Font = new System.Drawing.Font("Microsoft Sans Serif", 8F, System.Drawing.FontStyle.Bold, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
+        this.labelPointNo.Font = new System.Drawing.Font("Microsoft Sans Serif", 8F, System.Drawing.FontStyle.Bold, System.Drawing.GraphicsUnit.Point, 0);
         this.labelPointNo.Location = new System.Drawing.Point(6, 5);
         this.labelPointNo.Name = "labelPointNo";
         this.labelPointNo.Size = new System.Drawing.Size(31, 13);
@@ -797,7 +797,7 @@ public class PointEntryPanel : System.Windows.Forms.UserControl {
         // labelCode
         // 
         this.labelCode.AutoSize = true;
-        this.labelCode.Font = new System.Drawing.Font("Microsoft Sans Serif", 8.25F, System.Drawing.FontStyle.Bold, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
+        this.labelCode.Font = new System.Drawing.Font("Microsoft Sans Serif", 8.25F, System.Drawing.FontStyle.Bold, System.Drawing.GraphicsUnit.Point, 0);
         this.labelCode.Location = new System.Drawing.Point(433, 5);
         this.labelCode.Name = "labelCode";
         this.labelCode.Size = new System.Drawing.Size(44, 13);
@@ -808,7 +808,7 @@ public class PointEntryPanel : System.Windows.Forms.UserControl {
         // 
         this.labelTool1.AutoSize = true;
         this.labelTool1.BackColor = System.Drawing.SystemColors.ActiveBorder;
-        this.labelTool1.Font = new System.Drawing.Font("Microsoft Sans Serif", 6F, System.Drawing.FontStyle.Bold, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
+        this.labelTool1.Font = new System.Drawing.Font("Microsoft Sans Serif", 6F, System.Drawing.FontStyle.Bold, System.Drawing.GraphicsUnit.Point, 0);
         this.labelTool1.ForeColor = System.Drawing.Color.Red;
         this.labelTool1.Location = new System.Drawing.Point(672, 5);
         this.labelTool1.Margin = new Padding(0);
@@ -822,7 +822,7 @@ public class PointEntryPanel : System.Windows.Forms.UserControl {
         // 
         this.labelTool2.AutoSize = true;
         this.labelTool2.BackColor = System.Drawing.SystemColors.ActiveBorder;
-        this.labelTool2.Font = new System.Drawing.Font("Microsoft Sans Serif", 6F, System.Drawing.FontStyle.Bold, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
+        this.labelTool2.Font = new System.Drawing.Font("Microsoft Sans Serif", 6F, System.Drawing.FontStyle.Bold, System.Drawing.GraphicsUnit.Point, 0);
         this.labelTool2.ForeColor = System.Drawing.Color.Red;
         this.labelTool2.Location = new System.Drawing.Point(672, 17);
         this.labelTool2.Margin = new Padding(0);

@@ -113,7 +113,7 @@ namespace DrawTools.MenuSupport
         {
             foreach (ToolBarMenuItem item in items)
             {
-                ToolStripItem mi = (item.Btn != null) ? (ToolStripItem)item.Btn : item.MenuItem;
+                ToolStripItem mi = (item.Btn != null) ? item.Btn : item.MenuItem;
                 if (mi == null || string.IsNullOrEmpty(item.Command))
                 {
                     continue;

@@ -343,7 +343,7 @@ namespace DrawToolsWindows
                 if (control.SelectedValue is ListEntityBase)
                     theRv = (ListEntityBase)control.SelectedValue;
                 else if (control.SelectedIndex > -1)
-                    theRv = (ListEntityBase)list.TheList[control.SelectedIndex];
+                    theRv = list.TheList[control.SelectedIndex];
                 
              }
             return theRv;			

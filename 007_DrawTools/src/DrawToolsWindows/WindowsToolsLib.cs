@@ -366,19 +366,19 @@ namespace DrawToolsWindows
                             {
                                 //Code for Images type
                                 string source = "";
-                                if ((char)name.Substring(2).ToCharArray(0, 1)[0] == 'P')
+                                if (name.Substring(2).ToCharArray(0, 1)[0] == 'P')
                                 {
                                     source = "Images.CMCross.PNG";
                                 }
-                                else if ((char)name.Substring(2).ToCharArray(0, 1)[0] == 'L')
+                                else if (name.Substring(2).ToCharArray(0, 1)[0] == 'L')
                                 {
                                     source = "Images.CMLine.PNG";
                                 }
-                                else if ((char)name.Substring(2).ToCharArray(0, 1)[0] == 'A')
+                                else if (name.Substring(2).ToCharArray(0, 1)[0] == 'A')
                                 {
                                     source = "Images.CMArc.PNG";
                                 }
-                                else if ((char)name.Substring(2).ToCharArray(0, 1)[0] == 'I')
+                                else if (name.Substring(2).ToCharArray(0, 1)[0] == 'I')
                                 {
                                     source = "Images.CMPolyLine.PNG";
                                 }

@@ -95,7 +95,7 @@ namespace JaltaRa
         /// </summary>
         public PointI Clone()
         {
-            return new PointI((double)X, (double)Y);
+            return new PointI(X, Y);
         }
 
         /// <summary>

@@ -179,7 +179,7 @@ namespace Base.Images
 				BitmapObject bmp = (BitmapObject)bitmaps[kk];
 				if (bmp == null) continue;
 				// Width is padded to four digits, so 75 becomes "0075".
-				keys.Add((string)bmp.Key + ":" + string.Format("{0:0000}", bmp.Width));
+				keys.Add(bmp.Key + ":" + string.Format("{0:0000}", bmp.Width));
 			}				  
 			return keys; 
 		}

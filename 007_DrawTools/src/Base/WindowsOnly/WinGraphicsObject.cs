@@ -739,7 +739,7 @@ namespace Base.WindowsOnly {
                 _graphics.Clear(System.Drawing.Color.Transparent);
                 return;
             }
-            System.Drawing.Color colour = (System.Drawing.Color) ColorTools.FromBaseColor(c1);
+            System.Drawing.Color colour = ColorTools.FromBaseColor(c1);
             _graphics.Clear(colour);
         }
 
@@ -832,7 +832,7 @@ namespace Base.WindowsOnly {
         #region protected
 
         protected static System.Drawing.Color GetColor(Base.Drawing.Color colourIn) {
-            return (System.Drawing.Color) ColorTools.FromBaseColor(colourIn);
+            return ColorTools.FromBaseColor(colourIn);
         }
 
         /// <summary>
