@@ -756,7 +756,7 @@ namespace JaltaRa
 
             if(pathDataEasts.Count > 0)
             {
-                if((int) pathDataItemCounts[ pathDataItemCounts.Count - 1] == 1)
+                if(pathDataItemCounts[pathDataItemCounts.Count - 1] == 1)
                 {
                     e = (double) pathDataEasts[ pathDataEasts.Count - 1];
                     n = (double) pathDataNorths[ pathDataNorths.Count - 1];
@@ -792,7 +792,7 @@ namespace JaltaRa
 
             if(pathDataEasts.Count > 0)
             {
-                if((int) pathDataItemCounts[ pathDataItemCounts.Count - 1] == 1)
+                if(pathDataItemCounts[pathDataItemCounts.Count - 1] == 1)
                 {
                     e = (double) pathDataEasts[ pathDataEasts.Count - 1];
                     n = (double) pathDataNorths[ pathDataNorths.Count - 1];
@@ -1968,7 +1968,7 @@ Schematic for splitting a segment.
             //count up to the start node
             for(int fx = 0; fx < startpos; ++fx)
             {
-                int count = (int) pathDataItemCounts[ fx ];
+                int count = pathDataItemCounts[fx];
 
                 ++coordpos;
                 if(count == 3)
@@ -1984,7 +1984,7 @@ Schematic for splitting a segment.
             itempos += startpos;
             for(int ex = startpos; ex < endpos; ++ex)
             {
-                int count = (int) pathDataItemCounts[ ex ];
+                int count = pathDataItemCounts[ex];
                 char type = '1';
 
                 ptnos[ pix ] = GetPointNo(itempos);
@@ -2686,7 +2686,7 @@ Schematic for splitting a segment.
             //arcs not supported at the moment
             for(int ix1 = 0; ix1 < pathDataItemCounts.Count; ++ix1)
             {
-                if((int) pathDataItemCounts[ ix1 ] != 1)
+                if(pathDataItemCounts[ix1] != 1)
                 {
                     throw(new Exception("Path function IsInside() called with arcs present"));
                 }
@@ -2736,7 +2736,7 @@ Schematic for splitting a segment.
 
             if(pathDataItemCounts.Count > 0)
             {
-                int count = (int) pathDataItemCounts[ pathDataItemCounts.Count - 1 ];
+                int count = pathDataItemCounts[pathDataItemCounts.Count - 1];
 
                 pathDataItemCounts.RemoveAt(pathDataItemCounts.Count - 1);
 
@@ -2753,14 +2753,14 @@ Schematic for splitting a segment.
                 if(pathDataAreas.Count > 0)
                 {
                     int index = pathDataAreas.Count - 1;
-                    area = (double) pathDataAreas[ index ];
+                    area = pathDataAreas[index];
                     pathDataAreas.RemoveAt(index);
                 }
 
                 if(pathDataPerimeters.Count > 0)
                 {
                     int index = pathDataPerimeters.Count - 1;
-                    perimeter = (double) pathDataPerimeters[ index ];
+                    perimeter = pathDataPerimeters[index];
                     pathDataPerimeters.RemoveAt(index);
                 }
 
@@ -2839,7 +2839,7 @@ Schematic for splitting a segment.
         {
             if(pathDataItemCounts.Count > 0)
             {
-                int loc = (int) pathDataItems.Count - 1;
+                int loc = pathDataItems.Count - 1;
 
                 if(pathDataItemCounts[ pathDataItemCounts.Count - 1 ].ToString() != "1")
                 {
@@ -3257,7 +3257,7 @@ Schematic for splitting a segment.
             {
                 badnode = IsBadNodes() && pathBadNodes.Contains(vertexPos);
 
-                if(((int) pathDataItemCounts[ vertexPos ]) == 1)//it's a line
+                if(pathDataItemCounts[vertexPos] == 1)//it's a line
                 {
                     node = new DrawPathPointNode('1',
                                                 (double)pathDataEasts[ coordPos ],
@@ -3303,7 +3303,7 @@ Schematic for splitting a segment.
                 coordPos < pathDataEasts.Count &&
                 itemsPos < pathDataItems.Count)//just in case
             {
-                if(((int) pathDataItemCounts[ vertexPos ]) == 1)//it's a line
+                if(pathDataItemCounts[vertexPos] == 1)//it's a line
                 {                 
                     return new DrawPathNode('1',
                                              (double)pathDataEasts[ coordPos ],
@@ -3615,8 +3615,8 @@ Schematic for splitting a segment.
             PointW pp2 = new PointW();
             PointW a3 = new PointW();
 
-            char testtype = (char) '1';//arc false arc true line
-            char testtype1 = (char) '1';//arc false arc true line
+            char testtype = '1';//arc false arc true line
+            char testtype1 = '1';//arc false arc true line
 
             // point numbers for the start and the end extensions
             string[] startPts = new string[3] { "0", "0", "0" };
@@ -3660,7 +3660,7 @@ Schematic for splitting a segment.
 
                 if(ix == 1)//first one of the beginning pair tangent only uses the first coord
                 {
-                    if((int) pathDataItemCounts[ ix ] == 1)//arc is false
+                    if(pathDataItemCounts[ix] == 1)//arc is false
                     {
                         if(isClosed)//use last segment for tangents and first for the new segment
                         {
@@ -3681,7 +3681,7 @@ Schematic for splitting a segment.
                             npt.Copy(eb - ie, nb - ine);
                         }
                     }
-                    else if(((int) pathDataItemCounts[ ix ] == 3) && (veastcount > eix))//arc is true
+                    else if((pathDataItemCounts[ix] == 3) && (veastcount > eix))//arc is true
                     {
                         arc3rdEast = (double) pathDataEasts[ eix ];
                         arc3rdNorth = (double) pathDataNorths[ eix ];
@@ -3724,7 +3724,7 @@ Schematic for splitting a segment.
                 // closed path also records the first point as the new start.
                 if(ix == pathDataItemCounts.Count - 1)// second from the beginning of the endpairs
                 {
-                    if((int) pathDataItemCounts[ ix ] == 1)//arc is false so calc bearings at the end
+                    if(pathDataItemCounts[ix] == 1)//arc is false so calc bearings at the end
                     {
                         if(isClosed)//use last segment for tangents and first for the new segment
                         {
@@ -3741,7 +3741,7 @@ Schematic for splitting a segment.
                             pp1.Copy(ee + ie, ne + ine);
                         }
                     }
-                    else if(((int) pathDataItemCounts[ ix ] == 3) && (veastcount > eix))//coordinates array greater than the index
+                    else if((pathDataItemCounts[ix] == 3) && (veastcount > eix))//coordinates array greater than the index
                     {
                         arc3rdEast = (double) pathDataEasts[ eix ];
                         arc3rdNorth = (double) pathDataNorths[ eix ];
@@ -3779,7 +3779,7 @@ Schematic for splitting a segment.
                         }
                     }
                 }
-                else if(ix > 1 && ((int) pathDataItemCounts[ ix ] == 3))
+                else if(ix > 1 && (pathDataItemCounts[ix] == 3))
                 {
                     ++eix;// skip the arc centre coordinate
                     iix += 2;
@@ -3797,7 +3797,7 @@ Schematic for splitting a segment.
             // A line lead-in just inserts a new start point. An arc lead-in replaces the first
             // point with the copied arc, re-inserting its 'to' and centre coordinates ahead of the
             // old first coordinate. The new start is inserted last so it lands at index 0.
-            if(testtype == (char) '1')//false
+            if(testtype == '1')//false
             {
                 // Insert the new start node
                 StartPointNo = GetIncrementNextHighPoint();
@@ -3827,7 +3827,7 @@ Schematic for splitting a segment.
 
             // The lead-out is appended as a line or as an arc, using the end values recorded in
             // the loop.
-            if(testtype1 == (char) '1')
+            if(testtype1 == '1')
             {
                 AddPathCoordinate( StringTools.ToUInt32(endPts[ 1 ]), pp1.e, pp1.n);
             }

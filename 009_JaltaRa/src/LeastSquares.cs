@@ -193,8 +193,8 @@ namespace JaltaRa
 
             if ((sh != 0) && (nh != 0))
             {
-                pointpairshift[0] = (decimal)sh;
-                pointpairshift[1] = (decimal)nh;
+                pointpairshift[0] = sh;
+                pointpairshift[1] = nh;
                 foreach (decimal[] item in pointArray)
                 {
                     item[0] = item[0] - pointpairshift[0];
@@ -269,7 +269,7 @@ namespace JaltaRa
             decimal j = getSxy(3, 0);
             decimal i = getSxy(2, 0);
             decimal n = getSxy(1, 0);
-            decimal d = (decimal)numOfEntries;
+            decimal d = numOfEntries;
 
             decimal t = getSxy(2, 1);
             decimal s = getSxy(1, 1);
@@ -298,7 +298,7 @@ namespace JaltaRa
             decimal j = getSxy(3, 0);
             decimal i = getSxy(2, 0);
             decimal n = getSxy(1, 0);
-            decimal d = (decimal)numOfEntries;
+            decimal d = numOfEntries;
 
             decimal t = getSxy(2, 1);
             decimal s = getSxy(1, 1);
@@ -322,7 +322,7 @@ namespace JaltaRa
             decimal j = getSxy(3, 0);
             decimal i = getSxy(2, 0);
             decimal n = getSxy(1, 0);
-            decimal d = (decimal)numOfEntries;
+            decimal d = numOfEntries;
 
             decimal t = getSxy(2, 1);
             decimal s = getSxy(1, 1);

@@ -625,7 +625,7 @@ namespace JaltaRa
             // Stored in thousandths. For example, a window of 0.35 gives 350, and a limit of 3500
             // / 7 = 500.
             StepWindow = (int)(stepwindow * 1000);
-            StepWindowDouble = (double)stepwindow;
+            StepWindowDouble = stepwindow;
             StepWindowLimit = ((StepWindow * 10) / 7);
             if (StepWindowLimit > CrashTypeThreeMaximumOffsetDistance)
             {

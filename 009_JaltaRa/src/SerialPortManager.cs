@@ -622,7 +622,7 @@ namespace JaltaRa
 
                 // The poll count is receivewait / 10, with a minimum of 10. A receivewait of 5000
                 // gives 500 polls of 10 ms, about 5 s.
-                int loops = (int)gsd.receivewait / wait_interval_ms;
+                int loops = gsd.receivewait / wait_interval_ms;
                 if (loops > receivecount) receivecount = loops;
 
                 // Moved this sleep outside of DoEvents to be more broadly compatibale with non-gui (WPF) app types
@@ -770,7 +770,7 @@ namespace JaltaRa
             if (port.BytesToWrite > 0)
             {
                 loops = 10;
-                int sendcount = (int)gsd.sendwait / ticks;
+                int sendcount = gsd.sendwait / ticks;
                 if (sendcount > loops)
                     loops = sendcount;
                 System.Threading.Thread.Sleep(ticks);

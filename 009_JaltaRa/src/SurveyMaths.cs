@@ -646,8 +646,8 @@ public static class SurveyMaths
 		double num3 = Math.Sin(num);
 		int num4 = point.X - pivot.X;
 		int num5 = point.Y - pivot.Y;
-		point.X = (int)Math.Round(num2 * (double)num4 - num3 * (double)num5 + (double)pivot.X);
-		point.Y = (int)Math.Round(num3 * (double)num4 + num2 * (double)num5 + (double)pivot.Y);
+		point.X = (int)Math.Round(num2 * num4 - num3 * num5 + pivot.X);
+		point.Y = (int)Math.Round(num3 * num4 + num2 * num5 + pivot.Y);
 	}
 
 	/// <summary>
@@ -968,9 +968,9 @@ public static class SurveyMaths
 		}
 		if (flag)
 		{
-			return degrees(brg + num / (double)steps);
+			return degrees(brg + num / steps);
 		}
-		return degrees(brg - num / (double)steps);
+		return degrees(brg - num / steps);
 	}
 
 	public static double perpoffs(PointF cur, PointF f, PointF t, ref double dstFromStart, ref double dstl, ref double brga)
@@ -1327,12 +1327,12 @@ public static class SurveyMaths
 		{
 			if (segments == 72)
 			{
-				num12 = Math.Abs(num10 / (double)segments);
+				num12 = Math.Abs(num10 / segments);
 				num5 = (int)Math.Abs(num11 / num12) + 1;
 			}
 			else
 			{
-				num12 = Math.Abs(num11 / (double)segments);
+				num12 = Math.Abs(num11 / segments);
 				num5 = segments;
 			}
 		}
@@ -1343,7 +1343,7 @@ public static class SurveyMaths
 			num5 = (int)Math.Abs(num11 / smoothEdgeLength);
 		}
 		// The step is recomputed so that the chosen count divides the arc evenly.
-		num12 = num11 / (double)num5;
+		num12 = num11 / num5;
 		for (int i = 0; i < num5; i++)
 		{
 			num3 += num12;

@@ -1417,7 +1417,7 @@ namespace JaltaRa
             }
             // Divides by the vertex count rather than the segment count, so the mean is a little
             // low, and then takes a fifth of it.
-            aggregate /= (double)Count;
+            aggregate /= Count;
 
             return aggregate/5.0;
         }

@@ -150,7 +150,7 @@ namespace JaltaRa.DataRecorder
             bool ok = true;
             bool no = false;
             bool cancel = false;
-            if (error == (ushort) 1)
+            if (error == 1)
                 ok = Tools.FrmCustomAlert(this.parent, "Communications Error", glbin.command2, false, ref no, ref cancel);
             else
                 ok = Tools.FrmCustomAlert(this.parent, "Data Recorder Alert", glbin.command2, false, ref no, ref cancel);
@@ -178,7 +178,7 @@ namespace JaltaRa.DataRecorder
         {
             if (sender != null)
                 return sender as BackgroundWorker;
-            return (BackgroundWorker) null;
+            return null;
         }
 
         public int calcBCC(object str, int brand)
@@ -186,7 +186,7 @@ namespace JaltaRa.DataRecorder
             int bc = 0;
             int temp = 0;
             int str_len = 0;
-            char[] chars = (char[]) null;
+            char[] chars = null;
             int i = 0;
             if (str.GetType() == typeof (string))
             {
@@ -222,25 +222,25 @@ namespace JaltaRa.DataRecorder
                     case 2:
                         i = 1;
                         for (; i < str_len; ++i)
-                            temp += (int) chars[i];
+                            temp += chars[i];
                         int bcc = temp % 64 + 32;
                         return bcc;
                     case 6:
                         i = 0;
                         for (; i < str_len; ++i)
-                            temp ^= (int) chars[i];
+                            temp ^= chars[i];
                         return temp;
                     case 8:
-                        temp = (int) chars[0];
+                        temp = chars[0];
                         i = 1;
                         for (; i < str_len; ++i)
-                            temp += (int) chars[i];
+                            temp += chars[i];
                         return temp;
                     case 110:
-                        temp = (int) chars[0];
+                        temp = chars[0];
                         i = 1;
                         for (; i < str_len; ++i)
-                            temp += (int) chars[i];
+                            temp += chars[i];
                         return temp;
                 }
             }
@@ -251,16 +251,16 @@ namespace JaltaRa.DataRecorder
         {
             Tools.sprintf(ref this.works2, "%cCT%c%s%c", new object[4]
             {
-        (object) 1,
-        (object) 2,
-        (object) str,
-        (object) 3
+         1,
+         2,
+         str,
+         3
             });
             Tools.sprintf(ref this.works, "%s%c%c\r\n", new object[3]
             {
-        (object) this.works2,
-        (object) this.calcBCC((object) this.works2, glb.DATAREC),
-        (object) 4
+         this.works2,
+         this.calcBCC( this.works2, glb.DATAREC),
+         4
             });
             return this.works;
         }
@@ -269,9 +269,9 @@ namespace JaltaRa.DataRecorder
         {
             Tools.sprintf(ref this.works, "%cCT%c=%c", new object[3]
             {
-        (object) 1,
-        (object) 6,
-        (object) 4
+         1,
+         6,
+         4
             });
             return this.works;
         }
