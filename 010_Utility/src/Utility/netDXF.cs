@@ -258,7 +258,7 @@ namespace Utility
             // finding a chain number that isn't already being used
             for (int i = 0; i < layer.ntxts; i++)
             {
-                File_MCD.MCtext mctxt = (File_MCD.MCtext)layer.texts[i];
+                File_MCD.MCtext mctxt = layer.texts[i];
                 if (chainnumber <= mctxt.chain) chainnumber = (ushort)(mctxt.chain + 1);
             }
             
@@ -345,7 +345,7 @@ namespace Utility
             // finding a chain number that isn't already being used
             for (int i = 0; i < layer.ntxts; i++)
             {
-                File_MCD.MCtext mctxt = (File_MCD.MCtext)layer.texts[i];
+                File_MCD.MCtext mctxt = layer.texts[i];
                 if (chainnumber <= mctxt.chain) chainnumber = (ushort)(mctxt.chain + 1);
             }
             // MText paragraph breaks become CR LF before the text is cut, so each break counts as
@@ -874,7 +874,7 @@ namespace Utility
             sttrue = false;
             endtrue = false;
             startpt = 0;
-            endpt = (uint)1;
+            endpt = 1;
             
             // AddFilePoint for a Point returns null and adds nothing when a match exists. After a
             // miss, ptno is the number it just issued, so it can be copied as the new point's
@@ -2621,7 +2621,7 @@ namespace Utility
             // in bits 0-7. That variable holds the blue channel despite its name. For example,
             // index 1 sets 255/0/0 into result/green/red and returns 0x0000FF. Indices with no
             // case keep the zeros from BitConverter and return 0.
-            return (int)red * 256 * 256 + (int)green * 256 + (int)result;
+            return red * 256 * 256 + green * 256 + result;
         }
 
         /// <summary>
