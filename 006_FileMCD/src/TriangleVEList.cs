@@ -550,7 +550,7 @@ namespace File_MCD
             double triPtBy = 0;
             int det1, det2;
             uint trlen;
-            int flag = 0;
+            int lineIsEdge = 0;
             int pect = 0;
             int rscnt = 0;
             int counter;
@@ -577,7 +577,7 @@ namespace File_MCD
                     topt = line.topt;
                     next = fr = 1;
                     trlen = (uint)trino.Count;
-                    flag = pect = 0;
+                    lineIsEdge = pect = 0;
                     for (tp = 1; tp <= trlen; tp++)
                     {
                         trvt = (VertexEdge)(trino[pect++]);
@@ -590,8 +590,8 @@ namespace File_MCD
                                     // A shared triangle edge means the line is already honoured,
                                     // and the search for this line stops.
                                     if (topt == trvt.v[(k + 1) % 3] || topt == trvt.v[(k + 2) % 3])
-                                        flag = 1;
-                                    if (flag == 0)
+                                        lineIsEdge = 1;
+                                    if (lineIsEdge == 0)
                                     {
                                         bt = new btri();
                                         fr++;
@@ -601,14 +601,14 @@ namespace File_MCD
                                         bta.Add(bt);
                                     }
                                 }
-                                if (flag == 1)
+                                if (lineIsEdge == 1)
                                     break;
                             }
                         }
-                        if (flag == 1)
+                        if (lineIsEdge == 1)
                             break;
                     }
-                    if (flag == 0)
+                    if (lineIsEdge == 0)
                     {
                         // A line with either end point missing is skipped silently.
                         if (!mcd.GetTriangleCoordinate(from, ref fx, ref fy) ||
@@ -642,7 +642,7 @@ namespace File_MCD
                             }
                         }
                     }
-                    if (flag == 0 && rscnt == 1)
+                    if (lineIsEdge == 0 && rscnt == 1)
                     {
                         int count = 0;
                         fix_tri(mcd, bt, trino, from, topt, ref count);
