@@ -291,7 +291,7 @@ namespace File_MCD
             for (i = 0; i <= knotVectorSize; i++)
                 knotVector[i] = 0;
 
-            // knotu gives a uniform vector 0, 1, 2, ... num + order - 1, so an open curve does not
+            // knotu gives a uniform vector 0, 1, 2, ... npts + order - 1, so an open curve does not
             // pass through its end control points.
             knotu(npts, order, knotVector);
 
@@ -338,9 +338,9 @@ namespace File_MCD
                 interval += increm;
             }
         }
-        void knotu(int num, int order, int[] knotVector)
+        void knotu(int npts, int order, int[] knotVector)
         {
-            int nplusc = num + order;
+            int nplusc = npts + order;
             knotVector[1] = 0;
             for (int i = 2; i <= nplusc; i++)
             {
@@ -348,12 +348,12 @@ namespace File_MCD
             }
         }
 
-        void knot(int num, int order, int[] knotVector)
+        void knot(int npts, int order, int[] knotVector)
         {
             knotVector[1] = 0;
-            for (int i = 2; i <= (num + order); i++)
+            for (int i = 2; i <= (npts + order); i++)
             {
-                if ((i > order) && (i < (num + 2)))
+                if ((i > order) && (i < (npts + 2)))
                 {
                     knotVector[i] = knotVector[i - 1] + 1;
                 }
