@@ -497,7 +497,7 @@ namespace File_MCD
 				return;
 			}
 
-			double num = 0.0;
+			double pointNumber = 0.0;
 
 			int j = 0;
 
@@ -507,8 +507,8 @@ namespace File_MCD
 			{
 				// Point numbers are parsed as doubles and then cut to uint. For example, "12.0"
 				// becomes 12. Ids that do not parse are skipped.
-				if (double.TryParse(pntsField[i].id, out num))
-					AddFastTrianglePoint((uint)num);
+				if (double.TryParse(pntsField[i].id, out pointNumber))
+					AddFastTrianglePoint((uint)pointNumber);
 			}
 
 			for (int i=0; i<facesField.Length; i++)
@@ -528,9 +528,9 @@ namespace File_MCD
 						// numbers are ignored.
 						if (j < ve.v.Length)
 						{
-							if (double.TryParse(str, out num))
+							if (double.TryParse(str, out pointNumber))
 							{
-								ve.v[j] = (uint)num;
+								ve.v[j] = (uint)pointNumber;
 								j++;
 							}
 						}
@@ -556,7 +556,7 @@ namespace File_MCD
 				// Each external face gives at most three vertices. Numbers beyond that are dropped
 				// by the length check below. Slots that no number fills stay 0.
 				uint[] deletedTriangleVertexes = new uint[facesField.Length * 3];
-				double num = 0;
+				double pointNumber = 0;
 				int j = 0;
 
 				for (int i=0; i<facesField.Length; i++)
@@ -572,8 +572,8 @@ namespace File_MCD
 							if (j < deletedTriangleVertexes.Length)
 							{
 								{
-									if (double.TryParse(str, out num))
-										deletedTriangleVertexes[j++] = (uint)num;
+									if (double.TryParse(str, out pointNumber))
+										deletedTriangleVertexes[j++] = (uint)pointNumber;
 								}
 							}
 						}
@@ -946,14 +946,12 @@ namespace File_MCD
 		public string GetMajorContourStepString()
 		{
 			// Steps are stored in thousandths. For example, a step of 5000 is shown as "5.000".
-			string s = string.Format("{0,3:F3}", MajorContourStep / 1000.0);
-			return s;
+			return string.Format("{0,3:F3}", MajorContourStep / 1000.0);
 		}
 
 		public string GetMinorContourStepString()
 		{
-			string s = string.Format("{0,3:F3}",MinorContourStep / 1000.0);
-			return s;
+			return string.Format("{0,3:F3}",MinorContourStep / 1000.0);
 		}
 
 		public string GetStatistics(ref bool allowResetDeleted)
