@@ -175,10 +175,10 @@ namespace File_MCD
         public uint NextNewTrianglePointNumber(uint start)
         {
             uint highest = start;
-            foreach (var num in MCtemp3Dpointlist.Keys)
+            foreach (var pointNumber in MCtemp3Dpointlist.Keys)
             {
-                if (num > highest)
-                    highest = num;
+                if (pointNumber > highest)
+                    highest = pointNumber;
             }
             // Leaves a gap of 1000 above the highest number in use, or above start if that is
             // higher. Numbers close to uint.MaxValue wrap around.
