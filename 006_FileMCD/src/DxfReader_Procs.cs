@@ -1521,7 +1521,7 @@ namespace File_MCD
 			double Z = 0;
 			double bulge = 0;
 			int nextChain = NextChain++;
-			int flag = 0;
+			int polylineFlags = 0;
 			AnaliticalPoint firstpoint = null;
 
 			EntityCommon common = new EntityCommon();
@@ -1533,7 +1533,7 @@ namespace File_MCD
 				{
 					if (line1 == "70")
 					{
-						flag = Convert.ToInt32(line2);
+						polylineFlags = Convert.ToInt32(line2);
 					}
 					else
 						if (line1 == "0" && line2 == "VERTEX")
@@ -1596,7 +1596,7 @@ namespace File_MCD
 
 			// A closed polyline (flag bit 1) adds the first vertex object to the list a second
 			// time. This closes the chain, and the same instance appears twice.
-			if ((flag & 1) == 1)
+			if ((polylineFlags & 1) == 1)
 			{
 				AddToList(firstpoint, drawingList, common);
 			}
@@ -1617,7 +1617,7 @@ namespace File_MCD
 			double Z = 0;
 			double bulge = 0;
 			int nextChain = NextChain++;
-			int flag = 0;
+			int polylineFlags = 0;
 			AnaliticalPoint firstpoint = null;
 
 			EntityCommon common = new EntityCommon();
@@ -1639,7 +1639,7 @@ namespace File_MCD
 					else
 						if (line1 == "70")
 					{
-						flag = Convert.ToInt32(line2);
+						polylineFlags = Convert.ToInt32(line2);
 					}
 					else
 							if (line1 == "10")
@@ -1687,7 +1687,7 @@ namespace File_MCD
 
 			goBack = true;
 
-			if ((flag & 1) == 1)
+			if ((polylineFlags & 1) == 1)
 			{
 				AddToList(firstpoint, drawingList, common);
 			}
