@@ -386,7 +386,7 @@ namespace CommonSettings
         void SplitText(string text, ref int x, ref int y, ref int z)
         {
             string[] words = text.Split(' ');
-            int num = 0;
+            int wordIndex = 0;
             foreach (string word in words)
             {
                 if (!string.IsNullOrEmpty(word))
@@ -394,7 +394,7 @@ namespace CommonSettings
                     int data = 0;
                     if (int.TryParse(word, out data))
                     {
-                        switch (num)
+                        switch (wordIndex)
                         {
                             case 0:
                                 x = data;
@@ -407,7 +407,7 @@ namespace CommonSettings
                                 break;
                         }
                     }
-                    num++;
+                    wordIndex++;
                 }
             }
         }
