@@ -618,11 +618,11 @@ namespace CommonSettings
             string[] words = colourRGB.Split(new char[] { ',', ' ', ':' });
             int[] RGB = new int[3];
             int count = 0;
-            int num = 0;
+            int colourValue = 0;
             foreach (string word in words)
             {
-                if (count < 3 && int.TryParse(word, out num))
-                    RGB[count++] = num;
+                if (count < 3 && int.TryParse(word, out colourValue))
+                    RGB[count++] = colourValue;
             }
             return RGB;
         }
