@@ -598,16 +598,16 @@ namespace CommonSettings
                      DXF_WireFrame_Triangles = (string)list[key] == "Y";
                      break;
                   case "textBoxA60":
-                     string text2 = (string)list[key];
-                     if (!string.IsNullOrEmpty(text2))
+                     string exaggerationText = (string)list[key];
+                     if (!string.IsNullOrEmpty(exaggerationText))
                      {
-                        DXF_Wire_Vertical_Exageration = (float)parent.NumberValue(text2);
+                        DXF_Wire_Vertical_Exageration = (float)parent.NumberValue(exaggerationText);
                      }
 
                      // An empty box and a value that parses to zero both end at 1, the same floor
                      // Load applies. An empty box skips the parse entirely, so the old value is
                      // never used; it is replaced by 1.
-                     if (string.IsNullOrEmpty(text2) || SurveyMaths.iszero(DXF_Wire_Vertical_Exageration))
+                     if (string.IsNullOrEmpty(exaggerationText) || SurveyMaths.iszero(DXF_Wire_Vertical_Exageration))
                      {
                         DXF_Wire_Vertical_Exageration = 1;
                      }
