@@ -54,9 +54,9 @@ namespace CommonSettings.Annotation
 
     public void FlipEnds()
     {
-      uint num = from;
+      uint oldFrom = from;
       from = topt;
-      topt = num;
+      topt = oldFrom;
     }
 
     /// <summary>
