@@ -5,7 +5,7 @@ namespace CommonSettings.Converters
         /// <summary>
         /// Unit value that ConvertDistanceToUser takes as inches here.
         /// </summary>
-        private const JaltaRa.UnitConversions.unit InchUnit = (JaltaRa.UnitConversions.unit)6;
+        private const JaltaRa.UnitConversions.unit InchUnit = JaltaRa.UnitConversions.unit.inch;
 
         public static string NumberText(double data)
         {
