@@ -658,8 +658,7 @@ namespace CommonSettings.Files
             {
                 return fileName;
             }
-            string sfname = folder.Substring(0, 9) + "..\\" + simple;
-            return sfname;
+            return folder.Substring(0, 9) + "..\\" + simple;
         }
 
         public bool IsEmptyNewFile(string currentFile)
