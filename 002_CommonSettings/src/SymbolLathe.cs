@@ -913,8 +913,7 @@ namespace CommonSettings
         public override double GetDrawnDiameter()
         {
             double mag = GetInsertCutScaleFactor();
-            double val = GetCutEdgeLength() * mag;
-            return val;
+            return GetCutEdgeLength() * mag;
         }
 
         public override double GetRotation()
