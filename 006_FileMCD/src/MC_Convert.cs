@@ -93,8 +93,7 @@ namespace File_MCD
 
         public static float ParseDistanceUSToFloat(string data, int metre)
         {
-            float result = (float)ParseDistanceUS(data, metre);
-            return result;
+            return (float)ParseDistanceUS(data, metre);
         }
 
         public static double ParsePaperDistanceUS(string data, int metre)
@@ -109,8 +108,7 @@ namespace File_MCD
 
         public static float ParsePaperDistanceToFloat(string data, int metre)
         {
-            float result = (float)ParsePaperDistanceUS(data, metre);
-            return result;
+            return (float)ParsePaperDistanceUS(data, metre);
         }
 
         public static bool ParseTrueFalse(string data)
