@@ -1289,8 +1289,7 @@ namespace File_MCD
 
         public string GetAttributesForEdit(bool visible, bool istable, long id)
         {
-            string text = GetAttributesForEdit(Name, Dta, visible, GetXmlKey(istable), id);
-            return text;
+            return GetAttributesForEdit(Name, Dta, visible, GetXmlKey(istable), id);
         }
 
         public static string GetAttributesForEdit(string name, string data, bool visible, string key, long id)
