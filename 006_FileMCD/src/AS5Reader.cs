@@ -348,15 +348,15 @@ namespace File_MCD
                 if (!string.IsNullOrEmpty(ss))
                 {
                     string[] keyData = ss.Split('=');
-                    bool b = true;
+                    bool nextIsKey = true;
                     foreach (string keyDatad in keyData)
                     {
                         if (!string.IsNullOrEmpty(keyDatad))
                         {
-                            if (b)
+                            if (nextIsKey)
                             {
                                 lineKeys[p] = keyDatad;
-                                b = false;
+                                nextIsKey = false;
                             }
                             else
                             {
