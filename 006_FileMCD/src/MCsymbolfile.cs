@@ -60,13 +60,13 @@ namespace File_MCD
         public void Copy(MCsymbol data)
         {
             Reset();
-            foreach (MClinesym mClinesym in data.lines)
+            foreach (MClinesym sourceLine in data.lines)
             {
-                lines.Add(new MClinesymfile(mClinesym.ef, mClinesym.nf, mClinesym.et, mClinesym.nt));
+                lines.Add(new MClinesymfile(sourceLine.ef, sourceLine.nf, sourceLine.et, sourceLine.nt));
             }
-            foreach (MCarcsym mCarcsym in data.arcs)
+            foreach (MCarcsym sourceArc in data.arcs)
             {
-                arcs.Add(new MCarcsymfile(mCarcsym.ef, mCarcsym.nf, mCarcsym.et, mCarcsym.nt, mCarcsym.ec, mCarcsym.nc));
+                arcs.Add(new MCarcsymfile(sourceArc.ef, sourceArc.nf, sourceArc.et, sourceArc.nt, sourceArc.ec, sourceArc.nc));
             }
             nlins = (uint)lines.Count;
             narcs = (uint)arcs.Count;
@@ -90,19 +90,19 @@ namespace File_MCD
             // a negative scale.
             double DimMax = -999999.99; float Scale;
             float tempScale;
-            foreach (MClinesymfile mClinesym in lines)
+            foreach (MClinesymfile line in lines)
             {
-                if (Math.Abs(mClinesym.ef) > DimMax) { DimMax = Math.Abs(mClinesym.ef); }
-                if (Math.Abs(mClinesym.et) > DimMax) { DimMax = Math.Abs(mClinesym.et); }
-                if (Math.Abs(mClinesym.nf) > DimMax) { DimMax = Math.Abs(mClinesym.nf); }
-                if (Math.Abs(mClinesym.nt) > DimMax) { DimMax = Math.Abs(mClinesym.nt); }
+                if (Math.Abs(line.ef) > DimMax) { DimMax = Math.Abs(line.ef); }
+                if (Math.Abs(line.et) > DimMax) { DimMax = Math.Abs(line.et); }
+                if (Math.Abs(line.nf) > DimMax) { DimMax = Math.Abs(line.nf); }
+                if (Math.Abs(line.nt) > DimMax) { DimMax = Math.Abs(line.nt); }
             }
-            foreach (MCarcsymfile mCarcsym in arcs)
+            foreach (MCarcsymfile arc in arcs)
             {
-                if (Math.Abs(mCarcsym.ef) > DimMax) { DimMax = Math.Abs(mCarcsym.ef); }
-                if (Math.Abs(mCarcsym.et) > DimMax) { DimMax = Math.Abs(mCarcsym.et); }
-                if (Math.Abs(mCarcsym.nf) > DimMax) { DimMax = Math.Abs(mCarcsym.nf); }
-                if (Math.Abs(mCarcsym.nt) > DimMax) { DimMax = Math.Abs(mCarcsym.nt); }
+                if (Math.Abs(arc.ef) > DimMax) { DimMax = Math.Abs(arc.ef); }
+                if (Math.Abs(arc.et) > DimMax) { DimMax = Math.Abs(arc.et); }
+                if (Math.Abs(arc.nf) > DimMax) { DimMax = Math.Abs(arc.nf); }
+                if (Math.Abs(arc.nt) > DimMax) { DimMax = Math.Abs(arc.nt); }
             }
             // Line styles are drawn larger than ordinary symbols.
             tempScale = linestyle ? 1.50f : 0.80f;
