@@ -613,7 +613,7 @@ namespace CommonSettings.Annotation
     /// </summary>
     private string[] GetLines(string line, ref bool validLine, ref StringBuilder triData)
     {
-      string str = "";
+      string lineBeforeComment = "";
       validLine = true;
       if (string.IsNullOrEmpty(line))
       {
@@ -639,13 +639,13 @@ namespace CommonSettings.Annotation
         else
           stringBuilder.Append(ch);
       }
-      str = stringBuilder.ToString();
-      if (string.IsNullOrEmpty(str))
+      lineBeforeComment = stringBuilder.ToString();
+      if (string.IsNullOrEmpty(lineBeforeComment))
       {
         validLine = false;
         return null;
       }
-      string[] parts = str.Split(' ', '\t');
+      string[] parts = lineBeforeComment.Split(' ', '\t');
       int count = 0;
       foreach (string part in parts)
       {
