@@ -656,7 +656,7 @@ namespace File_MCD
 			double Z1 = 0;
 			double height = 2.5;
 			double rotation = 90;
-			string str = "";
+			string textValue = "";
 			string leg = "";
 			string textstyle = "";
 			int horiz = 0;
@@ -672,7 +672,7 @@ namespace File_MCD
 				{
 					if (line1 == "1")
 					{
-						str = line2;
+						textValue = line2;
 					}
 					else
 						if (line1 == "2")
@@ -825,7 +825,7 @@ namespace File_MCD
 			if (JaltaRa.SurveyMaths.IsValidCoord(X1, Y1))
 			{
 				// The tag (code 2) is shown when present; otherwise the value (code 1) is shown.
-				AnaliticalText dxfobject = new AnaliticalText(((!string.IsNullOrEmpty(leg)) ? leg : str), textstyle, (vertical + " " + horizontal), X1, Y1, rotation, height);
+				AnaliticalText dxfobject = new AnaliticalText(((!string.IsNullOrEmpty(leg)) ? leg : textValue), textstyle, (vertical + " " + horizontal), X1, Y1, rotation, height);
 				AddToList(dxfobject, drawingList, common);
 			}
 		}
@@ -847,7 +847,7 @@ namespace File_MCD
 			double Z1 = 0;
 			double height = 2.5;
 			double rotation = 90;
-			string str = "";
+			string textValue = "";
 			string leg = "";
 			string textstyle = "";
 			int horiz = 0;
@@ -862,7 +862,7 @@ namespace File_MCD
 				{
 					if (line1 == "1")
 					{
-						str = line2;
+						textValue = line2;
 					}
 					else
 						if (line1 == "2")
@@ -999,9 +999,9 @@ namespace File_MCD
 			{
 				// An ATTDEF with neither tag nor value adds no text. ATTRIB adds one even when
 				// both are empty.
-				if (!string.IsNullOrEmpty(leg) || !string.IsNullOrEmpty(str))
+				if (!string.IsNullOrEmpty(leg) || !string.IsNullOrEmpty(textValue))
 				{
-					AnaliticalText dxfobject = new AnaliticalText(((!string.IsNullOrEmpty(leg)) ? leg : str), textstyle, (vertical + " " + horizontal), X1, Y1, rotation, height);
+					AnaliticalText dxfobject = new AnaliticalText(((!string.IsNullOrEmpty(leg)) ? leg : textValue), textstyle, (vertical + " " + horizontal), X1, Y1, rotation, height);
 					AddToList(dxfobject, drawingList, common);
 				}
 			}
@@ -1024,7 +1024,7 @@ namespace File_MCD
 			double Y1 = 0;
 			double height = 2.5;
 			double rotation = 90;
-			string str = "";
+			string textValue = "";
 			string textstyle = "";
 			int horiz = 0;
 			int vertAlign = 0;
@@ -1038,7 +1038,7 @@ namespace File_MCD
 				{
 					if (line1 == "1")
 					{
-						str = line2;
+						textValue = line2;
 					}
 					else
 						if (line1 == "7")
@@ -1149,9 +1149,9 @@ namespace File_MCD
 			}
 
 			// Text with an empty string is dropped.
-			if (JaltaRa.SurveyMaths.IsValidCoord(X1, Y1) && !string.IsNullOrEmpty(str))
+			if (JaltaRa.SurveyMaths.IsValidCoord(X1, Y1) && !string.IsNullOrEmpty(textValue))
 			{
-				AnaliticalText dxfobject = new AnaliticalText(str, textstyle, (vertical + " " + horizontal), X1, Y1, rotation, height);
+				AnaliticalText dxfobject = new AnaliticalText(textValue, textstyle, (vertical + " " + horizontal), X1, Y1, rotation, height);
 				AddToList(dxfobject, drawingList, common);
 			}
 
