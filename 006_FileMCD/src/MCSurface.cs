@@ -239,9 +239,9 @@ namespace File_MCD
 			// is recorded only once.
 			if (TrianglesDeleted.Count > 0)
 			{
-				foreach (Object obj in TrianglesDeleted)
+				foreach (Object deletedTriangle in TrianglesDeleted)
 				{
-					if (((TriangleDeleted) obj).IsEqual(data))
+					if (((TriangleDeleted) deletedTriangle).IsEqual(data))
 					{
 						exists = true;
 						break;
@@ -265,9 +265,9 @@ namespace File_MCD
 					bool exists = false;
 					int j = 0;
 
-					foreach (Object obj in TrianglesDeleted)
+					foreach (Object deletedTriangle in TrianglesDeleted)
 					{
-						if (((TriangleDeleted) obj).IsEqual(data))
+						if (((TriangleDeleted) deletedTriangle).IsEqual(data))
 						{
 							exists = true;
 							break;
@@ -937,10 +937,9 @@ namespace File_MCD
 
 		public int[] GetColorData()
 		{
-			int[] colors = new int[] {	MajorContourColour, 
+			return new int[] {	MajorContourColour, 
 										MinorContourColour, 
 										TriangleColour};
-			return colors;
 		}
 
 		public string GetMajorContourStepString()
