@@ -423,7 +423,7 @@ namespace File_MCD
 
 		public string[] GetFormData(string func)
 		{
-			string[] data = new string[] { "Current", 
+			return new string[] { "Current", 
                                             CurrentPointTargetName, 
 											"NextPoint", 
 											PointStart.ToString(),
@@ -434,8 +434,6 @@ namespace File_MCD
 											"ExistingCoordinateType",
 											ExistingCoordinateType
 			};
-
-			return data;
 		}
 
 		/// <summary>
@@ -1295,14 +1293,12 @@ namespace File_MCD
         public static string GetAttributesForEdit(string name, string data, bool visible, string key, long id)
         {
             // Tab-separated fields ending in CRLF. An id of 0 is written as an empty field.
-            string text = name.GetStandardStringForNullString() + "\t" +
+            return name.GetStandardStringForNullString() + "\t" +
                           data.GetStandardStringForNullString() + "\t" +
                           visible.ToString() + "\t" +
                           key.GetStandardStringForNullString() + "\t" +
                           (id != 0 ? id.ToString() : "") +
                           "\r\n";
-
-            return text;
         }
     }
 	#endregion
