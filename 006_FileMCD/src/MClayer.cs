@@ -226,10 +226,9 @@ namespace File_MCD
         }
         public override string ToString()
         {
-            string s = "(" + ID + ") " + name + " " + on.ToString() +
+            return "(" + ID + ") " + name + " " + on.ToString() +
                 (IsInternalLayer ? " Internal " : " ") +
                 (RejectThisLayer ? " REJECT " : " ");
-            return s;
         }
         public void Dump(string from)
         {
