@@ -264,18 +264,18 @@ namespace File_MCD
                                         float et = 0; float nt = 0;
                                         foreach (string valueStr in Value)
                                         {
-                                            string str = valueStr;
-                                            if (!string.IsNullOrEmpty(str))
+                                            string field = valueStr;
+                                            if (!string.IsNullOrEmpty(field))
                                             {
-                                                str = str.Trim();
-                                                if (!string.IsNullOrEmpty(str))
+                                                field = field.Trim();
+                                                if (!string.IsNullOrEmpty(field))
                                                 {
                                                     if ((currentGroup == "length") || (currentGroup == "radius"))
                                                     {
                                                         // Every non-empty field in a radius or length line
                                                         // overwrites break_rad, so the last field on the
                                                         // last such line wins.
-                                                        break_rad = MC_Convert.ParseDistanceUSToFloat(str, metre);
+                                                        break_rad = MC_Convert.ParseDistanceUSToFloat(field, metre);
                                                         // With an explicit unit the parser has already
                                                         // divided by the millimetre constant once, and this
                                                         // divides again. Example with mm: 5 becomes 5 / C /
@@ -291,16 +291,16 @@ namespace File_MCD
                                                         switch (check++)
                                                         {
                                                             case 0:
-                                                                ef = MC_Convert.ParseDistanceUSToFloat(str, metre);
+                                                                ef = MC_Convert.ParseDistanceUSToFloat(field, metre);
                                                                 break;
                                                             case 1:
-                                                                nf = MC_Convert.ParseDistanceUSToFloat(str, metre);
+                                                                nf = MC_Convert.ParseDistanceUSToFloat(field, metre);
                                                                 break;
                                                             case 2:
-                                                                et = MC_Convert.ParseDistanceUSToFloat(str, metre);
+                                                                et = MC_Convert.ParseDistanceUSToFloat(field, metre);
                                                                 break;
                                                             case 3:
-                                                                nt = MC_Convert.ParseDistanceUSToFloat(str, metre);
+                                                                nt = MC_Convert.ParseDistanceUSToFloat(field, metre);
                                                                 // The same second division by the millimetre
                                                                 // constant is applied to all four coordinates, but
                                                                 // only once the fourth field is read; a line with
@@ -320,24 +320,24 @@ namespace File_MCD
                                                         switch (check++)
                                                         {
                                                             case 0:
-                                                                ef = MC_Convert.ParseDistanceUSToFloat(str, metre);
+                                                                ef = MC_Convert.ParseDistanceUSToFloat(field, metre);
                                                                 break;
                                                             case 1:
-                                                                nf = MC_Convert.ParseDistanceUSToFloat(str, metre);
+                                                                nf = MC_Convert.ParseDistanceUSToFloat(field, metre);
                                                                 break;
                                                             case 2:
-                                                                et = MC_Convert.ParseDistanceUSToFloat(str, metre);
+                                                                et = MC_Convert.ParseDistanceUSToFloat(field, metre);
                                                                 break;
                                                             case 3:
-                                                                nt = MC_Convert.ParseDistanceUSToFloat(str, metre);
+                                                                nt = MC_Convert.ParseDistanceUSToFloat(field, metre);
                                                                 break;
                                                             // The file order for arcs is nc before ec, the
                                                             // reverse of the constructor's last two arguments.
                                                             case 4:
-                                                                nc = MC_Convert.ParseDistanceUSToFloat(str, metre);
+                                                                nc = MC_Convert.ParseDistanceUSToFloat(field, metre);
                                                                 break;
                                                             case 5:
-                                                                ec = MC_Convert.ParseDistanceUSToFloat(str, metre);
+                                                                ec = MC_Convert.ParseDistanceUSToFloat(field, metre);
                                                                 // An arc is added only when all six fields are
                                                                 // present; shorter lines are dropped without error.
                                                                 if (metre != 0)
