@@ -25,9 +25,8 @@ namespace File_MCD
          long n_ = (long)(Math.Round(n, decimalsRound) * 1000);
          // Zero-padding to 15 digits makes string order match numeric order for values that are
          // not negative.
-         string result = e_.ToString("000000000000000") +
+         return e_.ToString("000000000000000") +
               ":" + n_.ToString("000000000000000");
-			return result;
 		}
 
 		public override string ToString()
