@@ -782,12 +782,12 @@ namespace File_MCD.LX
             // The serializer is built from the runtime type, so derived point types write their
             // own elements.
             XmlSerializer xmlSerializer = new XmlSerializer(item.GetType());
-            StringWriter str = new StringWriter();
-            XmlWriter xmlWrite = XmlWriter.Create(str, GetXmlWriterSettings());
+            StringWriter writer = new StringWriter();
+            XmlWriter xmlWrite = XmlWriter.Create(writer, GetXmlWriterSettings());
             xmlSerializer.Serialize(xmlWrite, item);
-            string text = str.ToString();
+            string text = writer.ToString();
             text = CStools.CleanXMLFragment(text);
-            str.Close();
+            writer.Close();
             return text;
         }
 
