@@ -761,7 +761,7 @@ namespace File_MCD
             int newListCount = 0;
 
 
-            //EDGE 44 Add headers at the begining of each String with length over 60
+            //Add headers at the begining of each String with length over 60
             for( int i = 0; i < lay.texts.Count; i++ )
                 {
                 MCtext txt = lay.texts[i];
@@ -814,7 +814,7 @@ namespace File_MCD
                     newListCount += mod;
                     }
                 }
-            //EDGE 44 end add header
+            //end add header
 
 
             try
@@ -873,7 +873,7 @@ namespace File_MCD
                     }
 
 
-                //EDGE 44 start add header
+                //start add header
                 for( int i = 0; i < lay.texts.Count; i++ )
                     {
                     MCtext txt = lay.texts[i];
@@ -1001,7 +1001,7 @@ namespace File_MCD
                                 }
 
                             }
-                        //EDGE 44 end add header
+                        //end add header
                         }
                     }
                 }
@@ -1464,7 +1464,6 @@ namespace File_MCD
                     {
                     MCpoint cpoint = mclay.points[i];
 
-                    //EDGE 9, non-existent pt #s being recognised
                     if( MCpointlist.ContainsKey( cpoint.ptno ) )
                         {
                         MCpointlist[cpoint.ptno].code = code;
@@ -2588,7 +2587,6 @@ namespace File_MCD
 
             #region 6000 - Contour Line with Text
 
-            //EDGE 20:
             //  Return the base symbol name as returned by 'symbolscalecode()'
 
             if( !string.IsNullOrEmpty( code ) )
@@ -5344,7 +5342,6 @@ namespace File_MCD
                             h = p.height;
 
                             foundPoint = true;
-                            //EDGE 39 Fix
                             if ( boundaryPts != null && boundaryPts.ContainsKey( i ) )
                                 {
                                 h = boundaryPts[i].heightDs;
