@@ -139,16 +139,16 @@ namespace File_MCD.SVG
                     {
                         var x = (float)(text.e);
                         var y = (float)(WorldSize.Y - text.n);
-                        var s = (float)(text.ht);
-                        var a = 1f;
+                        var height = (float)(text.ht);
+                        var width = 1f;
                         // The image width is stored in the justify field. If it does not parse,
                         // TryParse sets the width to 0.
-                        if (float.TryParse(text.justify, out a)) { }
+                        if (float.TryParse(text.justify, out width)) { }
                         // After mirroring, the stored point is the image's bottom edge.
                         // Subtracting the height gives the top edge that SVG expects.
-                        y -= s;
+                        y -= height;
                         // The file name is whatever follows the "__IMG__" marker.
-                        var im = new SvgDrawImage(text.str.Substring("__IMG__".Length), "", x, y, a, s);
+                        var im = new SvgDrawImage(text.str.Substring("__IMG__".Length), "", x, y, width, height);
                         _graphicsList.Add(im);
                     }
                 }
