@@ -108,8 +108,8 @@ namespace File_MCD.SVG
             // first.
             for (int i = this._graphicsList.Count - 1; i >= 0; i--)
             {
-                var s = (SvgDrawObject)this._graphicsList[i];
-                rString += s.GetXmlStr(scale);
+                var drawObject = (SvgDrawObject)this._graphicsList[i];
+                rString += drawObject.GetXmlStr(scale);
             }
             return rString;
         }
