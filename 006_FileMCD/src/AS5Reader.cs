@@ -336,18 +336,18 @@ namespace File_MCD
         /// </summary>
         protected void GetLineCoupleDetail(string line1, string line2)
         {
-            string[] s = line2.Split(',');
+            string[] pairs = line2.Split(',');
             for (int i = 0; i < lineKeys.Length; i++)
             {
                 lineKeys[i] = "";
                 lineData[i] = "";
             }
             int p = 0;
-            foreach (string ss in s)
+            foreach (string pair in pairs)
             {
-                if (!string.IsNullOrEmpty(ss))
+                if (!string.IsNullOrEmpty(pair))
                 {
-                    string[] keyData = ss.Split('=');
+                    string[] keyData = pair.Split('=');
                     bool nextIsKey = true;
                     foreach (string keyDatad in keyData)
                     {
