@@ -2115,18 +2115,18 @@ namespace CommonSettings
 				throw new Exception ( PDN_Resources.GetString("mc.Error.Quadrant.40") );  //"Illegal, greater than 90 degrees."
 			}
 
-		    double val = 0;
+		    double wholeCircleBearing = 0;
 		    // Quadrant to whole circle: N x E = x, N x W = 360 - x, S x E = 180 - x, S x W = 180 +
 		    // x. So S30E gives 150 and S30W gives 210.
 		    if (firstPart == "N")
 		    {
 		        if (thirdPart == "W")
 		        {
-			        val = 360.0 - returnvalue;
+			        wholeCircleBearing = 360.0 - returnvalue;
 		        }
 		        else if (thirdPart == "E")
 		        {
-			        val = returnvalue;
+			        wholeCircleBearing = returnvalue;
 		        }
 		        else
 		        {
@@ -2136,9 +2136,9 @@ namespace CommonSettings
 		    else if (firstPart == "S")
 		    {
 			    if (thirdPart == "W")
-					val = 180.0 + returnvalue;
+					wholeCircleBearing = 180.0 + returnvalue;
 			    else if (thirdPart == "E")
-					val = 180.0 - returnvalue;
+					wholeCircleBearing = 180.0 - returnvalue;
 			    else
 			    {
 					throw new Exception ( PDN_Resources.GetString("mc.Error.Quadrant.30") ); //"Should be E or W for S"
@@ -2148,7 +2148,7 @@ namespace CommonSettings
 		    {
 				throw new Exception ( PDN_Resources.GetString("mc.Error.Quadrant.30") ); //"Should be N or S for first symbol"
 		    }
-		    returnvalue = val;
+		    returnvalue = wholeCircleBearing;
 		    if (invert) 
 				returnvalue *= -1;
 			
