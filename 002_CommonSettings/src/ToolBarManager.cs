@@ -236,13 +236,13 @@ sortedList.Add(TBase.GetSortKey(), TBase);
             // Numbering starts at the current bar count and goes up until a free "Buttons n" name
             // is found.
             int cnt = toolbars.Count;
-            string val = string.Format("Buttons {0:0}", cnt);
-            while (toolbars.ContainsKey(val))
+            string name = string.Format("Buttons {0:0}", cnt);
+            while (toolbars.ContainsKey(name))
             {
                 cnt++;
-                val = string.Format("Buttons {0:0}", cnt);
+                name = string.Format("Buttons {0:0}", cnt);
             }
-            return val;
+            return name;
         }
 
         public CurrentSettingsToolBarBase GetToolBarByName(string name)
