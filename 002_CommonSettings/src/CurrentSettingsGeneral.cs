@@ -526,9 +526,9 @@ namespace CommonSettings
 					// an integer.
 					if (i == (int)Platform.GridProperties.TextHeight)
 					{
-						string val = data[i].ToString();
+						string textHeightEntry = data[i].ToString();
 						int integer = TextScale;
-                        if (int.TryParse(val, out integer))
+                        if (int.TryParse(textHeightEntry, out integer))
                         {
                             TextScale = integer;
                         }
@@ -538,9 +538,9 @@ namespace CommonSettings
 		}
 		public void SetHelp()
 		{
-			string val = "valronia6.chm";
-			if (this.HelpFileMC != val)
-				this.HelpFileMC = val;
+			string helpFileName = "valronia6.chm";
+			if (this.HelpFileMC != helpFileName)
+				this.HelpFileMC = helpFileName;
 		}
 		public void SetStandardPaths(string data, string support)
 		{
