@@ -534,10 +534,10 @@ namespace DrawTools
             // −0.2 gives 300.
             if (this.segmentIndexDisplayed != -1 && !this.InsideArcNow)
             {
-                float num = 90f;
+                float perpendicularAngle = 90f;
                 if (this.SegmentOffsets[this.segmentIndexDisplayed] < -0.005)
-                    num = -90f;
-                brg = JaltaRa.SurveyMaths.degrees(this.SegmentBearings[this.segmentIndexDisplayed] + num);
+                    perpendicularAngle = -90f;
+                brg = JaltaRa.SurveyMaths.degrees(this.SegmentBearings[this.segmentIndexDisplayed] + perpendicularAngle);
             }
             this.TempData.CopyTo(this.PaintData, this.IsCircularCutter, brg);
             this.SetStats(false, true, false);
@@ -625,11 +625,11 @@ namespace DrawTools
         {
             if (this.InsertMng == null)
                 return false;
-            bool flag = false;
+            bool changed = false;
             // The manager may replace the offset. The flag it sets through ref is what the caller
             // receives.
-            this.CurrentOffset.Copy(this.InsertMng.GetNewInsertPosition(this.CurrentOffset, this.IsTurnLockBearingSet, this.TurnLockBearing, ref flag));
-            return flag;
+            this.CurrentOffset.Copy(this.InsertMng.GetNewInsertPosition(this.CurrentOffset, this.IsTurnLockBearingSet, this.TurnLockBearing, ref changed));
+            return changed;
         }
 
         /// <summary>
@@ -655,20 +655,20 @@ namespace DrawTools
                 return;
             if (step == 0)
             {
-                int num = this.InsertMng.SetInsertVector(step, this.CutterOffsetPointD, this.CurrentCentre);
+                int slot = this.InsertMng.SetInsertVector(step, this.CutterOffsetPointD, this.CurrentCentre);
                 // A negative slot means the manager did not accept the point.
-                if (num <= -1)
+                if (slot <= -1)
                     return;
-                this.InsertMng.SetInsertVector(num, this.CutterOffsetPointD, false);
+                this.InsertMng.SetInsertVector(slot, this.CutterOffsetPointD, false);
             }
             else if (step == 1)
             {
                 this.InsertMng.SetAttempts(step);
                 // The recorded bearing runs from the cutter offset point to the current centre.
-                int num = this.InsertMng.SetInsertVector(step, (float)JaltaRa.SurveyMaths.bearing(this.CutterOffsetPointD, this.CurrentCentre), vectorSegment, dist, isCrashSegment, vect);
-                if (num <= -1)
+                int slot = this.InsertMng.SetInsertVector(step, (float)JaltaRa.SurveyMaths.bearing(this.CutterOffsetPointD, this.CurrentCentre), vectorSegment, dist, isCrashSegment, vect);
+                if (slot <= -1)
                     return;
-                this.InsertMng.SetInsertVector(num, this.CutterOffsetPointD, UnderCut);
+                this.InsertMng.SetInsertVector(slot, this.CutterOffsetPointD, UnderCut);
             }
             else
             {
@@ -714,8 +714,8 @@ namespace DrawTools
             ++this.LockedVertex.Ticks;
             // The lock reason only holds after more ticks than TicksEndPoint[3]. Even then, any
             // segment closer than DistanceForCrashToBeDetected refuses it.
-            bool flag = this.LockedVertex.Ticks > this.TicksEndPoint[3];
-            if (flag)
+            bool enoughTicks = this.LockedVertex.Ticks > this.TicksEndPoint[3];
+            if (enoughTicks)
             {
                 for (int index = 0; index < this.SegmentOffsets.Length; ++index)
                 {
@@ -723,7 +723,7 @@ namespace DrawTools
                         return false;
                 }
             }
-            return flag;
+            return enoughTicks;
         }
 
         /// <summary>
@@ -777,8 +777,8 @@ namespace DrawTools
             if (this.LockedVertexBearingPrevious > 999.0)
                 return false;
             // Held while travel stays within 1° of the stored bearing, in either direction.
-            bool flag = JaltaRa.SurveyMaths.issamebearingbothdirections(this.LockedVertexBearingPrevious, this.LastTravelBearing, 1.0);
-            if (flag)
+            bool sameBearing = JaltaRa.SurveyMaths.issamebearingbothdirections(this.LockedVertexBearingPrevious, this.LastTravelBearing, 1.0);
+            if (sameBearing)
             {
                 // Slot 0 counts travel in the same direction and slot 1 counts travel in the
                 // reverse direction. Once each has been seen more than once, the hold is released.
@@ -789,7 +789,7 @@ namespace DrawTools
                 if (this.unlockVertexCounts[0] > 1 && this.unlockVertexCounts[1] > 1)
                     return false;
             }
-            return flag;
+            return sameBearing;
         }
 
         /// <summary>
@@ -844,7 +844,7 @@ namespace DrawTools
         {
             if (!this.HotSpotAllowed)
                 return false;
-            bool flag = false;
+            bool sleeping = false;
             // Runs on the Crash timer, not the HotSpot timer. The HotSpot count is only reset
             // here.
             if (this.IsTimerOver(CommonSettings.CSconstants.TickTimerType.Crash))
@@ -852,11 +852,11 @@ namespace DrawTools
                 // Sleeping means the hot spot is green and the offset has moved less than 3.0
                 // since the last expiry.
                 if (this.HotSpotGreen && this.CurrentOffset.Length(this.HotSpotLocationPrevious) < 3.0)
-                    flag = true;
+                    sleeping = true;
                 this.ClearSerialTicks(CommonSettings.CSconstants.TickTimerType.HotSpot);
                 this.HotSpotLocationPrevious.Copy(this.CurrentOffset);
             }
-            return flag;
+            return sleeping;
         }
 
         public double AdjustCutPathDiameter(double diameter)
@@ -1038,22 +1038,22 @@ namespace DrawTools
           bool betweenSecond)
         {
             int index = 0;
-            bool[] flagArray = new bool[2];
+            bool[] alignedWithTravel = new bool[2];
             // Each flag is true when that segment's bearing is within ±10° of travel.
-            flagArray[0] = (double)JaltaRa.SurveyMaths.delta_brg_signed(targetBearing[0], this.LastTravelBearing) > -10.0 && (double)JaltaRa.SurveyMaths.delta_brg_signed(targetBearing[0], this.LastTravelBearing) < 10.0;
-            flagArray[1] = (double)JaltaRa.SurveyMaths.delta_brg_signed(targetBearing[1], this.LastTravelBearing) > -10.0 && (double)JaltaRa.SurveyMaths.delta_brg_signed(targetBearing[1], this.LastTravelBearing) < 10.0;
-            bool flag = (double)JaltaRa.SurveyMaths.delta_brg_signed(targetBearing[0], targetBearing[1]) > -10.0 && (double)JaltaRa.SurveyMaths.delta_brg_signed(targetBearing[0], targetBearing[1]) < 10.0;
+            alignedWithTravel[0] = (double)JaltaRa.SurveyMaths.delta_brg_signed(targetBearing[0], this.LastTravelBearing) > -10.0 && (double)JaltaRa.SurveyMaths.delta_brg_signed(targetBearing[0], this.LastTravelBearing) < 10.0;
+            alignedWithTravel[1] = (double)JaltaRa.SurveyMaths.delta_brg_signed(targetBearing[1], this.LastTravelBearing) > -10.0 && (double)JaltaRa.SurveyMaths.delta_brg_signed(targetBearing[1], this.LastTravelBearing) < 10.0;
+            bool segmentsAligned = (double)JaltaRa.SurveyMaths.delta_brg_signed(targetBearing[0], targetBearing[1]) > -10.0 && (double)JaltaRa.SurveyMaths.delta_brg_signed(targetBearing[0], targetBearing[1]) < 10.0;
             // Between both segments and not aligned with both: prefer the other segment when
             // aligned with one and a crash is near. Otherwise take the closer offset.
-            if ((betweenFirst & betweenSecond) && (!flagArray[0] || !flagArray[1]))
+            if ((betweenFirst & betweenSecond) && (!alignedWithTravel[0] || !alignedWithTravel[1]))
             {
-                if (flagArray[0] && this.IsCrashApproachingFar(offset[1]))
+                if (alignedWithTravel[0] && this.IsCrashApproachingFar(offset[1]))
                 {
                     index = 1;
                     if (this.IsCircularCutter)
                         this.SetCrashOverride(offset[1], "Circ", targetBearing[1]);
                 }
-                else if (flagArray[1] && this.IsCrashApproaching(offset[0]))
+                else if (alignedWithTravel[1] && this.IsCrashApproaching(offset[0]))
                     index = 0;
                 else
                     index = Math.Abs(offset[0]) < Math.Abs(offset[1]) ? 0 : 1;
@@ -1062,7 +1062,7 @@ namespace DrawTools
             {
                 index = 1;
             }
-            else if (betweenFirst && this.IsCrashApproaching(offset[1]) && !flag)
+            else if (betweenFirst && this.IsCrashApproaching(offset[1]) && !segmentsAligned)
             {
                 index = 1;
                 if (this.IsCircularCutter)
@@ -1111,27 +1111,27 @@ namespace DrawTools
             this.CrashTargetScreenShift = 0.0f;
             double abest1 = Math.Abs(this.GetBestOffsetDistance(false));
             double abest2 = Math.Abs(this.GetBestOffsetDistance());
-            bool flag = this.IsCrashOffsetDistanceValid;
+            bool crashOffsetValid = this.IsCrashOffsetDistanceValid;
             bool crashFarArrowVisible = this.CrashFarArrowVisible;
             // An aborted near crash drops the crash offset and falls back to the plain best
             // offset, so the far-arrow branch can take over.
-            if (this.IsCrashNearAborted(flag || this.IsTurnLockBearingSet))
+            if (this.IsCrashNearAborted(crashOffsetValid || this.IsTurnLockBearingSet))
             {
                 this.CrashOffsetDistance = 0.0f;
-                flag = false;
+                crashOffsetValid = false;
                 this.CrashUnderCutNow = false;
                 crashFarArrowVisible = true;
                 abest2 = abest1;
             }
-            if (flag)
+            if (crashOffsetValid)
             {
                 // The crash arrow only shows beyond 2 steps, and only when within
                 // StepDistanceForCrash or under 12 steps. Example at index 5: abest2 0.5 → 5
                 // steps, shift 26 × 5 × ConsoleScaleY = 130 × ConsoleScaleY.
                 if (Math.Abs(abest2) > (double)this.StepDistance * 2.0)
                 {
-                    int num = (int)(abest2 / (double)this.StepDistance);
-                    if (abest2 < (double)this.StepDistanceForCrash || num < 12)
+                    int crashSteps = (int)(abest2 / (double)this.StepDistance);
+                    if (abest2 < (double)this.StepDistanceForCrash || crashSteps < 12)
                     {
                         this.SetState(CutState.ShowCrashArrow);
                         this.CrashTargetScreenShiftPrior = this.CrashTargetScreenShift = (float)(26.0 * (abest2 / (double)this.StepDistance) * this.ConsoleScaleY);
@@ -1140,13 +1140,13 @@ namespace DrawTools
             }
             else if (crashFarArrowVisible && !JaltaRa.SurveyMaths.iszero(this.CrashFarOffset))
             {
-                int num = (int)(Math.Abs(this.CrashFarOffset) / (double)this.StepDistance);
+                int farSteps = (int)(Math.Abs(this.CrashFarOffset) / (double)this.StepDistance);
                 // Steps are clamped to 7..20, so the shift lies between 105 and 300 times
                 // ConsoleScaleY.
-                if (num > 20)
-                    num = 20;
+                if (farSteps > 20)
+                    farSteps = 20;
                 this.SetState(CutState.ShowCrashArrow);
-                this.CrashTargetScreenShiftPrior = this.CrashTargetScreenShift = (float)(15 * (num > 7 ? num : 7) * (double)this.ConsoleScaleY);
+                this.CrashTargetScreenShiftPrior = this.CrashTargetScreenShift = (float)(15 * (farSteps > 7 ? farSteps : 7) * (double)this.ConsoleScaleY);
             }
             else if (crashFarArrowVisible && !JaltaRa.SurveyMaths.iszero(this.CrashTargetScreenShiftPrior) && !this.IsTurnLockBearingSet)
             {
@@ -1181,10 +1181,10 @@ namespace DrawTools
             this.ScaleRotationGapDegrees = 72f;
             // Truncation to whole steps. At step 0.1, an offset of 0.79 gives 7 and stays visible,
             // while 0.8 gives 8 and hides.
-            int num = (int)(actualOffsetAbs / (double)this.StepDistance);
+            int steps = (int)(actualOffsetAbs / (double)this.StepDistance);
             // Eight or more steps away with no crash hides the indicator and arrow. A crash in
             // progress keeps them shown at any distance.
-            if (actualOffsetAbs >= (double)this.StepDistance && num >= 8 && JaltaRa.SurveyMaths.iszero(crashOffsetDistance))
+            if (actualOffsetAbs >= (double)this.StepDistance && steps >= 8 && JaltaRa.SurveyMaths.iszero(crashOffsetDistance))
             {
                 this.SetState(CutState.HideIndicator);
                 this.SetState(CutState.HideArrow);
@@ -1248,26 +1248,26 @@ namespace DrawTools
             // Hysteresis for the readout: a bearing within 45° of the saved one is accepted at
             // once. SameQuadCount drops to 0 on the first miss and then counts down. After six
             // consecutive misses (below −5) the new bearing is accepted and saved.
-            bool flag1 = JaltaRa.SurveyMaths.delta_brg(this.BearingReadout, this.TargetPathBearingSave) < 45f;
-            if (flag1)
+            bool nearSavedBearing = JaltaRa.SurveyMaths.delta_brg(this.BearingReadout, this.TargetPathBearingSave) < 45f;
+            if (nearSavedBearing)
                 ++this.SameQuadCount;
             else if (this.SameQuadCount > 0)
                 this.SameQuadCount = 0;
             else
                 --this.SameQuadCount;
 
-            if (flag1 || this.SameQuadCount > 0 || this.SameQuadCount < -5)
+            if (nearSavedBearing || this.SameQuadCount > 0 || this.SameQuadCount < -5)
             {
                 // On forced acceptance, a readout more than 120° from the travel average is turned
                 // around, so the arrow points along travel.
-                if (!flag1 && (double)JaltaRa.SurveyMaths.delta_brg(this.BearingReadout, this.LastTravelBearingAvg) > 120.0)
+                if (!nearSavedBearing && (double)JaltaRa.SurveyMaths.delta_brg(this.BearingReadout, this.LastTravelBearingAvg) > 120.0)
                     this.BearingReadout = JaltaRa.SurveyMaths.degrees(180f + this.BearingReadout);
                 this.TargetPathBearing = this.TempData.TargetRotationArrow = this.TempData.TargetRotationIndicator = this.BearingReadout;
                 this.TargetPathBearingSave = this.BearingReadout;
                 if (this.SameQuadCount < 0)
                     this.SameQuadCount = 0;
             }
-            else if (!flag1 && this.SameQuadCount > -5)
+            else if (!nearSavedBearing && this.SameQuadCount > -5)
             {
                 // Provisional change: shown for this pass but not saved, turned around when over
                 // 90° from the travel average.
@@ -1311,10 +1311,10 @@ namespace DrawTools
                 // follows whether the arrow points with the arc or against it.
                 if (vertexLock && JaltaRa.SurveyMaths.issamebearingbothdirections(this.TempData.TargetRotationArrow, this.TargetPathBearingAc, 1.0) && JaltaRa.SurveyMaths.issamebearingbothdirections(lockedBearing, this.TargetPathBearingAc, 1.0))
                 {
-                    bool flag2 = !JaltaRa.SurveyMaths.issamebearing(this.TempData.TargetRotationArrow, this.TargetPathBearingAc, 1.0);
-                    if (flag2 && this.pathInSameDirectionAsHeadingLocked)
+                    bool arrowAgainstArc = !JaltaRa.SurveyMaths.issamebearing(this.TempData.TargetRotationArrow, this.TargetPathBearingAc, 1.0);
+                    if (arrowAgainstArc && this.pathInSameDirectionAsHeadingLocked)
                         this.pathInSameDirectionAsHeadingLocked = false;
-                    else if (!this.pathInSameDirectionAsHeadingLocked && !flag2)
+                    else if (!this.pathInSameDirectionAsHeadingLocked && !arrowAgainstArc)
                         this.pathInSameDirectionAsHeadingLocked = true;
                 }
                 this.BestSettingPos.SetArrowBiasToLine(offsetPoint, this.GetCurrentSegments(offsetPoint, currentBearing, vertexLock, lockedBearing), this.StepDistance, this.IsCrashOffsetDistanceValid || this.IsTurnLockBearingSet, this.InsideArcNow, travelMatchsPath, this.IsArcTravelReversed());
@@ -1372,17 +1372,17 @@ namespace DrawTools
 
         public bool IsDoubleUnderCut(bool underCut)
         {
-            int num = 0;
+            int negativeOffsetCount = 0;
             for (int index = 0; index < this.SegmentOffsets.Length; ++index)
-                num += this.SegmentOffsets[index] < 0.0 ? 1 : 0;
+                negativeOffsetCount += this.SegmentOffsets[index] < 0.0 ? 1 : 0;
             // Needs both segment offsets negative, a circular cutter, twice the direct distance
             // inside the crash distance, and segment 1 not perpendicular.
-            return underCut && this.IsCircularCutter && this.DistanceDirect * 2.0 < (double)this.DistanceForCrashToBeDetected && num == 2 && !this.SegmentPerpendiculars[1];
+            return underCut && this.IsCircularCutter && this.DistanceDirect * 2.0 < (double)this.DistanceForCrashToBeDetected && negativeOffsetCount == 2 && !this.SegmentPerpendiculars[1];
         }
 
         public bool IsBestOffsetDistanceValid()
         {
-            double num1 = Math.Abs(this.GetBestOffsetDistance());
+            double bestOffset = Math.Abs(this.GetBestOffsetDistance());
             // Only two plain line segments with at most one perpendicular take the stricter tests.
             // Any other layout just checks the best offset against the crash distance.
             if (SegmentTypes[0] == '1' && SegmentTypes[1] == '1' && (!this.SegmentPerpendiculars[0] || !this.SegmentPerpendiculars[1]))
@@ -1394,12 +1394,12 @@ namespace DrawTools
                 }
                 for (int index = 0; index < this.SegmentOffsets.Length; ++index)
                 {
-                    double num2 = Math.Abs(this.SegmentOffsets[index]);
-                    if (JaltaRa.SurveyMaths.isequal(num1, num2, 0.01) && !this.SegmentPerpendiculars[index] && !this.IsCrashApproaching(this.CrashOffsetDistance))
+                    double segmentOffset = Math.Abs(this.SegmentOffsets[index]);
+                    if (JaltaRa.SurveyMaths.isequal(bestOffset, segmentOffset, 0.01) && !this.SegmentPerpendiculars[index] && !this.IsCrashApproaching(this.CrashOffsetDistance))
                         return false;
                 }
             }
-            return this.IsCrashApproaching(num1);
+            return this.IsCrashApproaching(bestOffset);
         }
 
         public virtual bool GetUnderCutOverride(ref bool reversedArc)
@@ -1416,8 +1416,8 @@ namespace DrawTools
         {
             // Returns the segment found plus the one after it. PathSegments must hold an entry at
             // found index + 1, and at index 2 for the fallback.
-            int num1 = -1;
-            int index1 = 0;
+            int foundIndex = -1;
+            int segmentIndex = 0;
             if (lockedVertex)
             {
                 foreach (VectorPathSegment pathSegment in this.PathSegments)
@@ -1426,10 +1426,10 @@ namespace DrawTools
                     // inside the early crash distance.
                     if (pathSegment != null && pathSegment.IsLine && pathSegment.IsSameBearing((double)currentBearing, 5.0) && this.IsCrashApproachingFar(Math.Abs(pathSegment.GetOffsetDistance(offsetPoint))))
                     {
-                        num1 = index1;
+                        foundIndex = segmentIndex;
                         break;
                     }
-                    ++index1;
+                    ++segmentIndex;
                 }
             }
             else if (this.InsideArcNow)
@@ -1438,47 +1438,47 @@ namespace DrawTools
                 {
                     if (pathSegment != null && pathSegment.IsIncludedAngle(offsetPoint))
                     {
-                        num1 = index1;
+                        foundIndex = segmentIndex;
                         break;
                     }
-                    ++index1;
+                    ++segmentIndex;
                 }
             }
             else
             {
                 if (this.CrashSegmentLine)
                 {
-                    double num2 = 99999.0;
+                    double nearestOffset = 99999.0;
                     foreach (VectorPathSegment pathSegment in this.PathSegments)
                     {
                         if (pathSegment != null && pathSegment.IsSameBearing((double)currentBearing, 5.0))
                         {
-                            double val1 = Math.Abs(pathSegment.GetOffsetDistance(offsetPoint));
+                            double segmentOffset = Math.Abs(pathSegment.GetOffsetDistance(offsetPoint));
                             // Arc at index 0 is skipped. Later candidates replace the first only
                             // when nearer and being approached on the last travel bearing.
-                            if (this.IsCrashApproachingFar(val1) && (index1 != 0 || !pathSegment.IsArc) && (index1 == 0 || num1 == -1 || val1 < num2 && pathSegment.IsApproaching(offsetPoint, this.LastTravelBearing)))
+                            if (this.IsCrashApproachingFar(segmentOffset) && (segmentIndex != 0 || !pathSegment.IsArc) && (segmentIndex == 0 || foundIndex == -1 || segmentOffset < nearestOffset && pathSegment.IsApproaching(offsetPoint, this.LastTravelBearing)))
                             {
-                                num1 = index1;
-                                num2 = val1;
+                                foundIndex = segmentIndex;
+                                nearestOffset = segmentOffset;
                             }
                         }
-                        ++index1;
+                        ++segmentIndex;
                     }
                 }
             }
-            if (num1 == -1)
+            if (foundIndex == -1)
             {
-                index1 = 0;
+                segmentIndex = 0;
                 foreach (VectorPathSegment pathSegment in this.PathSegments)
                 {
                     if (pathSegment != null && !pathSegment.IsArc)
                     {
-                        num1 = index1;
+                        foundIndex = segmentIndex;
                         break;
                     }
-                    ++index1;
+                    ++segmentIndex;
                 }
-                if (num1 == -1)
+                if (foundIndex == -1)
                     return new VectorPathSegment[2]
                     {
                         this.PathSegments[1],
@@ -1486,14 +1486,14 @@ namespace DrawTools
                     };
             }
             // Indexes above 2 fall back to the pair at 1 and 2.
-            return num1 > 2 ? new VectorPathSegment[2]
+            return foundIndex > 2 ? new VectorPathSegment[2]
             {
                 this.PathSegments[1],
                 this.PathSegments[2]
             } : new VectorPathSegment[2]
             {
-                this.PathSegments[num1],
-                this.PathSegments[num1 + 1]
+                this.PathSegments[foundIndex],
+                this.PathSegments[foundIndex + 1]
             };
         }
 
@@ -1580,20 +1580,20 @@ namespace DrawTools
 
         public float GetBearingMatchedToSegmentsWorker(float brg, bool matched)
         {
-            int num = -1;
+            int matchIndex = -1;
             for (int index = 0; index < this.SegmentBearings.Length; ++index)
             {
                 if (JaltaRa.SurveyMaths.issamebearingbothdirections((double)brg, this.SegmentBearings[index], 1.0))
                 {
-                    num = index;
+                    matchIndex = index;
                     break;
                 }
             }
-            if (num == -1)
+            if (matchIndex == -1)
                 return 135f;
             // Not matched returns the other segment's bearing, so callers get the crossing
             // direction.
-            return matched ? this.SegmentBearings[num] : JaltaRa.SurveyMaths.degrees(num == 0 ? this.SegmentBearings[1] : this.SegmentBearings[0]);
+            return matched ? this.SegmentBearings[matchIndex] : JaltaRa.SurveyMaths.degrees(matchIndex == 0 ? this.SegmentBearings[1] : this.SegmentBearings[0]);
         }
 
         public float GetBearingMatchedToReadout(float brg)
@@ -1765,28 +1765,28 @@ namespace DrawTools
 
         public virtual double GetBestOffsetDistance()
         {
-            bool flag = this.CrashArrowOverride && this.IsCrashOffsetDistanceValid;
-            if (!flag || this.InsideArcNow)
+            bool crashOverrideActive = this.CrashArrowOverride && this.IsCrashOffsetDistanceValid;
+            if (!crashOverrideActive || this.InsideArcNow)
                 return this.GetBestOffsetDistance(false);
             double bestOffsetDistance = this.GetBestOffsetDistance(true);
             // The crash offset is used only inside the step window. Beyond it, the override is
             // marked too early and the plain offset is returned.
             if (Math.Abs(bestOffsetDistance) <= (double)this.StepDistanceWindow)
                 return bestOffsetDistance;
-            if (flag)
+            if (crashOverrideActive)
                 this.CrashArrowOverrideTooEarly = true;
             return this.GetBestOffsetDistance(false);
         }
 
         public virtual double GetSmallestOffsetDistance()
         {
-            double num = (double)this.StepDistance * 6.0;
+            double smallestOffset = (double)this.StepDistance * 6.0;
             for (int index = 0; index < this.SegmentOffsets.Length; ++index)
             {
-                if (Math.Abs(this.SegmentOffsets[index]) < num && this.SegmentPerpendiculars[index])
-                    num = Math.Abs(this.SegmentOffsets[index]);
+                if (Math.Abs(this.SegmentOffsets[index]) < smallestOffset && this.SegmentPerpendiculars[index])
+                    smallestOffset = Math.Abs(this.SegmentOffsets[index]);
             }
-            return num;
+            return smallestOffset;
         }
 
         public virtual double GetBestOffsetDistance(bool crashActive)
@@ -1962,8 +1962,8 @@ namespace DrawTools
                     }
                     else
                     {
-                        bool flag = this.NearestVertex.IsApproaching(pos.DistanceDirect);
-                        pos.SetApproach(flag);
+                        bool approaching = this.NearestVertex.IsApproaching(pos.DistanceDirect);
+                        pos.SetApproach(approaching);
                         if (pos.IsApproaching || this.LockSlotEndNow)
                         {
                             this.SetCrashOverrideAttemptWorker(pos);
@@ -1989,10 +1989,10 @@ namespace DrawTools
         private void SetCrashOverrideAttemptWorker(CutPosition pos)
         {
             this.CrashSegmentLine = !pos.IsArc;
-            bool flag = this.IsCrashApproaching(pos.DistanceDirect);
+            bool crashApproaching = this.IsCrashApproaching(pos.DistanceDirect);
             if (!this.IsCircularCutter && this.Diameter > 0.001)
-                flag = this.IsCrashApproaching(pos.DistanceDirect * 1.75);
-            if (flag)
+                crashApproaching = this.IsCrashApproaching(pos.DistanceDirect * 1.75);
+            if (crashApproaching)
             {
                 this.SetCrashOverride(pos.DistanceDirect, "app", pos.BearingTravel);
                 this.CrashOffsetDistance = (float)pos.DistanceDirect;
