@@ -2257,7 +2257,7 @@ namespace DrawTools
 			}
 
 			// look for layers not in the list
-			int index1 = 0;
+			int layerIndex = 0;
 			foreach (Layer layer in TheLayers)
 			{
 				if (!layer.LayerInternal)
@@ -2274,10 +2274,10 @@ namespace DrawTools
 					}
 					if (found)
 					{
-						_layers.DeleteLayer(index1);
+						_layers.DeleteLayer(layerIndex);
 					}
 				}
-				index1++;
+				layerIndex++;
 			}
 
 			using (UndoRedoManager.StartAndLock(drawArea.DrawingLock(), "LayerUpdate"))
@@ -3624,12 +3624,12 @@ namespace DrawTools
 			SortedList list = FindAllCircleEntities(location);
 			double dist = 999999999.0;
 			int indx = 0;
-			foreach (double num in list.Values)
+			foreach (double centreDistance in list.Values)
 			{
-				if (num < dist)
+				if (centreDistance < dist)
 				{
 					id = (long)list.GetKey(indx);
-					dist = num;
+					dist = centreDistance;
 				}
 				indx++;
 			}
@@ -3647,22 +3647,22 @@ namespace DrawTools
 			SortedList arcList = this.FindAllEntities(frpt, 0, 0, typeof(Draw2PointArc), true, location);
 			int indx = 0;
 			double dist = 999999999.0;
-			foreach (double num in list.Values)
+			foreach (double perpendicularOffset in list.Values)
 			{
-				if (Math.Abs(num) < dist)
+				if (Math.Abs(perpendicularOffset) < dist)
 				{
 					id = (long)list.GetKey(indx);
-					dist = Math.Abs(num);
+					dist = Math.Abs(perpendicularOffset);
 				}
 				indx++;
 			}
 			indx = 0;
-			foreach (double num in arcList.Values)
+			foreach (double perpendicularOffset in arcList.Values)
 			{
-				if (Math.Abs(num) < dist)
+				if (Math.Abs(perpendicularOffset) < dist)
 				{
 					id = (long)arcList.GetKey(indx);
-					dist = Math.Abs(num);
+					dist = Math.Abs(perpendicularOffset);
 				}
 				indx++;
 			}
@@ -5286,11 +5286,11 @@ namespace DrawTools
 				{
 					DeleteArcs(pt1, pt2, cpt, deleteObjectIDs);
 				}
-				Draw2PointArc obj1 = new Draw2PointArc(drawArea, mcfr.east, mcfr.north, mcto.east, mcto.north, mcce.east, mcce.north);
-				obj1.SetPointNo(0, pt1);
-				obj1.SetPointNo(1, cpt);
-				obj1.SetPointNo(2, pt2);
-				obj1.AddObjectToDrawingAndMC(daclayer, true);
+				Draw2PointArc arc = new Draw2PointArc(drawArea, mcfr.east, mcfr.north, mcto.east, mcto.north, mcce.east, mcce.north);
+				arc.SetPointNo(0, pt1);
+				arc.SetPointNo(1, cpt);
+				arc.SetPointNo(2, pt2);
+				arc.AddObjectToDrawingAndMC(daclayer, true);
 			}
 			if (mcfr != null && mcto != null)
 			{
