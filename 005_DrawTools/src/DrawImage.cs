@@ -203,7 +203,7 @@ namespace DrawTools
         /// <returns>True if operation was successful</returns>
         public override bool Final()
         {
-            //must not destroy bitmaps for itneractive cached console use. bug 1899
+            //must not destroy bitmaps for itneractive cached console use.
             if (HeldInCache)
             {
                 return false;
@@ -906,7 +906,7 @@ namespace DrawTools
                     // name with a folder is tried as given.
                     if (String.IsNullOrEmpty(filepath))
                     {
-                        id = string.Format("{0}{1}{2}", mcdpath, Path.DirectorySeparatorChar, fileName); //#1587 Attempts crash on Unix due to directory ops
+                        id = string.Format("{0}{1}{2}", mcdpath, Path.DirectorySeparatorChar, fileName); //Attempts crash on Unix due to directory ops
                     }
                     string cleanPath = Utility.GetCleanPath(id);
                     if (File.Exists(cleanPath))
@@ -1349,8 +1349,7 @@ namespace DrawTools
             //Return the requested handle - but only requird for rotation not needed
             //Probably needed for the anchor point but not implementing that for images.
             PointI p = GetScreenHandle(handleNumber);
-            PointD pfw = dac.DcmMng.ScreenToWorldD(p);
-            return pfw;
+            return dac.DcmMng.ScreenToWorldD(p);
         }
 
         public override PointI GetScreenHandle(int handleNumber)
