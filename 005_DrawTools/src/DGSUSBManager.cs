@@ -185,19 +185,19 @@ namespace DrawTools
 
         public int LogStatusAndResetComms(int positionFeedRate, int timeBetweenChecks, bool traceNow, ref bool commsError)
         {
-            int num = positionFeedRate;
+            int feedRate = positionFeedRate;
             if (this.commsOpen)
             {
                 // Ticks are 100 ns, so dividing by 10,000,000 gives whole elapsed seconds, rounded
                 // down.
-                long num2 = (DateTime.Now.Ticks - this.commsLastStatusReadTicks) / 10000000L;
-                // Because num2 must exceed timeBetweenChecks, it is at least 1 whenever
+                long elapsedSeconds = (DateTime.Now.Ticks - this.commsLastStatusReadTicks) / 10000000L;
+                // Because elapsedSeconds must exceed timeBetweenChecks, it is at least 1 whenever
                 // timeBetweenChecks is zero or more, so the rate divisions below have a non-zero
                 // divisor.
-                if (num2 > timeBetweenChecks)
+                if (elapsedSeconds > timeBetweenChecks)
                 {
                     // For example, 300 reads over 10 seconds gives 30.0 reads per second.
-                    float num3 = this.commsReadCount / (float)num2;
+                    float readsPerSecond = this.commsReadCount / (float)elapsedSeconds;
                     // Fewer than 25 reads in the interval marks the link as weak and forces the
                     // report even if tracing was not requested. Only the caller's commsError is
                     // changed, because traceNow is passed by value.
@@ -211,7 +211,7 @@ namespace DrawTools
                         string[] lines = new string[]
                         {
                             "Comms Seconds. .",
-                            num2.ToString(),
+                            elapsedSeconds.ToString(),
                             "Comms Count. . .",
                             this.commsReadCount.ToString(),
                             "Comms Errors. . .",
@@ -219,9 +219,9 @@ namespace DrawTools
                             "Redraw Count. . .",
                             this.redrawCount.ToString(),
                             "READS / Sec . . . . . ",
-                            string.Format("{0:0.0} . . . POSFEED . . . {1}", num3 , positionFeedRate),
+                            string.Format("{0:0.0} . . . POSFEED . . . {1}", readsPerSecond , positionFeedRate),
                             "REDRAWS / Sec . . . . ",
-                            string.Format("{0:0.0} ", this.redrawCount / (float)num2)
+                            string.Format("{0:0.0} ", this.redrawCount / (float)elapsedSeconds)
                         };
                         this.PgmSet.ConsoleMng.WriteLinesFormat(lines);
                     }
@@ -234,7 +234,7 @@ namespace DrawTools
                 }
             }
             // The feed rate is returned as passed in.
-            return num;
+            return feedRate;
         }
 
         public void SetBadPort(string portname)
