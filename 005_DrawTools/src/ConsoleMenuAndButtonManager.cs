@@ -338,15 +338,15 @@ namespace DrawTools
                 this.previousCb = this.cb;
                 this.previousLastButtonPressedKey = LastButtonPressedCommandString;
             }
-            DrawImage obj2 = (DrawImage)this.selectionObjects.LastEntity;
-            if (obj2 != null)
+            DrawImage buttonImage = (DrawImage)this.selectionObjects.LastEntity;
+            if (buttonImage != null)
             {
-                this.LastButtonPressedEntityId = (int)obj2.ID;
+                this.LastButtonPressedEntityId = (int)buttonImage.ID;
                 this.LastButtonPressedCommandId = 34768;
-                this.LastButtonPressedCommandString = obj2.GetCleanFileName();
-                this.LastButtonPressedMultiTouch = obj2.IsMultiTouch;
-                this.LastButtonPressedSelected = this.LastButtonPressedSelectedWhenClicked = obj2.Selected;
-                if (obj2.ScreenWidth == 0) obj2.SetScreenDimensions(drawArea.DcmMng, false);
+                this.LastButtonPressedCommandString = buttonImage.GetCleanFileName();
+                this.LastButtonPressedMultiTouch = buttonImage.IsMultiTouch;
+                this.LastButtonPressedSelected = this.LastButtonPressedSelectedWhenClicked = buttonImage.Selected;
+                if (buttonImage.ScreenWidth == 0) buttonImage.SetScreenDimensions(drawArea.DcmMng, false);
                 this.cb = this.cbs.GetButton(this.currentParentId, this.LastButtonPressedCommandString);
                 if (this.cb == null) this.cb = this.cbs.GetButton(this.LastButtonPressedCommandString);
                 if (this.cb != null)
@@ -498,13 +498,13 @@ namespace DrawTools
             drawArea.LayerMng.GetAllConsoleButtonEntities( ebl, ref status);
             foreach (Entity obj in ebl)
             {
-                DrawImage obj2 = (DrawImage)obj;
-                string key = obj2.GetCleanFileName();
+                DrawImage buttonImage = (DrawImage)obj;
+                string key = buttonImage.GetCleanFileName();
                 if (this.cbs.GetButton(key) == null)
                 {
                     this.cbs.Buttons
                         .Add(new ConsoleButton(ConsoleButton.GetId(key), 0
-                        , false, ConsoleMenuAndButtonManager.IsCurrentToolToBeStopped(key), obj2.IsMultiTouch
+                        , false, ConsoleMenuAndButtonManager.IsCurrentToolToBeStopped(key), buttonImage.IsMultiTouch
                         , ConsoleMenuAndButtonManager.IsKeyboardOrReadoutRepeatableKey(key), ConsoleMenuAndButtonManager.AllowWhenConsoleLayerLocked(key)
                         , ConsoleMenuAndButtonManager.IsImageToBeSelectedAfterButtonPress(key)));
                 }
