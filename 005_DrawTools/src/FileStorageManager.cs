@@ -641,17 +641,17 @@ namespace DrawTools
                     {
                         if (Directory.Exists(ContextMenuAction01))
                         {
-                            int num = 1;
+                            int copyNumber = 1;
                             while (Directory.Exists(newName))
-                                newName = Path.GetDirectoryName(newName) + Path.DirectorySeparatorChar + justName + num++ + extension;
+                                newName = Path.GetDirectoryName(newName) + Path.DirectorySeparatorChar + justName + copyNumber++ + extension;
                             SetFullFilePath(ContextMenuAction01, newName);
                             Directory.Move(ContextMenuAction01, newName);
                         }
                         else
                         {
-                            int num = 1;
+                            int copyNumber = 1;
                             while (File.Exists(newName))
-                                newName = Path.GetDirectoryName(newName) + Path.DirectorySeparatorChar + justName + num++ + extension;
+                                newName = Path.GetDirectoryName(newName) + Path.DirectorySeparatorChar + justName + copyNumber++ + extension;
                             SetFullFilePath(ContextMenuAction01, newName);
                             // The source is deleted only after the copy returns. If the copy
                             // throws, the source stays.
