@@ -2043,8 +2043,7 @@ namespace DrawTools
 
             Base.Drawing.Color col = Base.Drawing.Color.FromWin32(colour);
             int index = ACADColoursettings.GetACADIndexColour(col.R, col.G, col.B);
-            string retval = index.ToString("000");
-            return retval;
+            return index.ToString("000");
         }
 
         /// <summary>
