@@ -130,8 +130,7 @@ namespace DrawTools
         public int SendTrackingCommands(JaltaRa.SerialDataCommand glb, string func, Object sender)
         {
             CheckInstrument();
-            int retn = mcInstrument.SendTrackingCommands(glb, mcComPort, func, sender);
-            return retn;
+            return mcInstrument.SendTrackingCommands(glb, mcComPort, func, sender);
         }
         /// <summary>
         /// With manual entry nothing is sent. The command is reported as answered with 0 so callers
@@ -147,8 +146,7 @@ namespace DrawTools
             }
             else
             {
-                int retn = mcInstrument.SendSetoutCommands(glb, mcComPort, func, sender);
-                return retn;
+                return mcInstrument.SendSetoutCommands(glb, mcComPort, func, sender);
             }
         }
         public int WriteCommandLine(string data, JaltaRa.SerialDataCommand glb, Object sender)
