@@ -4568,31 +4568,31 @@ namespace DrawTools
 		public SortedList<long, Entity> GetLinkedAnnotations(SortedList annoEntityIDs)
 		{
 			SortedList<long, Entity> text = new SortedList<long, Entity>();
-			foreach (Layer layer1 in this.TheLayers)
+			foreach (Layer layer in this.TheLayers)
 			{
-                if (!layer1.IsVisibleValidUserLayer)
+                if (!layer.IsVisibleValidUserLayer)
 				{
 					continue;
 				}
-				foreach (Entity entity in layer1.Items)
+				foreach (Entity entity in layer.Items)
 				{
 					if (!entity.Deleted &&
 						entity.GetType() == typeof(DrawText))
 					{
-						DrawText entity1 = (DrawText)entity;
-						if (entity1.IsXML)
+						DrawText textEntity = (DrawText)entity;
+						if (textEntity.IsXML)
 						{
-							TextXML tv = TextXML.GetTextXML(entity1.TheText);
+							TextXML tv = TextXML.GetTextXML(textEntity.TheText);
 							if (tv != null)
 							{
 								if (tv.IsLinked() &&
-									annoEntityIDs.ContainsKey(entity1.LinkID))
+									annoEntityIDs.ContainsKey(textEntity.LinkID))
 								{
-									entity1.Selected = entity1.Visible = false;
-									entity1.Deleted = true;
-									if (!text.ContainsKey(entity1.ID))
+									textEntity.Selected = textEntity.Visible = false;
+									textEntity.Deleted = true;
+									if (!text.ContainsKey(textEntity.ID))
 									{
-										text.Add(entity1.ID, entity1);
+										text.Add(textEntity.ID, textEntity);
 									}
 								}
 							}
@@ -4606,9 +4606,9 @@ namespace DrawTools
 		public ArrayList GetAnnotationText(SortedList entityIdList)
 		{
 			ArrayList xml = new ArrayList();
-			foreach (Layer layer1 in this.TheLayers)
+			foreach (Layer layer in this.TheLayers)
 			{
-				foreach (Entity entity in layer1.Items)
+				foreach (Entity entity in layer.Items)
 				{
 					if (!entity.Deleted &&
 						entity.GetType() == typeof(DrawText))
@@ -4622,10 +4622,10 @@ namespace DrawTools
 						}
 						else
 						{
-							DrawText entity1 = (DrawText)entity;
-							if (entity1.IsXML)
+							DrawText textEntity = (DrawText)entity;
+							if (textEntity.IsXML)
 							{
-								TextXML tv = TextXML.GetTextXML(entity1.TheText);
+								TextXML tv = TextXML.GetTextXML(textEntity.TheText);
 								if (tv != null)
 								{
 									xml.Add(tv);
@@ -4647,9 +4647,9 @@ namespace DrawTools
 		{
 			List<LineSegment> list = new List<LineSegment>();
 			SortedList ids = new SortedList();
-			foreach (Layer layer1 in this.TheLayers)
+			foreach (Layer layer in this.TheLayers)
 			{
-				foreach (Entity entity in layer1.Items)
+				foreach (Entity entity in layer.Items)
 				{
 					if (!entity.Deleted)
 					{
