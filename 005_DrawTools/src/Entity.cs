@@ -507,8 +507,8 @@ namespace DrawTools {
         /// Returns a rectangle representing the handle at the given world offset and handle size.
         /// </summary>
         public virtual Rectangle GetHandleRectangle( int handleNumber ) {
-            JaltaRa.PointD pointD = GetHandleD( handleNumber );
-            return dac.DcmMng.GetDrawnHandleRectangle( pointD, true ); //always bitmap;
+            JaltaRa.PointD handlePoint = GetHandleD( handleNumber );
+            return dac.DcmMng.GetDrawnHandleRectangle( handlePoint, true ); //always bitmap;
         }
 
         /// <summary>
@@ -518,13 +518,13 @@ namespace DrawTools {
         /// <param name="handleNumber">handle to test.</param>
         /// <returns>rectangle of the handle.</returns>
         public virtual Rectangle GetDrawnHandleRectangle( int handleNumber ) {      
-            JaltaRa.PointD pointD = GetHandleD( handleNumber );
-	        return dac.DcmMng.GetDrawnHandleRectangle( pointD, true );  //always bitmap;
+            JaltaRa.PointD handlePoint = GetHandleD( handleNumber );
+	        return dac.DcmMng.GetDrawnHandleRectangle( handlePoint, true );  //always bitmap;
         }
 
         public virtual Rectangle GetDrawnHandleRectangle( int handleNumber, bool bitmapNotScreen ) {
-            JaltaRa.PointD pointD = GetHandleD( handleNumber );
-            return dac.DcmMng.GetDrawnHandleRectangle( pointD, bitmapNotScreen );  
+            JaltaRa.PointD handlePoint = GetHandleD( handleNumber );
+            return dac.DcmMng.GetDrawnHandleRectangle( handlePoint, bitmapNotScreen );  
         }
 
         public virtual Rectangle GetDrawnSnapHandleRectangle( int handleNumber ) {
