@@ -573,8 +573,8 @@ namespace DrawTools
             if (key == "Menu.400.424") return true;
             if (key.Length > 3)
             {
-                string str = key.Substring(key.Length - 3);
-                if(str == "282" || str == "428" || str == "430")
+                string keySuffix = key.Substring(key.Length - 3);
+                if(keySuffix == "282" || keySuffix == "428" || keySuffix == "430")
                 {
                     return true;
                 }
