@@ -270,15 +270,15 @@ namespace DrawTools
 			if (!string.IsNullOrEmpty(text))
 			{
 				this.stringLength = text.Length;
-				bool flag = this.stringLength < 23;
+				bool isShortText = this.stringLength < 23;
 				// The layout is built once, on the first call. Slots 7 and 8 are the two text
 				// lines, pushed further right when the text is 23 characters or longer.
 				if (this.positions == null || this.positions[0] == null)
 				{
 					this.CreatePositionsArray(9);
 					this.positions[0].Offset(this.App.MessageStartX, this.App.MessageStartY);
-					this.positions[7].Offset(flag ? 80 : 120, 80);
-					this.positions[8].Offset(flag ? 80 : 120, 130);
+					this.positions[7].Offset(isShortText ? 80 : 120, 80);
+					this.positions[8].Offset(isShortText ? 80 : 120, 130);
 				}
 				this.AddTextItem(drawArea, text, promptType);
 			}
@@ -421,14 +421,14 @@ namespace DrawTools
 			// Only the insert point is scaled by the console scale. The bitmap size is scaled only
 			// when scaleTheBitmap is set.
 			start = this.ScalePoint(start);
-			double num = bmpUp.Width;
-			double num2 = bmpUp.Height;
+			double imageWidth = bmpUp.Width;
+			double imageHeight = bmpUp.Height;
 			if (scaleTheBitmap)
 			{
-				num *= this.scale.X;
-				num2 *= this.scale.Y;
+				imageWidth *= this.scale.X;
+				imageHeight *= this.scale.Y;
 			}
-			DrawImage drawImage = new DrawImage(drawArea, start.X, start.Y, num, num2, 0.0);
+			DrawImage drawImage = new DrawImage(drawArea, start.X, start.Y, imageWidth, imageHeight, 0.0);
 			drawImage.ID = drawArea.mcd.NextId();
 			// Locked items are static backgrounds with one image. Buttons get a two-slot image
 			// array only when a pressed image exists.
@@ -459,7 +459,7 @@ namespace DrawTools
 			}
 			else
 			{
-				drawImage.SetRectangle(drawImage.InsertEast, drawImage.InsertNorth, num, num2);
+				drawImage.SetRectangle(drawImage.InsertEast, drawImage.InsertNorth, imageWidth, imageHeight);
 			}
 			drawImage.LinkID = promptType;
 			drawImage.IsMultiTouch = multiTouch;
@@ -473,56 +473,56 @@ namespace DrawTools
 
 		protected virtual void AddTextItem(DrawAreaControl drawArea, string text, int promptType)
 		{
-			bool flag = true;
+			bool searchSpaces = true;
 			// Long text is split into two lines. If the split character appears before the limit,
 			// the break goes around it and the word search below is skipped.
 			if (this.LineLengthMaxChars > 0 && text.Length > this.LineLengthMaxChars)
 			{
-				int num = this.LineLengthMaxChars;
-				int num2 = this.LineLengthMaxChars;
-				int num3 = text.IndexOf(this.SplitCharacter);
-				if (num3 > -1 && num3 < num)
+				int firstLineEnd = this.LineLengthMaxChars;
+				int secondLineStart = this.LineLengthMaxChars;
+				int splitIndex = text.IndexOf(this.SplitCharacter);
+				if (splitIndex > -1 && splitIndex < firstLineEnd)
 				{
 					// This ends the first line just before the split character and starts the
 					// second line just after it.
-					num = num3;
-					num2 = num3 + 1;
-					flag = false;
+					firstLineEnd = splitIndex;
+					secondLineStart = splitIndex + 1;
+					searchSpaces = false;
 				}
-				if (flag)
+				if (searchSpaces)
 				{
 					// Walks the spaces while keeping the last two space indexes, and stops at the
 					// first space past the limit. Example: a limit of 10 with spaces at 7 and 12
 					// leaves 7 and 12, then the nearer one is used as the break and the space
 					// itself is dropped.
-					int num6 = 0;
+					int charIndex = 0;
 					string text2 = text;
 					foreach (char c in text2)
 					{
 						if (c == ' ')
 						{
-							num = num2;
-							num2 = num6;
-							if (num6 > this.LineLengthMaxChars)
+							firstLineEnd = secondLineStart;
+							secondLineStart = charIndex;
+							if (charIndex > this.LineLengthMaxChars)
 							{
 								break;
 							}
 						}
-						num6++;
+						charIndex++;
 					}
-					if (Math.Abs(this.LineLengthMaxChars - num) < Math.Abs(this.LineLengthMaxChars - num2))
+					if (Math.Abs(this.LineLengthMaxChars - firstLineEnd) < Math.Abs(this.LineLengthMaxChars - secondLineStart))
 					{
-						num2 = num + 1;
+						secondLineStart = firstLineEnd + 1;
 					}
 					else
 					{
-						num = num2;
-						num2++;
+						firstLineEnd = secondLineStart;
+						secondLineStart++;
 					}
 				}
 				// Substring throws if a chosen index is past the text length.
-				this.AddTextItem(drawArea, text.Substring(0, num), promptType, PromptButtonType.Text01);
-				this.AddTextItem(drawArea, text.Substring(num2), promptType, PromptButtonType.Text02);
+				this.AddTextItem(drawArea, text.Substring(0, firstLineEnd), promptType, PromptButtonType.Text01);
+				this.AddTextItem(drawArea, text.Substring(secondLineStart), promptType, PromptButtonType.Text02);
 			}
 			else
 			{
@@ -588,8 +588,8 @@ namespace DrawTools
 				Rectangle screenRectangle = drawArea.DcmMng.GetScreenRectangle();
 				// This scales every entity about the screen centre. Example: a width of 800 with
 				// factor 0.5 gives an east shift of 200.
-				double num = (screenRectangle.Width - screenRectangle.Width * factor) / 2.0;
-				double num2 = (screenRectangle.Height - screenRectangle.Height * factor) / 2.0;
+				double eastShift = (screenRectangle.Width - screenRectangle.Width * factor) / 2.0;
+				double northShift = (screenRectangle.Height - screenRectangle.Height * factor) / 2.0;
 				foreach (Entity temporaryPromptObject in this.temporaryPromptObjects)
 				{
 					if (temporaryPromptObject.GetType() == typeof(DrawImage))
@@ -597,15 +597,15 @@ namespace DrawTools
 						DrawImage drawImage = (DrawImage)temporaryPromptObject;
 						double width = drawImage.GetWidth();
 						double height = drawImage.GetHeight();
-						drawImage.InsertEast = drawImage.InsertEast * factor + num;
-						drawImage.InsertNorth = drawImage.InsertNorth * factor + num2;
+						drawImage.InsertEast = drawImage.InsertEast * factor + eastShift;
+						drawImage.InsertNorth = drawImage.InsertNorth * factor + northShift;
 						drawImage.ResizeImage(width * factor, height * factor, false);
 					}
 					else if (temporaryPromptObject.GetType() == typeof(DrawText))
 					{
 						DrawText drawText = (DrawText)temporaryPromptObject;
-						drawText.InsertEast = drawText.InsertEast * factor + num;
-						drawText.InsertNorth = drawText.InsertNorth * factor + num2;
+						drawText.InsertEast = drawText.InsertEast * factor + eastShift;
+						drawText.InsertNorth = drawText.InsertNorth * factor + northShift;
 					}
 				}
 			}
@@ -620,48 +620,48 @@ namespace DrawTools
 			// The panel is moved to sit below the edge finder. The gap is half of 1.5 cutter
 			// widths in screen units, rounded up to 100 or 200 steps or grown by 20% below 300. It
 			// is then cut by 10% at a time until gap + 100 fits within the display Y centre.
-			int num = drawArea.DcmMng.WorldToScreenEast(drawArea.DgsMng.GetMandrelCutterWorldWidth(true) * 1.5);
-			num /= 2;
-			if (num < 100)
+			int gap = drawArea.DcmMng.WorldToScreenEast(drawArea.DgsMng.GetMandrelCutterWorldWidth(true) * 1.5);
+			gap /= 2;
+			if (gap < 100)
 			{
-				num = 100;
+				gap = 100;
 			}
-			else if (num < 200)
+			else if (gap < 200)
 			{
-				num = 200;
+				gap = 200;
 			}
-			else if (num < 300)
+			else if (gap < 300)
 			{
-				num = num * 120 / 100;
+				gap = gap * 120 / 100;
 			}
-			while (num + 100 > drawArea.DcmMng.DisplayYCentre)
+			while (gap + 100 > drawArea.DcmMng.DisplayYCentre)
 			{
-				num = num * 9 / 10;
+				gap = gap * 9 / 10;
 			}
-			int num2 = drawArea.DcmMng.DisplayYCentre + num;
-			int num3 = 0;
+			int targetNorth = drawArea.DcmMng.DisplayYCentre + gap;
+			int northShift = 0;
 			// Only the first entity is checked. If it is not an image or text, the shift stays 0
 			// and nothing moves.
 			foreach (Entity temporaryPromptObject in this.temporaryPromptObjects)
 			{
-				if (num3 != 0)
+				if (northShift != 0)
 				{
 					break;
 				}
 				if (temporaryPromptObject.GetType() == typeof(DrawImage))
 				{
-					num3 = num2 - (int)((DrawImage)temporaryPromptObject).InsertNorth;
+					northShift = targetNorth - (int)((DrawImage)temporaryPromptObject).InsertNorth;
 					break;
 				}
 				if (temporaryPromptObject.GetType() == typeof(DrawText))
 				{
-					num3 = num2 - (int)((DrawText)temporaryPromptObject).InsertNorth;
+					northShift = targetNorth - (int)((DrawText)temporaryPromptObject).InsertNorth;
 					break;
 				}
 				break;
 			}
 			// Entities are only ever pushed down and never pulled up.
-			if (num3 <= 0)
+			if (northShift <= 0)
 			{
 				return;
 			}
@@ -669,11 +669,11 @@ namespace DrawTools
 			{
 				if (temporaryPromptObject2.GetType() == typeof(DrawImage))
 				{
-					((DrawImage)temporaryPromptObject2).InsertNorth += num3;
+					((DrawImage)temporaryPromptObject2).InsertNorth += northShift;
 				}
 				else if (temporaryPromptObject2.GetType() == typeof(DrawText))
 				{
-					((DrawText)temporaryPromptObject2).InsertNorth += num3;
+					((DrawText)temporaryPromptObject2).InsertNorth += northShift;
 				}
 			}
 		}
