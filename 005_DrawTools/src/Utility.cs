@@ -305,16 +305,16 @@ namespace DrawTools
 				// path. The loop walks that order from last to first and renames each one down a
 				// number, so the current file can then take "(1)".
 				SortedList<string, bool> names = GetBackupFolderFiles(name, path, new string[] { ext1, ext2});
-				// Rotation depth. num2 is the number the first renamed backup gets. With fewer
+				// Rotation depth. backupNumber is the number the first renamed backup gets. With fewer
 				// than 6 backups it is count + 1. For example, with 3 backups they become (4), (3)
 				// and (2) in reverse sorted order, and the live file then becomes (1).
-				int num = 6;
-				int num2 = num - 1;
-				if (names.Keys.Count < num)
-					num2 = names.Keys.Count + 1;
+				int maxBackups = 6;
+				int backupNumber = maxBackups - 1;
+				if (names.Keys.Count < maxBackups)
+					backupNumber = names.Keys.Count + 1;
 
-				if (num2 < 1)
-					num2 = 1;
+				if (backupNumber < 1)
+					backupNumber = 1;
 
 				for (int j = names.Keys.Count - 1; j > -1; j--)
 				{
@@ -323,18 +323,18 @@ namespace DrawTools
 					// backup pattern.
 					if (!string.Equals(text, fileexisting, StringComparison.InvariantCultureIgnoreCase))
 					{
-						if (num2 == num)
+						if (backupNumber == maxBackups)
 						{
 							if (File.Exists(text))
 								File.Delete(text);
 						}
 						else
-							RenameExistingFile(text, name + "(" + num2.ToString() + ")", ext2);
+							RenameExistingFile(text, name + "(" + backupNumber.ToString() + ")", ext2);
 
 						// The short pause separates consecutive renames and deletes in the same
 						// folder.
 						System.Threading.Thread.Sleep(20);
-						num2--;
+						backupNumber--;
 					}
 				}
 			}
@@ -499,11 +499,11 @@ namespace DrawTools
 			}
 
 			//find first clear target file name.
-			int num = 1;
+			int suffixNumber = 1;
 			while (File.Exists(targetFile))
 			{
-				targetFile = path + Path.DirectorySeparatorChar + filetarget + num + ext;
-				num++;
+				targetFile = path + Path.DirectorySeparatorChar + filetarget + suffixNumber + ext;
+				suffixNumber++;
 			}
 
 			if (File.Exists(pathandfileexisting))
@@ -540,22 +540,22 @@ namespace DrawTools
 					targetFile = pathCopy + Path.DirectorySeparatorChar + fileName + suffix + ext;
 
 				//find first clear target file name.
-				int num = 1;
+				int suffixNumber = 1;
 				while (true)
 				{
 					if (dir)
 					{
 						if (!Directory.Exists(targetFile))
 							break;
-						targetFile = pathCopy + Path.DirectorySeparatorChar + fileName + "_" + num;
+						targetFile = pathCopy + Path.DirectorySeparatorChar + fileName + "_" + suffixNumber;
 					}
 					else
 					{
 						if (!File.Exists(targetFile))
 							break;
-						targetFile = pathCopy + Path.DirectorySeparatorChar + fileName + suffix + "_" + num + ext;
+						targetFile = pathCopy + Path.DirectorySeparatorChar + fileName + suffix + "_" + suffixNumber + ext;
 					}
-					num++;
+					suffixNumber++;
 				}
 
 				if (dir)
@@ -1156,9 +1156,9 @@ namespace DrawTools
 			if (allPaths != null && allPaths.Count > 0)
 			{
 				paths = new string[allPaths.Count];
-				int num = 0;
+				int pathIndex = 0;
 				foreach (string s in allPaths)
-					paths[num++] = s;
+					paths[pathIndex++] = s;
 				return paths;
 			}
 			// Returns null, not an empty array, when nothing matched.
@@ -1192,14 +1192,12 @@ namespace DrawTools
 
 		public static string[] GetMatchingFiles(string path, string UPPER_ext, ref string errorMessage)
 		{
-			string[] exts = GetMatchingFilesAndFolders(path, new string[]{UPPER_ext}, ref errorMessage, false, false);
-			return exts;
+			return GetMatchingFilesAndFolders(path, new string[]{UPPER_ext}, ref errorMessage, false, false);
 		}
 
 		public static string[] GetMatchingFiles(string path, string[] UPPER_exts, ref string errorMessage)
 		{
-			string[] exts = GetMatchingFilesAndFolders(path, UPPER_exts, ref errorMessage, true, false);
-			return exts;
+			return GetMatchingFilesAndFolders(path, UPPER_exts, ref errorMessage, true, false);
 		}
 
 		public static string[] GetMatchingFilesAndFolders(string path, string[] UPPER_exts, ref string errorMessage, bool folders, bool folderUpNavigation)
@@ -1227,17 +1225,17 @@ namespace DrawTools
 				if (count > 0)
 				{
 					exts = new string[count];
-					int num = 0;
+					int entryIndex = 0;
 					if (folderUpNavigation)
-						exts[num++] = "...";
+						exts[entryIndex++] = "...";
 					if (folders && dirs != null)
 					{
 						foreach (string dir in dirs)
-							exts[num++] = dir;
+							exts[entryIndex++] = dir;
 					}
 					foreach (string file in files)
 						if (IsValidFile(Path.GetFileNameWithoutExtension(file), Path.GetExtension(file), UPPER_exts))
-							exts[num++] = file;
+							exts[entryIndex++] = file;
 					found = true;
 				}
 
@@ -1517,7 +1515,7 @@ namespace DrawTools
 			
 			if (Directory.Exists(configfiles))
 			{
-				int num = 0;
+				int toolFolderIndex = 0;
 				// "mctouch" gets no tool folders. For the others, edit subfolders are created only
 				// inside the first tool folder.
 				if (machine != "mctouch")
@@ -1531,7 +1529,7 @@ namespace DrawTools
 							if(pgmset.ConsoleMng != null)
 								pgmset.ConsoleMng.WriteLineFormat("Tool Folders", path);
 						}
-						if (num == 0)
+						if (toolFolderIndex == 0)
 						{
 							foreach (string editName in tooleditfolders)
 							{
@@ -1544,7 +1542,7 @@ namespace DrawTools
 								}
 							}
 						}
-						num++;
+						toolFolderIndex++;
 					}
 				}
 			}
@@ -2196,34 +2194,34 @@ namespace DrawTools
 			{
 				// Input must be sorted ascending. Runs of consecutive numbers collapse into
 				// "first-last". For example, 1,2,3,5,7,8 gives "1-3", "5", "7-8".
-				foreach (uint num in sorted)
+				foreach (uint pointNum in sorted)
 				{
 					// Zero marks "nothing started yet", so point number 0 cannot be reported. A 0
 					// at the start of the list is skipped.
 					if (lastPointNum == 0)
 					{
-						lastPointNum = num;
-						firstPointNum = num;
+						lastPointNum = pointNum;
+						firstPointNum = pointNum;
 					}
-					else if (num == lastPointNum + 1)//range
+					else if (pointNum == lastPointNum + 1)//range
 					{
 						hasRange = true;
-						lastPointNum = num;
+						lastPointNum = pointNum;
 					}
 					else
 					{
 						if (hasRange)
 						{
 							lines.Add(firstPointNum.ToString() + "-" + lastPointNum.ToString());
-							lastPointNum = num;
-							firstPointNum = num;
+							lastPointNum = pointNum;
+							firstPointNum = pointNum;
 							hasRange = false;
 						}
 						else
 						{
 							lines.Add(lastPointNum.ToString());
-							lastPointNum = num;
-							firstPointNum = num;
+							lastPointNum = pointNum;
+							firstPointNum = pointNum;
 						}
 					}
 				}
@@ -2244,9 +2242,9 @@ namespace DrawTools
 			if (lines != null && lines.Count > 0)
 			{
 				pointRange = new string[lines.Count];
-				int num = 0;
+				int lineIndex = 0;
 				foreach (string s in lines)
-					pointRange[num++] = s;
+					pointRange[lineIndex++] = s;
 			}
 			// Returns null, not an empty array, when there are no non-zero numbers.
 			return pointRange;
