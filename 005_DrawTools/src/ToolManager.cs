@@ -1068,17 +1068,17 @@ namespace DrawTools
 				// this tool in its old order, then puts this tool on top. For example, with
 				// top-first entries [Line, Point, Pointer], moving Pointer forward gives [Pointer,
 				// Line, Point].
-				int[] array = new int[this.LastActiveTools.Count];
-				int num = this.LastActiveTools.Count;
-				for (int i = 0; i < num; i++)
+				int[] poppedTools = new int[this.LastActiveTools.Count];
+				int toolCount = this.LastActiveTools.Count;
+				for (int i = 0; i < toolCount; i++)
 				{
-					array[i] = (int)this.LastActiveTools.Pop();
+					poppedTools[i] = (int)this.LastActiveTools.Pop();
 				}
-				for (int i = num - 1; i > -1; i--)
+				for (int i = toolCount - 1; i > -1; i--)
 				{
-					if (array[i] != id)
+					if (poppedTools[i] != id)
 					{
-						this.LastActiveTools.Push((DrawToolType)array[i]);
+						this.LastActiveTools.Push((DrawToolType)poppedTools[i]);
 					}
 				}
 				this.LastActiveTools.Push(this.ActiveToolType);
@@ -1092,23 +1092,23 @@ namespace DrawTools
 		{
 			if (this.LastActiveTools.Count > 0)
 			{
-				int[] array = new int[this.LastActiveTools.Count];
-				int num = this.LastActiveTools.Count;
-				for (int i = 0; i < num; i++)
+				int[] poppedTools = new int[this.LastActiveTools.Count];
+				int toolCount = this.LastActiveTools.Count;
+				for (int i = 0; i < toolCount; i++)
 				{
-					array[i] = (int)this.LastActiveTools.Pop();
-					if (array[i] == (int)this.ActiveToolType)
+					poppedTools[i] = (int)this.LastActiveTools.Pop();
+					if (poppedTools[i] == (int)this.ActiveToolType)
 					{
 						// Zero marks an entry to drop. This also drops any entry whose type value
 						// is 0, because the rebuild skips zeros.
-						array[i] = 0;
+						poppedTools[i] = 0;
 					}
 				}
-				for (int i = num - 1; i > -1; i--)
+				for (int i = toolCount - 1; i > -1; i--)
 				{
-					if (array[i] != 0)
+					if (poppedTools[i] != 0)
 					{
-						LastActiveTools.Push((DrawToolType)array[i]);
+						LastActiveTools.Push((DrawToolType)poppedTools[i]);
 					}        
 				}
 			}
