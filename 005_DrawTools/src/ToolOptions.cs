@@ -162,7 +162,7 @@ namespace DrawTools
         public override bool GetInputData(DrawAreaControl drawArea, string[] data)
         {
             int number = 0;
-            double num2 = 0;
+            double decimalValue = 0;
             bool valid = false;
             int index = 1;
             int page = 0;
@@ -235,24 +235,24 @@ namespace DrawTools
                             s = data[index++];
                             if ((s != null) && s.Length > 20)
                                 throw new Exception(PDN_Resources.GetString("mc.Error.Range") + " 0 - 20");
-                            num2 = App.PgmSet.NumberValue(data[index++]);
+                            decimalValue = App.PgmSet.NumberValue(data[index++]);
                             // This value is rejected above 0.001, unlike the later values on this
                             // page, which are rejected below it.
-                            if (num2 > 0.001)
+                            if (decimalValue > 0.001)
                                 throw new Exception(PDN_Resources.GetString("mc.Error.Range"));
                             b = CurrentSettings.BooleanValue(data[index++]);
-                            num2 = App.PgmSet.NumberValue(data[index++]);
-                            if (num2 < 0.001)
+                            decimalValue = App.PgmSet.NumberValue(data[index++]);
+                            if (decimalValue < 0.001)
                                 throw new Exception(PDN_Resources.GetString("mc.Error.Range"));
                             // These increments skip a field that is not checked, so the index
                             // stays in line with the form layout.
                             index++;
-                            num2 = App.PgmSet.NumberValue(data[index++]);
-                            if (num2 < 0.001)
+                            decimalValue = App.PgmSet.NumberValue(data[index++]);
+                            if (decimalValue < 0.001)
                                 throw new Exception(PDN_Resources.GetString("mc.Error.Range"));
                             index++;
-                            num2 = App.PgmSet.NumberValue(data[index++]);
-                            if (num2 < 0.001)
+                            decimalValue = App.PgmSet.NumberValue(data[index++]);
+                            if (decimalValue < 0.001)
                                 throw new Exception(PDN_Resources.GetString("mc.Error.Range"));
                             index++;
                             s = data[index++];
@@ -260,8 +260,8 @@ namespace DrawTools
                                 throw new Exception(PDN_Resources.GetString("mc.Error.Range") + " 0 - 20");
                             b = CurrentSettings.BooleanValue(data[index++]);
                             b = CurrentSettings.BooleanValue(data[index++]);
-                            num2 = App.PgmSet.NumberValue(data[index++]);
-                            if (num2 < 0.001)
+                            decimalValue = App.PgmSet.NumberValue(data[index++]);
+                            if (decimalValue < 0.001)
                                 throw new Exception(PDN_Resources.GetString("mc.Error.Range"));
                             if (!App.PgmSet.IsListValid(data[index++], '?'))
                                 throw new Exception(PDN_Resources.GetString("mc.Error.List") + " ?");
@@ -303,8 +303,8 @@ namespace DrawTools
                             b = CurrentSettings.BooleanValue(data[index++]);
                             b = CurrentSettings.BooleanValue(data[index++]);
                             b = CurrentSettings.BooleanValue(data[index++]);
-                            num2 = App.PgmSet.NumberValue(data[index++]);
-                            if (num2 < 10 || num2 > 1000)
+                            decimalValue = App.PgmSet.NumberValue(data[index++]);
+                            if (decimalValue < 10 || decimalValue > 1000)
                                 throw new Exception(PDN_Resources.GetString("mc.Error.Range") + " 10 - 1000");
                             b = CurrentSettings.BooleanValue(data[index++]);
                             b = CurrentSettings.BooleanValue(data[index++]);
