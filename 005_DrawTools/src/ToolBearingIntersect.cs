@@ -284,11 +284,11 @@ namespace DrawTools
                     }
                     else
                     {
-                        Entity obj = drawArea.LayerMng.SnapToAndSelectEntity(typeof(DrawLine));
-                        if (obj != null)
+                        Entity line = drawArea.LayerMng.SnapToAndSelectEntity(typeof(DrawLine));
+                        if (line != null)
                         {
-                            uint from = obj.GetPointNo(0);
-                            uint to = obj.GetPointNo(1);
+                            uint from = line.GetPointNo(0);
+                            uint to = line.GetPointNo(1);
                             CheckDirection(drawArea,snap, ref from, ref to, ref brg, ref searchdist);
                             // The oriented start of the line becomes the first known point.
                             clickPointNos[0] = from;
@@ -306,14 +306,14 @@ namespace DrawTools
             }
             else if (CurrentStep == 2)
             {
-                Entity obj2 = drawArea.LayerMng.SnapToAndSelectEntity(typeof(DrawLine));
-                if (obj2 != null)
+                Entity line = drawArea.LayerMng.SnapToAndSelectEntity(typeof(DrawLine));
+                if (line != null)
                 {
                     // Reset before CheckDirection fills it from the clicked line.
                     bearing1 = 0.0;
-                    uint from2 = obj2.GetPointNo(0);
-                    uint to2 = obj2.GetPointNo(1);
-                    CheckDirection(drawArea,snap, ref from2, ref to2, ref bearing1, ref searchdist);
+                    uint from = line.GetPointNo(0);
+                    uint to = line.GetPointNo(1);
+                    CheckDirection(drawArea,snap, ref from, ref to, ref bearing1, ref searchdist);
                     data[1] = App.PgmSet.BearingText(bearing1);
                     AddToInputCompleteList(CurrentStep, data[1]);
                 }
@@ -335,14 +335,14 @@ namespace DrawTools
                     }
                     else
                     {
-                        Entity obj3 = drawArea.LayerMng.SnapToAndSelectEntity(typeof(DrawLine));
-                        if (obj3 != null)
+                        Entity line = drawArea.LayerMng.SnapToAndSelectEntity(typeof(DrawLine));
+                        if (line != null)
                         {
-                            uint from3 = obj3.GetPointNo(0);
-                            uint to3 = obj3.GetPointNo(1);
-                            CheckDirection(drawArea,snap, ref from3, ref to3, ref brg, ref searchdist);
-                            clickPointNos[1] = from3;
-                            data[2] = App.PgmSet.IntegerText(from3);
+                            uint from = line.GetPointNo(0);
+                            uint to = line.GetPointNo(1);
+                            CheckDirection(drawArea,snap, ref from, ref to, ref brg, ref searchdist);
+                            clickPointNos[1] = from;
+                            data[2] = App.PgmSet.IntegerText(from);
                             data[3] = App.PgmSet.BearingText(brg);
                             // Unlike step 1, the bearing taken from the line is not added to the
                             // input complete list.
@@ -357,13 +357,13 @@ namespace DrawTools
             }
             else if (CurrentStep == 4)
             {
-                Entity obj4 = drawArea.LayerMng.SnapToAndSelectEntity(typeof(DrawLine));
-                if (obj4 != null)
+                Entity line = drawArea.LayerMng.SnapToAndSelectEntity(typeof(DrawLine));
+                if (line != null)
                 {
                     bearing2 = 0.0;
-                    uint from4 = obj4.GetPointNo(0);
-                    uint to4 = obj4.GetPointNo(1);
-                    CheckDirection(drawArea,snap, ref from4, ref to4, ref bearing2, ref searchdist);
+                    uint from = line.GetPointNo(0);
+                    uint to = line.GetPointNo(1);
+                    CheckDirection(drawArea,snap, ref from, ref to, ref bearing2, ref searchdist);
                     data[3] = App.PgmSet.BearingText(bearing2);
                     AddToInputCompleteList(CurrentStep, data[3]);
                 }
