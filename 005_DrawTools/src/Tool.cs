@@ -3119,14 +3119,14 @@ namespace DrawTools
         {
             if (MenuNames != null)
             {
-                string[] array = new string[MenuNames.Count];
+                string[] names = new string[MenuNames.Count];
                 int ix = 0;
                 foreach (string name in MenuNames)
                 {
-                    array[ix] = name;
+                    names[ix] = name;
                     ix += 1;
                 }
-                return array;
+                return names;
             }
             return new string[] { "" };
         }
