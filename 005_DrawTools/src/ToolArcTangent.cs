@@ -502,21 +502,21 @@ namespace DrawTools
 
             if (selectedEntities != null && selectedEntities.Count > 1)
             {
-                Entity obj1 = (Entity)selectedEntities[0];
-                Entity obj2 = (Entity)selectedEntities[1];
+                Entity firstLine = (Entity)selectedEntities[0];
+                Entity secondLine = (Entity)selectedEntities[1];
                 if (dataout != null)
-                    dataout[1] = this.App.PgmSet.IntegerText(obj1.GetPointNo(0));
+                    dataout[1] = this.App.PgmSet.IntegerText(firstLine.GetPointNo(0));
                 // dataout slots 1-4 line up with the form fields after the radius field.
-                clickPointNos[0] = obj1.GetPointNo(0);
+                clickPointNos[0] = firstLine.GetPointNo(0);
                 if (dataout != null)
-                    dataout[2] = this.App.PgmSet.IntegerText(obj1.GetPointNo(1));
-                clickPointNos[1] = obj1.GetPointNo(1);
+                    dataout[2] = this.App.PgmSet.IntegerText(firstLine.GetPointNo(1));
+                clickPointNos[1] = firstLine.GetPointNo(1);
                 if (dataout != null)
-                    dataout[3] = this.App.PgmSet.IntegerText(obj2.GetPointNo(0));
-                clickPointNos[2] = obj2.GetPointNo(0);
+                    dataout[3] = this.App.PgmSet.IntegerText(secondLine.GetPointNo(0));
+                clickPointNos[2] = secondLine.GetPointNo(0);
                 if (dataout != null)
-                    dataout[4] = this.App.PgmSet.IntegerText(obj2.GetPointNo(1));
-                clickPointNos[3] = obj2.GetPointNo(1);
+                    dataout[4] = this.App.PgmSet.IntegerText(secondLine.GetPointNo(1));
+                clickPointNos[3] = secondLine.GetPointNo(1);
                 CurrentStep = 5;
                 return 0;
             }
