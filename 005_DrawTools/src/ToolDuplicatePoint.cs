@@ -77,24 +77,24 @@ namespace DrawTools
             var enable = new bool[20];
             var result = false;
             var index = 1;
-            var num = 0;
-            var str = data[0].Substring(data[0].Length - 1);
+            var page = 0;
+            var pageCode = data[0].Substring(data[0].Length - 1);
 
             try
             {
                 if (Ex == "PointNumber" && ValidInputForm())
                 {
-                    int.TryParse(str, out num);
-                    if (num == 0)
+                    int.TryParse(pageCode, out page);
+                    if (page == 0)
                     {
                         bool f1 = enable[index] = CurrentSettings.BooleanValue(data[index++]);
                         App.PgmSet.IntegerValue(data[index++]);
-                        InputForm.EnableControl(index - 1, num, f1);
+                        InputForm.EnableControl(index - 1, page, f1);
                         enable[index] = CurrentSettings.BooleanValue(data[index++]);
                         enable[index] = CurrentSettings.BooleanValue(data[index++]);
                         bool f2 = enable[index] = CurrentSettings.BooleanValue(data[index++]);
                         int i2 = App.PgmSet.IntegerValue(data[index++]);
-                        InputForm.EnableControl(index - 1, num, f2);
+                        InputForm.EnableControl(index - 1, page, f2);
                         if (f2 && i2 <= 0)
                             throw new Exception("Offset must be > 0");
                         index = 99;
@@ -102,8 +102,8 @@ namespace DrawTools
                 }
                 else if (Ex == "PointCoordinates" && ValidInputForm())
                 {
-                    int.TryParse(str, out num);
-                    if (num == 0)
+                    int.TryParse(pageCode, out page);
+                    if (page == 0)
                     {
                         enable[index] = CurrentSettings.BooleanValue(data[index++]);
                         enable[index] = CurrentSettings.BooleanValue(data[index++]);
@@ -116,7 +116,7 @@ namespace DrawTools
             }
             catch (Exception error)
             {
-                ToolError(index - 1, error.Message, num);
+                ToolError(index - 1, error.Message, page);
             }
             finally
             {
