@@ -117,7 +117,7 @@ namespace DrawTools
         /// </summary>
         public override bool ToggleSwitch(DrawAreaControl drawArea, string data)
         {
-            bool flag = base.ToggleSwitch(drawArea, data);
+            bool result = base.ToggleSwitch(drawArea, data);
             bool ReDrawAndButtonDown = false;
 
             switch (data)
@@ -165,7 +165,7 @@ namespace DrawTools
                 PostReDraw(drawArea);
             }
 
-            return flag;
+            return result;
         }
 
         /// <summary>
@@ -173,11 +173,11 @@ namespace DrawTools
         /// </summary>
         public override bool SelectEntity(DrawAreaControl drawArea, Entity obj, bool select, PointD clickPoint)
         {
-            bool flag = false;
+            bool result = false;
 
             RelayObjectSelection(drawArea, obj);
 
-            return flag;
+            return result;
         }
 
         public override bool ToolCancel(DrawAreaControl drawArea, string func)
@@ -215,7 +215,7 @@ namespace DrawTools
         /// </summary>
         public override bool NewEntity(DrawAreaControl drawArea, string[] data)
         {
-            bool flag = true;
+            bool result = true;
 
             if (IsTracker() && Tracker.IsValidCurrentEntity)
             {
@@ -305,7 +305,7 @@ namespace DrawTools
             // The switch value is saved even when no polygon was created, so the choice survives
             // to the next session.
             App.PgmSet.GetToolSettings.StringPolygon = Switches["60.Create.String"];
-            return flag;
+            return result;
         }
 
         public override void OnMouseUp(DrawAreaControl drawArea, Base.Drawing.MouseEventArgs e)
