@@ -644,11 +644,11 @@ namespace DrawTools
 
       if (CurrentStep == 1)
       {
-        Entity obj1 = drawArea.LayerMng.SnapToAndSelectEntity(typeof(DrawLine));
+        Entity line = drawArea.LayerMng.SnapToAndSelectEntity(typeof(DrawLine));
 
-        if (obj1 != null)
+        if (line != null)
         {
-          onept = obj1.GetAllPointNos();
+          onept = line.GetAllPointNos();
           CheckDirection(drawArea, cursorPoint, ref onept, ref vinc, ref deltax);
 
           data[CurrentStep - 1] = App.PgmSet.DistanceTextLong(deltax);
@@ -661,11 +661,11 @@ namespace DrawTools
       }
       else if (CurrentStep == 2)
       {
-        Entity obj2 = drawArea.LayerMng.SnapToAndSelectEntity(typeof(DrawLine));
+        Entity line = drawArea.LayerMng.SnapToAndSelectEntity(typeof(DrawLine));
 
-        if (obj2 != null)
+        if (line != null)
         {
-          onept = obj2.GetAllPointNos();
+          onept = line.GetAllPointNos();
           CheckDirection(drawArea, cursorPoint, ref onept, ref vinc, ref deltay);
 
           data[CurrentStep - 1] = App.PgmSet.DistanceTextLong(deltay);
