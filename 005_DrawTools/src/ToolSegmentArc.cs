@@ -277,12 +277,12 @@ namespace DrawTools
                 else
                 {
                     uint[] ptnos = new uint[3];
-                    Entity obj1 = drawArea.LayerMng.SnapToAndSelectEntity(typeof(Draw2PointArc));
-                    if (obj1 != null)
+                    Entity arc = drawArea.LayerMng.SnapToAndSelectEntity(typeof(Draw2PointArc));
+                    if (arc != null)
                     {
-                        ptnos[0] = obj1.GetPointNo(Tool.ARC_FROM);
-                        ptnos[1] = obj1.GetPointNo(Tool.ARC_TO);
-                        ptnos[2] = obj1.GetPointNo(Tool.ARC_CENTRE);
+                        ptnos[0] = arc.GetPointNo(Tool.ARC_FROM);
+                        ptnos[1] = arc.GetPointNo(Tool.ARC_TO);
+                        ptnos[2] = arc.GetPointNo(Tool.ARC_CENTRE);
                     }
                     // ptnos stays all zero when no arc was hit, so LoadPointDetails fails and the
                     // not-found message is shown.
