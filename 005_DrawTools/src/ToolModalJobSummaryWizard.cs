@@ -80,10 +80,10 @@ namespace DrawTools
 
         public override bool NewEntity(DrawAreaControl drawArea, string[] data)
         {
-            bool flag = true;
-            flag = ValidInputForm();
+            bool valid = true;
+            valid = ValidInputForm();
 
-            if (flag)
+            if (valid)
             {
                 string task = InputForm.GetExtraData( "Task");
                 // Any task other than Store goes back to the form with the given data; only Store
@@ -96,7 +96,7 @@ namespace DrawTools
                 {
                     this.settings = (CurrentSettingsJob)InputForm.GetExtraObjectData("Save");
 
-                    if (flag)
+                    if (valid)
                     {
                         App.PgmSet.GetPlotSettings.PlotFromJobSummary = false;
                         this.settings.Final();
@@ -137,7 +137,7 @@ namespace DrawTools
                     }
                 }
             }
-            return flag;
+            return valid;
         }
 
         public override void OnMouseMove(DrawAreaControl drawArea, Base.Drawing.MouseEventArgs e)
