@@ -369,8 +369,8 @@ namespace DrawTools
                             GeometryTools.GetPointVectors(pts, p);
                             ArcD arcD = new ArcD(p[0], p[1], p[2]);
                             bool IsPoint = false;
-                            PointD pointD1 = null;
-                            PointD pointD2 = null;
+                            PointD intersection1 = null;
+                            PointD intersection2 = null;
                             Entity e1 = entitys[0];
                             Entity e2 = entitys[1];
                             GeometryTools.GetFilePointsFromEntity(e1, ptsC);
@@ -379,52 +379,52 @@ namespace DrawTools
                             // and false flags ask for its two separate intersection points.
                             if((e1.GetType() == typeof(DrawLine)) && (e1.ID == e2.ID))
                             {
-                                pointD1 = GeometryTools.line_arc_intersection_point_on_line(currentClickPoint, pc, p,
+                                intersection1 = GeometryTools.line_arc_intersection_point_on_line(currentClickPoint, pc, p,
                                                                                 trimMode, true);
-                                pointD2 = GeometryTools.line_arc_intersection_point_on_line(currentClickPoint, pc, p,
+                                intersection2 = GeometryTools.line_arc_intersection_point_on_line(currentClickPoint, pc, p,
                                                                                 trimMode, false);
                             }
                             else
                             {
                                 if (e1.GetType() == typeof(DrawLine))
-                                    pointD1 = GeometryTools.line_arc_intersection_point_on_line(currentClickPoint, pc, p,
+                                    intersection1 = GeometryTools.line_arc_intersection_point_on_line(currentClickPoint, pc, p,
                                                                                                 trimMode);
                                 else
-                                    pointD1 = GeometryTools.arc_arc_intersection_point_on_arc(currentClickPoint, pc, p, true);
+                                    intersection1 = GeometryTools.arc_arc_intersection_point_on_arc(currentClickPoint, pc, p, true);
                                 GeometryTools.GetFilePointsFromEntity(e2, ptsC);
                                 GeometryTools.GetPointVectors(ptsC, pc);
                                 if (e2.GetType() == typeof(DrawLine))
-                                    pointD2 = GeometryTools.line_arc_intersection_point_on_line(currentClickPoint, pc, p,
+                                    intersection2 = GeometryTools.line_arc_intersection_point_on_line(currentClickPoint, pc, p,
                                                                                                 trimMode);
                                 else
                                 {
-                                    pointD2 = GeometryTools.arc_arc_intersection_point_on_arc(currentClickPoint, pc, p, true);
+                                    intersection2 = GeometryTools.arc_arc_intersection_point_on_arc(currentClickPoint, pc, p, true);
                                     // When two arcs give the same point, the other root is
                                     // requested so that two distinct cut points are obtained.
-                                    if ((pointD1 != null) && (pointD2 != null))
-                                        if (pointD1.IsEqual(pointD2))
-                                            pointD2 = GeometryTools.arc_arc_intersection_point_on_arc(currentClickPoint, pc, p, false);
+                                    if ((intersection1 != null) && (intersection2 != null))
+                                        if (intersection1.IsEqual(intersection2))
+                                            intersection2 = GeometryTools.arc_arc_intersection_point_on_arc(currentClickPoint, pc, p, false);
 
                                 }
                             }
 
-                            if ((pointD1 != null) && (pointD2 != null))
+                            if ((intersection1 != null) && (intersection2 != null))
                             {
                                 // if not equal
-                                if (!pointD1.IsEqual(pointD2))
+                                if (!intersection1.IsEqual(intersection2))
                                 {
                                     // this checks the the two intersections are either side of currentClickPoint
-                                    bool onCurrentArc = GeometryTools.IsPointOnArcBetweenPoints(currentClickPoint, pointD1, pointD2, arcD);
+                                    bool onCurrentArc = GeometryTools.IsPointOnArcBetweenPoints(currentClickPoint, intersection1, intersection2, arcD);
                                     //special case
-                                    if (!onCurrentArc || p[0].IsEqual(pointD1) || p[0].IsEqual(pointD2) || p[1].IsEqual(pointD1) || p[1].IsEqual(pointD2))
+                                    if (!onCurrentArc || p[0].IsEqual(intersection1) || p[0].IsEqual(intersection2) || p[1].IsEqual(intersection1) || p[1].IsEqual(intersection2))
                                     {
                                         onCurrentArc = false;
                                         // If the first intersection is already an end of the arc,
                                         // cutting there would change nothing, so the second
                                         // candidate becomes the crossing.
-                                        if (p[0].IsEqual(pointD1) || p[1].IsEqual(pointD1)) //at least change crossing
+                                        if (p[0].IsEqual(intersection1) || p[1].IsEqual(intersection1)) //at least change crossing
                                             crossingEntity = entitys[1];
-                                        else if (currentClickPoint.Length(pointD1) > currentClickPoint.Length(pointD2))
+                                        else if (currentClickPoint.Length(intersection1) > currentClickPoint.Length(intersection2))
                                             crossingEntity = entitys[1];
                                     }
                                     if (onCurrentArc)
@@ -447,12 +447,12 @@ namespace DrawTools
                                     // is closer to p[0] comes first.
                                     if (SurveyMaths.distance(currentClickPoint, p[0]) < SurveyMaths.distance(currentClickPoint, p[1]))
                                     {
-                                        if (SurveyMaths.distance(pointD1, p[0]) > SurveyMaths.distance(pointD2, p[0]))
+                                        if (SurveyMaths.distance(intersection1, p[0]) > SurveyMaths.distance(intersection2, p[0]))
                                             switchLines = true;
                                     }
                                     else
                                     {
-                                        if (SurveyMaths.distance(pointD1, p[0]) < SurveyMaths.distance(pointD2, p[0]))
+                                        if (SurveyMaths.distance(intersection1, p[0]) < SurveyMaths.distance(intersection2, p[0]))
                                             switchLines = true;
                                     }
                                     if (switchLines)
@@ -473,8 +473,8 @@ namespace DrawTools
                     {
                         // Trim on polyline
                         GeometryTools.GetPointVectors(pts, p);
-                        PointD pointD1 = null;
-                        PointD pointD2 = null;
+                        PointD intersection1 = null;
+                        PointD intersection2 = null;
                         Entity e1 = entitys[0];
                         Entity e2 = entitys[1];
                         GeometryTools.GetFilePointsFromEntity(e1, ptsC);
@@ -483,9 +483,9 @@ namespace DrawTools
                         if (e1.GetType() == typeof(Draw2PointArc) && (e1.ID == e2.ID))
                         {
                             GeometryTools.GetPointVectors(ptsC, pc);
-                            pointD1 = GeometryTools.line_arc_intersection_point_on_line(currentClickPoint, p, pc,
+                            intersection1 = GeometryTools.line_arc_intersection_point_on_line(currentClickPoint, p, pc,
                                                                                             trimMode, true);
-                            pointD2 = GeometryTools.line_arc_intersection_point_on_line(currentClickPoint, p, pc,
+                            intersection2 = GeometryTools.line_arc_intersection_point_on_line(currentClickPoint, p, pc,
                                                                                             trimMode, false);
                         }
                         else
@@ -493,34 +493,34 @@ namespace DrawTools
                             if (e1.GetType() == typeof(Draw2PointArc))
                             {
                                 GeometryTools.GetPointVectors(ptsC, pc);
-                                pointD1 = GeometryTools.line_arc_intersection_point_on_line(currentClickPoint, p, pc, trimMode);
+                                intersection1 = GeometryTools.line_arc_intersection_point_on_line(currentClickPoint, p, pc, trimMode);
                             }
                             else
-                                pointD1 = GeometryTools.LineLineIntersectionPoint(pts, ptsC, !trimMode);
+                                intersection1 = GeometryTools.LineLineIntersectionPoint(pts, ptsC, !trimMode);
                             GeometryTools.GetFilePointsFromEntity(e2, ptsC);
                             if (e2.GetType() == typeof(Draw2PointArc))
                             {
                                 GeometryTools.GetPointVectors(ptsC, pc);
-                                pointD2 = GeometryTools.line_arc_intersection_point_on_line(currentClickPoint, p, pc, trimMode);
+                                intersection2 = GeometryTools.line_arc_intersection_point_on_line(currentClickPoint, p, pc, trimMode);
                             }
                             else
-                                pointD2 = GeometryTools.LineLineIntersectionPoint(pts, ptsC, !trimMode);
+                                intersection2 = GeometryTools.LineLineIntersectionPoint(pts, ptsC, !trimMode);
                         }
 
                         // This starts true and is cleared below when the two cut points do not
                         // straddle the click or already coincide with line ends.
                         joinLineToArcExact = true;
-                        if ((pointD1 != null) && (pointD2 != null))
+                        if ((intersection1 != null) && (intersection2 != null))
                         {
-                            if (!pointD1.IsEqual(pointD2))
+                            if (!intersection1.IsEqual(intersection2))
                             {
                                 // check we do not already have that point defined!
-                                if (!GeometryTools.IsPointBetweenPoints(currentClickPoint, pointD1, pointD2) || p[0].IsEqual(pointD1) || p[0].IsEqual(pointD2) || p[1].IsEqual(pointD1) || p[1].IsEqual(pointD2))
+                                if (!GeometryTools.IsPointBetweenPoints(currentClickPoint, intersection1, intersection2) || p[0].IsEqual(intersection1) || p[0].IsEqual(intersection2) || p[1].IsEqual(intersection1) || p[1].IsEqual(intersection2))
                                 {
                                     joinLineToArcExact = false;
-                                    if (p[0].IsEqual(pointD1) || p[1].IsEqual(pointD1)) //at least change crossing
+                                    if (p[0].IsEqual(intersection1) || p[1].IsEqual(intersection1)) //at least change crossing
                                         crossingEntity = entitys[1];
-                                    else if (currentClickPoint.Length(pointD1) > currentClickPoint.Length(pointD2))
+                                    else if (currentClickPoint.Length(intersection1) > currentClickPoint.Length(intersection2))
                                         crossingEntity = entitys[1];
                                 }
                             }
