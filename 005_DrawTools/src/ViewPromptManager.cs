@@ -665,15 +665,15 @@ namespace DrawTools
 			{
 				return;
 			}
-			foreach (Entity temporaryPromptObject2 in this.temporaryPromptObjects)
+			foreach (Entity temporaryPromptObject in this.temporaryPromptObjects)
 			{
-				if (temporaryPromptObject2.GetType() == typeof(DrawImage))
+				if (temporaryPromptObject.GetType() == typeof(DrawImage))
 				{
-					((DrawImage)temporaryPromptObject2).InsertNorth += northShift;
+					((DrawImage)temporaryPromptObject).InsertNorth += northShift;
 				}
-				else if (temporaryPromptObject2.GetType() == typeof(DrawText))
+				else if (temporaryPromptObject.GetType() == typeof(DrawText))
 				{
-					((DrawText)temporaryPromptObject2).InsertNorth += northShift;
+					((DrawText)temporaryPromptObject).InsertNorth += northShift;
 				}
 			}
 		}
