@@ -189,8 +189,7 @@ namespace DrawTools
 		/// <inheritdoc/>
 		public override bool NewEntity(DrawAreaControl drawArea, string[] data)
 		{
-			bool result = true;
-			return result;
+			return true;
 		}
 	}
 }
