@@ -172,9 +172,7 @@ namespace DrawTools
         {
             // The views are loaded by the form itself, so this tool never creates an entity and
             // always returns false.
-            bool added = false;
-
-            return added;
+            return false;
         }
     }
 }
