@@ -294,7 +294,6 @@ namespace DrawTools
                         Tracker.TrackerDraw3PointArcAtInput(drawArea, this.pointCount);
                         Tracker.CheckDirectionAndAddGuides(drawArea);
 
-                        // NAV-10460 - Must set DGS readQD variable for creating estrings
                         drawArea.DgsMng.DGSReadoutQD = Tracker.DistanceReadout;
 
                         uint[] pns = new uint[]
@@ -321,7 +320,6 @@ namespace DrawTools
                         pns[0] = pns[1];
                         pws[0].Copy(pws[1]);
 
-                        // NAV-2557 - Changed so that only the 2 last points used to create the 2 point arc
                         this.CreateNewArc(drawArea, drawArea.LayerMng, drawArea.MCDMng, pns, pws, PointData);
 
                         ControlBase.CaldeLin.UndoRedoManager.CommitAndUnlock(drawArea.DrawingUnLock());
@@ -459,7 +457,6 @@ namespace DrawTools
                 // Check the direction and add any guides if needed to the proper trackers.
                 Tracker.CheckDirectionAndAddGuides(drawArea);
 
-                // NAV-10461 - Must have corrrect readout.
                 drawArea.DgsMng.DGSReadoutQD = Tracker.DistanceReadout;
             }
             else if (Tracker.GetType() == typeof(TrackerLine) && this.pointCount.Count < 2)
@@ -490,7 +487,6 @@ namespace DrawTools
                 Tracker.TrackerDraw3PointArcAtInput(drawArea, this.pointCount);
                 Tracker.CheckDirectionAndAddGuides(drawArea);
 
-                // NAV-10461 - Must have corrrect readout.
                 drawArea.DgsMng.DGSReadoutQD = Tracker.DistanceReadout;
             }
 
