@@ -214,9 +214,9 @@ namespace DrawTools {
 		/// </summary>
 		private bool LoadDeltaDetails(DrawAreaControl drawArea, string[] dataout) {
 			bool[] validHeights = new bool[2];
-			double[] tempVal1 = new double[2];
-			double[] tempVal2 = new double[2];
-			double[] tempVal3 = new double[2];
+			double[] eastings = new double[2];
+			double[] northings = new double[2];
+			double[] heights = new double[2];
 			MCfilept mcPoint1, mcPoint2;
 			mcPoint1 = mcPoint2 = null;
 			if((clickPointNos[0] != 0))
@@ -225,29 +225,29 @@ namespace DrawTools {
 				mcPoint2 = drawArea.mcd.GetFilePoint(clickPointNos[1]);
 			if((mcPoint1 == null)) {
 				PointW trackerPt1 = new PointW(trackerPoints[0]);
-				tempVal1[0] = trackerPt1.e;
-				tempVal2[0] = trackerPt1.n;
+				eastings[0] = trackerPt1.e;
+				northings[0] = trackerPt1.n;
 			} else {
-				tempVal1[0] = mcPoint1.east;
-				tempVal2[0] = mcPoint1.north;
-				tempVal3[0] = mcPoint1.height;
+				eastings[0] = mcPoint1.east;
+				northings[0] = mcPoint1.north;
+				heights[0] = mcPoint1.height;
 				validHeights[0] = drawArea.mcd.HeightValid(mcPoint1);
 			}
 			if((mcPoint2 == null)) {
-				PointW trackerPt1 = new PointW(trackerPoints[1]);
-				tempVal1[1] = trackerPt1.e;
-				tempVal2[1] = trackerPt1.n;
+				PointW trackerPt2 = new PointW(trackerPoints[1]);
+				eastings[1] = trackerPt2.e;
+				northings[1] = trackerPt2.n;
 			} else {
-				tempVal1[1] = mcPoint2.east;
-				tempVal2[1] = mcPoint2.north;
-				tempVal3[1] = mcPoint2.height;
+				eastings[1] = mcPoint2.east;
+				northings[1] = mcPoint2.north;
+				heights[1] = mcPoint2.height;
 				validHeights[1] = drawArea.mcd.HeightValid(mcPoint2);
 			}
-			east = tempVal1[1] - tempVal1[0];
-			north = tempVal2[1] - tempVal2[0];
+			east = eastings[1] - eastings[0];
+			north = northings[1] - northings[0];
 			// Tracker points leave a height of 0, so the height text is written only when both
 			// picks are file points with valid heights; otherwise it is "null".
-			double heightDifference = tempVal3[1] - tempVal3[0];
+			double heightDifference = heights[1] - heights[0];
 			dataout[0] = App.PgmSet.DistanceTextLong(east);
 			dataout[1] = App.PgmSet.DistanceTextLong(north);
 			if((validHeights[0] && validHeights[1]))
