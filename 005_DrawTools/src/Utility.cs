@@ -318,18 +318,18 @@ namespace DrawTools
 
 				for (int j = names.Keys.Count - 1; j > -1; j--)
 				{
-					string text = names.Keys[j];
+					string backupFile = names.Keys[j];
 					// Skips the live file in case its own name also matches the three-character
 					// backup pattern.
-					if (!string.Equals(text, fileexisting, StringComparison.InvariantCultureIgnoreCase))
+					if (!string.Equals(backupFile, fileexisting, StringComparison.InvariantCultureIgnoreCase))
 					{
 						if (backupNumber == maxBackups)
 						{
-							if (File.Exists(text))
-								File.Delete(text);
+							if (File.Exists(backupFile))
+								File.Delete(backupFile);
 						}
 						else
-							RenameExistingFile(text, name + "(" + backupNumber.ToString() + ")", ext2);
+							RenameExistingFile(backupFile, name + "(" + backupNumber.ToString() + ")", ext2);
 
 						// The short pause separates consecutive renames and deletes in the same
 						// folder.
