@@ -410,8 +410,8 @@ public static class SurveyMaths
 		// When n is within 1E-07 of zero, Atan(e / n) would divide by nearly zero, so the bearing
 		// is set straight to east or west. A vector of zero length comes out as -90, which becomes
 		// 270.
-		double num = ((!iszero(n)) ? Math.Atan(e / n) : ((!isgreaterthanzero(e)) ? (-1.5707963268) : 1.5707963268));
-		b = radtodeg(num);
+		double bearingRad = ((!iszero(n)) ? Math.Atan(e / n) : ((!isgreaterthanzero(e)) ? (-1.5707963268) : 1.5707963268));
+		b = radtodeg(bearingRad);
 		if (islessthanzero(n))
 		{
 			b += 180.0;
@@ -425,8 +425,8 @@ public static class SurveyMaths
 	public static void polarF(double e, double n, ref float b, ref double d)
 	{
 		d = Math.Sqrt(Math.Pow(e, 2.0) + Math.Pow(n, 2.0));
-		double num = ((!iszero(n)) ? Math.Atan(e / n) : ((!isgreaterthanzero(e)) ? (-1.5707963268) : 1.5707963268));
-		b = (float)radtodeg(num);
+		double bearingRad = ((!iszero(n)) ? Math.Atan(e / n) : ((!isgreaterthanzero(e)) ? (-1.5707963268) : 1.5707963268));
+		b = (float)radtodeg(bearingRad);
 		if (islessthanzero(n))
 		{
 			b += 180f;
@@ -458,18 +458,18 @@ public static class SurveyMaths
 	/// </summary>
 	public static double bearing(double e, double n)
 	{
-		double num = 0.0;
-		num = ((!iszero(n)) ? Math.Atan(e / n) : ((!isgreaterthanzero(e)) ? (-1.5707963268) : 1.5707963268));
-		double num2 = radtodeg(num);
+		double bearingRad = 0.0;
+		bearingRad = ((!iszero(n)) ? Math.Atan(e / n) : ((!isgreaterthanzero(e)) ? (-1.5707963268) : 1.5707963268));
+		double bearingDeg = radtodeg(bearingRad);
 		if (islessthanzero(n))
 		{
-			num2 += 180.0;
+			bearingDeg += 180.0;
 		}
-		if (islessthanzero(num2))
+		if (islessthanzero(bearingDeg))
 		{
-			num2 += 360.0;
+			bearingDeg += 360.0;
 		}
-		return num2;
+		return bearingDeg;
 	}
 
 	/// <summary>
@@ -496,9 +496,9 @@ public static class SurveyMaths
 	/// </summary>
 	public static void coord(double deg, double dst, ref double east, ref double north)
 	{
-		double num = deg * PI_DIV_180;
-		east = dst * Math.Sin(num);
-		north = dst * Math.Cos(num);
+		double bearingRad = deg * PI_DIV_180;
+		east = dst * Math.Sin(bearingRad);
+		north = dst * Math.Cos(bearingRad);
 	}
 
 	public static bool coordAddition(double deg, double dst, ref double east, ref double north)
@@ -507,9 +507,9 @@ public static class SurveyMaths
 		{
 			return false;
 		}
-		double num = deg * PI_DIV_180;
-		east += dst * Math.Sin(num);
-		north += dst * Math.Cos(num);
+		double bearingRad = deg * PI_DIV_180;
+		east += dst * Math.Sin(bearingRad);
+		north += dst * Math.Cos(bearingRad);
 		return true;
 	}
 
@@ -519,9 +519,9 @@ public static class SurveyMaths
 		{
 			return false;
 		}
-		double num = deg * PI_DIV_180;
-		coord.X += dst * Math.Sin(num);
-		coord.Y += dst * Math.Cos(num);
+		double bearingRad = deg * PI_DIV_180;
+		coord.X += dst * Math.Sin(bearingRad);
+		coord.Y += dst * Math.Cos(bearingRad);
 		return true;
 	}
 
@@ -531,9 +531,9 @@ public static class SurveyMaths
 		{
 			return false;
 		}
-		double num = deg * PI_DIV_180;
-		coord.e += dst * Math.Sin(num);
-		coord.n += dst * Math.Cos(num);
+		double bearingRad = deg * PI_DIV_180;
+		coord.e += dst * Math.Sin(bearingRad);
+		coord.n += dst * Math.Cos(bearingRad);
 		return true;
 	}
 
@@ -543,9 +543,9 @@ public static class SurveyMaths
 		{
 			return false;
 		}
-		double num = deg * PI_DIV_180;
-		coord.X += (float)(dst * Math.Sin(num));
-		coord.Y += (float)(dst * Math.Cos(num));
+		double bearingRad = deg * PI_DIV_180;
+		coord.X += (float)(dst * Math.Sin(bearingRad));
+		coord.Y += (float)(dst * Math.Cos(bearingRad));
 		return true;
 	}
 
@@ -578,8 +578,8 @@ public static class SurveyMaths
 	{
 		if (offset > 0.0015000000000000001)
 		{
-			double num = offset / ratio * directionShift;
-			traverse(habrg, num * offsetLeftOrRight, ref slideEast, ref slideNorth);
+			double slideDistance = offset / ratio * directionShift;
+			traverse(habrg, slideDistance * offsetLeftOrRight, ref slideEast, ref slideNorth);
 		}
 	}
 
@@ -602,16 +602,16 @@ public static class SurveyMaths
 		{
 			return true;
 		}
-		double num = 0.0;
-		double num2 = 0.0;
+		double dstFromStart = 0.0;
+		double dstLength = 0.0;
 		double dstl = 0.0;
-		if (islessthan(Math.Abs(perpoffs(e, n, fe, fn, te, tn, ref num, ref num2, ref dstl)), tolerance))
+		if (islessthan(Math.Abs(perpoffs(e, n, fe, fn, te, tn, ref dstFromStart, ref dstLength, ref dstl)), tolerance))
 		{
 			if (extendLine)
 			{
 				return true;
 			}
-			if ((iszero(num) || num > 0.0) && (num < num2 || isequal(num, num2)))
+			if ((iszero(dstFromStart) || dstFromStart > 0.0) && (dstFromStart < dstLength || isequal(dstFromStart, dstLength)))
 			{
 				return true;
 			}
@@ -621,18 +621,18 @@ public static class SurveyMaths
 
 	public static double AreaTriangle(double e1, double n1, double e2, double n2, double e3, double n3)
 	{
-		double num = Math.Sqrt((e2 - e1) * (e2 - e1) + (n2 - n1) * (n2 - n1));
-		double num2 = Math.Sqrt((e3 - e1) * (e3 - e1) + (n3 - n1) * (n3 - n1));
+		double side12 = Math.Sqrt((e2 - e1) * (e2 - e1) + (n2 - n1) * (n2 - n1));
+		double side13 = Math.Sqrt((e3 - e1) * (e3 - e1) + (n3 - n1) * (n3 - n1));
 		// Heron's formula. Rounding can push the product slightly below zero for collinear points,
 		// so values near zero return 0 instead of NaN.
-		double num3 = Math.Sqrt((e2 - e3) * (e2 - e3) + (n2 - n3) * (n2 - n3));
-		double num4 = (num + num2 + num3) / 2.0;
-		double num5 = num4 * (num4 - num) * (num4 - num2) * (num4 - num3);
-		if (iszero(num5))
+		double side23 = Math.Sqrt((e2 - e3) * (e2 - e3) + (n2 - n3) * (n2 - n3));
+		double semiPerimeter = (side12 + side13 + side23) / 2.0;
+		double areaSquared = semiPerimeter * (semiPerimeter - side12) * (semiPerimeter - side13) * (semiPerimeter - side23);
+		if (iszero(areaSquared))
 		{
 			return 0.0;
 		}
-		return Math.Sqrt(num5);
+		return Math.Sqrt(areaSquared);
 	}
 
 	/// <summary>
@@ -641,13 +641,13 @@ public static class SurveyMaths
 	/// </summary>
 	public static void RotatePoint(ref PointI point, PointI pivot, double angleDegree)
 	{
-		double num = angleDegree * Math.PI / 180.0;
-		double num2 = Math.Cos(num);
-		double num3 = Math.Sin(num);
-		int num4 = point.X - pivot.X;
-		int num5 = point.Y - pivot.Y;
-		point.X = (int)Math.Round(num2 * num4 - num3 * num5 + pivot.X);
-		point.Y = (int)Math.Round(num3 * num4 + num2 * num5 + pivot.Y);
+		double angleRad = angleDegree * Math.PI / 180.0;
+		double cosAngle = Math.Cos(angleRad);
+		double sinAngle = Math.Sin(angleRad);
+		int offsetX = point.X - pivot.X;
+		int offsetY = point.Y - pivot.Y;
+		point.X = (int)Math.Round(cosAngle * offsetX - sinAngle * offsetY + pivot.X);
+		point.Y = (int)Math.Round(sinAngle * offsetX + cosAngle * offsetY + pivot.Y);
 	}
 
 	/// <summary>
@@ -656,18 +656,18 @@ public static class SurveyMaths
 	/// </summary>
 	public static double dmsdg(double decdeg)
 	{
-		double d = 0.0;
-		double d2 = 0.0;
-		double d3 = 0.0;
-		bool flag = false;
+		double wholeDegrees = 0.0;
+		double minutes = 0.0;
+		double seconds = 0.0;
+		bool isNegative = false;
 		if (islessthanzero(decdeg))
 		{
 			decdeg = 0.0 - decdeg;
-			flag = true;
+			isNegative = true;
 		}
-		dms(decdeg, ref d, ref d2, ref d3);
-		decdeg = dmsjoin(d, d2, d3);
-		if (flag)
+		dms(decdeg, ref wholeDegrees, ref minutes, ref seconds);
+		decdeg = dmsjoin(wholeDegrees, minutes, seconds);
+		if (isNegative)
 		{
 			decdeg = 0.0 - decdeg;
 		}
@@ -680,18 +680,18 @@ public static class SurveyMaths
 	/// </summary>
 	public static double decdg(double dms)
 	{
-		bool flag = false;
+		bool isNegative = false;
 		double deg = 0.0;
-		double d = 0.0;
-		double d2 = 0.0;
+		double minutes = 0.0;
+		double seconds = 0.0;
 		if (islessthanzero(dms))
 		{
 			dms = 0.0 - dms;
-			flag = true;
+			isNegative = true;
 		}
-		dmssplit(dms, ref deg, ref d, ref d2);
-		dms = decdeg(deg, d, d2);
-		if (flag)
+		dmssplit(dms, ref deg, ref minutes, ref seconds);
+		dms = decdeg(deg, minutes, seconds);
+		if (isNegative)
 		{
 			dms = 0.0 - dms;
 		}
@@ -704,9 +704,9 @@ public static class SurveyMaths
 	/// </summary>
 	public static double arc_mid_bearing(double frbrg, double tobrg)
 	{
-		double num = 0.0;
-		num = ((!(frbrg > tobrg)) ? (360.0 - Math.Abs(frbrg - tobrg)) : (frbrg - tobrg));
-		return tobrg + num / 2.0;
+		double sweep = 0.0;
+		sweep = ((!(frbrg > tobrg)) ? (360.0 - Math.Abs(frbrg - tobrg)) : (frbrg - tobrg));
+		return tobrg + sweep / 2.0;
 	}
 
 	public static double delta_angle_less_180(double frbrg, double tobrg)
@@ -716,12 +716,12 @@ public static class SurveyMaths
 
 	public static float delta_brg(float frbrg, float tobrg)
 	{
-		float num = Math.Abs(tobrg - frbrg);
-		if (num > 180f && !isequal(degrees(num), 180.0))
+		float delta = Math.Abs(tobrg - frbrg);
+		if (delta > 180f && !isequal(degrees(delta), 180.0))
 		{
-			return Math.Abs(360f - num);
+			return Math.Abs(360f - delta);
 		}
-		return num;
+		return delta;
 	}
 
 	/// <summary>
@@ -730,27 +730,27 @@ public static class SurveyMaths
 	/// </summary>
 	public static double delta_brg(double frbrg, double tobrg)
 	{
-		double num = Math.Abs(tobrg - frbrg);
-		if (num > 180.0 && !isequal(degrees(num), 180.0))
+		double delta = Math.Abs(tobrg - frbrg);
+		if (delta > 180.0 && !isequal(degrees(delta), 180.0))
 		{
-			return Math.Abs(360.0 - num);
+			return Math.Abs(360.0 - delta);
 		}
-		return num;
+		return delta;
 	}
 
 	public static float delta_brg_signed(float frbrg, float tobrg)
 	{
-		float[] array = new float[2]
+		float[] wrappedBrgs = new float[2]
 		{
 			degrees(frbrg),
 			degrees(tobrg)
 		};
-		float num = delta_brg(array[0], array[1]);
-		if (!isequal(degrees(frbrg + num), array[1]))
+		float delta = delta_brg(wrappedBrgs[0], wrappedBrgs[1]);
+		if (!isequal(degrees(frbrg + delta), wrappedBrgs[1]))
 		{
-			return num * -1f;
+			return delta * -1f;
 		}
-		return num;
+		return delta;
 	}
 
 	/// <summary>
@@ -759,19 +759,19 @@ public static class SurveyMaths
 	/// </summary>
 	public static double delta_brg_signed(double frbrg, double tobrg)
 	{
-		double[] array = new double[2]
+		double[] wrappedBrgs = new double[2]
 		{
 			degrees(frbrg),
 			degrees(tobrg)
 		};
-		double num = delta_brg(array[0], array[1]);
+		double delta = delta_brg(wrappedBrgs[0], wrappedBrgs[1]);
 		// This compares with the raw tobrg, not the wrapped value, so a tobrg outside [0, 360)
 		// always takes the negative sign.
-		if (!isequal(degrees(frbrg + num), tobrg))
+		if (!isequal(degrees(frbrg + delta), tobrg))
 		{
-			return num * -1.0;
+			return delta * -1.0;
 		}
-		return num;
+		return delta;
 	}
 
 	public static double degtorad(double deg)
@@ -835,9 +835,9 @@ public static class SurveyMaths
 		int result = 0;
 		if (brga > brgb + 1E-07)
 		{
-			double num = brgb;
+			double smallerBrg = brgb;
 			brgb = brga;
-			brga = num;
+			brga = smallerBrg;
 		}
 		if ((islessthan(brgb - brga, 180.0) && islessthan(brga, brgc) && isgreaterthan(brgb, brgc)) || (isgreaterthan(brgb - brga, 180.0) && (islessthan(brgb, brgc) || isgreaterthan(brga, brgc))))
 		{
@@ -852,22 +852,22 @@ public static class SurveyMaths
 	/// </summary>
 	public static double degrees(double d)
 	{
-		double num = 0.0;
-		num = ((isequal(d, 360.0) || isgreaterthan(d, 360.0)) ? (d - 360.0) : (((isequal(d, 360.0) || islessthan(d, 0.0)) ? (360.0 - d * -1.0) : d)));
-		if (!isequal(num, 360.0))
+		double wrapped = 0.0;
+		wrapped = ((isequal(d, 360.0) || isgreaterthan(d, 360.0)) ? (d - 360.0) : (((isequal(d, 360.0) || islessthan(d, 0.0)) ? (360.0 - d * -1.0) : d)));
+		if (!isequal(wrapped, 360.0))
 		{
-			return num;
+			return wrapped;
 		}
 		return 0.0;
 	}
 
 	public static float degrees(float d)
 	{
-		float num = 0f;
-		num = ((isequal(d, 360.0) || isgreaterthan(d, 360.0)) ? (d - 360f) : (((isequal(d, 360.0) || islessthan(d, 0.0)) ? (360f - d * -1f) : d)));
-		if (!isequal(num, 360.0))
+		float wrapped = 0f;
+		wrapped = ((isequal(d, 360.0) || isgreaterthan(d, 360.0)) ? (d - 360f) : (((isequal(d, 360.0) || islessthan(d, 0.0)) ? (360f - d * -1f) : d)));
+		if (!isequal(wrapped, 360.0))
 		{
-			return num;
+			return wrapped;
 		}
 		return 0f;
 	}
@@ -958,19 +958,19 @@ public static class SurveyMaths
 		{
 			return targetBrg;
 		}
-		double num = delta_brg_signed(targetBrg, brg);
-		bool flag = (targetBrg > brg ? issamebearing(num, targetBrg - brg) : (!issamebearing(num, brg - targetBrg)));
+		double signedDelta = delta_brg_signed(targetBrg, brg);
+		bool addStep = (targetBrg > brg ? issamebearing(signedDelta, targetBrg - brg) : (!issamebearing(signedDelta, brg - targetBrg)));
 		// The direction is flipped when the turn crosses north from the fourth quadrant to the
 		// first.
 		if (targetBrg < 90.0 && brg > 270.0)
 		{
-			flag = !flag;
+			addStep = !addStep;
 		}
-		if (flag)
+		if (addStep)
 		{
-			return degrees(brg + num / steps);
+			return degrees(brg + signedDelta / steps);
 		}
-		return degrees(brg - num / steps);
+		return degrees(brg - signedDelta / steps);
 	}
 
 	public static double perpoffs(PointF cur, PointF f, PointF t, ref double dstFromStart, ref double dstl, ref double brga)
@@ -1002,10 +1002,10 @@ public static class SurveyMaths
 		double dstFromStart = 999999999.0;
 		double dstl = 0.0;
 		double brga = 0.0;
-		double num = perpoffs(currentPoint.X, currentPoint.Y, from.X, from.Y, to.X, to.Y, ref dstFromStart, ref dstl, ref brga);
+		double perpOffset = perpoffs(currentPoint.X, currentPoint.Y, from.X, from.Y, to.X, to.Y, ref dstFromStart, ref dstl, ref brga);
 		if (dstFromStart > -0.001 && dstFromStart < dstl + 0.001)
 		{
-			return Math.Abs(num);
+			return Math.Abs(perpOffset);
 		}
 		if (currentPoint.Length(from) < currentPoint.Length(to))
 		{
@@ -1021,17 +1021,17 @@ public static class SurveyMaths
 	/// </summary>
 	public static double perpoffs(double cure, double curn, double fe, double fn, double te, double tn, ref double dstFromStart, ref double dstLength, ref double lineBrg)
 	{
-		double num = 0.0;
-		double num2 = 0.0;
-		double d = 0.0;
-		double num3 = 0.0;
-		polar(fe - cure, fn - curn, ref num, ref num3);
+		double brgToStart = 0.0;
+		double perpBrg = 0.0;
+		double offset = 0.0;
+		double dstToStart = 0.0;
+		polar(fe - cure, fn - curn, ref brgToStart, ref dstToStart);
 		polar(te - fe, tn - fn, ref lineBrg, ref dstLength);
-		num2 = lineBrg + 90.0;
+		perpBrg = lineBrg + 90.0;
 		// If brgint finds the two bearings parallel, dstFromStart and the offset keep their
 		// incoming values.
-		brgint(lineBrg, num2, num, num3, ref dstFromStart, ref d);
-		return d;
+		brgint(lineBrg, perpBrg, brgToStart, dstToStart, ref dstFromStart, ref offset);
+		return offset;
 	}
 
 	public static double perpoffs(PointF cur, PointF f, PointF t, ref double dstFromStart, ref double dstl, ref float brga)
@@ -1058,13 +1058,13 @@ public static class SurveyMaths
 	{
 		float fb = 0f;
 		float b = 0f;
-		double num = 0.0;
+		double offset = 0.0;
 		double d = 0.0;
 		polarF(fe - cure, fn - curn, ref b, ref d);
 		polarF(te - fe, tn - fn, ref lineBrg, ref dstLength);
 		fb = lineBrg + 90f;
-		brgint(lineBrg, fb, b, d, ref dstFromStart, ref num);
-		return num;
+		brgint(lineBrg, fb, b, d, ref dstFromStart, ref offset);
+		return offset;
 	}
 
 	public static double perp_offset(double r, double s, double t, double x, double y)
@@ -1079,51 +1079,51 @@ public static class SurveyMaths
 	/// </summary>
 	public static PointD GetArcHandle(int index, PointD fpt, PointD cpt, PointD topt)
 	{
-		double num = 0.0;
+		double handleBrg = 0.0;
 		double fb = 0.0;
 		double fb2 = 0.0;
 		double d = 0.0;
-		double num2 = 0.0;
+		double angleDeg = 0.0;
 		PointD result = new PointD();
 		polar(fpt.X - cpt.X, fpt.Y - cpt.Y, ref fb, ref d);
 		polar(topt.X - cpt.X, topt.Y - cpt.Y, ref fb2, ref d);
-		num2 = fb - fb2;
-		if (num2 <= 0.0)
+		angleDeg = fb - fb2;
+		if (angleDeg <= 0.0)
 		{
-			num2 += 360.0;
+			angleDeg += 360.0;
 		}
-		double num3 = Math.PI * 2.0 * d;
-		double num4 = num2 * 2.0 * Math.PI * d / 360.0;
-		double num5 = num4 / 2.0;
-		double num6 = num3 / 72.0;
+		double circumference = Math.PI * 2.0 * d;
+		double arcLength = angleDeg * 2.0 * Math.PI * d / 360.0;
+		double lengthAlongArc = arcLength / 2.0;
+		double stepLength = circumference / 72.0;
 		double fe = cpt.X;
 		double fn = cpt.Y;
 		if (index == 0)
 		{
-			num2 = num5 / d * (180.0 / Math.PI);
-			num = fb - num2;
+			angleDeg = lengthAlongArc / d * (180.0 / Math.PI);
+			handleBrg = fb - angleDeg;
 		}
 		else
 		{
-			num5 = num6;
-			num2 = num5 / d * (180.0 / Math.PI);
-			num = fb - num2;
+			lengthAlongArc = stepLength;
+			angleDeg = lengthAlongArc / d * (180.0 / Math.PI);
+			handleBrg = fb - angleDeg;
 			for (int i = 1; i < 72; i++)
 			{
 				if (i == index)
 				{
 					break;
 				}
-				num5 += num6;
-				if (num5 > num4)
+				lengthAlongArc += stepLength;
+				if (lengthAlongArc > arcLength)
 				{
 					return null;
 				}
-				num2 = num5 / d * (180.0 / Math.PI);
-				num = fb - num2;
+				angleDeg = lengthAlongArc / d * (180.0 / Math.PI);
+				handleBrg = fb - angleDeg;
 			}
 		}
-		if (traverse(num, d, ref fe, ref fn))
+		if (traverse(handleBrg, d, ref fe, ref fn))
 		{
 			result.X = fe;
 			result.Y = fn;
@@ -1186,13 +1186,13 @@ public static class SurveyMaths
 			resY = n;
 			return true;
 		}
-		bool num = from.IsEqual(to);
+		bool endsEqual = from.IsEqual(to);
 		double lengthToPt = 0.0;
 		double fb = 0.0;
 		resX = 0.0;
 		resY = 0.0;
-		double num2 = PerpendicularOffsetArc(e, n, from, to, cen, ref lengthToPt, ref fb, ref resX, ref resY);
-		if (islessthan(Math.Abs(num2), tolerance) && ((iszero(lengthToPt) || lengthToPt > 0.0 - num2) | num))
+		double radialOffset = PerpendicularOffsetArc(e, n, from, to, cen, ref lengthToPt, ref fb, ref resX, ref resY);
+		if (islessthan(Math.Abs(radialOffset), tolerance) && ((iszero(lengthToPt) || lengthToPt > 0.0 - radialOffset) | endsEqual))
 		{
 			double brgcin = 0.0;
 			polar(e, n, cen.X, cen.Y, ref brgcin, ref fb);
@@ -1217,35 +1217,35 @@ public static class SurveyMaths
 	/// </summary>
 	public static double PerpendicularOffsetArc(double pteast, double ptnorth, PointD fpt, PointD topt, PointD cpt, ref double lengthFromPt, ref double lengthToPt, ref double newe, ref double newn)
 	{
-		double num = 0.0;
+		double radialOffset = 0.0;
 		double fb = 0.0;
 		double fb2 = 0.0;
 		double d = 0.0;
 		double brgcin = 0.0;
-		polar(pteast - cpt.X, ptnorth - cpt.Y, ref brgcin, ref num);
+		polar(pteast - cpt.X, ptnorth - cpt.Y, ref brgcin, ref radialOffset);
 		polar(fpt.X - cpt.X, fpt.Y - cpt.Y, ref fb, ref d);
-		num -= d;
-		iszero(num);
-		double num2 = degrees(fb - brgcin);
-		lengthFromPt = num2 * 2.0 * Math.PI * d / 360.0;
+		radialOffset -= d;
+		iszero(radialOffset);
+		double angleDeg = degrees(fb - brgcin);
+		lengthFromPt = angleDeg * 2.0 * Math.PI * d / 360.0;
 		polar(topt.X - cpt.X, topt.Y - cpt.Y, ref fb2, ref d);
-		num2 = degrees(brgcin - fb2);
-		if (issamepoint(num2, 360.0))
+		angleDeg = degrees(brgcin - fb2);
+		if (issamepoint(angleDeg, 360.0))
 		{
 			lengthToPt = 0.0;
 		}
 		else
 		{
-			lengthToPt = num2 * 2.0 * Math.PI * d / 360.0;
+			lengthToPt = angleDeg * 2.0 * Math.PI * d / 360.0;
 			coord(brgcin, d, ref newe, ref newn);
-			double num3 = Math.PI * 2.0 * d;
-			if (lengthFromPt + lengthToPt > num3)
+			double circumference = Math.PI * 2.0 * d;
+			if (lengthFromPt + lengthToPt > circumference)
 			{
-				lengthFromPt -= num3;
-				lengthToPt -= num3;
+				lengthFromPt -= circumference;
+				lengthToPt -= circumference;
 			}
 		}
-		return num;
+		return radialOffset;
 	}
 
 	/// <summary>
@@ -1286,97 +1286,97 @@ public static class SurveyMaths
 	{
 		ArrayList arrayList = new ArrayList();
 		double rad = 0.0;
-		double num = 0.0;
+		double angleDeg = 0.0;
 		double frbrg = 0.0;
 		double hab = 0.0;
-		double num2 = 0.0;
-		double num3 = 0.0;
-		double num4 = 1.0;
-		int num5 = 1;
+		double tobrg = 0.0;
+		double lengthAlongArc = 0.0;
+		double direction = 1.0;
+		int stepCount = 1;
 		double east = 0.0;
 		double north = 0.0;
-		double num6 = apt.e;
-		double num7 = apt.n;
-		double num8 = bpt.e;
-		double num9 = bpt.n;
+		double startE = apt.e;
+		double startN = apt.n;
+		double endE = bpt.e;
+		double endN = bpt.n;
 		polar(apt.e - cpt.e, apt.n - cpt.n, ref frbrg, ref rad);
-		polar(bpt.e - cpt.e, bpt.n - cpt.n, ref num2, ref rad);
+		polar(bpt.e - cpt.e, bpt.n - cpt.n, ref tobrg, ref rad);
 		east = cpt.e;
 		north = cpt.n;
 		// Equal bearings make arc_length return the whole circumference, so 72 segments means
 		// chords of one seventy-second of the circle, which is 5 degrees. Example: radius 10 gives
 		// steps of 0.8727.
-		double num10 = arc_length(rad, frbrg, frbrg);
-		double num11 = arc_length(rad, frbrg, num2);
+		double circumference = arc_length(rad, frbrg, frbrg);
+		double arcLength = arc_length(rad, frbrg, tobrg);
 		hab = frbrg;
 		if (typeCode == '2')
 		{
-			num4 = -1.0;
+			direction = -1.0;
 		}
 		else
 		{
-			num6 = bpt.e;
-			num7 = bpt.n;
-			num8 = apt.e;
-			num9 = apt.n;
-			hab = num2;
+			startE = bpt.e;
+			startN = bpt.n;
+			endE = apt.e;
+			endN = apt.n;
+			hab = tobrg;
 		}
-		arrayList.Add(new PointW(num6, num7));
-		double num12 = 0.0;
+		arrayList.Add(new PointW(startE, startN));
+		double stepLength = 0.0;
 		if (iszero(smoothEdgeLength))
 		{
 			if (segments == 72)
 			{
-				num12 = Math.Abs(num10 / segments);
-				num5 = (int)Math.Abs(num11 / num12) + 1;
+				stepLength = Math.Abs(circumference / segments);
+				stepCount = (int)Math.Abs(arcLength / stepLength) + 1;
 			}
 			else
 			{
-				num12 = Math.Abs(num11 / segments);
-				num5 = segments;
+				stepLength = Math.Abs(arcLength / segments);
+				stepCount = segments;
 			}
 		}
 		else
 		{
 			// With a smoothing length, the count is the arc length divided by that length,
 			// truncated.
-			num5 = (int)Math.Abs(num11 / smoothEdgeLength);
+			stepCount = (int)Math.Abs(arcLength / smoothEdgeLength);
 		}
 		// The step is recomputed so that the chosen count divides the arc evenly.
-		num12 = num11 / num5;
-		for (int i = 0; i < num5; i++)
+		stepLength = arcLength / stepCount;
+		for (int i = 0; i < stepCount; i++)
 		{
-			num3 += num12;
-			num = num3 / rad * (180.0 / Math.PI);
-			coord(degrees(hab + num * num4), rad, ref east, ref north);
+			lengthAlongArc += stepLength;
+			angleDeg = lengthAlongArc / rad * (180.0 / Math.PI);
+			coord(degrees(hab + angleDeg * direction), rad, ref east, ref north);
 			east += cpt.e;
 			north += cpt.n;
 			// The step that reaches the arc length is not added. The exact end point is appended
 			// after the loop instead.
-			if (!(num3 < num11))
+			if (!(lengthAlongArc < arcLength))
 			{
 				break;
 			}
 			arrayList.Add(new PointW(east, north));
 		}
 		PointW pointW = (PointW)arrayList[arrayList.Count - 1];
-		if (!iszerodistance(distance(pointW.e, pointW.n, num8, num9)))
+		if (!iszerodistance(distance(pointW.e, pointW.n, endE, endN)))
 		{
-			arrayList.Add(new PointW(num8, num9));
+			arrayList.Add(new PointW(endE, endN));
 		}
 		return arrayList;
 	}
 
 	public static bool arcSegmentPoint(double distance, double rad, double frbrg, double tobrg, PointD coord, bool reverse)
 	{
-		double num = distance / rad * (180.0 / Math.PI);
-		return traverse((!reverse) ? (frbrg - num) : (tobrg + num), rad, coord);
+		double angleDeg = distance / rad * (180.0 / Math.PI);
+		return traverse((!reverse) ? (frbrg - angleDeg) : (tobrg + angleDeg), rad, coord);
 	}
 
 	public static bool arcSegmentPoint(double distance, double rad, double frbrg, double tobrg, ref double east, ref double north, bool reverse)
 	{
-		double num = distance / rad * (180.0 / Math.PI);
-		return coordAddition((!reverse) ? (frbrg - num) : (tobrg + num), rad, ref east, ref north);
+		double angleDeg = distance / rad * (180.0 / Math.PI);
+		return coordAddition((!reverse) ? (frbrg - angleDeg) : (tobrg + angleDeg), rad, ref east, ref north);
 	}
 
 	public static bool ValidDecimal(double data)
@@ -1476,36 +1476,36 @@ public static class SurveyMaths
 	{
 		try
 		{
-			decimal[] array = new decimal[2]
+			decimal[] xSquareDiffs = new decimal[2]
 			{
 				new decimal(0, 0, 0, isNegative: false, 1),
 				new decimal(0, 0, 0, isNegative: false, 1)
 			};
-			decimal[] array2 = new decimal[2]
+			decimal[] xCoeffs = new decimal[2]
 			{
 				new decimal(0, 0, 0, isNegative: false, 1),
 				new decimal(0, 0, 0, isNegative: false, 1)
 			};
-			decimal[] array3 = new decimal[2]
+			decimal[] ySquareDiffs = new decimal[2]
 			{
 				new decimal(0, 0, 0, isNegative: false, 1),
 				new decimal(0, 0, 0, isNegative: false, 1)
 			};
-			decimal[] array4 = new decimal[2]
+			decimal[] yCoeffs = new decimal[2]
 			{
 				new decimal(0, 0, 0, isNegative: false, 1),
 				new decimal(0, 0, 0, isNegative: false, 1)
 			};
-			decimal[] array5 = new decimal[2]
+			decimal[] constants = new decimal[2]
 			{
 				new decimal(0, 0, 0, isNegative: false, 1),
 				new decimal(0, 0, 0, isNegative: false, 1)
 			};
 			decimal num = x[0];
 			decimal num2 = y[0];
-			int num3 = 0;
-			array2[0] = 2.0m * x[0] - 2.0m * x[1];
-			if (iszero(array2[0]))
+			int pointsSwapped = 0;
+			xCoeffs[0] = 2.0m * x[0] - 2.0m * x[1];
+			if (iszero(xCoeffs[0]))
 			{
 				num = x[2];
 				num2 = y[2];
@@ -1513,25 +1513,25 @@ public static class SurveyMaths
 				y[2] = y[0];
 				x[0] = num;
 				y[0] = num2;
-				array2[0] = 2.0m * x[0] - 2.0m * x[1];
-				num3 = 1;
+				xCoeffs[0] = 2.0m * x[0] - 2.0m * x[1];
+				pointsSwapped = 1;
 			}
-			array[0] = x[0] * x[0] - x[1] * x[1];
-			array3[0] = y[0] * y[0] - y[1] * y[1];
-			array4[0] = 2.0m * y[0] - 2.0m * y[1];
-			array[1] = x[1] * x[1] - x[2] * x[2];
-			array2[1] = 2.0m * x[1] - 2.0m * x[2];
-			array3[1] = y[1] * y[1] - y[2] * y[2];
-			array4[1] = 2.0m * y[1] - 2.0m * y[2];
-			array5[0] = array[0] + array3[0];
-			array5[1] = array[1] + array3[1];
-			decimal d = array5[0];
-			decimal d2 = array4[0];
-			array5[0] *= array2[1];
-			array4[0] *= array2[1];
-			array5[1] *= array2[0];
-			array4[1] *= array2[0];
-			if (iszero(array4[0] - array4[1]))
+			xSquareDiffs[0] = x[0] * x[0] - x[1] * x[1];
+			ySquareDiffs[0] = y[0] * y[0] - y[1] * y[1];
+			yCoeffs[0] = 2.0m * y[0] - 2.0m * y[1];
+			xSquareDiffs[1] = x[1] * x[1] - x[2] * x[2];
+			xCoeffs[1] = 2.0m * x[1] - 2.0m * x[2];
+			ySquareDiffs[1] = y[1] * y[1] - y[2] * y[2];
+			yCoeffs[1] = 2.0m * y[1] - 2.0m * y[2];
+			constants[0] = xSquareDiffs[0] + ySquareDiffs[0];
+			constants[1] = xSquareDiffs[1] + ySquareDiffs[1];
+			decimal firstConstant = constants[0];
+			decimal firstYCoeff = yCoeffs[0];
+			constants[0] *= xCoeffs[1];
+			yCoeffs[0] *= xCoeffs[1];
+			constants[1] *= xCoeffs[0];
+			yCoeffs[1] *= xCoeffs[0];
+			if (iszero(yCoeffs[0] - yCoeffs[1]))
 			{
 				yc = default(decimal);
 				r = 0.0;
@@ -1539,14 +1539,14 @@ public static class SurveyMaths
 			}
 			// Elimination over the two perpendicular-bisector equations. Both are scaled by the
 			// other's x coefficient so that x cancels out.
-			yc = (array5[0] - array5[1]) / (array4[0] - array4[1]);
-			xc = (d - yc * d2) / array2[0];
+			yc = (constants[0] - constants[1]) / (yCoeffs[0] - yCoeffs[1]);
+			xc = (firstConstant - yc * firstYCoeff) / xCoeffs[0];
 			num = num - xc;
 			num2 = num2 - yc;
-			double num4 = (double)num;
-			double num5 = (double)num2;
-			r = Math.Sqrt(num4 * num4 + num5 * num5);
-			if (num3 > 0)
+			double dx = (double)num;
+			double dy = (double)num2;
+			r = Math.Sqrt(dx * dx + dy * dy);
+			if (pointsSwapped > 0)
 			{
 				num = x[2];
 				num2 = y[2];
@@ -1564,11 +1564,11 @@ public static class SurveyMaths
 	public static double arc_length(double fe, double fn, double te, double tn, double ce, double cn)
 	{
 		double distance = 0.0;
-		double num = 0.0;
+		double toBearing = 0.0;
 		double bearing = 0.0;
 		polar(fe - ce, fn - cn, ref bearing, ref distance);
-		polar(te - ce, tn - cn, ref num, ref distance);
-		return arc_length(distance, bearing, num);
+		polar(te - ce, tn - cn, ref toBearing, ref distance);
+		return arc_length(distance, bearing, toBearing);
 	}
 
 	/// <summary>
@@ -1577,12 +1577,12 @@ public static class SurveyMaths
 	/// </summary>
 	public static double arc_length(double rad, double frbrg, double tobrg)
 	{
-		double num = frbrg - tobrg;
-		if (issamebearing(num, 0.0) || num < 0.0)
+		double sweepDeg = frbrg - tobrg;
+		if (issamebearing(sweepDeg, 0.0) || sweepDeg < 0.0)
 		{
-			num += 360.0;
+			sweepDeg += 360.0;
 		}
-		return num * 2.0 * Math.PI * rad / 360.0;
+		return sweepDeg * 2.0 * Math.PI * rad / 360.0;
 	}
 
 	public static bool arc_arc_intersection(double radiusB, double radiusA, double ea, double na, double eb, double nb, ref double e1, ref double n1, ref double e2, ref double n2)
@@ -1610,20 +1610,20 @@ public static class SurveyMaths
 	/// </summary>
 	public static int arcs_intersect(double d2, double d3, double ea, double na, double eb, double nb, ref double ec, ref double nc)
 	{
-		double num = eb - ea;
-		double num2 = nb - na;
-		if (iszero(Math.Abs(d2 - d3)) && iszero(num) && iszero(num2))
+		double dx = eb - ea;
+		double dy = nb - na;
+		if (iszero(Math.Abs(d2 - d3)) && iszero(dx) && iszero(dy))
 		{
 			return 2;
 		}
-		double num3 = distance(num, num2);
-		if (islessthan(d2 + d3, num3) || isgreaterthan(Math.Abs(d2 - d3), num3))
+		double centreDist = distance(dx, dy);
+		if (islessthan(d2 + d3, centreDist) || isgreaterthan(Math.Abs(d2 - d3), centreDist))
 		{
 			return 0;
 		}
-		double num4 = Math.Acos((d3 * d3 - d2 * d2 + num3 * num3) / (2.0 * d3 * num3));
-		ec = ea + d3 / num3 * (num * Math.Cos(num4) - num2 * Math.Sin(num4));
-		nc = na + d3 / num3 * (num * Math.Sin(num4) + num2 * Math.Cos(num4));
+		double angleRad = Math.Acos((d3 * d3 - d2 * d2 + centreDist * centreDist) / (2.0 * d3 * centreDist));
+		ec = ea + d3 / centreDist * (dx * Math.Cos(angleRad) - dy * Math.Sin(angleRad));
+		nc = na + d3 / centreDist * (dx * Math.Sin(angleRad) + dy * Math.Cos(angleRad));
 		return 1;
 	}
 
@@ -1633,37 +1633,37 @@ public static class SurveyMaths
 	}
 
 	/// <summary>
-	/// The line passes through (ea, na) at bearing brgcin. num is the distance along the line to
-	/// the foot of the perpendicular from the centre, and num2 is the perpendicular distance.
+	/// The line passes through (ea, na) at bearing brgcin. alongDist is the distance along the line to
+	/// the foot of the perpendicular from the centre, and perpDist is the perpendicular distance.
 	/// Tangency is judged within 0.0005. With allowTangents false, a tangent counts as no
 	/// intersection.
 	/// </summary>
 	public static int arc_line_intersects(double brgcin, double rad, double centerEast, double centreNorth, double ea, double na, ref double e1, ref double n1, ref double e2, ref double n2, bool allowTangents)
 	{
-		double num = 0.0;
-		double num2 = 0.0;
-		double num3 = 0.0;
-		double num4 = degtorad(brgcin);
-		double num5 = centerEast - ea;
-		num3 = centreNorth - na;
-		num = num5 * Math.Sin(num4) + num3 * Math.Cos(num4);
-		num2 = num5 * Math.Cos(num4) - num3 * Math.Sin(num4);
+		double alongDist = 0.0;
+		double perpDist = 0.0;
+		double dn = 0.0;
+		double brgRad = degtorad(brgcin);
+		double de = centerEast - ea;
+		dn = centreNorth - na;
+		alongDist = de * Math.Sin(brgRad) + dn * Math.Cos(brgRad);
+		perpDist = de * Math.Cos(brgRad) - dn * Math.Sin(brgRad);
 		if (!allowTangents)
 		{
-			if (isequal(rad, Math.Abs(num2), 0.0005) || islessthan(rad, Math.Abs(num2)))
+			if (isequal(rad, Math.Abs(perpDist), 0.0005) || islessthan(rad, Math.Abs(perpDist)))
 			{
 				return 0;
 			}
 		}
-		else if (!isequal(rad, Math.Abs(num2), 0.0005) && islessthan(rad, Math.Abs(num2)))
+		else if (!isequal(rad, Math.Abs(perpDist), 0.0005) && islessthan(rad, Math.Abs(perpDist)))
 		{
 			return 0;
 		}
-		double num6 = Math.Sqrt(Math.Max(0.0, rad * rad - num2 * num2));
-		e1 = ea + (num - num6) * Math.Sin(num4);
-		n1 = na + (num - num6) * Math.Cos(num4);
-		e2 = ea + (num + num6) * Math.Sin(num4);
-		n2 = na + (num + num6) * Math.Cos(num4);
+		double halfChord = Math.Sqrt(Math.Max(0.0, rad * rad - perpDist * perpDist));
+		e1 = ea + (alongDist - halfChord) * Math.Sin(brgRad);
+		n1 = na + (alongDist - halfChord) * Math.Cos(brgRad);
+		e2 = ea + (alongDist + halfChord) * Math.Sin(brgRad);
+		n2 = na + (alongDist + halfChord) * Math.Cos(brgRad);
 		return 1;
 	}
 
@@ -1673,24 +1673,24 @@ public static class SurveyMaths
 		{
 			return true;
 		}
-		double bearing = 0.0;
-		double bearing2 = 0.0;
-		double bearing3 = 0.0;
-		double bearing4 = 0.0;
-		polar(centre.e - from.e, centre.n - from.n, ref bearing2, ref bearing);
-		polar(centre.e - to.e, centre.n - to.n, ref bearing3, ref bearing);
-		polar(centre.e - point.e, centre.n - point.n, ref bearing4, ref bearing);
-		return included_angle(bearing2, bearing3, bearing4) != 0;
+		double dist = 0.0;
+		double fromBrg = 0.0;
+		double toBrg = 0.0;
+		double pointBrg = 0.0;
+		polar(centre.e - from.e, centre.n - from.n, ref fromBrg, ref dist);
+		polar(centre.e - to.e, centre.n - to.n, ref toBrg, ref dist);
+		polar(centre.e - point.e, centre.n - point.n, ref pointBrg, ref dist);
+		return included_angle(fromBrg, toBrg, pointBrg) != 0;
 	}
 
 	public static bool ParallelLines(double x1, double y1, double x2, double y2, double x3, double y3, double x4, double y4)
 	{
 		double brg = 0.0;
-		double bearing = 0.0;
-		double bearing2 = 0.0;
-		polar(x1, y1, x2, y2, ref bearing, ref brg);
-		polar(x3, y3, x4, y4, ref bearing2, ref brg);
-		if (issamebearing(bearing, bearing2) || issamebearing(bearing, degrees(bearing2 - 180.0)))
+		double firstBrg = 0.0;
+		double secondBrg = 0.0;
+		polar(x1, y1, x2, y2, ref firstBrg, ref brg);
+		polar(x3, y3, x4, y4, ref secondBrg, ref brg);
+		if (issamebearing(firstBrg, secondBrg) || issamebearing(firstBrg, degrees(secondBrg - 180.0)))
 		{
 			return true;
 		}
@@ -1761,17 +1761,17 @@ public static class SurveyMaths
 	/// </summary>
 	public static double line_formula(double x1, double y1, double x2, double y2, ref double r, ref double s)
 	{
-		double num = 0.0;
+		double lineLength = 0.0;
 		r = y2 - y1;
 		s = x1 - x2;
-		num = Math.Sqrt(r * r + s * s);
-		if (iszero(num))
+		lineLength = Math.Sqrt(r * r + s * s);
+		if (iszero(lineLength))
 		{
-			num = 1E-14;
+			lineLength = 1E-14;
 		}
-		s /= num;
-		r /= num;
-		return (y1 * x2 - x1 * y2) / num;
+		s /= lineLength;
+		r /= lineLength;
+		return (y1 * x2 - x1 * y2) / lineLength;
 	}
 
 	/// <summary>
@@ -1780,13 +1780,13 @@ public static class SurveyMaths
 	/// </summary>
 	public static int intersection(double r1, double s1, double t1, double r2, double s2, double t2, ref double x, ref double y)
 	{
-		double num = s2 * r1 - s1 * r2;
-		if (islessthan(Math.Abs(num), 1E-07))
+		double determinant = s2 * r1 - s1 * r2;
+		if (islessthan(Math.Abs(determinant), 1E-07))
 		{
 			return 0;
 		}
-		x = (s1 * t2 - s2 * t1) / num;
-		y = (t1 * r2 - t2 * r1) / num;
+		x = (s1 * t2 - s2 * t1) / determinant;
+		y = (t1 * r2 - t2 * r1) / determinant;
 		return 1;
 	}
 
@@ -1840,9 +1840,9 @@ public static class SurveyMaths
 
 	public static bool linesIntersectAndCross(double x1, double y1, double x2, double y2, double x3, double y3, double x4, double y4)
 	{
-		double x5 = 0.0;
-		double y5 = 0.0;
-		return linesIntersectAndCross(x1, y1, x2, y2, x3, y3, x4, y4, ref x5, ref y5);
+		double crossX = 0.0;
+		double crossY = 0.0;
+		return linesIntersectAndCross(x1, y1, x2, y2, x3, y3, x4, y4, ref crossX, ref crossY);
 	}
 
 	/// <summary>
@@ -1867,54 +1867,54 @@ public static class SurveyMaths
 	{
 		double x = 0.0;
 		double y = 0.0;
-		bool flag = linesIntersect(x1, y1, x2, y2, x3, y3, x4, y4, ref x, ref y, inter != null, extendA: false, extendB: false);
+		bool intersects = linesIntersect(x1, y1, x2, y2, x3, y3, x4, y4, ref x, ref y, inter != null, extendA: false, extendB: false);
 		if (inter != null)
 		{
 			inter.Copy(x, y);
 		}
-		return flag;
+		return intersects;
 	}
 
 	/// <summary>
-	/// num4 and num5 are the parameters along A and B, where 0 is the start and 1 is the end, each
+	/// paramA and paramB are the parameters along A and B, where 0 is the start and 1 is the end, each
 	/// with 1E-07 of slack. Only an exact zero determinant counts as parallel. When either line may
 	/// be extended, the point on A is always written.
 	/// </summary>
 	public static bool linesIntersect(double x1, double y1, double x2, double y2, double x3, double y3, double x4, double y4, ref double x, ref double y, bool returnpoint, bool extendA, bool extendB)
 	{
-		double num = (y4 - y3) * (x2 - x1) - (x4 - x3) * (y2 - y1);
-		if (num == 0.0)
+		double denominator = (y4 - y3) * (x2 - x1) - (x4 - x3) * (y2 - y1);
+		if (denominator == 0.0)
 		{
 			return false;
 		}
-		double num2 = (x4 - x3) * (y1 - y3) - (y4 - y3) * (x1 - x3);
-		double num3 = (x2 - x1) * (y1 - y3) - (y2 - y1) * (x1 - x3);
-		double num4 = num2 / num;
-		double num5 = num3 / num;
-		if (!extendA && !isequal(num4, 0.0) && !isequal(num4, 1.0) && (num4 < 0.0 || num4 > 1.0))
+		double numeratorA = (x4 - x3) * (y1 - y3) - (y4 - y3) * (x1 - x3);
+		double numeratorB = (x2 - x1) * (y1 - y3) - (y2 - y1) * (x1 - x3);
+		double paramA = numeratorA / denominator;
+		double paramB = numeratorB / denominator;
+		if (!extendA && !isequal(paramA, 0.0) && !isequal(paramA, 1.0) && (paramA < 0.0 || paramA > 1.0))
 		{
 			return false;
 		}
-		if (!extendB && !isequal(num5, 0.0) && !isequal(num5, 1.0) && (num5 < 0.0 || num5 > 1.0))
+		if (!extendB && !isequal(paramB, 0.0) && !isequal(paramB, 1.0) && (paramB < 0.0 || paramB > 1.0))
 		{
 			return false;
 		}
 		if (extendA || extendB)
 		{
-			x = x1 + num4 * (x2 - x1);
-			y = y1 + num4 * (y2 - y1);
+			x = x1 + paramA * (x2 - x1);
+			y = y1 + paramA * (y2 - y1);
 			return Tools.InRange(x, y);
 		}
-		if ((isequal(num4, 0.0) || num4 > 0.0) && (isequal(num4, 1.0) || num4 < 1.0) && (isequal(num5, 0.0) || num5 > 0.0) && (isequal(num5, 1.0) || num5 < 1.0))
+		if ((isequal(paramA, 0.0) || paramA > 0.0) && (isequal(paramA, 1.0) || paramA < 1.0) && (isequal(paramB, 0.0) || paramB > 0.0) && (isequal(paramB, 1.0) || paramB < 1.0))
 		{
 			if (returnpoint)
 			{
-				x = x1 + num4 * (x2 - x1);
-				y = y1 + num4 * (y2 - y1);
+				x = x1 + paramA * (x2 - x1);
+				y = y1 + paramA * (y2 - y1);
 				return Tools.InRange(x, y);
 			}
 			// With returnpoint false, x and y are not written, but the range check still runs.
-			return Tools.InRange(x1 + num4 * (x2 - x1), y1 + num4 * (y2 - y1));
+			return Tools.InRange(x1 + paramA * (x2 - x1), y1 + paramA * (y2 - y1));
 		}
 		return false;
 	}
@@ -1946,12 +1946,12 @@ public static class SurveyMaths
 	/// </summary>
 	public static int isLeft(double frome, double fromn, double toe, double ton, double p2e, double p2n)
 	{
-		double num = (toe - frome) * (p2n - fromn) - (p2e - frome) * (ton - fromn);
-		if (iszero(num))
+		double cross = (toe - frome) * (p2n - fromn) - (p2e - frome) * (ton - fromn);
+		if (iszero(cross))
 		{
 			return 0;
 		}
-		if (num > 0.0)
+		if (cross > 0.0)
 		{
 			return 1;
 		}
@@ -2008,50 +2008,50 @@ public static class SurveyMaths
 	/// </summary>
 	public static bool lineSegmentIntersectsRectangleEdge(double rectangleMinX, double rectangleMinY, double rectangleMaxX, double rectangleMaxY, double p1X, double p1Y, double p2X, double p2Y)
 	{
-		double val = p1X;
-		double num = p2X;
+		double minX = p1X;
+		double maxX = p2X;
 		if (p1X > p2X)
 		{
-			val = p2X;
-			num = p1X;
+			minX = p2X;
+			maxX = p1X;
 		}
-		if (num > rectangleMaxX)
+		if (maxX > rectangleMaxX)
 		{
-			num = rectangleMaxX;
+			maxX = rectangleMaxX;
 		}
-		if (val < rectangleMinX)
+		if (minX < rectangleMinX)
 		{
-			val = rectangleMinX;
+			minX = rectangleMinX;
 		}
-		if (val > num)
+		if (minX > maxX)
 		{
 			return false;
 		}
-		double num2 = p1Y;
-		double num3 = p2Y;
-		double num4 = p2X - p1X;
-		if (Math.Abs(num4) > 1E-07)
+		double minY = p1Y;
+		double maxY = p2Y;
+		double dx = p2X - p1X;
+		if (Math.Abs(dx) > 1E-07)
 		{
-			double num5 = (p2Y - p1Y) / num4;
-			double num6 = p1Y - num5 * p1X;
-			num2 = num5 * val + num6;
-			num3 = num5 * num + num6;
+			double slope = (p2Y - p1Y) / dx;
+			double intercept = p1Y - slope * p1X;
+			minY = slope * minX + intercept;
+			maxY = slope * maxX + intercept;
 		}
-		if (num2 > num3)
+		if (minY > maxY)
 		{
-			double num7 = num3;
-			num3 = num2;
-			num2 = num7;
+			double formerMaxY = maxY;
+			maxY = minY;
+			minY = formerMaxY;
 		}
-		if (num3 > rectangleMaxY)
+		if (maxY > rectangleMaxY)
 		{
-			num3 = rectangleMaxY;
+			maxY = rectangleMaxY;
 		}
-		if (num2 < rectangleMinY)
+		if (minY < rectangleMinY)
 		{
-			num2 = rectangleMinY;
+			minY = rectangleMinY;
 		}
-		if (num2 > num3)
+		if (minY > maxY)
 		{
 			return false;
 		}
@@ -2078,9 +2078,9 @@ public static class SurveyMaths
 		}
 		else if (ItemTypeA != '1' && ItemTypeB != '1')
 		{
-			double r = distance(lineArcPointsA[0], lineArcPointsA[2]);
-			double r2 = distance(lineArcPointsB[0], lineArcPointsB[2]);
-			if (arcs_Intersect(lineArcPointsA[2], lineArcPointsB[2], r, r2, ref x, ref y, ref ax, ref ay))
+			double radiusA = distance(lineArcPointsA[0], lineArcPointsA[2]);
+			double radiusB = distance(lineArcPointsB[0], lineArcPointsB[2]);
+			if (arcs_Intersect(lineArcPointsA[2], lineArcPointsB[2], radiusA, radiusB, ref x, ref y, ref ax, ref ay))
 			{
 				int closestPoints = GetClosestPoints(lineArcPointsA, lineArcPointsB);
 				if (closestPoints == 0 || closestPoints == 1)
@@ -2107,18 +2107,18 @@ public static class SurveyMaths
 		}
 		else if (ItemTypeA == '1' && ItemTypeB != '1')
 		{
-			double r3 = distance(lineArcPointsB[0], lineArcPointsB[2]);
+			double radiusB = distance(lineArcPointsB[0], lineArcPointsB[2]);
 			interPoint.Copy(lineArcPointsA[0]);
-			if (line_arc_intersection_nearest_point_extend_line(lineArcPointsA[0], lineArcPointsA[1], lineArcPointsB[2], r3, interPoint))
+			if (line_arc_intersection_nearest_point_extend_line(lineArcPointsA[0], lineArcPointsA[1], lineArcPointsB[2], radiusB, interPoint))
 			{
 				return true;
 			}
 		}
 		else if (ItemTypeB == '1' && ItemTypeA != '1')
 		{
-			double r4 = distance(lineArcPointsA[0], lineArcPointsA[2]);
+			double radiusA = distance(lineArcPointsA[0], lineArcPointsA[2]);
 			interPoint.Copy(lineArcPointsB[1]);
-			if (line_arc_intersection_nearest_point_extend_line(lineArcPointsB[0], lineArcPointsB[1], lineArcPointsA[2], r4, interPoint))
+			if (line_arc_intersection_nearest_point_extend_line(lineArcPointsB[0], lineArcPointsB[1], lineArcPointsA[2], radiusA, interPoint))
 			{
 				return true;
 			}
@@ -2133,33 +2133,33 @@ public static class SurveyMaths
 	/// </summary>
 	public static int GetClosestPoints(PointD[] lineArcPointsA, PointD[] lineArcPointsB)
 	{
-		double[] array = new double[4];
-		double num = 9999999.999;
-		int num2 = 0;
+		double[] pairDistances = new double[4];
+		double bestDistance = 9999999.999;
+		int bestPair = 0;
 		for (int i = 0; i < 4; i++)
 		{
 			switch (i)
 			{
 			case 0:
-				array[0] = distance(lineArcPointsA[0], lineArcPointsB[0]);
+				pairDistances[0] = distance(lineArcPointsA[0], lineArcPointsB[0]);
 				break;
 			case 1:
-				array[1] = distance(lineArcPointsA[0], lineArcPointsB[1]);
+				pairDistances[1] = distance(lineArcPointsA[0], lineArcPointsB[1]);
 				break;
 			case 2:
-				array[2] = distance(lineArcPointsA[1], lineArcPointsB[0]);
+				pairDistances[2] = distance(lineArcPointsA[1], lineArcPointsB[0]);
 				break;
 			case 3:
-				array[3] = distance(lineArcPointsA[1], lineArcPointsB[1]);
+				pairDistances[3] = distance(lineArcPointsA[1], lineArcPointsB[1]);
 				break;
 			}
-			if (array[i] < num)
+			if (pairDistances[i] < bestDistance)
 			{
-				num2 = i;
-				num = array[i] + 0.0005;
+				bestPair = i;
+				bestDistance = pairDistances[i] + 0.0005;
 			}
 		}
-		return num2;
+		return bestPair;
 	}
 
 	public static bool IsBearingOrtho(float brg)
@@ -2181,16 +2181,16 @@ public static class SurveyMaths
 		float result = degrees(brg);
 		for (int i = 0; i < SnapBrgConstants.Length; i++)
 		{
-			float num = (float)delta_brg(brg, SnapBrgConstants[i]);
-			if (num <= 45f)
+			float delta = (float)delta_brg(brg, SnapBrgConstants[i]);
+			if (delta <= 45f)
 			{
-				if (isequal(degrees(brg + num), SnapBrgConstants[i]))
+				if (isequal(degrees(brg + delta), SnapBrgConstants[i]))
 				{
-					result = num;
+					result = delta;
 				}
 				else
 				{
-					result = num * -1f;
+					result = delta * -1f;
 				}
 				break;
 			}
@@ -2222,12 +2222,12 @@ public static class SurveyMaths
 	/// </summary>
 	public static int det(double ax, double ay, double bx, double by, double px, double py)
 	{
-		double num = ax * (by - py) - ay * (bx - px) + (bx * py - px * by);
-		if (num > 1E-10)
+		double determinant = ax * (by - py) - ay * (bx - px) + (bx * py - px * by);
+		if (determinant > 1E-10)
 		{
 			return TRI.LEFT;
 		}
-		if (num < -1E-10)
+		if (determinant < -1E-10)
 		{
 			return TRI.RITE;
 		}
@@ -2240,8 +2240,8 @@ public static class SurveyMaths
 	/// </summary>
 	public static double modf(double orig, double ipart)
 	{
-		double num = orig / ipart;
-		return orig - Math.Floor(num) * ipart;
+		double quotient = orig / ipart;
+		return orig - Math.Floor(quotient) * ipart;
 	}
 
 	/// <summary>
@@ -2259,7 +2259,7 @@ public static class SurveyMaths
 	/// </summary>
 	public static bool degreesLeftOf(double left, double right)
 	{
-		double num = degrees(right + 180.0);
+		double rightReversed = degrees(right + 180.0);
 		if (!issamebearing(right, left) && right > left && right - left < 180.0)
 		{
 			return true;
@@ -2270,12 +2270,12 @@ public static class SurveyMaths
 		}
 		if (!issamebearing(right, left) && left > right)
 		{
-			double num2 = left - num;
-			if (!issamebearing(num2, 180.0) && num2 > 180.0)
+			double leftFromReversed = left - rightReversed;
+			if (!issamebearing(leftFromReversed, 180.0) && leftFromReversed > 180.0)
 			{
 				return false;
 			}
-			return left > num && !issamebearing(num, left);
+			return left > rightReversed && !issamebearing(rightReversed, left);
 		}
 		return true;
 	}
@@ -2295,29 +2295,29 @@ public static class SurveyMaths
 		ax = (ay = (bx = (by = 999999999.0)));
 		if (intersect(x1, y1, x2, y2, r1, r2))
 		{
-			double num = distance(x1, y1, x2, y2);
-			double num2 = Math.Abs(r1 - r2);
-			if (isequal(num, num2) || num > num2)
+			double centreDist = distance(x1, y1, x2, y2);
+			double radiusDiff = Math.Abs(r1 - r2);
+			if (isequal(centreDist, radiusDiff) || centreDist > radiusDiff)
 			{
 				result = true;
-				double num3 = distance(x1, y1, x2, y2);
-				double num4 = num3 * num3;
-				double num5 = r1 * r1;
-				double num6 = r2 * r2;
-				double num7 = (num4 - num6 + num5) / (2.0 * num3);
-				double num8 = Math.Sqrt(Math.Max(0.0, num5 - num7 * num7));
-				double num9 = num7 / num3;
-				double num10 = num8 / num3;
-				double num11 = x2 - x1;
-				double num12 = y2 - y1;
-				double num13 = x1 + num9 * num11;
-				double num14 = y1 + num9 * num12;
-				num11 *= num10;
-				num12 *= num10;
-				ax = num13 + num12;
-				ay = num14 - num11;
-				bx = num13 - num12;
-				by = num14 + num11;
+				double dist = distance(x1, y1, x2, y2);
+				double distSq = dist * dist;
+				double r1Sq = r1 * r1;
+				double r2Sq = r2 * r2;
+				double alongDist = (distSq - r2Sq + r1Sq) / (2.0 * dist);
+				double halfChord = Math.Sqrt(Math.Max(0.0, r1Sq - alongDist * alongDist));
+				double alongRatio = alongDist / dist;
+				double halfChordRatio = halfChord / dist;
+				double dx = x2 - x1;
+				double dy = y2 - y1;
+				double chordMidX = x1 + alongRatio * dx;
+				double chordMidY = y1 + alongRatio * dy;
+				dx *= halfChordRatio;
+				dy *= halfChordRatio;
+				ax = chordMidX + dy;
+				ay = chordMidY - dx;
+				bx = chordMidX - dy;
+				by = chordMidY + dx;
 			}
 		}
 		return result;
@@ -2328,30 +2328,30 @@ public static class SurveyMaths
 	/// </summary>
 	private static bool intersect(double x1, double y1, double x2, double y2, double r1, double r2)
 	{
-		double num = lay_distance(x1, y1, x2, y2);
-		double num2 = (r1 + r2) * (r1 + r2);
-		return isequal(num, num2) || num < num2;
+		double distSq = lay_distance(x1, y1, x2, y2);
+		double radiusSumSq = (r1 + r2) * (r1 + r2);
+		return isequal(distSq, radiusSumSq) || distSq < radiusSumSq;
 	}
 
 	private static double lay_distance(double x1, double y1, double x2, double y2)
 	{
-		double num = x2 - x1;
-		double num2 = y2 - y1;
-		return num * num + num2 * num2;
+		double dx = x2 - x1;
+		double dy = y2 - y1;
+		return dx * dx + dy * dy;
 	}
 
 	private static bool point_in_circle(double px, double py, double cx, double cy, double radius)
 	{
-		double num = lay_distance(px, py, cx, cy);
-		double num2 = radius * radius;
-		return !isequal(num, num2) && num < num2;
+		double distSq = lay_distance(px, py, cx, cy);
+		double radiusSq = radius * radius;
+		return !isequal(distSq, radiusSq) && distSq < radiusSq;
 	}
 
 	private static bool point_on_circle(double px, double py, double cx, double cy, double radius)
 	{
-		double num = lay_distance(px, py, cx, cy);
-		double num2 = radius * radius;
-		return isequal(num, num2);
+		double distSq = lay_distance(px, py, cx, cy);
+		double radiusSq = radius * radius;
+		return isequal(distSq, radiusSq);
 	}
 
 	/// <summary>
@@ -2360,11 +2360,11 @@ public static class SurveyMaths
 	/// </summary>
 	public static bool point_on_line(PointD pt, PointD from, PointD to)
 	{
-		double fb = 0.0;
-		double fb2 = 0.0;
-		double fb3 = 0.0;
-		perpoffs(pt, from, to, ref fb, ref fb2, ref fb3);
-		if (fb > -0.005 && fb < fb2 + 0.005)
+		double dstFromStart = 0.0;
+		double dstLength = 0.0;
+		double lineBrg = 0.0;
+		perpoffs(pt, from, to, ref dstFromStart, ref dstLength, ref lineBrg);
+		if (dstFromStart > -0.005 && dstFromStart < dstLength + 0.005)
 		{
 			return true;
 		}
@@ -2381,9 +2381,9 @@ public static class SurveyMaths
 		{
 			if (!pointMustExist)
 			{
-				double num = bearing(line[0], interPoint);
-				double num2 = bearing(line[1], interPoint);
-				if (delta_brg(num, num2) < 25.0)
+				double startBrg = bearing(line[0], interPoint);
+				double endBrg = bearing(line[1], interPoint);
+				if (delta_brg(startBrg, endBrg) < 25.0)
 				{
 					return line_arc_intersection_nearest_point(line, arc, interPoint, nearest: false, !pointMustExist);
 				}
@@ -2411,50 +2411,50 @@ public static class SurveyMaths
 	public static bool line_arc_intersection_nearest_point(PointD[] line, PointD[] arc, PointD interPoint, bool nearest, bool extendLine)
 	{
 		double radius = distance(arc[0], arc[2]);
-		PointD[] array = arc_line_intersection_points_to_array(line[0], line[1], arc[2], radius, 0.005);
-		if (array != null && array.Length == 1)
+		PointD[] intersections = arc_line_intersection_points_to_array(line[0], line[1], arc[2], radius, 0.005);
+		if (intersections != null && intersections.Length == 1)
 		{
-			interPoint.Copy(array[0]);
+			interPoint.Copy(intersections[0]);
 			return true;
 		}
-		if (array != null && array.Length == 2)
+		if (intersections != null && intersections.Length == 2)
 		{
-			bool flag = false;
-			int num = 0;
+			bool pickByDistance = false;
+			int chosenIndex = 0;
 			if (extendLine)
 			{
-				flag = true;
+				pickByDistance = true;
 			}
 			else
 			{
-				bool flag2 = false;
-				bool flag3 = false;
-				if (point_on_line(array[0], line[0], line[1]) && arc_point_is_within_included_angle(arc[0].ToPointW(), arc[1].ToPointW(), arc[2].ToPointW(), array[0].ToPointW()))
+				bool firstValid = false;
+				bool secondValid = false;
+				if (point_on_line(intersections[0], line[0], line[1]) && arc_point_is_within_included_angle(arc[0].ToPointW(), arc[1].ToPointW(), arc[2].ToPointW(), intersections[0].ToPointW()))
 				{
-					flag2 = true;
+					firstValid = true;
 				}
-				if (point_on_line(array[1], line[0], line[1]) && arc_point_is_within_included_angle(arc[0].ToPointW(), arc[1].ToPointW(), arc[2].ToPointW(), array[1].ToPointW()))
+				if (point_on_line(intersections[1], line[0], line[1]) && arc_point_is_within_included_angle(arc[0].ToPointW(), arc[1].ToPointW(), arc[2].ToPointW(), intersections[1].ToPointW()))
 				{
-					flag3 = true;
+					secondValid = true;
 				}
-				if (flag2 && flag3)
+				if (firstValid && secondValid)
 				{
-					flag = true;
+					pickByDistance = true;
 				}
-				else if (flag2)
+				else if (firstValid)
 				{
-					num = 0;
+					chosenIndex = 0;
 				}
 				else
 				{
-					num = 1;
+					chosenIndex = 1;
 				}
 			}
-			if (flag)
+			if (pickByDistance)
 			{
-				num = ((!(distance(array[0], interPoint) < distance(array[1], interPoint))) ? (nearest ? 1 : 0) : (nearest ? 0 : 1));
+				chosenIndex = ((!(distance(intersections[0], interPoint) < distance(intersections[1], interPoint))) ? (nearest ? 1 : 0) : (nearest ? 0 : 1));
 			}
-			interPoint.Copy(array[num]);
+			interPoint.Copy(intersections[chosenIndex]);
 			return true;
 		}
 		return false;
@@ -2472,20 +2472,20 @@ public static class SurveyMaths
 		}
 		try
 		{
-			PointD[] array = arc_line_intersection_points_to_array(from.X, from.Y, to.X, to.Y, centre.X, centre.Y, radius, 0.005);
-			if (array == null)
+			PointD[] intersections = arc_line_intersection_points_to_array(from.X, from.Y, to.X, to.Y, centre.X, centre.Y, radius, 0.005);
+			if (intersections == null)
 			{
 				return false;
 			}
-			if (array.Length == 1)
+			if (intersections.Length == 1)
 			{
-				interPoint.Copy(array[0]);
+				interPoint.Copy(intersections[0]);
 				return true;
 			}
-			if (array.Length == 2)
+			if (intersections.Length == 2)
 			{
-				int num = (nearest ? 1 : 0);
-				interPoint.Copy(array[num]);
+				int chosenIndex = (nearest ? 1 : 0);
+				interPoint.Copy(intersections[chosenIndex]);
 				return true;
 			}
 			return false;
@@ -2549,18 +2549,18 @@ public static class SurveyMaths
 	/// </summary>
 	public static bool arc_line_intersection_points_internal_to_line(double x1, double y1, double x2, double y2, double cx, double cy, double radius, ref double ax, ref double ay, ref double bx, ref double by, double tangentRange = 0.005)
 	{
-		int num = arc_line_intersection_point(x1, y1, x2, y2, cx, cy, radius, ref ax, ref ay, ref bx, ref by, tangentRange);
-		if (num > 0 && Tools.InRange(ax) && !IsPointOnLine(x1, y1, x2, y2, ax, ay))
+		int pointCount = arc_line_intersection_point(x1, y1, x2, y2, cx, cy, radius, ref ax, ref ay, ref bx, ref by, tangentRange);
+		if (pointCount > 0 && Tools.InRange(ax) && !IsPointOnLine(x1, y1, x2, y2, ax, ay))
 		{
 			ax = (ay = 999999999.0);
-			num--;
+			pointCount--;
 		}
-		if (num > 0 && Tools.InRange(bx) && !IsPointOnLine(x1, y1, x2, y2, bx, by))
+		if (pointCount > 0 && Tools.InRange(bx) && !IsPointOnLine(x1, y1, x2, y2, bx, by))
 		{
 			bx = (by = 999999999.0);
-			num--;
+			pointCount--;
 		}
-		return num > 0;
+		return pointCount > 0;
 	}
 
 	/// <summary>
@@ -2569,27 +2569,27 @@ public static class SurveyMaths
 	/// </summary>
 	public static int arc_line_intersection_point(double x1, double y1, double x2, double y2, double cx, double cy, double radius, ref double ax, ref double ay, ref double bx, ref double by, double tangentRange)
 	{
-		double num = x2 - x1;
-		double num2 = y2 - y1;
-		double num3 = num * num + num2 * num2;
-		double num4 = 2.0 * (num * (x1 - cx) + num2 * (y1 - cy));
-		double num5 = (x1 - cx) * (x1 - cx) + (y1 - cy) * (y1 - cy) - radius * radius;
-		double num6 = num4 * num4 - 4.0 * num3 * num5;
+		double dx = x2 - x1;
+		double dy = y2 - y1;
+		double quadA = dx * dx + dy * dy;
+		double quadB = 2.0 * (dx * (x1 - cx) + dy * (y1 - cy));
+		double quadC = (x1 - cx) * (x1 - cx) + (y1 - cy) * (y1 - cy) - radius * radius;
+		double discriminant = quadB * quadB - 4.0 * quadA * quadC;
 		// For a degenerate line or a miss, either end point that lies on the circle within
 		// tangentRange is still returned as a single touch.
-		if (num3 <= 1E-07 || (num6 < 0.0 && !iszero(num6)))
+		if (quadA <= 1E-07 || (discriminant < 0.0 && !iszero(discriminant)))
 		{
 			ax = (ay = 999999999.0);
 			bx = (by = 999999999.0);
-			double num7 = distance(x1, y1, cx, cy);
-			if (isequal(radius, num7, tangentRange))
+			double endToCentre = distance(x1, y1, cx, cy);
+			if (isequal(radius, endToCentre, tangentRange))
 			{
 				ax = x1;
 				ay = y1;
 				return 1;
 			}
-			num7 = distance(x2, y2, cx, cy);
-			if (isequal(radius, num7, tangentRange))
+			endToCentre = distance(x2, y2, cx, cy);
+			if (isequal(radius, endToCentre, tangentRange))
 			{
 				ax = x2;
 				ay = y2;
@@ -2597,20 +2597,20 @@ public static class SurveyMaths
 			}
 			return 0;
 		}
-		if (iszero(num6))
+		if (iszero(discriminant))
 		{
-			double num8 = (0.0 - num4) / (2.0 * num3);
-			ax = x1 + num8 * num;
-			ay = y1 + num8 * num2;
+			double tangentRoot = (0.0 - quadB) / (2.0 * quadA);
+			ax = x1 + tangentRoot * dx;
+			ay = y1 + tangentRoot * dy;
 			bx = (by = 999999999.0);
 			return 1;
 		}
-		double num9 = (0.0 - num4 + Math.Sqrt(num6)) / (2.0 * num3);
-		ax = x1 + num9 * num;
-		ay = y1 + num9 * num2;
-		num9 = (0.0 - num4 - Math.Sqrt(num6)) / (2.0 * num3);
-		bx = x1 + num9 * num;
-		by = y1 + num9 * num2;
+		double root = (0.0 - quadB + Math.Sqrt(discriminant)) / (2.0 * quadA);
+		ax = x1 + root * dx;
+		ay = y1 + root * dy;
+		root = (0.0 - quadB - Math.Sqrt(discriminant)) / (2.0 * quadA);
+		bx = x1 + root * dx;
+		by = y1 + root * dy;
 		// Two roots closer than tangentRange are merged into their midpoint and treated as a
 		// tangent.
 		if (distance(ax, ay, bx, by) < tangentRange)
@@ -2629,22 +2629,22 @@ public static class SurveyMaths
 	{
 		nx = (ny = 0.0);
 		closest_point_on_segment_from_point(x1, y1, x2, y2, cx, cy, ref nx, ref ny);
-		double num = radius / distance(cx, cy, nx, ny);
-		nx = cx + num * (nx - cx);
-		ny = cy + num * (ny - cy);
+		double radiusRatio = radius / distance(cx, cy, nx, ny);
+		nx = cx + radiusRatio * (nx - cx);
+		ny = cy + radiusRatio * (ny - cy);
 	}
 
 	private static void closest_point_on_line_from_point(double x1, double y1, double x2, double y2, double px, double py, ref double nx, ref double ny)
 	{
-		double num = x2 - x1;
-		double num2 = y2 - y1;
-		double num3 = px - x1;
-		double num4 = py - y1;
-		double num5 = num * num3 + num2 * num4;
-		double num6 = num * num + num2 * num2;
-		double num7 = num5 / num6;
-		nx = x1 + num7 * num;
-		ny = y1 + num7 * num2;
+		double dx = x2 - x1;
+		double dy = y2 - y1;
+		double toPointX = px - x1;
+		double toPointY = py - y1;
+		double dot = dx * toPointX + dy * toPointY;
+		double lengthSq = dx * dx + dy * dy;
+		double fraction = dot / lengthSq;
+		nx = x1 + fraction * dx;
+		ny = y1 + fraction * dy;
 	}
 
 	/// <summary>
@@ -2663,27 +2663,27 @@ public static class SurveyMaths
 
 	private static void closest_point_on_segment_from_point(double x1, double y1, double x2, double y2, double px, double py, ref double nx, ref double ny)
 	{
-		double num = x2 - x1;
-		double num2 = y2 - y1;
-		double num3 = px - x1;
-		double num4 = py - y1;
-		double num5 = num * num3 + num2 * num4;
-		if (iszero(num5) || num5 < 0.0)
+		double dx = x2 - x1;
+		double dy = y2 - y1;
+		double toPointX = px - x1;
+		double toPointY = py - y1;
+		double dot = dx * toPointX + dy * toPointY;
+		if (iszero(dot) || dot < 0.0)
 		{
 			nx = x1;
 			ny = y1;
 			return;
 		}
-		double num6 = num * num + num2 * num2;
-		if (isequal(num6, num5) || num6 < num5)
+		double lengthSq = dx * dx + dy * dy;
+		if (isequal(lengthSq, dot) || lengthSq < dot)
 		{
 			nx = x2;
 			ny = y2;
 			return;
 		}
-		double num7 = num5 / num6;
-		nx = x1 + num7 * num;
-		ny = y1 + num7 * num2;
+		double fraction = dot / lengthSq;
+		nx = x1 + fraction * dx;
+		ny = y1 + fraction * dy;
 	}
 
 	/// <summary>
@@ -2693,43 +2693,43 @@ public static class SurveyMaths
 	/// </summary>
 	public static bool point_in_triangle(double px, double py, double x1, double y1, double x2, double y2, double x3, double y3)
 	{
-		double num = distance(x1 - x2, y1 - y2);
-		double num2 = distance(x2 - x3, y2 - y3);
-		double num3 = distance(x3 - x1, y3 - y1);
-		if (num < 0.005 || num2 < 0.005 || num3 < 0.005)
+		double side12 = distance(x1 - x2, y1 - y2);
+		double side23 = distance(x2 - x3, y2 - y3);
+		double side31 = distance(x3 - x1, y3 - y1);
+		if (side12 < 0.005 || side23 < 0.005 || side31 < 0.005)
 		{
 			return false;
 		}
-		int num4 = orientation2(x1, y1, x2, y2, px, py);
-		int num5 = orientation2(x2, y2, x3, y3, px, py);
-		if (num4 * num5 == -1)
+		int orient12 = orientation2(x1, y1, x2, y2, px, py);
+		int orient23 = orientation2(x2, y2, x3, y3, px, py);
+		if (orient12 * orient23 == -1)
 		{
 			return false;
 		}
-		int num6 = orientation2(x3, y3, x1, y1, px, py);
-		if (num4 == num6 || num6 == 0)
+		int orient31 = orientation2(x3, y3, x1, y1, px, py);
+		if (orient12 == orient31 || orient31 == 0)
 		{
 			return true;
 		}
-		if (num4 == 0)
+		if (orient12 == 0)
 		{
-			return num5 * num6 >= 0;
+			return orient23 * orient31 >= 0;
 		}
-		if (num5 == 0)
+		if (orient23 == 0)
 		{
-			return !(num4 * num6 < 0);
+			return !(orient12 * orient31 < 0);
 		}
 		return false;
 	}
 
 	private static int orientation(double x1, double y1, double x2, double y2, double px, double py)
 	{
-		double num = (x2 - x1) * (py - y1) - (px - x1) * (y2 - y1);
-		if (!iszero(num) && num > 0.0)
+		double cross = (x2 - x1) * (py - y1) - (px - x1) * (y2 - y1);
+		if (!iszero(cross) && cross > 0.0)
 		{
 			return 1;
 		}
-		if (!iszero(num) && num < 0.0)
+		if (!iszero(cross) && cross < 0.0)
 		{
 			return -1;
 		}
@@ -2738,12 +2738,12 @@ public static class SurveyMaths
 
 	private static int orientation2(double x1, double y1, double x2, double y2, double px, double py)
 	{
-		double num = (x2 - x1) * (py - y1) - (px - x1) * (y2 - y1);
-		if (num > 0.0005)
+		double cross = (x2 - x1) * (py - y1) - (px - x1) * (y2 - y1);
+		if (cross > 0.0005)
 		{
 			return 1;
 		}
-		if (num < -0.0005)
+		if (cross < -0.0005)
 		{
 			return -1;
 		}
@@ -2757,14 +2757,14 @@ public static class SurveyMaths
 	/// </summary>
 	public static GeneralMatrix PlaneIntersect(ref double nx1, ref double ny1, ref double nz1, ref double k1, ref double nx2, ref double ny2, ref double nz2, ref double k2)
 	{
-		double num = ny1 * nz2 - nz1 * ny2;
-		double num2 = nz1 * nx2 - nx1 * nz2;
-		double num3 = nx1 * ny2 - ny1 * nx2;
+		double dirX = ny1 * nz2 - nz1 * ny2;
+		double dirY = nz1 * nx2 - nx1 * nz2;
+		double dirZ = nx1 * ny2 - ny1 * nx2;
 		GeneralMatrix generalMatrix = new GeneralMatrix(new double[4][]
 		{
 			new double[4] { nx1, ny1, nz1, 0.0 },
 			new double[4] { nx2, ny2, nz2, 0.0 },
-			new double[4] { num, num2, num3, 0.0 },
+			new double[4] { dirX, dirY, dirZ, 0.0 },
 			new double[4] { 0.0, 0.0, 0.0, 1.0 }
 		});
 		// All four elements of the random matrix are overwritten next, so its starting values
@@ -2775,24 +2775,24 @@ public static class SurveyMaths
 		generalMatrix2.SetElement(2, 0, 0.0);
 		generalMatrix2.SetElement(3, 0, 1.0);
 		GeneralMatrix result = generalMatrix.Solve(generalMatrix2);
-		nx2 = num;
-		ny2 = num2;
-		nz2 = num3;
+		nx2 = dirX;
+		ny2 = dirY;
+		nz2 = dirZ;
 		return result;
 	}
 
 	/// <summary>
-	/// num, num2 and num3 form the cross product of the first two rows' leading three columns. The
+	/// crossX, crossY and crossZ form the cross product of the first two rows' leading three columns. The
 	/// result is row 2 dotted with it, divided by row 3 dotted with it. A zero divisor gives
 	/// infinity or NaN.
 	/// </summary>
 	public static double ThreeDLineIntersect(GeneralMatrix A)
 	{
-		double num = A.GetElement(1, 2) * A.GetElement(0, 1) - A.GetElement(0, 2) * A.GetElement(1, 1);
-		double num2 = A.GetElement(0, 2) * A.GetElement(1, 0) - A.GetElement(0, 0) * A.GetElement(1, 2);
-		double num3 = A.GetElement(0, 0) * A.GetElement(1, 1) - A.GetElement(0, 1) * A.GetElement(1, 0);
-		double num4 = A.GetElement(2, 0) * num + A.GetElement(2, 1) * num2 + A.GetElement(2, 2) * num3;
-		double num5 = A.GetElement(3, 0) * num + A.GetElement(3, 1) * num2 + A.GetElement(3, 2) * num3;
-		return num4 / num5;
+		double crossX = A.GetElement(1, 2) * A.GetElement(0, 1) - A.GetElement(0, 2) * A.GetElement(1, 1);
+		double crossY = A.GetElement(0, 2) * A.GetElement(1, 0) - A.GetElement(0, 0) * A.GetElement(1, 2);
+		double crossZ = A.GetElement(0, 0) * A.GetElement(1, 1) - A.GetElement(0, 1) * A.GetElement(1, 0);
+		double numerator = A.GetElement(2, 0) * crossX + A.GetElement(2, 1) * crossY + A.GetElement(2, 2) * crossZ;
+		double divisor = A.GetElement(3, 0) * crossX + A.GetElement(3, 1) * crossY + A.GetElement(3, 2) * crossZ;
+		return numerator / divisor;
 	}
 }
