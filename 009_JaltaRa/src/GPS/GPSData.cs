@@ -190,7 +190,7 @@ namespace JaltaRa.GPS
             }
             double valueEast = 0.0;
             double valueNorth = 0.0;
-            double count2 = this.GPGLLArray.Count;
+            double readingCount = this.GPGLLArray.Count;
             if (GPGLLArray.Count == 1)
             {
                 E = arrEasting[0];
@@ -204,8 +204,8 @@ namespace JaltaRa.GPS
                     valueNorth += arrNorthing[index];
                 }
                 // This is a plain mean. For example, eastings 500100 and 500300 give 500200.
-                E = valueEast / count2;
-                N = valueNorth / count2;
+                E = valueEast / readingCount;
+                N = valueNorth / readingCount;
             }
             return this.GPGLLArray.Count;
         }
@@ -223,13 +223,13 @@ namespace JaltaRa.GPS
             double first = 0.0;
             double radLat;
             double zone;
-            double num2 = 0.0;
-            double num3;
-            double num4;
-            double num5;
-            double num6;
-            double num7;
-            double num8;
+            double rho = 0.0;
+            double nu;
+            double psi;
+            double tanLat;
+            double dLonRad;
+            double eastTerm2;
+            double eastTerm4;
             double A2;
             double A4;
             double A6;
@@ -237,12 +237,12 @@ namespace JaltaRa.GPS
             double A10;
             double A12;
             double M;
-            double num11 = 500000.0;
+            double falseEasting = 500000.0;
             double kZero = 0.9996;
-            double num13;
-            double num14;
-            double num15;
-            double num16;
+            double meridianCoeff0;
+            double meridianCoeff2;
+            double meridianCoeff4;
+            double meridianCoeff6;
             double X = 10000000d;
             double num17 = position.lat;
             radLat = num17 * (Math.PI / 180.0);
@@ -271,30 +271,30 @@ namespace JaltaRa.GPS
             semiMinAxis = semiMajAxis - semiMajAxis * inverseFlat;
             // This is the first eccentricity e, about 0.0818 for these axes.
             first = Math.Sqrt((semiMajAxis * semiMajAxis - semiMinAxis * semiMinAxis) / (semiMajAxis * semiMajAxis));
-            num13 = 1.0D - first * first / 4.0 - 3.0 * Math.Pow(first, 4.0) / 64.0 - 5.0 * Math.Pow(first, 6.0) / 256.0;
-            num14 = 0.375 * (Math.Pow(first, 2.0) + Math.Pow(first, 4.0) / 4.0 + 15.0 * Math.Pow(first, 6.0) / 128.0);
-            num15 = 0.05859375 * (Math.Pow(first, 4.0) + 3.0 * Math.Pow(first, 6.0) / 4.0);
-            num16 = 35.0 * Math.Pow(first, 6.0) / 3072.0;
+            meridianCoeff0 = 1.0D - first * first / 4.0 - 3.0 * Math.Pow(first, 4.0) / 64.0 - 5.0 * Math.Pow(first, 6.0) / 256.0;
+            meridianCoeff2 = 0.375 * (Math.Pow(first, 2.0) + Math.Pow(first, 4.0) / 4.0 + 15.0 * Math.Pow(first, 6.0) / 128.0);
+            meridianCoeff4 = 0.05859375 * (Math.Pow(first, 4.0) + 3.0 * Math.Pow(first, 6.0) / 4.0);
+            meridianCoeff6 = 35.0 * Math.Pow(first, 6.0) / 3072.0;
             // M is the meridian arc length from the equator to the latitude.
-            M = semiMajAxis * (num13 * radLat - num14 * Math.Sin(2.0 * radLat) + num15 * Math.Sin(4.0 * radLat) - num16 * Math.Sin(6.0 * radLat));
-            num2 = semiMajAxis * (1.0 - Math.Pow(first, 2.0)) / Math.Pow(1.0 - Math.Pow(first, 2.0) * Math.Pow(Math.Sin(radLat), 2.0), 1.5);
-            num3 = semiMajAxis / Math.Sqrt(1.0 - Math.Pow(first, 2.0) * Math.Pow(Math.Sin(radLat), 2.0));
-            num4 = num3 / num2; num5 = Math.Tan(radLat);
+            M = semiMajAxis * (meridianCoeff0 * radLat - meridianCoeff2 * Math.Sin(2.0 * radLat) + meridianCoeff4 * Math.Sin(4.0 * radLat) - meridianCoeff6 * Math.Sin(6.0 * radLat));
+            rho = semiMajAxis * (1.0 - Math.Pow(first, 2.0)) / Math.Pow(1.0 - Math.Pow(first, 2.0) * Math.Pow(Math.Sin(radLat), 2.0), 1.5);
+            nu = semiMajAxis / Math.Sqrt(1.0 - Math.Pow(first, 2.0) * Math.Pow(Math.Sin(radLat), 2.0));
+            psi = nu / rho; tanLat = Math.Tan(radLat);
             // This is the longitude offset from the central meridian in radians. For example, 3.5
             // - 3 = 0.5 degrees gives 0.00873.
-            num6 = (position.lon - zone) * Math.PI / 180.0;
-            num7 = Math.Pow(num6, 2.0) / 6.0 * Math.Pow(Math.Cos(radLat), 2.0) * (num4 - Math.Pow(num5, 2.0));
-            num8 = Math.Pow(num6, 4.0) / 120.0 * Math.Pow(Math.Cos(radLat), 4.0) * (4.0 * Math.Pow(num4, 3.0) * (1.0 - 6.0 * Math.Pow(num5, 2.0)) + Math.Pow(num4, 2.0) * (1.0 + 8.0 * Math.Pow(num5, 2.0)) - num4 * 2.0 * Math.Pow(num5, 2.0) + Math.Pow(num5, 4.0));
-            double num19 = Math.Pow(num6, 6.0) / 5040.0 * Math.Pow(Math.Cos(radLat), 6.0) * (61.0 - 479.0 * Math.Pow(num5, 2.0) + 179.0 * Math.Pow(num5, 4.0) - Math.Pow(num5, 6.0));
-            A2 = kZero * num3 * num6 * Math.Cos(radLat) * (1.0 + num7 + num8 + num19);
+            dLonRad = (position.lon - zone) * Math.PI / 180.0;
+            eastTerm2 = Math.Pow(dLonRad, 2.0) / 6.0 * Math.Pow(Math.Cos(radLat), 2.0) * (psi - Math.Pow(tanLat, 2.0));
+            eastTerm4 = Math.Pow(dLonRad, 4.0) / 120.0 * Math.Pow(Math.Cos(radLat), 4.0) * (4.0 * Math.Pow(psi, 3.0) * (1.0 - 6.0 * Math.Pow(tanLat, 2.0)) + Math.Pow(psi, 2.0) * (1.0 + 8.0 * Math.Pow(tanLat, 2.0)) - psi * 2.0 * Math.Pow(tanLat, 2.0) + Math.Pow(tanLat, 4.0));
+            double eastTerm6 = Math.Pow(dLonRad, 6.0) / 5040.0 * Math.Pow(Math.Cos(radLat), 6.0) * (61.0 - 479.0 * Math.Pow(tanLat, 2.0) + 179.0 * Math.Pow(tanLat, 4.0) - Math.Pow(tanLat, 6.0));
+            A2 = kZero * nu * dLonRad * Math.Cos(radLat) * (1.0 + eastTerm2 + eastTerm4 + eastTerm6);
             // Adds the 500000 m false easting, so a point on the central meridian has easting
             // 500000.
-            A2 += num11;
+            A2 += falseEasting;
             E = A2;
-            A4 = Math.Pow(num6, 2.0) / 2.0 * num3 * Math.Sin(radLat) * Math.Cos(radLat);
-            A6 = Math.Pow(num6, 4.0) / 24.0 * num3 * Math.Sin(radLat) * Math.Pow(Math.Cos(radLat), 3.0) * (4.0 * Math.Pow(num4, 2.0) + num4 - Math.Pow(num5, 2.0));
-            A8 = Math.Pow(num6, 6.0) / 720.0 * num3 * Math.Sin(radLat) * Math.Pow(Math.Cos(radLat), 5.0) * (8.0 * Math.Pow(num4, 4.0) * (11.0 - 24.0 * Math.Pow(num5, 2.0)) - 28.0 * Math.Pow(num4, 3.0) * (1.0 - 6.0 * Math.Pow(num5, 2.0)) + Math.Pow(num4, 2.0) * (1.0 - 32.0 * Math.Pow(num5, 2.0)) - num4 * (2.0 * Math.Pow(num5, 2.0)) + Math.Pow(num5, 4.0));
-            A10 = Math.Pow(num6, 8.0) / 40320.0 * num3 * Math.Sin(radLat) * Math.Pow(Math.Cos(radLat), 7.0) * (1385.0 - 3111.0 * Math.Pow(num5, 2.0) + 543.0 * Math.Pow(num5, 4.0) - Math.Pow(num5, 6.0));
+            A4 = Math.Pow(dLonRad, 2.0) / 2.0 * nu * Math.Sin(radLat) * Math.Cos(radLat);
+            A6 = Math.Pow(dLonRad, 4.0) / 24.0 * nu * Math.Sin(radLat) * Math.Pow(Math.Cos(radLat), 3.0) * (4.0 * Math.Pow(psi, 2.0) + psi - Math.Pow(tanLat, 2.0));
+            A8 = Math.Pow(dLonRad, 6.0) / 720.0 * nu * Math.Sin(radLat) * Math.Pow(Math.Cos(radLat), 5.0) * (8.0 * Math.Pow(psi, 4.0) * (11.0 - 24.0 * Math.Pow(tanLat, 2.0)) - 28.0 * Math.Pow(psi, 3.0) * (1.0 - 6.0 * Math.Pow(tanLat, 2.0)) + Math.Pow(psi, 2.0) * (1.0 - 32.0 * Math.Pow(tanLat, 2.0)) - psi * (2.0 * Math.Pow(tanLat, 2.0)) + Math.Pow(tanLat, 4.0));
+            A10 = Math.Pow(dLonRad, 8.0) / 40320.0 * nu * Math.Sin(radLat) * Math.Pow(Math.Cos(radLat), 7.0) * (1385.0 - 3111.0 * Math.Pow(tanLat, 2.0) + 543.0 * Math.Pow(tanLat, 4.0) - Math.Pow(tanLat, 6.0));
             A12 = kZero * (M + A4 + A6 + A8 + A10);
             // In the southern hemisphere the northing is measured down from 10000000 m.
             num17 = position.lat < 0.0 ? X - A12 : A12;
