@@ -52,16 +52,15 @@ namespace ControlLib
         /// </summary>
         public static List<XmlToken> Tokenize(string str)
         {
-            List<XmlToken> tokens = LoopTokenize(str);
-            return tokens;
+            return LoopTokenize(str);
         }
 
         static List<XmlToken> LoopTokenize(string str)
         {
-            // array collects the pending run of characters and index holds its start offset. The
+            // pending collects the current run of characters and index holds its start offset. The
             // four flags track whether the scan is inside a tag, a comment, a quoted value, or the
             // attribute part of a tag.
-            List<char> array = new List<char>();
+            List<char> pending = new List<char>();
             List<XmlToken> result = new List<XmlToken>();
 
             int index = 0;
@@ -82,13 +81,13 @@ namespace ControlLib
                 // text is flushed first with the type of the current state.
                 if (ch == '&')
                 {
-                    if (array.Count > 0)
+                    if (pending.Count > 0)
                     {
                         XmlToken token0 = new XmlToken();
                         token0.Index = index;
-                        token0.Text = new string(array.ToArray()); ;
+                        token0.Text = new string(pending.ToArray()); ;
                         result.Add(token0);
-                        array.Clear();
+                        pending.Clear();
 
                         if (inValue)
                             token0.Type = XmlTokenType.Value;
@@ -105,7 +104,7 @@ namespace ControlLib
                             token0.Type = XmlTokenType.None;
                     }
 
-                    array.Add('&');
+                    pending.Add('&');
                     XmlToken token1 = new XmlToken();
                     token1.Type = XmlTokenType.Escape;
                     // Index records the '&' itself, then i moves past it. "&amp;" becomes one
@@ -114,15 +113,15 @@ namespace ControlLib
                     token1.Index = i++;
                     for (; i < str.Length && (Char.IsLetterOrDigit(str[i])); i++)
                     {
-                        array.Add(str[i]);
+                        pending.Add(str[i]);
                     }
                     if (i < str.Length && str[i] == ';')
                     {
-                        array.Add(';');
+                        pending.Add(';');
                         i++;
                     }
-                    token1.Text = new string(array.ToArray()); ;
-                    array.Clear();
+                    token1.Text = new string(pending.ToArray()); ;
+                    pending.Clear();
                     result.Add(token1);
                     // Steps back so the loop's increment lands on the character that ended the
                     // escape.
@@ -140,16 +139,16 @@ namespace ControlLib
                             // character ends the current name.
                             if (Char.IsLetterOrDigit(ch))
                             {
-                                if (array.Count == 0)
+                                if (pending.Count == 0)
                                     index = i;
-                                array.Add(ch);
+                                pending.Add(ch);
                                 continue;
                             }
-                            else if (array.Count > 0)
+                            else if (pending.Count > 0)
                             {
                                 XmlToken token = new XmlToken();
-                                token.Text = new string(array.ToArray());
-                                array.Clear();
+                                token.Text = new string(pending.ToArray());
+                                pending.Clear();
                                 token.Index = index;
                                 if (inAttributes)
                                     token.Type = XmlTokenType.Attribute;
@@ -195,14 +194,14 @@ namespace ControlLib
                         {
                             if (ch == '<')
                             {
-                                if (array.Count > 0)
+                                if (pending.Count > 0)
                                 {
                                     XmlToken token = new XmlToken();
                                     token.Index = index;
-                                    token.Text = new string(array.ToArray());
+                                    token.Text = new string(pending.ToArray());
                                     token.Type = XmlTokenType.None;
                                     result.Add(token);
-                                    array.Clear();
+                                    pending.Clear();
                                 }
 
                                 elementStart = true;
@@ -210,18 +209,18 @@ namespace ControlLib
                             }
                             else
                             {
-                                if (array.Count == 0)
+                                if (pending.Count == 0)
                                     index = i;
 
-                                array.Add(ch);
+                                pending.Add(ch);
                             }
                         }
                     }
                     else
                     {
-                        if (array.Count == 0)
+                        if (pending.Count == 0)
                             index = i;
-                        array.Add(ch);
+                        pending.Add(ch);
 
                         // Once fewer than two characters follow, comment mode ends here, so an
                         // unterminated comment is still flushed as a Comment token.
@@ -245,9 +244,9 @@ namespace ControlLib
                             XmlToken token = new XmlToken();
                             token.Type = XmlTokenType.Comment;
                             token.Index = index;
-                            token.Text = new string(array.ToArray());
+                            token.Text = new string(pending.ToArray());
                             result.Add(token);
-                            array.Clear();
+                            pending.Clear();
                             continue;
                         }
                         else
@@ -256,7 +255,7 @@ namespace ControlLib
                 }
                 else 
                 {
-                    if (array.Count == 0)
+                    if (pending.Count == 0)
                         index = i;
 
                     // The value text excludes the quotes. An empty "" still yields a Value token
@@ -267,25 +266,25 @@ namespace ControlLib
                         XmlToken token = new XmlToken();
                         token.Type = XmlTokenType.Value;
                         token.Index = index;
-                        token.Text = new string(array.ToArray());
+                        token.Text = new string(pending.ToArray());
                         result.Add(token);
-                        array.Clear();
+                        pending.Clear();
                     }
                     else
-                        array.Add(ch);
+                        pending.Add(ch);
                 }
                 
             }
 
             // Text left at the end of input takes the type of the state the scan stopped in, e.g.
             // None for trailing text or Value for an unclosed quote.
-            if (array.Count > 0)
+            if (pending.Count > 0)
             {
                 XmlToken token0 = new XmlToken();
                 token0.Index = index;
-                token0.Text = new string(array.ToArray()); ;
+                token0.Text = new string(pending.ToArray()); ;
                 result.Add(token0);
-                array.Clear();
+                pending.Clear();
 
                 if (inValue)
                     token0.Type = XmlTokenType.Value;
