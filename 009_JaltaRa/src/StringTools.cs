@@ -211,13 +211,13 @@ namespace JaltaRa
                 }
                 if (stb.Length > 0)
                 {
-                    int num = 0;
-                    if (TryParse(stb.ToString(), out num))
+                    int trailingNumber = 0;
+                    if (TryParse(stb.ToString(), out trailingNumber))
                     {
-                        num++;
+                        trailingNumber++;
                         int ndigits = stb.Length;
                         stb.Remove(0, stb.Length);
-                        stb.Append(num.ToString());
+                        stb.Append(trailingNumber.ToString());
                         // The prefix is the original text minus the new number's length, so
                         // leading zeros absorb a carry. For example, "ST0099" gives "100" with 3
                         // prefix characters "ST0", so the result is "ST0100".
@@ -435,12 +435,12 @@ namespace JaltaRa
                     string str = s.Trim();
                     if (str.Length > 0)
                     {
-                        int num = 0;
+                        int parsed = 0;
                         // Pieces that do not parse as int become 0 rather than being dropped, so
                         // positions are kept.
-                        if (int.TryParse(str.Trim(), out num))
+                        if (int.TryParse(str.Trim(), out parsed))
                         {
-                            words[i++] = num;
+                            words[i++] = parsed;
                         }
                         else
                         {
