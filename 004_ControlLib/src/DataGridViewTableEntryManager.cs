@@ -519,12 +519,12 @@ namespace ControlLib
                 if (selectedIndex.Count > 0)
                 {
                     int j = 0;
-                    int[] array = new int[selectedIndex.Count];
+                    int[] selectedKeys = new int[selectedIndex.Count];
                     foreach (long i in selectedIndex)
                     {
-                        array[j++] = (int)i;
+                        selectedKeys[j++] = (int)i;
                     }
-                    return array;
+                    return selectedKeys;
                 }
             }
             return null;
@@ -552,7 +552,7 @@ namespace ControlLib
                         // fall to the cell branch below.
                         if (dataGridViewRow.Selected | allRows)
                         {
-                            bool flag = false;
+                            bool anyCellWritten = false;
                             if (dataGridViewRow.Cells[keyFieldname].Value != null)
                             {
                                 long key = (long)dataGridViewRow.Cells[keyFieldname].Value;
@@ -563,7 +563,7 @@ namespace ControlLib
                                     skipIx = dataGridViewRow.Cells[skipField].ColumnIndex;
                                 for (int j = startDataIx; j < dataGridViewRow.Cells.Count; j++)
                                 {
-                                    if (flag) sb.Append('\t');
+                                    if (anyCellWritten) sb.Append('\t');
                                     if ((dataGridViewRow.Cells[j].Value != null) &&
                                         (dataGridViewRow.Cells[j].ColumnIndex != skipIx))
                                     {
@@ -580,9 +580,9 @@ namespace ControlLib
                                     {
                                         sb.Append("0");
                                     }
-                                    flag = true;
+                                    anyCellWritten = true;
                                 }
-                                if (flag) sb.Append("\r\n");
+                                if (anyCellWritten) sb.Append("\r\n");
                                 if (cut)
                                 {
                                     // With cut, the key is only queued if a live row with that key
