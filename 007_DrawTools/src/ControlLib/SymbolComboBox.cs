@@ -34,28 +34,28 @@ namespace ControlLib
         /// </summary>
         public override bool FindMatchingTextCaseInsensitive(string data)
         {
-            bool flag = false;
+            bool found = false;
             string str = data.ToUpper();
             for (int i = 0; i < Items.Count; i++)
             {
                 string s = Items[i].ToString();
-                string str3 = Items[i].ToString();
+                string textAfterFirstSeven = Items[i].ToString();
                 if (s.Length > 7)
                 {
-                    str3 = str3.Substring(7);
+                    textAfterFirstSeven = textAfterFirstSeven.Substring(7);
                 }
-                if ((s.ToUpper() == str) || (str3.ToUpper() == str))
+                if ((s.ToUpper() == str) || (textAfterFirstSeven.ToUpper() == str))
                 {
                     SelectedIndex = i;
-                    flag = true;
+                    found = true;
                     break;
                 }
             }
-            if (!flag)
+            if (!found)
             {
                 SelectedIndex = -1;
             }
-            return flag;
+            return found;
         }
 
         void listcomboBox_DrawItem(object sender, DrawItemEventArgs e)
