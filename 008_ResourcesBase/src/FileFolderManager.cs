@@ -592,8 +592,8 @@ namespace ResourcesBase
         {
             string prefix = GetNewDocPrefix();
             string suffix = GetNewDocSuffix();
-            int num = 1;
-            string newFile = string.Format("{0}{1:00}.{2}", prefix, num, suffix);
+            int docNumber = 1;
+            string newFile = string.Format("{0}{1:00}.{2}", prefix, docNumber, suffix);
             string[] files = Directory.GetFiles(GetFullFolderPath());
             bool found;
             do
@@ -605,8 +605,8 @@ namespace ResourcesBase
                 {
                     if (string.Compare(Path.GetFileName(s), newFile, StringComparison.OrdinalIgnoreCase) == 0)
                     {
-                        num++;
-                        newFile = string.Format("{0}{1:00}.{2}", prefix, num, suffix);
+                        docNumber++;
+                        newFile = string.Format("{0}{1:00}.{2}", prefix, docNumber, suffix);
                         found = true;
                         break;
                     }
