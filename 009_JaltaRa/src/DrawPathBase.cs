@@ -1457,8 +1457,7 @@ Schematic for splitting a segment.
             {
                 return new PointD((double) pathDataEasts[index], (double) pathDataNorths[index] );
             }
-            PointD pointD = new PointD();
-            return pointD;
+            return new PointD();
         }
 
         /// <summary>
