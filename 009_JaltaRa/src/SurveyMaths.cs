@@ -1056,14 +1056,14 @@ public static class SurveyMaths
 
 	public static double perpoffsF(double cure, double curn, double fe, double fn, double te, double tn, ref double dstFromStart, ref double dstLength, ref float lineBrg)
 	{
-		float fb = 0f;
-		float b = 0f;
+		float perpBrg = 0f;
+		float brgToStart = 0f;
 		double offset = 0.0;
-		double d = 0.0;
-		polarF(fe - cure, fn - curn, ref b, ref d);
+		double dstToStart = 0.0;
+		polarF(fe - cure, fn - curn, ref brgToStart, ref dstToStart);
 		polarF(te - fe, tn - fn, ref lineBrg, ref dstLength);
-		fb = lineBrg + 90f;
-		brgint(lineBrg, fb, b, d, ref dstFromStart, ref offset);
+		perpBrg = lineBrg + 90f;
+		brgint(lineBrg, perpBrg, brgToStart, dstToStart, ref dstFromStart, ref offset);
 		return offset;
 	}
 
@@ -1080,34 +1080,34 @@ public static class SurveyMaths
 	public static PointD GetArcHandle(int index, PointD fpt, PointD cpt, PointD topt)
 	{
 		double handleBrg = 0.0;
-		double fb = 0.0;
-		double fb2 = 0.0;
-		double d = 0.0;
+		double fromBrg = 0.0;
+		double toBrg = 0.0;
+		double radius = 0.0;
 		double angleDeg = 0.0;
 		PointD result = new PointD();
-		polar(fpt.X - cpt.X, fpt.Y - cpt.Y, ref fb, ref d);
-		polar(topt.X - cpt.X, topt.Y - cpt.Y, ref fb2, ref d);
-		angleDeg = fb - fb2;
+		polar(fpt.X - cpt.X, fpt.Y - cpt.Y, ref fromBrg, ref radius);
+		polar(topt.X - cpt.X, topt.Y - cpt.Y, ref toBrg, ref radius);
+		angleDeg = fromBrg - toBrg;
 		if (angleDeg <= 0.0)
 		{
 			angleDeg += 360.0;
 		}
-		double circumference = Math.PI * 2.0 * d;
-		double arcLength = angleDeg * 2.0 * Math.PI * d / 360.0;
+		double circumference = Math.PI * 2.0 * radius;
+		double arcLength = angleDeg * 2.0 * Math.PI * radius / 360.0;
 		double lengthAlongArc = arcLength / 2.0;
 		double stepLength = circumference / 72.0;
 		double fe = cpt.X;
 		double fn = cpt.Y;
 		if (index == 0)
 		{
-			angleDeg = lengthAlongArc / d * (180.0 / Math.PI);
-			handleBrg = fb - angleDeg;
+			angleDeg = lengthAlongArc / radius * (180.0 / Math.PI);
+			handleBrg = fromBrg - angleDeg;
 		}
 		else
 		{
 			lengthAlongArc = stepLength;
-			angleDeg = lengthAlongArc / d * (180.0 / Math.PI);
-			handleBrg = fb - angleDeg;
+			angleDeg = lengthAlongArc / radius * (180.0 / Math.PI);
+			handleBrg = fromBrg - angleDeg;
 			for (int i = 1; i < 72; i++)
 			{
 				if (i == index)
@@ -1119,11 +1119,11 @@ public static class SurveyMaths
 				{
 					return null;
 				}
-				angleDeg = lengthAlongArc / d * (180.0 / Math.PI);
-				handleBrg = fb - angleDeg;
+				angleDeg = lengthAlongArc / radius * (180.0 / Math.PI);
+				handleBrg = fromBrg - angleDeg;
 			}
 		}
-		if (traverse(handleBrg, d, ref fe, ref fn))
+		if (traverse(handleBrg, radius, ref fe, ref fn))
 		{
 			result.X = fe;
 			result.Y = fn;
@@ -1218,27 +1218,27 @@ public static class SurveyMaths
 	public static double PerpendicularOffsetArc(double pteast, double ptnorth, PointD fpt, PointD topt, PointD cpt, ref double lengthFromPt, ref double lengthToPt, ref double newe, ref double newn)
 	{
 		double radialOffset = 0.0;
-		double fb = 0.0;
-		double fb2 = 0.0;
-		double d = 0.0;
+		double fromBrg = 0.0;
+		double toBrg = 0.0;
+		double radius = 0.0;
 		double brgcin = 0.0;
 		polar(pteast - cpt.X, ptnorth - cpt.Y, ref brgcin, ref radialOffset);
-		polar(fpt.X - cpt.X, fpt.Y - cpt.Y, ref fb, ref d);
-		radialOffset -= d;
+		polar(fpt.X - cpt.X, fpt.Y - cpt.Y, ref fromBrg, ref radius);
+		radialOffset -= radius;
 		iszero(radialOffset);
-		double angleDeg = degrees(fb - brgcin);
-		lengthFromPt = angleDeg * 2.0 * Math.PI * d / 360.0;
-		polar(topt.X - cpt.X, topt.Y - cpt.Y, ref fb2, ref d);
-		angleDeg = degrees(brgcin - fb2);
+		double angleDeg = degrees(fromBrg - brgcin);
+		lengthFromPt = angleDeg * 2.0 * Math.PI * radius / 360.0;
+		polar(topt.X - cpt.X, topt.Y - cpt.Y, ref toBrg, ref radius);
+		angleDeg = degrees(brgcin - toBrg);
 		if (issamepoint(angleDeg, 360.0))
 		{
 			lengthToPt = 0.0;
 		}
 		else
 		{
-			lengthToPt = angleDeg * 2.0 * Math.PI * d / 360.0;
-			coord(brgcin, d, ref newe, ref newn);
-			double circumference = Math.PI * 2.0 * d;
+			lengthToPt = angleDeg * 2.0 * Math.PI * radius / 360.0;
+			coord(brgcin, radius, ref newe, ref newn);
+			double circumference = Math.PI * 2.0 * radius;
 			if (lengthFromPt + lengthToPt > circumference)
 			{
 				lengthFromPt -= circumference;
@@ -1284,7 +1284,7 @@ public static class SurveyMaths
 	/// </summary>
 	public static ArrayList arc_segment(int segments, double smoothEdgeLength, PointW apt, PointW bpt, PointW cpt, char typeCode)
 	{
-		ArrayList arrayList = new ArrayList();
+		ArrayList points = new ArrayList();
 		double rad = 0.0;
 		double angleDeg = 0.0;
 		double frbrg = 0.0;
@@ -1321,7 +1321,7 @@ public static class SurveyMaths
 			endN = apt.n;
 			hab = tobrg;
 		}
-		arrayList.Add(new PointW(startE, startN));
+		points.Add(new PointW(startE, startN));
 		double stepLength = 0.0;
 		if (iszero(smoothEdgeLength))
 		{
@@ -1357,14 +1357,14 @@ public static class SurveyMaths
 			{
 				break;
 			}
-			arrayList.Add(new PointW(east, north));
+			points.Add(new PointW(east, north));
 		}
-		PointW pointW = (PointW)arrayList[arrayList.Count - 1];
-		if (!iszerodistance(distance(pointW.e, pointW.n, endE, endN)))
+		PointW lastPoint = (PointW)points[points.Count - 1];
+		if (!iszerodistance(distance(lastPoint.e, lastPoint.n, endE, endN)))
 		{
-			arrayList.Add(new PointW(endE, endN));
+			points.Add(new PointW(endE, endN));
 		}
-		return arrayList;
+		return points;
 	}
 
 	public static bool arcSegmentPoint(double distance, double rad, double frbrg, double tobrg, PointD coord, bool reverse)
@@ -1434,11 +1434,11 @@ public static class SurveyMaths
 				(decimal)mid.Y,
 				(decimal)to.Y
 			};
-			decimal xc2 = (decimal)xc;
-			decimal yc2 = (decimal)yc;
-			centre(x, y, ref xc2, ref yc2, ref r);
-			xc = (double)xc2;
-			yc = (double)yc2;
+			decimal xcDecimal = (decimal)xc;
+			decimal ycDecimal = (decimal)yc;
+			centre(x, y, ref xcDecimal, ref ycDecimal, ref r);
+			xc = (double)xcDecimal;
+			yc = (double)ycDecimal;
 		}
 	}
 
@@ -1458,11 +1458,11 @@ public static class SurveyMaths
 				(decimal)midy,
 				(decimal)toy
 			};
-			decimal xc2 = (decimal)xc;
-			decimal yc2 = (decimal)yc;
-			centre(x, y, ref xc2, ref yc2, ref r);
-			xc = (double)xc2;
-			yc = (double)yc2;
+			decimal xcDecimal = (decimal)xc;
+			decimal ycDecimal = (decimal)yc;
+			centre(x, y, ref xcDecimal, ref ycDecimal, ref r);
+			xc = (double)xcDecimal;
+			yc = (double)ycDecimal;
 		}
 	}
 
@@ -2760,7 +2760,7 @@ public static class SurveyMaths
 		double dirX = ny1 * nz2 - nz1 * ny2;
 		double dirY = nz1 * nx2 - nx1 * nz2;
 		double dirZ = nx1 * ny2 - ny1 * nx2;
-		GeneralMatrix generalMatrix = new GeneralMatrix(new double[4][]
+		GeneralMatrix coefficients = new GeneralMatrix(new double[4][]
 		{
 			new double[4] { nx1, ny1, nz1, 0.0 },
 			new double[4] { nx2, ny2, nz2, 0.0 },
@@ -2769,12 +2769,12 @@ public static class SurveyMaths
 		});
 		// All four elements of the random matrix are overwritten next, so its starting values
 		// never reach the solve.
-		GeneralMatrix generalMatrix2 = GeneralMatrix.Random(4, 1);
-		generalMatrix2.SetElement(0, 0, k1);
-		generalMatrix2.SetElement(1, 0, k2);
-		generalMatrix2.SetElement(2, 0, 0.0);
-		generalMatrix2.SetElement(3, 0, 1.0);
-		GeneralMatrix result = generalMatrix.Solve(generalMatrix2);
+		GeneralMatrix constants = GeneralMatrix.Random(4, 1);
+		constants.SetElement(0, 0, k1);
+		constants.SetElement(1, 0, k2);
+		constants.SetElement(2, 0, 0.0);
+		constants.SetElement(3, 0, 1.0);
+		GeneralMatrix result = coefficients.Solve(constants);
 		nx2 = dirX;
 		ny2 = dirY;
 		nz2 = dirZ;
