@@ -1239,7 +1239,7 @@ Schematic for splitting a segment.
             DrawPathPointNode node = null;
             DrawPathPointNode newNode = null;
 
-            PointD pointD = null;
+            PointD newPoint = null;
 
             if(nodeList.Count > 1)
             {
@@ -1255,11 +1255,11 @@ Schematic for splitting a segment.
 
             //insert new node at the beginning
             newNode = new DrawPathPointNode();
-            pointD = new PointD(nodeList[0].GetPointD());
-            pointD.Traverse(nsbear, extension * -1);
+            newPoint = new PointD(nodeList[0].GetPointD());
+            newPoint.Traverse(nsbear, extension * -1);
             // Point number 0, so the new nodes get generated numbers when re-added through
             // AddPathCoordinate.
-            newNode.SetCoords(pointD, 0);
+            newNode.SetCoords(newPoint, 0);
             nodeListNew.Add(newNode);
 
             //insert new nodes for the first line
@@ -1280,9 +1280,9 @@ Schematic for splitting a segment.
                     for(int jx = 0; jx < steps - 1; ++jx)
                     {
                         newNode = new DrawPathPointNode();
-                        pointD = new PointD(prev.GetPointD());
-                        pointD.Traverse(nsbear, step * (jx + 1));
-                        newNode.SetCoords(pointD, 0);
+                        newPoint = new PointD(prev.GetPointD());
+                        newPoint.Traverse(nsbear, step * (jx + 1));
+                        newNode.SetCoords(newPoint, 0);
                         nodeListNew.Add(newNode);
                     }
                     nodeListNew.Add(node);
@@ -1293,9 +1293,9 @@ Schematic for splitting a segment.
             //insert new node at the end
             newNode = new DrawPathPointNode();
             // Based on nodeList[1], the second vertex, not the last vertex of the path.
-            pointD = new PointD(nodeList[1].GetPointD());
-            pointD.Traverse(nsbear, extension);
-            newNode.SetCoords(pointD, 0);
+            newPoint = new PointD(nodeList[1].GetPointD());
+            newPoint.Traverse(nsbear, extension);
+            newNode.SetCoords(newPoint, 0);
             nodeListNew.Add(newNode);
 
             // we will reconstruct the path differently
@@ -1534,12 +1534,12 @@ Schematic for splitting a segment.
 
             if(itemPos < pathDataItems.Count)
             {
-                string val = (string) pathDataItems[ itemPos ];
+                string itemCode = (string) pathDataItems[ itemPos ];
 
-                if(val == "A")
+                if(itemCode == "A")
                     return '2'; // arc anticlockwise
 
-                if(val == "C")
+                if(itemCode == "C")
                     return '3'; // arc clockwise
             }
 
