@@ -76,13 +76,13 @@ namespace JaltaRa.DataRecorder
 		/// </summary>
 		public void SetFromTo()
 		{
-			uint val = 0;
+			uint pointNumber = 0;
 			this.from = 0;
 			this.topt = 0;
-			if (!string.IsNullOrEmpty(pointName) && uint.TryParse(pointName.Trim(), out val))
-				this.from = val;
-			if (!string.IsNullOrEmpty(backsightName) && uint.TryParse(backsightName.Trim(), out val))
-				this.topt = val;
+			if (!string.IsNullOrEmpty(pointName) && uint.TryParse(pointName.Trim(), out pointNumber))
+				this.from = pointNumber;
+			if (!string.IsNullOrEmpty(backsightName) && uint.TryParse(backsightName.Trim(), out pointNumber))
+				this.topt = pointNumber;
 		}
 
         public void SetSwing(PointD ToPoint, PointD StationPoint, double circlein)
