@@ -659,7 +659,7 @@ namespace ResourcesBase
         public static string GetFolderFromPathString(string data)
         {
             if (string.IsNullOrEmpty(data)) return "";
-            string s1 = data;
+            string lastFolder = data;
             if (data.IndexOf(Path.DirectorySeparatorChar) > -1)
             {
                 string[] pieces = data.Split(new char[] { Path.DirectorySeparatorChar });
@@ -667,16 +667,16 @@ namespace ResourcesBase
                 {
                     if (!string.IsNullOrEmpty(s) && !s.Contains("."))
                     {
-                        s1 = s;
+                        lastFolder = s;
                     }
                 }
             }
 
-            if (string.IsNullOrEmpty(s1))
+            if (string.IsNullOrEmpty(lastFolder))
             {
                 return data;
             }
-            return s1;
+            return lastFolder;
         }
         
     }
