@@ -122,12 +122,12 @@ namespace File_MCD
         /// </summary>
         public static byte GetLatestVersion()
         {
-            byte val = 0;
+            byte latestVersion = 0;
             foreach (var k in Enum.GetValues(typeof(VersionEnum)))
             {
-                val = (byte)k;
+                latestVersion = (byte)k;
             }
-            return val;
+            return latestVersion;
         }
         public static bool TestSystemLayerName(string name)
         {
