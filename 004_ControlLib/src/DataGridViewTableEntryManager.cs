@@ -1143,10 +1143,10 @@ namespace ControlLib
                 // The refresh is processed before the file dialog opens.
                 currentForm.SendCommand("Refresh");
                 Platform.Execute(Task.DoEvents);
-                object obj = currentForm.SendCommand("SelectTextFile.False");
-                if ((obj != null) && (obj is string))
+                object reply = currentForm.SendCommand("SelectTextFile.False");
+                if ((reply != null) && (reply is string))
                 {
-                    string filename = (string)obj;
+                    string filename = (string)reply;
                     // Unlike ToFileDirect, only selected rows or cells are written.
                     string toData = CopyData(dataGridView1, false, idField);
                     if (string.IsNullOrEmpty(toData))
@@ -1212,10 +1212,10 @@ namespace ControlLib
                 DataGridView dataGridView1 = (DataGridView)viewIn;
                 if (string.IsNullOrEmpty(filename))
                 {
-                    object obj = currentForm.SendCommand("SelectTextFile.True");
-                    if ((obj != null) && (obj is string))
+                    object reply = currentForm.SendCommand("SelectTextFile.True");
+                    if ((reply != null) && (reply is string))
                     {
-                        filename = (string)obj;
+                        filename = (string)reply;
                     }
                 }
                 if (!string.IsNullOrEmpty(filename))                       // and is short enough paste it
@@ -1257,10 +1257,10 @@ namespace ControlLib
             if (viewIn is DataGridView)
             {
                 DataGridView dataGridView1 = (DataGridView)viewIn;
-                object obj = currentForm.SendCommand("SelectionPathTextData");
-                if ((obj != null) && (obj is string))
+                object reply = currentForm.SendCommand("SelectionPathTextData");
+                if ((reply != null) && (reply is string))
                 {
-                    data = (string)obj;
+                    data = (string)reply;
                 }
                 if (!string.IsNullOrEmpty(data))                       // and is short enough paste it
                 {
