@@ -540,8 +540,7 @@ namespace ControlManagerConsole
                 //================================================================
                 //MCT+DGS = ControlLayouts.xml ControlLayoutsMCTouch.xml
                 //================================================================
-               ControlLayouts readWarehouse = ResourcesBase.ObjectXMLSerializer<ControlLayouts>.LoadStream(Config.GetEmbeddedFile(fileName, assName), SerializedFormat.XML);
-               return readWarehouse;
+               return ResourcesBase.ObjectXMLSerializer<ControlLayouts>.LoadStream(Config.GetEmbeddedFile(fileName, assName), SerializedFormat.XML);
             }
             catch (Exception e)
             {
