@@ -42,8 +42,7 @@ namespace ControlLib.DocToolKit
         /// </summary>
         public override bool IsDialogueVisible()
         {
-            var rVal = OpenFileDialogVisible && (Ofd != null);
-            return rVal;
+            return OpenFileDialogVisible && (Ofd != null);
         }
 
         public override void BringToFront()
