@@ -59,9 +59,9 @@ namespace JaltaRa.GPS
                 string str = this.GetNmeaString(temp);
                 if (string.IsNullOrEmpty(str))
                     continue;
-                GPSEventType gPSEventType = GPSHandler.GetEventtype(str);
+                GPSEventType eventType = GPSHandler.GetEventtype(str);
 
-                switch (gPSEventType)
+                switch (eventType)
                 {
                     case GPSEventType.TimeOut:
                         continue;
