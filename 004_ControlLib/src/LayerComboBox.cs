@@ -67,7 +67,7 @@ namespace ControlLib
                     // over the swatch's right half, and text from x 10. The two leading spaces in
                     // the name push the text further right.
                     point.X += 10;
-                    Point point1 = new Point(e.Bounds.X + 7, e.Bounds.Y + 2);
+                    Point frozenIconPos = new Point(e.Bounds.X + 7, e.Bounds.Y + 2);
 
                     // define bounding rectangle for fill area
                     Rectangle fillArea = new Rectangle(
@@ -82,7 +82,7 @@ namespace ControlLib
                             e.Graphics.DrawString(item_name, itemFont, stringBrush, point);
                             e.Graphics.FillRectangle(layerColorBrush, fillArea);
                             if (layer.Frozen)
-                                e.Graphics.DrawImage(ControlLib.Properties.Resources.Frozen, point1);
+                                e.Graphics.DrawImage(ControlLib.Properties.Resources.Frozen, frozenIconPos);
                         }
                     }
 

@@ -58,8 +58,8 @@ namespace ControlLib
                     
                     // Find the point on which to draw the entity name - offset by 15
                     Point point = new Point(e.Bounds.X + 15, e.Bounds.Y);
-                    Point point1 = new Point(e.Bounds.X + 7, e.Bounds.Y + 2);
-                    Point point2 = new Point(e.Bounds.X + 13, e.Bounds.Y);
+                    Point frozenIconPos = new Point(e.Bounds.X + 7, e.Bounds.Y + 2);
+                    Point imagePos = new Point(e.Bounds.X + 13, e.Bounds.Y);
                     // define bounding rectangle for fill area
                     Rectangle fillArea = new Rectangle (
                                                 new Point(e.Bounds.X + 2, e.Bounds.Y + 2),
@@ -84,7 +84,7 @@ namespace ControlLib
                             e.Graphics.DrawString(item_name, itemFont, stringBrush, point);
                             e.Graphics.FillRectangle(layerColorBrush, fillArea);
                             if (layer.Frozen)
-                                e.Graphics.DrawImage(ControlLib.Properties.Resources.Frozen, point1);
+                                e.Graphics.DrawImage(ControlLib.Properties.Resources.Frozen, frozenIconPos);
 
                             // Check if the ConcreteEntityBase has an associated Image (i.e., is a collection)
                             if (has_image)
@@ -95,12 +95,12 @@ namespace ControlLib
                                     {
                                         // The white backing is 80% of the image width, with
                                         // integer division: width 20 gives 16, width 15 gives 12.
-                                        e.Graphics.FillRectangle(selBrush, new Rectangle(point2, new Size((layer.GetImage().Width * 8) / 10, layer.GetImage().Height)));
+                                        e.Graphics.FillRectangle(selBrush, new Rectangle(imagePos, new Size((layer.GetImage().Width * 8) / 10, layer.GetImage().Height)));
                                     }
-                                    e.Graphics.DrawImage((Bitmap)layer.GetImage().GetBitmap(), point2);
+                                    e.Graphics.DrawImage((Bitmap)layer.GetImage().GetBitmap(), imagePos);
                                 }
                                 else
-                                    e.Graphics.DrawImage((Bitmap)layer.GetImage().GetBitmap(), point2);
+                                    e.Graphics.DrawImage((Bitmap)layer.GetImage().GetBitmap(), imagePos);
                             }
                         }
                     }

@@ -36,7 +36,7 @@ namespace ControlLib
                 Font itemFont = Font;
                 Point point = new Point(0, 0);
                     point.X += 12;
-                Point point1 = new Point(7, 2);
+                Point frozenIconPos = new Point(7, 2);
                 // Moves the swatch down from the top: Height 24 gives offset 5. The frozen icon
                 // stays at a fixed Y + 2.
                 int   offset = (Bounds.Height/2)- 7;
@@ -55,7 +55,7 @@ namespace ControlLib
                         e.Graphics.DrawString(Text, itemFont, stringBrush, point);
                         e.Graphics.FillRectangle(layerColorBrush, fillArea);
                         if (frozen)
-                            e.Graphics.DrawImage(ControlLib.Properties.Resources.Frozen, point1);
+                            e.Graphics.DrawImage(ControlLib.Properties.Resources.Frozen, frozenIconPos);
                     }
                 }
             }
