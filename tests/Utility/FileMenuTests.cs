@@ -29,9 +29,9 @@ namespace Tests.Utility
 
             try
             {
-                using (global::Utility.Form1 form = new global::Utility.Form1(new string[0]))
+                using (global::Utility.UtilityMainForm form = new global::Utility.UtilityMainForm(new string[0]))
                 {
-                    typeof(global::Utility.Form1).GetMethod("upgradeCodefileToolStripMenuItem_Click", BindingFlags.NonPublic | BindingFlags.Instance)
+                    typeof(global::Utility.UtilityMainForm).GetMethod("upgradeCodefileToolStripMenuItem_Click", BindingFlags.NonPublic | BindingFlags.Instance)
                         .Invoke(form, new object[] { null, EventArgs.Empty });
                 }
             }

@@ -2,7 +2,7 @@ namespace Utility
 {
     /// <summary>
     /// Inside namespace Utility the name NFFtoMCD finds this class before the namespace of the
-    /// same name, so Form1's NFFtoMCD.MergeFile and the readers' NFFtoMCD.ConvertNFFtoMCD calls
+    /// same name, so UtilityMainForm's NFFtoMCD.MergeFile and the readers' NFFtoMCD.ConvertNFFtoMCD calls
     /// both resolve here.
     /// </summary>
     public class NFFtoMCD

@@ -19,7 +19,7 @@ namespace Utility
             Application.EnableVisualStyles();
             Application.SetCompatibleTextRenderingDefault(false);
 
-            Application.Run(new Form1(args));
+            Application.Run(new UtilityMainForm(args));
         }
     }
 }

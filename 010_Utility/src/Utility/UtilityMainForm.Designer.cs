@@ -1,6 +1,6 @@
 namespace Utility
 {
-    partial class Form1
+    partial class UtilityMainForm
     {
         /// <summary>
         /// Required designer variable.

@@ -9,13 +9,13 @@ namespace Utility
     using System.Windows.Forms;
     using Microsoft.Win32;
 
-    public partial class Form1 : Form
+    public partial class UtilityMainForm : Form
     {
         /// <summary>
         /// Takes the command-line arguments. When there are any, they are treated as one folder
         /// path, saved to the registry as "Current Path" and echoed to the text box.
         /// </summary>
-        public Form1(String[] args)
+        public UtilityMainForm(String[] args)
         {
             InitializeComponent();
             // The jobs that write HeightDiff.dxf, contour_heat_map.dxf and FieldGenius.csv use the
