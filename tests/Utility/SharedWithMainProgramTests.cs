@@ -74,7 +74,7 @@ namespace Tests.Utility
                 fieldData.CodeSuffix = "Suffix";
                 fieldData.Final();
 
-                using (global::Utility.Form2 parameters = new global::Utility.Form2())
+                using (global::Utility.ParametersForm parameters = new global::Utility.ParametersForm())
                 {
                     Assert.Equal("Suffix", parameters.Controls.OfType<ComboBox>().Single().SelectedItem);
                 }

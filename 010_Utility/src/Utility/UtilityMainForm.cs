@@ -331,8 +331,8 @@ namespace Utility
             // The main form is hidden while the modal settings dialog is open and shown again when
             // it closes.
             Visible = false;
-            Form2 Form2 = new Form2();
-            Form2.ShowDialog();
+            ParametersForm parametersForm = new ParametersForm();
+            parametersForm.ShowDialog();
             Visible = true;
         }
 

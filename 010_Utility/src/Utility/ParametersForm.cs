@@ -9,7 +9,7 @@ namespace Utility
     /// (string number length and place, comment, code and point delimiters) and the support
     /// folder that holds valroNia.cod. OK stores them; Cancel leaves them as they were.
     /// </summary>
-    public class Form2 : Form
+    public class ParametersForm : Form
     {
         private const string FieldDataKey = @"Software\Bravaza\valronia.50\Settings\FieldData";
         private const string GeneralKey = @"Software\Bravaza\valronia.50\Settings\General";
@@ -23,7 +23,7 @@ namespace Utility
         private Button okButton;
         private Button cancelButton;
 
-        public Form2()
+        public ParametersForm()
         {
             InitializeComponent();
 
