@@ -32,7 +32,7 @@ namespace Tests.Utility
             job.MClayerlist.Add(selection);
             job.WriteMCDFile();
 
-            using (global::Utility.Form3 union = new global::Utility.Form3(path))
+            using (global::Utility.PointSelectionUnionForm union = new global::Utility.PointSelectionUnionForm(path))
             {
                 Assert.Equal(new object[] { "NORTH" }, union.Controls.OfType<CheckedListBox>().Single().Items.Cast<object>());
             }

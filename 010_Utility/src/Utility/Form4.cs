@@ -81,7 +81,7 @@ namespace Utility
                 if (l.name.Length > 0 && l.name[0] == '\u2022')
                 {
                     // A point selection holds ranges of point numbers, which are rebuilt.
-                    l.lines = Form3.ToRanges(Form3.ExpandRanges(mcd, l.lines).Select(renumber));
+                    l.lines = PointSelectionUnionForm.ToRanges(PointSelectionUnionForm.ExpandRanges(mcd, l.lines).Select(renumber));
                     l.nlins = (uint)l.lines.Count;
                     continue;
                 }

@@ -543,7 +543,7 @@ namespace Utility
                 Visible = false;
                 // The chosen file's path is passed to the modal point-selection view. The main
                 // form is hidden until that view closes.
-                Form3 dataView = new Form3(openFileDialog1.FileName);
+                PointSelectionUnionForm dataView = new PointSelectionUnionForm(openFileDialog1.FileName);
                 dataView.ShowDialog();
                 Visible = true;
             }

@@ -12,7 +12,7 @@ namespace Utility
     /// '\u2022', their lines holding point number ranges) and adds a new selection holding every
     /// point of the ticked ones, then saves the job.
     /// </summary>
-    public class Form3 : Form
+    public class PointSelectionUnionForm : Form
     {
         private CheckedListBox selections;
         private TextBox newName;
@@ -21,7 +21,7 @@ namespace Utility
 
         private readonly MCD_Data mcd;
 
-        public Form3(string mcdPath)
+        public PointSelectionUnionForm(string mcdPath)
         {
             InitializeComponent();
             mcd = new MCD_Data(mcdPath);
