@@ -611,7 +611,7 @@ namespace Utility
                 label1.Text = openFileDialog1.FileName;
 
                 Visible = false;
-                Form4 dataView = new Form4(openFileDialog1.FileName);
+                RenumberPointsForm dataView = new RenumberPointsForm(openFileDialog1.FileName);
                 dataView.ShowDialog();
                 // getData is read after the dialog closes, and its lines replace the whole text
                 // box contents.

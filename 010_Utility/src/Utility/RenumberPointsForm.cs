@@ -12,7 +12,7 @@ namespace Utility
     /// first number, keeping the gaps between them, in the points, lines, arcs and point
     /// selections of every layer, then saves the job. getData gives the report.
     /// </summary>
-    public class Form4 : Form
+    public class RenumberPointsForm : Form
     {
         private TextBox fromPoint;
         private TextBox toPoint;
@@ -23,7 +23,7 @@ namespace Utility
         private readonly MCD_Data mcd;
         private readonly List<string> report = new List<string>();
 
-        public Form4(string mcdPath)
+        public RenumberPointsForm(string mcdPath)
         {
             InitializeComponent();
             mcd = new MCD_Data(mcdPath);
