@@ -696,8 +696,8 @@ namespace DrawToolsWindows
             int[]   columnOrders = null;
 
             InternalFlag = true;
-            string  data1 = "";
-            bool    flag = false;
+            string  copiedText = "";
+            bool    gridPageActive = false;
             switch (name)
             {
                 case "10.Browse.Folder":
@@ -725,54 +725,54 @@ namespace DrawToolsWindows
                 case "Table.Edit.Cut":
                     if (currentPage == PagesEnum.DistancePage)
                     {
-                         data1 = DistanceTableManager.CopyData(dataGridView1, true);
+                         copiedText = DistanceTableManager.CopyData(dataGridView1, true);
                          DistanceTableManager.LoadView(dataGridView1, false, false);
                     }
                     else
                     {
                         if (currentPage == PagesEnum.BearingPage)
                         {
-                             data1 = BearingTableManager.CopyData(dataGridView2, true);
+                             copiedText = BearingTableManager.CopyData(dataGridView2, true);
                              BearingTableManager.LoadView(dataGridView2, false, false);
                         }
                     }
-                    this.clipSpy_CopyData(data1);
+                    this.clipSpy_CopyData(copiedText);
                     break;
 
                 case "Table.Edit.Copy":
                     if (currentPage == PagesEnum.DistancePage)
                     {
-                         data1 = DistanceTableManager.CopyData(dataGridView1, false);
+                         copiedText = DistanceTableManager.CopyData(dataGridView1, false);
                          DistanceTableManager.LoadView(dataGridView1, false, false);
                     }
                     else
                     {
                         if (currentPage == PagesEnum.BearingPage)
                         {
-                             data1 = BearingTableManager.CopyData(dataGridView2, false);
+                             copiedText = BearingTableManager.CopyData(dataGridView2, false);
                              BearingTableManager.LoadView(dataGridView2, false, false);
                         }
                     }
-                    this.clipSpy_CopyData(data1);
+                    this.clipSpy_CopyData(copiedText);
                     break;
 
                 case "Table.Edit.Paste":
                     if (currentPage == PagesEnum.DistancePage)
                     {
-                        // A paste that fails shows the message. flag then stops a second message
+                        // A paste that fails shows the message. gridPageActive then stops a second message
                         // when a grid page was active.
                         if (!DistanceTableManager.PasteData(dataGridView1, ClipSpy.GetClipString()))
                             MessageBox.Show(ResourcesBase.PDN_Resources.GetString("FrmAll.DataGridView.Paste.02.Text"));
-                        flag = true;
+                        gridPageActive = true;
                     }
                     else if (currentPage == PagesEnum.BearingPage)
                     {
                         if (!BearingTableManager.PasteData(dataGridView2, ClipSpy.GetClipString()))
                             MessageBox.Show(ResourcesBase.PDN_Resources.GetString("FrmAll.DataGridView.Paste.02.Text"));
-                        flag = true;
+                        gridPageActive = true;
                     }
                     // Reached only when the current tab has no grid.
-                    if (!flag)
+                    if (!gridPageActive)
                         MessageBox.Show(ResourcesBase.PDN_Resources.GetString("FrmAll.DataGridView.Paste.02.Text"));
                     break;
 
@@ -781,14 +781,14 @@ namespace DrawToolsWindows
                     {
                         DistanceTableManager.InsertRows(dataGridView1);
                         DistanceTableManager.LoadView(dataGridView1, false, false);
-                        flag = true;
+                        gridPageActive = true;
                     }
                     else 
                     if (currentPage == PagesEnum.BearingPage)
                     {
                         BearingTableManager.InsertRows(dataGridView2);
                         BearingTableManager.LoadView(dataGridView2, false, false);
-                        flag = true;
+                        gridPageActive = true;
                     }
                     break;
                 
@@ -799,14 +799,14 @@ namespace DrawToolsWindows
                         // kept, so Delete does not fill the clipboard.
                         DistanceTableManager.CopyData(dataGridView1, true);
                         DistanceTableManager.LoadView(dataGridView1, false, false);
-                        flag = true;
+                        gridPageActive = true;
                     }
                     else 
                     if (currentPage == PagesEnum.BearingPage)
                     {
                         BearingTableManager.CopyData(dataGridView2, true);
                         BearingTableManager.LoadView(dataGridView2, false, false);
-                        flag = true;
+                        gridPageActive = true;
                     }
                     break;
                 
