@@ -173,29 +173,29 @@ public class FrmJobWizard : WizardFormBase
 	{
 		// If the chain is empty or the current page matches none of the four types, the help topic
 		// stays unchanged.
-		int num = -1;
+		int topicIndex = -1;
 		if (PageChain.Count > 0)
 		{
 			if (PageChain.GetCurrentPage().GetType() == typeof(FrmJobWizardGeneral))
 			{
-				num = 0;
+				topicIndex = 0;
 			}
 			else if (PageChain.GetCurrentPage().GetType() == typeof(FrmJobWizardCompany))
 			{
-				num = 1;
+				topicIndex = 1;
 			}
 			else if (PageChain.GetCurrentPage().GetType() == typeof(FrmJobWizardPlotting))
 			{
-				num = 2;
+				topicIndex = 2;
 			}
 			else if (PageChain.GetCurrentPage().GetType() == typeof(FrmJobWizardLayers))
 			{
-				num = 3;
+				topicIndex = 3;
 			}
 		}
-		if (num > -1)
+		if (topicIndex > -1)
 		{
-			base.HelpTopic = helpTopics[num];
+			base.HelpTopic = helpTopics[topicIndex];
 		}
 	}
 
