@@ -78,7 +78,7 @@ namespace DrawToolsWindows
 		/// Holds InternalFlag for the whole action. The hidden box ends up with the name the action
 		/// applies to (empty for New), and currentSelectedItemText with the resulting name: empty
 		/// for New and Delete, "Copy of X" for Copy, the typed name for Rename.
-		/// "&lt;name&gt;.Process" is sent only when flag is set.
+		/// "&lt;name&gt;.Process" is sent only when sendProcess is set.
 		/// </summary>
 		public override void SetSwitch(string name, bool data)
 		{
@@ -90,7 +90,7 @@ namespace DrawToolsWindows
 			this.currentSelectedItemIndex = this.listBox1.SelectedIndex;
 			string currentSelection = this.GetCurrentSelection();
 			string text = currentSelection;
-			bool flag = false;
+			bool sendProcess = false;
 			// With no row selected, only New can go ahead; Rename, Copy and Delete then do
 			// nothing.
 			if (!string.IsNullOrEmpty(currentSelection) || name == "18.New.Item")
@@ -98,7 +98,7 @@ namespace DrawToolsWindows
 				switch (name)
 				{
 				case "18.New.Item":
-					flag = true;
+					sendProcess = true;
 					this.textBoxHidden01.Text = "";
 					text = "";
 					break;
@@ -122,20 +122,20 @@ namespace DrawToolsWindows
 						{
 							text
 						}, -1);
-						bool flag2 = true;
-						// The loop runs one time only, because flag2 is cleared on the first pass.
-						while (flag2)
+						bool askName = true;
+						// The loop runs one time only, because askName is cleared on the first pass.
+						while (askName)
 						{
 							this.InputForm.SetFocus(1, -1);
 							MessageResult messageResult = this.InputForm.ShowViewDialog(this.Dac.Owner);
 							this.InputForm.SendCommand("InputForm.Delete");
-							flag2 = false;
-							// If the rename is cancelled, flag stays false and no Process command
+							askName = false;
+							// If the rename is cancelled, sendProcess stays false and no Process command
 							// is sent.
 							if (messageResult == MessageResult.OK)
 							{
 								text = ((TextBox)this.InputForm.GetCurrentControl(1)).Text;
-								flag = true;
+								sendProcess = true;
 							}
 						}
 					}
@@ -144,18 +144,18 @@ namespace DrawToolsWindows
 					break;
 				}
 				case "25.Copy.Item":
-					flag = true;
+					sendProcess = true;
 					this.textBoxHidden01.Text = currentSelection;
 					text = "Copy of " + currentSelection;
 					break;
 				case "30.Delete.Item":
-					flag = true;
+					sendProcess = true;
 					this.textBoxHidden01.Text = currentSelection;
 					text = "";
 					break;
 				}
 			}
-			if (flag)
+			if (sendProcess)
 			{
 				this.currentSelectedItemText = text;
 				this.SendCommand(name + ".Process");
@@ -190,12 +190,12 @@ namespace DrawToolsWindows
 			// 0 when the name is not found.
 			if (this.listSelection1.Key > -1L && !string.IsNullOrEmpty(start))
 			{
-				int num = this.SelectItem(start);
-				if (num == -1)
+				int startIndex = this.SelectItem(start);
+				if (startIndex == -1)
 				{
-					num = 0;
+					startIndex = 0;
 				}
-				this.listBox1.SelectedIndex = num;
+				this.listBox1.SelectedIndex = startIndex;
 				return;
 			}
 			// When blanks are allowed, the list opens with nothing selected.
