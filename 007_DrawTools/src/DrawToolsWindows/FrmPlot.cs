@@ -192,8 +192,8 @@ namespace DrawToolsWindows
         {
             string plotSettings = App.PgmSet.GetPlotSettings.Name;
             string profileName = Dac.ProfileMng.GetCurrentProfileName();
-            string str1 = PDN_Resources.GetString("FrmPlot.FrmPlot.Text");
-            this.Text = "  " + string.Format(str1, profileName) + " " + plotSettings;
+            string titleFormat = PDN_Resources.GetString("FrmPlot.FrmPlot.Text");
+            this.Text = "  " + string.Format(titleFormat, profileName) + " " + plotSettings;
             if (!this.radioColour.Checked && !this.radioBW.Checked && !this.radioGreyScale.Checked)
                 this.radioColour.Checked = true;
             base.Refresh();
