@@ -476,7 +476,7 @@ namespace DrawToolsWindows
         {
           case "LocateRecord":
             InternalFlag = true;
-            string num = "";
+            string layerIdText = "";
             if (!string.IsNullOrEmpty(data[0]))
             {
               // The text is split on ':', and the token after the one containing "LayerId" is
@@ -495,7 +495,7 @@ namespace DrawToolsWindows
                   }
                   else if (nextOne)
                   {
-                    num = xval;
+                    layerIdText = xval;
                   }
                   else
                   {
@@ -506,9 +506,9 @@ namespace DrawToolsWindows
               // A non-numeric id is ignored and leaves the current selection unchanged.
               try
               {
-                if (!string.IsNullOrEmpty(num))
+                if (!string.IsNullOrEmpty(layerIdText))
                 {
-                  Int32 inum = Convert.ToInt32(num);
+                  Int32 inum = Convert.ToInt32(layerIdText);
                   SelectPointSelectionItem(inum);
                   RefreshDisplay(ControlTools.SelectedValueChanged(comboBoxPointSelection, new EventArgs(), selectionCombo.ParentType));
                   CurrentKey = inum;
@@ -709,24 +709,24 @@ namespace DrawToolsWindows
 
     private bool EditBoxSaveText()
     {
-      bool flag = true;
+      bool nameSaved = true;
       string hold = editBox.Text.Trim().ToUpper();
       // SetValidName may change the name in place; false means it cannot be made valid.
       bool ok = CStools.SetValidName(ref hold, MC_Constants.LayerUserNameLength);
       if (!ok)
       {
-        flag = false;
+        nameSaved = false;
       }
 
       Int32 index = ControlTools.SelectedValueChanged(comboBoxPointSelection, new EventArgs(), selectionCombo.ParentType);
       // A plain & is used, so both sides are always evaluated; the name is only written when the
       // id is known and the text is valid.
-      if (index >= 0 & flag)
+      if (index >= 0 & nameSaved)
       {
         // UpdateName returns false when the name is taken, which gives the "in use" message below.
-        flag = listSelection.UpdateName(index, hold.ToUpper());
+        nameSaved = listSelection.UpdateName(index, hold.ToUpper());
       }
-      if (flag)
+      if (nameSaved)
       {
         // record valid
         listSelection.LoadListControl(comboBoxPointSelection);
@@ -752,7 +752,7 @@ namespace DrawToolsWindows
           SetFocus(1, PDN_Resources.GetString("mc.Error.Name.Inuse.Text"));
         }
       }
-      return flag;
+      return nameSaved;
     }
 
     /// <summary>
