@@ -119,7 +119,7 @@ namespace DrawToolsWindows
 			ListLayer layer = this.listBoxLayers.SelectedItem as ListLayer;
 			if (layer != null)
 			{
-				bool flag = base.InternalFlag;
+				bool oldInternalFlag = base.InternalFlag;
 				base.InternalFlag = true;
 				this.checkVisible.Checked = layer.Visible;
 				this.checkFrozen.Checked = layer.Frozen;
@@ -142,7 +142,7 @@ namespace DrawToolsWindows
 						this.comboLinewidth.SelectedItem = width;
 					}
 				}
-				base.InternalFlag = flag;
+				base.InternalFlag = oldInternalFlag;
 			}
 		}
 		private void checkLayer_CheckedChanged(object sender, EventArgs e)
