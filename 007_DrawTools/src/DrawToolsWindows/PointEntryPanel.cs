@@ -247,25 +247,25 @@ public class PointEntryPanel : System.Windows.Forms.UserControl {
 	{
         // The values are stored as name/value pairs keyed by control Name; SettingsLoad matches on
         // these names, so renaming a control or menu item drops its saved value.
-        ArrayList list1 = new ArrayList();
-        list1.Add(toolStripMenuItem2.Name);
-        list1.Add(ControlTools.ControlGetString(toolStripMenuItem2));
-        list1.Add(toolStripMenuItem3.Name);
-        list1.Add(ControlTools.ControlGetString(toolStripMenuItem3));
-        list1.Add(toolStripMenuItem35.Name);
-        list1.Add(ControlTools.ControlGetString(toolStripMenuItem35));
-        list1.Add(toolStripMenuItem5.Name);
-        list1.Add(ControlTools.ControlGetString(toolStripMenuItem5));
+        ArrayList settingPairs = new ArrayList();
+        settingPairs.Add(toolStripMenuItem2.Name);
+        settingPairs.Add(ControlTools.ControlGetString(toolStripMenuItem2));
+        settingPairs.Add(toolStripMenuItem3.Name);
+        settingPairs.Add(ControlTools.ControlGetString(toolStripMenuItem3));
+        settingPairs.Add(toolStripMenuItem35.Name);
+        settingPairs.Add(ControlTools.ControlGetString(toolStripMenuItem35));
+        settingPairs.Add(toolStripMenuItem5.Name);
+        settingPairs.Add(ControlTools.ControlGetString(toolStripMenuItem5));
         // Save string data
-        list1.Add(comboBoxPointNo.Name);
-        list1.Add(ControlTools.ControlGetComboString(comboBoxPointNo));
-        list1.Add(comboBoxHeight.Name);
-        list1.Add(ControlTools.ControlGetComboString(comboBoxHeight));
-        list1.Add(comboBoxCode.Name);
-        list1.Add(ControlTools.ControlGetComboString(comboBoxCode));
-        list1.Add(comboBoxHeightType.Name);
-        list1.Add(ControlTools.ControlGetString(comboBoxHeightType));
-        dac.Owner.SetArrayData("FormMngControl.AddExtra", list1);
+        settingPairs.Add(comboBoxPointNo.Name);
+        settingPairs.Add(ControlTools.ControlGetComboString(comboBoxPointNo));
+        settingPairs.Add(comboBoxHeight.Name);
+        settingPairs.Add(ControlTools.ControlGetComboString(comboBoxHeight));
+        settingPairs.Add(comboBoxCode.Name);
+        settingPairs.Add(ControlTools.ControlGetComboString(comboBoxCode));
+        settingPairs.Add(comboBoxHeightType.Name);
+        settingPairs.Add(ControlTools.ControlGetString(comboBoxHeightType));
+        dac.Owner.SetArrayData("FormMngControl.AddExtra", settingPairs);
         dac.Owner.SendCommand("FormMngControl.SaveSettings");
         SetToolIndicator();
     }
