@@ -289,10 +289,10 @@ namespace DrawToolsWindows
 			base.Store();
 			// The "<NewLine>" tag is passed to GetData for the INPUT_ADD message sent to the draw
 			// area control.
-			string str1 = "<NewLine>";
+			string newLineTag = "<NewLine>";
 			SendMessage(
 				CommonSettings.Win32.WM_COPYDATA,
-				GetData(str1),
+				GetData(newLineTag),
 				this.Dac.ControlID
 				);
 			// The input is refreshed only after a completed store, so entries stay in place when
