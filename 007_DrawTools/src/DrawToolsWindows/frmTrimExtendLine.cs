@@ -311,12 +311,12 @@ namespace DrawToolsWindows
 			//  start               --
 			//------------------------
 			base.Store();
-			string str1 = "<Store>";
+			string storeTag = "<Store>";
 			// The "<Store>" tag is passed to GetData. The mode tag from GetExtraData is separate
 			// from this tag.
 			SendMessage(
 				CommonSettings.Win32.WM_COPYDATA,
-				GetData(str1),
+				GetData(storeTag),
 				this.Dac.ControlID
 				);
 			if (this.StoreComplete)
