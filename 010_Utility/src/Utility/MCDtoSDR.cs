@@ -73,7 +73,7 @@ namespace Utility
                                 {
                                     if (filept.ptno == pt.ptno)
                                     {
-                                        uint num = filept.ptno;
+                                        uint pointNo = filept.ptno;
                                         double east = filept.east;
                                         double north = filept.north;
                                         double height = filept.height;
@@ -98,7 +98,7 @@ namespace Utility
                                         // Point numbers with more than four digits and coordinates
                                         // of eight or more integer digits widen the record and
                                         // break the fixed columns.
-                                        outfile.Add(string.Format("08CO{0:0000}{1:0000000.000}{2:0000000.000}{3:0000000.000}{4}", num, east, north, height, filept.code));
+                                        outfile.Add(string.Format("08CO{0:0000}{1:0000000.000}{2:0000000.000}{3:0000000.000}{4}", pointNo, east, north, height, filept.code));
                                         // Unlike the other converters, only the first matching
                                         // file point is written for each layer point.
                                         break;
