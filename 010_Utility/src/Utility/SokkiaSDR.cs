@@ -72,7 +72,7 @@ namespace Utility {
                     string prevSCLine = null;
                     string prevTPLine = null;
                     string prevPLLine = null;
-                    int num;
+                    int targetNo;
                     double ptE = 0;
                     double ptN = 0;
                     double ptZ = 0;
@@ -92,8 +92,8 @@ namespace Utility {
                         if (type == 9) {
                             // The target of an incoming 09 record is read first, so the pending V
                             // line can be compared with it.
-                            int.TryParse(line.Substring(4 + l3s, l3s), out num);
-                            oldMsnr = Convert.ToUInt32(num);
+                            int.TryParse(line.Substring(4 + l3s, l3s), out targetNo);
+                            oldMsnr = Convert.ToUInt32(targetNo);
                         }
                         // A V line waits for the next line. Of several 09 records in a row to the
                         // same target, only the last is written.
@@ -164,8 +164,8 @@ namespace Utility {
                                 break;
                             case 7: //BS Type2 : Back station data
                                 ptnr = Convert.ToUInt32(line.Substring(4, l3s));
-                                int.TryParse(line.Substring(4 + l3s, l3s), out num);
-                                msnr = Convert.ToUInt32(num);
+                                int.TryParse(line.Substring(4 + l3s, l3s), out targetNo);
+                                msnr = Convert.ToUInt32(targetNo);
                                 dE = Survey.dms(Convert.ToDouble(line.Substring(4 + 2 * l3s, r3s)));
                                 dN = Survey.dms(Convert.ToDouble(line.Substring(4 + 2 * l3s + r3s, r3s)));
                                 if (lastType == 2) {
@@ -217,8 +217,8 @@ namespace Utility {
                                             Convertinfo.Add(prevTPLine);
                                     }
                                     prevStnr = ptnr;
-                                    int.TryParse(line.Substring(4 + l3s, l3s), out num);
-                                    msnr = Convert.ToUInt32(num);
+                                    int.TryParse(line.Substring(4 + l3s, l3s), out targetNo);
+                                    msnr = Convert.ToUInt32(targetNo);
 
                                     // TryParse leaves 0 on failure, so unreadable distance or
                                     // zenith fields become 0.
