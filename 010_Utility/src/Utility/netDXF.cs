@@ -133,7 +133,7 @@ namespace Utility
 
             // CIRCULAR POLYLINES
             // no need to check the layers we found them all earlier with the layer list
-            int num = 0;
+            int polylineIndex = 0;
             // Polylines are converted after points, lines, circles, arcs and inserts, so their
             // vertices reuse any coincident point already created by those entities.
             foreach (netDxf.Entities.Polyline2D lwps in doc.Entities.Polylines2D)
@@ -141,7 +141,7 @@ namespace Utility
                 // Create a psuedo layer for each polyline, thus making editing easier for valroNia.
                 // DXF files can have polylines as breaklines, therefore if we dump it all onto one 
                 // pseudo layer then the tin will break, hence the need for a pseudo layer per polyline.
-                string polylayer = Convert.ToString(num++);
+                string polylayer = Convert.ToString(polylineIndex++);
                 while (polylayer.Length < 6) polylayer = "0" + polylayer;
                 polylayer = "__PL__" + polylayer;
                 layer = AddMCLayer(polylayer);
