@@ -124,8 +124,7 @@ namespace DrawToolsWindows
 
 		public override Point GetButtonStoreLocation()
 		{
-			Point p = GetButtonStoreLocation(1, buttonStore.Location);
-			return p;
+			return GetButtonStoreLocation(1, buttonStore.Location);
 		}
 
         private void btnStore_Click(object sender, System.EventArgs e)
