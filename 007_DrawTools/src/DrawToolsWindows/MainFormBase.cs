@@ -2199,8 +2199,7 @@ namespace DrawToolsWindows
         {
             // Queried from form but as Point structure to control
             System.Drawing.Point pt = this.PointToScreen(new System.Drawing.Point(x, y));
-            Base.Drawing.Point point = new Base.Drawing.Point(pt.X, pt.Y);
-            return point;
+            return new Base.Drawing.Point(pt.X, pt.Y);
         }
 
         public Base.Drawing.Size GetViewSize()
