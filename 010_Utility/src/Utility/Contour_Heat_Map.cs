@@ -72,7 +72,7 @@ namespace Utility
 
                 // The output is a new document rather than the loaded one, so only the hatch bands
                 // and their layers are saved.
-                var outputDoc = new DxfDocument((DxfVersion)13);
+                var outputDoc = new DxfDocument(DxfVersion.AutoCad13);
 
                 if (doc == null)
                 {
