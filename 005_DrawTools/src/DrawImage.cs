@@ -893,7 +893,7 @@ namespace DrawTools
 
             // id starts as the stored name. The search below replaces it with the path that was
             // actually tried, and the reload branch loads from that id.
-            string id = FileName;
+            string id = FileName; //cache ignores non .up update images in console
             string key = FileName + ID.ToString(); // add id to the filename for uniqueness
             BitmapObject bitmob = images.GetImageObject(key);
             if (bitmob == null || (!bitmob.IsDrawable()))
@@ -906,7 +906,7 @@ namespace DrawTools
                     // name with a folder is tried as given.
                     if (String.IsNullOrEmpty(filepath))
                     {
-                        id = string.Format("{0}{1}{2}", mcdpath, Path.DirectorySeparatorChar, fileName);
+                        id = string.Format("{0}{1}{2}", mcdpath, Path.DirectorySeparatorChar, fileName); //Attempts crash on Unix due to directory ops
                     }
                     string cleanPath = Utility.GetCleanPath(id);
                     if (File.Exists(cleanPath))

@@ -294,6 +294,7 @@ namespace DrawTools
                         Tracker.TrackerDraw3PointArcAtInput(drawArea, this.pointCount);
                         Tracker.CheckDirectionAndAddGuides(drawArea);
 
+                        // Must set DGS readQD variable for creating estrings
                         drawArea.DgsMng.DGSReadoutQD = Tracker.DistanceReadout;
 
                         uint[] pns = new uint[]
@@ -320,6 +321,7 @@ namespace DrawTools
                         pns[0] = pns[1];
                         pws[0].Copy(pws[1]);
 
+                        // Changed so that only the 2 last points used to create the 2 point arc
                         this.CreateNewArc(drawArea, drawArea.LayerMng, drawArea.MCDMng, pns, pws, PointData);
 
                         ControlBase.CaldeLin.UndoRedoManager.CommitAndUnlock(drawArea.DrawingUnLock());
@@ -457,6 +459,7 @@ namespace DrawTools
                 // Check the direction and add any guides if needed to the proper trackers.
                 Tracker.CheckDirectionAndAddGuides(drawArea);
 
+                // Must have corrrect readout.
                 drawArea.DgsMng.DGSReadoutQD = Tracker.DistanceReadout;
             }
             else if (Tracker.GetType() == typeof(TrackerLine) && this.pointCount.Count < 2)
@@ -487,6 +490,7 @@ namespace DrawTools
                 Tracker.TrackerDraw3PointArcAtInput(drawArea, this.pointCount);
                 Tracker.CheckDirectionAndAddGuides(drawArea);
 
+                // Must have corrrect readout.
                 drawArea.DgsMng.DGSReadoutQD = Tracker.DistanceReadout;
             }
 
