@@ -149,11 +149,11 @@ namespace DrawTools
                 // On this branch the name is lowercased, and everything from the first ".mcd"
                 // onward is removed. For example, "C:\Jobs\Site.MCD" with ext "txt" becomes
                 // "c:\jobs\site.txt".
-                string text2 = text.ToLower();
-                if (text2.Contains(".mcd"))
+                string lowerFileName = text.ToLower();
+                if (lowerFileName.Contains(".mcd"))
                 {
-                    int num = text2.IndexOf(".mcd", 0);
-                    stringBuilder.Append(text2.Substring(0, num));
+                    int mcdIndex = lowerFileName.IndexOf(".mcd", 0);
+                    stringBuilder.Append(lowerFileName.Substring(0, mcdIndex));
                 }
                 else
                 {
@@ -238,9 +238,9 @@ namespace DrawTools
         }
         public virtual void SetoutSave(LayerManager LayerMng, MCDManager MCDMng, string func, uint pt, uint bspt, double radius, bool[] optionFlags)
         {
-            double num = 0.0;
-            double num2 = 0.0;
-            double num3 = 0.0;
+            double backsightBearing = 0.0;
+            double bearing = 0.0;
+            double distance = 0.0;
             string s = PDN_Resources.GetString("Print.Setout.Head10.Text");
             PDN_Resources.GetString("Print.Setout.Head20.Text");
             MCfilept mCPoint = MCDMng.GetFilePoint(pt);
@@ -252,7 +252,7 @@ namespace DrawTools
                 // bearings are measured from it. Without a backsight it stays 0, so bearings are
                 // plain grid bearings, as they are when the backsight point is not in the file.
                 if (filePoint != null)
-                    SurveyMaths.polar(filePoint.east - mCPoint.east, filePoint.north - mCPoint.north, ref num, ref num3);
+                    SurveyMaths.polar(filePoint.east - mCPoint.east, filePoint.north - mCPoint.north, ref backsightBearing, ref distance);
             }
             if (func == "set")
             {
@@ -263,12 +263,12 @@ namespace DrawTools
                 if (bspt != 0u)
                 {
                     this.fprintf(string.Format("{0,-12} . . : {1}\n", PDN_Resources.GetStringCommon("Backsight"), bspt));
-                    this.fprintf(string.Format("{0,-12} . . : {1}\n", PDN_Resources.GetStringCommon("BearingFrom"), this.PgmSet.BearingText(num)));
+                    this.fprintf(string.Format("{0,-12} . . : {1}\n", PDN_Resources.GetStringCommon("BearingFrom"), this.PgmSet.BearingText(backsightBearing)));
                 }
                 this.fprintf(string.Format("{0,-12} . . : {1}\n", PDN_Resources.GetStringCommon("Radius"), this.PgmSet.DistanceText(radius)));
                 this.fprintf();
             }
-            this.LoadSetoutEntitiesSelected(LayerMng, MCDMng, false, pt, radius, optionFlags, num);
+            this.LoadSetoutEntitiesSelected(LayerMng, MCDMng, false, pt, radius, optionFlags, backsightBearing);
             int i = 0;
             int index = 0;
             if (func == "set")
@@ -303,12 +303,12 @@ namespace DrawTools
                             MCfilept mCPoint2 = MCDMng.GetFilePoint(point);
                             if (mCPoint2 != null)
                             {
-                                SurveyMaths.polar(mCPoint2.east - mCPoint.east, mCPoint2.north - mCPoint.north, ref num2, ref num3);
-                                num2 = SurveyMaths.degrees(num2 - num);
+                                SurveyMaths.polar(mCPoint2.east - mCPoint.east, mCPoint2.north - mCPoint.north, ref bearing, ref distance);
+                                bearing = SurveyMaths.degrees(bearing - backsightBearing);
                                 // Radius is checked again here even though the loader already
                                 // filtered by it, so each listed row matches the radius in the
                                 // header.
-                                if (num3 <= radius)
+                                if (distance <= radius)
                                 {
                                     long id = LayerMng.FindLayer(point);
                                     string layerName = LayerMng.GetLayerName(id);
@@ -320,8 +320,8 @@ namespace DrawTools
                                         this.fprintf(string.Format("{0,6} {1,12} {2,12}    {3,-20} {4}\n", new object[]
 										{
 											point,
-											this.PgmSet.BearingText(num2),
-											this.PgmSet.DistanceText(num3),
+											this.PgmSet.BearingText(bearing),
+											this.PgmSet.DistanceText(distance),
 											mCPoint2.code,
 											layerName
 										}));
@@ -333,8 +333,8 @@ namespace DrawTools
                                             this.fprintf(string.Format("{0}\t{1}\t{2}\t{3}\t{4}\n", new object[]
 											{
 												point,
-												this.PgmSet.BearingText(num2),
-												this.PgmSet.DistanceText(num3),
+												this.PgmSet.BearingText(bearing),
+												this.PgmSet.DistanceText(distance),
 												mCPoint2.code,
 												layerName
 											}));
@@ -351,17 +351,17 @@ namespace DrawTools
                 if (optionFlags[1])
                 {
                     string[] sortedLayerNamesList = this.GetSortedLayerNamesList();
-                    int num4 = sortedLayerNamesList != null ? sortedLayerNamesList.Length : 0;
+                    int layerCount = sortedLayerNamesList != null ? sortedLayerNamesList.Length : 0;
                     index = 0;
-                    bool flag = false;
-                    while (index < num4 && num4 > 0)
+                    bool layerHasRows = false;
+                    while (index < layerCount && layerCount > 0)
                     {
                         string text = sortedLayerNamesList[index];
                         index++;
                         MClayer mCLayerByName = MCDMng.GetMCLayerByName(text);
                         if (mCLayerByName != null)
                         {
-                            flag = false;
+                            layerHasRows = false;
                             uint point2 = 0u;
                             for (i = 0; i < this.setoutdata.Count; i++)
                             {
@@ -372,17 +372,17 @@ namespace DrawTools
                                     MCfilept mCPoint3 = MCDMng.GetFilePoint(point3);
                                     if (mCPoint3 != null)
                                     {
-                                        long num5 = LayerMng.FindLayer(point3);
-                                        SurveyMaths.polar(mCPoint3.east - mCPoint.east, mCPoint3.north - mCPoint.north, ref num2, ref num3);
-                                        num2 = SurveyMaths.degrees(num2 - num);
-                                        if (num3 <= radius && num5 == mCLayerByName.ID)
+                                        long pointLayerId = LayerMng.FindLayer(point3);
+                                        SurveyMaths.polar(mCPoint3.east - mCPoint.east, mCPoint3.north - mCPoint.north, ref bearing, ref distance);
+                                        bearing = SurveyMaths.degrees(bearing - backsightBearing);
+                                        if (distance <= radius && pointLayerId == mCLayerByName.ID)
                                         {
                                             // A blank line is written only before a layer that has
                                             // at least one point in range, so empty layers add
                                             // nothing.
-                                            if (!flag)
+                                            if (!layerHasRows)
                                             {
-                                                flag = true;
+                                                layerHasRows = true;
                                                 this.fprintf();
                                             }
                                             if (func == "set")
@@ -390,8 +390,8 @@ namespace DrawTools
                                                 this.fprintf(string.Format("{0,6} {1,12} {2,12}    {3,-20} {4}\n", new object[]
 												{
 													point3,
-													this.PgmSet.BearingText(num2),
-													this.PgmSet.DistanceText(num3),
+													this.PgmSet.BearingText(bearing),
+													this.PgmSet.DistanceText(distance),
 													mCPoint3.code,
 													text
 												}));
@@ -403,8 +403,8 @@ namespace DrawTools
                                                     this.fprintf(string.Format("{0}\t{1}\t{2}\t{3}\t{4}\n", new object[]
 													{
 														point3,
-														this.PgmSet.BearingText(num2),
-														this.PgmSet.DistanceText(num3),
+														this.PgmSet.BearingText(bearing),
+														this.PgmSet.DistanceText(distance),
 														mCPoint3.code,
 														text
 													}));
@@ -427,14 +427,14 @@ namespace DrawTools
             this.layerIDNames = new SortedList<long, string>(100);
             this.setoutdata = new ArrayList(100);
             this.ids = new ArrayList();
-            double num = 0.0;
+            double bearing = 0.0;
             double r = 0.0;
             MCfilept filePoint = MCDMng.GetFilePoint(stnpt);
             if (filePoint != null && LayerMng.TheLayers != null)
             {
                 foreach (Layer layer in LayerMng.TheLayers)
                 {
-                    bool flag = false;
+                    bool layerNameAdded = false;
                     if (!layer.SystemFlag && !layer.Deleted)
                     {
                         foreach (Entity entity in layer.Items)
@@ -445,26 +445,26 @@ namespace DrawTools
                             if (!entity.Deleted && entity != null && entity.GetType() == typeof(DrawPoint) && (entity.Selected | allPoints))
                             {
                                 this.ids.Add(entity.ID);
-                                if (!flag)
+                                if (!layerNameAdded)
                                 {
                                     this.layerIDNames.Add(layer.ID, layer.LayerName);
                                 }
-                                flag = true;
-                                foreach (uint num2 in entity.GetAllPointNos())
+                                layerNameAdded = true;
+                                foreach (uint pointNo in entity.GetAllPointNos())
                                 {
-                                    MCfilept filePoint2 = MCDMng.GetFilePoint(num2);
+                                    MCfilept filePoint2 = MCDMng.GetFilePoint(pointNo);
                                     if (filePoint2 != null)
                                     {
-                                        SurveyMaths.polar(filePoint2.east - filePoint.east, filePoint2.north - filePoint.north, ref num, ref r);
+                                        SurveyMaths.polar(filePoint2.east - filePoint.east, filePoint2.north - filePoint.north, ref bearing, ref r);
                                         if (r <= radius)
                                         {
                                             SetoutData setoutData = new SetoutData();
-                                            setoutData.Point = num2;
+                                            setoutData.Point = pointNo;
                                             // The stored angle is the point's bearing less
                                             // backBearing, in degrees, as in SetoutSave. It becomes
                                             // the sort key only when flags[3] is set and flags[2]
                                             // is not.
-                                            num = SurveyMaths.degrees(num - backBearing);
+                                            bearing = SurveyMaths.degrees(bearing - backBearing);
                                             if (flags[2])
                                             {
                                                 // With flags[2], entries sort by point number. With
@@ -472,17 +472,17 @@ namespace DrawTools
                                                 // degree, truncated; for example, 123.4567 gives
                                                 // 123456. If neither is set, the key is left at its
                                                 // default.
-                                                setoutData.SortKey = (long)((ulong)num2);
+                                                setoutData.SortKey = (long)((ulong)pointNo);
                                             }
                                             else
                                             {
                                                 if (flags[3])
                                                 {
-                                                    setoutData.SortKey = (long)(num * 1000.0);
+                                                    setoutData.SortKey = (long)(bearing * 1000.0);
                                                 }
                                             }
                                             this.setoutdata.Add(setoutData);
-                                            this.points.Add(num2);
+                                            this.points.Add(pointNo);
                                         }
                                     }
                                 }
@@ -599,8 +599,8 @@ namespace DrawTools
         {
             this.layerIDNames = new SortedList<long, string>(100);
             // Line IDs count from 1 across all layers in the order they are written.
-            int num = 1;
-            int num2 = 1;
+            int nextLineId = 1;
+            int nextArcId = 1;
             this.fprintf("[VERSION]\n");
             this.fprintf("1.0\n");
             this.fprintf("\n");
@@ -637,7 +637,7 @@ namespace DrawTools
                 {
                     // Points, lines, arcs and text are all labelled with the parent layer's name.
                     // GetLayerByID must find a parent for every layer.
-                    string text = CStools.GetValidName(LayerMng.GetLayerByID(current.ParentID).LayerName);
+                    string layerName = CStools.GetValidName(LayerMng.GetLayerByID(current.ParentID).LayerName);
                     foreach (Entity current2 in current.Items)
                     {
                         if (!current2.Deleted && current2 != null && current2.GetType() == typeof(DrawPoint))
@@ -645,12 +645,12 @@ namespace DrawTools
                             MCfilept filePoint = MCDMng.GetFilePoint(current2.GetPointNo(0));
                             if (filePoint != null)
                             {
-                                uint num3 = 0u;
+                                uint typeFlags = 0u;
                                 if (filePoint.Contourable())
                                 {
                                     // Bit 16 of T marks a point as contourable. For lines and
                                     // arcs, the same bit marks the parent layer as a breakline.
-                                    num3 |= 16u;
+                                    typeFlags |= 16u;
                                 }
                                 this.fprintf(string.Format("ID={0},X={1:#.0000000},Y={2:#.0000000},Z={3:#.0000000},C={4}", new object[]
 								{
@@ -661,7 +661,7 @@ namespace DrawTools
 									filePoint.code
 								}));
                                 this.fprintf("\n");
-                                this.fprintf(string.Format("L={0},P={1},S=0,XS=1.000,YS=1.000,R=0.000,T={2}", text, current.MCColour, num3));
+                                this.fprintf(string.Format("L={0},P={1},S=0,XS=1.000,YS=1.000,R=0.000,T={2}", layerName, current.MCColour, typeFlags));
                                 this.fprintf("\n");
                             }
                         }
@@ -675,19 +675,19 @@ namespace DrawTools
                 foreach (Layer current3 in LayerMng.TheLayers)
                 {
                     Layer layerByID = LayerMng.GetLayerByID(current3.ParentID);
-                    string text2 = CStools.GetValidName(layerByID.LayerName);
+                    string layerName = CStools.GetValidName(layerByID.LayerName);
                     foreach (Entity current4 in current3.Items)
                     {
                         if (!current4.Deleted && current4 != null && current4.GetType() == typeof(DrawLine))
                         {
-                            uint num4 = 0u;
+                            uint typeFlags = 0u;
                             if (layerByID.MCBreakline)
                             {
-                                num4 |= 16u;
+                                typeFlags |= 16u;
                             }
-                            this.fprintf(string.Format("ID={0},STR=0,P1={1},P2={2}", num++, current4.GetPointNo(0), current4.GetPointNo(1)));
+                            this.fprintf(string.Format("ID={0},STR=0,P1={1},P2={2}", nextLineId++, current4.GetPointNo(0), current4.GetPointNo(1)));
                             this.fprintf("\n");
-                            this.fprintf(string.Format("L={0},P={1},S=0,XS=1.000,YS=1.000,T={2}", text2, layerByID.MCColour, num4));
+                            this.fprintf(string.Format("L={0},P={1},S=0,XS=1.000,YS=1.000,T={2}", layerName, layerByID.MCColour, typeFlags));
                             this.fprintf("\n");
                         }
                     }
@@ -698,71 +698,71 @@ namespace DrawTools
             if (LayerMng.TheLayers != null)
             {
                 // Arc IDs continue from the next free line ID plus 100. For example, after 5 lines
-                // (num is 6), arcs start at 106.
-                num2 = num + 100;
+                // (nextLineId is 6), arcs start at 106.
+                nextArcId = nextLineId + 100;
                 foreach (Layer current5 in LayerMng.TheLayers)
                 {
                     Layer layerByID2 = LayerMng.GetLayerByID(current5.ParentID);
-                    string text3 = CStools.GetValidName(layerByID2.LayerName);
+                    string layerName = CStools.GetValidName(layerByID2.LayerName);
                     foreach (Entity current6 in current5.Items)
                     {
                         if (current6 != null && !current6.Deleted && current6.GetType() == typeof(Draw2PointArc))
                         {
                             Draw2PointArc draw2PointArc = (Draw2PointArc)current6;
-                            double num5 = 0.0;
-                            double num6 = 0.0;
+                            double startRadius = 0.0;
+                            double arcRadius = 0.0;
                             double bng = 0.0;
-                            double num7 = 0.0;
-                            double num8 = 0.0;
+                            double endBearing = 0.0;
+                            double chordBearing = 0.0;
                             double num9 = 0.0;
-                            int num10 = 0;
+                            int validPointCount = 0;
                             MCfilept filePoint2 = MCDMng.GetFilePoint(draw2PointArc.GetPointNo(0));
                             if (filePoint2 != null && filePoint2.IsValid())
                             {
-                                num10++;
+                                validPointCount++;
                             }
                             MCfilept filePoint3 = MCDMng.GetFilePoint(draw2PointArc.GetPointNo(2));
                             if (filePoint3 != null && filePoint3.IsValid())
                             {
-                                num10++;
+                                validPointCount++;
                             }
                             MCfilept filePoint4 = MCDMng.GetFilePoint(draw2PointArc.GetPointNo(1));
                             if (filePoint4 != null && filePoint4.IsValid())
                             {
-                                num10++;
+                                validPointCount++;
                             }
-                            uint num11 = 0u;
+                            uint typeFlags = 0u;
                             if (layerByID2.MCBreakline)
                             {
-                                num11 |= 16u;
+                                typeFlags |= 16u;
                             }
-                            if (num10 == 3)
+                            if (validPointCount == 3)
                             {
                                 // BRG is the bearing of the chord from point 0 to point 2. It
                                 // stays 0 unless all three arc points resolve to valid file
                                 // points.
-                                SurveyMaths.polar(filePoint3.east - filePoint2.east, filePoint3.north - filePoint2.north, ref num8, ref num9);
-                                bool flag = SurveyMaths.iszero(num9);
+                                SurveyMaths.polar(filePoint3.east - filePoint2.east, filePoint3.north - filePoint2.north, ref chordBearing, ref num9);
+                                bool chordIsZero = SurveyMaths.iszero(num9);
                                 // Point 1 is used as the centre. The radius written is the mean of
                                 // the centre-to-start and centre-to-end distances. For example,
                                 // 10.02 and 9.98 give 10.00.
-                                SurveyMaths.polar(filePoint2.east - filePoint4.east, filePoint2.north - filePoint4.north, ref bng, ref num5);
-                                SurveyMaths.polar(filePoint3.east - filePoint4.east, filePoint3.north - filePoint4.north, ref num7, ref num9);
-                                num6 = (num5 + num9) / 2.0;
+                                SurveyMaths.polar(filePoint2.east - filePoint4.east, filePoint2.north - filePoint4.north, ref bng, ref startRadius);
+                                SurveyMaths.polar(filePoint3.east - filePoint4.east, filePoint3.north - filePoint4.north, ref endBearing, ref num9);
+                                arcRadius = (startRadius + num9) / 2.0;
                                 // When the chord length is zero, the start and end points coincide
                                 // and only the start radius is used.
-                                if (flag)
+                                if (chordIsZero)
                                 {
-                                    num6 = num5;
+                                    arcRadius = startRadius;
                                 }
                             }
                             // P1 is arc point 2 and P2 is arc point 0, so the ends are listed in
                             // reverse of their stored order. The radius is written negated.
-                            this.fprintf(string.Format("ID={0},P1={1},P2={2}", num2++, draw2PointArc.GetPointNo(2), draw2PointArc.GetPointNo(0)));
+                            this.fprintf(string.Format("ID={0},P1={1},P2={2}", nextArcId++, draw2PointArc.GetPointNo(2), draw2PointArc.GetPointNo(0)));
                             this.fprintf("\n");
-                            this.fprintf(string.Format("P3={0},BRG={1},RAD={2}", draw2PointArc.GetPointNo(1), num8, -num6));
+                            this.fprintf(string.Format("P3={0},BRG={1},RAD={2}", draw2PointArc.GetPointNo(1), chordBearing, -arcRadius));
                             this.fprintf("\n");
-                            this.fprintf(string.Format("L={0},P={1},S=0,XS=1.000,YS=1.000,T={2}", text3, layerByID2.MCColour, num11));
+                            this.fprintf(string.Format("L={0},P={1},S=0,XS=1.000,YS=1.000,T={2}", layerName, layerByID2.MCColour, typeFlags));
                             this.fprintf("\n");
                         }
                     }
@@ -774,7 +774,7 @@ namespace DrawTools
             {
                 foreach (Layer current7 in LayerMng.TheLayers)
                 {
-                    string text4 = CStools.GetValidName(LayerMng.GetLayerByID(current7.ParentID).LayerName);
+                    string layerName = CStools.GetValidName(LayerMng.GetLayerByID(current7.ParentID).LayerName);
                     foreach (Entity current8 in current7.Items)
                     {
                         if (current8 != null && !current8.Deleted && current8.GetType() == typeof(DrawText))
@@ -792,7 +792,7 @@ namespace DrawTools
                                 PointW pointW = new PointW(drawText.InsertEast, drawText.InsertNorth);
                                 this.fprintf(string.Format("X={0:#.000},Y={1:#.000},R={2:#.0000}", pointW.e, pointW.n, drawText.Rotation));
                                 this.fprintf("\n");
-                                this.fprintf(string.Format("L={0}\n", text4));
+                                this.fprintf(string.Format("L={0}\n", layerName));
                             }
                         }
                     }
@@ -806,13 +806,13 @@ namespace DrawTools
             bool metric = this.PrintUnitHeader(0, "length");
             double paperUnitsConvertFactor = this.GetPaperUnitsConvertFactor(units);
             this.fprintf(string.Format("{0,12}\n", this.PgmSet.DistanceTextSpecial_US(length * paperUnitsConvertFactor, metric)));
-            foreach (string data in this.GetLinesList(MCDMng, null, units, metric))
+            foreach (string lineText in this.GetLinesList(MCDMng, null, units, metric))
             {
-                this.fprintf(data + "\n");
+                this.fprintf(lineText + "\n");
             }
-            foreach (string data2 in this.GetArcsList(MCDMng, null, units, metric))
+            foreach (string arcText in this.GetArcsList(MCDMng, null, units, metric))
             {
-                this.fprintf(data2 + "\n");
+                this.fprintf(arcText + "\n");
             }
             this.fprintf("text\n");
             this.fprintf("end\n");
@@ -845,13 +845,13 @@ namespace DrawTools
             bool metric = this.PrintUnitHeader(0, "radius");
             double paperUnitsConvertFactor = this.GetPaperUnitsConvertFactor(units);
             this.fprintf(string.Format("{0,12}\n", this.PgmSet.DistanceTextSpecial_US(radius * paperUnitsConvertFactor, metric)));
-            foreach (string data in this.GetLinesList(MCDMng, null, units, metric))
+            foreach (string lineText in this.GetLinesList(MCDMng, null, units, metric))
             {
-                this.fprintf(data + "\n");
+                this.fprintf(lineText + "\n");
             }
-            foreach (string data2 in this.GetArcsList(MCDMng, null, units, metric))
+            foreach (string arcText in this.GetArcsList(MCDMng, null, units, metric))
             {
-                this.fprintf(data2 + "\n");
+                this.fprintf(arcText + "\n");
             }
             this.fprintf("text\n");
             this.fprintf("end\n");
@@ -867,13 +867,13 @@ namespace DrawTools
             arrayList.Add(this.GetUnitHead(0, "radius", ref metric));
             double paperUnitsConvertFactor = this.GetPaperUnitsConvertFactor(units);
             arrayList.Add(string.Format("{0,12}\n", this.PgmSet.DistanceTextSpecial_US(radius * paperUnitsConvertFactor, metric)));
-            foreach (string text in this.GetLinesList(MCDMng, null, units, metric))
+            foreach (string lineText in this.GetLinesList(MCDMng, null, units, metric))
             {
-                arrayList.Add(text + "\n");
+                arrayList.Add(lineText + "\n");
             }
-            foreach (string text2 in this.GetArcsList(MCDMng, null, units, metric))
+            foreach (string arcText in this.GetArcsList(MCDMng, null, units, metric))
             {
-                arrayList.Add(text2 + "\n");
+                arrayList.Add(arcText + "\n");
             }
             arrayList.Add("text\n");
             arrayList.Add("end\n");
@@ -921,59 +921,59 @@ namespace DrawTools
         public virtual int TitleBlockSave(LayerManager LayerMng, MCDManager MCDMng, string[] data, int units, PointD minPoint)
         {
             int result = 0;
-            double num = 0.0;
-            double num2 = 0.0;
-            double num3 = 0.0;
-            double num4 = 0.0;
+            double originEast = 0.0;
+            double originNorth = 0.0;
+            double chainEast = 0.0;
+            double chainNorth = 0.0;
             // These are indexes into data: 0 is the window layer name, 1 is the origin point code,
             // 2 is the border layer name and 3 is the north point code. data must hold at least
             // four entries.
-            int num5 = 0;
-            int num6 = 1;
-            int num7 = 2;
-            int num8 = 3;
+            int windowLayerIndex = 0;
+            int originCodeIndex = 1;
+            int borderLayerIndex = 2;
+            int northCodeIndex = 3;
             bool metric = this.PrintUnitHeader(0, "origin");
             double unitsConvertFactor = this.GetUnitsConvertFactor(units);
-            string str = "";
-            string str2 = "";
-            MCfilept mCPointByCode = MCDMng.GetMCPointByCode(data[num6]);
+            string originText = "";
+            string northText = "";
+            MCfilept mCPointByCode = MCDMng.GetMCPointByCode(data[originCodeIndex]);
             if (mCPointByCode != null)
             {
-                str = string.Format("{0,12},{1,12}", this.PgmSet.DistanceTextSpecial_US(mCPointByCode.east * unitsConvertFactor, metric), this.PgmSet.DistanceTextSpecial_US(mCPointByCode.north * unitsConvertFactor, metric));
-                // The origin seeds both the fixed reference (num, num2) and the moving chain end
-                // (num3, num4). If no point has that code, all of these stay at 0,0.
-                num3 = (num = mCPointByCode.east);
-                num4 = (num2 = mCPointByCode.north);
+                originText = string.Format("{0,12},{1,12}", this.PgmSet.DistanceTextSpecial_US(mCPointByCode.east * unitsConvertFactor, metric), this.PgmSet.DistanceTextSpecial_US(mCPointByCode.north * unitsConvertFactor, metric));
+                // The origin seeds both the fixed reference (originEast, originNorth) and the moving chain end
+                // (chainEast, chainNorth). If no point has that code, all of these stay at 0,0.
+                chainEast = (originEast = mCPointByCode.east);
+                chainNorth = (originNorth = mCPointByCode.north);
             }
-            mCPointByCode = MCDMng.GetMCPointByCode(data[num8]);
+            mCPointByCode = MCDMng.GetMCPointByCode(data[northCodeIndex]);
             if (mCPointByCode != null)
             {
-                str2 = string.Format("{0,12},{1,12}", this.PgmSet.DistanceTextSpecial_US(mCPointByCode.east * unitsConvertFactor, metric), this.PgmSet.DistanceTextSpecial_US(mCPointByCode.north * unitsConvertFactor, metric));
+                northText = string.Format("{0,12},{1,12}", this.PgmSet.DistanceTextSpecial_US(mCPointByCode.east * unitsConvertFactor, metric), this.PgmSet.DistanceTextSpecial_US(mCPointByCode.north * unitsConvertFactor, metric));
             }
-            this.fprintf(string.Format("{0}\n", str));
-            double num9 = 0.0;
-            double num10 = 0.0;
-            double num11 = 0.0;
-            double num12 = 0.0;
-            bool flag = true;
+            this.fprintf(string.Format("{0}\n", originText));
+            double minEast = 0.0;
+            double minNorth = 0.0;
+            double maxEast = 0.0;
+            double maxNorth = 0.0;
+            bool originPending = true;
             this.fprintf("window\n");
             SortedList sortedList = new SortedList(512);
-            num9 = (num11 = num3);
-            num10 = (num12 = num4);
-            bool flag2 = false;
-            bool flag3 = true;
+            minEast = (maxEast = chainEast);
+            minNorth = (maxNorth = chainNorth);
+            bool windowTraced = false;
+            bool originIsLowestVertex = true;
             foreach (Layer layer in LayerMng.TheLayers)
             {
-                if (!layer.Deleted && layer.LayerName == data[num5])
+                if (!layer.Deleted && layer.LayerName == data[windowLayerIndex])
                 {
-                    bool flag4 = true;
+                    bool lineAdded = true;
                     // Each pass over the layer can add at most the lines that link on from the
                     // current end. Passes repeat until a whole pass adds nothing. Lines listed out
                     // of order are still picked up by a later pass, and each line is used once
                     // because its ID goes into sortedList.
-                    while (flag4)
+                    while (lineAdded)
                     {
-                        flag4 = false;
+                        lineAdded = false;
                         foreach (Entity entity in layer.Items)
                         {
                             if (!entity.Deleted && entity.GetType() == typeof(DrawLine))
@@ -984,79 +984,79 @@ namespace DrawTools
                                     MCfilept filePoint = MCDMng.GetFilePoint(drawLine.GetPointNo(0));
                                     MCfilept filePoint2 = MCDMng.GetFilePoint(drawLine.GetPointNo(1));
                                     // A line joins the chain only if one of its ends matches the
-                                    // current chain end (num3, num4) within SurveyMaths.isequal.
+                                    // current chain end (chainEast, chainNorth) within SurveyMaths.isequal.
                                     // The chain is followed without regard to the direction each
                                     // line was drawn in.
-                                    if (filePoint != null && filePoint2 != null && ((SurveyMaths.isequal(filePoint.east, num3) && SurveyMaths.isequal(filePoint.north, num4)) || (SurveyMaths.isequal(filePoint2.east, num3) && SurveyMaths.isequal(filePoint2.north, num4))))
+                                    if (filePoint != null && filePoint2 != null && ((SurveyMaths.isequal(filePoint.east, chainEast) && SurveyMaths.isequal(filePoint.north, chainNorth)) || (SurveyMaths.isequal(filePoint2.east, chainEast) && SurveyMaths.isequal(filePoint2.north, chainNorth))))
                                     {
                                         // The far end of the matched line becomes the new chain
                                         // end. If both ends match, the "to" end is taken.
-                                        if (SurveyMaths.isequal(filePoint.east, num3) && SurveyMaths.isequal(filePoint.north, num4))
+                                        if (SurveyMaths.isequal(filePoint.east, chainEast) && SurveyMaths.isequal(filePoint.north, chainNorth))
                                         {
-                                            num3 = filePoint2.east;
-                                            num4 = filePoint2.north;
+                                            chainEast = filePoint2.east;
+                                            chainNorth = filePoint2.north;
                                         }
                                         else
                                         {
-                                            num3 = filePoint.east;
-                                            num4 = filePoint.north;
+                                            chainEast = filePoint.east;
+                                            chainNorth = filePoint.north;
                                         }
-                                        flag4 = true;
+                                        lineAdded = true;
                                         sortedList.Add(entity.ID, true);
                                         // The origin is written once, before the first chained
                                         // vertex, so the window list starts at the origin and then
                                         // follows the chain.
-                                        if (flag)
+                                        if (originPending)
                                         {
-                                            this.fprintf(string.Format("{0,12},{1,12}\n", this.PgmSet.DistanceTextSpecial_US(num * unitsConvertFactor, metric), this.PgmSet.DistanceTextSpecial_US(num2 * unitsConvertFactor, metric)));
-                                            flag = false;
-                                            flag2 = true;
+                                            this.fprintf(string.Format("{0,12},{1,12}\n", this.PgmSet.DistanceTextSpecial_US(originEast * unitsConvertFactor, metric), this.PgmSet.DistanceTextSpecial_US(originNorth * unitsConvertFactor, metric)));
+                                            originPending = false;
+                                            windowTraced = true;
                                         }
-                                        this.fprintf(string.Format("{0,12},{1,12}\n", this.PgmSet.DistanceTextSpecial_US(num3 * unitsConvertFactor, metric), this.PgmSet.DistanceTextSpecial_US(num4 * unitsConvertFactor, metric)));
-                                        // flag3 is cleared when a chain vertex lies below the
+                                        this.fprintf(string.Format("{0,12},{1,12}\n", this.PgmSet.DistanceTextSpecial_US(chainEast * unitsConvertFactor, metric), this.PgmSet.DistanceTextSpecial_US(chainNorth * unitsConvertFactor, metric)));
+                                        // originIsLowestVertex is cleared when a chain vertex lies below the
                                         // origin, or level with it and to its left. Directly below
                                         // the origin also counts. That result drives return code
                                         // 2.
-                                        if (num4 < num2 || SurveyMaths.isequal(num4, num2))
+                                        if (chainNorth < originNorth || SurveyMaths.isequal(chainNorth, originNorth))
                                         {
-                                            if (SurveyMaths.isequal(num3, num))
+                                            if (SurveyMaths.isequal(chainEast, originEast))
                                             {
-                                                if (!SurveyMaths.isequal(num4, num2))
+                                                if (!SurveyMaths.isequal(chainNorth, originNorth))
                                                 {
-                                                    flag3 = false;
+                                                    originIsLowestVertex = false;
                                                 }
                                             }
                                             else
                                             {
-                                                if (num3 < num)
+                                                if (chainEast < originEast)
                                                 {
-                                                    flag3 = false;
+                                                    originIsLowestVertex = false;
                                                 }
                                             }
                                         }
                                         // The bounding box starts at the origin and grows with
                                         // each vertex. The min and max tests are else-ifs, so one
                                         // vertex updates only one side per axis.
-                                        if (num3 < num9)
+                                        if (chainEast < minEast)
                                         {
-                                            num9 = num3;
+                                            minEast = chainEast;
                                         }
                                         else
                                         {
-                                            if (num3 > num11)
+                                            if (chainEast > maxEast)
                                             {
-                                                num11 = num3;
+                                                maxEast = chainEast;
                                             }
                                         }
-                                        if (num4 < num10)
+                                        if (chainNorth < minNorth)
                                         {
-                                            num10 = num4;
+                                            minNorth = chainNorth;
                                         }
                                         else
                                         {
-                                            if (num4 > num12)
+                                            if (chainNorth > maxNorth)
                                             {
-                                                num12 = num4;
+                                                maxNorth = chainNorth;
                                             }
                                         }
                                     }
@@ -1066,34 +1066,34 @@ namespace DrawTools
                     }
                 }
             }
-            bool flag5 = false;
+            bool borderLayerFound = false;
             this.fprintf("border\n");
-            for (int num13 = 0; num13 < LayerMng.TheLayers.Count; num13++)
+            for (int layerIndex = 0; layerIndex < LayerMng.TheLayers.Count; layerIndex++)
             {
-                Layer layer2 = LayerMng.TheLayers[num13];
-                if (!layer2.Deleted && layer2.LayerName == data[num7])
+                Layer layer2 = LayerMng.TheLayers[layerIndex];
+                if (!layer2.Deleted && layer2.LayerName == data[borderLayerIndex])
                 {
-                    flag5 = true;
+                    borderLayerFound = true;
                     this.fprintf(string.Format("{0},{1},{2},{3,12},{4,12},{5,12},{6,12}\n", new object[]
 					{
 						layer2.MCColour,
 						layer2.MCLinetype,
 						layer2.MCLinewidth,
-						this.PgmSet.DistanceTextSpecial_US(num9 * unitsConvertFactor, metric),
-						this.PgmSet.DistanceTextSpecial_US(num10 * unitsConvertFactor, metric),
-						this.PgmSet.DistanceTextSpecial_US(num11 * unitsConvertFactor, metric),
-						this.PgmSet.DistanceTextSpecial_US(num12 * unitsConvertFactor, metric)
+						this.PgmSet.DistanceTextSpecial_US(minEast * unitsConvertFactor, metric),
+						this.PgmSet.DistanceTextSpecial_US(minNorth * unitsConvertFactor, metric),
+						this.PgmSet.DistanceTextSpecial_US(maxEast * unitsConvertFactor, metric),
+						this.PgmSet.DistanceTextSpecial_US(maxNorth * unitsConvertFactor, metric)
 					}));
                     break;
                 }
             }
             // If no undeleted layer has the border name, a fixed default of colour 1, linetype 0
             // and width 0.5 is written with the same extents.
-            if (flag5)
+            if (borderLayerFound)
             {
-                foreach (string data2 in this.GetLinesList(MCDMng, data[num7], units, metric))
+                foreach (string lineText in this.GetLinesList(MCDMng, data[borderLayerIndex], units, metric))
                 {
-                    this.fprintf(data2 + "\n");
+                    this.fprintf(lineText + "\n");
                 }
             }
             else
@@ -1103,30 +1103,30 @@ namespace DrawTools
 					1,
 					0,
 					0.5,
-					this.PgmSet.DistanceTextSpecial_US(num9 * unitsConvertFactor, metric),
-					this.PgmSet.DistanceTextSpecial_US(num10 * unitsConvertFactor, metric),
-					this.PgmSet.DistanceTextSpecial_US(num11 * unitsConvertFactor, metric),
-					this.PgmSet.DistanceTextSpecial_US(num12 * unitsConvertFactor, metric)
+					this.PgmSet.DistanceTextSpecial_US(minEast * unitsConvertFactor, metric),
+					this.PgmSet.DistanceTextSpecial_US(minNorth * unitsConvertFactor, metric),
+					this.PgmSet.DistanceTextSpecial_US(maxEast * unitsConvertFactor, metric),
+					this.PgmSet.DistanceTextSpecial_US(maxNorth * unitsConvertFactor, metric)
 				}));
             }
-            foreach (string data3 in this.GetArcsList(MCDMng, data[num7], units, metric))
+            foreach (string arcText in this.GetArcsList(MCDMng, data[borderLayerIndex], units, metric))
             {
-                this.fprintf(data3 + "\n");
+                this.fprintf(arcText + "\n");
             }
             this.fprintf("text\n");
-            this.SaveTexts(LayerMng, MCDMng, data[num7], units, metric);
+            this.SaveTexts(LayerMng, MCDMng, data[borderLayerIndex], units, metric);
             this.fprintf("north\n");
-            if (!string.IsNullOrEmpty(data[num8]))
+            if (!string.IsNullOrEmpty(data[northCodeIndex]))
             {
-                if (!string.IsNullOrEmpty(str2))
+                if (!string.IsNullOrEmpty(northText))
                 {
-                    this.fprintf(string.Format("{0},{1}\n", data[num8], str2));
+                    this.fprintf(string.Format("{0},{1}\n", data[northCodeIndex], northText));
                 }
                 else
                 {
                     // If the north code has no matching point, the code is written with zero
                     // coordinates so the entry keeps its field count.
-                    this.fprintf(string.Format("{0},0.0 ,0.0\n", data[num8]));
+                    this.fprintf(string.Format("{0},0.0 ,0.0\n", data[northCodeIndex]));
                 }
             }
             this.fprintf("end\n");
@@ -1134,18 +1134,18 @@ namespace DrawTools
             // minPoint receives the negated lower-left corner of the window. For example, a box
             // minimum of (12.5, -3.0) gives minPoint (-12.5, 3.0). It is zero only when the origin
             // is that corner.
-            minPoint.X = num9 * -1.0;
-            minPoint.Y = num10 * -1.0;
+            minPoint.X = minEast * -1.0;
+            minPoint.Y = minNorth * -1.0;
             // Return codes: 1 means no line touched the origin, so no window was traced; 2 means
             // the chain went below, or level and left of, the origin; 3 means the origin is not
             // the lower-left corner; 0 means none of these.
-            if (!flag2)
+            if (!windowTraced)
             {
                 result = 1;
             }
             else
             {
-                if (!flag3)
+                if (!originIsLowestVertex)
                 {
                     result = 2;
                 }
@@ -1179,23 +1179,23 @@ namespace DrawTools
                             MCfilept filePoint2 = MCDMng.GetFilePoint(current2.topt);
                             if (filePoint != null && filePoint2 != null)
                             {
-                                double r = SurveyMaths.distance(filePoint.east, filePoint.north);
-                                double x = SurveyMaths.distance(filePoint2.east, filePoint2.north);
+                                double fromDistance = SurveyMaths.distance(filePoint.east, filePoint.north);
+                                double toDistance = SurveyMaths.distance(filePoint2.east, filePoint2.north);
                                 // The sort key is the distance from the coordinate origin of the
                                 // nearer end, in thousandths, truncated by the cast. For example,
                                 // 1.2345 gives key 1234. Lines are written nearest-first.
-                                uint num = (uint)(r * 1000.0);
-                                if (r > x)
+                                uint sortKey = (uint)(fromDistance * 1000.0);
+                                if (fromDistance > toDistance)
                                 {
-                                    num = (uint)(x * 1000.0);
+                                    sortKey = (uint)(toDistance * 1000.0);
                                 }
                                 // Equal keys are bumped by one until free, so lines at the same
                                 // distance all stay in the list, ordered by arrival.
-                                while (sortedList.ContainsKey(num))
+                                while (sortedList.ContainsKey(sortKey))
                                 {
-                                    num += 1u;
+                                    sortKey += 1u;
                                 }
-                                sortedList.Add(num, current2);
+                                sortedList.Add(sortKey, current2);
                             }
                         }
                     }
@@ -1209,11 +1209,11 @@ namespace DrawTools
                 MCfilept filePoint4 = MCDMng.GetFilePoint(mCLine.topt);
                 if (filePoint3 != null && filePoint4 != null)
                 {
-                    double num2 = SurveyMaths.distance(filePoint3.east, filePoint3.north);
-                    double x2 = SurveyMaths.distance(filePoint4.east, filePoint4.north);
+                    double fromDistance = SurveyMaths.distance(filePoint3.east, filePoint3.north);
+                    double toDistance = SurveyMaths.distance(filePoint4.east, filePoint4.north);
                     // Each line is written from its end nearer the coordinate origin to the
                     // farther end, whatever its stored direction.
-                    if (num2 > x2)
+                    if (fromDistance > toDistance)
                     {
                         arrayList.Add(string.Format(format, new object[]
 						{
@@ -1285,9 +1285,9 @@ namespace DrawTools
                     {
                         foreach (Entity current2 in current.Items)
                         {
-                            string text = "false";
-                            string text2 = "false";
-                            string text3 = "false";
+                            string boldText = "false";
+                            string italicText = "false";
+                            string underlineText = "false";
                             PointW pointW = new PointW();
                             if (!current2.Deleted)
                             {
@@ -1296,9 +1296,9 @@ namespace DrawTools
                                     DrawText drawText = (DrawText)current2;
                                     // The bold, italic and underline fields stay "false" for
                                     // images, and images get an empty font name.
-                                    text = (drawText.Bold ? "true" : "false");
-                                    text2 = (drawText.Italic ? "true" : "false");
-                                    text3 = (drawText.Underline ? "true" : "false");
+                                    boldText = (drawText.Bold ? "true" : "false");
+                                    italicText = (drawText.Italic ? "true" : "false");
+                                    underlineText = (drawText.Underline ? "true" : "false");
                                     pointW.Copy(drawText.InsertEast, drawText.InsertNorth);
                                     // Insert coordinates are scaled by the unit factor, but height
                                     // and rotation are written unscaled.
@@ -1310,9 +1310,9 @@ namespace DrawTools
 										this.PgmSet.DistanceTextSpecial_US(drawText.Height, metric),
 										this.PgmSet.DistanceTextSpecial_US(drawText.Rotation, metric),
 										drawText.FontName,
-										text,
-										text2,
-										text3,
+										boldText,
+										italicText,
+										underlineText,
 										drawText.Justify
 									}));
                                 }
@@ -1330,9 +1330,9 @@ namespace DrawTools
 											this.PgmSet.DistanceTextSpecial_US(drawImage.Height, metric),
 											this.PgmSet.DistanceTextSpecial_US(drawImage.Rotation, metric),
 											"",
-											text,
-											text2,
-											text3,
+											boldText,
+											italicText,
+											underlineText,
 											drawImage.Justify
 										}));
                                     }
@@ -1396,30 +1396,30 @@ namespace DrawTools
             if (arrayList.Count > 0)
             {
                 arrayList.Sort();
-                int num = 0;
-                string text = "";
-                foreach (string text2 in arrayList)
+                int nameCount = 0;
+                string previousName = "";
+                foreach (string name in arrayList)
                 {
                     // The dedup starts from "", so an empty name is never emitted. Names from
                     // AddLayerName are never empty.
-                    if (text2 != text)
+                    if (name != previousName)
                     {
-                        num++;
+                        nameCount++;
                     }
-                    text = text2;
+                    previousName = name;
                 }
-                string[] array = new string[num];
-                num = 0;
-                text = "";
-                foreach (string text3 in arrayList)
+                string[] sortedNames = new string[nameCount];
+                nameCount = 0;
+                previousName = "";
+                foreach (string name in arrayList)
                 {
-                    if (text3 != text)
+                    if (name != previousName)
                     {
-                        array[num++] = text3;
+                        sortedNames[nameCount++] = name;
                     }
-                    text = text3;
+                    previousName = name;
                 }
-                return array;
+                return sortedNames;
             }
             return null;
         }
@@ -1427,9 +1427,9 @@ namespace DrawTools
         {
             // This replaces any earlier name list. Entities whose layer is not found are skipped.
             this.layerIDNames = new SortedList<long, string>(100);
-            for (int num = 0; num < Entities.Count; num++)
+            for (int i = 0; i < Entities.Count; i++)
             {
-                Entity entity = (Entity)Entities[num];
+                Entity entity = (Entity)Entities[i];
                 Layer layerByID = LayerMng.GetLayerByID(entity.LayerID);
                 if (layerByID != null)
                 {
@@ -1453,15 +1453,15 @@ namespace DrawTools
             StringBuilder stringBuilder = new StringBuilder();
             // This walks the string character by character so that only bare line feeds are
             // expanded. Other characters, including tabs, pass through unchanged.
-            for (int num = 0; num < data.Length; num++)
+            for (int i = 0; i < data.Length; i++)
             {
-                if (data[num] == '\n')
+                if (data[i] == '\n')
                 {
                     stringBuilder.Append("\r\n");
                 }
                 else
                 {
-                    stringBuilder.Append(data[num]);
+                    stringBuilder.Append(data[i]);
                 }
             }
             // Every "\n" in the data is written as "\r\n", so callers build lines with "\n" alone.
