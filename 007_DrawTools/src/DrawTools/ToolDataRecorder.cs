@@ -183,7 +183,7 @@ namespace DrawTools
             bool retVal = false;
             int index = 1;
             int errorIndex = 0;
-            bool[] flag = new bool[9];
+            bool[] checkboxValues = new bool[9];
             string key = data[0].Substring(data[0].Length - 1);
             bool originalInstrumentDisabled = gObsnInput.instrumentDisabled;
             try
@@ -259,11 +259,11 @@ namespace DrawTools
                             this.gObsnInput.ptno = this.PointValidation(drawArea, 0, data[index++]);
                             break;
                         case FormEnums.DataRecorderFormPages.RoverPage:
-                            flag[0] = CommonSettings.CurrentSettings.BooleanValue(data[index++]);
+                            checkboxValues[0] = CommonSettings.CurrentSettings.BooleanValue(data[index++]);
                             // The control after each checkbox is enabled only while that rule is
                             // on. When it is off its field is skipped without being parsed.
-                            this.InputForm.EnableControl(index, this.pagekey, flag[0]);
-                            if(flag[0])
+                            this.InputForm.EnableControl(index, this.pagekey, checkboxValues[0]);
+                            if(checkboxValues[0])
                             {
                                 this.gRoverInput.DeltaTime = this.App.PgmSet.NumberValue(data[index++]);
                             }
@@ -271,10 +271,10 @@ namespace DrawTools
                             {
                                 index++;
                             }
-                            this.gRoverInput.DeltaTimeFlag =  flag[0];
-                            flag[1] = CommonSettings.CurrentSettings.BooleanValue(data[index++]);
-                            this.InputForm.EnableControl(index, this.pagekey, flag[1]);
-                            if(flag[1])
+                            this.gRoverInput.DeltaTimeFlag =  checkboxValues[0];
+                            checkboxValues[1] = CommonSettings.CurrentSettings.BooleanValue(data[index++]);
+                            this.InputForm.EnableControl(index, this.pagekey, checkboxValues[1]);
+                            if(checkboxValues[1])
                             {
                                 this.gRoverInput.DeltaDistance = this.App.PgmSet.DistanceValue(data[index++]);
                             }
@@ -282,10 +282,10 @@ namespace DrawTools
                             {
                                 index++;
                             }
-                            this.gRoverInput.DeltaDistanceFlag =  flag[1];
-                            flag[2] = CommonSettings.CurrentSettings.BooleanValue(data[index++]);
-                            this.InputForm.EnableControl(index, this.pagekey, flag[2]);
-                            if(flag[2])
+                            this.gRoverInput.DeltaDistanceFlag =  checkboxValues[1];
+                            checkboxValues[2] = CommonSettings.CurrentSettings.BooleanValue(data[index++]);
+                            this.InputForm.EnableControl(index, this.pagekey, checkboxValues[2]);
+                            if(checkboxValues[2])
                             {
                                 this.gRoverInput.DeltaAltitude = this.App.PgmSet.DistanceValue(data[index++]);
                             }
@@ -293,10 +293,10 @@ namespace DrawTools
                             {
                                 index++;
                             }
-                            this.gRoverInput.DeltaAltitudeFlag =  flag[2];
-                            flag[3] = CommonSettings.CurrentSettings.BooleanValue(data[index++]);
-                            this.InputForm.EnableControl(index, this.pagekey, flag[3]);
-                            if(flag[3])
+                            this.gRoverInput.DeltaAltitudeFlag =  checkboxValues[2];
+                            checkboxValues[3] = CommonSettings.CurrentSettings.BooleanValue(data[index++]);
+                            this.InputForm.EnableControl(index, this.pagekey, checkboxValues[3]);
+                            if(checkboxValues[3])
                             {
                                 // The bearing threshold is read with DistanceValue, not
                                 // BearingValue.
@@ -306,7 +306,7 @@ namespace DrawTools
                             {
                                 index++;
                             }
-                            this.gRoverInput.DeltaBearingFlag =  flag[3];
+                            this.gRoverInput.DeltaBearingFlag =  checkboxValues[3];
                             this.gRoverInput.Code = data[index++];
                             this.gRoverInput.ShowDistance = CommonSettings.CurrentSettings.BooleanValue(data[index++]);
                             this.gRoverInput.ShowBearing = CommonSettings.CurrentSettings.BooleanValue(data[index++]);
@@ -340,9 +340,9 @@ namespace DrawTools
                             {
                                 throw new Exception(ResourcesBase.PDN_Resources.GetString("mc.Error.Range"));
                             }
-                            flag[0] = CommonSettings.CurrentSettings.BooleanValue(data[index++]);
-                            flag[1] = CommonSettings.CurrentSettings.BooleanValue(data[index++]);
-                            flag[2] = CommonSettings.CurrentSettings.BooleanValue(data[index++]);
+                            checkboxValues[0] = CommonSettings.CurrentSettings.BooleanValue(data[index++]);
+                            checkboxValues[1] = CommonSettings.CurrentSettings.BooleanValue(data[index++]);
+                            checkboxValues[2] = CommonSettings.CurrentSettings.BooleanValue(data[index++]);
                             gObsnInput.dataToSend =  data[index++];
                             this.gObsnInput.instrumentDisabled = CommonSettings.CurrentSettings.BooleanValue(data[index++]);
                             break;
