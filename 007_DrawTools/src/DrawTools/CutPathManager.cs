@@ -326,7 +326,7 @@ namespace DrawTools
                 double[] dist = new double[2];
                 double[] brgs = new double[2];
                 PointD nextPoint = new PointD();
-                int index1 = -1;
+                int firstSegmentIndex = -1;
                 for (int ix = 0; ix < adjustPointPositions.Length; ix++) {
                     if (adjustPointPositions[ix] == null) {
                         continue;
@@ -338,7 +338,7 @@ namespace DrawTools
                         dist[0] = adjustPointPositions[ix].DistanceDirect;
                         brgs[0] = adjustPointPositions[ix].BearingTravel;
                         nextPoint.Copy(adjustPointPositions[ix].GetPointD());
-                        index1 = ix;
+                        firstSegmentIndex = ix;
                     } else if (cSeg == 1) {
                         dist[1] = adjustPointPositions[ix].DistanceDirect;
                         if (!nextPoint.IsEqual(adjustPointPositions[ix].GetPointD()) ||
@@ -360,7 +360,7 @@ namespace DrawTools
                         ciData.LockSlotEndNow = true;
                         adjustPointPositions[ix].IsIntersectionSegment = true;
                         adjustPointPositions[ix].DistanceDirect = dist1;
-                        adjustPointPositions[index1].IsIntersectionSegment = false;
+                        adjustPointPositions[firstSegmentIndex].IsIntersectionSegment = false;
                         break;
                     }
                     cSeg++;
@@ -3556,15 +3556,15 @@ namespace DrawTools
                 // Auto locks both bearings unless the click lies within half a box of the first
                 // line and beyond half a box from the second. With a box of 4, a click 1.5 from
                 // the first line and 3 from the second gives a single lock.
-                int num = auto ? 2 : 1;
-                if (num == 2) {
+                int bearingLockCount = auto ? 2 : 1;
+                if (bearingLockCount == 2) {
                     double boxwidth = GetGuideBoxWidth()/2;
                     double[] offSet = GetLockedSegmentOffsets(bearings, vert, clickPoint);
                     if (offSet[0] < boxwidth && offSet[1] > boxwidth) {
-                        num = 1;
+                        bearingLockCount = 1;
                     }
                 }
-                SetLockedVertex(vert, bearings, auto, num);
+                SetLockedVertex(vert, bearings, auto, bearingLockCount);
             }
             ResetOffsetPoint = true;
             return true;
@@ -3705,8 +3705,8 @@ namespace DrawTools
         public bool IsLockedSegment(long id)
         {
             if (LockedSegmentIDs.Count > 0) {
-                foreach (long num in LockedSegmentIDs) {
-                    if (num == id) {
+                foreach (long segmentId in LockedSegmentIDs) {
+                    if (segmentId == id) {
                         return true;
                     }
                 }
