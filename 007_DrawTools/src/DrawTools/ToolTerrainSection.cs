@@ -593,7 +593,7 @@ namespace DrawTools
 
             cgPoints = lx.CreateCgPoints("", "", "", true);
 
-            int num = 0;
+            int pointsCreated = 0;
             int index = 1;
             double easting = 0;
             double xmax = 0;
@@ -626,9 +626,9 @@ namespace DrawTools
                 lx.CreateCgPoint(pointNo, posn, naturalCode, cgPoints);
                 //save for lines
                 natural.Add(pointNo, posn);
-                num++;
+                pointsCreated++;
 
-                if (num == 1)
+                if (pointsCreated == 1)
                 {
                     lowestEasting = posn.X;
                     baseYminCgPt=posn.Y;
@@ -642,14 +642,14 @@ namespace DrawTools
                 lx.CreateCgPoint(pointNo, posn2, naturalCode, cgPoints);
                 //save for lines
                 design.Add(pointNo, posn2);
-                num++;
+                pointsCreated++;
 
                 if (posn2.Y > highestNorthing) highestNorthing = posn2.Y;
                 if (posn2.X > xmax) xmax = posn2.X;
 
-                // num reaches 2 only on the first item, so the datum label is written once per
+                // pointsCreated reaches 2 only on the first item, so the datum label is written once per
                 // section.
-                if (num < 3) AddText(GetStaticText("Datum.Text", App.PgmSet.HeightRLText(datum)), posn, "90", this.tl, textStyle, lx, planFeatures, 0.75);
+                if (pointsCreated < 3) AddText(GetStaticText("Datum.Text", App.PgmSet.HeightRLText(datum)), posn, "90", this.tl, textStyle, lx, planFeatures, 0.75);
 
                 double chainage = tdl.num / 1000.0;
                 chainage += currentStartChainage;
