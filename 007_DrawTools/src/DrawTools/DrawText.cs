@@ -968,10 +968,10 @@ namespace DrawTools
             }
             double coordE = 0.0;
             double coordN = 0.0;
-            double num3 = 0.0;
-            double num4 = 0.0;
-            JaltaRa.SurveyMaths.polar((this.FrameInsertRotatePointf.X - ((double)point.X)), -1 * (this.FrameInsertRotatePointf.Y - ((double)point.Y)), ref num3, ref num4);
-            JaltaRa.SurveyMaths.coord(num3 + JaltaRa.SurveyMaths.degrees(90f - this.Rotation), num4, ref coordE, ref coordN);
+            double pointBearing = 0.0;
+            double pointDistance = 0.0;
+            JaltaRa.SurveyMaths.polar((this.FrameInsertRotatePointf.X - ((double)point.X)), -1 * (this.FrameInsertRotatePointf.Y - ((double)point.Y)), ref pointBearing, ref pointDistance);
+            JaltaRa.SurveyMaths.coord(pointBearing + JaltaRa.SurveyMaths.degrees(90f - this.Rotation), pointDistance, ref coordE, ref coordN);
             return rectangle1.Contains((float)(this.FrameInsertRotatePointf.X - (float)coordE), (float)(this.FrameInsertRotatePointf.Y - (coordN * -1.0)));
         }
         public override int HandleCount
@@ -994,8 +994,8 @@ namespace DrawTools
             float y = 0.0f;
             x = this.FrameDrawInsertPointf.X;
             y = this.FrameDrawInsertPointf.Y;
-            float num3 = x + (rectangleSize.Width / 2.0f);
-            float num4 = y + (rectangleSize.Height/ 2.0f);
+            float middleX = x + (rectangleSize.Width / 2.0f);
+            float middleY = y + (rectangleSize.Height/ 2.0f);
             // Handles run clockwise from the frame's top-left: 1 is top-left, 2 top-middle, 3
             // top-right, 4 middle-right, 5 bottom-right, 6 bottom-middle, 7 bottom-left and 8
             // middle-left. Numbers outside 1 to 8 give the frame corner.
@@ -1007,7 +1007,7 @@ namespace DrawTools
                     break;
 
                 case 1:
-                    x = num3;
+                    x = middleX;
                     y = this.FrameDrawInsertPointf.Y;
                     break;
 
@@ -1018,7 +1018,7 @@ namespace DrawTools
 
                 case 3:
                     x = this.FrameDrawInsertPointf.X + rectangleSize.Width;
-                    y = num4;
+                    y = middleY;
                     break;
 
                 case 4:
@@ -1027,7 +1027,7 @@ namespace DrawTools
                     break;
 
                 case 5:
-                    x = num3;
+                    x = middleX;
                     y = this.FrameDrawInsertPointf.Y + rectangleSize.Height;
                     break;
 
@@ -1038,7 +1038,7 @@ namespace DrawTools
 
                 case 7:
                     x = this.FrameDrawInsertPointf.X;
-                    y = num4;
+                    y = middleY;
                     break;
             }
             JaltaRa.PointD mypoint1 = new JaltaRa.PointD((double)x, (double)y);
@@ -1048,10 +1048,10 @@ namespace DrawTools
             {
                 double coordE = 0.0;
                 double coordN = 0.0;
-                double num8 = 0.0;
-                double num9 = 0.0;
-                JaltaRa.SurveyMaths.polar((this.FrameInsertRotatePointf.X - mypoint1.X), -1.0 * (this.FrameInsertRotatePointf.Y - (mypoint1.Y)), ref num8, ref num9);
-                JaltaRa.SurveyMaths.coord(num8 + JaltaRa.SurveyMaths.degrees((this.Rotation - 90)), num9, ref coordE, ref coordN);
+                double handleBearing = 0.0;
+                double handleDistance = 0.0;
+                JaltaRa.SurveyMaths.polar((this.FrameInsertRotatePointf.X - mypoint1.X), -1.0 * (this.FrameInsertRotatePointf.Y - (mypoint1.Y)), ref handleBearing, ref handleDistance);
+                JaltaRa.SurveyMaths.coord(handleBearing + JaltaRa.SurveyMaths.degrees((this.Rotation - 90)), handleDistance, ref coordE, ref coordN);
                 mypoint1.X = this.FrameInsertRotatePointf.X - coordE;
                 mypoint1.Y = this.FrameInsertRotatePointf.Y - (coordN * -1.0);
             }
