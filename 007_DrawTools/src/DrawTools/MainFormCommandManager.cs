@@ -550,25 +550,25 @@ namespace DrawTools
             // ToolStart(1). While it, or an open undo command, is active, other commands are
             // refused. The refusal is written to the job log and the status bar, and is also shown
             // in a message box.
-            bool flag = true;
+            bool allowed = true;
             if (drawArea.ToolGetActiveType() == 1)
             {
                 drawArea.StatusMessage("Error.Tool.Operation", "");
                 drawArea.JobLogMng.WriteLine("Tool waiting for file operation to complete. Function: " + data);
-                flag = false;
+                allowed = false;
             }
             else if (UndoRedoManager.IsCommandActive)
             {
                 drawArea.StatusMessage("Error.Tool.Operation", "");
                 drawArea.JobLogMng.WriteLine("Tool waiting for permission to complete function: " + data);
-                flag = false;
+                allowed = false;
             }
-            if (!flag)
+            if (!allowed)
             {
                 MessageBox.Show(" Current Tool: " + drawArea.ToolGetActive().ToString() +
                                 " Next Tool: " + data + ". Close the current tool or press escape to reset all open tools.");
             }
-            return flag;
+            return allowed;
         }
 
         public void CommandCancelTool()
