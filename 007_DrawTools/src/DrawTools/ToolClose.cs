@@ -360,7 +360,7 @@ namespace DrawTools
                             double nnorth = fePoint[1].north - fePoint[0].north;
                             perim = dist = 0;
                             deast = dnorth = 0;
-                            int num = 0;
+                            int legCount = 0;
                             // The first pass only gathers the totals and the leg count. The
                             // adjustment needs the full perimeter before any leg can be corrected.
                             foreach (DataRow dataRow in dt.Rows)
@@ -372,11 +372,11 @@ namespace DrawTools
                                     deast += braw_easting;
                                     dnorth += braw_northing;
                                     perim += dist;
-                                    ++num;
+                                    ++legCount;
                                 }
                             }
                             {
-                                int num2 = 0;
+                                int legIndex = 0;
                                 foreach (DataRow dataRow in dt.Rows)
                                 {
                                     if (App.PgmSet.ParseDataRecord(dt, dataRow, null, ref course, ref dist))
@@ -403,7 +403,7 @@ namespace DrawTools
                                         // When adjusting, the last leg is joined to the existing
                                         // end point. This stops rounding from making a
                                         // near-duplicate point.
-                                        if (!((num2 == num - 1) && (bowditch == "Y")))
+                                        if (!((legIndex == legCount - 1) && (bowditch == "Y")))
                                         {
                                             pointEntryData.CalculateHeight(drawArea, startEast, startNorth);
                                             SurveyMaths.traverse(course, dist, ref startEast, ref startNorth);
@@ -423,7 +423,7 @@ namespace DrawTools
                                         clickPointNos[0] = startNo;
                                         east = startEast;
                                         north = startNorth;
-                                        num2++;
+                                        legIndex++;
                                     }
                                 }
                             }
