@@ -874,9 +874,9 @@ namespace DrawTools
         }
         protected override string GetFileEntryTitle(int pos, string fullPath)
         {
-            string text2 = Path.GetFileNameWithoutExtension(fullPath);
+            string fileTitle = Path.GetFileNameWithoutExtension(fullPath);
             CommonSettings.Files.FileExtensionType type = CommonSettings.CStools.GetExtensionType(CommonSettings.CStools.GetExtensionLowered(fullPath));
-            string text = text2;
+            string entryTitle = fileTitle;
 
             if (type == CommonSettings.Files.FileExtensionType.Symbol)
             {
@@ -887,39 +887,39 @@ namespace DrawTools
                     switch (pos)
                     {
                         case 0:
-                            text = Path.GetFileNameWithoutExtension(this.CurrentToolOrSymbolFileFullPath);
+                            entryTitle = Path.GetFileNameWithoutExtension(this.CurrentToolOrSymbolFileFullPath);
                             break;
                         case 1:
                             if (this.currentSymbol != null)
                             {
-                                text = this.TextW + ": " + this.currentSymbol.GetFineOffsetText(CommonSettings.Symbols.LatheAxis.X_Z_Length, this.App.PgmSet.DistanceImperial);
+                                entryTitle = this.TextW + ": " + this.currentSymbol.GetFineOffsetText(CommonSettings.Symbols.LatheAxis.X_Z_Length, this.App.PgmSet.DistanceImperial);
                             }
                             break;
                         case 2:
                             if (this.currentSymbol != null)
                             {
-                                text = this.TextW + ": " + this.currentSymbol.GetFineOffsetText(CommonSettings.Symbols.LatheAxis.Y_Diameter, this.App.PgmSet.DistanceImperial);
+                                entryTitle = this.TextW + ": " + this.currentSymbol.GetFineOffsetText(CommonSettings.Symbols.LatheAxis.Y_Diameter, this.App.PgmSet.DistanceImperial);
                             }
                             break;
                         case 3:
                             if (this.currentSymbol != null)
                             {
-                                text = this.TextO + ": " + this.currentSymbol.Direction;
+                                entryTitle = this.TextO + ": " + this.currentSymbol.Direction;
                             }
                             break;
                     }
 
                 }
-                else if (this.IsCurrentOptionSelected(pos, text2))
+                else if (this.IsCurrentOptionSelected(pos, fileTitle))
                 {
-                    text = Utility.GetSymbolLatheDescription(fullPath, false, this.App.PgmSet.DistanceImperial) + " [X] ";
+                    entryTitle = Utility.GetSymbolLatheDescription(fullPath, false, this.App.PgmSet.DistanceImperial) + " [X] ";
                 }
                 else
                 {
-                    text = Utility.GetSymbolLatheDescription(fullPath, false, this.App.PgmSet.DistanceImperial);
+                    entryTitle = Utility.GetSymbolLatheDescription(fullPath, false, this.App.PgmSet.DistanceImperial);
                 }
             }
-            return text;
+            return entryTitle;
         }
         #endregion
     }
