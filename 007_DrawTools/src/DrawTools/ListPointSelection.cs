@@ -195,8 +195,8 @@ namespace DrawTools
 		// add text layer connections
 		if (!_LayerInternal && obj.GetType() == typeof(DrawText))
 		{
-			DrawText text1 = (DrawText)obj;
-			AddLayer((long)text1.InsertEast);
+			DrawText drawText = (DrawText)obj;
+			AddLayer((long)drawText.InsertEast);
 		}
 
 		// add primary objects
