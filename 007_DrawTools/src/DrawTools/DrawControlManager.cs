@@ -2250,8 +2250,7 @@ namespace DrawTools
             // The percent conversion cancels out, leaving the configured width times 1.1. For
             // example, 20 pixels gives about 22, and float truncation can drop one.
             float a = this.PgmSet.SnapHandleWidth / (float)this.pixelsPerInchX*100f;
-            int w = (int)((float)this.pixelsPerInchX*a*1.1f/100f);
-                return w;
+            return (int)((float)this.pixelsPerInchX*a*1.1f/100f);
         }
         public double GetAdjustedSnapHandleWorldWidth()
         {

@@ -65,8 +65,7 @@ namespace DrawTools
             {
                 ak = (int)dac.AnchorManager.FindNameKey(justify);
             }
-            MC_Constants.TextImageAnchorAttributeEnum tiaae = (MC_Constants.TextImageAnchorAttributeEnum)ak;
-            return tiaae;
+            return (MC_Constants.TextImageAnchorAttributeEnum)ak;
         }
  
         public string TheText

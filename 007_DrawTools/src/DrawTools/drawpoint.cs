@@ -1045,8 +1045,7 @@ namespace DrawTools
             if (coords == null)
                 return false;
 
-            bool inpoly = GeometryTools.PointsInRectangle(dcm.ViewPortPolygonSides, coords);
-            return inpoly;
+            return GeometryTools.PointsInRectangle(dcm.ViewPortPolygonSides, coords);
 		}
 
         public override bool InCurrentViewPort(WorldPoint[] polygonSides, bool BitmapNotScreen)
@@ -1056,8 +1055,7 @@ namespace DrawTools
             if (filept == null)
                 return true;
 
-            bool inpoly = GeometryTools.PointsInRectangle(polygonSides, filept);
-            return inpoly;
+            return GeometryTools.PointsInRectangle(polygonSides, filept);
         }
 
 		/// <summary>
