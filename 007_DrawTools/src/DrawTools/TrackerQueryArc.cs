@@ -4,9 +4,6 @@ using Base.Drawing;
 
 namespace DrawTools
 {
-    /* 2023-08-21 v6.8RC TWI #141159 
-     * mc64 tracker revisited for Query.Arc.value
-     */
     [System.Runtime.InteropServices.ComVisible(false)]
     public class TrackerQueryArc : TrackerLine
     {
@@ -65,11 +62,9 @@ namespace DrawTools
                 drawArea.DgsMng.DGSReadoutQD = mArc.IsCircle
                     ? arcGPS2CGradius * 2   // diameter for full circle
                     : arcGPS2CGradius;
-                // 2023-09-07 v6.8RC TWI #138839 DGSReadout.Query.Arc.value - DGS readout keeps Z of previous point
                 // QXYZ = centre point Z
                 drawArea.DgsMng.SetReadoutQDXYZ(fpA[2].GetPointD(), fpA[2].IsHeightValid(app.PgmSet.NULLHeightWorld) ? fpA[2].height : 0);
 
-                // 2023-07-18 v6.8RC TWI #143009 Query Arc output is displayed before just after you click on the arc
                 drawArea.PostBackMng.Add(new string[] { mArc.IsCircle ? "Last.Circle" : "Last.Arc", File_MCD.TextXML.CreateName(new uint[] { fnF, fnT, fnC }) }, true);
             }
 

@@ -3,9 +3,6 @@ using JaltaRa;
 
 namespace DrawTools
 {
-    /* 2023-08-18 v6.8RC TWI #138709 
-     * mc64 tracker revisited for Query.fromPoint.atPoint
-     */
     [System.Runtime.InteropServices.ComVisible(false)]
     public class TrackerQueryPointOffset : TrackerLine
     {
