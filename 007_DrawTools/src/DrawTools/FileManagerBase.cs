@@ -243,16 +243,16 @@ namespace DrawTools
             double distance = 0.0;
             string s = PDN_Resources.GetString("Print.Setout.Head10.Text");
             PDN_Resources.GetString("Print.Setout.Head20.Text");
-            MCfilept mCPoint = MCDMng.GetFilePoint(pt);
-            if (mCPoint != null && bspt != 0u)
+            MCfilept stationPoint = MCDMng.GetFilePoint(pt);
+            if (stationPoint != null && bspt != 0u)
             {
                 s = PDN_Resources.GetString("Print.Setout.Head12.Text");
-                MCfilept filePoint = MCDMng.GetFilePoint(bspt);
+                MCfilept backsightPoint = MCDMng.GetFilePoint(bspt);
                 // The backsight bearing is taken from the station to the backsight point. Listed
                 // bearings are measured from it. Without a backsight it stays 0, so bearings are
                 // plain grid bearings, as they are when the backsight point is not in the file.
-                if (filePoint != null)
-                    SurveyMaths.polar(filePoint.east - mCPoint.east, filePoint.north - mCPoint.north, ref backsightBearing, ref distance);
+                if (backsightPoint != null)
+                    SurveyMaths.polar(backsightPoint.east - stationPoint.east, backsightPoint.north - stationPoint.north, ref backsightBearing, ref distance);
             }
             if (func == "set")
             {
@@ -284,26 +284,26 @@ namespace DrawTools
                 this.fprintf();
                 this.fprintf("=====================================================================================\n");
             }
-            if (mCPoint != null)
+            if (stationPoint != null)
             {
                 // optionFlags[0] lists points in setoutdata order. Otherwise optionFlags[1] groups
                 // them by layer in sorted name order. optionFlags needs at least four entries
                 // because LoadSetoutEntitiesSelected reads indexes 2 and 3.
                 if (optionFlags[0])
                 {
-                    uint pt2 = 0u;
+                    uint previousPoint = 0u;
                     for (i = 0; i < this.setoutdata.Count; i++)
                     {
                         uint point = ((SetoutData)this.setoutdata[i]).Point;
                         // The station itself is left out of the flat listing. The per-layer
                         // listing below does not exclude it.
-                        if (point != pt2 && point != pt)
+                        if (point != previousPoint && point != pt)
                         {
-                            pt2 = point;
-                            MCfilept mCPoint2 = MCDMng.GetFilePoint(point);
-                            if (mCPoint2 != null)
+                            previousPoint = point;
+                            MCfilept setoutPoint = MCDMng.GetFilePoint(point);
+                            if (setoutPoint != null)
                             {
-                                SurveyMaths.polar(mCPoint2.east - mCPoint.east, mCPoint2.north - mCPoint.north, ref bearing, ref distance);
+                                SurveyMaths.polar(setoutPoint.east - stationPoint.east, setoutPoint.north - stationPoint.north, ref bearing, ref distance);
                                 bearing = SurveyMaths.degrees(bearing - backsightBearing);
                                 // Radius is checked again here even though the loader already
                                 // filtered by it, so each listed row matches the radius in the
@@ -322,7 +322,7 @@ namespace DrawTools
 											point,
 											this.PgmSet.BearingText(bearing),
 											this.PgmSet.DistanceText(distance),
-											mCPoint2.code,
+											setoutPoint.code,
 											layerName
 										}));
                                     }
@@ -335,7 +335,7 @@ namespace DrawTools
 												point,
 												this.PgmSet.BearingText(bearing),
 												this.PgmSet.DistanceText(distance),
-												mCPoint2.code,
+												setoutPoint.code,
 												layerName
 											}));
                                         }
@@ -362,18 +362,18 @@ namespace DrawTools
                         if (mCLayerByName != null)
                         {
                             layerHasRows = false;
-                            uint point2 = 0u;
+                            uint previousPoint = 0u;
                             for (i = 0; i < this.setoutdata.Count; i++)
                             {
-                                uint point3 = ((SetoutData)this.setoutdata[i]).Point;
-                                if (point3 != point2)
+                                uint point = ((SetoutData)this.setoutdata[i]).Point;
+                                if (point != previousPoint)
                                 {
-                                    point2 = point3;
-                                    MCfilept mCPoint3 = MCDMng.GetFilePoint(point3);
-                                    if (mCPoint3 != null)
+                                    previousPoint = point;
+                                    MCfilept setoutPoint = MCDMng.GetFilePoint(point);
+                                    if (setoutPoint != null)
                                     {
-                                        long pointLayerId = LayerMng.FindLayer(point3);
-                                        SurveyMaths.polar(mCPoint3.east - mCPoint.east, mCPoint3.north - mCPoint.north, ref bearing, ref distance);
+                                        long pointLayerId = LayerMng.FindLayer(point);
+                                        SurveyMaths.polar(setoutPoint.east - stationPoint.east, setoutPoint.north - stationPoint.north, ref bearing, ref distance);
                                         bearing = SurveyMaths.degrees(bearing - backsightBearing);
                                         if (distance <= radius && pointLayerId == mCLayerByName.ID)
                                         {
@@ -389,10 +389,10 @@ namespace DrawTools
                                             {
                                                 this.fprintf(string.Format("{0,6} {1,12} {2,12}    {3,-20} {4}\n", new object[]
 												{
-													point3,
+													point,
 													this.PgmSet.BearingText(bearing),
 													this.PgmSet.DistanceText(distance),
-													mCPoint3.code,
+													setoutPoint.code,
 													text
 												}));
                                             }
@@ -402,10 +402,10 @@ namespace DrawTools
                                                 {
                                                     this.fprintf(string.Format("{0}\t{1}\t{2}\t{3}\t{4}\n", new object[]
 													{
-														point3,
+														point,
 														this.PgmSet.BearingText(bearing),
 														this.PgmSet.DistanceText(distance),
-														mCPoint3.code,
+														setoutPoint.code,
 														text
 													}));
                                                 }
@@ -429,8 +429,8 @@ namespace DrawTools
             this.ids = new ArrayList();
             double bearing = 0.0;
             double r = 0.0;
-            MCfilept filePoint = MCDMng.GetFilePoint(stnpt);
-            if (filePoint != null && LayerMng.TheLayers != null)
+            MCfilept stationPoint = MCDMng.GetFilePoint(stnpt);
+            if (stationPoint != null && LayerMng.TheLayers != null)
             {
                 foreach (Layer layer in LayerMng.TheLayers)
                 {
@@ -452,10 +452,10 @@ namespace DrawTools
                                 layerNameAdded = true;
                                 foreach (uint pointNo in entity.GetAllPointNos())
                                 {
-                                    MCfilept filePoint2 = MCDMng.GetFilePoint(pointNo);
-                                    if (filePoint2 != null)
+                                    MCfilept setoutPoint = MCDMng.GetFilePoint(pointNo);
+                                    if (setoutPoint != null)
                                     {
-                                        SurveyMaths.polar(filePoint2.east - filePoint.east, filePoint2.north - filePoint.north, ref bearing, ref r);
+                                        SurveyMaths.polar(setoutPoint.east - stationPoint.east, setoutPoint.north - stationPoint.north, ref bearing, ref r);
                                         if (r <= radius)
                                         {
                                             SetoutData setoutData = new SetoutData();
@@ -633,16 +633,16 @@ namespace DrawTools
             this.fprintf("[POINTS]\n");
             if (LayerMng.TheLayers != null)
             {
-                foreach (Layer current in LayerMng.TheLayers)
+                foreach (Layer layer in LayerMng.TheLayers)
                 {
                     // Points, lines, arcs and text are all labelled with the parent layer's name.
                     // GetLayerByID must find a parent for every layer.
-                    string layerName = CStools.GetValidName(LayerMng.GetLayerByID(current.ParentID).LayerName);
-                    foreach (Entity current2 in current.Items)
+                    string layerName = CStools.GetValidName(LayerMng.GetLayerByID(layer.ParentID).LayerName);
+                    foreach (Entity entity in layer.Items)
                     {
-                        if (!current2.Deleted && current2 != null && current2.GetType() == typeof(DrawPoint))
+                        if (!entity.Deleted && entity != null && entity.GetType() == typeof(DrawPoint))
                         {
-                            MCfilept filePoint = MCDMng.GetFilePoint(current2.GetPointNo(0));
+                            MCfilept filePoint = MCDMng.GetFilePoint(entity.GetPointNo(0));
                             if (filePoint != null)
                             {
                                 uint typeFlags = 0u;
@@ -661,7 +661,7 @@ namespace DrawTools
 									filePoint.code
 								}));
                                 this.fprintf("\n");
-                                this.fprintf(string.Format("L={0},P={1},S=0,XS=1.000,YS=1.000,R=0.000,T={2}", layerName, current.MCColour, typeFlags));
+                                this.fprintf(string.Format("L={0},P={1},S=0,XS=1.000,YS=1.000,R=0.000,T={2}", layerName, layer.MCColour, typeFlags));
                                 this.fprintf("\n");
                             }
                         }
@@ -672,22 +672,22 @@ namespace DrawTools
             this.fprintf("[LINES]\n");
             if (LayerMng.TheLayers != null)
             {
-                foreach (Layer current3 in LayerMng.TheLayers)
+                foreach (Layer layer in LayerMng.TheLayers)
                 {
-                    Layer layerByID = LayerMng.GetLayerByID(current3.ParentID);
-                    string layerName = CStools.GetValidName(layerByID.LayerName);
-                    foreach (Entity current4 in current3.Items)
+                    Layer parentLayer = LayerMng.GetLayerByID(layer.ParentID);
+                    string layerName = CStools.GetValidName(parentLayer.LayerName);
+                    foreach (Entity entity in layer.Items)
                     {
-                        if (!current4.Deleted && current4 != null && current4.GetType() == typeof(DrawLine))
+                        if (!entity.Deleted && entity != null && entity.GetType() == typeof(DrawLine))
                         {
                             uint typeFlags = 0u;
-                            if (layerByID.MCBreakline)
+                            if (parentLayer.MCBreakline)
                             {
                                 typeFlags |= 16u;
                             }
-                            this.fprintf(string.Format("ID={0},STR=0,P1={1},P2={2}", nextLineId++, current4.GetPointNo(0), current4.GetPointNo(1)));
+                            this.fprintf(string.Format("ID={0},STR=0,P1={1},P2={2}", nextLineId++, entity.GetPointNo(0), entity.GetPointNo(1)));
                             this.fprintf("\n");
-                            this.fprintf(string.Format("L={0},P={1},S=0,XS=1.000,YS=1.000,T={2}", layerName, layerByID.MCColour, typeFlags));
+                            this.fprintf(string.Format("L={0},P={1},S=0,XS=1.000,YS=1.000,T={2}", layerName, parentLayer.MCColour, typeFlags));
                             this.fprintf("\n");
                         }
                     }
@@ -700,15 +700,15 @@ namespace DrawTools
                 // Arc IDs continue from the next free line ID plus 100. For example, after 5 lines
                 // (nextLineId is 6), arcs start at 106.
                 nextArcId = nextLineId + 100;
-                foreach (Layer current5 in LayerMng.TheLayers)
+                foreach (Layer layer in LayerMng.TheLayers)
                 {
-                    Layer layerByID2 = LayerMng.GetLayerByID(current5.ParentID);
-                    string layerName = CStools.GetValidName(layerByID2.LayerName);
-                    foreach (Entity current6 in current5.Items)
+                    Layer parentLayer = LayerMng.GetLayerByID(layer.ParentID);
+                    string layerName = CStools.GetValidName(parentLayer.LayerName);
+                    foreach (Entity entity in layer.Items)
                     {
-                        if (current6 != null && !current6.Deleted && current6.GetType() == typeof(Draw2PointArc))
+                        if (entity != null && !entity.Deleted && entity.GetType() == typeof(Draw2PointArc))
                         {
-                            Draw2PointArc draw2PointArc = (Draw2PointArc)current6;
+                            Draw2PointArc draw2PointArc = (Draw2PointArc)entity;
                             double startRadius = 0.0;
                             double arcRadius = 0.0;
                             double bng = 0.0;
@@ -716,23 +716,23 @@ namespace DrawTools
                             double chordBearing = 0.0;
                             double num9 = 0.0;
                             int validPointCount = 0;
-                            MCfilept filePoint2 = MCDMng.GetFilePoint(draw2PointArc.GetPointNo(0));
-                            if (filePoint2 != null && filePoint2.IsValid())
+                            MCfilept startPoint = MCDMng.GetFilePoint(draw2PointArc.GetPointNo(0));
+                            if (startPoint != null && startPoint.IsValid())
                             {
                                 validPointCount++;
                             }
-                            MCfilept filePoint3 = MCDMng.GetFilePoint(draw2PointArc.GetPointNo(2));
-                            if (filePoint3 != null && filePoint3.IsValid())
+                            MCfilept endPoint = MCDMng.GetFilePoint(draw2PointArc.GetPointNo(2));
+                            if (endPoint != null && endPoint.IsValid())
                             {
                                 validPointCount++;
                             }
-                            MCfilept filePoint4 = MCDMng.GetFilePoint(draw2PointArc.GetPointNo(1));
-                            if (filePoint4 != null && filePoint4.IsValid())
+                            MCfilept centrePoint = MCDMng.GetFilePoint(draw2PointArc.GetPointNo(1));
+                            if (centrePoint != null && centrePoint.IsValid())
                             {
                                 validPointCount++;
                             }
                             uint typeFlags = 0u;
-                            if (layerByID2.MCBreakline)
+                            if (parentLayer.MCBreakline)
                             {
                                 typeFlags |= 16u;
                             }
@@ -741,13 +741,13 @@ namespace DrawTools
                                 // BRG is the bearing of the chord from point 0 to point 2. It
                                 // stays 0 unless all three arc points resolve to valid file
                                 // points.
-                                SurveyMaths.polar(filePoint3.east - filePoint2.east, filePoint3.north - filePoint2.north, ref chordBearing, ref num9);
+                                SurveyMaths.polar(endPoint.east - startPoint.east, endPoint.north - startPoint.north, ref chordBearing, ref num9);
                                 bool chordIsZero = SurveyMaths.iszero(num9);
                                 // Point 1 is used as the centre. The radius written is the mean of
                                 // the centre-to-start and centre-to-end distances. For example,
                                 // 10.02 and 9.98 give 10.00.
-                                SurveyMaths.polar(filePoint2.east - filePoint4.east, filePoint2.north - filePoint4.north, ref bng, ref startRadius);
-                                SurveyMaths.polar(filePoint3.east - filePoint4.east, filePoint3.north - filePoint4.north, ref endBearing, ref num9);
+                                SurveyMaths.polar(startPoint.east - centrePoint.east, startPoint.north - centrePoint.north, ref bng, ref startRadius);
+                                SurveyMaths.polar(endPoint.east - centrePoint.east, endPoint.north - centrePoint.north, ref endBearing, ref num9);
                                 arcRadius = (startRadius + num9) / 2.0;
                                 // When the chord length is zero, the start and end points coincide
                                 // and only the start radius is used.
@@ -762,7 +762,7 @@ namespace DrawTools
                             this.fprintf("\n");
                             this.fprintf(string.Format("P3={0},BRG={1},RAD={2}", draw2PointArc.GetPointNo(1), chordBearing, -arcRadius));
                             this.fprintf("\n");
-                            this.fprintf(string.Format("L={0},P={1},S=0,XS=1.000,YS=1.000,T={2}", layerName, layerByID2.MCColour, typeFlags));
+                            this.fprintf(string.Format("L={0},P={1},S=0,XS=1.000,YS=1.000,T={2}", layerName, parentLayer.MCColour, typeFlags));
                             this.fprintf("\n");
                         }
                     }
@@ -772,14 +772,14 @@ namespace DrawTools
             this.fprintf("[TEXT]\n");
             if (LayerMng.TheLayers != null)
             {
-                foreach (Layer current7 in LayerMng.TheLayers)
+                foreach (Layer layer in LayerMng.TheLayers)
                 {
-                    string layerName = CStools.GetValidName(LayerMng.GetLayerByID(current7.ParentID).LayerName);
-                    foreach (Entity current8 in current7.Items)
+                    string layerName = CStools.GetValidName(LayerMng.GetLayerByID(layer.ParentID).LayerName);
+                    foreach (Entity entity in layer.Items)
                     {
-                        if (current8 != null && !current8.Deleted && current8.GetType() == typeof(DrawText))
+                        if (entity != null && !entity.Deleted && entity.GetType() == typeof(DrawText))
                         {
-                            DrawText drawText = (DrawText)current8;
+                            DrawText drawText = (DrawText)entity;
                             // Polyline control text is left out of the text section. Only the
                             // display form of the remaining text is written.
                             if (!MC_Constants.IsPolylineControlText(drawText.TheText))
@@ -787,7 +787,7 @@ namespace DrawTools
                                 string data = drawText.TheDisplayText;
                                 this.fprintf(string.Format("TX={0}", data));
                                 this.fprintf("\n");
-                                this.fprintf(string.Format("P={0},F=1,ST=1,TY=1", current7.MCColour));
+                                this.fprintf(string.Format("P={0},F=1,ST=1,TY=1", layer.MCColour));
                                 this.fprintf("\n");
                                 PointW pointW = new PointW(drawText.InsertEast, drawText.InsertNorth);
                                 this.fprintf(string.Format("X={0:#.000},Y={1:#.000},R={2:#.0000}", pointW.e, pointW.n, drawText.Rotation));
@@ -981,25 +981,25 @@ namespace DrawTools
                                 if (!sortedList.ContainsKey(entity.ID))
                                 {
                                     DrawLine drawLine = (DrawLine)entity;
-                                    MCfilept filePoint = MCDMng.GetFilePoint(drawLine.GetPointNo(0));
-                                    MCfilept filePoint2 = MCDMng.GetFilePoint(drawLine.GetPointNo(1));
+                                    MCfilept fromPoint = MCDMng.GetFilePoint(drawLine.GetPointNo(0));
+                                    MCfilept toPoint = MCDMng.GetFilePoint(drawLine.GetPointNo(1));
                                     // A line joins the chain only if one of its ends matches the
                                     // current chain end (chainEast, chainNorth) within SurveyMaths.isequal.
                                     // The chain is followed without regard to the direction each
                                     // line was drawn in.
-                                    if (filePoint != null && filePoint2 != null && ((SurveyMaths.isequal(filePoint.east, chainEast) && SurveyMaths.isequal(filePoint.north, chainNorth)) || (SurveyMaths.isequal(filePoint2.east, chainEast) && SurveyMaths.isequal(filePoint2.north, chainNorth))))
+                                    if (fromPoint != null && toPoint != null && ((SurveyMaths.isequal(fromPoint.east, chainEast) && SurveyMaths.isequal(fromPoint.north, chainNorth)) || (SurveyMaths.isequal(toPoint.east, chainEast) && SurveyMaths.isequal(toPoint.north, chainNorth))))
                                     {
                                         // The far end of the matched line becomes the new chain
                                         // end. If both ends match, the "to" end is taken.
-                                        if (SurveyMaths.isequal(filePoint.east, chainEast) && SurveyMaths.isequal(filePoint.north, chainNorth))
+                                        if (SurveyMaths.isequal(fromPoint.east, chainEast) && SurveyMaths.isequal(fromPoint.north, chainNorth))
                                         {
-                                            chainEast = filePoint2.east;
-                                            chainNorth = filePoint2.north;
+                                            chainEast = toPoint.east;
+                                            chainNorth = toPoint.north;
                                         }
                                         else
                                         {
-                                            chainEast = filePoint.east;
-                                            chainNorth = filePoint.north;
+                                            chainEast = fromPoint.east;
+                                            chainNorth = fromPoint.north;
                                         }
                                         lineAdded = true;
                                         sortedList.Add(entity.ID, true);
@@ -1070,15 +1070,15 @@ namespace DrawTools
             this.fprintf("border\n");
             for (int layerIndex = 0; layerIndex < LayerMng.TheLayers.Count; layerIndex++)
             {
-                Layer layer2 = LayerMng.TheLayers[layerIndex];
-                if (!layer2.Deleted && layer2.LayerName == data[borderLayerIndex])
+                Layer borderLayer = LayerMng.TheLayers[layerIndex];
+                if (!borderLayer.Deleted && borderLayer.LayerName == data[borderLayerIndex])
                 {
                     borderLayerFound = true;
                     this.fprintf(string.Format("{0},{1},{2},{3,12},{4,12},{5,12},{6,12}\n", new object[]
 					{
-						layer2.MCColour,
-						layer2.MCLinetype,
-						layer2.MCLinewidth,
+						borderLayer.MCColour,
+						borderLayer.MCLinetype,
+						borderLayer.MCLinewidth,
 						this.PgmSet.DistanceTextSpecial_US(minEast * unitsConvertFactor, metric),
 						this.PgmSet.DistanceTextSpecial_US(minNorth * unitsConvertFactor, metric),
 						this.PgmSet.DistanceTextSpecial_US(maxEast * unitsConvertFactor, metric),
@@ -1165,22 +1165,22 @@ namespace DrawTools
             arrayList.Add("lines");
             double unitsConvertFactor = this.GetUnitsConvertFactor(units);
             SortedList<uint, MCline> sortedList = new SortedList<uint, MCline>();
-            foreach (MClayer current in MCDMng.GetMcd().MClayerlist.Values)
+            foreach (MClayer mcLayer in MCDMng.GetMcd().MClayerlist.Values)
             {
-                if (!current.Deleted)
+                if (!mcLayer.Deleted)
                 {
                     // A null or empty layer takes lines from every undeleted layer. Otherwise
                     // names are matched ignoring case.
-                    if (string.IsNullOrEmpty(layer) || string.Compare(layer, current.name, StringComparison.OrdinalIgnoreCase) == 0)
+                    if (string.IsNullOrEmpty(layer) || string.Compare(layer, mcLayer.name, StringComparison.OrdinalIgnoreCase) == 0)
                     {
-                        foreach (MCline current2 in current.lines)
+                        foreach (MCline line in mcLayer.lines)
                         {
-                            MCfilept filePoint = MCDMng.GetFilePoint(current2.from);
-                            MCfilept filePoint2 = MCDMng.GetFilePoint(current2.topt);
-                            if (filePoint != null && filePoint2 != null)
+                            MCfilept fromPoint = MCDMng.GetFilePoint(line.from);
+                            MCfilept toPoint = MCDMng.GetFilePoint(line.topt);
+                            if (fromPoint != null && toPoint != null)
                             {
-                                double fromDistance = SurveyMaths.distance(filePoint.east, filePoint.north);
-                                double toDistance = SurveyMaths.distance(filePoint2.east, filePoint2.north);
+                                double fromDistance = SurveyMaths.distance(fromPoint.east, fromPoint.north);
+                                double toDistance = SurveyMaths.distance(toPoint.east, toPoint.north);
                                 // The sort key is the distance from the coordinate origin of the
                                 // nearer end, in thousandths, truncated by the cast. For example,
                                 // 1.2345 gives key 1234. Lines are written nearest-first.
@@ -1195,42 +1195,42 @@ namespace DrawTools
                                 {
                                     sortKey += 1u;
                                 }
-                                sortedList.Add(sortKey, current2);
+                                sortedList.Add(sortKey, line);
                             }
                         }
                     }
                 }
             }
             string format = "{0,12},{1,12},{2,12},{3,12}";
-            foreach (uint current3 in sortedList.Keys)
+            foreach (uint sortKey in sortedList.Keys)
             {
-                MCline mCLine = sortedList[current3];
-                MCfilept filePoint3 = MCDMng.GetFilePoint(mCLine.from);
-                MCfilept filePoint4 = MCDMng.GetFilePoint(mCLine.topt);
-                if (filePoint3 != null && filePoint4 != null)
+                MCline line = sortedList[sortKey];
+                MCfilept fromPoint = MCDMng.GetFilePoint(line.from);
+                MCfilept toPoint = MCDMng.GetFilePoint(line.topt);
+                if (fromPoint != null && toPoint != null)
                 {
-                    double fromDistance = SurveyMaths.distance(filePoint3.east, filePoint3.north);
-                    double toDistance = SurveyMaths.distance(filePoint4.east, filePoint4.north);
+                    double fromDistance = SurveyMaths.distance(fromPoint.east, fromPoint.north);
+                    double toDistance = SurveyMaths.distance(toPoint.east, toPoint.north);
                     // Each line is written from its end nearer the coordinate origin to the
                     // farther end, whatever its stored direction.
                     if (fromDistance > toDistance)
                     {
                         arrayList.Add(string.Format(format, new object[]
 						{
-							this.PgmSet.DistanceTextSpecial_US(filePoint4.east * unitsConvertFactor, metric),
-							this.PgmSet.DistanceTextSpecial_US(filePoint4.north * unitsConvertFactor, metric),
-							this.PgmSet.DistanceTextSpecial_US(filePoint3.east * unitsConvertFactor, metric),
-							this.PgmSet.DistanceTextSpecial_US(filePoint3.north * unitsConvertFactor, metric)
+							this.PgmSet.DistanceTextSpecial_US(toPoint.east * unitsConvertFactor, metric),
+							this.PgmSet.DistanceTextSpecial_US(toPoint.north * unitsConvertFactor, metric),
+							this.PgmSet.DistanceTextSpecial_US(fromPoint.east * unitsConvertFactor, metric),
+							this.PgmSet.DistanceTextSpecial_US(fromPoint.north * unitsConvertFactor, metric)
 						}));
                     }
                     else
                     {
                         arrayList.Add(string.Format(format, new object[]
 						{
-							this.PgmSet.DistanceTextSpecial_US(filePoint3.east * unitsConvertFactor, metric),
-							this.PgmSet.DistanceTextSpecial_US(filePoint3.north * unitsConvertFactor, metric),
-							this.PgmSet.DistanceTextSpecial_US(filePoint4.east * unitsConvertFactor, metric),
-							this.PgmSet.DistanceTextSpecial_US(filePoint4.north * unitsConvertFactor, metric)
+							this.PgmSet.DistanceTextSpecial_US(fromPoint.east * unitsConvertFactor, metric),
+							this.PgmSet.DistanceTextSpecial_US(fromPoint.north * unitsConvertFactor, metric),
+							this.PgmSet.DistanceTextSpecial_US(toPoint.east * unitsConvertFactor, metric),
+							this.PgmSet.DistanceTextSpecial_US(toPoint.north * unitsConvertFactor, metric)
 						}));
                     }
                 }
@@ -1242,27 +1242,27 @@ namespace DrawTools
             ArrayList arrayList = new ArrayList();
             arrayList.Add("arcs");
             double unitsConvertFactor = this.GetUnitsConvertFactor(units);
-            foreach (MClayer current in MCDMng.GetMcd().MClayerlist.Values)
+            foreach (MClayer mcLayer in MCDMng.GetMcd().MClayerlist.Values)
             {
-                if (!current.Deleted)
+                if (!mcLayer.Deleted)
                 {
-                    if (string.IsNullOrEmpty(layer) || string.Compare(layer, current.name, StringComparison.OrdinalIgnoreCase) == 0)
+                    if (string.IsNullOrEmpty(layer) || string.Compare(layer, mcLayer.name, StringComparison.OrdinalIgnoreCase) == 0)
                     {
-                        foreach (MCarc current2 in current.arcs)
+                        foreach (MCarc arc in mcLayer.arcs)
                         {
-                            MCfilept filePoint = MCDMng.GetFilePoint(current2.from);
-                            MCfilept filePoint2 = MCDMng.GetFilePoint(current2.centre);
-                            MCfilept filePoint3 = MCDMng.GetFilePoint(current2.topt);
-                            if (filePoint != null && filePoint3 != null && filePoint2 != null)
+                            MCfilept fromPoint = MCDMng.GetFilePoint(arc.from);
+                            MCfilept centrePoint = MCDMng.GetFilePoint(arc.centre);
+                            MCfilept toPoint = MCDMng.GetFilePoint(arc.topt);
+                            if (fromPoint != null && toPoint != null && centrePoint != null)
                             {
                                 arrayList.Add(string.Format("  {0,2:f6},{1,2:f6},{2,2:f6},{3,2:f6},{4,2:f6},{5,2:f6}", new object[]
 								{
-									this.PgmSet.DistanceTextSpecial_US(filePoint.east * unitsConvertFactor, metric),
-									this.PgmSet.DistanceTextSpecial_US(filePoint.north * unitsConvertFactor, metric),
-									this.PgmSet.DistanceTextSpecial_US(filePoint3.east * unitsConvertFactor, metric),
-									this.PgmSet.DistanceTextSpecial_US(filePoint3.north * unitsConvertFactor, metric),
-									this.PgmSet.DistanceTextSpecial_US(filePoint2.east * unitsConvertFactor, metric),
-									this.PgmSet.DistanceTextSpecial_US(filePoint2.north * unitsConvertFactor, metric)
+									this.PgmSet.DistanceTextSpecial_US(fromPoint.east * unitsConvertFactor, metric),
+									this.PgmSet.DistanceTextSpecial_US(fromPoint.north * unitsConvertFactor, metric),
+									this.PgmSet.DistanceTextSpecial_US(toPoint.east * unitsConvertFactor, metric),
+									this.PgmSet.DistanceTextSpecial_US(toPoint.north * unitsConvertFactor, metric),
+									this.PgmSet.DistanceTextSpecial_US(centrePoint.east * unitsConvertFactor, metric),
+									this.PgmSet.DistanceTextSpecial_US(centrePoint.north * unitsConvertFactor, metric)
 								}));
                             }
                         }
@@ -1275,25 +1275,25 @@ namespace DrawTools
         {
             double unitsConvertFactor = this.GetUnitsConvertFactor(units);
             string format = "\"{0}\",{1,12},{2,12},{3},{4},\"{5}\",{6},{7},{8},\"{9}\"\n";
-            foreach (Layer current in LayerMng.TheLayers)
+            foreach (Layer drawingLayer in LayerMng.TheLayers)
             {
-                if (!current.Deleted)
+                if (!drawingLayer.Deleted)
                 {
                     // A null or empty layer writes text from every undeleted layer. Otherwise
                     // layer names are matched ignoring case.
-                    if (string.IsNullOrEmpty(layer) || string.Compare(layer, current.LayerName, StringComparison.OrdinalIgnoreCase) == 0)
+                    if (string.IsNullOrEmpty(layer) || string.Compare(layer, drawingLayer.LayerName, StringComparison.OrdinalIgnoreCase) == 0)
                     {
-                        foreach (Entity current2 in current.Items)
+                        foreach (Entity entity in drawingLayer.Items)
                         {
                             string boldText = "false";
                             string italicText = "false";
                             string underlineText = "false";
                             PointW pointW = new PointW();
-                            if (!current2.Deleted)
+                            if (!entity.Deleted)
                             {
-                                if (current2.GetType() == typeof(DrawText))
+                                if (entity.GetType() == typeof(DrawText))
                                 {
-                                    DrawText drawText = (DrawText)current2;
+                                    DrawText drawText = (DrawText)entity;
                                     // The bold, italic and underline fields stay "false" for
                                     // images, and images get an empty font name.
                                     boldText = (drawText.Bold ? "true" : "false");
@@ -1318,9 +1318,9 @@ namespace DrawTools
                                 }
                                 else
                                 {
-                                    if (current2.GetType() == typeof(DrawImage))
+                                    if (entity.GetType() == typeof(DrawImage))
                                     {
-                                        DrawImage drawImage = (DrawImage)current2;
+                                        DrawImage drawImage = (DrawImage)entity;
                                         pointW.Copy(drawImage.InsertEast, drawImage.InsertNorth);
                                         this.fprintf(string.Format(format, new object[]
 										{
