@@ -550,21 +550,21 @@ namespace DrawTools
 
         public bool CommandSecretSquirrel(string cmd)
         {
-            int num = -1;
+            int switchId = -1;
             // The switch id is read from the last six characters, so the command must be longer
             // than six characters. Non-numeric tails presumably give no match and return false.
             if (cmd.Length > 6)
             {
                 //# check at the end of the sentence.
-                num = Utility.ToInt(cmd.Substring(cmd.Length - 6));
+                switchId = Utility.ToInt(cmd.Substring(cmd.Length - 6));
             }
 
             //CommandID.SecretSquirrel
             bool lEnable = false;
             // Odd numbers turn a switch on and the even number next to it turns it off. For
             // example, 951 enables trace and 952 disables it.
-            lEnable = AppManager.IsOdd(num);
-            switch (num)
+            lEnable = AppManager.IsOdd(switchId);
+            switch (switchId)
             {
                 case 951:
                 case 952:
@@ -618,12 +618,12 @@ namespace DrawTools
                     Owner.ShowBalloon("Cut Stats SHOW: Is it allowed: " + (lEnable ? "Yes" : "No"));
                     break;
                 default:
-                    num = -1;
+                    switchId = -1;
                     break;
             }
-            // Setting num to -1 in the default case makes unknown numbers return false and skips
+            // Setting switchId to -1 in the default case makes unknown numbers return false and skips
             // the settings save.
-            bool lret = num != -1;
+            bool lret = switchId != -1;
             // Devices and profiles are saved only when config saving is on. This includes the
             // command that has just switched config saving on.
             if (lret && AppManager.IsConfigSaveOn)
