@@ -121,12 +121,12 @@ namespace DrawTools
             this.CurrentExtension = ext;
             if (string.IsNullOrEmpty(fileName) && this.PgmSet != null)
             {
-                string text = "";
+                string documentName = "";
                 if (this.DocMng != null)
                 {
-                    text = this.DocMng.FileName;
+                    documentName = this.DocMng.FileName;
                 }
-                if (string.IsNullOrEmpty(text))
+                if (string.IsNullOrEmpty(documentName))
                 {
                     // With no document name, the file goes to the data-files folder, or to the
                     // startup path if that folder does not exist.
@@ -143,13 +143,13 @@ namespace DrawTools
                     {
                         stringBuilder.Append(this.DocMng.FileNameNotNull);
                     }
-                    text = stringBuilder.ToString();
+                    documentName = stringBuilder.ToString();
                     stringBuilder.Length = 0;
                 }
                 // On this branch the name is lowercased, and everything from the first ".mcd"
                 // onward is removed. For example, "C:\Jobs\Site.MCD" with ext "txt" becomes
                 // "c:\jobs\site.txt".
-                string lowerFileName = text.ToLower();
+                string lowerFileName = documentName.ToLower();
                 if (lowerFileName.Contains(".mcd"))
                 {
                     int mcdIndex = lowerFileName.IndexOf(".mcd", 0);
@@ -157,7 +157,7 @@ namespace DrawTools
                 }
                 else
                 {
-                    stringBuilder.Append(text);
+                    stringBuilder.Append(documentName);
                 }
             }
             else
@@ -241,12 +241,12 @@ namespace DrawTools
             double backsightBearing = 0.0;
             double bearing = 0.0;
             double distance = 0.0;
-            string s = PDN_Resources.GetString("Print.Setout.Head10.Text");
+            string heading = PDN_Resources.GetString("Print.Setout.Head10.Text");
             PDN_Resources.GetString("Print.Setout.Head20.Text");
             MCfilept stationPoint = MCDMng.GetFilePoint(pt);
             if (stationPoint != null && bspt != 0u)
             {
-                s = PDN_Resources.GetString("Print.Setout.Head12.Text");
+                heading = PDN_Resources.GetString("Print.Setout.Head12.Text");
                 MCfilept backsightPoint = MCDMng.GetFilePoint(bspt);
                 // The backsight bearing is taken from the station to the backsight point. Listed
                 // bearings are measured from it. Without a backsight it stays 0, so bearings are
@@ -257,7 +257,7 @@ namespace DrawTools
             if (func == "set")
             {
                 this.fprintf();
-                this.fprintf(s + string.Format("                                 {0}\n", DateTime.Now));
+                this.fprintf(heading + string.Format("                                 {0}\n", DateTime.Now));
                 this.fprintf();
                 this.fprintf(string.Format("{0,-12} . . : {1}\n", PDN_Resources.GetStringCommon("Station"), pt));
                 if (bspt != 0u)
@@ -356,9 +356,9 @@ namespace DrawTools
                     bool layerHasRows = false;
                     while (index < layerCount && layerCount > 0)
                     {
-                        string text = sortedLayerNamesList[index];
+                        string layerName = sortedLayerNamesList[index];
                         index++;
-                        MClayer mCLayerByName = MCDMng.GetMCLayerByName(text);
+                        MClayer mCLayerByName = MCDMng.GetMCLayerByName(layerName);
                         if (mCLayerByName != null)
                         {
                             layerHasRows = false;
@@ -393,7 +393,7 @@ namespace DrawTools
 													this.PgmSet.BearingText(bearing),
 													this.PgmSet.DistanceText(distance),
 													setoutPoint.code,
-													text
+													layerName
 												}));
                                             }
                                             else
@@ -406,7 +406,7 @@ namespace DrawTools
 														this.PgmSet.BearingText(bearing),
 														this.PgmSet.DistanceText(distance),
 														setoutPoint.code,
-														text
+														layerName
 													}));
                                                 }
                                             }
@@ -1351,11 +1351,11 @@ namespace DrawTools
         {
             if (!string.IsNullOrEmpty(name))
             {
-                string text = name.Trim();
-                text = CStools.GetValidName(text);
+                string layerName = name.Trim();
+                layerName = CStools.GetValidName(layerName);
                 if (!this.layerIDNames.ContainsKey(key))
                 {
-                    this.layerIDNames.Add(key, text);
+                    this.layerIDNames.Add(key, layerName);
                 }
             }
         }
