@@ -4861,9 +4861,9 @@ namespace DrawTools
                     {
                         if (SelectionsUsed.Count > 1)
                         {
-                            int obj = SelectionsUsed.Keys[0];
+                            int firstSelectionKey = SelectionsUsed.Keys[0];
                             ClearSelections();
-                            SelectionsUsed.Add(obj, true);
+                            SelectionsUsed.Add(firstSelectionKey, true);
                         }
                         else
                         {
