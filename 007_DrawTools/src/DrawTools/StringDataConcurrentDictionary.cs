@@ -138,16 +138,16 @@ namespace DrawTools
     /// </summary>
     public string GetItem(string index)
     {
-      string obj = "";
+      string item = "";
 
 
       if (ArrayBag.Keys.Contains(index))
       {
-        ArrayBag.TryGetValue(index, out obj);
-        return obj;
+        ArrayBag.TryGetValue(index, out item);
+        return item;
       }
 
-      return obj;
+      return item;
     }
 
     public void Add(string ix, string item)
@@ -181,8 +181,8 @@ namespace DrawTools
 
     public void RemoveAt(string index)
     {
-      string obj;
-      ArrayBag.TryRemove(index, out obj);
+      string removed;
+      ArrayBag.TryRemove(index, out removed);
     }
 
     public void Remove(string data)
