@@ -1152,7 +1152,7 @@ namespace DrawTools
 			char[] t1 = new char[256];
 			string t;
 			int i;
-			int i2;
+			int filteredCount;
 
 
 			if(string.IsNullOrEmpty(codeReturn) == false)
@@ -1169,7 +1169,7 @@ namespace DrawTools
 				t = "BASE";
 			}
 
-			i2 = 0;
+			filteredCount = 0;
 			// One flag per marker kind (comment or space, command, diff-point). A repeated marker
 			// of a kind already seen is dropped from t1, so it no longer splits the code.
 			bool[] filterfound = new bool[3];
@@ -1200,13 +1200,13 @@ namespace DrawTools
 					}
 					filterfound[2] = true;
 				}
-				// The filter buffer holds 256 chars; characters past that are counted in i2 but
+				// The filter buffer holds 256 chars; characters past that are counted in filteredCount but
 				// not stored, so very long codes are silently truncated.
-				if(i2 < t1.Length)
+				if(filteredCount < t1.Length)
 				{
-					t1[i2] = c;
+					t1[filteredCount] = c;
 				}
-				i2++;
+				filteredCount++;
 			}
 			int filteredLength = Tools.StrLen(t1);
 			Tools.StringFromArray(ref t, t1, filteredLength);
