@@ -301,12 +301,12 @@ namespace DrawTools
                                         {
                                             uint ep1 = 0, ep2 = 0, ep3 = 0, ep4 = 0;
                                             uint cp1 = pts[0];// 连接点
-                                            string entity1 = stringLayer.GetStartEndPoints(false, ref ep1, ref ep3);
-                                            string entity2 = "";
+                                            string firstEndPoints = stringLayer.GetStartEndPoints(false, ref ep1, ref ep3);
+                                            string secondEndPoints = "";
                                             Layer stringLayer2 = drawArea.LayerMng.GetLayerByID(modifyStringEntity2.LayerID);
                                             if (stringLayer2 != null && stringLayer2.LayerInternal)
                                             {
-                                                entity2 = stringLayer2.GetStartEndPoints(false, ref ep2, ref ep4);
+                                                secondEndPoints = stringLayer2.GetStartEndPoints(false, ref ep2, ref ep4);
                                                 // Joining requires the two strings to share an end
                                                 // point. Setting ep2 to ep3 marks "connected", so
                                                 // the shared check below at line 349 passes.
@@ -351,7 +351,7 @@ namespace DrawTools
                                                     }
                                                     if (ep2 != ep3)
                                                     {
-                                                        entity2 = ep2.ToString() + ", " + ep4.ToString();
+                                                        secondEndPoints = ep2.ToString() + ", " + ep4.ToString();
                                                     }
                                                 }
                                             }
@@ -365,14 +365,14 @@ namespace DrawTools
                                                 }
                                                 else
                                                 {
-                                                    entity2 = ep2.ToString() + ", " + ep4.ToString();
+                                                    secondEndPoints = ep2.ToString() + ", " + ep4.ToString();
                                                 }
                                             }
                                             // Any pick left without a shared end is reported with
                                             // both entities' end points and the step is retried.
                                             if (ep3 != ep2)
                                             {
-                                                App.Show(PDN_Resources.GetString("mc.Error.String.Join.100") + " " + entity1 + " -> " + entity2);
+                                                App.Show(PDN_Resources.GetString("mc.Error.String.Join.100") + " " + firstEndPoints + " -> " + secondEndPoints);
 
                                                 valid = false;
                                                 isErr = true;
