@@ -984,8 +984,8 @@ namespace DrawTools
         
         public override JaltaRa.PointD GetHandleD(int handleNumber)
         {
-            JaltaRa.PointI point1 = this.GetScreenHandle(handleNumber);
-            return dac.DcmMng.ScreenToWorldD(point1);
+            JaltaRa.PointI screenHandle = this.GetScreenHandle(handleNumber);
+            return dac.DcmMng.ScreenToWorldD(screenHandle);
         }
 
         public override JaltaRa.PointI GetScreenHandle(int handleNumber)
