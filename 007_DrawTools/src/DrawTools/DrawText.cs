@@ -961,10 +961,10 @@ namespace DrawTools
         protected override bool PointInObject(JaltaRa.PointI point)
         {
             
-            Base.Drawing.RectangleF rectangle1 = new Base.Drawing.RectangleF(this.FrameDrawInsertPointf.X, this.FrameDrawInsertPointf.Y, this.rectangleSize.Width, rectangleSize.Height);
+            Base.Drawing.RectangleF frameRectangle = new Base.Drawing.RectangleF(this.FrameDrawInsertPointf.X, this.FrameDrawInsertPointf.Y, this.rectangleSize.Width, rectangleSize.Height);
             if (JaltaRa.SurveyMaths.isequal(this.Rotation, 90.0))
             {
-                return rectangle1.Contains(point.X, point.Y);
+                return frameRectangle.Contains(point.X, point.Y);
             }
             double coordE = 0.0;
             double coordN = 0.0;
@@ -972,7 +972,7 @@ namespace DrawTools
             double pointDistance = 0.0;
             JaltaRa.SurveyMaths.polar((this.FrameInsertRotatePointf.X - ((double)point.X)), -1 * (this.FrameInsertRotatePointf.Y - ((double)point.Y)), ref pointBearing, ref pointDistance);
             JaltaRa.SurveyMaths.coord(pointBearing + JaltaRa.SurveyMaths.degrees(90f - this.Rotation), pointDistance, ref coordE, ref coordN);
-            return rectangle1.Contains((float)(this.FrameInsertRotatePointf.X - (float)coordE), (float)(this.FrameInsertRotatePointf.Y - (coordN * -1.0)));
+            return frameRectangle.Contains((float)(this.FrameInsertRotatePointf.X - (float)coordE), (float)(this.FrameInsertRotatePointf.Y - (coordN * -1.0)));
         }
         public override int HandleCount
         {
@@ -1041,7 +1041,7 @@ namespace DrawTools
                     y = middleY;
                     break;
             }
-            JaltaRa.PointD mypoint1 = new JaltaRa.PointD((double)x, (double)y);
+            JaltaRa.PointD handlePoint = new JaltaRa.PointD((double)x, (double)y);
             // Rotates the handle about the frame rotate point by (Rotation - 90), which is the
             // opposite sign from the hit test. The result is truncated to int pixels.
             if (!JaltaRa.SurveyMaths.isequal(this.Rotation, 90.0))
@@ -1050,12 +1050,12 @@ namespace DrawTools
                 double coordN = 0.0;
                 double handleBearing = 0.0;
                 double handleDistance = 0.0;
-                JaltaRa.SurveyMaths.polar((this.FrameInsertRotatePointf.X - mypoint1.X), -1.0 * (this.FrameInsertRotatePointf.Y - (mypoint1.Y)), ref handleBearing, ref handleDistance);
+                JaltaRa.SurveyMaths.polar((this.FrameInsertRotatePointf.X - handlePoint.X), -1.0 * (this.FrameInsertRotatePointf.Y - (handlePoint.Y)), ref handleBearing, ref handleDistance);
                 JaltaRa.SurveyMaths.coord(handleBearing + JaltaRa.SurveyMaths.degrees((this.Rotation - 90)), handleDistance, ref coordE, ref coordN);
-                mypoint1.X = this.FrameInsertRotatePointf.X - coordE;
-                mypoint1.Y = this.FrameInsertRotatePointf.Y - (coordN * -1.0);
+                handlePoint.X = this.FrameInsertRotatePointf.X - coordE;
+                handlePoint.Y = this.FrameInsertRotatePointf.Y - (coordN * -1.0);
             }
-            return new JaltaRa.PointI((int)mypoint1.X, (int)mypoint1.Y);
+            return new JaltaRa.PointI((int)handlePoint.X, (int)handlePoint.Y);
         }
 
         /// <summary>
