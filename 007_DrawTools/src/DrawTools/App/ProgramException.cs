@@ -112,22 +112,22 @@ namespace DrawTools.App
                     Environment.NewLine;
             }
 
-            string headerText2;
+            string formattedHeaderText;
 
             // A resource string with bad placeholders would make Format throw; in that case an
             // empty header line is written instead.
             try
             {
-                headerText2 = string.Format(headerText, " support@mail.example ");
+                formattedHeaderText = string.Format(headerText, " support@mail.example ");
             }
 
             catch
             {
-                headerText2 = string.Empty;
+                formattedHeaderText = string.Empty;
             }
 
             // write log header
-            stream.WriteLine(headerText2);
+            stream.WriteLine(formattedHeaderText);
 
             // write information about the app and system
             string appPath = "err"; // set to err so it displays err if it just doesn't work
