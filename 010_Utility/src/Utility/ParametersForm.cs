@@ -129,7 +129,7 @@ namespace Utility
             this.cancelButton.Text = "Cancel";
             this.cancelButton.DialogResult = System.Windows.Forms.DialogResult.Cancel;
             // 
-            // Form2
+            // ParametersForm
             // 
             this.ClientSize = new System.Drawing.Size(440, 255);
             this.Controls.Add(this.okButton);

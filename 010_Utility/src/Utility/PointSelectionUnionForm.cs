@@ -193,7 +193,7 @@ namespace Utility
             this.closeButton.Text = "Close";
             this.closeButton.DialogResult = System.Windows.Forms.DialogResult.Cancel;
             // 
-            // Form3
+            // PointSelectionUnionForm
             // 
             this.ClientSize = new System.Drawing.Size(330, 295);
             this.Controls.Add(this.selections);

@@ -149,7 +149,7 @@ namespace Utility
             this.closeButton.Text = "Close";
             this.closeButton.DialogResult = System.Windows.Forms.DialogResult.Cancel;
             // 
-            // Form4
+            // RenumberPointsForm
             // 
             this.ClientSize = new System.Drawing.Size(290, 160);
             this.Controls.Add(this.renumberButton);

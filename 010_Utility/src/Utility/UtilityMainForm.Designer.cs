@@ -382,7 +382,7 @@ namespace Utility
             // 
             this.helpProvider1.HelpNamespace = "UtilityHelp.chm";
             // 
-            // Form1
+            // UtilityMainForm
             // 
             this.AutoScaleDimensions = new System.Drawing.SizeF(11F, 25F);
             this.AutoScaleMode = System.Windows.Forms.AutoScaleMode.Font;
@@ -394,7 +394,7 @@ namespace Utility
             this.Controls.Add(this.menuStrip1);
             this.MainMenuStrip = this.menuStrip1;
             this.Margin = new System.Windows.Forms.Padding(4, 2, 4, 2);
-            this.Name = "Form1";
+            this.Name = "UtilityMainForm";
             this.Text = "Utility Software New 11th December 2025";
             this.menuStrip1.ResumeLayout(false);
             this.menuStrip1.PerformLayout();
