@@ -195,7 +195,7 @@ namespace DrawTools
             set
             {
                 this._crashBearingOverride = value;
-                JaltaRa.SurveyMaths.iszero(this._crashBearingOverride);
+                JaltaRa.SurveyMaths.iszero((double)this._crashBearingOverride);
             }
         }
 
@@ -244,7 +244,7 @@ namespace DrawTools
             set
             {
                 this._targetPathBearing = value;
-                JaltaRa.SurveyMaths.iszero(this._targetPathBearing);
+                JaltaRa.SurveyMaths.iszero((double)this._targetPathBearing);
             }
         }
 
@@ -269,7 +269,7 @@ namespace DrawTools
                 // Doubling the distance makes the swing test stricter than
                 // IsCrashOffsetDistanceValid. Example at index 5: a crash offset of 0.7 passes the
                 // validity test (< 1.2) but fails here (1.4 ≥ 1.2).
-                return this.IsCrashOffsetDistanceValid && this.IsCrashApproaching(this.CrashOffsetDistance * 2.0);
+                return this.IsCrashOffsetDistanceValid && this.IsCrashApproaching((double)this.CrashOffsetDistance * 2.0);
             }
         }
 
@@ -279,7 +279,7 @@ namespace DrawTools
             {
                 // A circular cutter that is leaving a crash point never counts as valid. Otherwise
                 // the crash offset must be non-zero and inside DistanceForCrashToBeDetected.
-                return !IsCircularCutter || !CrashArrowLeave ? (!JaltaRa.SurveyMaths.iszero(this.CrashOffsetDistance) && this.IsCrashApproaching(this.CrashOffsetDistance)) : false;
+                return !IsCircularCutter || !CrashArrowLeave ? (!JaltaRa.SurveyMaths.iszero((double)this.CrashOffsetDistance) && this.IsCrashApproaching((double)this.CrashOffsetDistance)) : false;
             }
         }
 
@@ -337,7 +337,7 @@ namespace DrawTools
         {
             get
             {
-                return !JaltaRa.SurveyMaths.iszero(this.CrashOffsetDistance);
+                return !JaltaRa.SurveyMaths.iszero((double)this.CrashOffsetDistance);
             }
         }
 
@@ -412,7 +412,7 @@ namespace DrawTools
                 // The multiplier shrinks as the index rises. Below 0.99 it is step × 2 × (10 −
                 // index); for example, index 5 gives 0.1 × 2 × 5 = 1.0. Index 8 (step 1) gives 1 ×
                 // 1 × 2 = 2. Index 9 (step 2) gives 2 × 0.5 × 1 = 1.
-                return StepDistance >= 0.99 ? (!(StepDistance < 1.1) ? cutSensitivitySteps[CutSensitivityStepIndex] * (0.5f * (cutSensitivitySteps.Length - CutSensitivityStepIndex)) : cutSensitivitySteps[CutSensitivityStepIndex] * (1f * (cutSensitivitySteps.Length - CutSensitivityStepIndex))) : cutSensitivitySteps[CutSensitivityStepIndex] * (2f * (cutSensitivitySteps.Length - CutSensitivityStepIndex));
+                return StepDistance >= 0.99 ? (!(StepDistance < 1.1) ? cutSensitivitySteps[CutSensitivityStepIndex] * (0.5f * (float)(cutSensitivitySteps.Length - CutSensitivityStepIndex)) : cutSensitivitySteps[CutSensitivityStepIndex] * (1f * (float)(cutSensitivitySteps.Length - CutSensitivityStepIndex))) : cutSensitivitySteps[CutSensitivityStepIndex] * (2f * (float)(cutSensitivitySteps.Length - CutSensitivityStepIndex));
             }
         }
 
@@ -604,7 +604,7 @@ namespace DrawTools
         {
             if (this.InsertMng == null)
                 return;
-            this.InsertMng.SetInsertVectorUnderCut(step, pos.BearingTravel, pos.GetPointD(), this.CurrentCentre, pos.IsUnderCutSegment);
+            this.InsertMng.SetInsertVectorUnderCut(step, (float)pos.BearingTravel, pos.GetPointD(), this.CurrentCentre, pos.IsUnderCutSegment);
         }
 
         public void SetCrashInsertVector(int step, CutPosition pos)
@@ -681,7 +681,7 @@ namespace DrawTools
 
                 if (step == 6)
                 {
-                    this.InsertMng.Clear(this.CutterOffsetPointD, this.CrashOffsetDistance);
+                    this.InsertMng.Clear(this.CutterOffsetPointD, (double)this.CrashOffsetDistance);
                     return;
                 }
             }
@@ -744,7 +744,7 @@ namespace DrawTools
             // A soft clear remembers the current travel bearing so IsLockedVertexOnHold can
             // compare against it. A hard clear stores 10000 (treated as "none") and also resets
             // the unlock counts.
-            this.LockedVertexBearingPrevious = !hardClear ? this.LastTravelBearing : 10000.0;
+            this.LockedVertexBearingPrevious = !hardClear ? (double)this.LastTravelBearing : 10000.0;
             if (!hardClear)
                 return;
             this.unlockVertexCounts[0] = this.unlockVertexCounts[1] = 0;
@@ -777,12 +777,12 @@ namespace DrawTools
             if (this.LockedVertexBearingPrevious > 999.0)
                 return false;
             // Held while travel stays within 1° of the stored bearing, in either direction.
-            bool sameBearing = JaltaRa.SurveyMaths.issamebearingbothdirections(this.LockedVertexBearingPrevious, this.LastTravelBearing, 1.0);
+            bool sameBearing = JaltaRa.SurveyMaths.issamebearingbothdirections(this.LockedVertexBearingPrevious, (double)this.LastTravelBearing, 1.0);
             if (sameBearing)
             {
                 // Slot 0 counts travel in the same direction and slot 1 counts travel in the
                 // reverse direction. Once each has been seen more than once, the hold is released.
-                if (JaltaRa.SurveyMaths.issamebearing(this.LockedVertexBearingPrevious, this.LastTravelBearing, 0.01))
+                if (JaltaRa.SurveyMaths.issamebearing(this.LockedVertexBearingPrevious, (double)this.LastTravelBearing, 0.01))
                     ++this.unlockVertexCounts[0];
                 else
                     ++this.unlockVertexCounts[1];
@@ -1017,7 +1017,7 @@ namespace DrawTools
         {
             // Any change over 5° sets the run count to −3, so a new heading needs several steady
             // readings before SetCrashOverrideClear's "> 10" test forces a clear.
-            if (JaltaRa.SurveyMaths.issamebearing((double)brg, this.LastTravelBearing, 5.0))
+            if (JaltaRa.SurveyMaths.issamebearing((double)brg, (double)this.LastTravelBearing, 5.0))
                 ++this.countSameTravelBearing;
             else
                 this.countSameTravelBearing = -3;
@@ -1071,7 +1071,7 @@ namespace DrawTools
             // The bearing to work is perpendicular to the chosen segment. The side comes from the
             // offset sign, flipped when the path runs against the heading. Example: segment 0,
             // offset +0.3, same direction gives segment − 90.
-            this.BearingToWork = JaltaRa.SurveyMaths.degrees(targetBearing[index] + (this.pathInSameDirectionAsHeading ? 1 : -1) * (offset[index] > 0.0 ? -90 : 90));
+            this.BearingToWork = JaltaRa.SurveyMaths.degrees(targetBearing[index] + (float)((this.pathInSameDirectionAsHeading ? 1 : -1) * (offset[index] > 0.0 ? -90 : 90)));
         }
 
         /// <summary>From Locked to Current</summary>
@@ -1134,7 +1134,7 @@ namespace DrawTools
                     if (abest2 < (double)this.StepDistanceForCrash || crashSteps < 12)
                     {
                         this.SetState(CutState.ShowCrashArrow);
-                        this.CrashTargetScreenShiftPrior = this.CrashTargetScreenShift = (float)(26.0 * (abest2 / (double)this.StepDistance) * this.ConsoleScaleY);
+                        this.CrashTargetScreenShiftPrior = this.CrashTargetScreenShift = (float)(26.0 * (abest2 / (double)this.StepDistance) * (double)this.ConsoleScaleY);
                     }
                 }
             }
@@ -1148,7 +1148,7 @@ namespace DrawTools
                 this.SetState(CutState.ShowCrashArrow);
                 this.CrashTargetScreenShiftPrior = this.CrashTargetScreenShift = (float)(15 * (farSteps > 7 ? farSteps : 7) * (double)this.ConsoleScaleY);
             }
-            else if (crashFarArrowVisible && !JaltaRa.SurveyMaths.iszero(this.CrashTargetScreenShiftPrior) && !this.IsTurnLockBearingSet)
+            else if (crashFarArrowVisible && !JaltaRa.SurveyMaths.iszero((double)this.CrashTargetScreenShiftPrior) && !this.IsTurnLockBearingSet)
             {
                 this.SetState(CutState.ShowCrashArrow);
                 this.CrashTargetScreenShift = this.CrashTargetScreenShiftPrior;
@@ -1157,9 +1157,9 @@ namespace DrawTools
                 this.SetState(CutState.HideCrashArrow);
             // With no crash offset, a double undercut from the insert manager supplies the offset
             // used for the gap.
-            if (JaltaRa.SurveyMaths.iszero(this.CrashOffsetDistance) && this.IsDoubleUnderCutByInsertManager)
+            if (JaltaRa.SurveyMaths.iszero((double)this.CrashOffsetDistance) && this.IsDoubleUnderCutByInsertManager)
                 abest2 = this.GetBestUnderCut;
-            this.SetRotationGapAdjustment(abest2, this.CrashOffsetDistance);
+            this.SetRotationGapAdjustment(abest2, (double)this.CrashOffsetDistance);
         }
 
         public virtual void SetTargetBearingScale(bool pathOffsetNegative, bool vertForward)
@@ -1195,7 +1195,7 @@ namespace DrawTools
                 // ConsoleScaleY = 150 × ConsoleScaleY. The indicator shows only under 6 steps
                 // (0.6).
                 this.ScaleRotationGapDegrees = (float)(3.5 * actualOffsetAbs / (double)this.StepDistance * 2.0);
-                this.ScaleScreenShift = (float)(50.0 * (actualOffsetAbs / (double)this.StepDistance) * this.ConsoleScaleY);
+                this.ScaleScreenShift = (float)(50.0 * (actualOffsetAbs / (double)this.StepDistance) * (double)this.ConsoleScaleY);
                 this.SetState(CutState.ShowArrow);
                 if (actualOffsetAbs >= (double)this.StepDistance * 6.0)
                     return;
@@ -1233,7 +1233,7 @@ namespace DrawTools
                 this.BestBearing.ClearCrashApproach(this.BearingReadout);
             }
             this.CentreCircleOffsetBearing = this.BearingReadout;
-            this.CentreCircleOffsetDistance = Math.Abs(this.OffsetDistance);
+            this.CentreCircleOffsetDistance = (float)Math.Abs(this.OffsetDistance);
             this.BearingReadout = JaltaRa.SurveyMaths.degrees(this.BearingReadout);
             // A crash or turn lock takes over the readout through BestBearing, unless the crash
             // override came too early.
@@ -1293,7 +1293,7 @@ namespace DrawTools
                     travelMatchsPath = this.BestSettingPos.TravelMatchsPath;
                     // When the target and arc bearings agree within 15° in either direction, the
                     // travel direction is decided by which way they agree.
-                    if (!this.IsTurnLockBearingSet && JaltaRa.SurveyMaths.issamebearingbothdirections((double)this.TargetPathBearing, this.TargetPathBearingAc, 15.0))
+                    if (!this.IsTurnLockBearingSet && JaltaRa.SurveyMaths.issamebearingbothdirections((double)this.TargetPathBearing, (double)this.TargetPathBearingAc, 15.0))
                         travelMatchsPath = (double)JaltaRa.SurveyMaths.delta_brg(this.TargetPathBearing, this.TargetPathBearingAc) < 95.0;
                     this.BestSettingPos.SetSwing(this.ScaleRotationGapDegrees, travelMatchsPath, this.pathOffsetOutside, this.IsTurnLockBearingSet);
                     this.BestSettingPos.SetArrow(actualOffset, this.TempData.TargetRotationArrow, this.IsCircularCutter);
@@ -1303,15 +1303,15 @@ namespace DrawTools
                 this.BestSettingPos.IsUnderCutSegment = underCut;
                 this.BestSettingPos.TurnLockOrCrashActive = this.IsTurnLockBearingSet || this.IsCrashDistanceSetOrApproaching;
                 float currentBearing = this.GetBestCurrentBearing(this.TargetPathBearingAc);
-                if (this.IsTurnLockBearingSet && JaltaRa.SurveyMaths.issamebearing((double)currentBearing, this.TurnLockBearing, 0.01))
+                if (this.IsTurnLockBearingSet && JaltaRa.SurveyMaths.issamebearing((double)currentBearing, (double)this.TurnLockBearing, 0.01))
                     currentBearing = this.SegmentBearings[0];
                 else
                     currentBearing = this.GetBestBearing(false);
                 // With a vertex lock on the same line as the arc bearing, the locked heading flag
                 // follows whether the arrow points with the arc or against it.
-                if (vertexLock && JaltaRa.SurveyMaths.issamebearingbothdirections(this.TempData.TargetRotationArrow, this.TargetPathBearingAc, 1.0) && JaltaRa.SurveyMaths.issamebearingbothdirections(lockedBearing, this.TargetPathBearingAc, 1.0))
+                if (vertexLock && JaltaRa.SurveyMaths.issamebearingbothdirections((double)this.TempData.TargetRotationArrow, (double)this.TargetPathBearingAc, 1.0) && JaltaRa.SurveyMaths.issamebearingbothdirections(lockedBearing, (double)this.TargetPathBearingAc, 1.0))
                 {
-                    bool arrowAgainstArc = !JaltaRa.SurveyMaths.issamebearing(this.TempData.TargetRotationArrow, this.TargetPathBearingAc, 1.0);
+                    bool arrowAgainstArc = !JaltaRa.SurveyMaths.issamebearing((double)this.TempData.TargetRotationArrow, (double)this.TargetPathBearingAc, 1.0);
                     if (arrowAgainstArc && this.pathInSameDirectionAsHeadingLocked)
                         this.pathInSameDirectionAsHeadingLocked = false;
                     else if (!this.pathInSameDirectionAsHeadingLocked && !arrowAgainstArc)
@@ -1395,7 +1395,7 @@ namespace DrawTools
                 for (int index = 0; index < this.SegmentOffsets.Length; ++index)
                 {
                     double segmentOffset = Math.Abs(this.SegmentOffsets[index]);
-                    if (JaltaRa.SurveyMaths.isequal(bestOffset, segmentOffset, 0.01) && !this.SegmentPerpendiculars[index] && !this.IsCrashApproaching(this.CrashOffsetDistance))
+                    if (JaltaRa.SurveyMaths.isequal(bestOffset, segmentOffset, 0.01) && !this.SegmentPerpendiculars[index] && !this.IsCrashApproaching((double)this.CrashOffsetDistance))
                         return false;
                 }
             }
@@ -1409,7 +1409,7 @@ namespace DrawTools
 
         public bool IsLockedBearing(float brg)
         {
-            return this.IsTurnLockBearingSet && JaltaRa.SurveyMaths.issamebearingbothdirections((double)brg, this.TurnLockBearing, 1.0);
+            return this.IsTurnLockBearingSet && JaltaRa.SurveyMaths.issamebearingbothdirections((double)brg, (double)this.TurnLockBearing, 1.0);
         }
 
         public virtual VectorPathSegment[] GetCurrentSegments(PointD offsetPoint, float currentBearing, bool lockedVertex, double lockedBearing)
@@ -1456,7 +1456,7 @@ namespace DrawTools
                             double segmentOffset = Math.Abs(pathSegment.GetOffsetDistance(offsetPoint));
                             // Arc at index 0 is skipped. Later candidates replace the first only
                             // when nearer and being approached on the last travel bearing.
-                            if (this.IsCrashApproachingFar(segmentOffset) && (segmentIndex != 0 || !pathSegment.IsArc) && (segmentIndex == 0 || foundIndex == -1 || segmentOffset < nearestOffset && pathSegment.IsApproaching(offsetPoint, this.LastTravelBearing)))
+                            if (this.IsCrashApproachingFar(segmentOffset) && (segmentIndex != 0 || !pathSegment.IsArc) && (segmentIndex == 0 || foundIndex == -1 || segmentOffset < nearestOffset && pathSegment.IsApproaching(offsetPoint, (double)this.LastTravelBearing)))
                             {
                                 foundIndex = segmentIndex;
                                 nearestOffset = segmentOffset;
@@ -1512,7 +1512,7 @@ namespace DrawTools
                     if (this.SegmentPerpendiculars[index])
                     {
                         type = this.SegmentTypes[index];
-                        JaltaRa.SurveyMaths.issamebearing(0.0, this.SegmentBearings[index], 1.0);
+                        JaltaRa.SurveyMaths.issamebearing(0.0, (double)this.SegmentBearings[index], 1.0);
                         return this.SegmentBearings[index];
                     }
                 }
@@ -1521,7 +1521,7 @@ namespace DrawTools
             type = '9';
             for (int index = 0; index < this.SegmentBearings.Length; ++index)
             {
-                if (JaltaRa.SurveyMaths.issamebearing((double)this.TargetPathBearing, this.SegmentBearings[index], 0.01))
+                if (JaltaRa.SurveyMaths.issamebearing((double)this.TargetPathBearing, (double)this.SegmentBearings[index], 0.01))
                 {
                     type = this.SegmentTypes[index];
                     break;
@@ -1536,7 +1536,7 @@ namespace DrawTools
             {
                 // A missing previous bearing is seeded from the turn lock bearing.
                 if (this.LockedVertexBearingPrevious > 999.0)
-                    this.LockedVertexBearingPrevious = this.TurnLockBearing;
+                    this.LockedVertexBearingPrevious = (double)this.TurnLockBearing;
                 return this.GetBearingMatchedToSegments(this.GetBearingMatchedToTravel((float)this.LockedVertexBearingPrevious));
             }
             if (this.IsTurnLockBearingSet)
@@ -1583,7 +1583,7 @@ namespace DrawTools
             int matchIndex = -1;
             for (int index = 0; index < this.SegmentBearings.Length; ++index)
             {
-                if (JaltaRa.SurveyMaths.issamebearingbothdirections((double)brg, this.SegmentBearings[index], 1.0))
+                if (JaltaRa.SurveyMaths.issamebearingbothdirections((double)brg, (double)this.SegmentBearings[index], 1.0))
                 {
                     matchIndex = index;
                     break;
@@ -1634,7 +1634,7 @@ namespace DrawTools
         {
             for (int index = 0; index < this.SegmentBearings.Length; ++index)
             {
-                if (JaltaRa.SurveyMaths.issamebearingbothdirections((double)currentbrg, this.SegmentBearings[index], 1.0))
+                if (JaltaRa.SurveyMaths.issamebearingbothdirections((double)currentbrg, (double)this.SegmentBearings[index], 1.0))
                 {
                     // Locks onto the other segment: the one the current bearing does not follow.
                     this.TurnLockBearing = this.SegmentBearings[index != 0 ? 0 : 1];
@@ -1646,7 +1646,7 @@ namespace DrawTools
         protected void SetTurnLockBearing(float brg)
         {
             // A bearing already locked in either direction leaves the lock unchanged.
-            if (JaltaRa.SurveyMaths.issamebearingbothdirections((double)brg, this.TurnLockBearing, 1.0))
+            if (JaltaRa.SurveyMaths.issamebearingbothdirections((double)brg, (double)this.TurnLockBearing, 1.0))
                 return;
             if (this.CrashArrowOverride)
             {
@@ -1742,7 +1742,7 @@ namespace DrawTools
         {
             for (int index = 0; index < this.SegmentBearings.Length; ++index)
             {
-                if (JaltaRa.SurveyMaths.issamebearingbothdirections((double)brg, this.SegmentBearings[index], 1.0))
+                if (JaltaRa.SurveyMaths.issamebearingbothdirections((double)brg, (double)this.SegmentBearings[index], 1.0))
                     return true;
             }
             return false;
@@ -1797,14 +1797,14 @@ namespace DrawTools
             {
                 for (int index = 0; index < this.SegmentBearings.Length; ++index)
                 {
-                    if (JaltaRa.SurveyMaths.issamebearingbothdirections(this.TurnLockBearing, this.SegmentBearings[index], 1.0) && Math.Abs(this.SegmentOffsets[index]) < (double)this.StepDistanceWindow)
+                    if (JaltaRa.SurveyMaths.issamebearingbothdirections((double)this.TurnLockBearing, (double)this.SegmentBearings[index], 1.0) && Math.Abs(this.SegmentOffsets[index]) < (double)this.StepDistanceWindow)
                         return this.SegmentOffsets[index];
                 }
             }
-            double bestOffsetDistance = this.OffsetDistance;
+            double bestOffsetDistance = (double)this.OffsetDistance;
             if (crashActive)
             {
-                bestOffsetDistance = this.CrashOffsetDistance;
+                bestOffsetDistance = (double)this.CrashOffsetDistance;
                 for (int index = 0; index < this.SegmentOffsets.Length; ++index)
                 {
                     // Taken from the segment with the same magnitude so the sign is kept.
@@ -1825,9 +1825,9 @@ namespace DrawTools
                 }
                 for (int index = 0; index < this.SegmentBearings.Length; ++index)
                 {
-                    if (JaltaRa.SurveyMaths.issamebearingbothdirections((double)this.TargetPathBearing, this.SegmentBearings[index], 1.0) && this.SegmentPerpendiculars[index])
+                    if (JaltaRa.SurveyMaths.issamebearingbothdirections((double)this.TargetPathBearing, (double)this.SegmentBearings[index], 1.0) && this.SegmentPerpendiculars[index])
                     {
-                        bestOffsetDistance = Math.Abs(this.SegmentOffsets[index]) < Math.Abs((double)this.OffsetDistance) ? this.SegmentOffsets[index] : this.OffsetDistance;
+                        bestOffsetDistance = Math.Abs(this.SegmentOffsets[index]) < Math.Abs((double)this.OffsetDistance) ? this.SegmentOffsets[index] : (double)this.OffsetDistance;
                         break;
                     }
                 }
@@ -1858,14 +1858,14 @@ namespace DrawTools
         {
             // With no view rotation, the scale uses the bearing as is. Otherwise it adds the view
             // rotation plus 180°.
-            return !JaltaRa.SurveyMaths.iszero(this.ViewRotation) ? JaltaRa.SurveyMaths.degrees(rot + this.ViewRotation + 180f) : JaltaRa.SurveyMaths.degrees(rot);
+            return !JaltaRa.SurveyMaths.iszero((double)this.ViewRotation) ? JaltaRa.SurveyMaths.degrees(rot + this.ViewRotation + 180f) : JaltaRa.SurveyMaths.degrees(rot);
         }
 
         public virtual float GetTargetRotationOfView(float rot)
         {
             // The −90 with no view rotation, against +90 with rotation, keeps the arrow and view
             // conventions consistent. Example: rot 90 with no rotation gives 0.
-            return !JaltaRa.SurveyMaths.iszero(this.ViewRotation) ? JaltaRa.SurveyMaths.degrees(rot + this.ViewRotation + 90f) : JaltaRa.SurveyMaths.degrees(rot - 90f);
+            return !JaltaRa.SurveyMaths.iszero((double)this.ViewRotation) ? JaltaRa.SurveyMaths.degrees(rot + this.ViewRotation + 90f) : JaltaRa.SurveyMaths.degrees(rot - 90f);
         }
 
         public virtual bool IsDirectionReversal(double bearing)
@@ -1990,7 +1990,7 @@ namespace DrawTools
         {
             this.CrashSegmentLine = !pos.IsArc;
             bool crashApproaching = this.IsCrashApproaching(pos.DistanceDirect);
-            if (!this.IsCircularCutter && this.Diameter > 0.001)
+            if (!this.IsCircularCutter && (double)this.Diameter > 0.001)
                 crashApproaching = this.IsCrashApproaching(pos.DistanceDirect * 1.75);
             if (crashApproaching)
             {
@@ -2037,7 +2037,7 @@ namespace DrawTools
                 bearing = this.TurnLockBearing;
             this.CrashBearingOverride = bearing;
             // A differing crash bearing replaces the turn lock bearing and releases the lock.
-            if (this.IsTurnLockBearingSet && !JaltaRa.SurveyMaths.issamebearing((double)bearing, this.TurnLockBearing, 0.01))
+            if (this.IsTurnLockBearingSet && !JaltaRa.SurveyMaths.issamebearing((double)bearing, (double)this.TurnLockBearing, 0.01))
             {
                 this.SetTurnLockBearing(bearing);
                 this.ClearLockedBearing();
@@ -2046,7 +2046,7 @@ namespace DrawTools
             {
                 // On a line crash, the override bearing becomes the other segment and the prior
                 // bearing becomes the one being left.
-                if (JaltaRa.SurveyMaths.issamebearingbothdirections((double)CrashBearingOverride, this.SegmentBearings[0], 1.0))
+                if (JaltaRa.SurveyMaths.issamebearingbothdirections((double)CrashBearingOverride, (double)this.SegmentBearings[0], 1.0))
                     CrashPriorBearingOverride = SegmentBearings[1];
                 else
                 {
@@ -2105,7 +2105,7 @@ namespace DrawTools
         public virtual bool IsCloseToCurrentDisplayPosition(double dist)
         {
             // Example: the default adjustment of 0.005 gives a limit of 0.0055.
-            return dist < this._radiusAdjustment * 1.1;
+            return dist < (double)this._radiusAdjustment * 1.1;
         }
 
         public virtual bool IsBearingLockInRange()

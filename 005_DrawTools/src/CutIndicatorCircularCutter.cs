@@ -435,7 +435,7 @@ namespace DrawTools
             for (int i = 0; i < 2; i++)//so we can test if the correction of 180 has worked
             {
                 TempData.TargetRotationArrow = BestSettingPos.ArrowAdjustment;
-                TempData.TargetRotationIndicator = SurveyMaths.degrees(TempData.TargetRotationArrow + BestSettingPos.IndicatorSwingAngle);
+                TempData.TargetRotationIndicator = (float)SurveyMaths.degrees(TempData.TargetRotationArrow + BestSettingPos.IndicatorSwingAngle);
                 if (Math.Abs(BestSettingPos.IndicatorSwingAngle) > 24 || BestSettingPos.IsSwingCorrect(TempData.TargetRotationArrow, TempData.TargetRotationIndicator))
                 {
                     break;
@@ -505,7 +505,7 @@ namespace DrawTools
 
             if (InsideArcNow)
             {
-                if (reversedArc) TempData.TargetBearingScaleComponents = SurveyMaths.degrees(TempData.TargetBearingScaleComponents + 180);
+                if (reversedArc) TempData.TargetBearingScaleComponents = (float)SurveyMaths.degrees(TempData.TargetBearingScaleComponents + 180);
             }
 
             PreviousTargetBearingScaleComponents = TempData.TargetBearingScaleComponents;

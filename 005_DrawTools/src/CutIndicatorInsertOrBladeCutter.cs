@@ -88,7 +88,7 @@ namespace DrawTools
                                 // When the lock bearing lies on the travel line within 1 degree,
                                 // the travel bearing is used so the crash bearing keeps the
                                 // direction of travel.
-                                if (SurveyMaths.issamebearingbothdirections(LastTravelBearing, TurnLockBearing, 1))
+                                if (SurveyMaths.issamebearingbothdirections(LastTravelBearing, (float)TurnLockBearing, 1))
                                 {
                                     SetBestBearingCrash(LastTravelBearing);
                                 }
@@ -124,11 +124,11 @@ namespace DrawTools
 
             if (!IsTurnLockPositionApproaching()) TryClearBestBearing();
 
-            if (SurveyMaths.issamebearingbothdirections(LastTravelBearing, TurnLockBearing, 1))
+            if (SurveyMaths.issamebearingbothdirections(LastTravelBearing, (float)TurnLockBearing, 1))
             {
                 TryClearBestBearing();
             }
-            else if (SurveyMaths.issamebearingbothdirections(travelAvg, TurnLockBearing, 10))
+            else if (SurveyMaths.issamebearingbothdirections(travelAvg, (float)TurnLockBearing, 10))
             {
                 TryClearBestBearing();
             }

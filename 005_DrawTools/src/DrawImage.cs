@@ -132,7 +132,7 @@ namespace DrawTools
             Initialize();
             SetBaseData(drawarea, data.InsertPoint.X, data.InsertPoint.Y, data.Height, data.Rotation);
             Justify = data.Justify;
-            Rotation = data.Rotation;
+            Rotation = (float)data.Rotation;
             TheText = data.Text;
             rectangleWorldSize.Height = (float)data.Height;
             double jval = 0;

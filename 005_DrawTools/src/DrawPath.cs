@@ -336,7 +336,7 @@ namespace DrawTools
             // In smooth mode the segment count and the maximum segment length both limit the chord
             // length. Otherwise only ArcSegmentCount is used.
             if (this.DrawSmoothArcs )
-                coords = JaltaRa.SurveyMaths.arc_segment(ArcSegmentCount,
+                coords = JaltaRa.SurveyMaths.arc_segment(ArcSegmentCount, 
                                             ArcSegmentLengthForSmoothEdge, points[0].ToPointW(), points[1].ToPointW(), points[2].ToPointW(), typeCode);
             else
                 coords = JaltaRa.SurveyMaths.arc_segment(ArcSegmentCount, points[0].ToPointW(), points[1].ToPointW(), points[2].ToPointW(), typeCode);
@@ -1141,7 +1141,7 @@ namespace DrawTools
                             percent = 0.75;
                         if (!JaltaRa.SurveyMaths.iszero(percent))
                         {
-                            double markDim = drawArea.DcmMng.ScaledPointCross * 5;
+                            double markDim = (double)drawArea.DcmMng.ScaledPointCross * 5;
                             JaltaRa.SurveyMaths.polar(east - prevEast, north - prevNorth, ref bearing, ref distance);
                             stepX = 0;
                             stepY = 0;

@@ -282,7 +282,7 @@ namespace DrawTools {
             if ( pen == -1 || symix == -1 ) {  // pen or symbol are not set skip.
                 return;
             }
-            dac.SymMng.DrawPointSymbol(null, g, dcm, pen, symix, GetPointD( start ), BitmapNotScreen );
+            dac.SymMng.DrawPointSymbol( null, g, dcm, pen, symix, GetPointD( start ), BitmapNotScreen );
         }
 
         /// <summary>
@@ -1221,7 +1221,7 @@ namespace DrawTools {
         public void SetHeight( int ix, float data ) {
             if ( Heights != null ) {
                 while ( Heights.Count <= ix ) {
-                    Heights.Add(0);
+                    Heights.Add( 0 );
                 }
                 Heights[ix] = data;
             }

@@ -5377,7 +5377,7 @@ namespace DrawTools
 
 		public void GetScreenCentre(ref double we, ref double wn, ref double width)
 		{
-            mcd.MChead.GetScreenCentre(ref we, ref wn, ref width);
+			mcd.MChead.GetScreenCentre(ref we, ref wn, ref width);
 		}
 
 		public List<string> GetAllFontFamilyNames(string func)

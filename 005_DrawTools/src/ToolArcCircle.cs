@@ -285,7 +285,7 @@ namespace DrawTools
                             }
                             p1 = new PointD(centrept.X + rad, centrept.Y);
                             // The readout shows the diameter, e.g. a radius of 1.5 gives 3.0.
-                            drawArea.DgsMng.DGSReadoutQD = rad * 2.0f;
+                            drawArea.DgsMng.DGSReadoutQD = (double)(rad * 2.0f);
                         }
                         else if (Tracker.CurrentEntity.GetValidPointNo(ARC_FROM) != 0)
                         {

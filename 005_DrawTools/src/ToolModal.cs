@@ -76,7 +76,7 @@ namespace DrawTools
                     InputForm = drawArea.FormFactory.CreateForm(ToolType, ex);
                 }
                 // The digit n chooses the About variant: 0 is plain, 1 is Merge, 2 is Volume.
-                InputForm.SetExtraData("CurrentFunction." + n.ToString(), drawArea.GetModalToolData());
+                InputForm.SetExtraData("CurrentFunction." + n.ToString(),drawArea.GetModalToolData());
                 InputForm.ShowViewDialog(drawArea.Owner);
             }
             else if (ex == "SaveSymbol")

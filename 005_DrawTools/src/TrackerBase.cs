@@ -456,7 +456,7 @@ namespace DrawTools
                 var tempPoint = drawArea.LayerMng.FindEntity(ptno);
                 if (tempPoint != null)
                 {
-                    return tempPoint.GetPointD(0);
+                    return tempPoint.GetPointD(0)  ;
                 }
             }
 

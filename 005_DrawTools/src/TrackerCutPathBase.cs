@@ -509,7 +509,7 @@ namespace DrawTools
                     ciData.SetState(CutState.ShowCircle);
                     JaltaRa.SurveyMaths.polar(ciData.CurrentCentre, circleCentre, ref BearingReadout, ref DistanceReadout);
                     DistanceReadout += PathMng.SecondOffset;
-                    ciData.CentreCircleOffsetBearing = BearingReadout;
+                    ciData.CentreCircleOffsetBearing = (float)BearingReadout;
                     ciData.CentreCircleOffsetDistance = (float)Math.Abs(DistanceReadout);
                 }
                 ciData.TooFarAway = true;
@@ -609,7 +609,7 @@ namespace DrawTools
                 }
                 // end of changes
 
-                this.BearingReadout = ciData.GetBearingReadout(PathMng);
+                this.BearingReadout = (float)ciData.GetBearingReadout(PathMng);
                 ciData.SetTargetFinalRotationAdjustment(DistanceReadout, BearingReadout, ciData.CurrentOffset,
                     PathMng.IsLockedVertexSet, PathMng.GetLockedVertexBearing());
                 ciData.SetSegmentIsOnTheLeft(PathMng, DistanceReadout);
@@ -938,7 +938,7 @@ namespace DrawTools
                 // removing anything.
                 if ( GuideEntities[circleStart].GetType().Equals(typeof(Draw2PointArc)) ) // seems to be possible something else is in the positioen
                 {
-                    Entity entity = GuideEntities[circleStart];
+                    Entity entity = GuideEntities[circleStart]  ;
                     if ( entity != null )
                     {
                         long id = entity.ID;
@@ -1449,7 +1449,7 @@ namespace DrawTools
                 return;
 
             JaltaRa.PointD LineOfResponsibilityPt1 = PathMng.GetLockedVertexPointD();
-            if (LineOfResponsibilityPt1 == null )
+            if ( LineOfResponsibilityPt1 == null )
                 return;
 
             bool isCutterCircular = PathMng.IsLathe && PathMng.IsCutterCircular;

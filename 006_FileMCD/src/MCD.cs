@@ -5888,7 +5888,7 @@ namespace File_MCD
 
         public Dictionary<uint, TrianglePointHeight> GetTriangleBoundaryPoints()
             {
-            return GetTriangleBoundaryPoints(null);
+            return GetTriangleBoundaryPoints( null );
             }
 
         public Dictionary<uint, TrianglePointHeight> GetTriangleBoundaryPoints( string SurfaceName )
@@ -5924,7 +5924,7 @@ namespace File_MCD
 
         public ArrayList GetTrianglePoints()
             {
-            return GetTrianglePoints(null);
+            return GetTrianglePoints( null );
             }
 
         public ArrayList GetTrianglePoints( string SurfaceName )

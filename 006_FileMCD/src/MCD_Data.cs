@@ -286,7 +286,7 @@ namespace File_MCD
 				
 				foreach(MCtext t in l.texts)
 				{  
-					t.Save(wtr,t.str,t.rot, t.texttype, t.chain);
+					t.Save(wtr,t.str,t.rot,t.texttype,t.chain);
 				}
 				
 				

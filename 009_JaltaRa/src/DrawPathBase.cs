@@ -756,7 +756,7 @@ namespace JaltaRa
 
             if(pathDataEasts.Count > 0)
             {
-                if(pathDataItemCounts[pathDataItemCounts.Count - 1] == 1)
+                if(pathDataItemCounts[ pathDataItemCounts.Count - 1] == 1)
                 {
                     e = (double) pathDataEasts[ pathDataEasts.Count - 1];
                     n = (double) pathDataNorths[ pathDataNorths.Count - 1];
@@ -792,7 +792,7 @@ namespace JaltaRa
 
             if(pathDataEasts.Count > 0)
             {
-                if(pathDataItemCounts[pathDataItemCounts.Count - 1] == 1)
+                if(pathDataItemCounts[ pathDataItemCounts.Count - 1] == 1)
                 {
                     e = (double) pathDataEasts[ pathDataEasts.Count - 1];
                     n = (double) pathDataNorths[ pathDataNorths.Count - 1];
@@ -1967,7 +1967,7 @@ Schematic for splitting a segment.
             //count up to the start node
             for(int fx = 0; fx < startpos; ++fx)
             {
-                int count = pathDataItemCounts[fx];
+                int count = pathDataItemCounts[ fx ];
 
                 ++coordpos;
                 if(count == 3)
@@ -1983,7 +1983,7 @@ Schematic for splitting a segment.
             itempos += startpos;
             for(int ex = startpos; ex < endpos; ++ex)
             {
-                int count = pathDataItemCounts[ex];
+                int count = pathDataItemCounts[ ex ];
                 char type = '1';
 
                 ptnos[ pix ] = GetPointNo(itempos);
@@ -2685,7 +2685,7 @@ Schematic for splitting a segment.
             //arcs not supported at the moment
             for(int ix1 = 0; ix1 < pathDataItemCounts.Count; ++ix1)
             {
-                if(pathDataItemCounts[ix1] != 1)
+                if(pathDataItemCounts[ ix1 ] != 1)
                 {
                     throw(new Exception("Path function IsInside() called with arcs present"));
                 }
@@ -2735,7 +2735,7 @@ Schematic for splitting a segment.
 
             if(pathDataItemCounts.Count > 0)
             {
-                int count = pathDataItemCounts[pathDataItemCounts.Count - 1];
+                int count = pathDataItemCounts[ pathDataItemCounts.Count - 1 ];
 
                 pathDataItemCounts.RemoveAt(pathDataItemCounts.Count - 1);
 
@@ -2752,14 +2752,14 @@ Schematic for splitting a segment.
                 if(pathDataAreas.Count > 0)
                 {
                     int index = pathDataAreas.Count - 1;
-                    area = pathDataAreas[index];
+                    area = (double) pathDataAreas[ index ];
                     pathDataAreas.RemoveAt(index);
                 }
 
                 if(pathDataPerimeters.Count > 0)
                 {
                     int index = pathDataPerimeters.Count - 1;
-                    perimeter = pathDataPerimeters[index];
+                    perimeter = (double) pathDataPerimeters[ index ];
                     pathDataPerimeters.RemoveAt(index);
                 }
 
@@ -3256,7 +3256,7 @@ Schematic for splitting a segment.
             {
                 badnode = IsBadNodes() && pathBadNodes.Contains(vertexPos);
 
-                if(pathDataItemCounts[vertexPos] == 1)//it's a line
+                if(pathDataItemCounts[ vertexPos ] == 1)//it's a line
                 {
                     node = new DrawPathPointNode('1',
                                                 (double)pathDataEasts[ coordPos ],
@@ -3302,7 +3302,7 @@ Schematic for splitting a segment.
                 coordPos < pathDataEasts.Count &&
                 itemsPos < pathDataItems.Count)//just in case
             {
-                if(pathDataItemCounts[vertexPos] == 1)//it's a line
+                if(pathDataItemCounts[ vertexPos ] == 1)//it's a line
                 {                 
                     return new DrawPathNode('1',
                                              (double)pathDataEasts[ coordPos ],
@@ -3659,7 +3659,7 @@ Schematic for splitting a segment.
 
                 if(ix == 1)//first one of the beginning pair tangent only uses the first coord
                 {
-                    if(pathDataItemCounts[ix] == 1)//arc is false
+                    if(pathDataItemCounts[ ix ] == 1)//arc is false
                     {
                         if(isClosed)//use last segment for tangents and first for the new segment
                         {
@@ -3680,7 +3680,7 @@ Schematic for splitting a segment.
                             npt.Copy(eb - ie, nb - ine);
                         }
                     }
-                    else if((pathDataItemCounts[ix] == 3) && (veastcount > eix))//arc is true
+                    else if((pathDataItemCounts[ ix ] == 3) && (veastcount > eix))//arc is true
                     {
                         arc3rdEast = (double) pathDataEasts[ eix ];
                         arc3rdNorth = (double) pathDataNorths[ eix ];
@@ -3723,7 +3723,7 @@ Schematic for splitting a segment.
                 // closed path also records the first point as the new start.
                 if(ix == pathDataItemCounts.Count - 1)// second from the beginning of the endpairs
                 {
-                    if(pathDataItemCounts[ix] == 1)//arc is false so calc bearings at the end
+                    if(pathDataItemCounts[ ix ] == 1)//arc is false so calc bearings at the end
                     {
                         if(isClosed)//use last segment for tangents and first for the new segment
                         {
@@ -3740,7 +3740,7 @@ Schematic for splitting a segment.
                             pp1.Copy(ee + ie, ne + ine);
                         }
                     }
-                    else if((pathDataItemCounts[ix] == 3) && (veastcount > eix))//coordinates array greater than the index
+                    else if((pathDataItemCounts[ ix ] == 3) && (veastcount > eix))//coordinates array greater than the index
                     {
                         arc3rdEast = (double) pathDataEasts[ eix ];
                         arc3rdNorth = (double) pathDataNorths[ eix ];
@@ -3778,7 +3778,7 @@ Schematic for splitting a segment.
                         }
                     }
                 }
-                else if(ix > 1 && (pathDataItemCounts[ix] == 3))
+                else if(ix > 1 && (pathDataItemCounts[ ix ] == 3))
                 {
                     ++eix;// skip the arc centre coordinate
                     iix += 2;

@@ -135,7 +135,7 @@ namespace Base
 
             // calc_transform returns the scale it used. Because the reference points are marked
             // unset, that is the tscale of 1 passed in.
-            tscale = calc_transform(ref rotation, ref tscale);
+            tscale = (double)calc_transform(ref rotation, ref tscale);
             SetUnityScale(true);
         }
 
@@ -159,7 +159,7 @@ namespace Base
             rotation = 0;
             tscale = scale;
             // rotation is 0, so b comes out as 0 and a equals the scale.
-            tscale = calc_transform(ref rotation, ref tscale);
+            tscale = (double)calc_transform(ref rotation, ref tscale);
         }
 
         /// <summary>

@@ -337,7 +337,7 @@ namespace DrawTools
             MILLIMETRE_CONVERT = File_MCD.MC_Constants.MC_MILLIMETRE_CONVERT;
             // The ratio of drawing units to millimetre units. The casts keep the division in
             // floating point.
-            DRAWING_SCALE_ADJUST = DRAWING_CONVERT / MILLIMETRE_CONVERT;
+            DRAWING_SCALE_ADJUST = (double)DRAWING_CONVERT / (double)MILLIMETRE_CONVERT;
             // The same two values are pushed into both libraries so that their unit conversions
             // agree.
             File_MCD.MC_Constants.SetConstants(MILLIMETRE_CONVERT, DRAWING_CONVERT);
@@ -619,8 +619,8 @@ namespace DrawTools
             // 1700x900.
             if (!this.App.LockDrawingSize && _deviceSize.Width != currentDrawingSize.Width)
             {
-                float ratioX = _deviceSize.Width / (float)(currentDrawingSize.Width);
-                float ratioY = _deviceSize.Height / (float)(currentDrawingSize.Height);
+                float ratioX = (float)(_deviceSize.Width) / (float)(currentDrawingSize.Width);
+                float ratioY = (float)(_deviceSize.Height) / (float)(currentDrawingSize.Height);
 
                 if (this.App.AllowDrawingToStretch)
                 {

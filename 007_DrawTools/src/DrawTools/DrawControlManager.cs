@@ -542,7 +542,7 @@ namespace DrawTools
                 return data;
             }
             Base.RotationManager matrix = new Base.RotationManager();
-            matrix.Set(DisplayXCentre, DisplayYCentre, App.CutRotationDegrees, false);
+            matrix.Set((double)DisplayXCentre, (double)DisplayYCentre, App.CutRotationDegrees, false);
             matrix.RotateWorldCoordinates(ref data.X, ref data.Y);
             return data;
         }
@@ -1084,7 +1084,7 @@ namespace DrawTools
             {
                 // The height is inflated in proportion to the toolbar's share of the drawing. A 50
                 // pixel toolbar on a 500 pixel drawing gives 1 + 0.1 * 1.25 = 1.125.
-                double inflate = 1d + toolbarsize.Height / (double)DrawingRectangle.Height * 1.25;
+                double inflate = 1d + (double)toolbarsize.Height / (double)DrawingRectangle.Height * 1.25;
                 headIn.InflateHeight(inflate, true);
             }
             else
@@ -1837,14 +1837,14 @@ namespace DrawTools
         {
             return new Base.Drawing.PointF[3] {
                 new Base.Drawing.PointF(ViewStart.X, ViewStart.Y),
-                new Base.Drawing.PointF(ViewStart.X + (float)DrawingRectangle.Width, ViewStart.Y),
-                new Base.Drawing.PointF(ViewStart.X, ViewStart.Y + (float)DrawingRectangle.Height)};
+                new Base.Drawing.PointF((float)ViewStart.X + (float)DrawingRectangle.Width, ViewStart.Y),
+                new Base.Drawing.PointF(ViewStart.X, (float)ViewStart.Y + (float)DrawingRectangle.Height)};
         }
         public Base.Drawing.RectangleF GetZoomSourceRectangle()
         {
             if (!PaintMng.ZoomInProgress)
             {
-                return new Base.Drawing.RectangleF(0f, 0f, DrawingRectangle.Width, DrawingRectangle.Height);
+                return new Base.Drawing.RectangleF(0f, 0f, (float)DrawingRectangle.Width, (float)DrawingRectangle.Height);
             }
             Base.Drawing.PointF from = WorldToBitmapF2(PaintMng.ZoomStartFrom);
             Base.Drawing.PointF to = WorldToBitmapF2(PaintMng.ZoomStartTo);
@@ -1984,7 +1984,7 @@ namespace DrawTools
                 Base.Drawing.PointF location = new Base.Drawing.PointF(DrawingRectangle.Width * -inflate, DrawingRectangle.Height * -inflate);
                 return new Base.Drawing.RectangleF(location.X, location.Y, DrawingRectangle.Width * inflate * 2f, DrawingRectangle.Height * inflate * 2f);
             }
-            return new Base.Drawing.RectangleF(0f, 0f, DrawingRectangle.Width, DrawingRectangle.Height);
+            return new Base.Drawing.RectangleF(0f, 0f, (float)DrawingRectangle.Width, (float)DrawingRectangle.Height);
         }
         public JaltaRa.PointI GetDisplayDeviceCentrePoint()
         {
@@ -2249,7 +2249,7 @@ namespace DrawTools
         {
             // The percent conversion cancels out, leaving the configured width times 1.1. For
             // example, 20 pixels gives about 22, and float truncation can drop one.
-            float a = this.PgmSet.SnapHandleWidth / (float)this.pixelsPerInchX*100f;
+            float a = (float)this.PgmSet.SnapHandleWidth/(float)this.pixelsPerInchX*100f;
             return (int)((float)this.pixelsPerInchX*a*1.1f/100f);
         }
         public double GetAdjustedSnapHandleWorldWidth()
@@ -2444,15 +2444,15 @@ namespace DrawTools
                     else
                     {
                         return new float[3]{
-                            this.GetPixelsForPaperHeight(CurrentPlot.DXF_Point_Number_Paper_Height, true),
-                            this.GetPixelsForPaperHeight(CurrentPlot.DXF_Spot_Paper_Height, true),
-                            this.GetPixelsForPaperHeight(CurrentPlot.DXF_Point_Code_Paper_Height, true)};
+                            (float)this.GetPixelsForPaperHeight(CurrentPlot.DXF_Point_Number_Paper_Height, true),
+                            (float)this.GetPixelsForPaperHeight(CurrentPlot.DXF_Spot_Paper_Height, true),
+                            (float)this.GetPixelsForPaperHeight(CurrentPlot.DXF_Point_Code_Paper_Height, true)};
                     }
                 }
                 return new float[3]{
-                    this.GetPixelsForPaperHeight(PgmSet.GetViewSettings.FontHeightPoint, true),
-                    this.GetPixelsForPaperHeight(PgmSet.GetViewSettings.FontHeightHeight, true),
-                    this.GetPixelsForPaperHeight(PgmSet.GetViewSettings.FontHeightCode, true)};
+                    (float)this.GetPixelsForPaperHeight(PgmSet.GetViewSettings.FontHeightPoint, true),
+                    (float)this.GetPixelsForPaperHeight(PgmSet.GetViewSettings.FontHeightHeight, true),
+                    (float)this.GetPixelsForPaperHeight(PgmSet.GetViewSettings.FontHeightCode, true)};
             }
         }
         public string[] PointAttributeFontNames
@@ -3222,8 +3222,8 @@ namespace DrawTools
             {
                 // The console scale is the screen size over the configured base size. For example,
                 // 1920 over 1280 gives 1.5.
-                ConsoleScale.X = primaryScreenSize.Width / (double)DGS.consoleBaseScaleX;
-                ConsoleScale.Y = primaryScreenSize.Height / (double)DGS.consoleBaseScaleY;
+                ConsoleScale.X = (double)primaryScreenSize.Width / (double)DGS.consoleBaseScaleX;
+                ConsoleScale.Y = (double)primaryScreenSize.Height / (double)DGS.consoleBaseScaleY;
             }
         }
 

@@ -123,7 +123,7 @@ namespace DrawTools
         {
             Initialize();
             Settings(drawarea);
-            SetBaseData(drawarea, data.InsertPoint.X, data.InsertPoint.Y, data.Height, data.Rotation);
+            SetBaseData(drawarea, data.InsertPoint.X, data.InsertPoint.Y, data.Height, (double)data.Rotation);
             Justify = data.Justify;
             _theText = data.Text;
             SetFont(null, data.font, data.bold, data.italic, data.underline, data.strikethrough);
@@ -398,7 +398,7 @@ namespace DrawTools
             float DegRot = 0.0f;
             // Rotation 90 is the upright bearing. DegRot stays 0 unless the text or the view is
             // turned, which avoids rotating the paths for the common case.
-            if((!JaltaRa.SurveyMaths.issamebearing(this.Rotation, 90.0))||(!JaltaRa.SurveyMaths.issamebearing(dcm.Rotation,0)))
+            if((!JaltaRa.SurveyMaths.issamebearing((double)this.Rotation,90.0))||(!JaltaRa.SurveyMaths.issamebearing(dcm.Rotation,0)))
             {
                 // Screen angle is the bearing offset from upright less the view rotation. For
                 // example, Rotation 135 with view 0 gives 45.
@@ -619,7 +619,7 @@ namespace DrawTools
                     break;
                 case File_MCD.MC_Constants.TextImageAnchorAttributeEnum.CentreRight:
                     frameinsertpointX -= rectangleSize.Width;
-                    textdrawpointX -= adjustWidth;
+                    textdrawpointX -= (float)adjustWidth;
                     frameinsertpointY -= (float)(rectangleSize.Height / 2);
                     break;
                 case File_MCD.MC_Constants.TextImageAnchorAttributeEnum.TopLeft:
@@ -893,7 +893,7 @@ namespace DrawTools
                 // The fallback is 0.25 for plots, since plots use millimetres, and 12 for screen
                 // pixels.
                 drawHeight = dcm.GetPixelsForPaperHeight(this.Height, HeightIsFixed);
-                if (JaltaRa.SurveyMaths.iszero(drawHeight))
+                if (JaltaRa.SurveyMaths.iszero((double)drawHeight))
                 {
                     drawHeight = dcm.PlotActive ? 0.25f : 12f;
                 }
@@ -962,15 +962,15 @@ namespace DrawTools
         {
             
             Base.Drawing.RectangleF frameRectangle = new Base.Drawing.RectangleF(this.FrameDrawInsertPointf.X, this.FrameDrawInsertPointf.Y, this.rectangleSize.Width, rectangleSize.Height);
-            if (JaltaRa.SurveyMaths.isequal(this.Rotation, 90.0))
+            if (JaltaRa.SurveyMaths.isequal((double)this.Rotation, 90.0))
             {
-                return frameRectangle.Contains(point.X, point.Y);
+                return frameRectangle.Contains((float)point.X, (float)point.Y);
             }
             double coordE = 0.0;
             double coordN = 0.0;
             double pointBearing = 0.0;
             double pointDistance = 0.0;
-            JaltaRa.SurveyMaths.polar((this.FrameInsertRotatePointf.X - ((double)point.X)), -1 * (this.FrameInsertRotatePointf.Y - ((double)point.Y)), ref pointBearing, ref pointDistance);
+            JaltaRa.SurveyMaths.polar((this.FrameInsertRotatePointf.X - ((double)point.X)), ((double)-1) * (this.FrameInsertRotatePointf.Y - ((double)point.Y)), ref pointBearing, ref pointDistance);
             JaltaRa.SurveyMaths.coord(pointBearing + JaltaRa.SurveyMaths.degrees(90f - this.Rotation), pointDistance, ref coordE, ref coordN);
             return frameRectangle.Contains((float)(this.FrameInsertRotatePointf.X - (float)coordE), (float)(this.FrameInsertRotatePointf.Y - (coordN * -1.0)));
         }
@@ -1044,7 +1044,7 @@ namespace DrawTools
             JaltaRa.PointD handlePoint = new JaltaRa.PointD((double)x, (double)y);
             // Rotates the handle about the frame rotate point by (Rotation - 90), which is the
             // opposite sign from the hit test. The result is truncated to int pixels.
-            if (!JaltaRa.SurveyMaths.isequal(this.Rotation, 90.0))
+            if (!JaltaRa.SurveyMaths.isequal((double)this.Rotation, 90.0))
             {
                 double coordE = 0.0;
                 double coordN = 0.0;

@@ -44,7 +44,7 @@ namespace DrawTools
                 if (imgObj != null)
                 {
                     // The marker image is drawn at a fixed console position scaled to the screen.
-                    DrawingToolsEx.DrawImage(g, imgObj, (int)(550 * this.ConsoleScale.X), (int)(20 * this.ConsoleScale.Y), (int)(imgObj.Width * this.ConsoleScale.X), (int)(imgObj.Height * this.ConsoleScale.Y), 0, 0, imgObj.Width, imgObj.Height);
+                    DrawingToolsEx.DrawImage(g, imgObj, (int)(550 * this.ConsoleScale.X), (int)(20 * this.ConsoleScale.Y), (int)((float)imgObj.Width * this.ConsoleScale.X), (int)((float)imgObj.Height * this.ConsoleScale.Y), 0, 0, imgObj.Width, imgObj.Height);
                 }
             }
         }

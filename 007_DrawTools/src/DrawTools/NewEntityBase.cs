@@ -685,7 +685,7 @@ namespace DrawTools
                     // only set the height if not using toolbar. Because toolbar shows the actual height.
                     if (!UseToolBar)
                     {
-                        Height = mcPointFrom.height;
+                        Height = (float)mcPointFrom.height;
                         Store("Height", Height.ToString());
                     }
 

@@ -244,7 +244,7 @@ namespace DrawTools
                 // height and is not contoured.
                 if (SurveyMaths.isequal(rawObservation.prismht, -9.0) || instrumentSetup.observation2d == 1)
                 {
-                    this.gob.hf = this.App.PgmSet.NULLHeightWorld;
+                    this.gob.hf = (float)this.App.PgmSet.NULLHeightWorld;
                     this.gob.contour = 'N';
                 }
                 else
@@ -363,7 +363,7 @@ namespace DrawTools
                             drawArea.LayerMng.SetCurrentLayer(lastlayerid, false);
                             if (!rawObservation.targetHeightSet)
                             {
-                                this.gob.hf = fpt.height;
+                                this.gob.hf = (float)fpt.height;
                                 this.gob.contour = fpt.cont;
                             }
                             if (!rawObservation.targetPointCodeSet)
@@ -453,7 +453,7 @@ namespace DrawTools
                                             rawObservation.ptno = prevPt; // update to this point
                                             if (!rawObservation.targetHeightSet)
                                             {
-                                                this.gob.hf = fpt.height;
+                                                this.gob.hf = (float)fpt.height;
                                                 this.gob.contour = fpt.cont;
                                             }
                                             if (!rawObservation.targetPointCodeSet)
@@ -470,7 +470,7 @@ namespace DrawTools
                                             this.gob.nf = (this.gob.nf + fpt.north) / 2;
                                             if (!(SurveyMaths.issamepoint(this.gob.hf, this.App.PgmSet.NULLHeightWorld) || SurveyMaths.issamepoint(fpt.height, this.App.PgmSet.NULLHeightWorld)))
                                             {
-                                                this.gob.hf = (this.gob.hf + fpt.height) / 2;
+                                                this.gob.hf = (float)((this.gob.hf + fpt.height) / 2);
                                             }
                                         }
                                     }
@@ -663,7 +663,7 @@ namespace DrawTools
                                 // before-previous − previous.
                                 this.gob.ef = fpt1.east + fpt3.east - fpt2.east;
                                 this.gob.nf = fpt1.north + fpt3.north - fpt2.north;
-                                this.gob.hf = this.App.PgmSet.NULLHeightWorld;
+                                this.gob.hf = (float)this.App.PgmSet.NULLHeightWorld;
                                 uint newptno1 = AddNewWorldPoint(drawArea, drawArea.LayerMng, drawArea.MCDMng, this.gob.ef,
                                     this.gob.nf, this.gob.hf, (this.gob.contour == 'Y'),
                                     0,
@@ -729,7 +729,7 @@ namespace DrawTools
 
                             this.gob.ef = easttemp;
                             this.gob.nf = northtemp;
-                            this.gob.hf = this.App.PgmSet.NULLHeightWorld;
+                            this.gob.hf = (float)this.App.PgmSet.NULLHeightWorld;
                             uint newptno = AddNewWorldPoint(drawArea, drawArea.LayerMng, drawArea.MCDMng, this.gob.ef,
                                 this.gob.nf, this.gob.hf, false,
                                 0, this.CodeReturn(this.codelength, descip, ptlayer, Dataud.comment),

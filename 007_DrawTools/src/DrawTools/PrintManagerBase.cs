@@ -569,8 +569,8 @@ namespace DrawTools
                             DrawingToolsEx.TransformPointsToPaper(1, worldPt, borderCentre, Pg.Height, scale);
                             // Images are inserted at their top-left in world terms, so the height
                             // is subtracted to get the paper corner the draw call expects.
-                            worldPt[0].Y -= (image.Height / 0.0254F);
-                            image.Draw(graphic, printDcmMng, penBlack, new Base.Drawing.RectangleF((float)worldPt[0].X, (float)worldPt[0].Y, (float)image.Width / 0.0254F, image.Height / 0.0254F), true);
+                            worldPt[0].Y -= ((float)image.Height / 0.0254F);
+                            image.Draw(graphic, printDcmMng, penBlack, new Base.Drawing.RectangleF((float)worldPt[0].X, (float)worldPt[0].Y, (float)image.Width / 0.0254F, (float)image.Height / 0.0254F), true);
                         }
                     }
                 }
@@ -701,7 +701,7 @@ namespace DrawTools
                                 drawArea.SymMng.PlotPointSymbol(dxfExport, graphic, printDcmMng, penBlack,
                                                       northMCSym, northPointOffset,
                                                       new JaltaRa.PointD(originX, originY),
-                                                      (float)(csPlot.PlotTextScale / CommonSettings.CSconstants.MCD_MILLIMETRE_CONVERT),
+                                                      (float)((float)csPlot.PlotTextScale / CommonSettings.CSconstants.MCD_MILLIMETRE_CONVERT),
                                                       csPlot.PlotTextRotation);
                             }
                         }
@@ -752,7 +752,7 @@ namespace DrawTools
                         drawArea.SymMng.PlotPointSymbol(null, graphic, printDcmMng, penBlue,
                                               northMCSym, northPointOffset,
                                               new JaltaRa.PointD(originX, originY),
-                                              (float)(csPlot.PlotTextScale / CommonSettings.CSconstants.MCD_MILLIMETRE_CONVERT),
+                                              (float)((float)csPlot.PlotTextScale / CommonSettings.CSconstants.MCD_MILLIMETRE_CONVERT),
                                               csPlot.PlotTextRotation);
                     }
                     drawArea.LayerMng.SetPensAndPlotToPrinter(graphic, printDcmMng, true);

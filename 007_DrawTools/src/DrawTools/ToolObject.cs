@@ -1799,7 +1799,7 @@ namespace DrawTools
 					{
 						// After a row, the base corners move up one sheet step and the column
 						// shift resets.
-						twod0[j].Y += plot.height - overlap;
+						twod0[j].Y += (float)(plot.height - overlap);
 						twod[j].X = twod0[j].X; twod[j].Y = twod0[j].Y;
 					}
 				}//next row

@@ -2328,7 +2328,7 @@ namespace DrawTools
             e3 = 0; n3 = e3; n2 = n3; e2 = n2; n1 = e2; e1 = n1;
             float h1, h2, h3, height;
             h3 = 0; h2 = h3; h1 = h2;
-            height = App.PgmSet.NULLHeightWorld; commonPoint = 0;
+            height = (float)App.PgmSet.NULLHeightWorld; commonPoint = 0;
             bool ondivide = false;
             // The first triangle that contains the point wins. If none contains it, the height
             // stays at NULLHeightWorld and commonPoint stays 0.

@@ -378,7 +378,7 @@ namespace DrawTools
                     && attrs[1].Length > 0 && attrs[3].Length > 0);
 
 
-            float textHeight = heights[attrIndex] * 1f; // height in file is always inches 0.25f;
+            float textHeight = (float)heights[attrIndex] * 1f; // height in file is always inches 0.25f;
 
             double controlLineLength = 0;
             if (stack)

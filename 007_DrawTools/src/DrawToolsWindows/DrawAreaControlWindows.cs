@@ -168,7 +168,7 @@ namespace DrawToolsWindows
         #region windows backward compatibility
         public override object GetView()
         {
-            return drawAreaView;
+            return drawAreaView  ;
         }
         public override bool ViewInvokeRequired()
         {

@@ -437,7 +437,7 @@ namespace DrawToolsWindows
 					foreach (ListViewItem lvi in this.listViewCodes.SelectedItems)
 					{
 						var Key = (long) lvi.Tag;
-						var codeEnt = this.listCodes.ReadRecord(Key);
+						var codeEnt = this.listCodes.ReadRecord (Key);
 						if (delete)
 						{
 							if (codeEnt.DefaultEntry)
@@ -673,7 +673,7 @@ namespace DrawToolsWindows
 						}
 						//--------
 						long layerid = listLayer.GetNewLayerKey (currentEditEntity.layername);
-						ListCodeEntity layerEntity = listCodes.ReadRecord(layerid);
+						ListCodeEntity layerEntity = listCodes.ReadRecord (layerid);
 						if (layerEntity != null)
 						{
 							layerEntity.DefaultEntry = false;
@@ -716,7 +716,7 @@ namespace DrawToolsWindows
 		{
 			// Each layer is stored in the code list as well, under the layer's own key. An entry
 			// is created here on first store.
-			var laycode = listCodes.ReadRecord(lay.Key);
+			var laycode = listCodes.ReadRecord (lay.Key);
 			if (laycode == null)
 			{
 				laycode = new ListCodeEntity (lay.Key);

@@ -582,7 +582,7 @@ namespace DrawToolsWindows
 			// Contents holding both '<' and '>' are edited in the XML input form. Null or other
 			// contents use the plain text form.
 			using (MCModalForm form = (obj.Contents != null && obj.Contents.Contains("<") && obj.Contents.Contains(">")) ?
-                new FrmInputXMLSetting(Dac, "", false, true) : //allow xml input
+				new FrmInputXMLSetting(Dac, "", false, true) : //allow xml input
 				new FrmInputSetting(Dac, "", false, true))
 			{
 				form.SendCommand("InputForm.InternalFlag.True");

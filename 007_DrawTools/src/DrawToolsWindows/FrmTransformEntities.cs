@@ -88,7 +88,7 @@ namespace DrawToolsWindows
             {
                 // When the form opens to add, the current selection is forced instead of the
                 // previously used point selection.
-                listSelection.SelectItem(cbSelection, File_MCD.MC_Constants.LayerCurrentSelectionKey);
+                listSelection.SelectItem(cbSelection,File_MCD.MC_Constants.LayerCurrentSelectionKey);
             }
             else
             {

@@ -251,16 +251,16 @@ namespace JaltaRa.DataRecorder
         {
             Tools.sprintf(ref this.works2, "%cCT%c%s%c", new object[4]
             {
-         1,
-         2,
-         str,
-         3
+        1,
+        2,
+        str,
+        3
             });
             Tools.sprintf(ref this.works, "%s%c%c\r\n", new object[3]
             {
-         this.works2,
-         this.calcBCC( this.works2, glb.DATAREC),
-         4
+        this.works2,
+        this.calcBCC(this.works2, glb.DATAREC),
+        4
             });
             return this.works;
         }
@@ -269,9 +269,9 @@ namespace JaltaRa.DataRecorder
         {
             Tools.sprintf(ref this.works, "%cCT%c=%c", new object[3]
             {
-         1,
-         6,
-         4
+        1,
+        6,
+        4
             });
             return this.works;
         }

@@ -84,7 +84,7 @@ namespace Base.WindowsOnly
 		private void createPen()
 		{
 			Base.Drawing.Color Color = this.Color;
-			System.Drawing.Color clr = Base.Drawing.ColorTools.FromBaseColor(Color);
+			System.Drawing.Color clr =    Base.Drawing.ColorTools.FromBaseColor( Color );
 			float thickness = this.Width;
 
 			if ( this.GreyScale )

@@ -136,7 +136,7 @@ namespace DrawTools.Entities
             // enumeration never see it.
             if (index == _defaultKey)
             {
-                _defaultValue = obj;
+                _defaultValue = (float) obj;
                 return;
             }
             ArrayBag.AddOrUpdate(index, obj, (k, v) => v = obj);

@@ -625,7 +625,7 @@ namespace File_MCD.LX
                 // beyond the array length are ignored.
                 if (j < coords.Length && double.TryParse(item, out tempdata))
                 {
-                    coords[j] = tempdata;
+                    coords[j] = (double)tempdata;
                     if (j == 2)
                         hasheight = true;
                     j++;
