@@ -714,7 +714,7 @@ namespace DrawTools
                             double bng = 0.0;
                             double endBearing = 0.0;
                             double chordBearing = 0.0;
-                            double num9 = 0.0;
+                            double distance = 0.0;
                             int validPointCount = 0;
                             MCfilept startPoint = MCDMng.GetFilePoint(draw2PointArc.GetPointNo(0));
                             if (startPoint != null && startPoint.IsValid())
@@ -741,14 +741,14 @@ namespace DrawTools
                                 // BRG is the bearing of the chord from point 0 to point 2. It
                                 // stays 0 unless all three arc points resolve to valid file
                                 // points.
-                                SurveyMaths.polar(endPoint.east - startPoint.east, endPoint.north - startPoint.north, ref chordBearing, ref num9);
-                                bool chordIsZero = SurveyMaths.iszero(num9);
+                                SurveyMaths.polar(endPoint.east - startPoint.east, endPoint.north - startPoint.north, ref chordBearing, ref distance);
+                                bool chordIsZero = SurveyMaths.iszero(distance);
                                 // Point 1 is used as the centre. The radius written is the mean of
                                 // the centre-to-start and centre-to-end distances. For example,
                                 // 10.02 and 9.98 give 10.00.
                                 SurveyMaths.polar(startPoint.east - centrePoint.east, startPoint.north - centrePoint.north, ref bng, ref startRadius);
-                                SurveyMaths.polar(endPoint.east - centrePoint.east, endPoint.north - centrePoint.north, ref endBearing, ref num9);
-                                arcRadius = (startRadius + num9) / 2.0;
+                                SurveyMaths.polar(endPoint.east - centrePoint.east, endPoint.north - centrePoint.north, ref endBearing, ref distance);
+                                arcRadius = (startRadius + distance) / 2.0;
                                 // When the chord length is zero, the start and end points coincide
                                 // and only the start radius is used.
                                 if (chordIsZero)
@@ -833,9 +833,9 @@ namespace DrawTools
         }
         public virtual void SymbolSave(ArrayList geometry, string xmlconfigdata)
         {
-            foreach (string text in geometry)
+            foreach (string geometryLine in geometry)
             {
-                this.fprintf(text + "\n");
+                this.fprintf(geometryLine + "\n");
             }
             this.fprintf(this.GetCleanSymbolConfigData(xmlconfigdata) + "\n");
         }
