@@ -281,13 +281,13 @@ namespace DrawTools {
                         // once.
                         if (currToolg.ToolType != (int)DrawToolType.FileOperations && PostMng.PostDelayedCommands(ControlID) == 0) {
                             if (!String.IsNullOrEmpty(App.LastErrorId) && !ProfileMng.FirstTimeSave) {
-                                string str = App.LastErrorId;
+                                string lastErrorId = App.LastErrorId;
                                 App.LastErrorId = "";
-                                Owner.ShowBalloon(str);
+                                Owner.ShowBalloon(lastErrorId);
                             } else if (!String.IsNullOrEmpty(App.LastErrorPath) && !ProfileMng.FirstTimeSave) {
-                                string str = App.LastErrorPath;
+                                string lastErrorPath = App.LastErrorPath;
                                 App.LastErrorPath = "";
-                                Owner.ShowBalloon(str);
+                                Owner.ShowBalloon(lastErrorPath);
                             }
                         }
 
