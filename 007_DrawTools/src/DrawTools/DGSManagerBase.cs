@@ -4481,9 +4481,9 @@ namespace DrawTools
             if (errorToastStack.Count > 0)
             {
                 // Messages are compared ignoring case, so the stack holds each one once.
-                foreach (string obj in errorToastStack)
+                foreach (string storedMessage in errorToastStack)
                 {
-                    if (string.Compare(obj, message, StringComparison.OrdinalIgnoreCase) == 0)
+                    if (string.Compare(storedMessage, message, StringComparison.OrdinalIgnoreCase) == 0)
                     {
                         exists = true;
                     }
