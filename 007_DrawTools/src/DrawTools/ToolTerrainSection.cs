@@ -739,9 +739,9 @@ namespace DrawTools
             LandXML lx, PlanFeatures planFeatures,double fact)
         {
             //create the text
-            PlanFeature planFeature2 = lx.CreatePlanFeature("mcText", planFeatures);
-            lx.CreateTextLocation(location.X, location.Y, planFeature2);
-            lx.CreateFieldNote(text, planFeature2);
+            PlanFeature textFeature = lx.CreatePlanFeature("mcText", planFeatures);
+            lx.CreateTextLocation(location.X, location.Y, textFeature);
+            lx.CreateFieldNote(text, textFeature);
 
             string ht = "";
             bool mulIt = false;
@@ -765,7 +765,7 @@ namespace DrawTools
                     }
                 }
             }
-            lx.CreatePlanFeatureFeature(textStyleProperties, planFeature2);
+            lx.CreatePlanFeatureFeature(textStyleProperties, textFeature);
 
             //reset text style change - height
             if (mulIt)
