@@ -997,7 +997,7 @@ namespace DrawTools
             }
          dxfConverter.Dispose();
 
-         DXFConverter dxfConverter2 = new DXFConverter(this, DXFConverter.ConverterType.TextStyleReverse);
+         DXFConverter textStyleConverter = new DXFConverter(this, DXFConverter.ConverterType.TextStyleReverse);
          
          foreach (MClayer layert in mcd.MClayerlist.Values)
             {
@@ -1008,7 +1008,7 @@ namespace DrawTools
             foreach (MCtext t in layert.texts)
                {
                if (!string.IsNullOrEmpty(t.font))
-                  t.font = dxfConverter2.GetName(t.font.ToUpper());
+                  t.font = textStyleConverter.GetName(t.font.ToUpper());
                }
             }
             
@@ -1037,7 +1037,7 @@ namespace DrawTools
             }
 
          mcd.ClearTemporaryLists();
-         dxfConverter2.Dispose();
+         textStyleConverter.Dispose();
 
          if (returnValue == 0)
             {
