@@ -849,21 +849,21 @@ namespace JaltaRa
                 if (nd.IsArc)
                 {
                     double dist1 = 0;
-                    double brg1 = 0;
+                    double dist = 0;
                     double brg2 = 0;
                     double brg3 = 0;
-                    SurveyMaths.polar(nv, pp, ref brg3, ref brg1);
-                    bool fir = SurveyMaths.iszero(brg1);
-                    SurveyMaths.polar(nv, nd.CenterPointD, ref brg3, ref brg1);
+                    SurveyMaths.polar(nv, pp, ref brg3, ref dist);
+                    bool fir = SurveyMaths.iszero(dist);
+                    SurveyMaths.polar(nv, nd.CenterPointD, ref brg3, ref dist);
                     SurveyMaths.polar(pp, nd.CenterPointD, ref brg2, ref dist1);
-                    double rad = (brg1 + dist1) / 2;
-                    if (fir) rad = brg1;
+                    double rad = (dist + dist1) / 2;
+                    if (fir) rad = dist;
                     double arc = brg3 - brg2;
                     // The swept angle is taken as clockwise 0 to 360, e.g. from 350 to 10 gives
                     // 20.
                     if (arc < 0) arc += 360;
                     double perimeter1 = arc * 2 * Math.PI * rad / 360;
-                    if (fir) perimeter1 = brg1 * 2 * Math.PI;
+                    if (fir) perimeter1 = dist * 2 * Math.PI;
                     perimeter += perimeter1;
                 }
                 else
@@ -1420,19 +1420,19 @@ namespace JaltaRa
             }
             if (center != null)
             {
-                double brg1 = 0;
+                double radius = 0;
                 double brg2 = 0;
                 double brg3 = 0;
-                SurveyMaths.polar(from, center, ref brg3, ref brg1);
-                SurveyMaths.polar(to, center, ref brg2, ref brg1);
+                SurveyMaths.polar(from, center, ref brg3, ref radius);
+                SurveyMaths.polar(to, center, ref brg2, ref radius);
                 // location first takes the centre, and arcSegmentPoint then moves it out along the
                 // radius to the point on the arc.
                 location.Copy(center);
                 if (type == '3')
-                    SurveyMaths.arcSegmentPoint(distanceAlong, brg1, brg2, brg3, location, true);
+                    SurveyMaths.arcSegmentPoint(distanceAlong, radius, brg2, brg3, location, true);
                 else
-                    SurveyMaths.arcSegmentPoint(distanceAlong, brg1, brg3, brg2, location, false);
-                SurveyMaths.polar(center, location, ref perpBrg, ref brg1);
+                    SurveyMaths.arcSegmentPoint(distanceAlong, radius, brg3, brg2, location, false);
+                SurveyMaths.polar(center, location, ref perpBrg, ref radius);
             }
             else
             {
