@@ -604,8 +604,8 @@ public static class SurveyMaths
 		}
 		double dstFromStart = 0.0;
 		double dstLength = 0.0;
-		double dstl = 0.0;
-		if (islessthan(Math.Abs(perpoffs(e, n, fe, fn, te, tn, ref dstFromStart, ref dstLength, ref dstl)), tolerance))
+		double lineBrg = 0.0;
+		if (islessthan(Math.Abs(perpoffs(e, n, fe, fn, te, tn, ref dstFromStart, ref dstLength, ref lineBrg)), tolerance))
 		{
 			if (extendLine)
 			{
@@ -1187,12 +1187,12 @@ public static class SurveyMaths
 			return true;
 		}
 		bool endsEqual = from.IsEqual(to);
-		double lengthToPt = 0.0;
+		double lengthFromPt = 0.0;
 		double fb = 0.0;
 		resX = 0.0;
 		resY = 0.0;
-		double radialOffset = PerpendicularOffsetArc(e, n, from, to, cen, ref lengthToPt, ref fb, ref resX, ref resY);
-		if (islessthan(Math.Abs(radialOffset), tolerance) && ((iszero(lengthToPt) || lengthToPt > 0.0 - radialOffset) | endsEqual))
+		double radialOffset = PerpendicularOffsetArc(e, n, from, to, cen, ref lengthFromPt, ref fb, ref resX, ref resY);
+		if (islessthan(Math.Abs(radialOffset), tolerance) && ((iszero(lengthFromPt) || lengthFromPt > 0.0 - radialOffset) | endsEqual))
 		{
 			double brgcin = 0.0;
 			polar(e, n, cen.X, cen.Y, ref brgcin, ref fb);
