@@ -3223,16 +3223,16 @@ namespace DrawToolsWindows
       // Mono does not support sub items parameter=-1
       if (ds.Tables.Count > 0 && ds.Tables[0].Rows.Count > 0)
       {
-        DataTable dataTable1 = ds.Tables[0];
+        DataTable settingsTable = ds.Tables[0];
 
         // Only the first row of the first table is listed, as one setting/value line per column.
-        DataRow dataRow1 = dataTable1.Rows[0];
+        DataRow settingsRow = settingsTable.Rows[0];
 
-        foreach (DataColumn dataColumn1 in dataTable1.Columns)
+        foreach (DataColumn settingColumn in settingsTable.Columns)
         {
           // Setting names are looked up as "Common." followed by the column name.
-          arr[0] = PDN_Resources.GetString("Common." + dataColumn1.ColumnName.ToString());
-          arr[1] = dataRow1[dataColumn1].ToString();
+          arr[0] = PDN_Resources.GetString("Common." + settingColumn.ColumnName.ToString());
+          arr[1] = settingsRow[settingColumn].ToString();
           listView1.Items.Add(new ListViewItem(arr, 0));
         }
       }
