@@ -84,7 +84,7 @@ namespace DrawToolsWindows
                 {
                     if (DcmMng.PaintMng.IsAnyPauseActive)
                     {
-                        string str = DateTime.Now.ToLongDateString() + " " + DateTime.Now.ToShortTimeString();
+                        string clockText = DateTime.Now.ToLongDateString() + " " + DateTime.Now.ToShortTimeString();
 
                         int randomInt1 = rnd.Next(1, 200);
                         int randomInt2 = rnd.Next(1, 200);
@@ -94,7 +94,7 @@ namespace DrawToolsWindows
                         // 320) before that offset is subtracted.
                         System.Drawing.Point ShowHim = new System.Drawing.Point(lastSleepPos.X - DateTime.Now.Second * 4,lastSleepPos.Y + DateTime.Now.Second * 4);
                         gIn.SetAlignmentAndScale("", ShowHim.X - randomInt1, ShowHim.Y - randomInt2, 1, 1);
-                        gIn.DrawText(str, new int[] { 225, 225, 205 }, "arial",20,false);
+                        gIn.DrawText(clockText, new int[] { 225, 225, 205 }, "arial",20,false);
                         // Clearing the rebuild flag and posting a refresh every 5000 ms keeps the
                         // clock moving without rebuilding the drawing bitmaps.
                         DcmMng.PaintMng.ReBuildBitmapsRequested = false;
@@ -121,13 +121,13 @@ namespace DrawToolsWindows
                         TextX = 0;
                         TextY = 0;
                         string mess = DcmMng.PaintMng.GetFirstWaitMessage();
-                        int i1 = 0;
+                        int messageLine = 0;
                         while (mess != null)
                         {
                             // The first message line starts half the animation width to the left
                             // of the current text position; each later line moves 25 scaled pixels
                             // down.
-                            if (i1 == 0)
+                            if (messageLine == 0)
                             {
                                 TextX = gIn.posX - waitBitmap.Width / 2;
                                 TextY = gIn.posY;
@@ -140,7 +140,7 @@ namespace DrawToolsWindows
                             }
                             gIn.SetAlignmentAndScale("",TextX, TextY, 1, 1);
                             gIn.DrawText(mess, new int[] { 225, 225, 205 },"arial", 12, false);
-                            ++i1;
+                            ++messageLine;
                             mess = DcmMng.PaintMng.GetWaitMessage();
                         }
                         DcmMng.PaintMng.ReBuildBitmapsRequested = false;
