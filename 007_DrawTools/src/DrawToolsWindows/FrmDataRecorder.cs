@@ -1145,56 +1145,56 @@ namespace DrawToolsWindows
             }
             else if (func.Contains("LockFunctions"))
             {
-                bool st1 = data[0].Contains("True");
-                bool st2 = data[1].Contains("True");
-                bool st3 = data[2].Contains("True");
-                string str = data[3];
+                bool instrumentOpen = data[0].Contains("True");
+                bool manualMode = data[1].Contains("True");
+                bool manualClose = data[2].Contains("True");
+                string lockCommand = data[3];
 
-                switch (str)
+                switch (lockCommand)
                 {
                     case "btnOpenPort":
                     case "CheckPreviousStation":
-                        this.DtrSta1.AllowFunctionsOrChanges(true, st2);
-                        this.DtrObs1.AllowFunctionsOrChanges(true, st2);
-                        this.DtrSet1.AllowFunctionsOrChanges(true, st2);
-                        this.DtrRov1.AllowFunctionsOrChanges(true, st2);
-                        this.DtrSca1.AllowFunctionsOrChanges(true, st2);
+                        this.DtrSta1.AllowFunctionsOrChanges(true, manualMode);
+                        this.DtrObs1.AllowFunctionsOrChanges(true, manualMode);
+                        this.DtrSet1.AllowFunctionsOrChanges(true, manualMode);
+                        this.DtrRov1.AllowFunctionsOrChanges(true, manualMode);
+                        this.DtrSca1.AllowFunctionsOrChanges(true, manualMode);
                         break;
                     case "btnClosePort":
-                        this.DtrSta1.AllowFunctionsOrChanges(st1 == false, st2);
-                        this.DtrObs1.AllowFunctionsOrChanges(st1 == false, st2);
-                        this.DtrSet1.AllowFunctionsOrChanges(st1 == false, st2);
-                        this.DtrRov1.AllowFunctionsOrChanges(st1 == false, st2);
-                        this.DtrSca1.AllowFunctionsOrChanges(st1 == false, st2);
+                        this.DtrSta1.AllowFunctionsOrChanges(instrumentOpen == false, manualMode);
+                        this.DtrObs1.AllowFunctionsOrChanges(instrumentOpen == false, manualMode);
+                        this.DtrSet1.AllowFunctionsOrChanges(instrumentOpen == false, manualMode);
+                        this.DtrRov1.AllowFunctionsOrChanges(instrumentOpen == false, manualMode);
+                        this.DtrSca1.AllowFunctionsOrChanges(instrumentOpen == false, manualMode);
                         break;
                     case "final":
-                        this.DtrSta1.AllowFunctionsOrChanges(true, st2);
-                        this.DtrObs1.AllowFunctionsOrChanges(true, st2);
-                        this.DtrSet1.AllowFunctionsOrChanges(true, st2);
-                        this.DtrRov1.AllowFunctionsOrChanges(true, st2);
-                        this.DtrSca1.AllowFunctionsOrChanges(true, st2);
+                        this.DtrSta1.AllowFunctionsOrChanges(true, manualMode);
+                        this.DtrObs1.AllowFunctionsOrChanges(true, manualMode);
+                        this.DtrSet1.AllowFunctionsOrChanges(true, manualMode);
+                        this.DtrRov1.AllowFunctionsOrChanges(true, manualMode);
+                        this.DtrSca1.AllowFunctionsOrChanges(true, manualMode);
                         break;
                     case "CommandFinal": 
                     // When finishing or cancelling, a set override flag unlocks the pages even
                     // while busy.
                     case "CancelCurrentOperation":
-                        this.DtrSta1.AllowFunctionsOrChanges(st1 == false || st3, st2);
-                        this.DtrObs1.AllowFunctionsOrChanges(st1 == false || st3, st2);
-                        this.DtrSet1.AllowFunctionsOrChanges(st1 == false || st3, st2);
-                        this.DtrRov1.AllowFunctionsOrChanges(st1 == false || st3, st2);
-                        this.DtrSca1.AllowFunctionsOrChanges(st1 == false || st3, st2);
+                        this.DtrSta1.AllowFunctionsOrChanges(instrumentOpen == false || manualClose, manualMode);
+                        this.DtrObs1.AllowFunctionsOrChanges(instrumentOpen == false || manualClose, manualMode);
+                        this.DtrSet1.AllowFunctionsOrChanges(instrumentOpen == false || manualClose, manualMode);
+                        this.DtrRov1.AllowFunctionsOrChanges(instrumentOpen == false || manualClose, manualMode);
+                        this.DtrSca1.AllowFunctionsOrChanges(instrumentOpen == false || manualClose, manualMode);
                         break;
                     default:
-                        this.DtrSta1.AllowFunctionsOrChanges(st1 == false, st2);
-                        this.DtrObs1.AllowFunctionsOrChanges(st1 == false, st2);
-                        this.DtrSet1.AllowFunctionsOrChanges(st1 == false, st2);
-                        this.DtrRov1.AllowFunctionsOrChanges(st1 == false, st2);
-                        this.DtrSca1.AllowFunctionsOrChanges(st1 == false, st2);
+                        this.DtrSta1.AllowFunctionsOrChanges(instrumentOpen == false, manualMode);
+                        this.DtrObs1.AllowFunctionsOrChanges(instrumentOpen == false, manualMode);
+                        this.DtrSet1.AllowFunctionsOrChanges(instrumentOpen == false, manualMode);
+                        this.DtrRov1.AllowFunctionsOrChanges(instrumentOpen == false, manualMode);
+                        this.DtrSca1.AllowFunctionsOrChanges(instrumentOpen == false, manualMode);
                         break;
                 }
                 // Port settings stay locked whenever the busy flag is set, whatever the command
                 // was.
-                this.DtrPor1.AllowFunctionsOrChanges(st1 == false);
+                this.DtrPor1.AllowFunctionsOrChanges(instrumentOpen == false);
             }
             else if (func.Contains("AllowStationChanges"))
             {
