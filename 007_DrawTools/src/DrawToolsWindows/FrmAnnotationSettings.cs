@@ -651,8 +651,8 @@ namespace DrawToolsWindows
         {
             PageKey = tabControl1.SelectedIndex.ToString();
             Store();
-            string str = "<Store"+PageKey+">";
-            string data = GetData(str, tabControl1.SelectedIndex);
+            string storeTag = "<Store"+PageKey+">";
+            string data = GetData(storeTag, tabControl1.SelectedIndex);
             SendMessage(74, data, Dac.ControlID);
             if (StoreComplete) Final();
         }
@@ -934,8 +934,8 @@ namespace DrawToolsWindows
                 // After saving, fullFileName is taken from Dac, not from the path just written.
                 fullFileName                     = Dac.GetMCFileName(File_MCD.MC_Constants.FileNameAnnotate);
                 ClearErrors();
-                string str                       = "<InputChanged"+PageKey+">";
-                string data                      = GetData(str, tabControl1.SelectedIndex);
+                string inputChangedTag           = "<InputChanged"+PageKey+">";
+                string data                      = GetData(inputChangedTag, tabControl1.SelectedIndex);
                 // Reports the save as an input change on the current tab through the same message
                 // 74 that Store uses.
                 SendMessage(74, data, Dac.ControlID);
