@@ -42,14 +42,14 @@ namespace DrawToolsWindows
 			// with the flag held.
 			base.InternalFlag = true;
 			this.textFrom.Text = (this.textTo.Text = "");
-			object text = "";
+			object lastLineText = "";
 			// Before the first line the label holds no line number.
 			this.labelLastLine.Text = string.Format(this.labelLastLine.Text, "");
 			// The last-line text is kept through ucFormMng between openings; SaveHelperObjects
 			// writes it back under the same key.
-			if (this.ucFormMng.getExtra(this.labelLastLine.Name, ref text))
+			if (this.ucFormMng.getExtra(this.labelLastLine.Name, ref lastLineText))
 			{
-				this.labelLastLine.Text = (string)text;
+				this.labelLastLine.Text = (string)lastLineText;
 			}
 			if (this.DefaultToSelected)
 			{
