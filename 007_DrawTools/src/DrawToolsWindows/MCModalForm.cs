@@ -731,7 +731,7 @@ namespace DrawToolsWindows
 
     public void MenuItemOnClick(object sender, EventArgs e)
     {
-      string str = "";
+      string menuTag = "";
       try
       {
         if (sender.GetType() == typeof(ToolStripMenuItem))
@@ -739,16 +739,16 @@ namespace DrawToolsWindows
           ToolStripMenuItem mi = (ToolStripMenuItem)sender;
           if (mi.Tag != null)
           {
-            str = mi.Tag.ToString();
+            menuTag = mi.Tag.ToString();
           }
         }
 
-        if (string.IsNullOrEmpty(str))
+        if (string.IsNullOrEmpty(menuTag))
         {
           return;
         }
 
-        UpdateSwitch(str);
+        UpdateSwitch(menuTag);
       }
       catch
       {
