@@ -465,7 +465,7 @@ public class PointEntryPanel : System.Windows.Forms.UserControl {
 
 	public void Store(bool autostoreflag)
 	{
-		int a = 0;
+		int addedCount = 0;
         // Called from a thread other than the UI thread, Store does nothing at all; there is no
         // marshalling to the UI thread.
         if (!this.InvokeRequired)
@@ -503,9 +503,9 @@ public class PointEntryPanel : System.Windows.Forms.UserControl {
                 comboBoxHeight.Text = "";
             }
             // Load the list box and set its contents
-            a = a + WindowsListTools.ReloadCombo(comboBoxPointNo, pointlist, comboBoxPointNo.Text.Trim());
-            a = a + WindowsListTools.ReloadCombo(comboBoxHeight, heightlist, comboBoxHeight.Text.Trim());
-            a = a + WindowsListTools.ReloadCombo(comboBoxCode, codelist, comboBoxCode.Text.Trim());
+            addedCount = addedCount + WindowsListTools.ReloadCombo(comboBoxPointNo, pointlist, comboBoxPointNo.Text.Trim());
+            addedCount = addedCount + WindowsListTools.ReloadCombo(comboBoxHeight, heightlist, comboBoxHeight.Text.Trim());
+            addedCount = addedCount + WindowsListTools.ReloadCombo(comboBoxCode, codelist, comboBoxCode.Text.Trim());
 
             // Store the point and height data
             if (CurrentData != null)
@@ -536,7 +536,7 @@ public class PointEntryPanel : System.Windows.Forms.UserControl {
             if (CurrentData == null)
             { // Invalid data
                 // The error is reported only when all three ReloadCombo calls returned 0.
-                if (a == 0) dac.StatusMessage("", PDN_Resources.GetString("PointEntryPanel.Error.1000.Text"));
+                if (addedCount == 0) dac.StatusMessage("", PDN_Resources.GetString("PointEntryPanel.Error.1000.Text"));
                 // Restore the tool in previous state (panel will still have focus)
                 dac.ToolGetActive().ToolRestore();
                 return;
