@@ -742,14 +742,14 @@ namespace DrawToolsWindows
         System.Console.WriteLine(" MENU HWND = {0}", m.HWnd);
         System.Console.WriteLine(" Form HWND = {0}", this.Handle);
 
-        IntPtr i = m.LParam;
+        IntPtr lParam = m.LParam;
         // The low 16 bits of LParam hold the client X of the mouse message. For LParam 0x00C80064
         // this gives X = 0x64 = 100.
-        int X = (unchecked((int)i.ToInt64()) & 0x0000FFFF);
-        i = m.LParam;
+        int X = (unchecked((int)lParam.ToInt64()) & 0x0000FFFF);
+        lParam = m.LParam;
         // The high 16 bits, shifted down, hold the client Y. For LParam 0x00C80064 this gives Y =
         // 0xC8 = 200.
-        int Y = (int)(unchecked((int)i.ToInt64()) & 0xFFFF0000L) >> 16;
+        int Y = (int)(unchecked((int)lParam.ToInt64()) & 0xFFFF0000L) >> 16;
 
         Point pnt = PointToScreen(new Point(X,Y)); //WINFORM
         System.Console.WriteLine(" pnt = {0}", pnt);
@@ -761,12 +761,12 @@ namespace DrawToolsWindows
         System.Console.WriteLine(" Item HWND = {0}", m.HWnd);
         System.Console.WriteLine(" Form HWND = {0}", this.Handle);
 
-        IntPtr i = m.LParam;
+        IntPtr lParam = m.LParam;
         // LParam is split into client X and Y the same way as in the menu branch above. For
         // 0x00C80064 the result is X = 100, Y = 200.
-        int X = (unchecked((int)i.ToInt64()) & 0x0000FFFF);
-        i = m.LParam;
-        int Y = (int)(unchecked((int)i.ToInt64()) & 0xFFFF0000L) >> 16;
+        int X = (unchecked((int)lParam.ToInt64()) & 0x0000FFFF);
+        lParam = m.LParam;
+        int Y = (int)(unchecked((int)lParam.ToInt64()) & 0xFFFF0000L) >> 16;
 
         // Only a left button release runs a custom tool bar command. A release outside the custom
         // bars returns false at once, so the active tool never sees it.
