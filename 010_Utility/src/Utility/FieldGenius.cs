@@ -350,7 +350,7 @@ namespace Utility {
                     }
 
                     //Use stations to generate suffix
-                    string code1;
+                    string csvLine;
                     string suffix = "";
                     int sLength = 0;
                     // Without the key the code is prefixed, and an sLength of 0 adds no zeros.
@@ -368,29 +368,29 @@ namespace Utility {
                         // matching vertex.
                         for (int j = 0; j < parts.Count; j++) {
                             for (int k = 0; k < Pparts.Count; k++) {
-                                string newCode1 = "";
+                                string stringNumber = "";
                                 // A vertex is linked to a point only by exact equality of all
                                 // three coordinates. The first matching point wins.
                                 if (parts[j].LineE == Pparts[k].PointE && parts[j].LineN == Pparts[k].PointN && parts[j].LineH == Pparts[k].PointH) {
                                     // The string number is the text after the first '-' up to the
-                                    // first space. "L-12" has no space, so m is 4 and the result
+                                    // first space. "L-12" has no space, so spaceIndex is 4 and the result
                                     // is "12"; "L-1   " gives "1".
-                                    int m = parts[j].LineStringNum.IndexOf(" ");
-                                    if (m == -1)
-                                        m = parts[j].LineStringNum.Length;
-                                    int n = parts[j].LineStringNum.IndexOf("-");
-                                    newCode1 = parts[j].LineStringNum.Substring(n + 1, m - n - 1);
+                                    int spaceIndex = parts[j].LineStringNum.IndexOf(" ");
+                                    if (spaceIndex == -1)
+                                        spaceIndex = parts[j].LineStringNum.Length;
+                                    int dashIndex = parts[j].LineStringNum.IndexOf("-");
+                                    stringNumber = parts[j].LineStringNum.Substring(dashIndex + 1, spaceIndex - dashIndex - 1);
                                     // Adds sLength−1 zeros whatever the current length: an sLength
                                     // of 3 turns "12" into "0012".
                                     for (int i = 1; i < sLength; i++)
-                                        newCode1 = "0" + newCode1;
+                                        stringNumber = "0" + stringNumber;
                                     // Only the exact value "Suffix" appends. Anything else
                                     // prepends.
                                     if (suffix == "Suffix") {
-                                        Pparts[k].PointCode = Pparts[k].PointCode + newCode1;
+                                        Pparts[k].PointCode = Pparts[k].PointCode + stringNumber;
                                         break;
                                     } else {
-                                        Pparts[k].PointCode = newCode1 + Pparts[k].PointCode;
+                                        Pparts[k].PointCode = stringNumber + Pparts[k].PointCode;
                                         break;
                                     }
                                 }
@@ -403,8 +403,8 @@ namespace Utility {
                             if (Pparts[i].PointComment != "                              ")
                                 Pparts[i].PointCode = Pparts[i].PointCode + Pparts[i].PointComment;
                             // Numbers use the current culture's format.
-                            code1 = Pparts[i].PointNum + "," + Pparts[i].PointE + "," + Pparts[i].PointN + "," + Pparts[i].PointH + "," + Pparts[i].PointCode;
-                            outputFile.WriteLine(code1);
+                            csvLine = Pparts[i].PointNum + "," + Pparts[i].PointE + "," + Pparts[i].PointN + "," + Pparts[i].PointH + "," + Pparts[i].PointCode;
+                            outputFile.WriteLine(csvLine);
 
                         }
 
