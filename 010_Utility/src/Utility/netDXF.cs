@@ -891,8 +891,8 @@ namespace Utility
                 AddFilePoint(ref mcd, ref ptno, p2);
                 endpt = ptno;
             }            
-            File_MCD.MClayer l = (File_MCD.MClayer)mcd.MClayerlist[0];
-            AddLineToLayer(sttrue, endtrue, startpt, endpt, l);
+            File_MCD.MClayer firstLayer = (File_MCD.MClayer)mcd.MClayerlist[0];
+            AddLineToLayer(sttrue, endtrue, startpt, endpt, firstLayer);
         }
 
         /// <summary>
