@@ -572,13 +572,13 @@ namespace DrawToolsWindows
                 DtrCod1.SetLabelGroupColour(Base.Drawing.ColorTools.FromBaseColor(lc.GetColour(entity.colourKey)));
             }
 
-            string d = this.listCodesManager.GetGridDisplayData("Codes", layerkey);
-            ArrayList l = this.listCodesManager.GetKeyData("Codes", layerkey);
+            string codeGridData = this.listCodesManager.GetGridDisplayData("Codes", layerkey);
+            ArrayList codeKeys = this.listCodesManager.GetKeyData("Codes", layerkey);
 
             // paste the data into the table
-            this.codeTableManager.PasteData(DtrCod1.GetDataGrid, d);
+            this.codeTableManager.PasteData(DtrCod1.GetDataGrid, codeGridData);
             // set the codes keys in the column
-            this.codeTableManager.SetDataKeys(l);
+            this.codeTableManager.SetDataKeys(codeKeys);
             // refresh the view
             this.codeTableManager.LoadView(this.DtrCod1.GetDataGrid, false, false);
 
