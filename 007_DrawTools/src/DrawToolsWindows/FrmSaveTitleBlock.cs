@@ -228,13 +228,13 @@ namespace DrawToolsWindows
             {
                 // The typed or default symbol name is saved and put back after the list is
                 // rebound, so reloading does not lose it.
-                String str = textBoxName40.Text;
+                String symbolName = textBoxName40.Text;
                 // Both loads go into the same manager before it is bound to the combo box in one
                 // step.
                 listSelection1.LoadList(MC_Constants.SymbolType.Symbol, "", 1, true, true);
                 listSelection1.LoadList(MC_Constants.SymbolType.Symbol, "", 2, true, false, true);
                 listSelection1.LoadListControl(textBoxName40);
-                textBoxName40.Text = str;
+                textBoxName40.Text = symbolName;
             }
 
         }
