@@ -1001,9 +1001,9 @@ namespace DrawToolsWindows
 					if (!ValidProfileKeys(ref watchlist)) break;
 					for (int ix = 0; ix < watchlist.Length; ix++)
 					{
-						OptionProfile obj = new OptionProfile();
-						profiles.CopyTo(obj, watchlist[ix]);
-						dirty2 = retry = GetProfileName(obj, "Profile.Name.Reset", false);
+						OptionProfile resetprofile = new OptionProfile();
+						profiles.CopyTo(resetprofile, watchlist[ix]);
+						dirty2 = retry = GetProfileName(resetprofile, "Profile.Name.Reset", false);
 						if (retry)
 						{
 							profiles.Reset(watchlist[ix]);
