@@ -474,17 +474,17 @@ namespace DrawToolsWindows
         /// </summary>
         public void NextZoom(float shift)
         {
-            int z = tscmbZoom.SelectedIndex;
+            int zoomIndex = tscmbZoom.SelectedIndex;
             if (shift > 0)
             {
-                z++;
-                if (z < tscmbZoom.Items.Count)
+                zoomIndex++;
+                if (zoomIndex < tscmbZoom.Items.Count)
                     tscmbZoom.SelectedIndex += 1;
             }
             else
                 if (shift < 0)
                 {
-                    if (z > 0)
+                    if (zoomIndex > 0)
                         tscmbZoom.SelectedIndex -= 1;
                 }
         }
@@ -967,13 +967,13 @@ namespace DrawToolsWindows
                         bottomMargin = System.Convert.ToInt32(ucfm.Extras["BottomMargin"]);
                     }
 
-                    string b;
+                    string landscapeText;
                     if (ucfm.Extras.ContainsKey("IsLandscape"))
                     {
-                        b = System.Convert.ToString(ucfm.Extras["IsLandscape"]);
-                        if (string.IsNullOrEmpty(b) == false)
+                        landscapeText = System.Convert.ToString(ucfm.Extras["IsLandscape"]);
+                        if (string.IsNullOrEmpty(landscapeText) == false)
                         {
-                            isLandscape = System.Convert.ToBoolean(b);
+                            isLandscape = System.Convert.ToBoolean(landscapeText);
                         }
                         // Whenever the IsLandscape key exists, the orientation ends up as the
                         // opposite of sheetPortrait, whatever the stored text is. Stored text that
