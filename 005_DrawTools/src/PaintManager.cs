@@ -508,9 +508,9 @@ namespace DrawTools
             // the first.
             if (waitMessages != null && waitMessages.Count > waitMessageIndex)
             {
-                string val = waitMessages[waitMessageIndex];
+                string message = waitMessages[waitMessageIndex];
                 waitMessageIndex++;
-                return val;
+                return message;
             }
             return null;
         }
