@@ -953,10 +953,10 @@ namespace DrawTools
                     else if (ex == "Get.Special.Name")
                     {
                         ListEntityBase layer = null;
-                        object temp = InputForm.GetListEntity("SpecialNames");
-                        if (temp != null)
+                        object listEntity = InputForm.GetListEntity("SpecialNames");
+                        if (listEntity != null)
                         {
-                            layer = (ListEntityBase)temp;
+                            layer = (ListEntityBase)listEntity;
                         }
                         if (layer != null)
                         {
@@ -1001,10 +1001,10 @@ namespace DrawTools
                     else if (ex == "DefaultLayerChangeContext")
                     {
                         ListEntityBase entry = null;
-                        object temp = InputForm.GetListEntity("Layer");
-                        if (temp != null)
+                        object listEntity = InputForm.GetListEntity("Layer");
+                        if (listEntity != null)
                         {
-                            entry = (ListEntityBase)temp;
+                            entry = (ListEntityBase)listEntity;
                         }
                         retdata = true;
                         int layerIndex = -1;
@@ -1024,10 +1024,10 @@ namespace DrawTools
                     else if (ex == "LayerChangeContext")
                     {
                         ListEntityBase entry = null;
-                        object temp = InputForm.GetListEntity("Layer");
-                        if (temp != null)
+                        object listEntity = InputForm.GetListEntity("Layer");
+                        if (listEntity != null)
                         {
-                            entry = (ListEntityBase)temp;
+                            entry = (ListEntityBase)listEntity;
                         }
                         retdata = true;
                         if (retdata && entry != null)
