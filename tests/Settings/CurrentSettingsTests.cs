@@ -79,6 +79,21 @@ namespace Tests.Settings
         }
 
         /// <summary>
+        /// A plain annotation file whose heading line holds only spaces before its comment skips
+        /// that line like a blank one, so the text style is the next line's.
+        /// </summary>
+        [Fact]
+        public void AnnotationFileSkipsALineOfSpacesBeforeAComment()
+        {
+            string file = System.IO.Path.GetTempFileName();
+            System.IO.File.WriteAllText(file, "   // style and font\nromans\nROMANS\n1\n3\n1.5\n35\n");
+            CommonSettings.Annotation.AnnotationData data = new CommonSettings.Annotation.AnnotationData();
+            Assert.True(data.LoadAnnotationFile(file));
+            System.IO.File.Delete(file);
+            Assert.Equal("romans", data.AnnoSettings.DxfTextStyle);
+        }
+
+        /// <summary>
         /// A sheet whose paper name holds none of the known paper types (a title block's "B3")
         /// gives an empty sheet, as a sheet with no paper name does.
         /// </summary>

@@ -640,7 +640,7 @@ namespace CommonSettings.Annotation
           stringBuilder.Append(ch);
       }
       lineBeforeComment = stringBuilder.ToString();
-      if (string.IsNullOrEmpty(lineBeforeComment))
+      if (string.IsNullOrWhiteSpace(lineBeforeComment))
       {
         validLine = false;
         return null;

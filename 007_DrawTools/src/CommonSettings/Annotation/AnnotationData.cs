@@ -772,7 +772,7 @@ namespace CommonSettings.Annotation
 						break;
 				}
 				temp = sb.ToString();
-				if (string.IsNullOrEmpty(temp))
+				if (string.IsNullOrWhiteSpace(temp))
 					validLine = false;
 			}
 			if (validLine)
