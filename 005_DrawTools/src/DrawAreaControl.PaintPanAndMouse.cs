@@ -237,16 +237,18 @@ namespace DrawTools
 
         /// <summary>
         /// Rebuilds the image layer bitmap, then the main off-screen bitmap, and copies the main
-        /// bitmap into the final bitmap that the paint handler blits. The draw lock is released in
-        /// the finally block even when the early checks fail.
+        /// bitmap into the final bitmap that the paint handler blits. The draw and off-screen
+        /// locks, when taken here, are released in the finally block on every path.
         /// </summary>
         private void DrawArea_OnPaint_RebuildBitmaps()
         {
+            bool drawLocked = false;
+            bool offScreenLocked = false;
             try
             {
                 // An undo or redo command, a failed draw lock or a build lock all abort the
                 // rebuild. RebuildBitmapsEnd is then never called for this attempt.
-                if (UndoRedoManager.IsCommandActive || !DrawingLock() || DrawTools.App.AppManager.IsBuildLocked())
+                if (UndoRedoManager.IsCommandActive || !(drawLocked = DrawingLock()) || DrawTools.App.AppManager.IsBuildLocked())
                 {
                     return;
                 }
@@ -296,7 +298,7 @@ namespace DrawTools
                 }
 
 
-                if (DrawTools.App.AppManager.LockOffScreenBitmap(true))
+                if (offScreenLocked = DrawTools.App.AppManager.LockOffScreenBitmap(true))
                 {
                     using (GraphicsObject v_graphics = Platform.GetGraphics(offScreenBackBmp, GraphicsObject.StatisticsSubject(GraphicsObject.StatisticsSource.OffScreenBitmap)))
                     {
@@ -375,8 +377,14 @@ namespace DrawTools
             }
             finally
             {
-                DrawTools.App.AppManager.LockOffScreenBitmap(false);
-                DrawingUnLock(true);
+                if (offScreenLocked)
+                {
+                    DrawTools.App.AppManager.LockOffScreenBitmap(false);
+                }
+                if (drawLocked)
+                {
+                    DrawingUnLock(true);
+                }
             }
         }
 
