@@ -1160,16 +1160,17 @@ namespace DrawTools
             }
 	        finally
             {
-                // Release happens only when the spinlock was taken, in reverse order: spinlock,
-                // build lock, then the drawing lock if this method acquired it.
+                // Release happens only when the spinlock was taken: build lock, then the drawing
+                // lock if this method acquired it, then the spinlock last, so a waiting rebuild
+                // cannot take the locks before they are released here.
                 if (lockTaken)
                 {
-                    AppManager.BuildSpinlock.Exit(false);
                     AppManager.LockBuild(false);
                     if (!lockedDrawing)
                     {
                         DrawingUnLock();
                     }
+                    AppManager.BuildSpinlock.Exit(false);
                 }
             }
 
