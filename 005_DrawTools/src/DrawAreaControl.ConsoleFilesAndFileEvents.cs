@@ -875,8 +875,8 @@ namespace DrawTools
                         {
                             OpenMergeFile(e, mcd, "SVG");
                             mcd.FinalAndClear(); // Used for surfaces and undo merge type
+                            UndoRedoManager.CommitAndUnlock(DrawingUnLock());
                         }
-                        UndoRedoManager.CommitAndUnlock(DrawingUnLock());
                     }
                     else
                     { 

@@ -59,6 +59,38 @@ namespace Tests.DrawTools
         }
 
         /// <summary>
+        /// A job saved as .svg and opened as the program opens the job it starts with: the SVG's
+        /// points stay in the job and the open is one Merge step of Edit > Undo.
+        /// </summary>
+        [Fact]
+        public void SvgOpenedAtStartKeepsItsPointsAsOneMergeStep()
+        {
+            main.Command("Draw.Point");
+            main.Store("1", "1000", "2000", "", "N", "");
+            main.Store("2", "1100", "2000", "", "N", "");
+            main.Command("Draw.Line");
+            main.Store("1", "2", "N");
+            string path = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName() + ".svg");
+            OpenFileRequestArgs open = new OpenFileRequestArgs(false);
+            open.SetOpenExisting(path);
+            try
+            {
+                Assert.True(main.Run(() => main.DrawArea.DocMng.SaveDocumentWorker(SaveType.SaveAs, path)));
+                main.NewJob();
+
+                Assert.True(main.Run(() => main.CommandMng.OpenDocumentWorker(open), 1000));
+
+                Assert.Equal(2, main.Points().Count);
+                Assert.Equal(new[] { "Merge" }, global::ControlBase.CaldeLin.UndoRedoManager.UndoCommands);
+            }
+            finally
+            {
+                main.NewJob();
+                File.Delete(path);
+            }
+        }
+
+        /// <summary>
         /// File > Merge as the first file command of a session, before any File > Open, shows the
         /// file dialog.
         /// </summary>

@@ -297,8 +297,8 @@ namespace DrawTools
                      {
                      OpenMergeFile(e, svgmcd, "SVG");
                      svgmcd.FinalAndClear();
+                     UndoRedoManager.CommitAndUnlock(DrawingUnLock());
                      }
-                  UndoRedoManager.CommitAndUnlock(DrawingUnLock());
                   }
                else
                   OpenMergeFile(e, svgmcd, "SVG");
