@@ -110,8 +110,8 @@ namespace DrawTools
 				NewEntity(drawArea, new string[9]
 				{
 					"Store",
-					sectionStyle.scalePlot,
 					sectionStyle.scaleExageration,
+					sectionStyle.scalePlot,
 					"0",
 					sectionStyle.textstylename,
 					"",
