@@ -251,7 +251,8 @@ namespace DrawTools
 
                 if (RefreshInputForm)
                 {
-                    // Step 2 is the scale field; reaching it from a click ends the tool.
+                    // Step 2 is the scale field, typed not clicked: this cancel clears only the
+                    // click tracker and guides; the form and the clicked base point stay.
                     if (InputDataKey == 2)
                         ToolCancel(drawArea);
 
