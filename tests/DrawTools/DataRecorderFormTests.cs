@@ -119,6 +119,31 @@ namespace Tests.DrawTools
             }
         }
 
+        /// <summary>Choosing BOUNDARY on the Codes page selects the first of its codes.</summary>
+        [Fact]
+        public void ChoosingAGroupSelectsItsFirstCode()
+        {
+            main.Command("Tools.DataRecorder");
+            MCModalForm form = main.InputForm;
+            try
+            {
+                int[] selected = main.Run(() =>
+                {
+                    ((TabControl)Find(form, "tabControl1")).SelectedTab = (TabPage)Find(form, "tabPageCodes");
+                    Application.DoEvents();
+                    ListBox groups = (ListBox)Find(form, "DtrCod_listBoxA10");
+                    groups.SelectedItem = groups.Items.Cast<ListEntityBase>().Single(item => item.ShortName == "BOUNDARY");
+                    Application.DoEvents();
+                    return ((DataGridView)Find(form, "tabPageCodes").Controls.Find("dataGridView1", true)[0]).SelectedRows.Cast<DataGridViewRow>().Select(r => r.Index).ToArray();
+                });
+                Assert.Equal(new[] { 0 }, selected);
+            }
+            finally
+            {
+                main.Run(() => main.DrawArea.ToolCancel());
+            }
+        }
+
         /// <summary>
         /// A station that is not in the job, set up on the Station page, marks the Station box with
         /// the message alone: the data recorder's boxes have no field name to put before it.

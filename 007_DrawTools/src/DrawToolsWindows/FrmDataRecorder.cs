@@ -584,9 +584,9 @@ namespace DrawToolsWindows
 
             if (namekey >= 0)
             {
-                // Row keys combine group and code as layerkey * 10000 + namekey. For example,
-                // group 3, code 7 gives 30007, so code numbers must stay below 10000.
-                namekey = (layerkey * 10000) + namekey;
+                // Row keys combine group and code as layerkey * 1000 + namekey. For example,
+                // group 3, code 7 gives 3007, so code numbers must stay below 1000.
+                namekey = (layerkey * 1000) + namekey;
                 // select a row according to the key of a name or code
                 this.codeTableManager.SelectRow(this.DtrCod1.GetDataGrid, namekey);
             }
