@@ -174,7 +174,7 @@ class ToolModal_SymbolsAdd : ToolModal
                             {
                                 if (action == "Update") // Update calls only which are Apply Apply, wouldnt make sense to change everything, they need to do another apply to OK
                                 {
-                                    changes += drawArea.MCDMng.SetSymbol(stype, action, limit);
+                                    changes += drawArea.MCDMng.SetSymbol(stype, "Add", limit);
                                 }
                             }
                             else

@@ -205,8 +205,8 @@ namespace DrawTools
                                             if (command == "Update")
                                             {
                                                 // Under Apply, only existing entries are touched,
-                                                // and they are passed as updates.
-                                                u_count += drawArea.MCDMng.SetSymbol(type, command, lst);
+                                                // and they are passed with "Add".
+                                                u_count += drawArea.MCDMng.SetSymbol(type, "Add", lst);
                                             }
                                         }
                                         else
