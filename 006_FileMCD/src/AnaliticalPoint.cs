@@ -160,8 +160,7 @@ namespace File_MCD
 
         /// <summary>
         /// Exact comparison of x and y only, with z ignored. It throws on null or on a non-point
-        /// argument. GetHashCode stays reference-based, so equal points can hash differently in
-        /// dictionaries and sets.
+        /// argument. GetHashCode uses x and y likewise, so equal points hash alike.
         /// </summary>
         public override bool Equals(object obj)
         {
@@ -183,7 +182,7 @@ namespace File_MCD
 
         public override int GetHashCode()
         {
-            return base.GetHashCode();
+            return this.x.GetHashCode() ^ this.y.GetHashCode();
         }
 
         public override void Reverse()

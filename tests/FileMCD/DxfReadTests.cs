@@ -90,5 +90,13 @@ namespace Tests.FileMCD
             Assert.Equal(5.0, centre.north, 3);
             Assert.Equal((At(mcd, 0, 0).ptno, At(mcd, 10, 0).ptno), (arc.from, arc.topt));
         }
+
+        /// <summary>Points equal by x and y are found again in a hash set.</summary>
+        [Fact]
+        public void EqualPointsHashAlike()
+        {
+            var seen = new System.Collections.Generic.HashSet<AnaliticalPoint> { new AnaliticalPoint(100, 200, 5) };
+            Assert.True(seen.Contains(new AnaliticalPoint(100, 200, 6)));
+        }
     }
 }
