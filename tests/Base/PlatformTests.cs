@@ -104,5 +104,22 @@ namespace Tests.Base
             Assert.Equal(new[] { "1", folder }, File.ReadAllLines(Path.Combine(dir, "xdg-open.log")));
             Directory.Delete(dir, true);
         }
+
+        /// <summary>
+        /// Disposing a platform cursor leaves the shared standard cursor it showed whole.
+        /// </summary>
+        [Fact]
+        public void DisposedCursorLeavesTheSharedCursorWhole()
+        {
+            Cursor cursor = Platform.GetCursor(CursorType.SizeNWSE);
+            cursor.GetCursor();
+            cursor.Dispose();
+            using (System.Drawing.Bitmap bitmap = new System.Drawing.Bitmap(32, 32))
+            {
+                using (System.Drawing.Graphics g = System.Drawing.Graphics.FromImage(bitmap))
+                    System.Windows.Forms.Cursors.SizeNWSE.Draw(g, new System.Drawing.Rectangle(0, 0, 32, 32));
+                Assert.Contains(System.Linq.Enumerable.Range(0, 1024), i => bitmap.GetPixel(i % 32, i / 32).A != 0);
+            }
+        }
     }
 }

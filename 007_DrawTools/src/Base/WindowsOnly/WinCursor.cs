@@ -25,12 +25,8 @@ namespace Base.WindowsOnly
 		public override void Dispose()
 		{
 			
-			// The cursors come from the shared System.Windows.Forms.Cursors set, so Dispose acts
-			// on those shared objects as well.
-			if(_cursor != null )
-			{
-				_cursor.Dispose();
-			}
+			// The cursors come from the shared System.Windows.Forms.Cursors set, so Dispose only
+			// lets go of this one's reference and leaves the shared cursor alive.
 			_cursor = null;
 		}
 
