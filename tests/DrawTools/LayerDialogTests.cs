@@ -269,5 +269,16 @@ namespace Tests.DrawTools
             Assert.Equal(new[] { "Number", "Contents" }, headers[0]);
             Assert.Equal(new[] { "Name", "Contents" }, headers[1]);
         }
+
+        /// <summary>The layer list reversed holds its layers last first.</summary>
+        [Fact]
+        public void ReversedLayersStandLastFirst()
+        {
+            LayerConcurrentBag layers = new LayerConcurrentBag();
+            layers.Add(new Layer("A", null, null));
+            layers.Add(new Layer("B", null, null));
+            layers.ReverseAll();
+            Assert.Equal(new[] { "B", "A" }, layers.ToArray().Select(l => l.LayerName));
+        }
     }
 }

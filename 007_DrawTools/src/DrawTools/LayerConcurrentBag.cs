@@ -359,7 +359,7 @@ namespace DrawTools
 			}		
 		}
 		
-		//re-add all layers in their current order
+		//re-add all layers in reverse order
 		public void ReverseAll()
 		{
 			if (this.LayerArrayBag.Count == 0) {
@@ -369,7 +369,7 @@ namespace DrawTools
 			this.Clear(false);
 
 			for (int i = 0; i < layers.Length; i++) {
-				this.LayerArrayBag.Enqueue(layers[i]);
+				this.LayerArrayBag.Enqueue(layers[layers.Length - 1 - i]);
 			}		
 		}
 		
