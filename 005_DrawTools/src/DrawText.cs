@@ -607,21 +607,21 @@ namespace DrawTools
         public void SetDXFCodes(ref int code72, ref int code73)
         {
             // Code72 is horizontal: 0 left, 1 centre, 2 right. Code73 is vertical, with top mapped
-            // to 1 and bottom to 3. The caller's values are kept for anything not listed.
+            // to 3 and bottom to 1. The caller's values are kept for anything not listed.
             switch (JustifyType)
             {
                 default: break;
                 case MC_Constants.TextImageAnchorAttributeEnum.TOP_LEFT:
                     code72 = 0;
-                    code73 = 1;
+                    code73 = 3;
                     break;
                 case MC_Constants.TextImageAnchorAttributeEnum.TOP_CENTRE:
                     code72 = 1;
-                    code73 = 1;
+                    code73 = 3;
                     break;
                 case MC_Constants.TextImageAnchorAttributeEnum.TOP_RIGHT:
                     code72 = 2;
-                    code73 = 1;
+                    code73 = 3;
                     break;
 
                 case MC_Constants.TextImageAnchorAttributeEnum.MIDDLE_LEFT:
@@ -639,15 +639,15 @@ namespace DrawTools
 
                 case MC_Constants.TextImageAnchorAttributeEnum.BOTTOM_LEFT:
                     code72 = 0;
-                    code73 = 3;
+                    code73 = 1;
                     break;
                 case MC_Constants.TextImageAnchorAttributeEnum.BOTTOM_CENTRE:
                     code72 = 1;
-                    code73 = 3;
+                    code73 = 1;
                     break;
                 case MC_Constants.TextImageAnchorAttributeEnum.BOTTOM_RIGHT:
                     code72 = 2;
-                    code73 = 3;
+                    code73 = 1;
                     break;
             }
         }
