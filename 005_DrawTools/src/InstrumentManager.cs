@@ -194,7 +194,7 @@ namespace DrawTools
         }
         /// <summary>
         /// Returns -1 when the driver flags an error, so callers can tell a failed read from a real
-        /// height. With manual entry it returns glb.ha, as the other readers do.
+        /// height. With manual entry it returns glb.instrumentHeight, the height the caller holds.
         /// </summary>
         public double GetInstrumentHeightLine(JaltaRa.SerialDataCommand glb, Object sender)
         {
@@ -202,7 +202,7 @@ namespace DrawTools
             if (glb.manualentry == 1)
             {
                 mcInstrument.CommandNotSupported(glb, false);
-                return glb.ha;
+                return glb.instrumentHeight;
             }
             else
             {
