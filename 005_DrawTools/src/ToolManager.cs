@@ -846,8 +846,8 @@ namespace DrawTools
                             this.ActiveToolType = this.LastActiveToolType;
                         }
                     }
-                    // This is cleared only when the cancel succeeded. A tool that refuses the
-                    // cancel, or an exception, leaves it set.
+                    // Cleared before the next tool starts, so its focus requests are heard. A
+                    // refused or failed cancel clears it after the try.
                     this.ToolInternal = false;
                     if (refresh)
                     {
@@ -866,6 +866,7 @@ namespace DrawTools
                 }
             }
             catch { }
+            this.ToolInternal = false;
             // A queued next tool is posted as a "NextTool.<type>" command message (id 0) after the cancel
             // and then cleared, so it fires only once.
             if (NextActiveToolType != DrawToolType.NoTool)
