@@ -362,7 +362,7 @@ namespace DrawTools {
 								}
 								else {
 									//add id
-									if(en.LinkID > 0 && !idCollection.ContainsKey(en.ID)) {
+									if(en.ID > 0 && !idCollection.ContainsKey(en.ID)) {
 										idCollection.Add(en.ID, true);
 									}
 									//search for other lines using this id + 1
@@ -381,7 +381,7 @@ namespace DrawTools {
 								}
 								else {
 									//add id
-									if(en.LinkID > 0 && !idCollection.ContainsKey(en.ID)) {
+									if(en.ID > 0 && !idCollection.ContainsKey(en.ID)) {
 										idCollection.Add(en.ID, true);
 									}
 									//search for other lines using this id + 1

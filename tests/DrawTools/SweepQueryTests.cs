@@ -60,5 +60,33 @@ namespace Tests.DrawTools
             main.Command("Annotate.Renumber");
             Assert.Equal(added, Annotations());
         }
+
+        /// <summary>
+        /// The annotation pairs (the lines whose old labels a string annotation clears) hold both
+        /// selected lines 1-2 and 1-3, though only one is found again from point 1.
+        /// </summary>
+        [Fact]
+        public void AnnotationPairsHoldEverySelectedLine()
+        {
+            main.Command("Draw.Point");
+            main.Store("1", "1000", "2000", "", "N", "");
+            main.Store("2", "1040", "2000", "", "N", "");
+            main.Store("3", "1000", "2040", "", "N", "");
+            main.Command("Draw.Line");
+            main.Store("1", "2");
+            main.Store("1", "3");
+            main.Run(() => main.DrawArea.ToolCancel());
+
+            int missing = main.Run(() =>
+            {
+                Entity[] lines = main.DrawArea.LayerMng.GetAllLineEntities().Cast<Entity>().Where(e => e is DrawLine && !e.Deleted).ToArray();
+                foreach (Entity line in lines)
+                    main.DrawArea.LayerMng.SelectObject(line, true);
+                Layer layer = main.DrawArea.LayerMng.GetLayerByID(lines[0].LayerID);
+                var pairs = new PointRangeManager(layer, main.DrawArea, false).GetAnnotationPairs();
+                return lines.Length == 2 ? lines.Count(l => !pairs.ContainsKey(l.ID)) : -1;
+            });
+            Assert.Equal(0, missing);
+        }
     }
 }
