@@ -1509,14 +1509,15 @@ namespace DrawTools
             base.CopyTo(entityin);
             if (entityin.GetType() == typeof(DrawImage))
             {
-                ((DrawImage)entityin).images = (images);
+                ((DrawImage)entityin).images = (images == null) ? null : (BitmapObject[])images.Clone();
             }
         }
 
         public override Entity Clone()
         {
             DrawImage newEnt = new DrawImage();
-            // The images are set before CopyTo, but CopyTo assigns the same shared array again.
+            // The images are set before CopyTo, but CopyTo gives the clone its own copy of the
+            // array, holding the same bitmaps.
             newEnt.images = (images);
             CopyTo(newEnt);
             return newEnt;

@@ -86,5 +86,28 @@ namespace Tests.DrawTools
 
             Assert.Equal(new[] { "1-2", "2-3 3-4" }, Strings());
         }
+
+        /// <summary>
+        /// Clearing the images of a picture drops only its own references: a copy made of it (as
+        /// a layer change makes) keeps its bitmap.
+        /// </summary>
+        [Fact]
+        public void ClearImagesLeavesTheBitmapOfACopy()
+        {
+            string file = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "copy-keeps.png");
+            using (var bitmap = new System.Drawing.Bitmap(8, 4))
+                bitmap.Save(file);
+
+            bool kept = main.Run(() =>
+            {
+                DrawImage image = new DrawImage(main.DrawArea, 1000, 2000);
+                image.SetPrimaryImage(main.DrawArea.GetApp().Images.Items(), file, "");
+                DrawImage copy = new DrawImage(main.DrawArea, image);
+                image.ClearImages();
+                return copy.TheImage != null && copy.TheImage.IsDrawable();
+            });
+            System.IO.File.Delete(file);
+            Assert.True(kept);
+        }
     }
 }

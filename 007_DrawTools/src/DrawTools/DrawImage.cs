@@ -1443,14 +1443,15 @@ namespace DrawTools
             base.CopyTo(entityin);
             if (entityin.GetType() == typeof(DrawImage))
             {
-                ((DrawImage)entityin).images = this.images;
+                ((DrawImage)entityin).images = this.images == null ? null : (Base.Images.BitmapObject[])this.images.Clone();
             }
         }
 
         public override Entity Clone()
         {
             DrawImage image = new DrawImage();
-            // Assigned here and again in CopyTo. Both point to the same shared array.
+            // Assigned here and again in CopyTo, which gives the clone its own copy of the array,
+            // holding the same bitmaps.
             image.images = this.images;
             this.CopyTo(image);
             return image;
