@@ -127,6 +127,25 @@ namespace Tests.Utility
             Assert.Single(Layer(job, "FENCE").lines);
         }
 
+        /// <summary>
+        /// With the backsight bearing 0 read as 10 on the circle, a shot read at 5 lies at bearing
+        /// 355, which the .nff must hold as such.
+        /// </summary>
+        [Fact]
+        public void TdsRawWritesBearingBelowBacksightCircleInRange()
+        {
+            string dir = NewFolder();
+            string raw = Write(dir, "tds.raw",
+                "OC,OP1,N 1000.000,E 500.000,EL100.000,--STN",
+                "LS,HI1.500,HR1.300",
+                "BK,OP1,BP2,BS0.0000,BC10.0000",
+                "SS,OP1,FP4,AR5.0000,ZE90.0000,SD10.000,--FENCE&1");
+
+            global::Utility.TDSRawToNFF.ConvertRawFile(raw, new TextBox());
+
+            Assert.Contains("V 4 355 90.0000 10.000 1FENCE", File.ReadAllLines(Path.Combine(dir, "tds.nff")));
+        }
+
         [Fact]
         public void GeodimeterJobMakesJob()
         {

@@ -56,7 +56,7 @@ namespace SurveyFunctions
 
         /// <summary>
         /// Returns false only when the bearing from the centre to point 2 lies strictly between the
-        /// bearings to points 1 and 3.
+        /// bearings to points 1 and 3, turning clockwise from point 1 (through north if need be).
         /// </summary>
         public static Boolean includedAngle(double e1, double n1, double e2, double n2, double e3, double n3, double ec, double nc)
         {
@@ -65,7 +65,9 @@ namespace SurveyFunctions
             polar(e2 - ec, n2 - nc, out b2, out d2);
             polar(e3 - ec, n3 - nc, out b3, out d3);
 
-            if (b2 + 360.0 > b1 + 360.0 && b2 + 360.0 < b3 + 360.0) return false;
+            if (b3 < b1) b3 += 360.0;
+            if (b2 < b1) b2 += 360.0;
+            if (b2 > b1 && b2 < b3) return false;
             return true;
         }
         // Converts degree and decimal format

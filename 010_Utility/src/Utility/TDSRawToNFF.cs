@@ -267,11 +267,15 @@ namespace Utility
         private static double Addbearingsd(double bs, string[] eachline)
         {
             double ReverseBearing = bs + SurveyFunctions.Survey.DecDeg(Convert.ToDouble(eachline[3].Substring(2)));
-            // Brings sums over 360 back into range with a single subtraction. Values of 720 or
-            // more, and negative values, are not corrected.
+            // Brings sums over 360, and negative sums (a backsight circle reading greater than its
+            // bearing), back into range with a single step. Values of 720 or more are not corrected.
             if (ReverseBearing > 360)
             {
                 ReverseBearing = ReverseBearing - 360;
+            }
+            else if (ReverseBearing < 0)
+            {
+                ReverseBearing = ReverseBearing + 360;
             }
             // Returns the bearing in the form produced by Survey.dms, while tNewBearing is kept in
             // decimal degrees.
