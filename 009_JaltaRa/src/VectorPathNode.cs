@@ -63,8 +63,8 @@ namespace JaltaRa
         }
 
         /// <summary>
-        /// Only swaps between '3' and '2'; any other arc code, including '5', becomes '3', and
-        /// lines are left unchanged.
+        /// Swaps '3' and '2', and '5' and '4'; any other arc code becomes '3', and lines are left
+        /// unchanged.
         /// </summary>
         public void Reverse()
         {
@@ -72,6 +72,10 @@ namespace JaltaRa
             {
                 if (Type == '3')
                     Type = '2';
+                else if (Type == '5')
+                    Type = '4';
+                else if (Type == '4')
+                    Type = '5';
                 else
                     Type = '3';
             }

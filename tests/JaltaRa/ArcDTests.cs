@@ -53,5 +53,19 @@ namespace Tests.JaltaRa
             Assert.Equal(5, quarter.GetOffsetDistanceWithin(new PointD(13, -4), ref within), 9);
             Assert.False(within);
         }
+
+        /// <summary>
+        /// A clockwise arc that starts a curve ('5'), travelled the other way, is an anticlockwise
+        /// one ('4').
+        /// </summary>
+        [Fact]
+        public void ReversedClockwiseStartArcIsAnticlockwise()
+        {
+            VectorPathNode node = new VectorPathNode('5', new PointD(0, 0), false, 1);
+            node.Reverse();
+
+            Assert.False(node.IsCW);
+            Assert.Equal('4', node.Type);
+        }
     }
 }

@@ -206,7 +206,7 @@ namespace JaltaRa.DataRecorder
             double cos = 0;
 
             // Manual entry: sd is worked out from hd and vd, e.g. 3 and 4 give 5. A positive vd
-            // gives a zenith angle above 90, so the rule is the reverse of the usual one.
+            // gives a zenith angle below 90, as SetHDVD reads it.
             if (!SurveyMaths.iszero(this.hd) || !SurveyMaths.iszero(this.vd))
             {
                 this.sd = System.Math.Sqrt((this.hd * this.hd) + (this.vd * this.vd));
@@ -221,11 +221,11 @@ namespace JaltaRa.DataRecorder
                 cos = this.hd / this.sd;
                 if (this.vd > 0)
                 {
-                    this.va = 90 + SurveyMaths.radtodeg(System.Math.Acos(cos));
+                    this.va = 90 - SurveyMaths.radtodeg(System.Math.Acos(cos));
                 }
                 else
                 {
-                    this.va = 90 - SurveyMaths.radtodeg(System.Math.Acos(cos));
+                    this.va = 90 + SurveyMaths.radtodeg(System.Math.Acos(cos));
                 }
             }
         }
