@@ -302,6 +302,36 @@ namespace Tests.DrawTools
         }
 
         /// <summary>
+        /// A console save at the end of a command whose write fails (its data file is held open
+        /// elsewhere) leaves the job marked as changed, so closing still asks to save it.
+        /// </summary>
+        [Fact]
+        public void FailedConsoleSaveKeepsTheJobChanged()
+        {
+            Points(1, 1000, 2000);
+            var dgs = main.DrawArea.DgsMng;
+            string menu = dgs.CurrentMenu, last = dgs.GetLastDataFilePath();
+            string path = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName() + ".mcd");
+
+            try
+            {
+                using (File.Open(path, FileMode.Create, FileAccess.ReadWrite, FileShare.None))
+                {
+                    main.Run(() => { dgs.CurrentMenu = "Menu.500"; dgs.SetLastDataFilePath(path); });
+                    Assert.False(main.Run(() => main.DrawArea.SaveConsoleFile(false, true)));
+                }
+                Assert.True(main.DrawArea.DocMng.Dirty);
+            }
+            finally
+            {
+                main.Run(() => { dgs.CurrentMenu = menu; dgs.SetLastDataFilePath(last); });
+                main.NewJob();
+                foreach (string file in Directory.GetFiles(Path.GetDirectoryName(path), Path.GetFileNameWithoutExtension(path) + ".*"))
+                    File.Delete(file);
+            }
+        }
+
+        /// <summary>
         /// The backup a save takes (Utility.BackupExistingDataFile) in a folder that also holds
         /// another job, named as this one plus three characters, leaves that other job alone.
         /// </summary>

@@ -128,9 +128,9 @@ namespace DrawTools
                             Base.MessageBox.Show(sx);
                         }
                     }
-                    // After a failure the dirty flag is cleared only when ending a command. A
-                    // plain save keeps the job marked dirty, so the unsaved state is not lost.
-                    if (endCommand) SetDirtyAlways(false);
+                    // After a failure the job is marked dirty when ending a command, and a plain
+                    // save keeps its dirty flag, so the unsaved state is not lost.
+                    if (endCommand) SetDirtyAlways(true);
                     return false;
                 }
             }
