@@ -183,9 +183,9 @@ namespace DrawTools
                 gob.contour = codeSplit(ud, 'D', obs_code.strcode, ref codeInterim, ref sc, ref sor, ref sdi, ref gob.stringnum);
             }
 
-            if (!string.IsNullOrEmpty(sdi))
+            if (!string.IsNullOrEmpty(sdi) && duplicates.Nextstep == NewPointDuplicateOption.Continue)
             {
-                diffptparse(drawArea, sdi, ref fre, ref frh, ref frn);
+                diffptparse(drawArea, sdi, ref fre, ref frn, ref frh);
             }
 
             if (rawObservation.ObservationType == JaltaRa.DataRecorder.ObservationType.PointToPoint)
@@ -202,8 +202,8 @@ namespace DrawTools
                 offh = rawObservation.vd;
 
                 // The diffpt values from the code (fre, frn, frh) are added onto the observation's
-                // own offsets. Changing the observation means a later reprocessing of the same
-                // observation adds them again.
+                // own offsets. A retry after a duplicate prompt finds them there already, so the
+                // code is not parsed for them again.
                 if (!SurveyMaths.iszero(fre) || !SurveyMaths.iszero(rawObservation.offsetUpDown))
                 {
                     rawObservation.offsetUpDown += fre;
@@ -701,16 +701,15 @@ namespace DrawTools
                                 // string points, with bo returned by the same routine. The centre
                                 // becomes a new point with a null height and no contour.
                                 SurveyMaths.centre(f1.east, f1.north, f2.east, f2.north, f3.east, f3.north, ref xo, ref yo, ref bo);
+                                br[0] = f1.east; bd[0] = f1.north;
+                                br[1] = f2.east; bd[1] = f2.north;
+                                br[2] = f3.east; bd[2] = f3.north;
                                 gob.ef = xo; gob.nf = yo; gob.hf = App.PgmSet.NULLHeightWorld;
                                 uint newpt = AddNewWorldPoint(drawArea, drawArea.LayerMng, drawArea.MCDMng, (double)gob.ef, (double)gob.nf,
                                     (double)gob.hf, false, 0, CodeReturn(codelength, codeInterim, sor, ud.comment), layerID, 0, true, true);
                                 StorePointDetail(0, newpt);
 
                                 string arcType = "A";
-                                // br and bd are freshly zeroed arrays, so these polar calls take
-                                // bearings from the centre to the origin. The 'C' versus 'A'
-                                // choice below therefore comes from those values and not from
-                                // f1..f3.
                                 SurveyMaths.polar(br[0] - xo, bd[0] - yo, ref br2, ref bd2);
                                 SurveyMaths.polar(br[1] - xo, bd[1] - yo, ref br1, ref bd1);
                                 SurveyMaths.polar(br[2] - xo, bd[2] - yo, ref br3, ref bd3);

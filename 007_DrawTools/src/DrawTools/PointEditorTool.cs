@@ -191,7 +191,8 @@ namespace DrawTools
                 this.gob.contour = codeSplit(Dataud, 'D', this.obs_code.strcode, ref descip, ref pointCoverage, ref ptlayer, ref diffcode, ref this.gob.stringnum);
             }
 
-            if (!string.IsNullOrEmpty(diffcode))
+            // A retry after a duplicate prompt finds the diff-point offsets stored already.
+            if (!string.IsNullOrEmpty(diffcode) && duplicates.Nextstep == NewPointDuplicateOption.None)
             {
                 diffptparse(drawArea, diffcode, ref offsetUpDownOrig, ref offsetInOutOrig, ref offsetRightLeft);
             }
@@ -693,8 +694,6 @@ namespace DrawTools
                             break;
 
                         case 'A':
-                            // x and n stay zero here, so all three polar calls measure from the
-                            // centre to the origin.
                             double[] x = new double[3];
                             double[] n = new double[3];
                             double easttemp = 0.0;
@@ -725,6 +724,9 @@ namespace DrawTools
                                 drawArea.MCDMng.DeleteEntity(drawArea.LayerMng, tempEnt);
                             }
                             SurveyMaths.centre(fpttemp3.east, fpttemp3.north, fpttemp2.east, fpttemp2.north, fpttemp1.east, fpttemp1.north, ref easttemp, ref northtemp, ref tangle);
+                            x[0] = fpttemp3.east; n[0] = fpttemp3.north;
+                            x[1] = fpttemp2.east; n[1] = fpttemp2.north;
+                            x[2] = fpttemp1.east; n[2] = fpttemp1.north;
 
 
                             this.gob.ef = easttemp;
