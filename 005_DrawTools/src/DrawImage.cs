@@ -556,7 +556,7 @@ namespace DrawTools
         /// <returns>true if the image has been stretched</returns>
         public bool IsDistorted()
         {
-            if (images == null)
+            if (images == null || TheImage == null)
             {
                 return false; // can NOT determine
             }

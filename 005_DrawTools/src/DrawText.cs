@@ -826,7 +826,7 @@ namespace DrawTools
                 return false;
 
             //execute draw.
-            if ((OutOfDate && LastViewID != dac.DcmMng.LastViewID) || Selected)
+            if (OutOfDate || Selected || (LastViewID != dac.DcmMng.LastViewID && ConsoleTextKey == 0))
                 using (GraphicsObject g = dac.CreateGraphicsObject())
                 {
                     ReloadScreenCoordinates(g, dac.DcmMng, BitmapNotScreen);

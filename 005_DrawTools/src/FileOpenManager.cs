@@ -38,8 +38,8 @@ namespace DrawTools
 
         public void Dispose()
         {
-            Clear();
             ClearFileManagers(true);
+            Clear();
         }
 
         public void Clear()

@@ -104,5 +104,15 @@ namespace Tests.DrawTools
 
             Assert.Equal(new[] { "DialogForm: Open" }, main.DialogsSince(dialogs));
         }
+
+        /// <summary>
+        /// An image placed without a picture file, as the program's logo is, is not taken for a
+        /// stretched one.
+        /// </summary>
+        [Fact]
+        public void ImageWithoutItsFileIsNotDistorted()
+        {
+            Assert.False(main.Run(() => new DrawImage(main.DrawArea, 1000, 2000).IsDistorted(), 0));
+        }
     }
 }

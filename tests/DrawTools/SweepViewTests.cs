@@ -1,3 +1,5 @@
+using System.Linq;
+using DrawTools;
 using Xunit;
 
 namespace Tests.DrawTools
@@ -68,6 +70,29 @@ namespace Tests.DrawTools
             Assert.InRange(mouse.Item1, 1045, 1055);
             Assert.InRange(mouse.Item2, 2045, 2055);
             Assert.Equal(mouse, after);
+        }
+
+        /// <summary>
+        /// A text by the corner of the job is in view after View > All and out of it once a zoom
+        /// has taken that corner off the screen, before the view is drawn again.
+        /// </summary>
+        [Fact]
+        public void TextZoomedOffTheScreenIsOutOfView()
+        {
+            main.Command("Text.Add");
+            main.Store("CORNER", "1000", "2000");
+            main.Run(() => main.DrawArea.ToolCancel());
+            main.Command("Edit.UnSelectAll");
+            main.Command("View.All");
+            DrawText text = main.Run(() => main.DrawArea.LayerMng.TheLayers.Cast<Layer>()
+                .SelectMany(l => l.GraphicEntities.Cast<Entity>().OfType<DrawText>()).Single(t => !t.Deleted), 0);
+            Assert.True(main.Run(() => text.InCurrentViewPort(null, false), 0));
+
+            Assert.False(main.Run(() =>
+            {
+                main.DrawArea.ScaleDrawArea(new ZoomAttributes(8f, 0, false));
+                return text.InCurrentViewPort(null, false);
+            }, 0));
         }
     }
 }

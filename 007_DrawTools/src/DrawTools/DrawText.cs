@@ -927,9 +927,9 @@ namespace DrawTools
             {
                 return false;
             }
-            // Recomputes screen geometry only when stale for a different view, or when selected,
-            // before the handle test.
-            if ((this.OutOfDate && (LastViewID != dac.DcmMng.LastViewID)) || Selected)
+            // Recomputes screen geometry when stale, selected or drawn for another view, as
+            // DrawWorker does, before the handle test.
+            if (this.OutOfDate || Selected || (LastViewID != dac.DcmMng.LastViewID && ConsoleTextKey == 0))
             {
                 using (Base.Drawing.GraphicsObject graphics2 = dac.CreateGraphicsObject())
                 {
