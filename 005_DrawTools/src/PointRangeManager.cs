@@ -99,6 +99,7 @@ namespace DrawTools {
 			// Stored point or code ranges decide the mode: with none, every point on a matching
 			// layer is selected whatever its number.
 			bool selectAllNoStored = !_range.GetPointsAnd();
+			_Count = 0;
 
 			// The point-number table is only built when entities are to follow their points; the
 			// pass that selects entities by point number relies on it being non-null.
@@ -196,7 +197,7 @@ namespace DrawTools {
 									}
 								}
 								else if(en.GetType() == typeof(DrawText) || en.GetType() == typeof(DrawImage)) {
-									if(text) {
+									if(text && isLayerIn) {
 										_Count += SelectEntity(en);
 									}
 								}

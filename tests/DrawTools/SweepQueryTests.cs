@@ -88,5 +88,32 @@ namespace Tests.DrawTools
             });
             Assert.Equal(0, missing);
         }
+
+        /// <summary>
+        /// The range "Visible" with texts, as Erase > Object and Change > Layer search it, selects
+        /// the text on the shown layer and not the one on a hidden layer, and a second search by
+        /// the same range counts that one text again, not two.
+        /// </summary>
+        [Fact]
+        public void VisibleRangeSelectsTextOnShownLayersOnly()
+        {
+            main.Command("Text.Add");
+            main.Store("SHOWN", "1010", "2015");
+            long hidden = main.Run(() => main.DrawArea.CreateNewLayerMCDAndDisplayList(global::File_MCD.LayerTypes.Display, "HIDDEN", false, false, 1, false), 0);
+            main.Run(() => main.DrawArea.LayerMng.SetCurrentLayer(hidden));
+            main.Store("OFF", "1020", "2015");
+            main.Run(() => main.DrawArea.ToolCancel());
+
+            string found = main.Run(() =>
+            {
+                main.DrawArea.LayerMng.GetLayerByID(hidden).IsVisible = false;
+                PointRangeManager visible = new PointRangeManager(global::File_MCD.MC_Constants.LayerVisibleKey, main.DrawArea, false);
+                visible.SelectAll(true, false);
+                visible.SelectAll(true, false);
+                DrawText[] texts = main.DrawArea.LayerMng.TheLayers.Cast<Layer>().SelectMany(l => l.Items.Cast<Entity>()).OfType<DrawText>().ToArray();
+                return texts.Length + " " + visible.Count + " " + string.Join(",", texts.Where(t => t.Selected).Select(t => t.TheText));
+            });
+            Assert.Equal("2 1 SHOWN", found);
+        }
     }
 }
