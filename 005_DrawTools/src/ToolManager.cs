@@ -865,7 +865,7 @@ namespace DrawTools
                     }
                 }
             }
-            catch { }
+            catch { result = false; }
             this.ToolInternal = false;
             // A queued next tool is posted as a "NextTool.<type>" command message (id 0) after the cancel
             // and then cleared, so it fires only once.
