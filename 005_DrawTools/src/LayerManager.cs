@@ -4760,9 +4760,9 @@ namespace DrawTools
 						}
 						else
 						{
-							if (pts.Length == 1)
+							if (pts[0] == pts[5] && pts[1] == pts[4])
 							{
-								if (pts[0] == pts[2])
+								if (pts[2] == pts[3])
 								{
 									found = true;
 								}
