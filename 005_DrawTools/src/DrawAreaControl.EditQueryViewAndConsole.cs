@@ -1092,9 +1092,9 @@ namespace DrawTools
 						if (Base.Platform.IsAndroid) { ShowBalloon(txt); }
 						else { Base.MessageBox.Show(txt); }
 					}
-					// After a failed save the dirty flag is cleared only when a command was
-					// ending, and false is returned either way.
-					if (endCommand) SetDirtyAlways(false);
+					// After a failed save the job is marked dirty when a command was ending,
+					// and false is returned either way.
+					if (endCommand) SetDirtyAlways(true);
 
 					return false;
 				}

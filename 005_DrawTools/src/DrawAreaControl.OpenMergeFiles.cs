@@ -62,7 +62,7 @@ namespace DrawTools
                this.App.PgmSet.SetFirstPointNumber(xmlManager.pointDuplicateData.PointStart);
                //merge the landxml file
                PrintFieldFile fieldFile = null;
-               this.FileMng.OpenMergeFile_LandXML(this, xmlManager, lx, fieldFile);
+               this.FileMng.OpenMergeFile_LandXML(this, xmlManager, lx, ref fieldFile);
                // The post-back values set the tolerance for segmentation during this merge only.
                // They are cleared so the next operation does not inherit them.
                this.PostBackMng.Clear();//clear the tolerance-setting for segmentation

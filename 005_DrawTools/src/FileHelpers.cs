@@ -76,7 +76,7 @@ namespace DrawTools
         }
 
         // Open points in merge file
-        public bool OpenMergeFile_LandXML(DrawAreaControl drawArea, LandXMLManager xmlManager, LandXML lx, PrintFieldFile fieldFile)
+        public bool OpenMergeFile_LandXML(DrawAreaControl drawArea, LandXMLManager xmlManager, LandXML lx, ref PrintFieldFile fieldFile)
         {
             bool cancel = false;
             string fName = drawArea.DocMng.MergeFileName;
@@ -158,7 +158,8 @@ namespace DrawTools
             bool fisrt_gps_entry = true;
             // The field report is opened under the merge file's name. If it cannot be opened,
             // fieldFile becomes null and every report write below is skipped while the merge
-            // itself goes on. The fieldFile argument passed in is always replaced here.
+            // itself goes on. The fieldFile argument passed in is always replaced here, and the
+            // caller gets the new one back.
             if (lx_sd != null)
             {
                 // write to field file if available

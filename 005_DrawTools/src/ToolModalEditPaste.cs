@@ -138,7 +138,8 @@ namespace DrawTools
 						lXM.pointDuplicateData.CodeToLayer = true;
 						lXM.pointDuplicateData.CodeToLineArc = true;
 					}
-					drawArea.FileMng.OpenMergeFile_LandXML(drawArea, lXM, landXML, null);
+					PrintFieldFile fieldFile = null;
+					drawArea.FileMng.OpenMergeFile_LandXML(drawArea, lXM, landXML, ref fieldFile);
 				}
 				ControlBase.CaldeLin.UndoRedoManager.CommitAndUnlock(drawArea.DrawingUnLock());
 				drawArea.LayerMng.SetCurrentLayer(id);

@@ -91,6 +91,50 @@ namespace Tests.DrawTools
         }
 
         /// <summary>
+        /// A LandXML merge with Survey Observations and "Display .fld log file" chosen, as the
+        /// Open LandXML File form hands them on, opens the field report it wrote.
+        /// </summary>
+        [Fact]
+        public void LandXmlMergeOpensItsFieldReport()
+        {
+            string dir = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
+            Directory.CreateDirectory(dir);
+            string path = Path.Combine(dir, "survey.xml");
+            File.WriteAllText(path, "<?xml version=\"1.0\"?><LandXML xmlns=\"http://www.landxml.org/schema/LandXML-1.2\" version=\"1.2\">" +
+                "<Units><Metric linearUnit=\"meter\" areaUnit=\"squareMeter\" volumeUnit=\"cubicMeter\" angularUnit=\"decimal degrees\" directionUnit=\"decimal degrees\" /></Units>" +
+                "<CgPoints><CgPoint name=\"1\">2000 1000 10</CgPoint></CgPoints></LandXML>");
+            File.WriteAllText(Path.Combine(dir, "xdg-open"), "#!/bin/sh\nprintf '%s\\n' \"$@\" > \"$0.log\"\n");
+            System.Diagnostics.Process.Start("chmod", "+x " + Path.Combine(dir, "xdg-open")).WaitForExit();
+            string search = System.Environment.GetEnvironmentVariable("PATH");
+            System.Environment.SetEnvironmentVariable("PATH", dir + ":" + search);
+            try
+            {
+                main.Run(() =>
+                {
+                    File_MCD.LX.LandXMLManager xmlManager = new File_MCD.LX.LandXMLManager(main.DrawArea.App.PgmSet);
+                    File_MCD.LX.LandXML lx = xmlManager.OpenLandXML(path);
+                    using (Stream stream = File.OpenRead(path))
+                    using (File_MCD.MCD mergemcd = new File_MCD.MCD(new SerializationEventArgs(new System.Runtime.Serialization.Formatters.Binary.BinaryFormatter(), stream, path, SaveType.Merge, true, true), main.DrawArea.App.PgmSet))
+                    {
+                        xmlManager.SetMcd(mergemcd);
+                        mergemcd.SetLXData(lx);
+                        main.DrawArea.SetPostBackData(new[] { "A10cb", "Y", "A20cb", "Y", "A22cb", "Y" });
+                        main.DrawArea.OpenMergeFile_LandXMLWorker(new SerializationEventArgs(null, stream, path, SaveType.Merge, true, true), xmlManager, lx, mergemcd);
+                    }
+                }, 1000);
+
+                Assert.Single(main.Points());
+                Assert.Equal(new[] { "survey.fld" }, File.ReadAllLines(Path.Combine(dir, "xdg-open.log")));
+            }
+            finally
+            {
+                System.Environment.SetEnvironmentVariable("PATH", search);
+                main.NewJob();
+                Directory.Delete(dir, true);
+            }
+        }
+
+        /// <summary>
         /// File > Merge as the first file command of a session, before any File > Open, shows the
         /// file dialog.
         /// </summary>

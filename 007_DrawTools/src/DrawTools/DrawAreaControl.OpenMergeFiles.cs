@@ -401,7 +401,7 @@ namespace DrawTools
 
       //main action
          PrintFieldFile pFieldFile = null;
-         FileMng.OpenMergeFile_LandXML(this, xmlManager, lx, pFieldFile);
+         FileMng.OpenMergeFile_LandXML(this, xmlManager, lx, ref pFieldFile);
 
       //clean up all files and readers
          PostBackMng.Clear();
@@ -436,7 +436,6 @@ namespace DrawTools
             if (xmlManager.pointDuplicateData.ResultsReport)
                this.PostCommand("File.PrintCoords", true);
 
-            // pFieldFile is still null at this point, so the field report is not opened here.
             if (xmlManager.pointDuplicateData.ResultsFieldReport && pFieldFile != null)
                pFieldFile.OpenPrintFile();
             }

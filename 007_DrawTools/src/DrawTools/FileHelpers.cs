@@ -92,7 +92,7 @@ namespace DrawTools
 		/// <param name="lx"></param>
 		/// <param name="fieldFile"></param>
 		/// <returns></returns>
-		public bool OpenMergeFile_LandXML(DrawAreaControl drawArea, LandXMLManager xmlManager, LandXML lx, PrintFieldFile fieldFile)
+		public bool OpenMergeFile_LandXML(DrawAreaControl drawArea, LandXMLManager xmlManager, LandXML lx, ref PrintFieldFile fieldFile)
 		{
 			bool cancel=false;
 			string fileName;
@@ -171,8 +171,9 @@ namespace DrawTools
             bool isGPS = true;
 			if(SurveysData!=null){
 
-				// The field report parameter is replaced here, so any report passed in is not
-				// used; if the report cannot be opened, all report writes are skipped.
+				// The field report parameter is replaced here and handed back to the caller, so
+				// any report passed in is not used; if the report cannot be opened, all report
+				// writes are skipped.
 				fieldFile=new PrintFieldFile();
 				if(!fieldFile.OpenDocument(fileName,PrintBase.ReportTypes.FileFile_FLD)){
 					fieldFile=null;

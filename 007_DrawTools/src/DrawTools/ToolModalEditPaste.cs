@@ -164,7 +164,8 @@ namespace DrawTools
                         reader.pointDuplicateData.CodeToLineArc = true;
                     }
 
-                    drawArea.FileMng.OpenMergeFile_LandXML(drawArea, reader, landXmlData, null);
+                    PrintFieldFile fieldFile = null;
+                    drawArea.FileMng.OpenMergeFile_LandXML(drawArea, reader, landXmlData, ref fieldFile);
                 }
 
                 // The commit sits inside the using block, so it runs before the manager is
