@@ -262,9 +262,12 @@ namespace DrawTools
                     ret = true;
                     break;
                 case "Menu.900.905": // Planform
-                    // Planform closes the path back to its start. ret stays false, so a plain
-                    // redraw follows instead of the mouse refresh.
-                    NewEntity(drawArea, new string[] { "Close" });
+                    // Planform closes the path back to its start, once the path can close. ret
+                    // stays false, so a plain redraw follows instead of the mouse refresh.
+                    if (closePath.ClosePossible())
+                    {
+                        NewEntity(drawArea, new string[] { "Close" });
+                    }
                     TrackerReset(drawArea);
                     break;
                 //

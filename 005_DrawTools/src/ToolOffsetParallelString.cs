@@ -244,8 +244,8 @@ namespace DrawTools
 	        }
 	        else if (entType == typeof(Draw2PointArc))
 	        {
-		        // A clockwise arc is walked from its second stored end to its first, so that left
-		        // and right stay on the same sides of the direction of travel as for a line.
+		        // A clockwise pick holds the arc's ends in reverse, so they are swapped back here:
+		        // fpt and topt are always the stored start and end.
 		        MCfilept fpt = drawArea.mcd.GetFilePoint(clickPointNos[arcSelectedClockwise ? 1 : 0]);
                 MCfilept topt = drawArea.mcd.GetFilePoint(clickPointNos[arcSelectedClockwise ? 0 : 1]);
                 // clickPointNos[2] holds the arc centre, which is GetPointNo(1) of the arc entity.
@@ -404,16 +404,14 @@ namespace DrawTools
 
 	        if (updateNow)
 	        {
-		        // Heights follow the swapped end order used for a clockwise arc, so each new point
-		        // takes its height from the original point at the same end.
-		        if (arcSelectedClockwise) thisPoint.CalculateHeight(drawArea, topt, shiftDistance, heightDelta);
-		            else thisPoint.CalculateHeight(drawArea, fpt, shiftDistance, heightDelta);
+		        // CalcNewPoint has already put a clockwise arc's ends back in stored order, so each
+		        // new point takes its height from the original point at the same end.
+		        thisPoint.CalculateHeight(drawArea, fpt, shiftDistance, heightDelta);
 
 		        uint pointNo1 = FindAddNewWorldPoint(drawArea, drawArea.MCDMng, newrt_e, newrt_n, thisPoint, lid);
 		        thisPoint.Reset(false, true);
 
-		        if (arcSelectedClockwise) thisPoint.CalculateHeight(drawArea, fpt, shiftDistance, heightDelta);
-		            else thisPoint.CalculateHeight(drawArea, topt, shiftDistance, heightDelta);
+		        thisPoint.CalculateHeight(drawArea, topt, shiftDistance, heightDelta);
 
 		        uint pointNo2 = FindAddNewWorldPoint(drawArea, drawArea.MCDMng, newe, newn, thisPoint, lid);
 

@@ -349,8 +349,8 @@ namespace DrawTools
         }
 
         /// <summary>
-        /// Splits a line at its crossing with another line or an arc. Returns false when there is
-        /// no crossing or the crossing falls on an existing end point.
+        /// Splits a line, and the line or arc that crosses it, at their crossing. Returns false
+        /// when there is no crossing or the crossing falls on an existing end point.
         /// </summary>
         private bool CreateNewLineEntity(DrawAreaControl drawArea, Entity splitEnt, Entity crossEnt, string[] data)
         {
@@ -403,24 +403,24 @@ namespace DrawTools
             if (isArcCross)
             {
                 PointD point = new PointD();
-                // The nearest circle intersection is tried first; if it is not on the arc's span,
-                // the other root is tried.
+                // The nearest circle intersection is tried first; if it is not on the arc's span
+                // and the line, the other root is tried.
                 if (SurveyMaths.line_arc_intersection_nearest_point(coords[0], coords[1], ccoords[1], crossRadius, point, true))
                 {
                     ArcD ArcCheck = new ArcD(ccoords[0], ccoords[2], ccoords[1]);
-                    if (!ArcCheck.IsPointOnArc(point))
+                    if (!ArcCheck.IsPointOnArc(point) || !SurveyMaths.is_point_on_line(point, coords[0], coords[1]))
                     {
                         SurveyMaths.line_arc_intersection_nearest_point(coords[0], coords[1], ccoords[1], crossRadius, point, false);
                     }
 
-                    if (ArcCheck.IsPointOnArc(point))
+                    if (ArcCheck.IsPointOnArc(point) && SurveyMaths.is_point_on_line(point, coords[0], coords[1]))
                     {
                         double E = point.X;
                         double N = point.Y;
                         // A crossing at an end point would make a zero-length piece, so nothing is
                         // split.
                         if (mcdPts[0].IsSamePoint(E, N) || mcdPts[1].IsSamePoint(E, N)
-                            || mcdCPts[0].IsSamePoint(E, N) || mcdCPts[1].IsSamePoint(E, N))
+                            || mcdCPts[0].IsSamePoint(E, N) || mcdCPts[2].IsSamePoint(E, N))
                         {
                             return false;
                         }
@@ -436,13 +436,25 @@ namespace DrawTools
                             TrimExtendLineArc(drawArea, data, newCoords, mcdPts[1].code, false, false, thisPoint);
                             Entity newLineEntity = new DrawLine(drawArea, mcdPts[1].east, mcdPts[1].north, E, N);
                             CreateNewUniqueLine(newLineEntity, mcdPts[1].ptno, clickPointNos[1], thisPoint.LastLayer);
+                            // The arc is split at the crossing too, as its own turn no longer
+                            // finds the line.
+                            newLineEntity = new Draw2PointArc(drawArea, mcdCPts[0].east, mcdCPts[0].north, E, N, mcdCPts[1].east, mcdCPts[1].north);
+                            CreateNewUniqueLine(newLineEntity, mcdCPts[0].ptno, clickPointNos[1], mcdCPts[1].ptno, crossEnt.LayerID, Tool.CCW);
+                            newLineEntity = new Draw2PointArc(drawArea, E, N, mcdCPts[2].east, mcdCPts[2].north, mcdCPts[1].east, mcdCPts[1].north);
+                            CreateNewUniqueLine(newLineEntity, clickPointNos[1], mcdCPts[2].ptno, mcdCPts[1].ptno, crossEnt.LayerID, Tool.CCW);
 
                             EntitiesToDeleteList.Add(splitEnt.ID, splitEnt);
                             if (splitEnt.Final())
                             {
                                 splitEnt.Dispose();
                             }
+                            EntitiesToDeleteList.Add(crossEnt.ID, crossEnt);
+                            if (crossEnt.Final())
+                            {
+                                crossEnt.Dispose();
+                            }
                             drawArea.MCDMng.DeleteEntities(drawArea.LayerMng, EntitiesToDeleteList, false, typeof(DrawLine));
+                            drawArea.MCDMng.DeleteEntities(drawArea.LayerMng, EntitiesToDeleteList, false, typeof(Draw2PointArc));
 
                             CaldeLin.UndoRedoManager.CommitAndUnlock(drawArea.DrawingUnLock());
                         }
@@ -527,8 +539,8 @@ namespace DrawTools
         }
 
         /// <summary>
-        /// Splits an arc where a line crosses it and removes the crossing line. Returns false when
-        /// the split entity is not an arc, there is no crossing, or the crossing falls on an end
+        /// Splits an arc, and the line that crosses it, at their crossing. Returns false when the
+        /// split entity is not an arc, there is no crossing, or the crossing falls on an end
         /// point.
         /// </summary>
         private bool CreateNewArcEntity(DrawAreaControl drawArea, Entity splitEnt, Entity crossEnt, string[] data)
@@ -578,24 +590,26 @@ namespace DrawTools
             PointD point = new PointD();
             retValue = SurveyMaths.line_arc_intersection_nearest_point(ccoords[0], ccoords[1], coords[1], radius, point, true);
 
-            if (!retValue || mcdPts[0].IsSamePoint(point) || mcdPts[1].IsSamePoint(point)
+            if (!retValue || mcdPts[0].IsSamePoint(point) || mcdPts[2].IsSamePoint(point)
                 || mcdCPts[0].IsSamePoint(point) || mcdCPts[1].IsSamePoint(point))
             {
                 return false;
             }
 
-            // The nearest root is off the arc's span, so the far root is tried.
-            if (retValue && !SurveyMaths.IsPointOnArc(coords[0].ToPointW(), coords[1].ToPointW(), coords[2].ToPointW(), point.X, point.Y))
+            // The nearest root is off the arc's span or the line, so the far root is tried.
+            if (retValue && (!SurveyMaths.IsPointOnArc(coords[0].ToPointW(), coords[2].ToPointW(), coords[1].ToPointW(), point.X, point.Y)
+                || !SurveyMaths.is_point_on_line(point, ccoords[0], ccoords[1])))
             {
                 retValue = SurveyMaths.line_arc_intersection_nearest_point(ccoords[0], ccoords[1], coords[1], radius, point, false);
-                if (!retValue || mcdPts[0].IsSamePoint(point) || mcdPts[1].IsSamePoint(point)
+                if (!retValue || mcdPts[0].IsSamePoint(point) || mcdPts[2].IsSamePoint(point)
                     || mcdCPts[0].IsSamePoint(point) || mcdCPts[1].IsSamePoint(point))
                 {
                     return false;
                 }
             }
 
-            if (retValue && Utility.InRange(point.X) && Utility.InRange(point.Y))
+            if (retValue && Utility.InRange(point.X) && Utility.InRange(point.Y) && SurveyMaths.is_point_on_line(point, ccoords[0], ccoords[1])
+                && SurveyMaths.IsPointOnArc(coords[0].ToPointW(), coords[2].ToPointW(), coords[1].ToPointW(), point.X, point.Y))
             {
                 // Here the new segment is built along the crossing line, from its first point to
                 // the crossing.
@@ -608,14 +622,27 @@ namespace DrawTools
                 using (CaldeLin.UndoRedoManager.StartAndLock(drawArea.DrawingLock(), "Trim/Extend"))
                 {
                     TrimExtendLineArc(drawArea, data, newCoords, mcdCPts[1].code, false, false, thisPoint);
+                    // The rest of the crossing line, and the arc in two parts, each run from an
+                    // end to the crossing.
+                    Entity newEntity = new DrawLine(drawArea, mcdCPts[1].east, mcdCPts[1].north, point.X, point.Y);
+                    CreateNewUniqueLine(newEntity, mcdCPts[1].ptno, clickPointNos[1], thisPoint.LastLayer);
+                    newEntity = new Draw2PointArc(drawArea, mcdPts[0].east, mcdPts[0].north, point.X, point.Y, mcdPts[1].east, mcdPts[1].north);
+                    CreateNewUniqueLine(newEntity, mcdPts[0].ptno, clickPointNos[1], mcdPts[1].ptno, splitEnt.LayerID, Tool.CCW);
+                    newEntity = new Draw2PointArc(drawArea, point.X, point.Y, mcdPts[2].east, mcdPts[2].north, mcdPts[1].east, mcdPts[1].north);
+                    CreateNewUniqueLine(newEntity, clickPointNos[1], mcdPts[2].ptno, mcdPts[1].ptno, splitEnt.LayerID, Tool.CCW);
 
                     EntitiesToDeleteList.Add(crossEnt.ID, crossEnt);
                     if (crossEnt.Final())
                     {
                         crossEnt.Dispose();
                     }
-                    // Only the crossing line is deleted here; the arc itself stays.
+                    EntitiesToDeleteList.Add(splitEnt.ID, splitEnt);
+                    if (splitEnt.Final())
+                    {
+                        splitEnt.Dispose();
+                    }
                     drawArea.MCDMng.DeleteEntities(drawArea.LayerMng, EntitiesToDeleteList, false, typeof(DrawLine));
+                    drawArea.MCDMng.DeleteEntities(drawArea.LayerMng, EntitiesToDeleteList, false, typeof(Draw2PointArc));
 
                     CaldeLin.UndoRedoManager.CommitAndUnlock(drawArea.DrawingUnLock());
                 }

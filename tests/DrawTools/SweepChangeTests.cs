@@ -32,6 +32,42 @@ namespace Tests.DrawTools
             main.Run(() => main.DrawArea.ToolCancel());
         }
 
+        /// <summary>Points 3 (1020, 1985) and 4 (1020, 2005) about the centre 5 (1020, 1995), at the heights given.</summary>
+        private void ArcPoints(string height3, string height4)
+        {
+            main.Command("Draw.Point");
+            main.Store("3", "1020", "1985", height3, "Y", "");
+            main.Store("4", "1020", "2005", height4, "Y", "");
+            main.Store("5", "1020", "1995", "", "N", "");
+        }
+
+        /// <summary>The arc from to to about centre, drawn with Arc > 2 Point.</summary>
+        private void Arc(string from, string to, string centre)
+        {
+            main.Command("Arc.2Point");
+            main.Store(from, to, centre);
+            main.Run(() => main.DrawArea.ToolCancel());
+        }
+
+        /// <summary>The arcs of the job as "from-to".</summary>
+        private string[] Arcs()
+        {
+            return main.Run(() => main.DrawArea.LayerMng.GetAllLineEntities().Cast<Entity>().Where(e => e is Draw2PointArc && !e.Deleted)
+                .Select(e => e.GetPointNo(Tool.ARC_FROM) + "-" + e.GetPointNo(Tool.ARC_TO)).OrderBy(a => a).ToArray(), 0);
+        }
+
+        /// <summary>A mouse click on the drawing at the given east and north.</summary>
+        private void Click(double east, double north)
+        {
+            main.Run(() =>
+            {
+                PointI p = main.DrawArea.DcmMng.WorldToScreen(new PointD(east, north));
+                main.DrawArea.DrawArea_OnMouseMove(main.DrawArea, new global::Base.Drawing.MouseEventArgs(global::Base.Drawing.MouseButtons.None, 0, p.X, p.Y, 0), false);
+                main.DrawArea.DrawArea_OnMouseDown(main.DrawArea, new global::Base.Drawing.MouseEventArgs(global::Base.Drawing.MouseButtons.Left, 1, p.X, p.Y, 0));
+                main.DrawArea.DrawArea_OnMouseUp(main.DrawArea, new global::Base.Drawing.MouseEventArgs(global::Base.Drawing.MouseButtons.Left, 1, p.X, p.Y, 0));
+            }, 600);
+        }
+
         /// <summary>Picks the named option of the active tool's form.</summary>
         private void Pick(string name)
         {
@@ -99,6 +135,75 @@ namespace Tests.DrawTools
             PointD centre = new PointD(points[ends[Tool.ARC_CENTRE]].Item1, points[ends[Tool.ARC_CENTRE]].Item2);
             Assert.Equal(1985, centre.Y, 6);
             Assert.True(new ArcD(from, to, centre).IsPointOnArc(new PointD(1020, 2010)));
+        }
+
+        /// <summary>
+        /// Change > Geometry > Split of the line 1-2 with the arc 3-4 drawn before it (east of 5)
+        /// and the arc 4-3 drawn after it (west of 5) breaks the line at both crossings, 9
+        /// (1011.34, 2000) and 10 (1028.66, 2000), and each arc at its own one. The arc 6-7 east
+        /// of 8, which only the line's extension meets, stays whole.
+        /// </summary>
+        [Fact]
+        public void SplitBreaksALineAndTheArcsItCrosses()
+        {
+            ArcPoints("", "");
+            main.Store("6", "1060", "1990", "", "N", "");
+            main.Store("7", "1060", "2010", "", "N", "");
+            main.Store("8", "1060", "2000", "", "N", "");
+            Arc("6", "7", "8");
+            Arc("3", "4", "5");
+            Line();
+            Arc("4", "3", "5");
+
+            main.Command("Edit.SelectAll");
+            main.Command("05.Change.Geometry.Split");
+
+            Assert.Equal(new[] { "1-9", "2-10", "9-10" }, main.Lines());
+            Assert.Equal(new[] { "10-4", "3-10", "4-9", "6-7", "9-3" }, Arcs());
+            Assert.Equal(1011.34, main.Points()[9].Item1, 2);
+        }
+
+        /// <summary>
+        /// Draw > Offset Parallel String of the arc 3-4 (heights 10 and 20) picked near its end 4,
+        /// offset 2 to the left with the point attributes at grade 0: each new end takes the
+        /// height of the end it lies beside.
+        /// </summary>
+        [Fact]
+        public void OffsetOfAnArcPickedAtItsEndKeepsEachEndsHeight()
+        {
+            ArcPoints("10", "20");
+            Arc("3", "4", "5");
+            main.Command("View.All");
+            main.Command("View.ZoomOut");
+            main.Command("Draw.OffsetParallelString");
+            PointEntryPanel panel = main.Run(() => (PointEntryPanel)typeof(MainFormWindows).GetField("PanelDataEntryControl", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(main.DrawArea.Owner), 0);
+            ComboBox heightType = (ComboBox)panel.Controls.Find("comboBoxHeightType", true)[0];
+            main.Run(() =>
+            {
+                heightType.SelectedIndex = 3;
+                panel.Controls.Find("comboBoxHeight", true)[0].Text = "0";
+                main.DrawArea.ToolGetActive().ToggleSwitch(main.DrawArea, "50.Enter.Point.Attributes");
+            });
+            try
+            {
+                Click(1020 + System.Math.Sqrt(19), 2004);
+                Assert.Equal(new[] { "4", "3" }, main.FormFields().Take(2));
+                main.Store(null, null, "2", "0", "0", "0");
+                // The panel takes the points' attributes and stores them (it may be hidden here).
+                main.Run(() => panel.GetToolData(true), 1000);
+
+                var heights = main.Run(() => new[] { 1983.0, 2007.0 }.Select(n => main.DrawArea.mcd.GetFilePoint(main.DrawArea.MCDMng.FindMCPoint(1020, n)).height).ToArray(), 0);
+                Assert.Equal(new[] { 10f, 20f }, heights);
+            }
+            finally
+            {
+                main.Run(() =>
+                {
+                    main.DrawArea.ToolGetActive().ToggleSwitch(main.DrawArea, "50.Enter.Point.Attributes");
+                    heightType.SelectedIndex = 1;
+                    main.DrawArea.ToolCancel();
+                });
+            }
         }
     }
 }
