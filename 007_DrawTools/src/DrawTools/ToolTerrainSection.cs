@@ -390,8 +390,8 @@ namespace DrawTools
             if (sectionMng.LoadIntersectingPoints(false, 0, searchWidth))
             {
                 // Index 0 of sections and datums is always the long section. Cross sections follow
-                // in the order their paths were created. A cross-section path with no intersecting
-                // points adds no entry.
+                // in the order their paths were created. A cross-section path that crosses no
+                // terrain still adds its entry, so each entry keeps its path's index.
                 hit = path.Count;
                 ArrayList items = new ArrayList();
                 datums.Add(sectionMng.SortPointsAndGetDatum(App.PgmSet.NULLHeightWorld, items));
