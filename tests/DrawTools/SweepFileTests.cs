@@ -114,12 +114,15 @@ namespace Tests.DrawTools
                     File_MCD.LX.LandXMLManager xmlManager = new File_MCD.LX.LandXMLManager(main.DrawArea.App.PgmSet);
                     File_MCD.LX.LandXML lx = xmlManager.OpenLandXML(path);
                     using (Stream stream = File.OpenRead(path))
-                    using (File_MCD.MCD mergemcd = new File_MCD.MCD(new SerializationEventArgs(new System.Runtime.Serialization.Formatters.Binary.BinaryFormatter(), stream, path, SaveType.Merge, true, true), main.DrawArea.App.PgmSet))
                     {
-                        xmlManager.SetMcd(mergemcd);
-                        mergemcd.SetLXData(lx);
-                        main.DrawArea.SetPostBackData(new[] { "A10cb", "Y", "A20cb", "Y", "A22cb", "Y" });
-                        main.DrawArea.OpenMergeFile_LandXMLWorker(new SerializationEventArgs(null, stream, path, SaveType.Merge, true, true), xmlManager, lx, mergemcd);
+                        SerializationEventArgs e = new SerializationEventArgs(new System.Runtime.Serialization.Formatters.Binary.BinaryFormatter(), stream, path, SaveType.Merge, true, true);
+                        using (File_MCD.MCD mergemcd = new File_MCD.MCD(e, main.DrawArea.App.PgmSet))
+                        {
+                            xmlManager.SetMcd(mergemcd);
+                            mergemcd.SetLXData(lx);
+                            main.DrawArea.SetPostBackData(new[] { "A10cb", "Y", "A20cb", "Y", "A22cb", "Y" });
+                            main.DrawArea.OpenMergeFile_LandXMLWorker(e, xmlManager, lx, mergemcd);
+                        }
                     }
                 }, 1000);
 
