@@ -40,17 +40,6 @@ namespace Tests.DrawTools
             main.Command("View.ZoomOut");
         }
 
-        /// <summary>A mouse click on the drawing at the given east and north.</summary>
-        private void Click(double east, double north)
-        {
-            main.Run(() =>
-            {
-                global::JaltaRa.PointI p = main.DrawArea.DcmMng.WorldToScreen(new global::JaltaRa.PointD(east, north));
-                main.DrawArea.DrawArea_OnMouseMove(main.DrawArea, new global::Base.Drawing.MouseEventArgs(global::Base.Drawing.MouseButtons.None, 0, p.X, p.Y, 0), false);
-                main.DrawArea.DrawArea_OnMouseDown(main.DrawArea, new global::Base.Drawing.MouseEventArgs(global::Base.Drawing.MouseButtons.Left, 1, p.X, p.Y, 0));
-                main.DrawArea.DrawArea_OnMouseUp(main.DrawArea, new global::Base.Drawing.MouseEventArgs(global::Base.Drawing.MouseButtons.Left, 1, p.X, p.Y, 0));
-            }, 600);
-        }
 
         private void UndoRedo(string command)
         {
@@ -97,7 +86,7 @@ namespace Tests.DrawTools
         {
             ThreeLines();
             main.Command("Draw.StringCreate");
-            Click(1000, 2000);
+            main.Click(1000, 2000);
             main.Run(() => main.DrawArea.ToolCancel());
             UndoRedo("Edit.Undo");
             Assert.Equal("1-2 2-3 3-4 / ", Job());
@@ -108,7 +97,7 @@ namespace Tests.DrawTools
 
             UndoRedo("Edit.Redo");
             main.Command("Draw.StringExplode");
-            Click(1050, 2000);
+            main.Click(1050, 2000);
             main.Run(() => main.DrawArea.ToolCancel());
             Assert.Equal("1-2 2-3 3-4 / ", Job());
             UndoRedo("Edit.Undo");

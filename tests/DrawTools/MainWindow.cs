@@ -243,6 +243,18 @@ namespace Tests.DrawTools
             Run(() => CommandMng.ExecuteCommand(name));
         }
 
+        /// <summary>A mouse click on the drawing at the given east and north.</summary>
+        public void Click(double east, double north)
+        {
+            Run(() =>
+            {
+                global::JaltaRa.PointI p = DrawArea.DcmMng.WorldToScreen(new global::JaltaRa.PointD(east, north));
+                DrawArea.DrawArea_OnMouseMove(DrawArea, new global::Base.Drawing.MouseEventArgs(global::Base.Drawing.MouseButtons.None, 0, p.X, p.Y, 0), false);
+                DrawArea.DrawArea_OnMouseDown(DrawArea, new global::Base.Drawing.MouseEventArgs(global::Base.Drawing.MouseButtons.Left, 1, p.X, p.Y, 0));
+                DrawArea.DrawArea_OnMouseUp(DrawArea, new global::Base.Drawing.MouseEventArgs(global::Base.Drawing.MouseButtons.Left, 1, p.X, p.Y, 0));
+            }, 600);
+        }
+
         /// <summary>File > New; the open job is not saved.</summary>
         public void NewJob()
         {

@@ -56,17 +56,6 @@ namespace Tests.DrawTools
                 .Select(e => e.GetPointNo(Tool.ARC_FROM) + "-" + e.GetPointNo(Tool.ARC_TO)).OrderBy(a => a).ToArray(), 0);
         }
 
-        /// <summary>A mouse click on the drawing at the given east and north.</summary>
-        private void Click(double east, double north)
-        {
-            main.Run(() =>
-            {
-                PointI p = main.DrawArea.DcmMng.WorldToScreen(new PointD(east, north));
-                main.DrawArea.DrawArea_OnMouseMove(main.DrawArea, new global::Base.Drawing.MouseEventArgs(global::Base.Drawing.MouseButtons.None, 0, p.X, p.Y, 0), false);
-                main.DrawArea.DrawArea_OnMouseDown(main.DrawArea, new global::Base.Drawing.MouseEventArgs(global::Base.Drawing.MouseButtons.Left, 1, p.X, p.Y, 0));
-                main.DrawArea.DrawArea_OnMouseUp(main.DrawArea, new global::Base.Drawing.MouseEventArgs(global::Base.Drawing.MouseButtons.Left, 1, p.X, p.Y, 0));
-            }, 600);
-        }
 
         /// <summary>Picks the named option of the active tool's form.</summary>
         private void Pick(string name)
@@ -186,7 +175,7 @@ namespace Tests.DrawTools
             });
             try
             {
-                Click(1020 + System.Math.Sqrt(19), 2004);
+                main.Click(1020 + System.Math.Sqrt(19), 2004);
                 Assert.Equal(new[] { "4", "3" }, main.FormFields().Take(2));
                 main.Store(null, null, "2", "0", "0", "0");
                 // The panel takes the points' attributes and stores them (it may be hidden here).

@@ -35,17 +35,6 @@ namespace Tests.DrawTools
             main.Command("View.ZoomOut");
         }
 
-        /// <summary>A mouse click on the drawing at the given east and north.</summary>
-        private void Click(double east, double north)
-        {
-            main.Run(() =>
-            {
-                global::JaltaRa.PointI p = main.DrawArea.DcmMng.WorldToScreen(new global::JaltaRa.PointD(east, north));
-                main.DrawArea.DrawArea_OnMouseMove(main.DrawArea, new global::Base.Drawing.MouseEventArgs(global::Base.Drawing.MouseButtons.None, 0, p.X, p.Y, 0), false);
-                main.DrawArea.DrawArea_OnMouseDown(main.DrawArea, new global::Base.Drawing.MouseEventArgs(global::Base.Drawing.MouseButtons.Left, 1, p.X, p.Y, 0));
-                main.DrawArea.DrawArea_OnMouseUp(main.DrawArea, new global::Base.Drawing.MouseEventArgs(global::Base.Drawing.MouseButtons.Left, 1, p.X, p.Y, 0));
-            }, 600);
-        }
 
         /// <summary>The lines of each string (internal layer) of the job, as "from-to" joined by spaces.</summary>
         private string[] Strings()
@@ -63,7 +52,7 @@ namespace Tests.DrawTools
             ThreeLines();
 
             main.Command("Draw.StringCreate");
-            Click(1000, 2000);
+            main.Click(1000, 2000);
 
             Assert.Equal(new[] { "1-2 2-3 3-4" }, Strings());
         }
@@ -77,12 +66,12 @@ namespace Tests.DrawTools
         {
             ThreeLines();
             main.Command("Draw.StringCreate");
-            Click(1000, 2000);
+            main.Click(1000, 2000);
             main.Command("Draw.Point");
 
             main.Command("Draw.StringSplit");
-            Click(1050, 2000);
-            Click(1100, 2000);
+            main.Click(1050, 2000);
+            main.Click(1100, 2000);
 
             Assert.Equal(new[] { "1-2", "2-3 3-4" }, Strings());
         }

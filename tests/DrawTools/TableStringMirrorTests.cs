@@ -86,17 +86,6 @@ namespace Tests.DrawTools
             Assert.Contains(points.Values, p => System.Math.Abs(p.Item1 - 1040) < 1e-6 && System.Math.Abs(p.Item2 - 1970) < 1e-6);
         }
 
-        /// <summary>A mouse click on the drawing at the given east and north.</summary>
-        private void Click(double east, double north)
-        {
-            main.Run(() =>
-            {
-                global::JaltaRa.PointI p = main.DrawArea.DcmMng.WorldToScreen(new global::JaltaRa.PointD(east, north));
-                main.DrawArea.DrawArea_OnMouseMove(main.DrawArea, new global::Base.Drawing.MouseEventArgs(global::Base.Drawing.MouseButtons.None, 0, p.X, p.Y, 0), false);
-                main.DrawArea.DrawArea_OnMouseDown(main.DrawArea, new global::Base.Drawing.MouseEventArgs(global::Base.Drawing.MouseButtons.Left, 1, p.X, p.Y, 0));
-                main.DrawArea.DrawArea_OnMouseUp(main.DrawArea, new global::Base.Drawing.MouseEventArgs(global::Base.Drawing.MouseButtons.Left, 1, p.X, p.Y, 0));
-            }, 600);
-        }
 
         /// <summary>Types the rows into the grid of the active tool's form, one cell at a time.</summary>
         private void TypeRows(params string[][] rows)
@@ -132,14 +121,14 @@ namespace Tests.DrawTools
 
             main.Command("Text.Table.Create");
             TypeRows(new[] { "Owner", "Smith" }, new[] { "Lot", "12" });
-            Click(1020, 2015);
+            main.Click(1020, 2015);
             main.Store();
             Assert.Equal(new[] { "Lot=12", "Owner=Smith" }, TableTexts());
             main.Run(() => main.InputForm.Final());
 
             main.Command("Text.Table.Modify");
             // On the first text, which hangs below and right of the point placed.
-            Click(1021, 2014);
+            main.Click(1021, 2014);
             DataGridView grid = (DataGridView)main.InputForm.Controls.Find("dataGridView1", true)[0];
             main.Run(() => grid.Rows.Cast<DataGridViewRow>().Single(r => "Lot".Equals(r.Cells[1].Value)).Cells[2].Value = "13");
             main.Store();
