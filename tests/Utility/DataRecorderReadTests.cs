@@ -39,6 +39,25 @@ namespace Tests.Utility
             Assert.Equal(new uint[] { 3, 4 }, new[] { fence.from, fence.topt });
         }
 
+        /// <summary>
+        /// Only the leading zeros of the code field are padding, so a code with a zero in it stays whole.
+        /// </summary>
+        [Fact]
+        public void LeicaGsiKeepsACodeWithAZeroInIt()
+        {
+            string dir = NewFolder();
+            string gsi = Write(dir, "site.gsi",
+                "*110001+0000000000000001 84..10+0000000000500000 85..10+0000000001000000 86..10+0000000000100000 88..10+0000000000001500 ",
+                "*110002+0000000000000002 21.324+0000000000000000 22.324+0000000009000000 31..00+0000000000010000 87..10+0000000000001300 ",
+                "*410002+0000000000000STN 42....+0000000000000002 ",
+                "*110004+0000000000000004 21.324+0000000009000000 22.324+0000000009000000 31..00+0000000000010000 87..10+0000000000001300 ",
+                "*410004+0000000000PIPE10 42....+0000000000000000 ");
+
+            global::Utility.GSItoNFF.ConvertGSIFile(gsi, new TextBox());
+
+            Assert.Equal("PIPE10", Point(ReadJob(Path.Combine(dir, "site.mcd")), 4).code);
+        }
+
         [Fact]
         public void NikonRawMakesJob()
         {

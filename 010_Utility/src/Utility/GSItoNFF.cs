@@ -131,11 +131,9 @@ namespace Utility
                                     break;
                                 case "*4":
                                     strPt = words[i].Substring(8, 16);
-                                    // Splitting on '0' keeps only the text after the last zero,
-                                    // which strips leading zeros but also cuts any value that
-                                    // contains an inner zero.
-                                    string[] Pts = strPt.Split('0');
-                                    strPt = Pts[Pts.Count() - 1];
+                                    // Strips the leading zeros that pad the field, keeping any
+                                    // zero inside or at the end of the value.
+                                    strPt = strPt.TrimStart('0');
                                     L5 = 1;
                                     // Marks the description as read even when it is not parsed, so
                                     // the station check can still reach 7.
