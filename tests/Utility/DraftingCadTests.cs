@@ -1,6 +1,9 @@
+using System.Globalization;
 using System.IO;
 using System.Linq;
+using System.Threading;
 using File_MCD;
+using Microsoft.Win32;
 using Xunit;
 using static Tests.Utility.UtilityJobFiles;
 
@@ -70,6 +73,71 @@ namespace Tests.Utility
             string[] csv = File.ReadAllLines(Path.Combine(dir, "FieldGenius.csv"));
             Assert.StartsWith("1,500,1000,100,1FENCEOLD POST", csv[0]);
             Assert.StartsWith("3,520,1005,101,TREE", csv[2]);
+        }
+
+        /// <summary>
+        /// The CSV separates its fields with commas, so the heights keep a dot under a culture
+        /// whose decimal separator is a comma.
+        /// </summary>
+        [Fact]
+        public void FieldGeniusWritesDotDecimalsUnderACommaCulture()
+        {
+            string dir = NewFolder();
+            ShapeFile(dir);
+            Directory.SetCurrentDirectory(dir);
+            CultureInfo before = Thread.CurrentThread.CurrentCulture;
+            try
+            {
+                Thread.CurrentThread.CurrentCulture = new CultureInfo("de-DE");
+                global::Utility.FieldGenius.FGShape(Path.Combine(dir, "SurvPnt.shp"));
+            }
+            finally
+            {
+                Thread.CurrentThread.CurrentCulture = before;
+            }
+
+            Assert.StartsWith("2,510,1000,100.5,", File.ReadAllLines(Path.Combine(dir, "FieldGenius.csv"))[1]);
+        }
+
+        /// <summary>
+        /// A code that fills its 30-character field has no double space after it.
+        /// </summary>
+        [Fact]
+        public void FieldGeniusTakesACodeThatFillsItsField()
+        {
+            string dir = NewFolder();
+            ShapeFile(dir);
+            string code = "TREE".PadRight(30, 'X');
+            Dbf(Path.Combine(dir, "SurvPnt.dbf"), new[] { "FENCE", "OLD POST", "1" }, new[] { "FENCE", "", "2" }, new[] { code, "OAK", "3" });
+            Directory.SetCurrentDirectory(dir);
+
+            global::Utility.FieldGenius.FGShape(Path.Combine(dir, "SurvPnt.shp"));
+
+            Assert.StartsWith("3,520,1005,101," + code + "OAK", File.ReadAllLines(Path.Combine(dir, "FieldGenius.csv"))[2]);
+        }
+
+        /// <summary>
+        /// A string length of 3 pads string 12 to "012".
+        /// </summary>
+        [Fact]
+        public void FieldGeniusPadsTheStringNumberToTheStringLength()
+        {
+            string dir = NewFolder();
+            ShapeFile(dir);
+            Dbf(Path.Combine(dir, "SurvLine.dbf"), new[] { "FENCE", "", "L-12" });
+            Directory.SetCurrentDirectory(dir);
+            const string Key = @"HKEY_CURRENT_USER\Software\Bravaza\valronia.50\Settings\FieldData";
+            try
+            {
+                Registry.SetValue(Key, "String Length", 3);
+                global::Utility.FieldGenius.FGShape(Path.Combine(dir, "SurvPnt.shp"));
+            }
+            finally
+            {
+                Registry.SetValue(Key, "String Length", 0);
+            }
+
+            Assert.StartsWith("1,500,1000,100,012FENCE", File.ReadAllLines(Path.Combine(dir, "FieldGenius.csv"))[0]);
         }
 
         /// <summary>

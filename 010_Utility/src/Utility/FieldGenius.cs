@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Text;
 using System.IO;
 using Microsoft.Win32;
@@ -294,11 +295,11 @@ namespace Utility {
                         // before Code and Substring(1, ...) drops it.
                         byte[] unused1 = reader.ReadBytes(codehxAddr);
 
-                        byte[] info = reader.ReadBytes(codelen);
+                        byte[] info = reader.ReadBytes(codelen + 1);
                         string code = Encoding.UTF8.GetString(info, 0, info.Length);
-                        // Code is space-padded and ends at the first double space: " FENCE    "
-                        // gives stop 6 and "FENCE".
-                        int stop = code.IndexOf("  ");
+                        // Code is space-padded and ends at the first double space, or at the end
+                        // of a field it fills: " FENCE    " gives stop 6 and "FENCE".
+                        int stop = (code + "  ").IndexOf("  ");
                         if (stop == 0)
                             stop = 3;    //When there is no point Code, this changes stop from 0 to 3, avoiding a crash
                         pointCode = code.Substring(1, stop - 1);
@@ -380,9 +381,9 @@ namespace Utility {
                                         spaceIndex = parts[j].LineStringNum.Length;
                                     int dashIndex = parts[j].LineStringNum.IndexOf("-");
                                     stringNumber = parts[j].LineStringNum.Substring(dashIndex + 1, spaceIndex - dashIndex - 1);
-                                    // Adds sLength−1 zeros whatever the current length: an sLength
-                                    // of 3 turns "12" into "0012".
-                                    for (int i = 1; i < sLength; i++)
+                                    // Pads with zeros up to sLength: an sLength of 3 turns "12" into
+                                    // "012".
+                                    for (int i = stringNumber.Length; i < sLength; i++)
                                         stringNumber = "0" + stringNumber;
                                     // Only the exact value "Suffix" appends. Anything else
                                     // prepends.
@@ -402,8 +403,9 @@ namespace Utility {
 
                             if (Pparts[i].PointComment != "                              ")
                                 Pparts[i].PointCode = Pparts[i].PointCode + Pparts[i].PointComment;
-                            // Numbers use the current culture's format.
-                            csvLine = Pparts[i].PointNum + "," + Pparts[i].PointE + "," + Pparts[i].PointN + "," + Pparts[i].PointH + "," + Pparts[i].PointCode;
+                            // Numbers take a dot for decimals whatever the culture, since commas
+                            // separate the fields.
+                            csvLine = string.Format(CultureInfo.InvariantCulture, "{0},{1},{2},{3},{4}", Pparts[i].PointNum, Pparts[i].PointE, Pparts[i].PointN, Pparts[i].PointH, Pparts[i].PointCode);
                             outputFile.WriteLine(csvLine);
 
                         }
