@@ -111,5 +111,31 @@ namespace Tests.JaltaRa
                 insMgr.Dispose();
             }
         }
+
+        /// <summary>
+        /// A Pentax other than the basic model (key 102) on the same line, which answers none of its
+        /// handshake: the orientation command it builds has three-digit degrees, "HHD +ddd.mm.ss".
+        /// </summary>
+        [Fact]
+        public void PentaxOrientationCommandHasThreeDigitDegrees()
+        {
+            string port = Next();
+            string portData = "port:" + port + "\tbaud:9600\tparity:None\tdatabits:8\tstopbits:1\tflowcontrol:None" +
+                "\treceivewait:2\tinstrumentdisabled:False\tmanualclose:False\tinstrumentkey:102";
+            InstrumentManager insMgr = new InstrumentManager(null, new CommonSettings.CurrentSettings(), -1, null);
+            try
+            {
+                bool open = false;
+                Assert.Equal("Port Open.\n", insMgr.OpenPort(null, ref open, portData));
+                SerialDataCommand setup = insMgr.GetSerialDataCommand('\0');
+                insMgr.SendStationCommands(setup, "send", null);
+                Assert.Equal("HHD +005.00.00\r\n", setup.command1);
+            }
+            finally
+            {
+                insMgr.ClosePort("final");
+                insMgr.Dispose();
+            }
+        }
     }
 }

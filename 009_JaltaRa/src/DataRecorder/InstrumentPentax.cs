@@ -97,7 +97,7 @@ namespace JaltaRa.DataRecorder
                         SurveyMaths.dmssplit(ss, ref hd, ref dd, ref mm);
                         // Builds "HHD +ddd.mm.ss" plus CRLF, each field zero padded, e.g. 5, 0, 0
                         // gives "HHD +005.00.00".
-                        Tools.StrCopy(ref workcom, (Tools.MCsprintf("HHD +0", "%03.0lf", hd, "")));
+                        Tools.StrCopy(ref workcom, (Tools.MCsprintf("HHD +", "%03.0lf", hd, "")));
                         Tools.StrCat(ref workcom, (Tools.MCsprintf(".", "%02.0lf", dd, "")));
                         Tools.StrCat(ref workcom, (Tools.MCsprintf(".", "%02.0lf", mm, "\r\n")));
                         glb.command2 = this.GetMessageLine("setup", glb);
