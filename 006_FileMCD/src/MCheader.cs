@@ -442,9 +442,9 @@ namespace File_MCD
             // Zero or negative factors are ignored.
             if (JaltaRa.SurveyMaths.iszero(factorIn) || factorIn <= 0) return;
             double width = Math.Abs(smaxe - smine);
-            width *= factorIn;
-            // Below 1 the view grows by factor times width per side; at 1 or above it shrinks by
-            // that amount per side, so factor 0.5 or more empties or inverts the view.
+            width *= factorIn < 1 ? factorIn : (1 - 1 / factorIn) / 2;
+            // Below 1 the view grows by factor times width per side; at 1 or above it shrinks to
+            // 1/factor of its width about the same centre, so factor 1 leaves it as it is.
             if (factorIn < 1)
             {
                 smine -= width;
@@ -456,7 +456,7 @@ namespace File_MCD
                 smaxe -= width;
             }
             double height = Math.Abs(smaxn - sminn);
-            height *= factorIn;
+            height *= factorIn < 1 ? factorIn : (1 - 1 / factorIn) / 2;
             if (factorIn < 1)
             {
                 sminn -= height;

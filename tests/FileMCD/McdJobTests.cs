@@ -213,5 +213,17 @@ namespace Tests.FileMCD
             MClayer lay = back.GetMCLayerByName("SURVEY");
             Assert.Equal((1, 1, 2), (lay.lines.Count, lay.arcs.Count, lay.texts.Count));
         }
+
+        /// <summary>
+        /// A factor of 1 or more narrows the screen to 1/factor of its size about its centre.
+        /// </summary>
+        [Fact]
+        public void ScreenByFactorTwoIsHalfAsWideAboutTheCentre()
+        {
+            MCheader head = new MCheader();
+            head.SetScreen(0, 100, 0, 50);
+            head.SetScreenExtentsByPercentage(2.0);
+            Assert.Equal((25.0, 75.0, 12.5, 37.5), (head.smine, head.smaxe, head.sminn, head.smaxn));
+        }
     }
 }
