@@ -281,7 +281,7 @@ namespace File_MCD
                 else
                 {
                     translatedPoint.x = this.x1;
-                    translatedPoint.y = this.y1 + distance;
+                    translatedPoint.y = this.y1 + Math.Sin(this.angleRad) * distance;
                     translatedPoint.z = this.z1;
                     return translatedPoint;
                 }
@@ -292,10 +292,9 @@ namespace File_MCD
                     throw new ApplicationException("The point does not exists on this line");
                 else
                 {
-                    // Atan folds the direction into -π/2 to π/2, so for a line drawn right to left
-                    // a positive distance still moves toward +x rather than along the line's
-                    // direction.
-                    double angle = Math.Atan(this.m);
+                    // The direction angle, not Atan of the slope, so a line drawn right to left
+                    // is followed toward -x.
+                    double angle = this.angleRad;
                     double xDist = Math.Cos(angle) * distance;
                     double yDist = Math.Sin(angle) * distance;
                     translatedPoint.x = this.x1 + xDist;

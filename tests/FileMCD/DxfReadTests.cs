@@ -98,5 +98,15 @@ namespace Tests.FileMCD
             var seen = new System.Collections.Generic.HashSet<AnaliticalPoint> { new AnaliticalPoint(100, 200, 5) };
             Assert.True(seen.Contains(new AnaliticalPoint(100, 200, 6)));
         }
+
+        /// <summary>Moving along a line drawn right to left, or downward, goes its own way.</summary>
+        [Fact]
+        public void TranslateFollowsTheLineDirection()
+        {
+            AnaliticalPoint left = new AnaliticalLine(10, 0, 0, 0, 0, 0).TranslatePoint(new AnaliticalPoint(5, 0, 0), 4);
+            Assert.Equal(6.0, left.x, 9);
+            AnaliticalPoint down = new AnaliticalLine(0, 10, 0, 0, 0, 0).TranslatePoint(new AnaliticalPoint(0, 5, 0), 4);
+            Assert.Equal(6.0, down.y, 9);
+        }
     }
 }
