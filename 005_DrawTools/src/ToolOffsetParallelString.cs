@@ -81,10 +81,12 @@ namespace DrawTools
                     {
 	                    // For an arc the end points are GetPointNo(0) and GetPointNo(2) and the
 	                    // centre is GetPointNo(1). The centre goes into slot 2, which the arc code
-	                    // reads as its centre.
+	                    // reads as its centre. The ends are in stored order, so the arc is not
+	                    // taken as clockwise, whatever an earlier pick left.
 	                    clickPointNos[0] = selectedEntity.GetPointNo(0);
 		                clickPointNos[1] = selectedEntity.GetPointNo(2);
                         clickPointNos[2] = selectedEntity.GetPointNo(1);
+                        arcSelectedClockwise = false;
                     }
                     else if (selectedEntity.GetType() == typeof(DrawLine))
                     {

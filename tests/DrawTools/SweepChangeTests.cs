@@ -194,5 +194,34 @@ namespace Tests.DrawTools
                 });
             }
         }
+
+        /// <summary>
+        /// Draw > Offset Parallel String started with the arc 3-4 selected, after the tool last
+        /// picked it near its end 4, offsets it 2 to the left of 3 to 4: inside, from 3's side to 4's.
+        /// </summary>
+        [Fact]
+        public void OffsetOfASelectedArcAfterAPickAtItsEndRunsFromItsStart()
+        {
+            ArcPoints("", "");
+            Arc("3", "4", "5");
+            main.Command("View.All");
+            main.Command("View.ZoomOut");
+            main.Command("Draw.OffsetParallelString");
+            main.Click(1020 + System.Math.Sqrt(19), 2004);
+            main.Run(() =>
+            {
+                main.DrawArea.ToolCancel();
+                main.DrawArea.LayerMng.SelectObject(main.DrawArea.LayerMng.GetAllLineEntities().Cast<Entity>().Single(e => e is Draw2PointArc && !e.Deleted), true);
+            });
+
+            main.Command("Draw.OffsetParallelString");
+            Assert.Equal(new[] { "3", "4" }, main.FormFields().Take(2));
+            main.Store(null, null, "2", "0", "0", "0");
+            main.Run(() => main.DrawArea.ToolCancel());
+
+            uint[] ends = main.Run(() => main.DrawArea.LayerMng.GetAllLineEntities().Cast<Entity>().Single(e => e is Draw2PointArc && !e.Deleted && e.GetPointNo(Tool.ARC_FROM) != 3).GetAllPointNos(), 0);
+            var points = main.Points();
+            Assert.Equal(new[] { 1987.0, 2003.0 }, new[] { points[ends[Tool.ARC_FROM]].Item2, points[ends[Tool.ARC_TO]].Item2 }.Select(n => System.Math.Round(n, 6)));
+        }
     }
 }
