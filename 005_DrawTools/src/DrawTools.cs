@@ -287,7 +287,7 @@ namespace DrawTools
 #endif
 			return p;
 		}
-		public void Add(JaltaRa.PointD item) => Add(ArrayBag.Count, item);
+		public void Add(JaltaRa.PointD item) => Add(ArrayBag.IsEmpty ? 0 : ArrayBag.Keys.Max() + 1, item);
 		public void Add(Int32 ix, JaltaRa.PointD item)
 		{
 			if(!ArrayBag.ContainsKey(ix))

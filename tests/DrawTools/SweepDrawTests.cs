@@ -1,5 +1,6 @@
 using System.Linq;
 using DrawTools;
+using JaltaRa;
 using Xunit;
 
 namespace Tests.DrawTools
@@ -97,6 +98,24 @@ namespace Tests.DrawTools
             });
             System.IO.File.Delete(file);
             Assert.True(kept);
+        }
+
+        /// <summary>
+        /// A point added to an entity's points after its first one is removed is kept beside the
+        /// points left, not written over one of them.
+        /// </summary>
+        [Fact]
+        public void PointAddedAfterARemovalKeepsThePointsLeft()
+        {
+            EntityPointConcurrentBag points = new EntityPointConcurrentBag();
+            points.Add(new PointD(1000.0, 2000.0));
+            points.Add(new PointD(1100.0, 2000.0));
+            points.Add(new PointD(1200.0, 2000.0));
+
+            points.RemoveAt(0);
+            points.Add(new PointD(1300.0, 2000.0));
+
+            Assert.Equal(new[] { 1100.0, 1200.0, 1300.0 }, points.Items.Select(p => p.X).OrderBy(x => x));
         }
     }
 }

@@ -117,12 +117,11 @@ namespace DrawTools
         }
 
         /// <summary>
-        /// The key is the current count; after a removal this can overwrite the point already
-        /// stored at that key.
+        /// The key is one past the highest key, so after a removal no stored point is overwritten.
         /// </summary>
         public void Add(PointD item)
         {
-            this.Add(ArrayBag.Count, item);
+            this.Add(ArrayBag.IsEmpty ? 0 : ArrayBag.Keys.Max() + 1, item);
         }
 
         public void Add(int ix, PointD item)
