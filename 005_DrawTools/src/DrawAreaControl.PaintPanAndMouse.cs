@@ -843,7 +843,9 @@ namespace DrawTools
 
         public void SetMandrelPointTicks(string command, LatheAxis axis)
         {
-            SaveCoordinatePosInTicks = DcmMng.PanMng.GetMandrelExpPosTicks_X();
+            SaveCoordinatePosInTicks = axis == LatheAxis.z
+                ? DcmMng.PanMng.GetMandrelExpPosTicks_Y()
+                : DcmMng.PanMng.GetMandrelExpPosTicks_X();
         }
 
         /// <summary>
