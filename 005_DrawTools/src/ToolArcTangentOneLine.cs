@@ -113,8 +113,16 @@ namespace DrawTools
                 {
                     if (trial == 1)
                     {
+                        uint from = clickPointNos[0], to = clickPointNos[1];
                         clickPointNos[0] = PointValidation(drawArea, left, data[pos++]);
                         clickPointNos[1] = PointValidation(drawArea, right, data[pos++]);
+                        // Other point numbers than those of the arc picked or stored last leave
+                        // that arc, so the segment continues from the typed points.
+                        if (clickPointNos[0] != from || clickPointNos[1] != to)
+                        {
+                            clickPointNos[2] = 0;
+                            fromEntityArc = false;
+                        }
                     }
                     else
                     {
@@ -634,8 +642,11 @@ namespace DrawTools
                     // Prepare for the next arc
                     dataout[0] = App.PgmSet.IntegerText(clickPointNos[1]);
                     dataout[1] = App.PgmSet.IntegerText(no1);
-                    // The arc just drawn becomes the source of the next segment. Its centre is
-                    // stored in clickPointNos[2], and its sense is the opposite of arcLeft.
+                    // The arc just drawn becomes the source of the next segment. Its ends are
+                    // stored in clickPointNos[0] and [1] as the form shows them, its centre in
+                    // clickPointNos[2], and its sense is the opposite of arcLeft.
+                    clickPointNos[0] = clickPointNos[1];
+                    clickPointNos[1] = no1;
                     fromEntityArc = true;
                     arcSelectedClockwise = !arcLeft;
                     UndoRedoManager.CommitAndUnlock(drawArea.DrawingUnLock());

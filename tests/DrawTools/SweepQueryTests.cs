@@ -90,6 +90,28 @@ namespace Tests.DrawTools
         }
 
         /// <summary>
+        /// Arc > Tangent One Line stores an arc off line 1-2, then the user types points 3 and 4 of
+        /// another course (north) and stores a second arc, radius 10 and delta 90: it leaves 4
+        /// tangent to 3-4, not to the arc stored before, and ends 10 m east and north of 4.
+        /// </summary>
+        [Fact]
+        public void TypedPointsAfterAnArcContinueTheirOwnLine()
+        {
+            main.Command("Draw.Point");
+            main.Store("1", "1000", "2000", "", "N", "");
+            main.Store("2", "1040", "2000", "", "N", "");
+            main.Store("3", "1100", "1900", "", "N", "");
+            main.Store("4", "1100", "1940", "", "N", "");
+            main.Command("Arc.TangentOneLine");
+            main.Store("1", "2", null, "10", "", "90");
+            main.Store("3", "4", null, "10", "", "90");
+            main.Run(() => main.DrawArea.ToolCancel());
+
+            var last = main.Points().Last().Value;
+            Assert.Equal("1110.000 1950.000", last.Item1.ToString("F3") + " " + last.Item2.ToString("F3"));
+        }
+
+        /// <summary>
         /// The range "Visible" with texts, as Erase > Object and Change > Layer search it, selects
         /// the text on the shown layer and not the one on a hidden layer, and a second search by
         /// the same range counts that one text again, not two.
