@@ -1321,9 +1321,9 @@ namespace DrawTools
                                 bool gotNum = false;
                                 StringBuilder sb = new StringBuilder();
                                 // Copies from the first non-digit onward, dropping only the
-                                // leading run of digits. "12WALL" gives string 12 and description
-                                // "WALL".
-                                for (k = 0; k < i; k++)
+                                // leading run of digits. With a width of 2, "121WALL" gives string
+                                // 12, contour flag 1 and description "WALL".
+                                for (k = 0; k < l; k++)
                                 {
                                     if (!Char.IsDigit(d[k]))
                                     {
