@@ -63,8 +63,8 @@ namespace DrawTools {
 
 				// Report bearing and distance
 				double brg = 0.0, dist = 0.0;
-				// The readout is taken from the current point back to the previous one, so the
-				// bearing runs towards the previous click.
+				// polar takes the point to first, so the readout runs from the previous point to
+				// the current one, along the segment just drawn.
 				SurveyMaths.polar(ApointW, BpointW, ref brg, ref dist);
 
 				BearingReadout = (float)brg;

@@ -91,8 +91,8 @@ namespace DrawTools
                     {
                         double dist = 0;
 
-                        // The bearing and distance run from the newest point back to the one
-                        // before it, so the readout describes the last segment reversed.
+                        // polar takes the point to first, so the bearing and distance run from
+                        // the point before to the newest one, along the last segment.
                         SurveyMaths.polar(we, ws, ref brg, ref dist);
                         this.BearingReadout = (float)brg;
                         this.DistanceReadout = dist;
