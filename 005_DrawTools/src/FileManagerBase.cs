@@ -31,6 +31,9 @@ namespace DrawTools
 
 		protected Stream isfs;
 		protected StreamWriter fs;
+		// Why the last open failed. The first write without a writer throws it, so the caller
+		// reports the real reason.
+		protected Exception openError;
 	
 		protected int fileDistanceUnit;
 		protected int mcdDistanceUnit;
@@ -172,8 +175,9 @@ namespace DrawTools
 					isfs.SetLength(0);
 				fs	= new StreamWriter(isfs);
 			}
-			catch
+			catch (Exception ex)
 			{
+				openError = ex;
 				result = false;
 			}
 			// The name is set even when opening failed, so OpenPrintFile still points at the
@@ -1252,8 +1256,9 @@ namespace DrawTools
 		// Wrappers for FileStream Write functions
 		public void fprintf()
 		{
-			// Throws if no stream was opened, for example when OpenDocument failed or Close has
-			// already run.
+			// Throws if no stream is open, with the open error when OpenDocument failed.
+			if (fs == null && openError != null)
+				throw openError;
 			fs.WriteLine("");
 		}
 		/// <summary>
@@ -1263,6 +1268,8 @@ namespace DrawTools
 		/// </summary>
 		public void fprintf(string data)
 		{
+			if (fs == null && openError != null)
+				throw openError;
 			if(string.IsNullOrEmpty(data))
 			{
 				fs.WriteLine("");

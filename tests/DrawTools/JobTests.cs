@@ -332,6 +332,21 @@ namespace Tests.DrawTools
         }
 
         /// <summary>
+        /// File > Export as AS5 into a folder that does not exist fails with the reason the file
+        /// could not be opened, not with a write to a file that was never opened.
+        /// </summary>
+        [Fact]
+        public void ExportIntoAMissingFolderFailsWithWhyTheFileDidNotOpen()
+        {
+            Points(1, 1000, 2000);
+            string path = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName(), "job.as5");
+
+            InvalidOperationException failure = Assert.Throws<InvalidOperationException>(() => main.Run(() => main.DrawArea.CommandExportAS5("as5", path)));
+
+            Assert.IsAssignableFrom<IOException>(failure.InnerException);
+        }
+
+        /// <summary>
         /// The backup a save takes (Utility.BackupExistingDataFile) in a folder that also holds
         /// another job, named as this one plus three characters, leaves that other job alone.
         /// </summary>

@@ -40,6 +40,9 @@ namespace DrawTools
         protected CommonSettings.Files.DocManagerBase DocMng;
         protected Stream isfs;
         protected StreamWriter fs;
+        // Why the last open failed. The first write without a writer throws it, so the caller
+        // reports the real reason.
+        protected Exception openError;
         protected int fileDistanceUnit;
         protected int mcdDistanceUnit;
         protected ArrayList ids;
@@ -182,8 +185,9 @@ namespace DrawTools
                 }
                 this.fs = new StreamWriter(this.isfs);
             }
-            catch
+            catch (Exception ex)
             {
+                this.openError = ex;
                 result = false;
             }
             this.CurrentFileName = stringBuilder.ToString();
@@ -1439,10 +1443,18 @@ namespace DrawTools
         }
         public void fprintf()
         {
+            if (this.fs == null && this.openError != null)
+            {
+                throw this.openError;
+            }
             this.fs.WriteLine("");
         }
         public void fprintf(string data)
         {
+            if (this.fs == null && this.openError != null)
+            {
+                throw this.openError;
+            }
             // Null or empty data still writes one line break, so fprintf("") starts a new line
             // rather than writing nothing.
             if (string.IsNullOrEmpty(data))
