@@ -530,14 +530,8 @@ namespace DrawTools
 		{
 			get
 			{
-				if (EntityArrayBag.Count > 0)
-				{
-					if(TryPeek(out Entity entity))
-					{
-						return entity;
-					}
-				}
-				return null;
+				Entity[] col = EntityArrayBag.ToArray();
+				return col.Length > 0 ? col[col.Length - 1] : null;
 			}
 		}
 		public Int32 RecentEntryCount

@@ -96,6 +96,18 @@ namespace Tests.DrawTools
             }
         }
 
+        /// <summary>The last entity of a bag is the one added last, as the tools that copy onto their newest guide line take it.</summary>
+        [Fact]
+        public void LastEntityOfABagIsTheOneAddedLast()
+        {
+            global::DrawTools.EntityConcurrentBag bag = new global::DrawTools.EntityConcurrentBag();
+            global::DrawTools.DrawLine first = main.Run(() => new global::DrawTools.DrawLine(main.DrawArea, 1000, 2000, 1010, 2000), 0);
+            global::DrawTools.DrawLine last = main.Run(() => new global::DrawTools.DrawLine(main.DrawArea, 1010, 2000, 1010, 2010), 0);
+            bag.Add(first);
+            bag.Add(last);
+            Assert.Same(last, bag.LastEntity);
+        }
+
         /// <summary>A list loaded again with only blanks, which it skips, is empty: no entry is read at its old places.</summary>
         [Fact]
         public void ListLoadedAgainWithOnlyBlanksIsEmpty()

@@ -85,10 +85,9 @@ namespace DrawTools {
     /// </summary>
     public Entity this[int index] { get { return (index >= 0 && index < EntityArrayBag.Count) ? GetEntityObjectByIndex(index) : null; } }
     /// <summary>
-    /// Despite its name, this returns the head of the queue, which is the earliest entity still
-    /// present. Null when empty or when the peek fails.
+    /// The tail of the queue, which is the entity added most recently. Null when empty.
     /// </summary>
-    public Entity LastEntity { get { if (EntityArrayBag.Count > 0) { DrawTools.Entity entity = null; if (TryPeek(out entity)) return entity; } return null; } }
+    public Entity LastEntity { get { DrawTools.Entity[] col = EntityArrayBag.ToArray(); return col.Length > 0 ? col[col.Length - 1] : null; } }
     public int RecentEntryCount {
       get {
         int count = 0;
