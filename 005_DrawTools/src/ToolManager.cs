@@ -967,11 +967,17 @@ namespace DrawTools
             }
             // Checks again after taking the guard, because another caller may have created the
             // same tool while this one was waiting.
-            if (this.ToolsStd[toolid] == null)
-                this.StartStandardTool((DrawToolType)toolid);
-            // Releases the guard on every path, including when StartStandardTool left the slot
-            // empty.
-            Interlocked.Exchange(ref this.haltCounter, 0);
+            try
+            {
+                if (this.ToolsStd[toolid] == null)
+                    this.StartStandardTool((DrawToolType)toolid);
+            }
+            finally
+            {
+                // Releases the guard on every path, including when StartStandardTool throws for a
+                // type without a construction case.
+                Interlocked.Exchange(ref this.haltCounter, 0);
+            }
             // A slot still null here means the type has no construction case. The caller gets the
             // pointer tool, and RefreshNow is raised so the display catches up.
             if (this.ToolsStd[toolid] == null)

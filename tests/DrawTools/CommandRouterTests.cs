@@ -200,6 +200,28 @@ namespace Tests.DrawTools
         }
 
         /// <summary>
+        /// A standard tool asked for while its slot is empty and its type has no construction case
+        /// (NoTool between ToolsStd.Reset and StartAllTools) throws, and gives back the guard that
+        /// lets one tool at a time be created on demand, so the next creation need not wait.
+        /// </summary>
+        [Fact]
+        public void ToolTypeWithNoConstructionCaseGivesBackTheGuard()
+        {
+            ToolManager tools = main.DrawArea.ToolMng;
+            Tool noTool = tools.ToolsStd[(int)DrawToolType.NoTool];
+            tools.ToolsStd[(int)DrawToolType.NoTool] = null;
+            try
+            {
+                Assert.Throws<Exception>(() => tools.GetStandardTool((int)DrawToolType.NoTool));
+            }
+            finally
+            {
+                tools.ToolsStd[(int)DrawToolType.NoTool] = noTool;
+            }
+            Assert.Equal(0, (int)typeof(ToolManager).GetField("haltCounter", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(tools));
+        }
+
+        /// <summary>
         /// The main window as the router sees it while a command runs: every call is handed to the
         /// window, except that the switches that close it are only noted (so the test's window
         /// stays open), and a command the window hands back to the router again and again is
