@@ -441,10 +441,11 @@ namespace File_MCD
         {
             // Zero or negative factors are ignored.
             if (JaltaRa.SurveyMaths.iszero(factorIn) || factorIn <= 0) return;
-            double width = Math.Abs(smaxe - smine);
-            width *= factorIn < 1 ? factorIn : (1 - 1 / factorIn) / 2;
             // Below 1 the view grows by factor times width per side; at 1 or above it shrinks to
             // 1/factor of its width about the same centre, so factor 1 leaves it as it is.
+            double step = factorIn < 1 ? factorIn : (1 - 1 / factorIn) / 2;
+            double width = Math.Abs(smaxe - smine);
+            width *= step;
             if (factorIn < 1)
             {
                 smine -= width;
@@ -456,7 +457,7 @@ namespace File_MCD
                 smaxe -= width;
             }
             double height = Math.Abs(smaxn - sminn);
-            height *= factorIn < 1 ? factorIn : (1 - 1 / factorIn) / 2;
+            height *= step;
             if (factorIn < 1)
             {
                 sminn -= height;
