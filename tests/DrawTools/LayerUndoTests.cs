@@ -40,7 +40,6 @@ namespace Tests.DrawTools
             main.Command("View.ZoomOut");
         }
 
-
         private void UndoRedo(string command)
         {
             main.Command(command);

@@ -56,7 +56,6 @@ namespace Tests.DrawTools
                 .Select(e => e.GetPointNo(Tool.ARC_FROM) + "-" + e.GetPointNo(Tool.ARC_TO)).OrderBy(a => a).ToArray(), 0);
         }
 
-
         /// <summary>Picks the named option of the active tool's form.</summary>
         private void Pick(string name)
         {

@@ -86,7 +86,6 @@ namespace Tests.DrawTools
             Assert.Contains(points.Values, p => System.Math.Abs(p.Item1 - 1040) < 1e-6 && System.Math.Abs(p.Item2 - 1970) < 1e-6);
         }
 
-
         /// <summary>Types the rows into the grid of the active tool's form, one cell at a time.</summary>
         private void TypeRows(params string[][] rows)
         {
